@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CameraRoamEventRec : MonoBehaviour {
+
+	public void OnRoamAnimEnd(){
+		// Called when the roam animation ends so listeners of DungeonCameraRoamEnd can continue.
+		MsgSender.SendMsg(SendType.DungeonCameraRoamEnd);
+	}
+}

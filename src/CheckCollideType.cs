@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Sphere is member 0, so an unset field of this type holds Sphere.
+/// </summary>
+public enum CheckCollideType
+{
+    /// <summary>
+    /// 判断胸口球形范围
+    /// </summary>
+    Sphere, 
+    /// <summary>
+    /// 判断矩形区域
+    /// </summary>
+    Rect
+}

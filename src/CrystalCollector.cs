@@ -1,0 +1,14 @@
+using MilitaryDataAccessObject;
+using MilitaryAssistantCmd;
+using EntityInfo;
+
+//水晶收集站的业务类
+public class CrystalCollector : StationBuilding
+{
+    /// <summary>
+    /// All behaviour comes from StationBuilding.
+    /// </summary>
+    public CrystalCollector(BuildingData _buildingData) : base(_buildingData)
+    {
+    }
+}

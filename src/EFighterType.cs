@@ -1,0 +1,10 @@
+/// <summary>
+/// None is 0, and Attacker and Defencer are each one higher than in EDungeonTeamType.
+/// </summary>
+public enum EFighterType
+{
+    None = 0,
+    Attacker,
+    Defencer,
+    Thirder,
+}

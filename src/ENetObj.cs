@@ -1,0 +1,9 @@
+/// <summary>
+/// Master is 0 and is therefore the default value.
+/// </summary>
+public enum ENetObj
+{
+    Master,  // 绑定
+    Opc,  // PC客户端角色
+    Npc,  // npc客户端角色
+}

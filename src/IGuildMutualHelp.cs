@@ -1,0 +1,4 @@
+public interface IGuildMutualHelp
+{
+    void GuildRequestHeroShardHelp(int _heroID, System.Action<bool> _callBack);
+}

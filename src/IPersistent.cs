@@ -1,0 +1,7 @@
+public interface IPersistent
+{
+    /// <summary>
+    /// A single setup hook with no arguments.
+    /// </summary>
+    void Init();
+}

@@ -1,0 +1,9 @@
+namespace NetClient
+{
+	public enum MessageType
+	{
+		Notify,
+		Request,
+		Response
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A default instance holds a null array, not an empty one.
+/// </summary>
+public struct TeamIconGroupData
+{
+    public int[] heroIconIdArray;
+}

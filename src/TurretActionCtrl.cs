@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to ActorActionCtrl.
+/// </summary>
+public class TurretActionCtrl : ActorActionCtrl
+{
+  
+}

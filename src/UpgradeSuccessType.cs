@@ -1,0 +1,10 @@
+/// <summary>
+/// StarLevel is 0, so an unset value means StarLevel.
+/// </summary>
+public enum UpgradeSuccessType
+{
+    StarLevel,
+    RankLevel,
+    PhaseLevel,
+    BreakLevel
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using XMLModels;
+
+
+/// <summary>
+/// Marker component with no members.
+/// </summary>
+public class qb_ObjectContainer : MonoBehaviour {
+}
