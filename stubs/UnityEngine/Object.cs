@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Object: the base of everything the engine owns.
+namespace UnityEngine
+{
+    public class Object
+    {
+    }
+}
