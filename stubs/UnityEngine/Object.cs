@@ -3,5 +3,6 @@ namespace UnityEngine
 {
     public class Object
     {
+        public string name { get; set; }
     }
 }
