@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.Rigidbody: physics body settings kept; no simulation runs.
+namespace UnityEngine
+{
+    public sealed class Rigidbody : Component
+    {
+        public bool isKinematic { get; set; }
+        public bool useGravity { get; set; } = true;
+        public Vector3 velocity { get; set; }
+    }
+}
