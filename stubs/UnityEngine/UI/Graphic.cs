@@ -6,8 +6,8 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField] protected Material m_Material;
-        [SerializeField] private Color m_Color = Color.white;
+        private Material m_Material;
+        private Color m_Color = Color.white;
 
         public virtual Color color
         {

@@ -6,7 +6,7 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
-        [SerializeField] private bool m_Interactable = true;
+        private bool m_Interactable = true;
         private bool m_PointerDown;
         private bool m_PointerInside;
 

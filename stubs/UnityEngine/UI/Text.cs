@@ -3,7 +3,7 @@ namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
     {
-        [SerializeField] protected string m_Text = string.Empty;
+        private string m_Text = string.Empty;
 
         public virtual string text
         {
