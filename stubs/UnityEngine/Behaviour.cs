@@ -16,5 +16,10 @@ namespace UnityEngine
                 PlayerLoop.EnabledChanged(this);
             }
         }
+
+        public bool isActiveAndEnabled
+        {
+            get { return m_enabled && (object)gameObject != null && gameObject.activeInHierarchy; }
+        }
     }
 }
