@@ -18,6 +18,26 @@ namespace UnityEngine
             get { return (object)m_gameObject != null ? m_gameObject.transform : null; }
         }
 
+        public Renderer renderer
+        {
+            get { return GetComponent<Renderer>(); }
+        }
+
+        public Collider collider
+        {
+            get { return GetComponent<Collider>(); }
+        }
+
+        public Animation animation
+        {
+            get { return GetComponent<Animation>(); }
+        }
+
+        public ParticleSystem particleSystem
+        {
+            get { return GetComponent<ParticleSystem>(); }
+        }
+
         public override string name
         {
             get { return (object)m_gameObject != null ? m_gameObject.name : base.name; }

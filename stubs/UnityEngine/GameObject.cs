@@ -49,6 +49,16 @@ namespace UnityEngine
             get { return this; }
         }
 
+        public Renderer renderer
+        {
+            get { return GetComponent<Renderer>(); }
+        }
+
+        public Animation animation
+        {
+            get { return GetComponent<Animation>(); }
+        }
+
         public int layer
         {
             get { return m_layer; }
@@ -260,6 +270,15 @@ namespace UnityEngine
             }
             if (!received)
                 Console.Error.WriteLine("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            GameObject go = new GameObject(type.ToString());
+            go.AddComponent<MeshFilter>();
+            go.AddComponent<MeshRenderer>();
+            go.AddComponent(type == PrimitiveType.Sphere ? typeof(SphereCollider) : type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder ? typeof(CapsuleCollider) : typeof(BoxCollider));
+            return go;
         }
 
         public static GameObject Find(string name)
