@@ -17,6 +17,7 @@ namespace UnityEngine
         internal double m_resumeTime;
         internal bool m_done;
         internal Coroutine m_child;
+        internal Coroutine m_waiter;
         internal int m_stampFrame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)

@@ -420,6 +420,9 @@ namespace UnityEngine
                 if (!more || coroutine.m_done)
                 {
                     coroutine.m_done = true;
+                    Coroutine waiter = coroutine.m_waiter;
+                    if (waiter != null && waiter.m_wait == coroutine && !waiter.m_done && Time.frameCount > waiter.m_stampFrame)
+                        Step(waiter);
                     return;
                 }
                 object current = coroutine.m_routine.Current;
@@ -431,10 +434,15 @@ namespace UnityEngine
                     coroutine.m_wait = coroutine.m_child;
                     if (coroutine.m_child.m_done)
                         continue;
+                    coroutine.m_child.m_waiter = coroutine;
                     return;
                 }
-                if (current is Coroutine other && other.m_done)
-                    continue;
+                if (current is Coroutine other)
+                {
+                    if (other.m_done)
+                        continue;
+                    other.m_waiter = coroutine;
+                }
                 if (current is WaitForSeconds wait)
                     coroutine.m_resumeTime = Time.s_time + wait.m_Seconds;
                 return;
