@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.GameObject: a node of the scene holding a Transform and components.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -141,53 +140,21 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component component in m_components)
-            {
-                if ((component.GetType().Name == type || component.GetType().FullName == type) && !component.m_destroyed)
-                    return component;
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> found = new List<T>();
-            GetComponents(found);
-            return found.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
             foreach (Component component in m_components)
             {
-                if (component is T found && !component.m_destroyed)
-                    results.Add(found);
-            }
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> found = new List<Component>();
-            foreach (Component component in m_components)
-            {
-                if (type.IsInstanceOfType(component) && !component.m_destroyed)
-                    found.Add(component);
+                if (component is T match && !component.m_destroyed)
+                    found.Add(match);
             }
             return found.ToArray();
         }
 
         public T GetComponentInChildren<T>()
         {
-            return GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
             List<T> found = new List<T>();
-            CollectInChildren(transform, includeInactive, found, true);
+            CollectInChildren(transform, false, found, true);
             return found.Count > 0 ? found[0] : default(T);
         }
 
@@ -201,12 +168,6 @@ namespace UnityEngine
             List<T> found = new List<T>();
             CollectInChildren(transform, includeInactive, found, false);
             return found.ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            CollectInChildren(transform, includeInactive, results, false);
         }
 
         static bool CollectInChildren<T>(Transform node, bool includeInactive, List<T> found, bool firstOnly)
@@ -244,29 +205,13 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> found = new List<T>();
-            for (Transform node = transform; (object)node != null; node = node.parent)
-            {
-                if (includeInactive || node.gameObject.activeInTree)
-                    found.AddRange(node.gameObject.GetComponents<T>());
-            }
-            return found.ToArray();
-        }
-
         public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null);
-        }
-
-        public void SendMessage(string methodName, object value)
         {
             bool received = false;
             foreach (Component component in m_components.ToArray())
             {
                 if (component is MonoBehaviour behaviour && !component.m_destroyed)
-                    received |= PlayerLoop.CallByName(behaviour, methodName, value);
+                    received |= PlayerLoop.CallByName(behaviour, methodName, null);
             }
             if (!received)
                 Console.Error.WriteLine("SendMessage " + methodName + " has no receiver!");

@@ -73,42 +73,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return ObjectCopier.Instantiate(original, null, false, null, null);
+            return ObjectCopier.Instantiate(original, null, null);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            return ObjectCopier.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return ObjectCopier.Instantiate(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return ObjectCopier.Instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return ObjectCopier.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)ObjectCopier.Instantiate(original, null, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)ObjectCopier.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)ObjectCopier.Instantiate(original, parent, false, null, null);
+            return ObjectCopier.Instantiate(original, position, rotation);
         }
 
         public static void Destroy(Object obj)
@@ -125,14 +95,8 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj)
         {
-            DestroyImmediate(obj, false);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (!IsAlive(obj))
-                return;
-            PlayerLoop.DestroyNow(obj);
+            if (IsAlive(obj))
+                PlayerLoop.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

@@ -12,7 +12,7 @@ namespace UnityEngine
         static readonly object Skip = new object();
         static readonly Assembly Engine = typeof(Object).Assembly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
         {
             if (!original)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -35,22 +35,9 @@ namespace UnityEngine
                 CopyFields(pair.Key, pair.Value, map);
             copy.name = source.name + "(Clone)";
 
-            Transform from = source.transform;
-            Transform to = copy.transform;
-            if ((object)parent != null)
-                to.Link(parent);
-            else
-                PlayerLoop.AddRoot(copy);
-            if (position.HasValue)
-            {
-                to.position = position.Value;
-                to.rotation = rotation.Value;
-            }
-            else if ((object)parent == null || worldSpace)
-            {
-                to.position = from.position;
-                to.rotation = from.rotation;
-            }
+            PlayerLoop.AddRoot(copy);
+            copy.transform.position = position ?? source.transform.position;
+            copy.transform.rotation = rotation ?? source.transform.rotation;
 
             PlayerLoop.Register(copy);
             if (copy.activeInHierarchy)

@@ -3,20 +3,6 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
-
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
-
         Vector2 m_anchorMin = new Vector2(0.5f, 0.5f);
         Vector2 m_anchorMax = new Vector2(0.5f, 0.5f);
         Vector2 m_anchoredPosition;
@@ -127,38 +113,6 @@ namespace UnityEngine
                 float dy = value.y - current.y;
                 m_sizeDelta = new Vector2(m_sizeDelta.x + dx, m_sizeDelta.y + dy);
                 m_anchoredPosition = new Vector2(m_anchoredPosition.x + dx * m_pivot.x, m_anchoredPosition.y + dy * m_pivot.y);
-            }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Rect parentRect = ParentRect();
-            if (axis == Axis.Horizontal)
-                m_sizeDelta = new Vector2(size - parentRect.width * (m_anchorMax.x - m_anchorMin.x), m_sizeDelta.y);
-            else
-                m_sizeDelta = new Vector2(m_sizeDelta.x, size - parentRect.height * (m_anchorMax.y - m_anchorMin.y));
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            bool vertical = edge == Edge.Top || edge == Edge.Bottom;
-            bool fromEnd = edge == Edge.Top || edge == Edge.Right;
-            float anchor = fromEnd ? 1f : 0f;
-            float pivot = vertical ? m_pivot.y : m_pivot.x;
-            float position = fromEnd ? -inset - size * (1f - pivot) : inset + size * pivot;
-            if (vertical)
-            {
-                m_anchorMin = new Vector2(m_anchorMin.x, anchor);
-                m_anchorMax = new Vector2(m_anchorMax.x, anchor);
-                m_sizeDelta = new Vector2(m_sizeDelta.x, size);
-                m_anchoredPosition = new Vector2(m_anchoredPosition.x, position);
-            }
-            else
-            {
-                m_anchorMin = new Vector2(anchor, m_anchorMin.y);
-                m_anchorMax = new Vector2(anchor, m_anchorMax.y);
-                m_sizeDelta = new Vector2(size, m_sizeDelta.y);
-                m_anchoredPosition = new Vector2(position, m_anchoredPosition.y);
             }
         }
 
