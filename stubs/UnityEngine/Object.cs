@@ -8,7 +8,7 @@ namespace UnityEngine
     {
         static int s_lastInstanceId;
 
-        [NonSerialized] readonly int m_instanceId = ++s_lastInstanceId;
+        [NonSerialized] int m_instanceId;
         [NonSerialized] internal bool m_destroyed;
         string m_name;
 
@@ -22,12 +22,14 @@ namespace UnityEngine
 
         public int GetInstanceID()
         {
+            if (m_instanceId == 0)
+                m_instanceId = ++s_lastInstanceId;
             return m_instanceId;
         }
 
         public override int GetHashCode()
         {
-            return m_instanceId;
+            return GetInstanceID();
         }
 
         public override bool Equals(object other)

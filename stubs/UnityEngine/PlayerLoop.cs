@@ -297,6 +297,7 @@ namespace UnityEngine
                 if (obj)
                     DestroyNow(obj);
             }
+            s_behaviours.RemoveAll(b => b.m_destroyed);
         }
 
         internal static void DestroyNow(Object obj)
@@ -308,7 +309,6 @@ namespace UnityEngine
                 SendDestroy(go);
                 go.transform.Unlink();
                 MarkDestroyed(go);
-                s_behaviours.RemoveAll(b => b.m_destroyed);
             }
             else if (obj is Transform)
             {
@@ -326,7 +326,6 @@ namespace UnityEngine
                     }
                     if (behaviour.m_awoken)
                         Call(behaviour, MessagesOf(behaviour).OnDestroy, null);
-                    s_behaviours.Remove(behaviour);
                 }
                 component.gameObject.m_components.Remove(component);
                 component.m_destroyed = true;
