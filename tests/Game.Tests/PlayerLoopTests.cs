@@ -6,6 +6,9 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
+// The engine stand-in holds one scene in static state, as Unity's main thread does, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class MessageRecorder : TimeShiftBaseObject
 {
     public static readonly List<string> Log = new List<string>();
@@ -43,7 +46,6 @@ public class MessageRecorder : TimeShiftBaseObject
     }
 }
 
-[Collection("PlayerLoop")]
 public class PlayerLoopTests
 {
     public PlayerLoopTests()
