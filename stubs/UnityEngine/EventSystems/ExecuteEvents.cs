@@ -38,7 +38,7 @@ namespace UnityEngine.EventSystems
                 if (!(component is T handler))
                     continue;
                 Behaviour behaviour = component as Behaviour;
-                if (behaviour == null || behaviour.isActiveAndEnabled)
+                if (behaviour == null || behaviour.enabled)
                     handlers.Add(handler);
             }
             return handlers;

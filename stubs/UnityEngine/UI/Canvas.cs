@@ -5,6 +5,8 @@ namespace UnityEngine
     {
         public bool overrideSorting { get; set; }
         public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public bool pixelPerfect { get; set; }
     }
 
     public interface ICanvasRaycastFilter

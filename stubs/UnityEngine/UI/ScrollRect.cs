@@ -42,8 +42,8 @@ namespace UnityEngine.UI
             foreach (Vector3 corner in corners)
             {
                 Vector3 p = viewRect.InverseTransformPoint(corner);
-                m_ContentMin = Vector2.Min(m_ContentMin, p);
-                m_ContentMax = Vector2.Max(m_ContentMax, p);
+                m_ContentMin = new Vector2(Mathf.Min(m_ContentMin.x, p.x), Mathf.Min(m_ContentMin.y, p.y));
+                m_ContentMax = new Vector2(Mathf.Max(m_ContentMax.x, p.x), Mathf.Max(m_ContentMax.y, p.y));
             }
             // A content smaller than the view counts as view-sized, grown around its pivot.
             for (int axis = 0; axis < 2; axis++)
