@@ -38,7 +38,7 @@ namespace UnityEngine.EventSystems
                 if (!(component is T handler))
                     continue;
                 Behaviour behaviour = component as Behaviour;
-                if (behaviour == null || behaviour.enabled)
+                if (behaviour == null || behaviour.isActiveAndEnabled)
                     handlers.Add(handler);
             }
             return handlers;
