@@ -9,22 +9,10 @@ namespace UnityEngine.EventSystems
         private GameObject m_currentSelected;
         private bool m_selectionGuard;
 
-        public static EventSystem current
-        {
-            get { return s_systems.Count > 0 ? s_systems[0] : null; }
-            set
-            {
-                s_systems.Remove(value);
-                if (value != null)
-                    s_systems.Insert(0, value);
-            }
-        }
+        // The first enabled event system.
+        public static EventSystem current { get { return s_systems.Count > 0 ? s_systems[0] : null; } }
 
-        public GameObject firstSelectedGameObject { get; set; }
         public GameObject currentSelectedGameObject { get { return m_currentSelected; } }
-        public bool alreadySelecting { get { return m_selectionGuard; } }
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 5;
 
         protected override void OnEnable()
         {

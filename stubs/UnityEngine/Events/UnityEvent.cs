@@ -25,8 +25,6 @@ namespace UnityEngine.Events
         internal Delegate[] Listeners() { return m_listeners.ToArray(); }
 
         public void RemoveAllListeners() { m_listeners.Clear(); }
-
-        public int GetPersistentEventCount() { return 0; }
     }
 
     [Serializable]
@@ -52,32 +50,6 @@ namespace UnityEngine.Events
         {
             foreach (Delegate call in Listeners())
                 ((UnityAction<T0>)call)(_arg0);
-        }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> _call) { AddDelegate(_call); }
-        public void RemoveListener(UnityAction<T0, T1> _call) { RemoveDelegate(_call); }
-
-        public void Invoke(T0 _arg0, T1 _arg1)
-        {
-            foreach (Delegate call in Listeners())
-                ((UnityAction<T0, T1>)call)(_arg0, _arg1);
-        }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> _call) { AddDelegate(_call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> _call) { RemoveDelegate(_call); }
-
-        public void Invoke(T0 _arg0, T1 _arg1, T2 _arg2)
-        {
-            foreach (Delegate call in Listeners())
-                ((UnityAction<T0, T1, T2>)call)(_arg0, _arg1, _arg2);
         }
     }
 }

@@ -35,25 +35,16 @@ namespace UnityEngine.UI
 
         public RectTransform rectTransform { get { return GetComponent<RectTransform>(); } }
 
-        // True until the element's mesh would next be rebuilt.
-        internal bool verticesDirty { get; private set; } = true;
-
         public virtual void SetAllDirty()
         {
             SetVerticesDirty();
             SetMaterialDirty();
         }
 
-        public virtual void SetVerticesDirty() { verticesDirty = true; }
+        public virtual void SetVerticesDirty() { }
         public virtual void SetMaterialDirty() { }
 
         protected virtual void OnFillVBO(List<UIVertex> vbo) { }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            SetAllDirty();
-        }
     }
 
     public abstract class MaskableGraphic : Graphic
