@@ -37,7 +37,6 @@ namespace UnityEngine
 
         sealed class SceneLoad
         {
-            public string name;
             public bool additive;
             public AsyncOperation operation;
         }
@@ -58,7 +57,7 @@ namespace UnityEngine
                 }
             }
 
-            while (Time.s_fixedTime + Time.fixedDeltaTime <= Time.s_time + TimeEpsilon)
+            while (Time.fixedDeltaTime > 0f && Time.s_fixedTime + Time.fixedDeltaTime <= Time.s_time + TimeEpsilon)
             {
                 Time.s_fixedTime += Time.fixedDeltaTime;
                 Time.s_inFixedStep = true;
@@ -362,7 +361,7 @@ namespace UnityEngine
 
         internal static AsyncOperation QueueSceneLoad(string name, bool additive)
         {
-            SceneLoad load = new SceneLoad { name = name, additive = additive, operation = new AsyncOperation() };
+            SceneLoad load = new SceneLoad { additive = additive, operation = new AsyncOperation() };
             s_sceneLoads.Add(load);
             return load.operation;
         }

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Time: the game clock that PlayerLoop.RunFrame advances.
+using System;
 using System.Diagnostics;
 
 namespace UnityEngine
@@ -14,6 +15,7 @@ namespace UnityEngine
         static float s_timeScale = 1f;
         static float s_fixedDeltaTime = 0.02f;
         static readonly Stopwatch s_clock = Stopwatch.StartNew();
+        const float MaximumDeltaTime = 1f / 3f;
 
         public static float time
         {
@@ -61,7 +63,7 @@ namespace UnityEngine
         {
             s_frameCount++;
             s_unscaledDeltaTime = frameTime;
-            s_deltaTime = frameTime * s_timeScale;
+            s_deltaTime = Math.Min(frameTime * s_timeScale, MaximumDeltaTime);
             s_time += s_deltaTime;
         }
     }
