@@ -157,13 +157,15 @@ namespace UnityEngine
 
         internal static void AddRoot(GameObject go)
         {
-            if (!go.m_isAsset && !s_roots.Contains(go))
+            if (!go.m_isAsset)
                 s_roots.Add(go);
         }
 
         internal static void RemoveRoot(GameObject go)
         {
-            s_roots.Remove(go);
+            int index = s_roots.LastIndexOf(go);
+            if (index >= 0)
+                s_roots.RemoveAt(index);
         }
 
         internal static IEnumerable<GameObject> SceneObjects()
@@ -289,13 +291,12 @@ namespace UnityEngine
                     s_timedDestroy.RemoveAt(i--);
                 }
             }
-            while (s_pendingDestroy.Count > 0)
+            for (int i = 0; i < s_pendingDestroy.Count; i++)
             {
-                Object obj = s_pendingDestroy[0];
-                s_pendingDestroy.RemoveAt(0);
-                if (obj)
-                    DestroyNow(obj);
+                if (s_pendingDestroy[i])
+                    DestroyNow(s_pendingDestroy[i]);
             }
+            s_pendingDestroy.Clear();
             s_behaviours.RemoveAll(b => b.m_destroyed);
         }
 
