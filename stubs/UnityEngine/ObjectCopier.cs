@@ -110,11 +110,9 @@ namespace UnityEngine
                 return type.GetArrayRank() == 1 && IsSerializableType(type.GetElementType());
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 return IsSerializableType(type.GetGenericArguments()[0]);
-            if (type.Assembly == Engine)
-                return type.IsValueType;
             if (type.Assembly == typeof(object).Assembly || typeof(Delegate).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface)
                 return false;
-            return type.IsSerializable;
+            return type.Assembly == Engine || type.IsSerializable;
         }
 
         static object CopyValue(object value, Dictionary<object, object> map, bool engine)
