@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.UI.Toggle and ToggleGroup: on/off controls, at most one on per group.
+using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -79,7 +80,8 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        private readonly List<Toggle> m_Toggles = new List<Toggle>();
+        // Filled by the toggles as they enable, so a copy starts empty.
+        [NonSerialized] private readonly List<Toggle> m_Toggles = new List<Toggle>();
 
         public bool allowSwitchOff { get; set; }
 
