@@ -504,7 +504,7 @@ public class DungeonStage : Stage
             {
                 t_path = t_path.Replace("/","\\");
             }
-            PF.PathFinderData t_navData = Singleton<LocalAssetMgr>.Instance.Load_DungeonNavData(t_pathDataName);
+            PathFinderData t_navData = Singleton<LocalAssetMgr>.Instance.Load_DungeonNavData(t_pathDataName);
             if (t_navData != null)
             {
                 PF.PathFinder.Instance.Load_ScriptableObject(t_navData, t_path);
@@ -516,7 +516,7 @@ public class DungeonStage : Stage
             // The material graph and free-fall components are always added, even when their data
             // is absent. Getters then return an empty component rather than null.
             _material_graph = UGUITool.AddMissingComponent<PF.MaterialGraph>(transform);
-            PF.MaterialData t_materialData = Singleton<LocalAssetMgr>.Instance.Load_DungeonGroundMeterialData(t_pathDataName + "_material");
+            MaterialData t_materialData = Singleton<LocalAssetMgr>.Instance.Load_DungeonGroundMeterialData(t_pathDataName + "_material");
             if (t_materialData != null)
             {
                 _material_graph.LoadSTO(t_materialData);
@@ -526,7 +526,7 @@ public class DungeonStage : Stage
             #region 加载自由落体判定多边形(悬崖）处理
 
             __free_fall_info = UGUITool.AddMissingComponent<FreeFallInfo>(transform);
-            PF.FreeFallData t_freeFallData = Singleton<LocalAssetMgr>.Instance.Load_DungeonFreeFallData(t_pathDataName + "_freefall");
+            FreeFallData t_freeFallData = Singleton<LocalAssetMgr>.Instance.Load_DungeonFreeFallData(t_pathDataName + "_freefall");
             if (t_freeFallData != null)
             {
                 __free_fall_info.LoadSTOForGame(t_freeFallData);

@@ -18,6 +18,7 @@ namespace PF
 
 	public enum MovingState
 	{
+		UnInit,
 		Stop,
 		Move,
 		DetourCW,
