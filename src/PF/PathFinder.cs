@@ -265,7 +265,7 @@ namespace PF
 		}
 
 		/// <summary>
-		/// Points a millimetre apart or less are one point.
+		/// Points are told apart to the millimetre.
 		/// </summary>
 		private static (long, long, long, long) Key(Vector a, Vector b)
 		{

@@ -9,10 +9,5 @@ namespace JsonFx.Serialization
         {
             LocalName = localName;
         }
-
-        public override string ToString()
-        {
-            return LocalName;
-        }
     }
 }

@@ -6,14 +6,14 @@ namespace JsonFx.Serialization.Resolvers
 {
     public sealed class MemberMap
     {
-        public readonly MemberInfo MemberInfo;
+        private readonly MemberInfo m_member;
         public readonly Type Type;
         public readonly DataName DataName;
         public readonly bool CanWrite;
 
         public MemberMap(MemberInfo member, DataName name)
         {
-            MemberInfo = member;
+            m_member = member;
             DataName = name;
             FieldInfo field = member as FieldInfo;
             if (field != null)
@@ -31,17 +31,17 @@ namespace JsonFx.Serialization.Resolvers
 
         public object GetValue(object target)
         {
-            FieldInfo field = MemberInfo as FieldInfo;
-            return field != null ? field.GetValue(target) : ((PropertyInfo)MemberInfo).GetValue(target, null);
+            FieldInfo field = m_member as FieldInfo;
+            return field != null ? field.GetValue(target) : ((PropertyInfo)m_member).GetValue(target, null);
         }
 
         public void SetValue(object target, object value)
         {
-            FieldInfo field = MemberInfo as FieldInfo;
+            FieldInfo field = m_member as FieldInfo;
             if (field != null)
                 field.SetValue(target, value);
             else
-                ((PropertyInfo)MemberInfo).SetValue(target, value, null);
+                ((PropertyInfo)m_member).SetValue(target, value, null);
         }
     }
 }

@@ -23,21 +23,18 @@ namespace JsonFx.Serialization.Resolvers
         public IDictionary<string, MemberMap> LoadMaps(Type type)
         {
             IDictionary<string, MemberMap> maps;
-            lock (m_maps)
-            {
-                if (m_maps.TryGetValue(type, out maps))
-                    return maps;
-                maps = new OrderedDictionary<string, MemberMap>();
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
-                    Add(maps, field);
-                foreach (PropertyInfo property in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
-                {
-                    if (!m_strategy.IsPropertyIgnored(property))
-                        Add(maps, property);
-                }
-                m_maps[type] = maps;
+            if (m_maps.TryGetValue(type, out maps))
                 return maps;
+            maps = new OrderedDictionary<string, MemberMap>();
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+                Add(maps, field);
+            foreach (PropertyInfo property in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (!m_strategy.IsPropertyIgnored(property))
+                    Add(maps, property);
             }
+            m_maps[type] = maps;
+            return maps;
         }
 
         private void Add(IDictionary<string, MemberMap> maps, MemberInfo member)
