@@ -1,5 +1,4 @@
 using System;
-using PathologicalGames;
 using UnityEngine;
 
 [Serializable]

@@ -1,4 +1,3 @@
-using UnityGameFramework.Runtime;
 using System.Collections.Generic;
 
 /// <summary>

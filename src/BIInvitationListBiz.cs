@@ -1,4 +1,3 @@
-using UnityGameFramework.Runtime;
 using System;
 using System.Collections.Generic;
 

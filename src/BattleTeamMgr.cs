@@ -1,4 +1,3 @@
-using Holoville.HOTween;
 using NetClient;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ExitGames.Client.Photon;
 using Cyan;
 using GCGame;
 using ArmyAnt;

@@ -1,4 +1,3 @@
-using Apollo.UI;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Apollo.UI;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using CatLib;
 using CatLib.Delegate;
-using ExitGames.Client.Photon;
 using LitJson;
 using LuaFramework;
 

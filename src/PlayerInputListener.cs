@@ -1,9 +1,5 @@
 using UnityEngine;
-using DG.Tweening;
-using Holoville.HOTween;
 using Logic.Interface;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 public class PlayerInputListener : SingletonMonoBehaviour<PlayerInputListener>
 { 

@@ -2,7 +2,6 @@ using HeroModule;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UIWidgets;
 using UniRx;
 
 public class RuneOperationWin : UIBaseWindow,IEscapeClickHandler

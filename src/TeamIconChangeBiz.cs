@@ -1,5 +1,4 @@
 using NetClient;
-using USpeedUI.TimeLine;
 
 /// <summary>
 /// Sends the team portrait change, or switches the lead character directly inside a guild dungeon.

@@ -5,7 +5,6 @@ using Cat;
 using Multiplayer;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using EasyTouch = HedgehogTeam.EasyTouch.EasyTouch;
 using UniRx;
 
 /// <summary>

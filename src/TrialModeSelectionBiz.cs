@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Com.Game.Module;
 using NetClient;
-using UIWidgets;
 
 /// <summary>
 /// Loads the trial client list once, at construction; later changes are picked up through

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Com.Game.Module;
 using NetClient;
-using UIWidgets;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;

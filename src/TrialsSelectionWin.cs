@@ -1,5 +1,4 @@
 using Com.Game.Module;
-using UIWidgets;
 using UnityEngine.UI;
 using UniRx;
 
