@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using System.Collections.Generic;
 using System;
+using UniRx;
 using NetClient;
 
 /// <summary>

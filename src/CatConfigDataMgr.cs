@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using SQLite4Unity3d;
+using SQLite;
 
 public class CatConfigDataMgr : Singleton<CatConfigDataMgr>
 {

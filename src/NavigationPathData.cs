@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using SQLite4Unity3d;
+using SQLite;
 
 /// <summary>
 /// NPC导航行走路线

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Lornetro.LitJson;
+using LitJson;
 
 /// <summary>
 /// 运营活动配表

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Lornetro.LitJson;
+using LitJson;
 
 /// <summary>
 /// 运营活动类型配表

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Lornetro.LitJson;
+using LitJson;
 
 /// <summary>
 /// 物体颜色的配置表

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Lornetro.LitJson;
+using LitJson;
 
 /// <summary>
 /// 角色需要预先加载的特效资源配置表

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Lornetro.LitJson;
+using LitJson;
 
 /// <summary>
 /// 公告配置表

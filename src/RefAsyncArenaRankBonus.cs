@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Lornetro.LitJson;
+using LitJson;
 
 /// <summary>
 /// 竞技场排名奖励配置表

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Lornetro.LitJson;
+using LitJson;
 
 /// <summary>
 /// Boss战奖励配表

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Lornetro.LitJson;
+using LitJson;
 /// <summary>
 /// Buff特效配置
 /// </summary>

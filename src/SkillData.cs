@@ -10,7 +10,7 @@ public enum SkillDataType
 
 public class SkillData : CatConfigDataBase<SkillData>
 {
-    [SQLite4Unity3d.PrimaryKey]
+    [SQLite.PrimaryKey]
     public int Id; //主键
 
     public string Name;

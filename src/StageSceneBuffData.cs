@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SQLite4Unity3d;
+using SQLite;
 
 public class StageSceneBuffData : CatConfigDataBase<StageSceneBuffData>, IDirectSQLiteData
 {

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using SQLite4Unity3d;
+using SQLite;
 
 public class StageTrapData :CatConfigDataBase<StageTrapData>, IDirectSQLiteData
 {
