@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using CatLib;
 using CatWrapper;
-using Google.ProtocolBuffers;
 
 public class ArenaRecordBiz : CatBizBase
 {

@@ -1,5 +1,4 @@
 using Game;
-using ProtoBuf;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using CatLib;
 using CatWrapper;
-using Google.ProtocolBuffers;
 
 /// <summary>战报通用Biz</summary>
 public class UgcRecordBiz : CatBizBase
