@@ -2,9 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System.Collections.Generic;
-using DataTable;
-using Logic;
-using Logic.Wrap;
 using UniRx;
 
 //7日礼包界面

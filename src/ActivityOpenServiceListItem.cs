@@ -1,9 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DataTable;
-using Module.Log;
-using Logic;
-using Logic.Wrap;
 using UnityEngine.Events;
 /// <summary>
 /// One reused task row in the weekly window. It shows progress, reward items and a claim, go or

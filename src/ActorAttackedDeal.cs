@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Logic;
-using com.cat;
-using Assets.Scripts.Common;
 
 /// <summary>
 /// Actor 受击

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using un_data;
 
 /// <summary>
 /// Holds one fighter's skills, built once from its Refdata and grouped into dictionaries by skill

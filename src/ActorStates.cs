@@ -1,4 +1,3 @@
-using Logic;
 using fsm;
 using UnityEngine;
 using System;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using un_data;
 
 /// <summary>
 /// Tracks the summons of one actor, keyed by the summoned actor's instance id.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using fsm;
 using UnityEngine;
 
 public class AnimatorFSM : FSMBase

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CatLib;
-using CatWrapper;
 
 public class ArenaRecordBiz : CatBizBase
 {

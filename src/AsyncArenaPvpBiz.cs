@@ -2,7 +2,6 @@ using UnityEngine;
 using UniRx;
 using System;
 using System.Collections.Generic;
-using PvpModule;
 
 /// <summary>
 /// Arena screen state. Every field is reloaded from the arena data and currency interfaces by

@@ -2,7 +2,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using Logic;
 using UnityEngine.UI;
 /// <summary>
 /// Battle screen showing both teams, a countdown and a skip button.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using UniRx;
 
-using HeroModule;
+using static HeroModule;
 
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Battle;
-using HeroAudio;
 
 /// <summary>
 /// 战斗管理类

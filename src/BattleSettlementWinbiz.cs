@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NetClient;
-using Debugger;
 using UniRx;
 
 /// <summary>

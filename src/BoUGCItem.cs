@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using DataTable;
 using UniRx;
 using NetClient;
-using UserModule;
-using Result;
 
 //玩家的数据和基地的data互通
 public class BoUGCItem

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Old;
 
 /// <summary>
 /// Drives a clone that replays its caster's inputs after a delay of delay * index seconds. With

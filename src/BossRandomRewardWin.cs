@@ -1,4 +1,3 @@
-using ClientDataModel;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;

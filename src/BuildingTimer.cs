@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cyan;
-using EntityInfo;
 
 public class BuildingTimer : Singleton<BuildingTimer>
 {

@@ -1,6 +1,3 @@
-using MilitaryDataAccessObject;
-using MilitaryAssistantCmd;
-using EntityInfo;
 
 // 建筑解锁业务类
 public class BuildingUnlockBiz : CatBizBase

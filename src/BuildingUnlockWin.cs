@@ -1,9 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using com.game.module.core;
-using com.game.Public.Message;
-using com.game.vo;
-using com.game.start;
 
 /// <summary>
 /// Unlock prompt: shows the building's first level and enables unlocking only when team level

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Cyan;
-using EntityInfo;
 using UniRx;
-using MilitaryAssistantCmd;
-using MilitaryDataAccessObject;
 
 public class BuildingUpgradeBiz : CatBizBase
 {

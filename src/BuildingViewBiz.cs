@@ -1,5 +1,3 @@
-using Cyan;
-using EntityInfo;
 
 /// <summary>
 /// 当点击建筑后弹出的界面的所有业务

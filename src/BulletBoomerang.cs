@@ -1,5 +1,4 @@
 using UnityEngine;
-using Old;
 
 /// <summary>
 /// Bullet that flies out and then comes back. It reverses after half its Duration, either along a

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameLogic;
 
 /// <summary>
 /// Straight-line bullet that sweeps the whole segment it travelled this frame, so a fast shot

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameLogic;
 
 /// <summary>
 /// 追踪弹道

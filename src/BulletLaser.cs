@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameLogic;
 
 /// <summary>
 /// Laser beam drawn from the bind transform to the target, or to the first actor that blocks it,

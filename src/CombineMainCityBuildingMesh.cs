@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ExitGames.Client.Photon;
-using Cyan;
-using GCGame;
-using ArmyAnt;
-using GCGame.Table;
-using EntityInfo;
 
 public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh>
 {

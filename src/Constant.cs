@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debugger;
 public static class Constant
 {
     public const int BaseActorID = 100000; //角色基础ID	

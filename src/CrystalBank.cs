@@ -1,6 +1,3 @@
-using MilitaryDataAccessObject;
-using MilitaryAssistantCmd;
-using EntityInfo;
 
 //水晶银行的业务类
 public class CrystalBank : UnStableBuilding

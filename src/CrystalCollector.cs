@@ -1,6 +1,3 @@
-using MilitaryDataAccessObject;
-using MilitaryAssistantCmd;
-using EntityInfo;
 
 //水晶收集站的业务类
 public class CrystalCollector : StationBuilding

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debugger;
 
 /// <summary>
 /// On-screen developer panel whose settings are written straight to LocalSave, so they stay in

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debugger;
 
 /// <summary>
 /// Shows a frame-rate counter and a panel of device, memory and build details.

@@ -1,4 +1,3 @@
-using EntityInfo;
 
 //法力泉水的业务类
 public class EnergySpring : StationBuilding

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using MilitaryDataAccessObject;
-using MilitaryAssistantCmd;
-using EntityInfo;
 using System;
 using UniRx;
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Config;
 
 /// <summary>
 /// 冰冻

@@ -5,10 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Collections;
-using CatLib;
 using NetClient;
-using HeroModule;
-using ItemModule;
 using LuaFramework;
 
 public struct GuideInfo

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NetClient;
-using client_data;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 #region using
 
 using System.Collections.Generic;
-using Com.Game.Module;
 using UniRx;
 using UnityEngine;
 using System;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Module.Log;
-using HeroModule;
+using static HeroModule;
 using UnityEngine.EventSystems;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using client_data;
 
 /// <summary>
 /// 推荐工会的业务类

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Module.Log;
 
 /// <summary>
 /// Clan join list with a name search and two filter buttons. Only one filter button is visible at a

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Module.Log;
 
 /// <summary>
 /// Clan info screen showing icon, name, id, level and exp, member count, notice and the member

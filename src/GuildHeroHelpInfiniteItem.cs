@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using HeroModule;
 
 /// <summary>
 /// 英雄碎片无限滚动控件

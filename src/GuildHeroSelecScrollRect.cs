@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// 助力英雄无限滚动

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// 英雄点击选择框

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// 英雄列表滚动组件

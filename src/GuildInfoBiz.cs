@@ -1,5 +1,4 @@
 using System;
-using client_data;
 
 /// <summary>
 /// 玩家选择工会详情的业务类

@@ -1,4 +1,3 @@
-using Client;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,3 @@
-using Client;
-using Data;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// Only loads the sorted hero list when it is built.

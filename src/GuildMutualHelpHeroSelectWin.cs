@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using Client;
-using HeroModule;
+using static HeroModule;
 using UnityEngine;
 using UnityEngine.UI;
 

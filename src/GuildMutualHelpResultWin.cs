@@ -1,5 +1,3 @@
-using Client;
-using HeroModule;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

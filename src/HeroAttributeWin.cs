@@ -5,7 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UniRx;
-using HeroModule;
+using static HeroModule;
 
 public class HeroAttributeWin : UIBaseWindow
 {

@@ -1,4 +1,4 @@
-using HeroModule;
+using static HeroModule;
 using UniRx;
 using UnityEngine;
 using Debugger = UnityEngine.Debug;

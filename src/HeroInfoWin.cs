@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using HeroModule;
+using static HeroModule;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -4,7 +4,7 @@ using UniRx;
 using UnityEngine;
 
 
-using HeroModule;
+using static HeroModule;
 
 
 /// <summary>

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Attr;
 using UnityEngine.EventSystems;
-using CatLib;
 
 /// <summary>
 /// Shows a hero before and after an upgrade, with up to five stat changes and an optional bonus

@@ -712,7 +712,7 @@ public class LoginMgr : Singleton<LoginMgr>
                 }
                 else
                 {
-                    touristAccName = "IMEI" + ExtendCSharp.CatMathUtil.RandomString(8);
+                    touristAccName = "IMEI" + CatMathUtil.RandomString(8);
                 }
             }
 
@@ -754,7 +754,7 @@ public class LoginMgr : Singleton<LoginMgr>
             }
             else
             {
-                touristAccName = "IMEI" + ExtendCSharp.CatMathUtil.RandomString(8);
+                touristAccName = "IMEI" + CatMathUtil.RandomString(8);
             }
                
         }

@@ -1,5 +1,3 @@
-using GameCore;
-using GameUtils;
 using LuaFramework;
 using System;
 using UniRx;

@@ -551,7 +551,7 @@ public class MainWin : UIBaseWindow
     bool IsOpenElite()
     {
         ChapterModel mChapterData = Singleton<PersistentMgr>.Instance.GetInterface<ChapterModel>();
-        Cat.RefFunctionOpen func = Cat.RefFunctionOpen.GetRefData(RefGeneral.GetIntValue("EliteOpen", 0));
+        RefFunctionOpen func = RefFunctionOpen.GetRefData(RefGeneral.GetIntValue("EliteOpen", 0));
         bool EliteChapterIsOpen = mChapterData.CheckEliteChapterUnlock(mChapterData.GetChapterList()[0].ChapterId);
         return EliteChapterIsOpen;
     }
@@ -566,7 +566,7 @@ public class MainWin : UIBaseWindow
 
     void OnTeamHeadIconChange(int _iconKey)
     {
-        var refActor = Cat.RefActor.GetRefData(_iconKey);
+        var refActor = RefActor.GetRefData(_iconKey);
         if (refActor == null) return;
         RefIcon.SetSprite(imgTeamHeadIcon, refActor.HeadIcon);
     }
@@ -622,7 +622,7 @@ public class MainWin : UIBaseWindow
     void BtnAchievement_OnClick()
     {
         // func is open?
-        var func = Cat.RefFunctionOpen.GetRefData(42);
+        var func = RefFunctionOpen.GetRefData(42);
         if (func.IsOpen && Singleton<CharacterMgr>.Instance.TeamLevel.Value >= func.TeamLevelNeed)
         {
             Singleton<UIWindowController>.Instance.CloseAllWindow();
@@ -837,7 +837,7 @@ public class MainWin : UIBaseWindow
         MainStageAreaConverter.CurrentMainStageArea = MainStageAreaType.ChapterMap;
         mChapterData.SetCurChapterId(99);
         mainStage.AreaConverter.ConvertToChapterMapImmediately();
-        mainStage.AreaConverter.ConvertAirShipToChallenge(SingletonMonoBehaviour<Cat.WorldMapEnviroMgr>.Instance.mChapterBiz.GetWorldMapChapter(99));
+        mainStage.AreaConverter.ConvertAirShipToChallenge(SingletonMonoBehaviour<WorldMapEnviroMgr>.Instance.mChapterBiz.GetWorldMapChapter(99));
     }
 
     /// <summary>
@@ -1214,7 +1214,7 @@ public class MainWin : UIBaseWindow
         private void OpenAchievementWin()
         {
             // func is open?
-            var func = Cat.RefFunctionOpen.GetRefData(42);
+            var func = RefFunctionOpen.GetRefData(42);
             if (func.IsOpen && Singleton<CharacterMgr>.Instance.TeamLevel.Value >= func.TeamLevelNeed)
             {
                 Singleton<UIWindowController>.Instance.CloseAllWindow();

@@ -1,8 +1,6 @@
-using WeldaNix;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using WeldaNix.ClientClass;
 
 /// <summary>
 /// Scrolling system announcement banner: shows one system message at a time, sliding it across the

@@ -1,4 +1,3 @@
-using WeldaNix;
 
 /// <summary>
 /// Empty window shell: every lifecycle hook only calls the base class, so opening it shows the

@@ -1,4 +1,3 @@
-using WeldaNix;
 
 /// <summary>
 /// Empty window shell: each lifecycle hook just forwards to the base window, so any notice editing

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using WeldaNix;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using HeroModule;
 
 /// <summary>
 /// One opponent row in the arena list. InitCtrl has to be called before the row is shown, because

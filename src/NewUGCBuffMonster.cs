@@ -1,6 +1,4 @@
 using UnityEngine;
-using QuavaRix.MessageCenter;
-using QuavaRix.MessageCenter.Senders;
 using System;
 
 /// <summary>

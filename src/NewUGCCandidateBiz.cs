@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using DataTable;
 using UnityEngine;
-using HeroModule;
+using static HeroModule;
 
 public class NewUGCCandidateBiz : CatBizBase
 {

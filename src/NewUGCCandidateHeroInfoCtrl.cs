@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using HeroModule;
 
 /// <summary>
 /// One hero the player can pick for a player-built stage; a click stations that hero through the

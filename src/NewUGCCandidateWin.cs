@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using WeldaNix;
 using UnityEngine;
 using UnityEngine.UI;
-using WeldaNix.ClientClass;
 
 /// <summary>
 /// Candidate hero list: one row is instantiated per candidate each time the window subscribes, and

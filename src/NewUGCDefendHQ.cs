@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using QuavaRix.MessageCenter.Senders;
 
 /// <summary>
 /// Defending headquarters that drives its barracks first, then the station hero, traps and turrets.
@@ -73,7 +72,7 @@ public class NewUGCDefendHq : NewUGCHq
                 // The hero icon message is sent only once per HQ.
                 if (!__has_create_hero_icon)
                 {
-                    MsgSender.SendMsg(QuavaRix.MessageCenter.SendType.UGCActorCreated, new object[] { UGCActorType.UGCActorDefPlayer, stationHero.ActorData });
+                    MsgSender.SendMsg(SendType.UGCActorCreated, new object[] { UGCActorType.UGCActorDefPlayer, stationHero.ActorData });
                     __has_create_hero_icon = true;
                 }
                 stationHero.Update();

@@ -1,4 +1,3 @@
-using Debugger;
 using UniRx;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using System;
-using WeldaNix;
-using WeldaNix.ClientClass;
 using NetClient;
 using UnityEngine;
 using UnityEngine.UI;

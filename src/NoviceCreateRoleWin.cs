@@ -1,10 +1,8 @@
-using Module.Log;
 using NetClient;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Module;
 using LuaFramework;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Logic.Interface;
 using UnityEngine;
 
 public class PlayerActionCtrl : ActorActionCtrl

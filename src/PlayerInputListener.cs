@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using Holoville.HOTween;
-using Logic.Interface;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 

@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using GVGDefine;
 
-using XmlConfig;
 
-using ReferenceAssets;
-using AudioManager;
 
 /// <summary>
 /// 任务窗口

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
-using client_data;
 
 /// <summary>
 /// 排行榜界面数据业务类

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using NetClient;
-using CustomLog;
 /// <summary>
 /// One raid-record batch: the records plus a stop code that picks the closing tip text.
 /// </summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using NetClient;
-using CustomLog;
 /// <summary>
 /// Raid-record list that reuses a fixed set of row slots. Records are split into predataList
 /// (scrolled past above), currentdataList (in slots) and reardataList (still below); moving a

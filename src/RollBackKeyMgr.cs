@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.game.module.demo;
 
 /// <summary>
 /// Handles the back key: the newest registered escape handler goes first, then a recorded quick

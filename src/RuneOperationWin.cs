@@ -1,4 +1,4 @@
-using HeroModule;
+using static HeroModule;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

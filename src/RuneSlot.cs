@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
-using HeroModule;
+using static HeroModule;
 using UniRx;
 
 /// <summary>

@@ -1,6 +1,5 @@
-using Cfg;
 using FMODUnity;
-using HeroModule;
+using static HeroModule;
 using System.Collections.Generic;
 using UniRx;
 using UnityEngine;

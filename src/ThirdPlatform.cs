@@ -1,5 +1,4 @@
 using UnityEngine;
-using tsq;
 
 /// <summary>
 /// Base class for platform bridges; every virtual returns a neutral value (0 or empty) so a

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Cfg;
 using System.Collections.Generic;
-using HeroModule;
 
 public class TipMgr
 {

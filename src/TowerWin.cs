@@ -3,10 +3,8 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-using Cat;
 using LitJson;
 using UniRx;
-using Multiplayer;
 
 /// <summary>
 /// Holds one star slot's reward row: three item slots plus the received, not-received and

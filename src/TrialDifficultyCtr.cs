@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Cat;
-using Multiplayer;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using EasyTouch = HedgehogTeam.EasyTouch.EasyTouch;

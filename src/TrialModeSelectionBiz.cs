@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Com.Game.Module;
 using NetClient;
 using UIWidgets;
 

@@ -1,4 +1,3 @@
-using Com.Game.Module;
 using UIWidgets;
 using UnityEngine.UI;
 using UniRx;

@@ -1,6 +1,3 @@
-using cc.dorledex.ui;
-using cc.dorledex.ui.eventHandler;
-using ccU3DEngine;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,5 +1,3 @@
-using Engine;
-using Engine.Singleton;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

@@ -1,5 +1,3 @@
-using Engine;
-using Engine.Singleton;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Debug = Debugger;
 using System;
-using CatDebug.UI.Tools;
-using C2C.Hotfix;
 
 /// <summary>
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CatDebug.UI.Tools;
 using System.Reflection;
 
 /// <summary>

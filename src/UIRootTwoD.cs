@@ -1,4 +1,3 @@
-using CatDebug.UI.Tools;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;

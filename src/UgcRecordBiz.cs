@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CatLib;
-using CatWrapper;
 
 /// <summary>战报通用Biz</summary>
 public class UgcRecordBiz : CatBizBase

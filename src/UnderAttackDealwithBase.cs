@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Skill;
 using System.Collections.Generic;
 
 /// <summary>

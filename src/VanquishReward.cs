@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using NetClient;
-using Debugger;
-using DataAccess;
 
 /// <summary>
 /// 扫荡奖励

@@ -1,6 +1,5 @@
 using UnityEngine.UI;
 using UnityEngine;
-using Debugger;
 
 public class WaitingmatchWin : UIBaseWindow,IEscapeClickHandler {
 

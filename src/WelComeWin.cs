@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Debugger;
 
 /// <summary>
 /// 欢迎界面

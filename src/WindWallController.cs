@@ -1,5 +1,4 @@
 using UnityEngine;
-using Skill;
 
 /// <summary>
 /// Wall that destroys projectiles from another layer between EffectiveDelay and Duration.

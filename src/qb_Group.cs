@@ -1,5 +1,4 @@
 using UnityEngine;
-using XMLModels;
 
 /// <summary>
 /// Groups scene objects by parenting them under this object's transform.
