@@ -5,7 +5,7 @@ using System.Reactive.Subjects;
 
 namespace UniRx
 {
-    public class ReactiveCollection<T> : Collection<T>, IDisposable
+    public class ReactiveCollection<T> : Collection<T>
     {
         readonly Subject<CollectionAddEvent<T>> m_add = new Subject<CollectionAddEvent<T>>();
         readonly Subject<CollectionRemoveEvent<T>> m_remove = new Subject<CollectionRemoveEvent<T>>();
@@ -36,12 +36,5 @@ namespace UniRx
         public IObservable<CollectionRemoveEvent<T>> ObserveRemove() { return m_remove; }
 
         public IObservable<CollectionReplaceEvent<T>> ObserveReplace() { return m_replace; }
-
-        public void Dispose()
-        {
-            m_add.OnCompleted();
-            m_remove.OnCompleted();
-            m_replace.OnCompleted();
-        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UniRx.ReactiveDictionary<TKey, TValue>: a dictionary that pushes its adds and replaces.
+// Stand-in for UniRx.ReactiveDictionary<TKey, TValue>: a dictionary that pushes the replacing of a value under a key it holds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -6,10 +6,9 @@ using System.Reactive.Subjects;
 
 namespace UniRx
 {
-    public class ReactiveDictionary<TKey, TValue> : IDictionary<TKey, TValue>, IReadOnlyDictionary<TKey, TValue>, IDisposable
+    public class ReactiveDictionary<TKey, TValue> : IDictionary<TKey, TValue>
     {
         readonly Dictionary<TKey, TValue> m_inner = new Dictionary<TKey, TValue>();
-        readonly Subject<DictionaryAddEvent<TKey, TValue>> m_add = new Subject<DictionaryAddEvent<TKey, TValue>>();
         readonly Subject<DictionaryReplaceEvent<TKey, TValue>> m_replace = new Subject<DictionaryReplaceEvent<TKey, TValue>>();
 
         public TValue this[TKey key]
@@ -18,16 +17,10 @@ namespace UniRx
             set
             {
                 TValue old;
-                if (m_inner.TryGetValue(key, out old))
-                {
-                    m_inner[key] = value;
+                bool replaced = m_inner.TryGetValue(key, out old);
+                m_inner[key] = value;
+                if (replaced)
                     m_replace.OnNext(new DictionaryReplaceEvent<TKey, TValue>(key, old, value));
-                }
-                else
-                {
-                    m_inner[key] = value;
-                    m_add.OnNext(new DictionaryAddEvent<TKey, TValue>(key, value));
-                }
             }
         }
 
@@ -36,14 +29,11 @@ namespace UniRx
         public Dictionary<TKey, TValue>.ValueCollection Values { get { return m_inner.Values; } }
         ICollection<TKey> IDictionary<TKey, TValue>.Keys { get { return m_inner.Keys; } }
         ICollection<TValue> IDictionary<TKey, TValue>.Values { get { return m_inner.Values; } }
-        IEnumerable<TKey> IReadOnlyDictionary<TKey, TValue>.Keys { get { return m_inner.Keys; } }
-        IEnumerable<TValue> IReadOnlyDictionary<TKey, TValue>.Values { get { return m_inner.Values; } }
         bool ICollection<KeyValuePair<TKey, TValue>>.IsReadOnly { get { return false; } }
 
         public void Add(TKey key, TValue value)
         {
             m_inner.Add(key, value);
-            m_add.OnNext(new DictionaryAddEvent<TKey, TValue>(key, value));
         }
 
         public bool Remove(TKey key) { return m_inner.Remove(key); }
@@ -59,14 +49,6 @@ namespace UniRx
         IEnumerator<KeyValuePair<TKey, TValue>> IEnumerable<KeyValuePair<TKey, TValue>>.GetEnumerator() { return m_inner.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return m_inner.GetEnumerator(); }
 
-        public IObservable<DictionaryAddEvent<TKey, TValue>> ObserveAdd() { return m_add; }
-
         public IObservable<DictionaryReplaceEvent<TKey, TValue>> ObserveReplace() { return m_replace; }
-
-        public void Dispose()
-        {
-            m_add.OnCompleted();
-            m_replace.OnCompleted();
-        }
     }
 }
