@@ -1,10 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Cyan;
-using GCGame;
-using ArmyAnt;
-using GCGame.Table;
-using EntityInfo;
 
 public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh>
 {

@@ -1,5 +1,3 @@
-using Game;
-using ProtoBuf;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Game;
-using ProtoBuf;
 
 
 /// <summary>

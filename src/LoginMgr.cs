@@ -711,7 +711,7 @@ public class LoginMgr : Singleton<LoginMgr>
                 }
                 else
                 {
-                    touristAccName = "IMEI" + ExtendCSharp.CatMathUtil.RandomString(8);
+                    touristAccName = "IMEI" + CatMathUtil.RandomString(8);
                 }
             }
 
@@ -753,7 +753,7 @@ public class LoginMgr : Singleton<LoginMgr>
             }
             else
             {
-                touristAccName = "IMEI" + ExtendCSharp.CatMathUtil.RandomString(8);
+                touristAccName = "IMEI" + CatMathUtil.RandomString(8);
             }
                
         }
