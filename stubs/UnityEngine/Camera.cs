@@ -79,6 +79,8 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewport(position)); }
 
+        public Vector3 ScreenToViewportPoint(Vector3 position) { return ScreenToViewport(position); }
+
         Vector3 ViewportToScreen(Vector3 v)
         {
             Rect r = pixelRect;

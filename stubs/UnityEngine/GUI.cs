@@ -28,6 +28,14 @@ namespace UnityEngine
         public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption(); }
     }
 
+    // The GUI event being handled; with no device it never carries a key.
+    public class Event
+    {
+        public static Event current { get; } = new Event();
+
+        public KeyCode keyCode { get; set; }
+    }
+
     public sealed class GUILayoutOption
     {
     }

@@ -8,6 +8,11 @@ namespace UnityEngine
 
         public float duration { get; set; } = 5f;
         public float playbackSpeed { get; set; } = 1f;
+        public float startSize { get; set; } = 1f;
+        public float startSpeed { get; set; } = 5f;
+        public float gravityModifier { get; set; }
+        public float emissionRate { get; set; } = 10f;
+        public bool enableEmission { get; set; } = true;
         public bool isPlaying { get { return m_playing && !m_paused; } }
         public bool isPaused { get { return m_paused; } }
         public int safeCollisionEventSize { get { return 0; } }

@@ -8,6 +8,7 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public bool receiveShadows { get; set; } = true;
+        public bool castShadows { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
 
@@ -79,9 +80,18 @@ namespace UnityEngine
     {
     }
 
+    public enum SkinQuality
+    {
+        Auto = 0,
+        Bone1 = 1,
+        Bone2 = 2,
+        Bone4 = 4
+    }
+
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
+        public SkinQuality quality { get; set; }
 
         internal override Mesh RenderedMesh() { return sharedMesh; }
     }
