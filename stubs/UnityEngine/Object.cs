@@ -8,7 +8,7 @@ namespace UnityEngine
     {
         static int s_lastInstanceId;
 
-        [NonSerialized] readonly int m_instanceId = ++s_lastInstanceId;
+        [NonSerialized] int m_instanceId;
         [NonSerialized] internal bool m_destroyed;
         string m_name;
 
@@ -22,12 +22,14 @@ namespace UnityEngine
 
         public int GetInstanceID()
         {
+            if (m_instanceId == 0)
+                m_instanceId = ++s_lastInstanceId;
             return m_instanceId;
         }
 
         public override int GetHashCode()
         {
-            return m_instanceId;
+            return GetInstanceID();
         }
 
         public override bool Equals(object other)
@@ -73,42 +75,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return ObjectCopier.Instantiate(original, null, false, null, null);
+            return ObjectCopier.Instantiate(original, null, null);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            return ObjectCopier.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return ObjectCopier.Instantiate(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return ObjectCopier.Instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return ObjectCopier.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)ObjectCopier.Instantiate(original, null, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)ObjectCopier.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)ObjectCopier.Instantiate(original, parent, false, null, null);
+            return ObjectCopier.Instantiate(original, position, rotation);
         }
 
         public static void Destroy(Object obj)
@@ -125,14 +97,8 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj)
         {
-            DestroyImmediate(obj, false);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (!IsAlive(obj))
-                return;
-            PlayerLoop.DestroyNow(obj);
+            if (IsAlive(obj))
+                PlayerLoop.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

@@ -37,7 +37,6 @@ namespace UnityEngine
 
         sealed class SceneLoad
         {
-            public string name;
             public bool additive;
             public AsyncOperation operation;
         }
@@ -58,7 +57,7 @@ namespace UnityEngine
                 }
             }
 
-            while (Time.s_fixedTime + Time.fixedDeltaTime <= Time.s_time + TimeEpsilon)
+            while (Time.fixedDeltaTime > 0f && Time.s_fixedTime + Time.fixedDeltaTime <= Time.s_time + TimeEpsilon)
             {
                 Time.s_fixedTime += Time.fixedDeltaTime;
                 Time.s_inFixedStep = true;
@@ -158,13 +157,15 @@ namespace UnityEngine
 
         internal static void AddRoot(GameObject go)
         {
-            if (!go.m_isAsset && !s_roots.Contains(go))
+            if (!go.m_isAsset)
                 s_roots.Add(go);
         }
 
         internal static void RemoveRoot(GameObject go)
         {
-            s_roots.Remove(go);
+            int index = s_roots.LastIndexOf(go);
+            if (index >= 0)
+                s_roots.RemoveAt(index);
         }
 
         internal static IEnumerable<GameObject> SceneObjects()
@@ -290,13 +291,13 @@ namespace UnityEngine
                     s_timedDestroy.RemoveAt(i--);
                 }
             }
-            while (s_pendingDestroy.Count > 0)
+            for (int i = 0; i < s_pendingDestroy.Count; i++)
             {
-                Object obj = s_pendingDestroy[0];
-                s_pendingDestroy.RemoveAt(0);
-                if (obj)
-                    DestroyNow(obj);
+                if (s_pendingDestroy[i])
+                    DestroyNow(s_pendingDestroy[i]);
             }
+            s_pendingDestroy.Clear();
+            s_behaviours.RemoveAll(b => b.m_destroyed);
         }
 
         internal static void DestroyNow(Object obj)
@@ -308,7 +309,6 @@ namespace UnityEngine
                 SendDestroy(go);
                 go.transform.Unlink();
                 MarkDestroyed(go);
-                s_behaviours.RemoveAll(b => b.m_destroyed);
             }
             else if (obj is Transform)
             {
@@ -326,7 +326,6 @@ namespace UnityEngine
                     }
                     if (behaviour.m_awoken)
                         Call(behaviour, MessagesOf(behaviour).OnDestroy, null);
-                    s_behaviours.Remove(behaviour);
                 }
                 component.gameObject.m_components.Remove(component);
                 component.m_destroyed = true;
@@ -363,7 +362,7 @@ namespace UnityEngine
 
         internal static AsyncOperation QueueSceneLoad(string name, bool additive)
         {
-            SceneLoad load = new SceneLoad { name = name, additive = additive, operation = new AsyncOperation() };
+            SceneLoad load = new SceneLoad { additive = additive, operation = new AsyncOperation() };
             s_sceneLoads.Add(load);
             return load.operation;
         }
@@ -420,6 +419,9 @@ namespace UnityEngine
                 if (!more || coroutine.m_done)
                 {
                     coroutine.m_done = true;
+                    Coroutine waiter = coroutine.m_waiter;
+                    if (waiter != null && waiter.m_wait == coroutine && !waiter.m_done && Time.frameCount > waiter.m_stampFrame)
+                        Step(waiter);
                     return;
                 }
                 object current = coroutine.m_routine.Current;
@@ -431,10 +433,15 @@ namespace UnityEngine
                     coroutine.m_wait = coroutine.m_child;
                     if (coroutine.m_child.m_done)
                         continue;
+                    coroutine.m_child.m_waiter = coroutine;
                     return;
                 }
-                if (current is Coroutine other && other.m_done)
-                    continue;
+                if (current is Coroutine other)
+                {
+                    if (other.m_done)
+                        continue;
+                    other.m_waiter = coroutine;
+                }
                 if (current is WaitForSeconds wait)
                     coroutine.m_resumeTime = Time.s_time + wait.m_Seconds;
                 return;
