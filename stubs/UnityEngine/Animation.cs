@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Animation, AnimationState, AnimationClip and WrapMode: legacy clip playback timed from Time.time; nothing is posed.
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -72,7 +73,7 @@ namespace UnityEngine
         }
     }
 
-    public class Animation : Behaviour
+    public class Animation : Behaviour, IEnumerable
     {
         readonly List<AnimationState> m_states = new List<AnimationState>();
 
@@ -102,6 +103,8 @@ namespace UnityEngine
                 state.wrapMode = wrapMode;
             m_states.Add(state);
         }
+
+        public IEnumerator GetEnumerator() { return m_states.GetEnumerator(); }
 
         public AnimationClip GetClip(string name)
         {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Debug: log lines go to the console; drawing helpers draw nothing.
+// Stand-in for UnityEngine.Debug: log lines go to the console, warnings and errors with a prefix.
 using System;
 
 namespace UnityEngine
@@ -11,9 +11,5 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.Out.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception exception) { Console.Out.WriteLine("Exception: " + exception); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
     }
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
     public sealed class Light : Behaviour
     {
         public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
         public float shadowStrength { get; set; } = 1f;
     }
 

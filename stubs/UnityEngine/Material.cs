@@ -26,9 +26,6 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
-        public bool HasProperty(string name) { return m_values.ContainsKey(Shader.PropertyToID(name)); }
-        public bool HasProperty(int nameID) { return m_values.ContainsKey(nameID); }
-
         T Get<T>(int nameID)
         {
             object value;
@@ -45,7 +42,6 @@ namespace UnityEngine
         public Color GetColor(int nameID) { return Get<Color>(nameID); }
         public void SetVector(string name, Vector4 value) { m_values[Shader.PropertyToID(name)] = value; }
         public void SetVector(int nameID, Vector4 value) { m_values[nameID] = value; }
-        public Vector4 GetVector(string name) { return Get<Vector4>(Shader.PropertyToID(name)); }
         public void SetTexture(string name, Texture value) { m_values[Shader.PropertyToID(name)] = value; }
         public Texture GetTexture(string name) { return Get<Texture>(Shader.PropertyToID(name)); }
     }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public float emissionRate { get; set; } = 10f;
         public bool enableEmission { get; set; } = true;
         public bool isPlaying { get { return m_playing && !m_paused; } }
-        public bool isPaused { get { return m_paused; } }
         public int safeCollisionEventSize { get { return 0; } }
 
         // With withChildren the call goes to every particle system below this one too.

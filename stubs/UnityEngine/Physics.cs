@@ -9,15 +9,12 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int AllLayers = ~0;
 
-        public static bool queriesHitTriggers { get; set; } = true;
-
         static IEnumerable<Collider> Colliders(int layerMask)
         {
             foreach (Collider collider in Object.FindObjectsOfType<Collider>())
             {
                 GameObject go = collider.gameObject;
-                if (collider.enabled && go != null && go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0
-                    && (queriesHitTriggers || !collider.isTrigger))
+                if (collider.enabled && go != null && go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0)
                     yield return collider;
             }
         }

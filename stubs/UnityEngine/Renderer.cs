@@ -100,13 +100,12 @@ namespace UnityEngine
     {
         Vector3[] m_positions = new Vector3[2];
 
-        public int positionCount
+        // The line grows to hold a point set past its end.
+        public void SetPosition(int index, Vector3 position)
         {
-            get { return m_positions.Length; }
-            set { System.Array.Resize(ref m_positions, value); }
+            if (index >= m_positions.Length)
+                System.Array.Resize(ref m_positions, index + 1);
+            m_positions[index] = position;
         }
-
-        public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
-        public Vector3 GetPosition(int index) { return m_positions[index]; }
     }
 }

@@ -4,7 +4,5 @@ namespace UnityEngine
     public sealed class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-        public Vector3 velocity { get; set; }
     }
 }
