@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
 
-        public Vector3 ClosestPoint(Vector3 position) { return ClosestPointOnShape(position); }
-
         internal virtual Vector3 WorldCenter() { return transform.position; }
         internal virtual Vector3 WorldExtents() { return Vector3.zero; }
 
