@@ -8,6 +8,7 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public bool receiveShadows { get; set; } = true;
+        public bool castShadows { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
 
@@ -79,9 +80,18 @@ namespace UnityEngine
     {
     }
 
+    public enum SkinQuality
+    {
+        Auto = 0,
+        Bone1 = 1,
+        Bone2 = 2,
+        Bone4 = 4
+    }
+
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
+        public SkinQuality quality { get; set; }
 
         internal override Mesh RenderedMesh() { return sharedMesh; }
     }
@@ -90,13 +100,12 @@ namespace UnityEngine
     {
         Vector3[] m_positions = new Vector3[2];
 
-        public int positionCount
+        // The line grows to hold a point set past its end.
+        public void SetPosition(int index, Vector3 position)
         {
-            get { return m_positions.Length; }
-            set { System.Array.Resize(ref m_positions, value); }
+            if (index >= m_positions.Length)
+                System.Array.Resize(ref m_positions, index + 1);
+            m_positions[index] = position;
         }
-
-        public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
-        public Vector3 GetPosition(int index) { return m_positions[index]; }
     }
 }
