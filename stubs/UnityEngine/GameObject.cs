@@ -205,13 +205,13 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName)
+        public void SendMessage(string methodName, object value = null)
         {
             bool received = false;
             foreach (Component component in m_components.ToArray())
             {
                 if (component is MonoBehaviour behaviour && !component.m_destroyed)
-                    received |= PlayerLoop.CallByName(behaviour, methodName, null);
+                    received |= PlayerLoop.CallByName(behaviour, methodName, value);
             }
             if (!received)
                 Console.Error.WriteLine("SendMessage " + methodName + " has no receiver!");
