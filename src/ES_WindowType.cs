@@ -28,5 +28,6 @@ public enum WindowType
     Tips,
     System,
     CatDebugger,
-    Flag
+    Flag,
+    Default
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using NetClient;
-using Debugger;
 
 /// <summary>
 /// Client-side cache of the player's fragment holdings and the state of the robbery screens. It
@@ -565,7 +564,7 @@ public class RobBiz : CatBizBase
     {
         if (_item.Item.UniformRefdata.ItemType != ItemType.PyxShard)
             return;
-        Debugger.CatDebugger.Log("碎片被掠夺，重新选择物品");
+        CatDebugger.Log("碎片被掠夺，重新选择物品");
         NetClient.OtherItem item = new OtherItem();
         item._item_id = (ushort)_item.Item.UniformRefdata.ItemID;
         item._quantity = 1;
