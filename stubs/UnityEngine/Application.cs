@@ -25,6 +25,12 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
+        // The machine is taken to be on a local network.
+        public static NetworkReachability internetReachability
+        {
+            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+        }
+
         public static string dataPath
         {
             get
@@ -94,5 +100,12 @@ namespace UnityEngine
         {
             return PlayerLoop.QueueSceneLoad(levelName, true);
         }
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork
     }
 }

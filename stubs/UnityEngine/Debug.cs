@@ -11,5 +11,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.Out.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogException(Exception exception) { Console.Out.WriteLine("Exception: " + exception); }
     }
 }
