@@ -15,6 +15,7 @@ namespace FMOD.Studio
         private ATTRIBUTES_3D m_attributes;
         private bool m_playing;
         private bool m_released;
+        private float m_volume = 1f;
 
         public RESULT start()
         {
@@ -46,6 +47,14 @@ namespace FMOD.Studio
             if (m_released && !m_playing)
                 return RESULT.ERR_INVALID_HANDLE;
             m_attributes = _attributes;
+            return RESULT.OK;
+        }
+
+        public RESULT setVolume(float _volume)
+        {
+            if (m_released && !m_playing)
+                return RESULT.ERR_INVALID_HANDLE;
+            m_volume = _volume;
             return RESULT.OK;
         }
 

@@ -69,9 +69,9 @@ namespace LuaInterface
         {
         }
 
-        public void Call(params object[] args)
+        public object[] Call(params object[] args)
         {
-            luaState.CallFunction(Reference, args);
+            return luaState.CallFunction(Reference, args);
         }
     }
 

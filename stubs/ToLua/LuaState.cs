@@ -145,19 +145,28 @@ namespace LuaInterface
             }
         }
 
-        internal void CallFunction(int reference, object[] args)
+        // Calls the function and returns all its results.
+        internal object[] CallFunction(int reference, object[] args)
         {
+            int top = m_lua.GetTop();
             m_lua.RawGetInteger(LuaRegistry.Index, reference);
             foreach (object arg in args)
             {
                 ToLua.Push(m_lua.Handle, arg);
             }
-            if (m_lua.PCall(args.Length, 0, 0) != LuaStatus.OK)
+            if (m_lua.PCall(args.Length, -1, 0) != LuaStatus.OK)
             {
                 string message = m_lua.ToString(-1, false);
-                m_lua.Pop(1);
+                m_lua.SetTop(top);
                 throw new LuaException(message);
             }
+            object[] results = new object[m_lua.GetTop() - top];
+            for (int i = 0; i < results.Length; i++)
+            {
+                results[i] = ToLua.ToObject(m_lua.Handle, top + 1 + i);
+            }
+            m_lua.SetTop(top);
+            return results;
         }
 
         public void Dispose()

@@ -134,6 +134,16 @@ namespace UnityEngine
             return true;
         }
 
+        public void Stop(string name)
+        {
+            AnimationState state = this[name];
+            if (state != null)
+            {
+                state.time = 0f;
+                state.enabled = false;
+            }
+        }
+
         public void Stop()
         {
             foreach (AnimationState state in m_states)

@@ -33,6 +33,20 @@ namespace UnityEngine
         public void ResetAspect() { m_aspect = -1f; }
 
         // The enabled cameras on active objects, by depth.
+        // The first enabled camera, by depth, whose object is tagged "MainCamera".
+        public static Camera main
+        {
+            get
+            {
+                foreach (Camera camera in allCameras)
+                {
+                    if (camera.gameObject.tag == "MainCamera")
+                        return camera;
+                }
+                return null;
+            }
+        }
+
         public static Camera[] allCameras
         {
             get

@@ -58,6 +58,8 @@ namespace UnityEngine
             get { return GetComponent<Animation>(); }
         }
 
+        public string tag { get; set; } = "Untagged";
+
         public int layer
         {
             get { return m_layer; }

@@ -96,6 +96,12 @@ namespace UnityEngine
         internal override Mesh RenderedMesh() { return sharedMesh; }
     }
 
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+    }
+
     public class LineRenderer : Renderer
     {
         Vector3[] m_positions = new Vector3[2];

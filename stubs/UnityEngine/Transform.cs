@@ -121,6 +121,11 @@ namespace UnityEngine
             return DivideScale(Quaternion.Inverse(m_localRotation) * (local - localPosition), m_localScale);
         }
 
+        public Vector3 InverseTransformPoint(float x, float y, float z)
+        {
+            return InverseTransformPoint(new Vector3(x, y, z));
+        }
+
         public Vector3 TransformDirection(Vector3 direction)
         {
             return rotation * direction;
