@@ -28,6 +28,10 @@ namespace NetClient
             EnterGame,      // 已经发送过进入世界协议
         }
 
+        // 逻辑服与战斗服的目标
+        public const byte DefToken = 122;
+        public const byte DefFightToken = 102;
+
         private static LogicSession _instance;
         /// <summary>
         /// Survives rebuilds and is reset only by Destroy. This is how the callbacks tell a first

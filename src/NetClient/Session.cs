@@ -606,7 +606,7 @@ namespace NetClient
 		/// cannot fire into the new attempt. The port string must parse as an int, or int.Parse
 		/// throws on the thread.
 		/// </summary>
-		protected void SocketConnect(string _ip, string _port, byte[] _connectDest, bool _protoEncryption, Action _socketConnectCallBack, bool _socketOpNodelay)
+		protected void SocketConnect(string _ip, string _port, byte[] _connectDest, bool _protoEncryption, Action _socketConnectCallBack, bool _socketOpNodelay = false)
 		{
             CatDebugger.Log($"Session.SocketConnect : SessionType:{this.SessionType} Ip:{_ip} Port:{_port}");
 
