@@ -10,7 +10,7 @@ public class CatConfigDataBase<T> : ConfigDataBase where T : ConfigDataBase, new
     /// </summary>
     private int _key = -1;
 
-    private SQLite.TableMapping map;
+    private SQLite4Unity3d.TableMapping map;
 
 
     /// <summary>

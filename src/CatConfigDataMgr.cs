@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using SQLite;
+using SQLite4Unity3d;
 
 public class CatConfigDataMgr : Singleton<CatConfigDataMgr>
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using SQLite;
+using SQLite4Unity3d;
 using System.IO;
 
 /// <summary>

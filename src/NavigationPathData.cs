@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using SQLite;
+using SQLite4Unity3d;
 
 /// <summary>
 /// NPC导航行走路线

@@ -14,7 +14,7 @@ public enum PersonType
 
 public class PersonData : CatConfigDataBase<PersonData>
 {
-    [SQLite.PrimaryKey]
+    [SQLite4Unity3d.PrimaryKey]
     public int Id; //主键
 
     public string Name;

@@ -10,7 +10,7 @@ public enum SkillDataType
 
 public class SkillData : CatConfigDataBase<SkillData>
 {
-    [SQLite.PrimaryKey]
+    [SQLite4Unity3d.PrimaryKey]
     public int Id; //主键
 
     public string Name;

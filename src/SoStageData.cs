@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using SQLite;
+using SQLite4Unity3d;
 
 
 /// <summary>

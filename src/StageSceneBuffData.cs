@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SQLite;
+using SQLite4Unity3d;
 
 public class StageSceneBuffData : CatConfigDataBase<StageSceneBuffData>, IDirectSQLiteData
 {

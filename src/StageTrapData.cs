@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using SQLite;
+using SQLite4Unity3d;
 
 public class StageTrapData :CatConfigDataBase<StageTrapData>, IDirectSQLiteData
 {
