@@ -336,7 +336,7 @@ public class GuildModel : IGuildData, IGuildCreat, IGuildApplyJoin, IGuildMutual
 
     #region IGuildData
 
-    public void RequestQueryGuildInfo(Action<bool> _callBack)
+    public void RequestQueryGuildInfo(Action<bool> _callBack = null)
     {
         queryGuildInfoCallBack = _callBack;
         ProtoSender.Send_GuildQueryMyGuildInfo(QueryGuildInfoCallBack);

@@ -192,7 +192,7 @@ public class TimeUtil
         return str;
     }
 
-    public static void RequestServerTime(Action<bool> _callBack)
+    public static void RequestServerTime(Action<bool> _callBack = null)
     {
         // Only one callback is held, so a second request before the reply replaces the first.
         getServerTimeCallBack = _callBack;

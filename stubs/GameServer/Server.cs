@@ -1,0 +1,141 @@
+// Stand-in for the game's servers: one TCP port speaks the game's packets, the next one its web requests.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using NetClient;
+
+namespace GameServer
+{
+    public static class Server
+    {
+        /// <summary>
+        /// Listens on 127.0.0.1: the game's packets on _port, its web requests on _port + 1. The
+        /// answers come from the player in _dataFile. The listeners run on background threads.
+        /// </summary>
+        public static void Start(int _port, string _dataFile)
+        {
+            Replies replies = new Replies(_port, File.ReadAllText(_dataFile));
+            TcpListener listener = new TcpListener(IPAddress.Loopback, _port);
+            listener.Start();
+            HttpListener web = new HttpListener();
+            web.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", _port + 1));
+            web.Start();
+            Server.Run(() =>
+            {
+                while (true)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    Server.Run(() => Server.Talk(client, replies));
+                }
+            });
+            Server.Run(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext context = web.GetContext();
+                    Server.Run(() => Server.Answer(context, replies));
+                }
+            });
+        }
+
+        private static void Run(ThreadStart _work)
+        {
+            Thread thread = new Thread(_work);
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        /// <summary>
+        /// Reads packets until the client leaves and answers each request with one response of the
+        /// same sid and destination. Notifies from the client need no answer.
+        /// </summary>
+        private static void Talk(TcpClient _client, Replies _replies)
+        {
+            using (_client)
+            {
+                NetworkStream stream = _client.GetStream();
+                try
+                {
+                    while (true)
+                    {
+                        byte[] header1 = Server.ReadFull(stream, 2);
+                        if (header1 == null)
+                        {
+                            return;
+                        }
+                        uint[] fields = new uint[4];
+                        for (int i = 0; i < 4; i++)
+                        {
+                            int size = (header1[0] >> (6 - 2 * i)) & 3;
+                            byte[] bytes = Server.ReadFull(stream, size == 3 ? 4 : size);
+                            for (int j = 0; bytes != null && j < bytes.Length; j++)
+                            {
+                                fields[i] |= (uint)bytes[j] << (8 * j);
+                            }
+                        }
+                        byte[] body = Server.ReadFull(stream, (int)fields[0]);
+                        if ((header1[1] & 3) != 2)
+                        {
+                            continue;
+                        }
+                        InCodes code;
+                        byte[] reply = _replies.Answer((OutCodes)fields[1], body, out code);
+                        byte[] packet = Server.Pack((uint)code, fields[3], header1[1] >> 2, reply);
+                        stream.Write(packet, 0, packet.Length);
+                    }
+                }
+                catch (IOException)
+                {
+                }
+            }
+        }
+
+        /// <summary>
+        /// A response packet: code and sid as 4 bytes, body size as 4 bytes, no receiver; the
+        /// destination field as the request had it.
+        /// </summary>
+        private static byte[] Pack(uint _code, uint _sid, int _destField, byte[] _body)
+        {
+            MemoryStream packet = new MemoryStream();
+            packet.WriteByte(0xF3);
+            packet.WriteByte((byte)((_destField << 2) | 3));
+            foreach (uint value in new uint[] { (uint)_body.Length, _code, _sid })
+            {
+                packet.Write(BitConverter.GetBytes(value), 0, 4);
+            }
+            packet.Write(_body, 0, _body.Length);
+            return packet.ToArray();
+        }
+
+        private static byte[] ReadFull(Stream _stream, int _count)
+        {
+            byte[] buffer = new byte[_count];
+            for (int read = 0; read < _count; )
+            {
+                int n = _stream.Read(buffer, read, _count - read);
+                if (n == 0)
+                {
+                    return null;
+                }
+                read += n;
+            }
+            return buffer;
+        }
+
+        private static void Answer(HttpListenerContext _context, Replies _replies)
+        {
+            string form = _context.Request.Url.Query.TrimStart('?');
+            using (StreamReader reader = new StreamReader(_context.Request.InputStream, Encoding.UTF8))
+            {
+                form += "&" + reader.ReadToEnd();
+            }
+            byte[] text = Encoding.UTF8.GetBytes(_replies.Web(form));
+            _context.Response.ContentType = "text/plain; charset=utf-8";
+            _context.Response.OutputStream.Write(text, 0, text.Length);
+            _context.Response.Close();
+        }
+    }
+}
