@@ -132,7 +132,7 @@ public class RefQuest : CatConfigDataBase<RefQuest>
             }
         }
 
-        if (_category == QuestCategory.none)
+        if (_category == QuestCategory.all)
         {
             int ret = 0;
             ret += RefQuest.categoryAchievementPointDict[QuestCategory.battle];
