@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The parts of a pooled effect found once when it is first handed out, so replaying, pausing and
-/// scaling it need no search. The three value lists hold each particle system's start size, speed
-/// and gravity, index for index.
+/// An effect's parts gathered once when it is first loaded, so replaying or scaling a pooled effect
+/// does not search its children again. The three value lists keep each particle system's original
+/// start size, start speed and gravity, index for index with particleSystemList.
 /// </summary>
 public class ParticleSystemList : MonoBehaviour
 {
@@ -12,8 +12,8 @@ public class ParticleSystemList : MonoBehaviour
     public List<float> particleSystemScaleList = new List<float>();
     public List<float> particleSystemSpeedList = new List<float>();
     public List<float> particleGravityModifierList = new List<float>();
+    public List<SFX> sfxList = new List<SFX>();
     public List<Animator> effectAnimator = new List<Animator>();
     public List<Animation> effectAnimation = new List<Animation>();
-    public List<SFX> sfxList = new List<SFX>();
     public List<Renderer> rendererList = new List<Renderer>();
 }
