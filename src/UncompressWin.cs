@@ -327,7 +327,7 @@ public class UncompressWin : UIBaseWindow
         }
     }
 
-    public static void SetLoadingInfo(string _content,bool _isActive)
+    public static void SetLoadingInfo(string _content,bool _isActive = false)
     {
         if(LoadingInfoText != null)
         {
