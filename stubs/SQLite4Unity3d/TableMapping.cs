@@ -148,7 +148,7 @@ namespace SQLite4Unity3d
             internal object Read(IntPtr stmt, int index)
             {
                 if (SQLite3.ColumnType(stmt, index) == SQLite3.Null)
-                    return ColumnType.IsValueType && Nullable.GetUnderlyingType(ColumnType) == null ? Activator.CreateInstance(ColumnType) : null;
+                    return ColumnType == typeof(string) ? null : FromText(string.Empty, ColumnType);
                 if (IsInteger(ColumnType))
                     return ColumnType == typeof(bool) ? SQLite3.ColumnInt64(stmt, index) != 0 : Convert.ChangeType(SQLite3.ColumnInt64(stmt, index), ColumnType);
                 if (ColumnType == typeof(float) || ColumnType == typeof(double))
@@ -173,10 +173,13 @@ namespace SQLite4Unity3d
             return value;
         }
 
+        /// <summary>The value of a text cell; an empty cell is the type's default, and an empty list for a list.</summary>
         static object FromText(string text, Type type)
         {
             if (type == typeof(string))
                 return text;
+            if (text.Length == 0 && !type.IsGenericType)
+                return type.IsValueType ? Activator.CreateInstance(type) : null;
             if (type.IsEnum)
                 return Enum.Parse(type, text, true);
             if (type == typeof(Vector3))
