@@ -336,7 +336,7 @@ public class LoginMgr : Singleton<LoginMgr>
         {
             try
             {
-                RefLanguageType tempRefLanguageData = RefLanguageType.GetRefData((int)LanguageSelectedWin.currentLanguageType);
+                RefLanguageType tempRefLanguageData = RefLanguageType.GetRefData(LanguageSelectedWin.currentLanguageType);
                 if (tempAnnouncementJson.noticeList.Keys.Contains(tempRefLanguageData.phpId))
                 {
                     announcementData = tempAnnouncementJson.noticeList[tempRefLanguageData.phpId]["content"];

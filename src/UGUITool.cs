@@ -332,3 +332,17 @@ public static class UGUITool
         return SystemInfo.deviceUniqueIdentifier;
     }
 }
+
+namespace tsq
+{
+    /// <summary>
+    /// The same tool under the name the platform code uses.
+    /// </summary>
+    public static class UGUITool
+    {
+        public static T AddMissingComponent<T>(GameObject _go) where T : Component
+        {
+            return global::UGUITool.AddMissingComponent<T>(_go);
+        }
+    }
+}
