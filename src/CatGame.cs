@@ -109,8 +109,9 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
     #region 启动
 
     /// <summary>
-    /// The order matters: the window controller makes the UI roots the managers draw on, the
-    /// tables come before anything reads them, and the first screen stays up until then.
+    /// The order matters: the window controller makes the UI roots the managers draw on, the app
+    /// and asset versions are checked with the web server before any asset is read, the tables
+    /// come before anything reads them, and the first screen stays up until then.
     /// </summary>
     private IEnumerator GameStart()
     {
@@ -118,7 +119,25 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
         Singleton<ThirdPlatformManager>.Instance.InitPHPServerType();
         Singleton<ThirdPlatformManager>.Instance.Init();
         Singleton<UIWindowController>.Instance.Init();
-        Singleton<LocalAssetMgr>.Instance.Init();
+
+        if (!DebugAsset.Close_CheckClientVersion)
+        {
+            Singleton<ClientVersionMgr>.Instance.RequestClientNewVersion();
+            while (!ClientVersionMgr.sIsUpdateSuccess)
+            {
+                yield return null;
+            }
+        }
+        if (!DebugAsset.Load_LocalAsset)
+        {
+            Singleton<AssetVersionMgr>.Instance.RequestAssetVersion();
+            while (!AssetVersionMgr.sIsProcessOK)
+            {
+                yield return null;
+            }
+        }
+        Singleton<CatQualitySetting>.Instance.Init();
+        yield return StartCoroutine(Singleton<LocalAssetMgr>.Instance.Init());
         LoadSoundBanks();
 
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
