@@ -1,5 +1,11 @@
+using System.Collections;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using LuaFramework;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -43,5 +49,52 @@ public class AssetTests
 
         sound.StopBank(string.Empty, true);
         Assert.False(sound.IsPlaying("event:/music/Explore_01"));
+    }
+
+    // A changed bundle comes from the asset server as its 7z archive, is unpacked beside the others and opens.
+    [Fact]
+    public void AChangedBundleIsDownloadedUnpackedAndItsPrefabLoads()
+    {
+        string archive = LocalSave.GetLocalPath() + "ui/uitip_ver2.7z";
+        string bundle = LocalSave.GetLocalPath() + "ui/uitip_ver2.unity3d";
+        LocalSave.DeleteFile(bundle);
+        RemoteFile download = new RemoteFile();
+        using (HttpListener cdn = Serve(Path.Combine(Application.dataPath, "Cdn"), out string url))
+        {
+            IEnumerator fetch = download.DownloadRemoteFile(url + "ui/uitip_ver2.7z", archive);
+            for (int i = 0; i < 300 && fetch.MoveNext(); i++)
+                Thread.Sleep(10);
+        }
+        Assert.True(download.Done && !download.HaveError);
+
+        Assert.True(ZipProxy.unzip(archive, bundle, null, null));
+        GameObject tipWin = AssetBundle.CreateFromFile(bundle).Load("TipWin", typeof(GameObject)) as GameObject;
+        Assert.Equal("Downloaded", tipWin.transform.Find("Txt_Tip").GetComponent<Text>().text);
+    }
+
+    // Serves the files of a folder on a free loopback port, as the asset server does.
+    static HttpListener Serve(string _folder, out string _url)
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        _url = string.Format("http://127.0.0.1:{0}/", ((IPEndPoint)probe.LocalEndpoint).Port);
+        probe.Stop();
+        HttpListener server = new HttpListener();
+        server.Prefixes.Add(_url);
+        server.Start();
+        ThreadPool.QueueUserWorkItem(_ =>
+        {
+            while (server.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = server.GetContext(); } catch (HttpListenerException) { return; } catch (System.ObjectDisposedException) { return; }
+                string file = Path.Combine(_folder, context.Request.Url.AbsolutePath.TrimStart('/'));
+                context.Response.StatusCode = File.Exists(file) ? 200 : 404;
+                if (File.Exists(file))
+                    context.Response.OutputStream.Write(File.ReadAllBytes(file));
+                context.Response.Close();
+            }
+        });
+        return server;
     }
 }
