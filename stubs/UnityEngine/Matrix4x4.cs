@@ -71,6 +71,15 @@ namespace UnityEngine
             return r;
         }
 
+        // A Vector3 converts to a Vector4 with w 0, so it is turned as a direction; MultiplyPoint3x4 moves points.
+        public static Vector4 operator *(Matrix4x4 a, Vector4 v)
+        {
+            return new Vector4(a.m00 * v.x + a.m01 * v.y + a.m02 * v.z + a.m03 * v.w,
+                a.m10 * v.x + a.m11 * v.y + a.m12 * v.z + a.m13 * v.w,
+                a.m20 * v.x + a.m21 * v.y + a.m22 * v.z + a.m23 * v.w,
+                a.m30 * v.x + a.m31 * v.y + a.m32 * v.z + a.m33 * v.w);
+        }
+
         // The inverse by cofactors; a singular matrix gives the zero matrix.
         public Matrix4x4 inverse
         {
