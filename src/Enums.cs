@@ -1,7 +1,10 @@
 public enum IslandType
 {
     Chapter,
-    GamePlay
+    GamePlay,
+    Normal = Chapter,
+    Nomal = Chapter,
+    ADVENTURE = 2
 }
 
 public enum ItemFrameType
