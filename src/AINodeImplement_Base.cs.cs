@@ -178,7 +178,7 @@ public abstract class AIActionNode : BaseActorAINode
         ActorData.Actor.AI.CurActionNode = this;
 
         // Actions run only while the actor is Idle or Combined; otherwise the call returns false.
-        if (ActorObj.ActorState != EActorBodyState.Idle && ActorObj.ActorState != EActorBodyState.Combined)
+        if (ActorObj.ActorState != EActorBodyState.Normal && ActorObj.ActorState != EActorBodyState.Combined)
         {
             return false;
         }

@@ -238,9 +238,9 @@ public class Actor : ActionObj, ICoroutineDisposable
         protected set
         {
             actorState = value;
-            // States from 0 up to ThresholdValue keep the AI running. Any state at or past the
-            // threshold, or negative, disables AI and path-finding and pushes a Stop command.
-            if (actorState >= 0 && actorState < EActorBodyState.ThresholdValue)
+            // States from 0 up to Vertigo keep the AI running. Any state from Vertigo on, or
+            // negative, disables AI and path-finding and pushes a Stop command.
+            if (actorState >= 0 && actorState < EActorBodyState.Vertigo)
             {
                 EnableSelf(true);
             }
@@ -917,7 +917,7 @@ public class Actor : ActionObj, ICoroutineDisposable
     /// AI开关
     /// </summary>
     /// <param name="_enable">If set to <c>true</c> _enable.</param>
-    public void EnableAIControl(bool _enable)
+    public void EnableAIControl(bool _enable = true)
     {
         if (actorData != null && actorData.IsDead())
         {
@@ -2440,7 +2440,7 @@ public class Actor : ActionObj, ICoroutineDisposable
                 }
                 else if (Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.UGCMode)
                 {
-                    LifeBarStyle ugcStyle = actorData.FighterType == EFighterType.Attacker ? LifeBarStyle.UGCAttacker : LifeBarStyle.UGCDefender;
+                    LifeBarStyle ugcStyle = actorData.FighterType == EFighterType.Attacker ? LifeBarStyle.UGCAttack : LifeBarStyle.UGCDefence;
                     this.LifeBar = LifeBarMgr.RequireActorPropertyBar(this, ugcStyle, _isAlwaysShowLifeBar, string.Empty);
                 }
                 else if (actorData.FighterType == EFighterType.Attacker)
@@ -2465,19 +2465,19 @@ public class Actor : ActionObj, ICoroutineDisposable
             case EActorType.DefendTower:
                 if (Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.UGCMode)
                 {
-                    LifeBarStyle ugcStyle = actorData.FighterType == EFighterType.Attacker ? LifeBarStyle.UGCAttacker : LifeBarStyle.UGCDefender;
+                    LifeBarStyle ugcStyle = actorData.FighterType == EFighterType.Attacker ? LifeBarStyle.UGCAttack : LifeBarStyle.UGCDefence;
                     this.LifeBar = LifeBarMgr.RequireActorPropertyBar(this, ugcStyle, _isAlwaysShowLifeBar, string.Empty);
                 }
                 else
                 {
-                    LifeBarStyle towerStyle = actorData.FighterType == EFighterType.Attacker ? LifeBarStyle.AttackerTower : LifeBarStyle.DefenderTower;
+                    LifeBarStyle towerStyle = actorData.FighterType == EFighterType.Attacker ? LifeBarStyle.AttackMob : LifeBarStyle.Mob;
                     this.LifeBar = LifeBarMgr.RequireActorPropertyBar(this, towerStyle, _isAlwaysShowLifeBar, string.Empty);
                 }
                 break;
             case EActorType.UGCBuild:
                 if (Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.UGCMode)
                 {
-                    LifeBarStyle ugcStyle = actorData.FighterType == EFighterType.Attacker ? LifeBarStyle.UGCAttacker : LifeBarStyle.UGCDefender;
+                    LifeBarStyle ugcStyle = actorData.FighterType == EFighterType.Attacker ? LifeBarStyle.UGCAttack : LifeBarStyle.UGCDefence;
                     this.LifeBar = LifeBarMgr.RequireActorPropertyBar(this, ugcStyle, _isAlwaysShowLifeBar, string.Empty);
                 }
                 else
@@ -3013,7 +3013,7 @@ public class Actor : ActionObj, ICoroutineDisposable
                 if (collArr[j].name.IndexOf("Door") != -1)
                 {
                     var door = collArr[j].transform.parent.GetComponent<Door>();
-                    if (door.State == DoorState.Close)
+                    if (door.State == DoorState.Closed)
                     {
                         return true;
                     }

@@ -182,7 +182,7 @@ public class ActorAttackedDeal : UnderAttackDealwithBase
 
         if (skillPhaseInfo != null)
         {
-            if (skillPhaseInfo.EffectType != UnderControl.NONE)
+            if (skillPhaseInfo.EffectType != UnderControl.None)
             {
                 if (actorCache.UnderControlMgr != null)
                     actorCache.UnderControlMgr.AddUnderControl(skillPhaseInfo.EffectType, skillPhaseInfo.LastTime, _attackInfo.casterActor, skillPhaseInfo.CtrlEffectId);
@@ -242,7 +242,7 @@ public class ActorAttackedDeal : UnderAttackDealwithBase
                     actor.ShieldMgr.Add(result.shieldsIds[i], casterInfo);
                 }
                 //控制态由攻击方客户端通知受方客户端，受方服务器进行验证，
-                if (result.underControl != UnderControl.NONE)
+                if (result.underControl != UnderControl.None)
                 {
                     // The control duration comes in seconds and is passed in milliseconds.
                     actorCache.UnderControlMgr.AddUnderControl(result.underControl, result.controlDurationSec * 1000, caster, _attackInfo.skillPhaseInfo.CtrlEffectId);
@@ -338,7 +338,7 @@ public class ActorAttackedDeal : UnderAttackDealwithBase
     {
         // The switch below only sets NextAtkDealState when the actor does not resist the effect
         // and can enter the new state. A resist exits the method entirely.
-        if (_attackInfo.result.hitEffect == EHitEffect.NONE)
+        if (_attackInfo.result.hitEffect == EHitEffect.None)
             return;
 
         // 如果我们受击打断会的话被打断
@@ -466,7 +466,7 @@ public class ActorAttackedDeal : UnderAttackDealwithBase
         if (_attackInfo.skillInfo == null || (
             _attackInfo.skillInfo.SkillDmgType == SkillDmgType.MagicDmg && !actorCache.ActorData.ShieldMgr.Has(ShieldType.mag) && !actorCache.ActorData.ShieldMgr.Has(ShieldType.phyMag)
 
-                                                || (_attackInfo.skillInfo.SkillDmgType == SkillDmgType.PhysicsDmg && !actorCache.ActorData.ShieldMgr.Has(ShieldType.phy) && !actorCache.ActorData.ShieldMgr.Has(ShieldType.phyMag))
+                                                || (_attackInfo.skillInfo.SkillDmgType == SkillDmgType.PhysDmg && !actorCache.ActorData.ShieldMgr.Has(ShieldType.phy) && !actorCache.ActorData.ShieldMgr.Has(ShieldType.phyMag))
                                                 || (_attackInfo.skillInfo.SkillDmgType == SkillDmgType.Both && !actorCache.ActorData.ShieldMgr.Has(ShieldType.phyMag))))
         {
             // Hurt is negative for damage, so zero-damage hits flash only when they deal super
@@ -476,7 +476,7 @@ public class ActorAttackedDeal : UnderAttackDealwithBase
                 ShowHitEffect();
             }
 
-            if (_attackInfo.result.hitEffect != EHitEffect.NONE)
+            if (_attackInfo.result.hitEffect != EHitEffect.None)
             {
                 HitPresentation(_attackInfo);
 

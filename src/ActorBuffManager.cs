@@ -294,7 +294,7 @@ public class ActorBuffManager
         var groupId = info.GroupId;
 
         // 选施法者还是受击者
-        var target = (refTarget == LifeFrom.Caster) ? caster : parent;
+        var target = (refTarget == LifeFrom.caster) ? caster : parent;
 
         // 判空
         if (target.Properties.OrigonProperties == null || target.Properties.OrigonProperties.Length <= (int)changePlayerPerperty

@@ -1528,7 +1528,7 @@ public class ActorInfo
     }
 
     //处理复杂情况的仇恨调配
-    public ActorInfo CheckEnmityList(ActorInfo actorinfo, float _scaler)
+    public ActorInfo CheckEnmityList(ActorInfo actorinfo, float _scaler = 0f)
     {
         if (EnmityList.ContainsKey(actorinfo))
         {

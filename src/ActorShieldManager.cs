@@ -38,7 +38,7 @@ public class ActorShieldManager
     /// Ignored on a dead or missing parent. A group holds at most one shield, and a new one of the
     /// same group replaces the newest existing one.
     /// </summary>
-    public void Add(int _shieldId, ActorInfo _caster)
+    public void Add(int _shieldId, ActorInfo _caster = null)
     {
         if (__Parent == null || __Parent.IsDead())
         {

@@ -380,7 +380,7 @@ public class TornadoState : AnimatorState, ICatGameInputHandler,ICatMoveHandler,
                 Vector3 dir = m_CurrentTarget.Position - actorCache.Position;
                 Vector3 movePos = actorCache.Position + dir.normalized * skillMoveSpeed * Time.deltaTime;
 
-                actorCache.MoveToDest(movePos);
+                actorCache.MoveToDest(movePos, false);
             }            
         }        
     }
@@ -420,7 +420,7 @@ public class TornadoState : AnimatorState, ICatGameInputHandler,ICatMoveHandler,
         {
             Vector3 movePos = actorCache.Position + _dir.normalized * skillMoveSpeed * Time.deltaTime;
             
-            actorCache.MoveToDest(movePos);
+            actorCache.MoveToDest(movePos, false);
         }
         else
         {

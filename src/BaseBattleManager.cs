@@ -242,7 +242,7 @@ public class BaseBattleManager : MonoBehaviour
     }
 
     //添加actor
-    public bool AddActor(ActorInfo _actorInfo, int _groupID, EFighterType _fighterType)
+    public bool AddActor(ActorInfo _actorInfo, int _groupID, EFighterType _fighterType = EFighterType.Attacker)
     {
         ActorInfo info = _actorInfo as ActorInfo;
 
@@ -387,7 +387,7 @@ public class BaseBattleManager : MonoBehaviour
     /// <param name="_srcPos"></param>
     /// <param name="_minDistance"></param>
     /// <returns></returns>
-    public static ActorInfo GetActorByMinDistance(List<ActorInfo> _actorInfoList, Vector3 _srcPos, float _minSqlDistance)
+    public static ActorInfo GetActorByMinDistance(List<ActorInfo> _actorInfoList, Vector3 _srcPos, float _minSqlDistance = float.MaxValue)
     {
         //最近的
         for (int i = 0; i < _actorInfoList.Count; i++)

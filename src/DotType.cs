@@ -12,4 +12,6 @@ public enum DotType
     Plague = 4,  // 根据最大生命值千分比伤害
     Heal = 5,   // hp持续恢复dot
     Laser = 6,  // 光束伤害
+    God = 7,  // 不可驱散的dot
+    All = 8,  // 作为dot id：驱散一个可驱散的dot
 }

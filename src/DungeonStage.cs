@@ -226,7 +226,7 @@ public class DungeonStage : Stage
         }      
         // Asset bundles are unloaded only after the scene has finished loading, so assets the
         // scene still references are already instantiated.
-        Singleton<UnLoadAssetBundle>.Instance.UnLoadAllAssetBundle();
+        Singleton<UnLoadAssetBundle>.Instance.UnLoadAllAssetBundle(false);
     }
 
     protected override IEnumerator DoLogicLoad(OnProgress onProgress)
@@ -1667,7 +1667,7 @@ public class DungeonStage : Stage
             }
         }
 
-        if (this.stageData.completeType == CompleteType.DefenceMode && data.FighterType == EFighterType.Defencer)
+        if (stageData.completeType == CompleteType.DefenceMode && data.FighterType == EFighterType.Defencer)
         {
             _mob.Actor.GuideArrow = GuideArrowMgr.RequireActorPropertyBar(_mob.Actor);
         }
@@ -2951,7 +2951,7 @@ public class DungeonStage : Stage
                 break;
             case TriggerEventType.SceneBuff:
                 // A scene buff event only fires when the id is in the stage's scene buff list.
-                if (this.stageData.sceneBuffIdList.Contains(int.Parse(_EventData.EventContent)))
+                if (stageData.sceneBuffIdList.Contains(int.Parse(_EventData.EventContent)))
                 {
                     this.RefreshSceneBuff(int.Parse(_EventData.EventContent));
                 }

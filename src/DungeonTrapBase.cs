@@ -234,7 +234,7 @@ public class DungeonTrapBase
         // 25.
         float dis = __refSkill.Distance_f * 0.0001f;
         dis *= dis;
-        if (__hit_data.HitTestType == CheckCollideType.Circle)
+        if (__hit_data.HitTestType == CheckCollideType.Sphere)
         {
             for (int i = 0; i < other_group.Count; i++)
             {

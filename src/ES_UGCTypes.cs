@@ -14,7 +14,8 @@ public enum UGCBarrackType
     DaoZei,
     MuShi,
     GongShou,
-    FaShi
+    FaShi,
+    NONE = -1,
 }
 
 public enum UGCCampAttr

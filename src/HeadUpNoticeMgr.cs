@@ -55,7 +55,7 @@ public class HeadUpNoticeMgr:Singleton<HeadUpNoticeMgr>
         GameTimer.Instance.UpdateCallBack.Del(UpdateCallBack);
     }
 
-    public void RequireHeadUpNotice(Actor _actor, string _content, bool _isBuff)
+    public void RequireHeadUpNotice(Actor _actor, string _content, bool _isBuff = false)
     {
         // UGC mode shows no notices at all.
         if (DungeonMgr.Instance.EDungeonType == EDungeonType.UGCMode)

@@ -25,21 +25,21 @@ public class MobAI : ControledActorAI
             // opens more skills. They are tried in the order 1, 2, 3.
             branchTrySkill1.SetCondition(AICondition_SetNode.Create("cndsetTrySkill1", EAIConditionType.AND, new AIConditionNode[]{
                 new AICondition_SelfPercentHP(0.7f,CatMathUtil.EValueCompareType.Less),
-                new AICondition_CheckUseSkill(1, skipFarDistance:true),
+                new AICondition_CheckUseSkill(1, 0f, true, false, false),
             }));
             branchTrySkill1.SetAction(new AIAction_UseSkill(1, false), true);
             //try skill 2
             AIAction_BranchNode branchTrySkill2 = AIAction_BranchNode.Create("branchTrySkill2");
             branchTrySkill2.SetCondition(AICondition_SetNode.Create("cndsetTrySkill2", EAIConditionType.AND, new AIConditionNode[]{
                 new AICondition_SelfPercentHP(0.8f,CatMathUtil.EValueCompareType.Less),
-                new AICondition_CheckUseSkill(2, skipFarDistance:true),
+                new AICondition_CheckUseSkill(2, 0f, true, false, false),
             }));
             branchTrySkill2.SetAction(new AIAction_UseSkill(2, false), true);
             //try skill 3
             AIAction_BranchNode branchTrySkill3 = AIAction_BranchNode.Create("branchTrySkill3");
             branchTrySkill3.SetCondition(AICondition_SetNode.Create("cndsetTrySkill3", EAIConditionType.AND, new AIConditionNode[]{
                 new AICondition_SelfPercentHP(0.9f,CatMathUtil.EValueCompareType.Less),
-                new AICondition_CheckUseSkill(3, skipFarDistance:true),
+                new AICondition_CheckUseSkill(3, 0f, true, false, false),
             }));
             branchTrySkill3.SetAction(new AIAction_UseSkill(3, false), true);
 
@@ -87,10 +87,10 @@ public class MobAI : ControledActorAI
             branchCheckEnemy.SetCondition(new AICondition_TargetDistance(32, CatMathUtil.EValueCompareType.LessOrEquals));
             //try skill 1
             AIAction_BranchNode branchTrySkill1 = AIAction_BranchNode.Create("branchTrySkill1");
-            branchTrySkill1.SetCondition(new AICondition_CheckUseSkill(1, skipFarDistance: true));
+            branchTrySkill1.SetCondition(new AICondition_CheckUseSkill(1, 0f, true, false, false));
             //try skill 2
             AIAction_BranchNode branchTrySkill2 = AIAction_BranchNode.Create("branchTrySkill2");
-            branchTrySkill2.SetCondition(new AICondition_CheckUseSkill(2, skipFarDistance: true));
+            branchTrySkill2.SetCondition(new AICondition_CheckUseSkill(2, 0f, true, false, false));
 
             // if no enmey, move to nearest enemy then do branchCheckEnemy again
             AIAction_SequenceNode seqSearchEnemy = AIAction_SequenceNode.Create("seqSearchEnemy");

@@ -341,7 +341,7 @@ public class NewTeamSkillMgr : FSMBase
         LoadTeamSkillCameraCtrl();
         // The manual trigger fires the None-to-Prepare transition on the next check;
         // TeamSkillStateTransition.OnCheck resets it so it fires only once.
-        prepareState.trigger = true;
+        ((TeamSkillStateTransition)noneState.transitionList[0]).trigger = true;
         return (int)EUsedTeamSkillResult.EUTSR_TeamSkillSuccess;
     }
 

@@ -1293,7 +1293,7 @@ public static class QuicklySkipProcessor
                     // runs.
                     Singleton<UIWindowController>.Instance.OpenWindow("ChapterMapWin");
                     Singleton<UIWindowController>.Instance.OpenWindow("MainWin");
-                    _instance.AreaConverter.ConvertChapterToWorld();
+                    _instance.AreaConverter.ConvertChapterToWorld(null);
                     break;
                 }
         }

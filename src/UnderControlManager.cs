@@ -13,7 +13,7 @@ public partial class UnderControlManager:IRestrict,IUnderControlMgr
     public UnderControlManager(Actor _actor)
     {
         actorCache = _actor;
-        int maxTypeLength = (int)UnderControl.Max;
+        int maxTypeLength = (int)UnderControl.Control_Count;
         UnderControlArray = new IUnderControl[maxTypeLength];
         for (int i = 0; i < maxTypeLength; i++)
         {
@@ -210,7 +210,7 @@ public partial class UnderControlManager:IRestrict,IUnderControlMgr
     public void DellAllUnderControl()
     {
         // Index 0 is skipped, like in every loop below; slot 0 is treated as UnderControl.None.
-        for (int i = 1; i < (int)(UnderControl.Max); i++)
+        for (int i = 1; i < (int)(UnderControl.Control_Count); i++)
         {
             DelUnderControl((UnderControl)i);
         }
@@ -222,7 +222,7 @@ public partial class UnderControlManager:IRestrict,IUnderControlMgr
     {
         // This is called from the actor's update. An effect whose time has run out is removed in
         // this same pass instead of getting one more Process call.
-        for (int i = 1; i < (int)(UnderControl.Max); i++)
+        for (int i = 1; i < (int)(UnderControl.Control_Count); i++)
         {
             IUnderControl tempEffect = UnderControlArray[i];
             if (tempEffect != null)
@@ -270,7 +270,7 @@ public partial class UnderControlManager:IRestrict,IUnderControlMgr
             bool result = actorCache.IsGround();
             if (result)
             {
-                for (int i = 1; i < (int)(UnderControl.Max); i++)
+                for (int i = 1; i < (int)(UnderControl.Control_Count); i++)
                 {
                     IUnderControl tempEffect = UnderControlArray[i];
                     if (tempEffect != null)
@@ -297,7 +297,7 @@ public partial class UnderControlManager:IRestrict,IUnderControlMgr
             bool result = actorCache.IsGround();
             if (result)
             {
-                for (int i = 1; i < (int)(UnderControl.Max); i++)
+                for (int i = 1; i < (int)(UnderControl.Control_Count); i++)
                 {
                     IUnderControl tempEffect = UnderControlArray[i];
                     if (tempEffect != null)
@@ -320,7 +320,7 @@ public partial class UnderControlManager:IRestrict,IUnderControlMgr
             // With no active controls every permission getter below returns true. Each one
             // requires all active effects to agree.
             bool result = true;
-            for (int i = 1; i < (int)(UnderControl.Max); i++)
+            for (int i = 1; i < (int)(UnderControl.Control_Count); i++)
             {
                 IUnderControl tempEffect = UnderControlArray[i];
                 if (tempEffect != null)
@@ -341,7 +341,7 @@ public partial class UnderControlManager:IRestrict,IUnderControlMgr
         get
         {
             bool result = true;
-            for (int i = 1; i < (int)(UnderControl.Max); i++)
+            for (int i = 1; i < (int)(UnderControl.Control_Count); i++)
             {
                 IUnderControl tempEffect = UnderControlArray[i];
                 if (tempEffect != null)
@@ -361,7 +361,7 @@ public partial class UnderControlManager:IRestrict,IUnderControlMgr
         get
         {
             bool result = true;
-            for (int i = 1; i < (int)(UnderControl.Max); i++)
+            for (int i = 1; i < (int)(UnderControl.Control_Count); i++)
             {
                 IUnderControl tempEffect = UnderControlArray[i];
                 if (tempEffect != null)
@@ -382,7 +382,7 @@ public partial class UnderControlManager:IRestrict,IUnderControlMgr
         get
         {
             bool result = true;
-            for (int i = 1; i < (int)(UnderControl.Max); i++)
+            for (int i = 1; i < (int)(UnderControl.Control_Count); i++)
             {
                 IUnderControl tempEffect = UnderControlArray[i];
                 if (tempEffect != null)
@@ -404,7 +404,7 @@ public partial class UnderControlManager:IRestrict,IUnderControlMgr
             // This starts at false, and with &= it can never become true, so this getter returns
             // false whatever effects are active.
             bool result = false;
-            for (int i = 1; i < (int)(UnderControl.Max); i++)
+            for (int i = 1; i < (int)(UnderControl.Control_Count); i++)
             {
                 IUnderControl tempEffect = UnderControlArray[i];
                 if (tempEffect != null)
@@ -424,7 +424,7 @@ public partial class UnderControlManager:IRestrict,IUnderControlMgr
         get
         {
             bool result = true;
-            for (int i = 1; i < (int)(UnderControl.Max); i++)
+            for (int i = 1; i < (int)(UnderControl.Control_Count); i++)
             {
                 IUnderControl tempEffect = UnderControlArray[i];
                 if (tempEffect != null)
