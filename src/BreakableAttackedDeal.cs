@@ -128,7 +128,7 @@ public class BreakableAttackedDeal : UnderAttackDealwithBase
         Actor actor = other.gameObject.GetComponent<Actor>();
         // Only actors that are not in Standby break the box by touch. The explosion point is the
         // spot on the box's bounds nearest the actor.
-        if (actor != null && actor.ActorState != EActorState.Standby)
+        if (actor != null && actor.ActorState != EActorBodyState.Normal)
         {
             Vector3 _explosionPos = transform.position;
             if (collider != null)

@@ -13,5 +13,5 @@ public enum DotType
     Heal = 5,   // hp持续恢复dot
     Laser = 6,  // 光束伤害
     God = 7,  // 不可驱散的dot
-    All = 8,  // 作为dot id：驱散一个可驱散的dot
+    All = 999,  // 作为dot id：驱散一个可驱散的dot
 }

@@ -84,7 +84,7 @@ public class LifeBarMgr
         // The bar is re-parented under the 3D widget root with zero position, identity rotation
         // and unit scale, so a pooled bar never keeps the transform it had when it was recycled.
         Transform parent = UI3DWidgetManager.GetRoot(item.gameObject).transform;
-        ExtensionMethod.SetParentEx(item.transform, parent, Vector3.zero, Quaternion.identity, Vector3.one);
+        UnityEngineExtends.SetParentEx(item.transform, parent, Vector3.zero, Quaternion.identity, Vector3.one);
         return item;
     }
     /// <summary>

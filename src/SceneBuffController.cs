@@ -76,7 +76,7 @@ public class SceneBuffController : MonoBehaviour
                 List<ActorInfo> aim_list = new List<ActorInfo>();
                 // Either only the main hero, or every actor in the main hero's group, receives the
                 // effects.
-                if ((SceneBuffTarget)__ref_data.target == SceneBuffTarget.ActorInfo)
+                if (__ref_data.target == SceneBuffEffectTarget.self)
                 {
                     aim_list.Add(actor.ActorData);
                 }

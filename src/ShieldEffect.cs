@@ -116,7 +116,7 @@ public class ShieldEffect
             if (RefData.damagePer > 0)
             {
                 //这里应该是伤害
-                ActorType actorType = __Caster.FighterType == EFighterType.Attacker ? ActorType.Defender : ActorType.Attacker;
+                EFighterType actorType = __Caster.FighterType == EFighterType.Attacker ? EFighterType.Defencer : EFighterType.Attacker;
                 List<ActorInfo> list = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage().BattleMgr.GetRangeActorInfo((int)actorType, __Caster.Position, RefData.range);
                 int damage = (int)(__recordLife * RefData.damagePer * 0.0001f);
                 for (int i = 0; i < list.Count; i++)

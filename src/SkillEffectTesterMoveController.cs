@@ -198,7 +198,7 @@ public class SkillEffectTesterMoveController : MonoBehaviour
 	protected void ProcessJoystickMovementInput()
 	{
 		// Stick input is ignored while attacking or in any non-idle state.
-		if(actorCache.ActorState != ActorState.Idle || actorCache.IsAttacking)
+		if(actorCache.ActorState != EActorBodyState.Normal || actorCache.IsAttacking)
 			return;
 
 		Vector3 dir = GetMoveVector();

@@ -18,6 +18,13 @@ namespace UnityEngine
         UnscaledTime = 2
     }
 
+    public enum AnimatorUpdateMode
+    {
+        Normal = 0,
+        AnimatePhysics = 1,
+        UnscaledTime = 2
+    }
+
     public class Animator : Behaviour
     {
         static readonly Dictionary<int, string> s_names = new Dictionary<int, string>();
@@ -40,6 +47,7 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
+        public AnimatorUpdateMode updateMode { get; set; }
         public bool applyRootMotion { get; set; }
         public bool hasRootMotion { get { return false; } }
         public Vector3 deltaPosition { get { return Vector3.zero; } }
