@@ -18,13 +18,6 @@ namespace UnityEngine
         UnscaledTime = 2
     }
 
-    public enum AnimatorUpdateMode
-    {
-        Normal = 0,
-        AnimatePhysics = 1,
-        UnscaledTime = 2
-    }
-
     public class Animator : Behaviour
     {
         static readonly Dictionary<int, string> s_names = new Dictionary<int, string>();
@@ -42,8 +35,6 @@ namespace UnityEngine
         readonly Dictionary<int, object> m_parameters = new Dictionary<int, object>();
         readonly Dictionary<int, State> m_layers = new Dictionary<int, State>();
         float m_speed = 1f;
-
-        public AnimatorUpdateMode updateMode { get; set; }
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
