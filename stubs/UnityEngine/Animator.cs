@@ -18,13 +18,6 @@ namespace UnityEngine
         UnscaledTime = 2
     }
 
-    public enum AnimatorUpdateMode
-    {
-        Normal = 0,
-        AnimatePhysics = 1,
-        UnscaledTime = 2
-    }
-
     public class Animator : Behaviour
     {
         static readonly Dictionary<int, string> s_names = new Dictionary<int, string>();
@@ -47,7 +40,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
         public bool applyRootMotion { get; set; }
         public bool hasRootMotion { get { return false; } }
         public Vector3 deltaPosition { get { return Vector3.zero; } }
