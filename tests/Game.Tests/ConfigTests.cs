@@ -1,0 +1,103 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class ConfigTests
+{
+    static void RunToEnd(IEnumerator _routine)
+    {
+        bool done = false;
+        CoDelegator.Coroutine(Then(_routine, () => done = true));
+        for (int i = 0; i < 300 && !done; i++)
+        {
+            PlayerLoop.RunFrame();
+        }
+        Assert.True(done);
+    }
+
+    static IEnumerator Then(IEnumerator _routine, Action _end)
+    {
+        yield return CoDelegator.Coroutine(_routine);
+        _end();
+    }
+
+    // The loaders read the shipped files of Assets/ExternalResources when the local-asset switch is on.
+    static void WithLocalAssets(Action _action)
+    {
+        bool local = DebugAsset.Load_LocalAsset;
+        DebugAsset.Load_LocalAsset = true;
+        try
+        {
+            _action();
+        }
+        finally
+        {
+            DebugAsset.Load_LocalAsset = local;
+        }
+    }
+
+    [Fact]
+    public void StartLoadsTheTextTablesTheLanguageAndTheDatabaseWithoutErrors()
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            WithLocalAssets(() =>
+            {
+                Singleton<RefDataMgr>.Instance.InitLoadingBasic();
+                RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+                RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+                Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+            });
+            Assert.Equal("1", RefGeneral.GetStringValue("HeroList"));
+            Assert.Equal("Getting the server list...", RefLanguage.GetLanguage("WaitForServerList").Content);
+            Assert.Equal("Aria", RefLanguage.GetLanguage(RefActor.GetRefData(1).Name).Content);
+            Assert.Equal("LoadingTip_1", RefLoadingLanguage.GetRefDataByActorId(1).LanguageKeys);
+            Assert.Equal(ItemType.ExpBook, RefUniformItem.GetRefdata(1001).ItemType);
+            // UnitData reads its own row by column position.
+            UnitData unit = UnitData.GetRefData(10001);
+            Assert.Equal(new List<int> { 1001 }, unit.DropIDs);
+            Assert.Equal(EFighterType.Defencer, unit.FighterType);
+            Assert.Equal(new Vector3(0, 180, 0), unit.EulerAngles);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.DoesNotContain("Error:", log.ToString());
+        Assert.DoesNotContain("Exception:", log.ToString());
+    }
+
+    [Fact]
+    public void ATextLineBecomesARowKeyedByItsFirstField()
+    {
+        string text = "id\tname\tfiles\nId\taudioName\tfilePath\n7\tclick\tui/a;ui/b\n7\tclick2\t\n\n8\t  hit  \tx\n";
+        Dictionary<int, RefAudio> table = new Dictionary<int, RefAudio>();
+        BaseRefDataMgr<RefDataMgr>.LoadByTable(table, D2TableMgr.LoadTableByText("audio", text, 2, 3));
+
+        Assert.Equal(new[] { 7, 8 }, table.Keys);
+        Assert.Equal("click2", table[7].audioName);
+        Assert.Empty(table[7].filePath);
+        Assert.Equal("hit", table[8].audioName);
+        Assert.Equal(new List<string> { "x" }, table[8].filePath);
+    }
+
+    [Fact]
+    public void AKeyLookupFindsTheRowAndAMissResetsTheKey()
+    {
+        WithLocalAssets(() => RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init()));
+        RefUniformItem item = new RefUniformItem();
+        Singleton<CatConfigDataMgr>.Instance.Query(ref item, 1001);
+        Assert.Equal("Item_1001_Name", item.Name);
+        Assert.Equal(1001, item.Key);
+
+        RefUniformItem missing = new RefUniformItem();
+        Singleton<CatConfigDataMgr>.Instance.Query(ref missing, 4242);
+        Assert.Equal(-1, missing.Key);
+    }
+}
