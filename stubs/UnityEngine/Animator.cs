@@ -36,8 +36,6 @@ namespace UnityEngine
         readonly Dictionary<int, State> m_layers = new Dictionary<int, State>();
         float m_speed = 1f;
 
-        public AnimatorUpdateMode updateMode { get; set; }
-
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
         public bool applyRootMotion { get; set; }
