@@ -38,7 +38,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
         public bool applyRootMotion { get; set; }
         public bool hasRootMotion { get { return false; } }
         public Vector3 deltaPosition { get { return Vector3.zero; } }
