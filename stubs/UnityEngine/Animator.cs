@@ -38,6 +38,7 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
+        public AnimatorUpdateMode updateMode { get; set; }
         public bool applyRootMotion { get; set; }
         public bool hasRootMotion { get { return false; } }
         public Vector3 deltaPosition { get { return Vector3.zero; } }
