@@ -6,6 +6,7 @@ using UnityEngine;
 public class SkillBeginEffectCtrl : FollowGameObject {
 
     private float ScalOff = 0f;
+    private Vector3 localOffset;
     public void Init(Transform _followObj, Vector3 _offset, Vector3 _localOffset,float _scalOff = 0)
     {
         followObj = _followObj;
