@@ -36,10 +36,9 @@ namespace UnityEngine
         readonly Dictionary<int, State> m_layers = new Dictionary<int, State>();
         float m_speed = 1f;
 
-        public AnimatorUpdateMode updateMode { get; set; }
-
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
+        public AnimatorUpdateMode updateMode { get; set; }
         public bool applyRootMotion { get; set; }
         public bool hasRootMotion { get { return false; } }
         public Vector3 deltaPosition { get { return Vector3.zero; } }
