@@ -192,7 +192,8 @@ public enum MainStageAreaType
     AirShip,
     WorldMap,
     ChapterMap,
-    UGCOverLook
+    UGCOverLook,
+    MainCity
 }
 
 public enum MapTriggerType
