@@ -165,15 +165,18 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
     }
 
     /// <summary>
-    /// The managers that live for one login; ReLogin undoes them.
+    /// The player's data models and managers, with their server notifies; they live for one login
+    /// and ReLogin makes them again.
     /// </summary>
     private void InitManagers()
     {
         Singleton<WaitingLink>.Instance.Init();
+        Singleton<PersistentMgr>.Instance.Init();
         Singleton<GameGuideManager>.Instance.Init();
         Singleton<DungeonMgr>.Instance.Init();
-        Singleton<CurrencyMgr>.Instance.Init();
+        // The currencies follow the team level, so the character data comes first.
         Singleton<CharacterMgr>.Instance.Init();
+        Singleton<CurrencyMgr>.Instance.Init();
         Singleton<MainCityMgr>.Instance.Init();
         Singleton<BossInvadeObserver>.Instance.Init();
     }
@@ -182,8 +185,8 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
     {
         Singleton<BossInvadeObserver>.Instance.UnInit();
         Singleton<MainCityMgr>.Instance.UnInit();
-        Singleton<CharacterMgr>.Instance.UnInit();
         Singleton<CurrencyMgr>.Instance.UnInit();
+        Singleton<CharacterMgr>.Instance.UnInit();
         Singleton<DungeonMgr>.Instance.Clear();
         Singleton<GameGuideManager>.Instance.UnInit();
         Singleton<ItemManager>.Instance.UnInit();

@@ -1,0 +1,50 @@
+extern alias gameserver;
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[Collection("PlayerLoop")]
+public class StartTests
+{
+    const int ServerPort = 47200;
+
+    // What the host does: Launch wakes with the server stand-in up, and the frames run until the
+    // login stage has opened its window.
+    [Fact]
+    public void LaunchRunsThroughTheFirstScreenAndCatGameToTheLoginWindow()
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
+        {
+            root = Path.GetDirectoryName(root);
+        }
+        string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
+        Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
+        Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", ServerPort + 1));
+        gameserver::GameServer.Server.Start(ServerPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+        int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
+        PlayerPrefs.SetInt("Load_LocalAsset", 1);
+        try
+        {
+            new GameObject("Launch").AddComponent<Launch>();
+            Assert.True(Launch.isInited);
+            Assert.True(SingletonMonoBehaviour<CatGame>.IsValid());
+
+            for (int i = 0; i < 300 && !Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin"); i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+
+            Assert.True(Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin"));
+            Assert.IsType<LoginStage>(Singleton<StageMgr>.Instance.Stage);
+            Assert.Equal(GameStage.Login, Singleton<StageMgr>.Instance.GameScene);
+            Assert.Null(GameObject.Find("FirstScreen(Clone)"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
+            PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
+        }
+    }
+}
