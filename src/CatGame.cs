@@ -119,6 +119,8 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
         Singleton<ThirdPlatformManager>.Instance.InitPHPServerType();
         Singleton<ThirdPlatformManager>.Instance.Init();
         Singleton<UIWindowController>.Instance.Init();
+        UICameraAdjustor.CalcResolution();
+        UICameraAdjustor.AdjustScreen();
 
         if (!DebugAsset.Close_CheckClientVersion)
         {

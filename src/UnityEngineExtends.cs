@@ -119,6 +119,32 @@ namespace UnityEngine
 
         #endregion
 
+        #region Camera
+
+        /// <summary>
+        /// Fits the camera to a screen whose aspect is _deltaHeight times the design aspect: on a
+        /// narrower screen (below 1) the view grows in height so the design width still shows; a
+        /// wider screen keeps the design height. Made once per camera, at start.
+        /// </summary>
+        public static void AdjustScreen(this Camera _camera, float _deltaHeight)
+        {
+            if (_deltaHeight >= 1f || _deltaHeight <= 0f)
+            {
+                return;
+            }
+            if (_camera.orthographic)
+            {
+                _camera.orthographicSize /= _deltaHeight;
+            }
+            else
+            {
+                float halfHeight = Mathf.Tan(_camera.fieldOfView * 0.5f * Mathf.Deg2Rad) / _deltaHeight;
+                _camera.fieldOfView = 2f * Mathf.Atan(halfHeight) * Mathf.Rad2Deg;
+            }
+        }
+
+        #endregion
+
         #region 数值
 
         public static Color SetAlpha(this Color _color, float _alpha)
