@@ -11,7 +11,10 @@ namespace UnityEngine
     {
         #region 销毁
 
-        public static void Destroy(Object _obj)
+        /// <summary>
+        /// Destroys the object at the end of the frame; called on a component, only that component.
+        /// </summary>
+        public static void Destroy(this Object _obj)
         {
             if (_obj != null)
             {
