@@ -43,6 +43,14 @@ public class StartTests
         }
         finally
         {
+            // The game's objects outlive scene loads: they go, so later tests run without the game.
+            foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
+            {
+                if (node != null && node.parent == null)
+                {
+                    UnityEngine.Object.DestroyImmediate(node.gameObject);
+                }
+            }
             Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
             PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
         }
