@@ -37,6 +37,7 @@ namespace UnityEngine
 
         sealed class SceneLoad
         {
+            public string name;
             public bool additive;
             public AsyncOperation operation;
         }
@@ -362,7 +363,7 @@ namespace UnityEngine
 
         internal static AsyncOperation QueueSceneLoad(string name, bool additive)
         {
-            SceneLoad load = new SceneLoad { additive = additive, operation = new AsyncOperation() };
+            SceneLoad load = new SceneLoad { name = name, additive = additive, operation = new AsyncOperation() };
             s_sceneLoads.Add(load);
             return load.operation;
         }
@@ -381,6 +382,11 @@ namespace UnityEngine
                             DestroyNow(root);
                     }
                 }
+                // A scene's objects are described like a prefab in Assets/Scenes/<name>.prefab; a scene
+                // without one is empty.
+                GameObject content = AssetLoader.LoadAtPath("Assets/Scenes/" + load.name + ".prefab", typeof(GameObject)) as GameObject;
+                if (content != null)
+                    Object.Instantiate(content).name = content.name;
                 load.operation.m_isDone = true;
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SceneManagement.SceneManager: scenes hold nothing here; loading one clears the objects not kept across loads.
+// Stand-in for UnityEngine.SceneManagement.SceneManager: loading a scene clears the objects not kept across loads and builds the scene's objects from Assets/Scenes/<name>.prefab, if there is one.
 using UnityEngine;
 
 namespace UnityEngine.SceneManagement
