@@ -382,11 +382,7 @@ namespace UnityEngine
                             DestroyNow(root);
                     }
                 }
-                // A scene's objects are described like a prefab in Assets/Scenes/<name>.prefab; a scene
-                // without one is empty.
-                GameObject content = AssetLoader.LoadAtPath("Assets/Scenes/" + load.name + ".prefab", typeof(GameObject)) as GameObject;
-                if (content != null)
-                    Object.Instantiate(content).name = content.name;
+                AssetLoader.LoadScene(load.name);
                 load.operation.m_isDone = true;
             }
         }
