@@ -161,7 +161,7 @@ public class HeadUpNumMgr
         if (shoudDestroy)
         {
             hideList.Remove(_h);
-            _h.gameObject.Destroy();
+            Object.Destroy(_h.gameObject);
         }
         else
         {

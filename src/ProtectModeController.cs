@@ -182,11 +182,11 @@ public class ProtectModeController : MonoBehaviour
                 MsgSender.SendMsg(SendType.DungeonPass);
                 if (effect_dest!= null)
                 {
-                    effect_dest.Destroy();
+                    Object.Destroy(effect_dest);
                 }
                 if (effect_hero != null)
                 {
-                    effect_hero.Destroy();
+                    Object.Destroy(effect_hero);
                 }
                 if (__protect_target.Actor.LifeBar != null)
                 {

@@ -4,7 +4,8 @@ using NetClient;
 
 /// <summary>
 /// The chapter map's star rewards: the chest for the stars earned over all stages, claimed in the
-/// order of the star reward table, and each chapter's normal and elite chests.
+/// order of the star reward table, and each chapter's normal and elite chests. The server sends the
+/// claimed items as its own item messages.
 /// </summary>
 public class StageStarRewardBiz : CatBizBase
 {
@@ -47,10 +48,7 @@ public class StageStarRewardBiz : CatBizBase
             bool ok = recv.InCode == InCodes.CustomPassStarRewardOk;
             if (ok)
             {
-                CustomPassStarRewardOk msg = new CustomPassStarRewardOk();
-                recv.UnPack(msg);
                 stageStarRewardFlag = nextStar;
-                ShowRewards(msg._rewards);
             }
             _callBack(ok);
         });
@@ -63,19 +61,9 @@ public class StageStarRewardBiz : CatBizBase
             bool ok = recv.InCode == InCodes.ChapterStarRewardOk;
             if (ok)
             {
-                ChapterStarRewardOk msg = new ChapterStarRewardOk();
-                recv.UnPack(msg);
                 Model.SetGetChapterReward(_chapterId, _type);
-                ShowRewards(msg._rewards);
             }
             _callBack(ok);
         });
-    }
-
-    private void ShowRewards(GainItemBatch _rewards)
-    {
-        Singleton<ItemManager>.Instance.AddEquipList(_rewards._equip_set);
-        AwardReceiveBiz awardBiz = new AwardReceiveBiz(_rewards._hero_set, _rewards._equip_set, _rewards._item_set);
-        Singleton<UIWindowController>.Instance.OpenWindow("AwardReceiveWin", awardBiz);
     }
 }
