@@ -1,12 +1,14 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
 /// Does what Unity does to start the game: the server stand-in listens on 127.0.0.1, the first
-/// scene's object with Launch wakes, and the player loop runs frame by frame, 30 to a second of
-/// game time, until the given number of frames or Application.Quit. The game's log goes to the
-/// console.
+/// scene's object with Launch wakes, and the player loop runs frame by frame, 30 to a second as
+/// on the device, until the given number of frames or Application.Quit. The game's log goes to
+/// the console.
 /// </summary>
 public static class Program
 {
@@ -24,9 +26,15 @@ public static class Program
         PlayerPrefs.SetInt("Load_LocalAsset", 1);
 
         new GameObject("Launch").AddComponent<Launch>();
+        Stopwatch clock = Stopwatch.StartNew();
         for (int i = 0; i < frames && !PlayerLoop.quitRequested; i++)
         {
             PlayerLoop.RunFrame();
+            int wait = (int)((i + 1) * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds);
+            if (wait > 0)
+            {
+                Thread.Sleep(wait);
+            }
         }
         return 0;
     }

@@ -29,6 +29,7 @@ public class FirstScreen : MonoBehaviour
             firstScreen.transform.localPosition = Vector3.zero;
             firstScreen.transform.localScale = Vector3.one;
             firstScreen.transform.SetAsLastSibling();
+            CatDebugger.Log(TimeUtil.GetNowTimeString() + " FirstScreen Open");
         }
     }
     public static void CloseFirestScreen()
@@ -48,6 +49,7 @@ public class FirstScreen : MonoBehaviour
             }
 
             Destroy(firstScreen);
+            CatDebugger.Log(TimeUtil.GetNowTimeString() + " FirstScreen Close");
             firstScreen = null;
         }
     }

@@ -263,6 +263,7 @@ public class UIWindowController : Singleton<UIWindowController>
                 // open sees it as opened.
                 AddToActivatedList(winName);
                 win.DoOpenWindow(_windowBiz);
+                CatDebugger.Log(TimeUtil.GetNowTimeString() + " OpenWindow " + winName);
                 UpdateMainStageCameraAndLightWhenOpen(win);
                 if (win.winInfo.mask)
                 {

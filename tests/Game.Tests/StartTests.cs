@@ -1,6 +1,8 @@
 extern alias gameserver;
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -31,9 +33,12 @@ public class StartTests
             Assert.True(Launch.isInited);
             Assert.True(SingletonMonoBehaviour<CatGame>.IsValid());
 
-            for (int i = 0; i < 300 && !Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin"); i++)
+            // Frames at the device's pace, so the web server's answers come in the frames they would.
+            Stopwatch clock = Stopwatch.StartNew();
+            for (int i = 0; i < 600 && !Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin"); i++)
             {
                 PlayerLoop.RunFrame();
+                Thread.Sleep(Math.Max(0, (int)((i + 1) * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds)));
             }
 
             Assert.True(Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin"));
