@@ -44,7 +44,7 @@ namespace NetClient
 
         public bool Connected
         {
-            get { return !this.b_closed && this.s_socket != null && this.s_socket.Connected; }
+            get { return !this.b_closed && this.s_sendArgs != null && this.s_socket.Connected; }
         }
 
         public void Connect(string _ip, int _port, bool _noDelay)
