@@ -27,8 +27,8 @@ public class ThirdPlatformConfig : Singleton<ThirdPlatformConfig>
 	static public int ThirdPlatform_GameID = 2;
 	static public int ThirdPlatform_PlatformID = 30;
 	static public int PHPServerType = 0;
-	static public string ThirdPlatform_VersionRequestPHPURL = Environment.GetEnvironmentVariable("GAME_WEB_URL") ?? "http://www.game.example/Source/index"; //正式服
-	static public string ThirdPlatform_VersionRequestPHPIP = Environment.GetEnvironmentVariable("GAME_WEB_URL") ?? "http://203.0.113.10/Source/index";
+	static public string ThirdPlatform_VersionRequestPHPURL = (Environment.GetEnvironmentVariable("GAME_WEB_URL") ?? "http://www.game.example") + "/Source/index"; //正式服
+	static public string ThirdPlatform_VersionRequestPHPIP = (Environment.GetEnvironmentVariable("GAME_WEB_URL") ?? "http://203.0.113.10") + "/Source/index";
 	static public string ThirdPlatform_NoticeRequestPEnd = "/type/502";
 	static public string ThirdPlatform_Carrier = "examplestudio";
 	static public string ThirdPlatform_Channel = "examplestudio";
@@ -39,7 +39,7 @@ public class ThirdPlatformConfig : Singleton<ThirdPlatformConfig>
 	static public bool isFristLogin = true;
 	static public bool isFristEnterMainCity = true;
 	
-	static public string ThirdPlatform_PHPURL = string.Empty;
+	static public string ThirdPlatform_PHPURL = Environment.GetEnvironmentVariable("GAME_WEB_URL") ?? string.Empty;
 	static public string ThirdPlatform_PHPIP = string.Empty;
 
 	static public bool isCreatePlayerSuccess = false;
