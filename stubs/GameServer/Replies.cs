@@ -57,13 +57,15 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The reply body carries every field of the player; the client reads those its message
-        /// has. The login reply points the client back at this server.
+        /// The reply body is the data file's entry for that reply if it has one, else every field
+        /// of the player; the client reads the fields its message has. The login reply points the
+        /// client back at this server.
         /// </summary>
         public byte[] Answer(OutCodes _request, byte[] _body, out InCodes _reply)
         {
             _reply = Replies.ReplyCode(_request);
-            JsonObject reply = this.j_data["player"].DeepClone().AsObject();
+            JsonNode own = this.j_data["replies"] != null ? this.j_data["replies"][_reply.ToString()] : null;
+            JsonObject reply = (own ?? this.j_data["player"]).DeepClone().AsObject();
             if (_reply == InCodes.AccLoginOk)
             {
                 JsonNode request = _body.Length > 0 ? JsonNode.Parse(_body) : null;
