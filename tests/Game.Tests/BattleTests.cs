@@ -90,4 +90,47 @@ public class BattleTests
         // 500 hp - ((100 attack - 80 defence / 2) * 150% + 10)
         Assert.Equal(400, target.Properties.Hp.Value);
     }
+
+    // A buff changes its property while it lasts and gives it back when it runs out.
+    [Fact]
+    public void ABuffRaisesAttackUntilItRunsOut()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
+
+        mob.BuffMgr.AddBuff(1);
+
+        Assert.Equal(150, mob.Properties.PhysAtk);
+        RunUntil(() => mob.Properties.PhysAtk == 100, 90);
+    }
+
+    // A mob's AI attacks an enemy within reach and closes in on one out of reach.
+    [Fact]
+    public void AMobAttacksAHeroInReachAndClosesInOnOneOutOfIt()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
+        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
+
+        mob.Actor.Position = hero.Position + new Vector3(0f, 0f, 10f);
+        RunUntil(() => mob.Actor.LastCmd.Value != null, 90);
+        Assert.Equal(ActionType.Tracking, mob.Actor.LastCmd.Value.commandType);
+
+        mob.Actor.Position = hero.Position + new Vector3(0f, 0f, 2f);
+        RunUntil(() => mob.Actor.LastCmd.Value.commandType == ActionType.Attack, 90);
+    }
+
+    // A time limit star holds while the battle clock is under the limit and is lost once it passes.
+    [Fact]
+    public void TheTimeLimitStarIsLostWhenTheClockPassesTheLimit()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        Singleton<BattleWinMgr>.Instance.StartTiming = true;
+        StarRatingController_LimitTime star = new GameObject("Star").AddComponent<StarRatingController_LimitTime>();
+
+        star.Init(stage, 2, 1);
+
+        Assert.True(stage.starRatingIsFinish2);
+        RunUntil(() => !stage.starRatingIsFinish2, 45);
+    }
 }
