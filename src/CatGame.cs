@@ -109,8 +109,9 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
     #region 启动
 
     /// <summary>
-    /// The order matters: the window controller makes the UI roots the managers draw on, the
-    /// tables come before anything reads them, and the first screen stays up until then.
+    /// The order matters: the window controller makes the UI roots the managers draw on, the app
+    /// and asset versions are checked with the web server before any asset is read, the tables
+    /// come before anything reads them, and the first screen stays up until then.
     /// </summary>
     private IEnumerator GameStart()
     {
@@ -118,7 +119,27 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
         Singleton<ThirdPlatformManager>.Instance.InitPHPServerType();
         Singleton<ThirdPlatformManager>.Instance.Init();
         Singleton<UIWindowController>.Instance.Init();
-        Singleton<LocalAssetMgr>.Instance.Init();
+        UICameraAdjustor.CalcResolution();
+        UICameraAdjustor.AdjustScreen();
+
+        if (!DebugAsset.Close_CheckClientVersion)
+        {
+            Singleton<ClientVersionMgr>.Instance.RequestClientNewVersion();
+            while (!ClientVersionMgr.sIsUpdateSuccess)
+            {
+                yield return null;
+            }
+        }
+        if (!DebugAsset.Load_LocalAsset)
+        {
+            Singleton<AssetVersionMgr>.Instance.RequestAssetVersion();
+            while (!AssetVersionMgr.sIsProcessOK)
+            {
+                yield return null;
+            }
+        }
+        Singleton<CatQualitySetting>.Instance.Init();
+        yield return StartCoroutine(Singleton<LocalAssetMgr>.Instance.Init());
         LoadSoundBanks();
 
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
@@ -146,15 +167,18 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
     }
 
     /// <summary>
-    /// The managers that live for one login; ReLogin undoes them.
+    /// The player's data models and managers, with their server notifies; they live for one login
+    /// and ReLogin makes them again.
     /// </summary>
     private void InitManagers()
     {
         Singleton<WaitingLink>.Instance.Init();
+        Singleton<PersistentMgr>.Instance.Init();
         Singleton<GameGuideManager>.Instance.Init();
         Singleton<DungeonMgr>.Instance.Init();
-        Singleton<CurrencyMgr>.Instance.Init();
+        // The currencies follow the team level, so the character data comes first.
         Singleton<CharacterMgr>.Instance.Init();
+        Singleton<CurrencyMgr>.Instance.Init();
         Singleton<MainCityMgr>.Instance.Init();
         Singleton<BossInvadeObserver>.Instance.Init();
     }
@@ -163,8 +187,8 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
     {
         Singleton<BossInvadeObserver>.Instance.UnInit();
         Singleton<MainCityMgr>.Instance.UnInit();
-        Singleton<CharacterMgr>.Instance.UnInit();
         Singleton<CurrencyMgr>.Instance.UnInit();
+        Singleton<CharacterMgr>.Instance.UnInit();
         Singleton<DungeonMgr>.Instance.Clear();
         Singleton<GameGuideManager>.Instance.UnInit();
         Singleton<ItemManager>.Instance.UnInit();

@@ -11,7 +11,10 @@ namespace UnityEngine
     {
         #region 销毁
 
-        public static void Destroy(Object _obj)
+        /// <summary>
+        /// Destroys the object at the end of the frame; called on a component, only that component.
+        /// </summary>
+        public static void Destroy(this Object _obj)
         {
             if (_obj != null)
             {
@@ -114,6 +117,32 @@ namespace UnityEngine
             foreach (Transform child in _trans)
             {
                 Search(child, _name, _result);
+            }
+        }
+
+        #endregion
+
+        #region Camera
+
+        /// <summary>
+        /// Fits the camera to a screen whose aspect is _deltaHeight times the design aspect: on a
+        /// narrower screen (below 1) the view grows in height so the design width still shows; a
+        /// wider screen keeps the design height. Made once per camera, at start.
+        /// </summary>
+        public static void AdjustScreen(this Camera _camera, float _deltaHeight)
+        {
+            if (_deltaHeight >= 1f || _deltaHeight <= 0f)
+            {
+                return;
+            }
+            if (_camera.orthographic)
+            {
+                _camera.orthographicSize /= _deltaHeight;
+            }
+            else
+            {
+                float halfHeight = Mathf.Tan(_camera.fieldOfView * 0.5f * Mathf.Deg2Rad) / _deltaHeight;
+                _camera.fieldOfView = 2f * Mathf.Atan(halfHeight) * Mathf.Rad2Deg;
             }
         }
 

@@ -1,0 +1,136 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+[Collection("PlayerLoop")]
+public class BattleTests
+{
+    static void RunUntil(Func<bool> _done, int _maxFrames)
+    {
+        for (int i = 0; i < _maxFrames && !_done(); i++)
+        {
+            PlayerLoop.RunFrame();
+        }
+        Assert.True(_done());
+    }
+
+    static void RunToEnd(IEnumerator _routine)
+    {
+        bool done = false;
+        CoDelegator.Coroutine(Then(_routine, () => done = true));
+        RunUntil(() => done, 300);
+    }
+
+    static IEnumerator Then(IEnumerator _routine, Action _end)
+    {
+        yield return CoDelegator.Coroutine(_routine);
+        _end();
+    }
+
+    // Enters the shipped single-player dungeon as the stage manager does: its scene, then its stage
+    // and battle manager, loaded with hero 1 in the attack team.
+    static SinglePlayerDungeonStage EnterDungeon()
+    {
+        DebugAsset.Load_LocalAsset = true;
+        if (!CatGame.IsValid())
+        {
+            // The game's root, without its start: the tables and the player's data are set here.
+            new GameObject("CatGame").AddComponent<CatGame>().enabled = false;
+            new GameObject("GameBase").AddComponent<GameBase>();
+        }
+        if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
+        }
+        Singleton<RefDataMgr>.Instance.InitLoadingBasic();
+        RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        CharacterMgr.Instance.Init();
+        HeroModule.BizHero.Initialize();
+        Singleton<GameGuideManager>.Instance.Init();
+
+        Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
+
+        DungeonStage.stageData = StageData.GetRefData(1);
+        DungeonStage.challenge = RefChallenge.GetRefdata(DungeonStage.stageData.Id_Server);
+        Unity.LoadLevel(DungeonStage.stageData.sceneName, false);
+        PlayerLoop.RunFrame();
+        GameObject stageGo = new GameObject("Stage");
+        stageGo.AddComponent<SinglePlayerBattleManager>();
+        SinglePlayerDungeonStage stage = stageGo.AddComponent<SinglePlayerDungeonStage>();
+        RunToEnd(stage.StageLoad(_progress => { }));
+        return stage;
+    }
+
+    static ActorInfo Spawn(DungeonStage _stage, int _actorId, EFighterType _side)
+    {
+        ActorInfo actor = ActorInfo.CreateActor(_stage.GenerateActorInstId(), _actorId, true, false);
+        _stage.BattleMgr.AddActor(actor, (int)_side, _side);
+        actor.InitBattleProperties();
+        return actor;
+    }
+
+    // A physical hit deals the phase's percent of attack less half the defence, plus its fixed damage.
+    [Fact]
+    public void AHitDealsItsPhaseDamageAfterHalfTheDefence()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo caster = Spawn(stage, 2, EFighterType.Attacker);
+        ActorInfo target = Spawn(stage, 2, EFighterType.Defencer);
+        AttackInfo hit = AttackInfo.Spawn();
+        hit.casterActor = caster.Actor;
+        hit.casterActorInfo = caster;
+        hit.hitData = new HitData();
+        hit.skillInfo = RefSkill.GetRefData(201);
+        hit.skillPhaseInfo = RefSkillPhase.GetRefData(10101);
+
+        target.Actor.AttackedDeal.PushAttacked(hit);
+
+        // 500 hp - ((100 attack - 80 defence / 2) * 150% + 10)
+        Assert.Equal(400, target.Properties.Hp.Value);
+    }
+
+    // A buff changes its property while it lasts and gives it back when it runs out.
+    [Fact]
+    public void ABuffRaisesAttackUntilItRunsOut()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
+
+        mob.BuffMgr.AddBuff(1);
+
+        Assert.Equal(150, mob.Properties.PhysAtk);
+        RunUntil(() => mob.Properties.PhysAtk == 100, 90);
+    }
+
+    // A mob's AI attacks an enemy within reach and closes in on one out of reach.
+    [Fact]
+    public void AMobAttacksAHeroInReachAndClosesInOnOneOutOfIt()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
+        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
+
+        mob.Actor.Position = hero.Position + new Vector3(0f, 0f, 10f);
+        RunUntil(() => mob.Actor.LastCmd.Value != null, 90);
+        Assert.Equal(ActionType.Tracking, mob.Actor.LastCmd.Value.commandType);
+
+        mob.Actor.Position = hero.Position + new Vector3(0f, 0f, 2f);
+        RunUntil(() => mob.Actor.LastCmd.Value.commandType == ActionType.Attack, 90);
+    }
+
+    // A time limit star holds while the battle clock is under the limit and is lost once it passes.
+    [Fact]
+    public void TheTimeLimitStarIsLostWhenTheClockPassesTheLimit()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        Singleton<BattleWinMgr>.Instance.StartTiming = true;
+        StarRatingController_LimitTime star = new GameObject("Star").AddComponent<StarRatingController_LimitTime>();
+
+        star.Init(stage, 2, 1);
+
+        Assert.True(stage.starRatingIsFinish2);
+        RunUntil(() => !stage.starRatingIsFinish2, 45);
+    }
+}
