@@ -26,6 +26,9 @@ namespace GameServer
             { OutCodes.BuyExpBook, InCodes.OtherItem2 },
             { OutCodes.ArenaFightResult3, InCodes.ArenaFightResultWin3 },
             { OutCodes.ActivityQuery, InCodes.ActivityQueryResult },
+            { OutCodes.FriendApplyAdd, InCodes.FriendOpReturn },
+            { OutCodes.FriendMangerAdd, InCodes.FriendOpReturn },
+            { OutCodes.FriendDelete, InCodes.FriendOpReturn },
         };
 
         private int i_port;
