@@ -27,9 +27,19 @@ public class ControledActorAI : ActorAI
         }
     }
 
+    // A pooled actor may start before it is given its data: its tree is then loaded the first
+    // time its AI triggers.
     protected override void OnAITrriger(float deltaTime)
     {
-        if (AiCtrl == null || ActorData == null || ActorData.IsDead())
+        if (ActorData == null || ActorData.IsDead())
+        {
+            return;
+        }
+        if (AiCtrl == null)
+        {
+            InitAICtrl();
+        }
+        if (AiCtrl == null)
         {
             return;
         }

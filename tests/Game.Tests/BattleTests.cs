@@ -46,7 +46,8 @@ public class BattleTests
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
         RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
         RunToEnd(Singleton<RefDataMgr>.Instance.Init());
-        CharacterMgr.Instance.Init();
+        Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+        Singleton<CharacterMgr>.Instance.Init();
         HeroModule.BizHero.Initialize();
         Singleton<GameGuideManager>.Instance.Init();
 
@@ -63,6 +64,7 @@ public class BattleTests
         return stage;
     }
 
+    // An actor of the tables on a side of the battle, with no entrance: it can fight at once.
     static ActorInfo Spawn(DungeonStage _stage, int _actorId, EFighterType _side)
     {
         ActorInfo actor = ActorInfo.CreateActor(_stage.GenerateActorInstId(), _actorId, true, false);
@@ -104,20 +106,27 @@ public class BattleTests
         RunUntil(() => mob.Properties.PhysAtk == 100, 90);
     }
 
-    // A mob's AI attacks an enemy within reach and closes in on one out of reach.
+    // The mob AI tree (the ai table's "Mob" row), here driving a fighter on the player's side,
+    // attacks an enemy within reach and closes in on one out of it.
     [Fact]
-    public void AMobAttacksAHeroInReachAndClosesInOnOneOutOfIt()
+    public void TheMobAIAttacksAnEnemyInReachAndClosesInOnOneOutOfIt()
     {
         SinglePlayerDungeonStage stage = EnterDungeon();
-        ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
-        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
+        ActorInfo enemy = Spawn(stage, 2, EFighterType.Defencer);
+        ActorInfo fighter = Spawn(stage, 2, EFighterType.Attacker);
+        ControledActorAI ai = (ControledActorAI)fighter.Actor.AI;
+        ai.InitAICtrl();
 
-        mob.Actor.Position = hero.Position + new Vector3(0f, 0f, 10f);
-        RunUntil(() => mob.Actor.LastCmd.Value != null, 90);
-        Assert.Equal(ActionType.Tracking, mob.Actor.LastCmd.Value.commandType);
+        fighter.Actor.Position = enemy.Position + new Vector3(0f, 0f, 10f);
+        PlayerLoop.RunFrame();
+        ai.AiCtrl.ExecuteAction();
+        Assert.Equal(enemy.Actor, fighter.Actor.TargetActor);
+        Assert.Equal(ActionType.Tracking, fighter.Actor.LastCmd.Value.commandType);
 
-        mob.Actor.Position = hero.Position + new Vector3(0f, 0f, 2f);
-        RunUntil(() => mob.Actor.LastCmd.Value.commandType == ActionType.Attack, 90);
+        fighter.Actor.Position = enemy.Position + new Vector3(0f, 0f, 2f);
+        PlayerLoop.RunFrame();
+        ai.AiCtrl.ExecuteAction();
+        Assert.Equal(ActionType.Attack, fighter.Actor.LastCmd.Value.commandType);
     }
 
     // A time limit star holds while the battle clock is under the limit and is lost once it passes.
