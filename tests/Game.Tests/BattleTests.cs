@@ -43,6 +43,7 @@ public class BattleTests
         {
             UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
         }
+        RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
         RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
         RunToEnd(Singleton<RefDataMgr>.Instance.Init());
