@@ -13,13 +13,13 @@ public class BossInvadeConfirmBiz : CatBizBase
     /// <summary>
     /// 构造消息盒子...
     /// </summary>
-    /// <param name="_confirmCallBack">确认回调...</param>
-    /// <param name="_cancelCallBack">取消回调...</param>
-    public BossInvadeConfirmBiz(System.Action _confirmCallBack, System.Action _cancelCallBack)
+    /// <param name="okBtnFunc">确认回调...</param>
+    /// <param name="cancelBtnFunc">取消回调...</param>
+    public BossInvadeConfirmBiz(System.Action okBtnFunc, System.Action cancelBtnFunc)
     {
         // Either callback may be null; the matching Excute method then does nothing.
-        confirmCallBack = _confirmCallBack;
-        cancelCallBack = _cancelCallBack;
+        confirmCallBack = okBtnFunc;
+        cancelCallBack = cancelBtnFunc;
     }
     // 回调执行...
     // 确认...

@@ -193,7 +193,9 @@ public enum MainStageAreaType
     WorldMap,
     ChapterMap,
     UGCOverLook,
-    MainCity
+    MainCity,
+    Tower,
+    Bank
 }
 
 public enum MapTriggerType

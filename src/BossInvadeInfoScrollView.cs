@@ -1,0 +1,100 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The boss list of the raid overview: the rows show a window of the bosses; preList holds those
+/// scrolled past above the rows, currentList those on the rows, rearList those below.
+/// </summary>
+public class BossInvadeInfoScrollView : InfiniteScrollRect
+{
+    private List<BIProgress> dataList = new List<BIProgress>();
+    private readonly List<BIProgress> preList = new List<BIProgress>();
+    private readonly List<BIProgress> currentList = new List<BIProgress>();
+    private readonly List<BIProgress> rearList = new List<BIProgress>();
+    private Go_BossAttackInfoItem[] itemArray;
+    private BossInvadeInfoWin parent;
+
+    public void RefreshContent(List<BIProgress> _dataList, BossInvadeInfoWin _parent)
+    {
+        parent = _parent;
+        dataList = _dataList ?? new List<BIProgress>();
+        itemArray = content.GetComponentsInChildren<Go_BossAttackInfoItem>(true);
+
+        preList.Clear();
+        currentList.Clear();
+        rearList.Clear();
+        int currentCount = Mathf.Min(itemArray.Length, dataList.Count);
+        currentList.AddRange(dataList.GetRange(0, currentCount));
+        rearList.AddRange(dataList.GetRange(currentCount, dataList.Count - currentCount));
+        upable = rearList.Count > 0;
+        downable = preList.Count > 0;
+
+        content.gameObject.SetActive(dataList.Count > 0);
+        if (dataList.Count > 0 && gameObject.activeInHierarchy)
+        {
+            StartCoroutine(Co_InitInfo());
+        }
+    }
+
+    /// <summary>
+    /// The boss that scrolls in below, moving the window down one; an empty one (BossId 0) when
+    /// none is left.
+    /// </summary>
+    public BIProgress GetNextItem()
+    {
+        BIProgress data = new BIProgress();
+        if (rearList.Count > 0)
+        {
+            data = rearList[0];
+            rearList.RemoveAt(0);
+            currentList.Add(data);
+            preList.Add(currentList[0]);
+            currentList.RemoveAt(0);
+        }
+        upable = rearList.Count > 0;
+        downable = preList.Count > 0;
+        return data;
+    }
+
+    /// <summary>
+    /// The boss that scrolls in above, moving the window up one; an empty one when none is left.
+    /// </summary>
+    public BIProgress GetLastItem()
+    {
+        BIProgress data = new BIProgress();
+        if (preList.Count > 0)
+        {
+            data = preList[preList.Count - 1];
+            preList.RemoveAt(preList.Count - 1);
+            currentList.Insert(0, data);
+            rearList.Insert(0, currentList[currentList.Count - 1]);
+            currentList.RemoveAt(currentList.Count - 1);
+        }
+        upable = rearList.Count > 0;
+        downable = preList.Count > 0;
+        return data;
+    }
+
+    // One frame for the layout to settle, then the rows are filled from the top.
+    IEnumerator Co_InitInfo()
+    {
+        yield return null;
+        InitPosition();
+        for (int i = 0; i < itemArray.Length; i++)
+        {
+            bool used = i < currentList.Count;
+            itemArray[i].gameObject.SetActive(used);
+            if (used)
+            {
+                itemArray[i].Init(currentList[i], parent);
+            }
+        }
+        if (itemArray.Length > 0)
+        {
+            float sizeY = itemArray[0].GetComponent<RectTransform>().sizeDelta.y;
+            contentMinY = content.localPosition.y;
+            contentMaxY = contentMinY + Mathf.Clamp(sizeY * dataList.Count - mRectTransform.rect.height, 0, float.MaxValue);
+        }
+    }
+}
