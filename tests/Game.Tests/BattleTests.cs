@@ -43,10 +43,12 @@ public class BattleTests
         {
             UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
         }
+        RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
         RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
         RunToEnd(Singleton<RefDataMgr>.Instance.Init());
-        CharacterMgr.Instance.Init();
+        Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+        Singleton<CharacterMgr>.Instance.Init();
         HeroModule.BizHero.Initialize();
         Singleton<GameGuideManager>.Instance.Init();
 
@@ -63,6 +65,7 @@ public class BattleTests
         return stage;
     }
 
+    // An actor of the tables on a side of the battle, with no entrance: it can fight at once.
     static ActorInfo Spawn(DungeonStage _stage, int _actorId, EFighterType _side)
     {
         ActorInfo actor = ActorInfo.CreateActor(_stage.GenerateActorInstId(), _actorId, true, false);
@@ -89,5 +92,55 @@ public class BattleTests
 
         // 500 hp - ((100 attack - 80 defence / 2) * 150% + 10)
         Assert.Equal(400, target.Properties.Hp.Value);
+    }
+
+    // A buff changes its property while it lasts and gives it back when it runs out.
+    [Fact]
+    public void ABuffRaisesAttackUntilItRunsOut()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
+
+        mob.BuffMgr.AddBuff(1);
+
+        Assert.Equal(150, mob.Properties.PhysAtk);
+        RunUntil(() => mob.Properties.PhysAtk == 100, 90);
+    }
+
+    // The mob AI tree (the ai table's "Mob" row), here driving a fighter on the player's side,
+    // attacks an enemy within reach and closes in on one out of it.
+    [Fact]
+    public void TheMobAIAttacksAnEnemyInReachAndClosesInOnOneOutOfIt()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo enemy = Spawn(stage, 2, EFighterType.Defencer);
+        ActorInfo fighter = Spawn(stage, 2, EFighterType.Attacker);
+        ControledActorAI ai = (ControledActorAI)fighter.Actor.AI;
+        ai.InitAICtrl();
+
+        fighter.Actor.Position = enemy.Position + new Vector3(0f, 0f, 10f);
+        PlayerLoop.RunFrame();
+        ai.AiCtrl.ExecuteAction();
+        Assert.Equal(enemy.Actor, fighter.Actor.TargetActor);
+        Assert.Equal(ActionType.Tracking, fighter.Actor.LastCmd.Value.commandType);
+
+        fighter.Actor.Position = enemy.Position + new Vector3(0f, 0f, 2f);
+        PlayerLoop.RunFrame();
+        ai.AiCtrl.ExecuteAction();
+        Assert.Equal(ActionType.Attack, fighter.Actor.LastCmd.Value.commandType);
+    }
+
+    // A time limit star holds while the battle clock is under the limit and is lost once it passes.
+    [Fact]
+    public void TheTimeLimitStarIsLostWhenTheClockPassesTheLimit()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        Singleton<BattleWinMgr>.Instance.StartTiming = true;
+        StarRatingController_LimitTime star = new GameObject("Star").AddComponent<StarRatingController_LimitTime>();
+
+        star.Init(stage, 2, 1);
+
+        Assert.True(stage.starRatingIsFinish2);
+        RunUntil(() => !stage.starRatingIsFinish2, 45);
     }
 }
