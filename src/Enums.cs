@@ -644,13 +644,6 @@ public enum RankType
     duelist
 }
 
-public enum RuneOperationType
-{
-    Look,
-    Preview,
-    Operation
-}
-
 /// <summary>
 /// Explicit codes exchanged with the native SDK layer. 22 is unused, and existing codes must never
 /// be renumbered.

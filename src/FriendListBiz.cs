@@ -2,14 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum FriendFunctionType
-{
-    ViewFriend,
-    ViewApplication,
-    SearchFriend,
-    ViewBlack
-}
-
 public class FriendListBiz : CatBizBase
 {
     System.Action<bool> queryFriendListCallBack_UI = null;

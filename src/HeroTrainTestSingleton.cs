@@ -3,18 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using NetClient;
 
-/// <summary>
-/// Per-stat deltas of one training roll.
-/// </summary>
-public struct HeroTrainResultData
-{
-    public int MaxHp;
-    public int PhyAtt;
-    public int PhyDef;
-    public int MagicAtt;
-    public int MagicDef;
-}
-
 //基础属性增加，10000砖石
 
 public class HeroTrainTestSingleton : Singleton<HeroTrainTestSingleton>

@@ -5,13 +5,6 @@ using System.Xml.Serialization;
 
 
 
-public enum PersonType
-{
-    Human,
-    Ghost,
-    Alien,
-}
-
 public class PersonData : CatConfigDataBase<PersonData>
 {
     [SQLite4Unity3d.PrimaryKey]

@@ -1,13 +1,6 @@
 using UnityEngine;
 using System.Xml.Serialization;
 
-public enum SkillDataType
-{
-    Magic,
-    Bow,
-    Melee,
-}
-
 public class SkillData : CatConfigDataBase<SkillData>
 {
     [SQLite4Unity3d.PrimaryKey]
