@@ -10,4 +10,7 @@ public enum EquipmentType
     Pyx01 = 4,
     Pyx02 = 5,
     Flag = 9,
+    // 战靴、衣甲的别名
+    Shoes = Leg,
+    Cloth = Armor,
 }

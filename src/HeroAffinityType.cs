@@ -4,5 +4,7 @@
 public enum HeroAffinityType
 {
     hero = 0,
-    pyx = 1
+    pyx = 1,
+    // 与英雄羁绊（同战）
+    fight = hero
 }

@@ -24,6 +24,8 @@ public class HeroInfoWinBiz : CatBizBase
     public enum FunctionType
     {
         None = 0,
+        // 普通查看
+        Normal = None,
         HeroDetail,
         HeroEquip,
         HeroSkill,
