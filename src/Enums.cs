@@ -52,6 +52,8 @@ public enum ItemType
     Treasure = 31,
     StarStone = 32,
     TrainStone = 33,
+    // 培养石（道具id也是33）
+    IT_TRAIN_FOOD = TrainStone,
     GlyphsStone = 34,
     GlyphsShard = 35,
     PyxExp = 36,
@@ -387,7 +389,12 @@ public enum PropertiesType
     OneLevel = 1,
     Base = 2,
     AtkGain = 3,
-    DefGain = 4
+    DefGain = 4,
+    // 属性详情界面的分组名：一级属性 / 战斗属性 / 数值 / 百分比
+    BaseVal = OneLevel,
+    BattleVal = Base,
+    Unit2FloatVal = AtkGain,
+    Unit2PerVal = DefGain
 }
 
 public enum QualityLevel

@@ -53,18 +53,18 @@ public class HeroListItem : MonoBehaviour
         }
         else
         {
-            int cost = GetActiveCost(_heroId, hero.starLevel.Value);
+            int cost = GetActiveCost(_heroId);
             txtShard.text = string.Format("{0}/{1}", hero.shardCount.Value, cost);
             sliderShard.value = cost > 0 ? Mathf.Clamp01((float)hero.shardCount.Value / cost) : 1f;
         }
     }
 
     /// <summary>
-    /// 激活所需碎片：英雄初始星级第0阶的升星消耗
+    /// 激活所需碎片，与英雄列表排序时判断可激活的数量一致
     /// </summary>
-    public static int GetActiveCost(int _heroId, int _starLevel)
+    public static int GetActiveCost(int _heroId)
     {
-        return RefStarLevel.GetRefData(_heroId, _starLevel, 0).CostShard;
+        return RefHeroStar.GetRefData(_heroId).needShard;
     }
 
     private void GetControl()
@@ -98,7 +98,7 @@ public class HeroListItem : MonoBehaviour
             Singleton<UIWindowController>.Instance.OpenWindow("HeroInfoWin", new HeroInfoWinBiz());
             return;
         }
-        if (hero.shardCount.Value >= GetActiveCost(heroId, hero.starLevel.Value))
+        if (hero.shardCount.Value >= GetActiveCost(heroId))
         {
             HeroModule.BizHero.HeroActive();
         }

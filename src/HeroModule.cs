@@ -2269,6 +2269,15 @@ public class HeroModule
         }
 
         /// <summary>
+        /// 背包里是否已有这个符文（不算合成）
+        /// </summary>
+        public static bool HasRune(int _rune_id)
+        {
+            ItemStack itemStack;
+            return Singleton<ItemManager>.Instance.RuneDict.TryGetValue(_rune_id, out itemStack) && itemStack.Count.Value > 0;
+        }
+
+        /// <summary>
         /// Recursive availability check. When stock is short, each material must cover remain ×
         /// count, checked recursively. For example, needing 3 with 1 in stock gives remain 2, and a
         /// material cost of 4 then needs 8. Each level checks gold against its own single compose
@@ -2809,9 +2818,14 @@ public class HeroModule
             return count;
         }
 
-        public static List<BoHero> GetBoHeroList(bool _only_actived = true, bool _withSubscribe = false)
+        public static List<BoHero> GetBoHeroList(bool _only_actived = true, bool _withSubscribe = false, bool isSort = false)
         {
             boHeroList.Clear();
+            if (isSort)
+            {
+                // 按英雄列表的排序规则重排 HeroList 后再取
+                SortOriginalHeroList();
+            }
             DataHero dataHero;
           
             for (int i = 0; i < HeroPersistent.HeroList.Count; i++)

@@ -3508,6 +3508,14 @@ public class ItemManager : Singleton<ItemManager>
     }
 
     //根据道具类型和付 ID 获取物品数量
+    /// <summary>
+    /// 按类型取数量，用于道具id与类型值相同的道具（如培养石33）
+    /// </summary>
+    public int GetItemNum(ItemType _type)
+    {
+        return GetItemNum((int)_type);
+    }
+
     public int GetItemNum(int itemId)
     {
         int _count = 0;

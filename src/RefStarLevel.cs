@@ -37,6 +37,14 @@ public class RefStarLevel : CatConfigDataBase<RefStarLevel>
 	public RefStarLevel()
 	{ }
 
+	/// <summary>
+	/// 某星级第0阶
+	/// </summary>
+	public static RefStarLevel GetRefData(int _heroID, int _starlevel)
+	{
+		return GetRefData(_heroID, _starlevel, 0);
+	}
+
 	public static RefStarLevel GetRefData(int _heroID, int _starlevel, int _phaseLevel)
 	{
 		RefStarLevel _result = null;

@@ -1,0 +1,66 @@
+namespace DataTable
+{
+    public static class ConstDefine
+    {
+        /// <summary>
+        /// 装备属性类型，取值与 ActorPropertyType 一一对应，名字即属性名的语言key
+        /// </summary>
+        public enum EquipAttributeType
+        {
+            None = 0,
+            Hp = 1,
+            Mp = 2,
+            MaxMp = 3,
+            SuperArmor = 4,
+            BodyChage = 5,
+            MaxHp = 6,
+            MaxSuperArmor = 7,
+            PhysAtk = 8,
+            MagicAtk = 9,
+            StrengthGrowth = 10,
+            DexterityGrowth = 11,
+            IntelligenceGrowth = 12,
+            ConstitutionGrowth = 13,
+            PhysDef = 14,
+            MagicDef = 15,
+            Strength = 16,
+            Dexterity = 17,
+            Intelligence = 18,
+            Constitution = 19,
+            Dodge = 20,
+            Crit = 21,
+            CritResist = 22,
+            CritDmg = 23,
+            CritDmgResist = 24,
+            PhysDefIgnore = 25,
+            MagicDefIgnore = 26,
+            AtkSpeedBounus = 27,
+            MovementSpeedBounus = 28,
+            CoolDown = 29,
+            NormalAtkDmgBounus = 30,
+            SkillDmgBounus = 31,
+            PhysDmgBounus = 32,
+            MagicDmgBounus = 33,
+            SuperArmorDmgBounus = 34,
+            TeamSkillEnergeBounus = 35,
+            NormalAtkLeech = 36,
+            SkillLeech = 37,
+            HPRegen = 38,
+            CureBounus = 39,
+            CureFix = 40,
+            DmgRefelect = 41,
+            NormalAtkDmgReduction = 42,
+            SkillDmgReduction = 43,
+            PhysDmgReduction = 44,
+            MagicDmgReduction = 45,
+            SuperArmorDmgReduction = 46,
+            AngerBounus = 47,
+            BleedReduce = 48,
+            BurnReduce = 49,
+            PlagueReduce = 50,
+            PoisonReduce = 51,
+            MovementSpeed = 52,
+            MonstetLevel = 53,
+        }
+    }
+}

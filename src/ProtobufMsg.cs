@@ -1,0 +1,4 @@
+// 协议消息的命名空间
+namespace ProtobufMsg
+{
+}
