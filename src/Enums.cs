@@ -52,8 +52,6 @@ public enum ItemType
     Treasure = 31,
     StarStone = 32,
     TrainStone = 33,
-    // 培养石（道具id也是33）
-    IT_TRAIN_FOOD = TrainStone,
     GlyphsStone = 34,
     GlyphsShard = 35,
     PyxExp = 36,
@@ -84,7 +82,9 @@ public enum ItemType
     GiftBag = 63,
     UGCCard = 64,
     OtherCurrency = 65,
-    BossSummonScroll = 66
+    BossSummonScroll = 66,
+    // 英雄培养消耗的培养石
+    IT_TRAIN_FOOD = TrainStone
 }
 
 public enum JudgementType
@@ -390,7 +390,7 @@ public enum PropertiesType
     Base = 2,
     AtkGain = 3,
     DefGain = 4,
-    // 属性详情界面的分组名：一级属性 / 战斗属性 / 数值 / 百分比
+    // 属性详情界面的分组名，与上面的类型一一对应
     BaseVal = OneLevel,
     BattleVal = Base,
     Unit2FloatVal = AtkGain,

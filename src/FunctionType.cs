@@ -1,5 +1,5 @@
 /// <summary>
-/// 功能开放表（RefFunctionOpen）中的功能id
+/// 功能开启表（RefFunctionOpen）中的功能Id
 /// </summary>
 public static class FunctionType
 {

@@ -3,13 +3,13 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 装备槽角上的小提示图（加号、各色箭头）的对象池。取出时挂到目标右上角，回收时隐藏并按颜色放回池中。
+/// 格子上的小提示图（加号、箭头）的对象池，每种颜色一个池。
 /// </summary>
-public static class LittleImageTipMgr
+public class LittleImageTipMgr
 {
     public enum PlusColor
     {
-        GREEN
+        GREEN,
     }
 
     public enum ArrowColor
@@ -17,71 +17,52 @@ public static class LittleImageTipMgr
         RED,
         GREEN,
         BLUE,
-        ORANGE
+        ORANGE,
     }
 
-    private static Dictionary<string, Stack<Image>> pools = new Dictionary<string, Stack<Image>>();
+    private static Dictionary<PlusColor, WidgetPool<Image>> plusPools = new Dictionary<PlusColor, WidgetPool<Image>>();
+    private static Dictionary<ArrowColor, WidgetPool<Image>> arrowPools = new Dictionary<ArrowColor, WidgetPool<Image>>();
 
     public static Image RequirePlusSign(RectTransform _parent, PlusColor _color)
     {
-        return Require(_parent, StringUtil.StringBuild("Icon_Plus_", _color));
+        return Require(GetPool(plusPools, _color), "Go_PlusSign_" + _color, _parent);
     }
 
     public static void RecyclePlusSign(Image _image, PlusColor _color)
     {
-        Recycle(_image, StringUtil.StringBuild("Icon_Plus_", _color));
+        GetPool(plusPools, _color).Recycle(_image);
     }
 
     public static Image RequireArrow(RectTransform _parent, ArrowColor _color)
     {
-        return Require(_parent, StringUtil.StringBuild("Icon_Arrow_", _color));
+        return Require(GetPool(arrowPools, _color), "Go_Arrow_" + _color, _parent);
     }
 
     public static void RecycleArrow(Image _image, ArrowColor _color)
     {
-        Recycle(_image, StringUtil.StringBuild("Icon_Arrow_", _color));
+        GetPool(arrowPools, _color).Recycle(_image);
     }
 
-    private static Image Require(RectTransform _parent, string _spriteName)
+    private static WidgetPool<Image> GetPool<TColor>(Dictionary<TColor, WidgetPool<Image>> _pools, TColor _color)
     {
-        Stack<Image> pool;
-        Image image = null;
-        if (pools.TryGetValue(_spriteName, out pool))
+        WidgetPool<Image> pool;
+        if (!_pools.TryGetValue(_color, out pool))
         {
-            // 池中的图可能随父物体一起被销毁，跳过这些
-            while (pool.Count > 0 && image == null)
-            {
-                image = pool.Pop();
-            }
+            pool = new WidgetPool<Image>(10);
+            _pools.Add(_color, pool);
         }
+        return pool;
+    }
+
+    private static Image Require(WidgetPool<Image> _pool, string _prefabName, RectTransform _parent)
+    {
+        GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(_prefabName, false, true);
+        Image image = _pool.Require(_parent == null ? null : _parent.gameObject, prefab);
         if (image == null)
         {
-            GameObject go = new GameObject(_spriteName);
-            image = go.AddComponent<Image>();
-            RefIcon.SetSprite(image, _spriteName, true);
+            CatDebugger.LogWarning("The Component doesn't exist,please create the image！");
+            return null;
         }
-        RectTransform rect = image.rectTransform;
-        rect.SetParent(_parent, false);
-        rect.anchorMin = rect.anchorMax = Vector2.one;
-        rect.pivot = Vector2.one;
-        rect.anchoredPosition = Vector2.zero;
-        image.gameObject.SetActive(true);
         return image;
-    }
-
-    private static void Recycle(Image _image, string _spriteName)
-    {
-        if (_image == null)
-        {
-            return;
-        }
-        _image.gameObject.SetActive(false);
-        Stack<Image> pool;
-        if (!pools.TryGetValue(_spriteName, out pool))
-        {
-            pool = new Stack<Image>();
-            pools[_spriteName] = pool;
-        }
-        pool.Push(_image);
     }
 }

@@ -1,4 +1,3 @@
-// 协议消息的命名空间
 namespace ProtobufMsg
 {
 }
