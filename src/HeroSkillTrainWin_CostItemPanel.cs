@@ -47,7 +47,7 @@ public partial class HeroSkillTrainWin : UIBaseWindow
             switch (data.ItemType)
             {
                 case ItemType.Gold:
-                    subscribe.Add(Singleton<CurrencyMgr>.Instance.DiamondCount.Subscribe((x)=>OnGoldCountChange(x)));
+                    subscribe.Add(Singleton<CurrencyMgr>.Instance.GoldCount.Subscribe((x)=>OnGoldCountChange(x)));
                     break;
                 case ItemType.Diamond:
                     subscribe.Add(Singleton<CurrencyMgr>.Instance.DiamondCount.Subscribe((x)=>OnDiamondCountChange(x)));

@@ -33,15 +33,16 @@ public class HeroesTests
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
         RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
         RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
 
         CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
         tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefSkillLevel (SkillId integer primary key not null, HeroId integer, Category varchar, CostIdList01 varchar, CostIdList02 varchar, CostBaseNumList01 varchar, CostBaseNumList02 varchar, CostGrowthRate integer)");
         tables.Execute("INSERT OR REPLACE INTO RefSkillLevel VALUES (?, ?, ?, ?, ?, ?, ?, ?)", 101, 1, "MobaSkill01", "1001", "1002", "10", "4", 5000);
         tables.Execute("INSERT OR REPLACE INTO RefSkillLevel VALUES (?, ?, ?, ?, ?, ?, ?, ?)", 102, 1, "MobaSkill02", "1001", null, "6", null, 0);
-        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefSkillUnlock (Level integer primary key not null, MobaNeed1 integer, MobaNeed2 integer)");
-        tables.Execute("INSERT OR REPLACE INTO RefSkillUnlock VALUES (?, ?, ?)", 1, 5, 15);
-        tables.Execute("INSERT OR REPLACE INTO RefSkillUnlock VALUES (?, ?, ?)", 2, 10, 15);
-        tables.Execute("INSERT OR REPLACE INTO RefSkillUnlock VALUES (?, ?, ?)", 3, 20, 25);
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefSkillUnlock (Level integer primary key not null, MobaNeed1 integer, MobaNeed2 integer, RageNeed1 integer, RageNeed2 integer, RageNeed3 integer, SpecialSkillNeed integer)");
+        tables.Execute("INSERT OR REPLACE INTO RefSkillUnlock VALUES (?, ?, ?, ?, ?, ?, ?)", 1, 5, 15, 20, 20, 20, 1);
+        tables.Execute("INSERT OR REPLACE INTO RefSkillUnlock VALUES (?, ?, ?, ?, ?, ?, ?)", 2, 10, 15, 20, 20, 20, 30);
+        tables.Execute("INSERT OR REPLACE INTO RefSkillUnlock VALUES (?, ?, ?, ?, ?, ?, ?)", 3, 20, 25, 20, 20, 20, 30);
 
         HeroModule.BizHero.Initialize();
         HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
@@ -79,5 +80,80 @@ public class HeroesTests
         Assert.Equal(15, HeroSkillTrainBiz.QuerySkillUnLockLevel(102));
         // The general table caps moba skills at 60.
         Assert.Equal(HeroSkillTrainBiz.SkillState.MaxLevel, HeroSkillTrainBiz.QuerySkillState(1, 101, 60));
+    }
+
+    // The skill training window opened on a hero with a skill of each kind: the first moba skill
+    // can go up and shows its costs, the second is locked, the special skill waits for a higher
+    // hero level and the rage group is locked; a skill's button opens and closes its detail.
+    [Fact]
+    public void TheSkillTrainingWindowShowsEachSkillsStateForTheCurrentHero()
+    {
+        LoadHeroOne();
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        // Hero 3 is hero 1 with a skill of each kind, kept in a temporary copy of the actor table.
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefActor AS SELECT * FROM main.RefActor");
+        tables.Execute("DELETE FROM temp.RefActor WHERE Id = ?", 3);
+        tables.Execute("INSERT INTO temp.RefActor SELECT * FROM main.RefActor WHERE Id = ?", 1);
+        tables.Execute("UPDATE temp.RefActor SET Id = ?, mobaSkillIds = ?, RageSkill_1_Ids = ?, OffsettingSkillId = ? WHERE rowid = (SELECT max(rowid) FROM temp.RefActor)", 3, "101;102", "104;105;106", 107);
+        foreach (object[] skill in new object[][] { new object[] { 104, "RageSkill01" }, new object[] { 105, "RageSkill02" }, new object[] { 106, "RageSkill03" }, new object[] { 107, "SpecialSkill" } })
+        {
+            tables.Execute("INSERT OR REPLACE INTO RefSkillLevel VALUES (?, ?, ?, ?, ?, ?, ?, ?)", skill[0], 3, skill[1], "1001", null, "5", null, 0);
+        }
+        GeneralDefine.HeroList = new List<int> { 1, 3 };
+        HeroModule.BizHero.Initialize();
+        HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
+        {
+            new NetClient.HeroInfo { _hero_id = 3, _level = 12, _star = 20, _runes = string.Empty, _skills_level = "1,1,1,1,1,1" },
+        });
+        HeroModule.BizHero.SetCurrentHero(3);
+        if (!CatGame.IsValid())
+        {
+            new GameObject("CatGame").AddComponent<CatGame>().enabled = false;
+            new GameObject("GameBase").AddComponent<GameBase>();
+        }
+        if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
+        }
+        try
+        {
+            UIBaseWindow window = Singleton<UIWindowController>.Instance.OpenWindowSync("HeroSkillTrainWin", new HeroSkillTrainBiz());
+            PlayerLoop.RunFrame();
+            Assert.NotNull(window);
+            Transform skills = window.transform.Find("Go_SkillTrain");
+
+            Transform moba1 = skills.Find("Go_BasicSkill/Go_MobaSkill1");
+            Assert.Equal("1", moba1.Find("Go_SkillIcon/Txt_Level").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(moba1.Find("Btn_Upgrade").gameObject.activeSelf);
+            Assert.True(moba1.Find("Go_SkillInfo/Go_Cost/Go_ItemCost0").gameObject.activeSelf);
+            // Level 2 of skill 101 costs 10 × 1.5.
+            Assert.Equal("15", moba1.Find("Go_SkillInfo/Go_Cost/Go_ItemCost0/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(moba1.Find("Go_SkillIcon/Go_Lock").gameObject.activeSelf);
+
+            Transform moba2 = skills.Find("Go_BasicSkill/Go_MobaSkill2");
+            Assert.True(moba2.Find("Go_SkillIcon/Go_Lock").gameObject.activeSelf);
+            Assert.False(moba2.Find("Btn_Upgrade").gameObject.activeSelf);
+
+            Transform special = skills.Find("Go_BasicSkill/Go_SpecialSkill");
+            Assert.False(special.Find("Go_SkillIcon/Go_Lock").gameObject.activeSelf);
+            Assert.False(special.Find("Btn_Upgrade").gameObject.activeSelf);
+            Assert.True(special.Find("Go_SkillInfo/Txt_Tip").gameObject.activeSelf);
+
+            Transform rage = skills.Find("Go_RageSkill");
+            Assert.False(rage.Find("Go_Upgrade/Btn_Upgrade").gameObject.activeSelf);
+            Assert.True(rage.Find("Go_RageSkillList/Go_RageSkill0/Go_SkillIcon/Go_Lock").gameObject.activeSelf);
+
+            GameObject detail = window.transform.Find("Go_SkillInfo").gameObject;
+            Assert.False(detail.activeSelf);
+            moba1.Find("Btn_Click").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(detail.activeSelf);
+            moba1.Find("Btn_Click").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.False(detail.activeSelf);
+        }
+        finally
+        {
+            Singleton<UIWindowController>.Instance.CloseWindow("HeroSkillTrainWin", false);
+            tables.Execute("DROP TABLE IF EXISTS temp.RefActor");
+        }
     }
 }
