@@ -27,6 +27,12 @@ public abstract class UGCItem
 
     public abstract bool CanAddItemLevel(int addLevel);
 
+    // 能否再升一级
+    public bool CanAddItemLevel()
+    {
+        return CanAddItemLevel(1);
+    }
+
     protected abstract void RefreshItemScore();
 
     public abstract int GetRefDataId();
