@@ -22,7 +22,8 @@ public enum UGCCampAttr
 {
     owner,
     ally,
-    enemy
+    enemy,
+    FloatIsland
 }
 
 public enum UGCCardSettingMode

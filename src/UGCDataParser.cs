@@ -23,4 +23,49 @@ public static class UGCDataParser
         _bits.RemoveRange(0, size);
         return value;
     }
+
+    /// <summary>
+    /// 把value的低size位按高位在前追加到位列表
+    /// </summary>
+    public static void AppendBits(List<int> _bits, uint value, int size)
+    {
+        for (int i = size - 1; i >= 0; i--)
+        {
+            _bits.Add((int)((value >> i) & 1));
+        }
+    }
+
+    /// <summary>
+    /// 阵型字符串(Base64)转位列表，每个字节高位在前
+    /// </summary>
+    public static List<int> StringToBits(string _str)
+    {
+        List<int> bits = new List<int>();
+        if (string.IsNullOrEmpty(_str))
+        {
+            return bits;
+        }
+        byte[] bytes = System.Convert.FromBase64String(_str);
+        for (int i = 0; i < bytes.Length; i++)
+        {
+            AppendBits(bits, bytes[i], 8);
+        }
+        return bits;
+    }
+
+    /// <summary>
+    /// 位列表转阵型字符串(Base64)，末尾不足一字节的部分补0
+    /// </summary>
+    public static string BitsToString(List<int> _bits)
+    {
+        byte[] bytes = new byte[(_bits.Count + 7) / 8];
+        for (int i = 0; i < _bits.Count; i++)
+        {
+            if (_bits[i] != 0)
+            {
+                bytes[i / 8] |= (byte)(0x80 >> (i % 8));
+            }
+        }
+        return System.Convert.ToBase64String(bytes);
+    }
 }

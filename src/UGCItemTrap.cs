@@ -102,8 +102,6 @@ public class UGCItemTrap : UGCItem, IUGCUpgradableItem
         var teamLevel = Singleton<CharacterMgr>.Instance.TeamLevel.Value;
         var teamFactor = RefGeneral.GetFloatValue("UGCScoreTeamLevelFactor");
         this.mItemScore.Value = Mathf.FloorToInt(baseScore * refData.trapLvl * (1f + refData.growFix) * (1f + teamLevel / 100.0f * teamFactor));
-        // 升级后可放置数量按新等级的配置
-        mCanSetNum.Value = refData.setNum;
     }
 
     private void OnRecv_Upgrade(NetClient.ProtoSend protoSend, NetClient.ProtoRecv protoRecv)

@@ -162,6 +162,11 @@ namespace NetClient
     {
     }
 
+    public class GuildLoadTBSetOk
+    {
+        public List<UGCTBSet> _tb_set = new List<UGCTBSet>();
+    }
+
     public class GuildLog
     {
         public int _log_type;

@@ -127,4 +127,41 @@ namespace NetClient
     {
         public byte _island_number;
     }
+
+    public class UgcSceneOpponent
+    {
+        public ushort _pos_id;
+        public string _name;
+        public int _server_id;
+        public int _icon;
+        public uint _score;
+        public uint _iron;
+        public int _map_id;
+        public int _map_level;
+        public int _team_level;
+    }
+
+    public class UgcQuerySceneOk
+    {
+        public List<UgcSceneOpponent> _opponents = new List<UgcSceneOpponent>();
+    }
+
+    public class UgcQueryOpponentDetailOk
+    {
+        public ushort _pos_id;
+        public string _defender_form;
+    }
+
+    public class UgcAttackOpponentOk
+    {
+        public int _seed_attacker_card;
+        public int _seed_defender_card;
+        public int _seed_attacker_crit;
+        public int _seed_defender_crit;
+    }
+
+    public class UgcQueryFightRecords2Ok
+    {
+        public List<UgcFightRecord> _records = new List<UgcFightRecord>();
+    }
 }
