@@ -20,7 +20,9 @@ public class FloatIslandViewBiz : CatBizBase
         Info,
         Upgrade,
         Card,
-        Trap
+        Trap,
+        // 自动选择第一个可升级的页签
+        Auto
     }
 
     public struct PropertyValue

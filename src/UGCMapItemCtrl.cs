@@ -14,6 +14,11 @@ public class UGCMapItemCtrl : MonoBehaviour
 	
 	private bool isDealDead;
 
+    public void InitCtrl(ActorInfo actorInfo)
+    {
+        InitCtrl(actorInfo, null);
+    }
+
     public void InitCtrl(ActorInfo actorInfo, System.Action<UGCMapItemCtrl> _callback)
     {
 		mDestroyCallBack = _callback;
