@@ -27,6 +27,8 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
     private List<int> mDefInUsedCardIdList = new List<int>();
     // key = 建筑所在格子索引
     private Dictionary<int, UGCGridSerilizeData> mMyDefGridDict = new Dictionary<int, UGCGridSerilizeData>();
+    // 驻守英雄 key = 兵营、大本营或驻守陷阱所在格子索引, value = 英雄id
+    private Dictionary<int, int> mMyStationHeroDict = new Dictionary<int, int>();
     private bool mDefFormDirty;
     private OnIdsChange mDefInUsedCardIdListChange;
 
@@ -76,6 +78,7 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
         mAtkInUsedCardIdList = NewSlotList(MaxCardCount);
         mAtkInUsedSkillIdList = NewSlotList(MaxSkillCount);
         mMyDefGridDict.Clear();
+        mMyStationHeroDict.Clear();
         mUGCSceneOpponentInfoList.Clear();
         mUGCChestList.Clear();
         mRecordsList.Clear();
@@ -156,6 +159,7 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
     {
         mDefInUsedCardIdList = NewSlotList(MaxCardCount);
         mMyDefGridDict.Clear();
+        mMyStationHeroDict.Clear();
         mDefFormDirty = false;
         List<int> bits = UGCDataParser.StringToBits(formStr);
         if (bits.Count > 0)
@@ -175,7 +179,16 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
             List<UGCGridSerilizeData> grids = FormToGridList(form, columns);
             for (int i = 0; i < grids.Count; i++)
             {
-                mMyDefGridDict[grids[i].mPosIndex] = grids[i];
+                UGCGridSerilizeData data = grids[i];
+                if (data.mStationHeroId > 0)
+                {
+                    mMyStationHeroDict[data.mPosIndex] = data.mStationHeroId;
+                }
+                if (data.mPlaceBuildingId > 0)
+                {
+                    data.mStationHeroId = 0;
+                    mMyDefGridDict[data.mPosIndex] = data;
+                }
             }
         }
         RefreshTrapSetNum();
@@ -286,6 +299,11 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
             return false;
         }
         mMyDefGridDict.Remove(index);
+        // 驻守陷阱拆掉后，其上的英雄一起撤下
+        if (!CanStationAt(index))
+        {
+            mMyStationHeroDict.Remove(index);
+        }
         mDefFormDirty = true;
         RefreshTrapSetNum();
         return true;
@@ -306,11 +324,6 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
         data.mPlaceBuildingId = trap.GetRefDataId();
         data.mLocalPosition = UGCMapInfoManager.Instance.GetLocalPosition(data.mX, data.mZ);
         data.mBuildingType = trap.GetRefData().tileType;
-        UGCGridSerilizeData old;
-        if (mMyDefGridDict.TryGetValue(index, out old))
-        {
-            data.mStationHeroId = old.mStationHeroId;
-        }
         mMyDefGridDict[index] = data;
         mDefFormDirty = true;
         RefreshTrapSetNum();
@@ -624,9 +637,36 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
         return BuildBattleMapInfo(mapId, mCurOpponentInfo.mMapLevel, mCurOpponentDefSerilizeDataList, defCards);
     }
 
+    /// <summary>
+    /// 已放置的陷阱(带其上的驻守英雄)，以及兵营、大本营上的驻守英雄(建筑id为0)
+    /// </summary>
     public List<UGCGridSerilizeData> GetMyDefSeriliazeDataList()
     {
-        return new List<UGCGridSerilizeData>(mMyDefGridDict.Values);
+        List<UGCGridSerilizeData> list = new List<UGCGridSerilizeData>();
+        foreach (var data in mMyDefGridDict.Values)
+        {
+            UGCGridSerilizeData grid = data;
+            int heroId;
+            grid.mStationHeroId = mMyStationHeroDict.TryGetValue(grid.mPosIndex, out heroId) ? heroId : 0;
+            list.Add(grid);
+        }
+        foreach (var pair in mMyStationHeroDict)
+        {
+            if (mMyDefGridDict.ContainsKey(pair.Key))
+            {
+                continue;
+            }
+            UGCGridSerilizeData grid = new UGCGridSerilizeData();
+            int columns = GetMapColumns(mMyMapId);
+            grid.mPosIndex = pair.Key;
+            grid.mX = pair.Key / columns;
+            grid.mZ = pair.Key % columns;
+            grid.mLocalPosition = UGCMapInfoManager.Instance.GetLocalPosition(grid.mX, grid.mZ);
+            grid.mStationHeroId = pair.Value;
+            grid.mBuildingType = GetLayoutSlotType(pair.Key);
+            list.Add(grid);
+        }
+        return list;
     }
 
     public List<UGCGridSerilizeData> GetMyBattleSeriliazeDataList()
@@ -872,28 +912,27 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
     }
 
     /// <summary>
-    /// 在index处的建筑驻守英雄：该格子须已放置建筑，英雄须为玩家所有且没有驻守在别处
+    /// 在index处驻守英雄：须为兵营、大本营或已放置的驻守陷阱，英雄须为玩家所有且没有驻守在别处
     /// </summary>
     public bool StationHero(int index, int heroId, Action<int> _callBack)
     {
-        UGCGridSerilizeData data;
-        if (!mMyDefGridDict.TryGetValue(index, out data))
+        if (!CanStationAt(index))
         {
             return false;
         }
-        if (HeroModule.BizHero.GetBoHeroInList(heroId, false) == null)
+        HeroModule.BoHeroInList hero = HeroModule.BizHero.GetBoHeroInList(heroId, false);
+        if (hero == null)
         {
             return false;
         }
-        foreach (var pair in mMyDefGridDict)
+        foreach (var pair in mMyStationHeroDict)
         {
-            if (pair.Key != index && pair.Value.mStationHeroId == heroId)
+            if (pair.Key != index && pair.Value == heroId)
             {
                 return false;
             }
         }
-        data.mStationHeroId = heroId;
-        mMyDefGridDict[index] = data;
+        mMyStationHeroDict[index] = heroId;
         mDefFormDirty = true;
         if (_callBack != null)
         {
@@ -904,13 +943,10 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
 
     public bool UnStationHero(int index)
     {
-        UGCGridSerilizeData data;
-        if (!mMyDefGridDict.TryGetValue(index, out data) || data.mStationHeroId == 0)
+        if (!mMyStationHeroDict.Remove(index))
         {
             return false;
         }
-        data.mStationHeroId = 0;
-        mMyDefGridDict[index] = data;
         mDefFormDirty = true;
         return true;
     }
@@ -1029,6 +1065,30 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
         return UGCMapInfoManager.Instance.Load(mapId).mapColumns;
     }
 
+    private UGC_BUILDING_TYPE GetLayoutSlotType(int index)
+    {
+        UGCBuildingMapInfo.UGCBuildingBase slot;
+        if (UGCMapInfoManager.Instance.Load(mMyMapId).GetAllBuildingDict().TryGetValue(index, out slot))
+        {
+            return slot.type;
+        }
+        return UGC_BUILDING_TYPE.TYPE_NONE;
+    }
+
+    /// <summary>
+    /// 兵营、大本营，或放了驻守类陷阱的格子可以驻守英雄
+    /// </summary>
+    private bool CanStationAt(int index)
+    {
+        UGC_BUILDING_TYPE type = GetLayoutSlotType(index);
+        if (type == UGC_BUILDING_TYPE.TYPE_BARRACK || type == UGC_BUILDING_TYPE.TYPE_DEFEND_HQ)
+        {
+            return true;
+        }
+        UGCGridSerilizeData data;
+        return mMyDefGridDict.TryGetValue(index, out data) && RefUGCTrap.GetRefData(data.mPlaceBuildingId).trapType == UGCTrapType.Station;
+    }
+
     /// <summary>
     /// index被哪个已放置建筑占用，返回该建筑的格子索引，未占用为-1
     /// </summary>
@@ -1103,6 +1163,7 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
         for (int i = 0; i < form.mHeroInfoList.Count; i++)
         {
             OppoDefenderForm.HeroInfo hero = form.mHeroInfoList[i];
+            bool onTrap = false;
             for (int j = 0; j < list.Count; j++)
             {
                 if (list[j].mX == hero.mX && list[j].mZ == hero.mZ)
@@ -1110,8 +1171,21 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
                     UGCGridSerilizeData data = list[j];
                     data.mStationHeroId = hero.mHeroId;
                     list[j] = data;
+                    onTrap = true;
                     break;
                 }
+            }
+            // 驻守在兵营、大本营上的英雄
+            if (!onTrap)
+            {
+                UGCGridSerilizeData data = new UGCGridSerilizeData();
+                data.mX = hero.mX;
+                data.mZ = hero.mZ;
+                data.mPosIndex = hero.mX * columns + hero.mZ;
+                data.mLocalPosition = UGCMapInfoManager.Instance.GetLocalPosition(hero.mX, hero.mZ);
+                data.mStationHeroId = hero.mHeroId;
+                data.mBuildingType = UGC_BUILDING_TYPE.TYPE_NONE;
+                list.Add(data);
             }
         }
         return list;
@@ -1190,7 +1264,10 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
             UGCBuildingMapInfo.UGCBuildingBase slot;
             if (slots.TryGetValue(grids[i].mPosIndex, out slot))
             {
-                slot.id = grids[i].mPlaceBuildingId;
+                if (grids[i].mPlaceBuildingId > 0)
+                {
+                    slot.id = grids[i].mPlaceBuildingId;
+                }
                 slot.stationHeroId = grids[i].mStationHeroId;
             }
         }
@@ -1214,18 +1291,26 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
             UGCDataParser.AppendBits(bits, (uint)(card == null ? 0 : card.GetItemLevel()), 8);
         }
         List<UGCGridSerilizeData> grids = GetMyDefSeriliazeDataList();
-        UGCDataParser.AppendBits(bits, (uint)grids.Count, 8);
         List<UGCGridSerilizeData> heroGrids = new List<UGCGridSerilizeData>();
+        List<UGCGridSerilizeData> trapGrids = new List<UGCGridSerilizeData>();
         for (int i = 0; i < grids.Count; i++)
         {
-            UGCDataParser.AppendBits(bits, (uint)grids[i].mX, 16);
-            UGCDataParser.AppendBits(bits, (uint)grids[i].mZ, 16);
-            UGCDataParser.AppendBits(bits, (uint)(grids[i].mPlaceBuildingId / 100), 8);
-            UGCDataParser.AppendBits(bits, (uint)(grids[i].mPlaceBuildingId % 100), 8);
+            if (grids[i].mPlaceBuildingId > 0)
+            {
+                trapGrids.Add(grids[i]);
+            }
             if (grids[i].mStationHeroId > 0)
             {
                 heroGrids.Add(grids[i]);
             }
+        }
+        UGCDataParser.AppendBits(bits, (uint)trapGrids.Count, 8);
+        for (int i = 0; i < trapGrids.Count; i++)
+        {
+            UGCDataParser.AppendBits(bits, (uint)trapGrids[i].mX, 16);
+            UGCDataParser.AppendBits(bits, (uint)trapGrids[i].mZ, 16);
+            UGCDataParser.AppendBits(bits, (uint)(trapGrids[i].mPlaceBuildingId / 100), 8);
+            UGCDataParser.AppendBits(bits, (uint)(trapGrids[i].mPlaceBuildingId % 100), 8);
         }
         // 驻守英雄只写位置、id、星级、等级，属性由服务器按英雄数据填写
         UGCDataParser.AppendBits(bits, (uint)heroGrids.Count, 8);
