@@ -134,6 +134,16 @@ public class RefUGCTrap : CatConfigDataBase<RefUGCTrap> {
     }
 
     /// <summary>
+    /// 是否配置了该陷阱类型的该等级，不记录错误
+    /// </summary>
+    public static bool HasRefUGCTrap(int trapClass, int trapLevel) {
+        if (mTrapTypeDict == null) {
+            BuildTrapDict();
+        }
+        return mTrapTypeDict.ContainsKey(trapClass) && mTrapTypeDict[trapClass].ContainsKey(trapLevel);
+    }
+
+    /// <summary>
     /// Cached after the first build. There is one level-1 entry per trapClass, and a class lacking
     /// level 1 logs and contributes null.
     /// </summary>

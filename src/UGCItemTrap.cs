@@ -38,7 +38,7 @@ public class UGCItemTrap : UGCItem, IUGCUpgradableItem
     /// </summary>
     public bool IsMaxLevel()
     {
-        return RefUGCTrap.GetRefUGCTrapByType(mItemId, mLevel.Value + 1) != null;
+        return RefUGCTrap.HasRefUGCTrap(mItemId, mLevel.Value + 1);
     }
 
     public bool CanUpgrade()
@@ -85,7 +85,7 @@ public class UGCItemTrap : UGCItem, IUGCUpgradableItem
     public override bool CanAddItemLevel(int addLevel)
     {
         int newLevel = mLevel.Value + addLevel;
-        if (RefUGCTrap.GetRefUGCTrapByType(mItemId, newLevel) == null)
+        if (!RefUGCTrap.HasRefUGCTrap(mItemId, newLevel))
             return false;
         IMainCityData mainCityData = Singleton<PersistentMgr>.Instance.GetInterface<IMainCityData>();
         BuildingData buildingData = mainCityData.GetBuildingData(BuildingType.FloatIsland);
