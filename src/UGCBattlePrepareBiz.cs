@@ -332,7 +332,7 @@ public class UGCBattlePrepareBiz : CatBizBase {
 	/// <summary>
 	/// Fires the event only when the chosen card actually changes.
 	/// </summary>
-	public void AppointAlternativeCard(int _cardId){
+	public void AppointAlternativeCard(int _cardId = 0){
 		if(AlterNativeCardId != _cardId){
 			AlterNativeCardId = _cardId;
 			if(null != UpdateAlternativeCardEvent){
@@ -390,7 +390,7 @@ public class UGCBattlePrepareBiz : CatBizBase {
 		return result;
 	}
 	
-	public void AppointAlternativeSkill(int _skillId){
+	public void AppointAlternativeSkill(int _skillId = 0){
 		if(AlterNativeSkillId != _skillId){
 			AlterNativeSkillId = _skillId;
 			if(null != UpdateAlternativeSkillEvent){
@@ -517,7 +517,7 @@ public class UGCBattlePrepareBiz : CatBizBase {
 	/// <summary>
 	/// 请求浏览基地,跳转到基地编辑界面
 	/// </summary>
-	public void RequestView(System.Action<bool> _callBack){
+	public void RequestView(System.Action<bool> _callBack = null){
 		viewCallBack = _callBack;
 		// The view mode is set before entering the edit manager and loading the dungeon.
 		NewUGCDungeonStage.Mode = NewUGCDungeonStage.StageMode.View;
@@ -538,7 +538,7 @@ public class UGCBattlePrepareBiz : CatBizBase {
 	/// <summary>
 	/// Saves only in defence mode and only when the form has changed; _callBack is never invoked.
 	/// </summary>
-	public void RequestSaveDeployInfo(System.Action _callBack){		
+	public void RequestSaveDeployInfo(System.Action _callBack = null){		
 		if(ugcBiz.GetCurMode() == UGCCardSettingMode.UGCCardSettingDef){
 			if(ugcBiz.IsDefFormDirty()){
 				ugcBiz.SaveDefenderFormToServer(null);
