@@ -12,5 +12,13 @@ public enum CheckCollideType
     /// <summary>
     /// 判断矩形区域
     /// </summary>
-    Rect
+    Rect,
+    /// <summary>
+    /// 平面圆形范围，与Sphere同值
+    /// </summary>
+    Circle = Sphere,
+    /// <summary>
+    /// 按半径判断，与Sphere同值
+    /// </summary>
+    Radius = Sphere
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using UniRx;
 using UnityEngine;
 
 /// <summary>
@@ -40,5 +42,170 @@ public partial class NewUGCBattleManager : BaseBattleManager
             return;
         }
         _hurt = (int)(_hurt * RefGeneral.GetIntValue("UGCHeroHurtBossPercent", 10000) / 10000f);
+    }
+
+    public enum BattlePhase
+    {
+        Ready,
+        Fight,
+        Over
+    }
+
+    // 调试开关：1 不出进攻怪，2 防守卡不计回合，3 不出防守怪
+    public static bool IsDoingTest1 = false;
+    public static bool IsDoingTest2 = false;
+    public static bool IsDoingTest3 = false;
+
+    /// <summary>
+    /// 队伍等级对属性的成长系数：1 + 等级 × 0.01 × 系数
+    /// </summary>
+    public static float m_UGCScoreTeamLevelFactor = 1f;
+
+    public BattlePhase battlePhase = BattlePhase.Ready;
+    public NewUGCConfigs UgcConfigs;
+    public UGCBuildingMapInfo BaseMapInfo;
+    public NewUGCMonsterCardManager MonsterCardManager;
+
+    // 双方大本营(出兵点)的世界坐标
+    public Vector3 attackStrongHold;
+    public Vector3 defendStrongHold;
+    // 两个大本营之间的距离，小地图按它缩放
+    public float BattleLineSquareDist;
+
+    // 一张卡的怪物围着出兵点排成3×3
+    public List<Vector2> refreshAttackMonsterPosition = new List<Vector2>();
+    public List<Vector2> refreshDefendMonsterPosition = new List<Vector2>();
+
+    // 上中下三路的路径点(格子坐标)，按UGCWayType取
+    public List<List<Vector2>> wayPoint = new List<List<Vector2>>();
+    public Dictionary<UGCWayType, List<NewUGCMonster>> attackWayMonsterDict = new Dictionary<UGCWayType, List<NewUGCMonster>>();
+    public Dictionary<UGCWayType, List<NewUGCMonster>> defendWayMonsterDict = new Dictionary<UGCWayType, List<NewUGCMonster>>();
+
+    // 战斗剩余时间(秒)
+    public ReactiveProperty<float> fightCountDownTime = new ReactiveProperty<float>(0f);
+    public ReactiveDictionary<int, bool> actorIdToIsRevive = new ReactiveDictionary<int, bool>();
+    public ReactiveDictionary<int, float> actorIdToReviviTime = new ReactiveDictionary<int, float>();
+    public ReactiveProperty<float> attackHeadsquartsHpPerMaxHp = new ReactiveProperty<float>(0f);
+
+    /// <summary>
+    /// 防守方总部被摧毁时为true；时间到或进攻方总部被摧毁为false
+    /// </summary>
+    public bool IsAttackerWin { get; private set; }
+
+    /// <summary>
+    /// 按地图数据布置战场：大本营位置、三路路径和出兵阵型
+    /// </summary>
+    public void InitUGCBattle(NewUGCConfigs _configs, UGCBuildingMapInfo _mapInfo)
+    {
+        UgcConfigs = _configs;
+        BaseMapInfo = _mapInfo;
+        battlePhase = BattlePhase.Ready;
+        IsAttackerWin = false;
+        m_UGCScoreTeamLevelFactor = RefGeneral.GetFloatValue("UGCScoreTeamLevelFactor", 1f);
+
+        attackStrongHold = GetCellCenter(_mapInfo.attackHeadquarters.mapPosition);
+        defendStrongHold = GetCellCenter(_mapInfo.defendHeadquarters.mapPosition);
+        BattleLineSquareDist = Vector3.Distance(attackStrongHold, defendStrongHold);
+
+        wayPoint.Clear();
+        wayPoint.Add(_mapInfo.topWaypoints);
+        wayPoint.Add(_mapInfo.middleWaypoints);
+        wayPoint.Add(_mapInfo.bottomWaypoints);
+
+        attackWayMonsterDict.Clear();
+        defendWayMonsterDict.Clear();
+        foreach (UGCWayType way in System.Enum.GetValues(typeof(UGCWayType)))
+        {
+            attackWayMonsterDict.Add(way, new List<NewUGCMonster>());
+            defendWayMonsterDict.Add(way, new List<NewUGCMonster>());
+        }
+
+        refreshAttackMonsterPosition.Clear();
+        refreshDefendMonsterPosition.Clear();
+        for (int i = 0; i < 9; i++)
+        {
+            Vector2 offset = new Vector2((i % 3 - 1) * 1.5f, (i / 3 - 1) * 1.5f);
+            refreshAttackMonsterPosition.Add(offset);
+            refreshDefendMonsterPosition.Add(offset);
+        }
+        fightCountDownTime.Value = _configs.limitTime;
+    }
+
+    /// <summary>
+    /// 格子宽4米，建筑站在格子中心：x取mapPosition.y，z取mapPosition.x
+    /// </summary>
+    public static Vector3 GetCellCenter(Vector2 _mapPosition)
+    {
+        return new Vector3(_mapPosition.y * 4 + 2, 0, _mapPosition.x * 4 + 2);
+    }
+
+    public void StartFight()
+    {
+        battlePhase = BattlePhase.Fight;
+        if (MonsterCardManager != null)
+        {
+            MonsterCardManager.Start();
+        }
+    }
+
+    public override void Update()
+    {
+        base.Update();
+        if (battlePhase != BattlePhase.Fight)
+        {
+            return;
+        }
+        fightCountDownTime.Value = Mathf.Max(0f, fightCountDownTime.Value - Time.deltaTime);
+        if (fightCountDownTime.Value <= 0f)
+        {
+            // 时间到进攻方没能摧毁总部，防守方胜
+            OnBattleOver(false);
+            return;
+        }
+        if (MonsterCardManager != null)
+        {
+            MonsterCardManager.Update();
+        }
+        Singleton<UGCGlobalSkillMgr>.Instance.Update(Time.deltaTime);
+    }
+
+    /// <summary>
+    /// 从三路中随机选一路出兵
+    /// </summary>
+    public UGCWayType GetWayType(EFighterType _fightType)
+    {
+        return (UGCWayType)Random.Range(0, 3);
+    }
+
+    public void OnBuildingDead(NewUGCBuilding _building)
+    {
+        if (_building.Type == UGC_BUILDING_TYPE.TYPE_DEFEND_HQ)
+        {
+            OnBattleOver(true);
+        }
+        else if (_building.Type == UGC_BUILDING_TYPE.TYPE_ATTACK_HQ)
+        {
+            OnBattleOver(false);
+        }
+    }
+
+    public void OnMonsterDead(NewUGCMonster _monster)
+    {
+        List<NewUGCMonster> list;
+        Dictionary<UGCWayType, List<NewUGCMonster>> dict = _monster.FightType == EFighterType.Attacker ? attackWayMonsterDict : defendWayMonsterDict;
+        if (dict.TryGetValue(_monster.wayType, out list))
+        {
+            list.Remove(_monster);
+        }
+    }
+
+    private void OnBattleOver(bool _attackerWin)
+    {
+        if (battlePhase == BattlePhase.Over)
+        {
+            return;
+        }
+        IsAttackerWin = _attackerWin;
+        battlePhase = BattlePhase.Over;
     }
 }

@@ -14,6 +14,14 @@ public class RefSceneBuff : CatConfigDataBase<RefSceneBuff>
     public SceneBuffEffectTarget target;
     public int effectRadius;
 
+    /// <summary>
+    /// 作用对象：Hero只作用于英雄自己
+    /// </summary>
+    public static class Target
+    {
+        public const SceneBuffEffectTarget Hero = SceneBuffEffectTarget.self;
+    }
+
     public static RefSceneBuff GetRefData(int _id)
     {
         RefSceneBuff ret = null;
