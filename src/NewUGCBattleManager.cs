@@ -166,6 +166,7 @@ public partial class NewUGCBattleManager : BaseBattleManager
         {
             MonsterCardManager.Update();
         }
+        UpdateBattleField();
         Singleton<UGCGlobalSkillMgr>.Instance.Update(Time.deltaTime);
     }
 
@@ -207,5 +208,94 @@ public partial class NewUGCBattleManager : BaseBattleManager
         }
         IsAttackerWin = _attackerWin;
         battlePhase = BattlePhase.Over;
+        MsgSender.SendMsg(_attackerWin ? SendType.DungeonPass : SendType.DungeonFail);
+    }
+
+    /// <summary>
+    /// 按地图数据生成双方总部、防守方的兵营以及兵营和总部下的陷阱、炮台；id为0的空位不生成
+    /// </summary>
+    public void CreateBuildings()
+    {
+        int atkGroup = (int)EFighterType.Attacker;
+        int defGroup = (int)EFighterType.Defencer;
+        attackHq = new NewUGCAttackHq(BaseMapInfo.attackHeadquarters, atkGroup);
+        UGCBuildingMapInfo.UGCBuildingHeadquarters hqInfo = BaseMapInfo.defendHeadquarters;
+        defendHq = new NewUGCDefendHq(hqInfo, defGroup);
+        for (int i = 0; i < hqInfo.barracks.Count; i++)
+        {
+            NewUGCBarrack barrack = new NewUGCBarrack(hqInfo.barracks[i], defGroup, defendHq);
+            AddTraps(hqInfo.barracks[i].traps, barrack.Traps, defGroup, barrack);
+            AddTraps(hqInfo.barracks[i].turrents, barrack.Turrents, defGroup, barrack);
+            defendHq.Barracks.Enqueue(barrack);
+        }
+        AddTraps(hqInfo.traps, defendHq.Traps, defGroup, defendHq);
+        AddTraps(hqInfo.turrents, defendHq.Turrents, defGroup, defendHq);
+    }
+
+    private static void AddTraps(List<UGCBuildingMapInfo.UGCBuildingBase> _infos, List<NewUGCBuilding> _list, int _group, NewUGCBuilding _parent)
+    {
+        for (int i = 0; i < _infos.Count; i++)
+        {
+            if (_infos[i].id > 0)
+            {
+                _list.Add(CreateTrap(_infos[i], _group, _parent));
+            }
+        }
+    }
+
+    /// <summary>
+    /// 按陷阱表的trapType生成对应的陷阱
+    /// </summary>
+    public static NewUGCBuilding CreateTrap(UGCBuildingMapInfo.UGCBuildingBase _info, int _group, NewUGCBuilding _parent)
+    {
+        switch (RefUGCTrap.GetRefData(_info.id).trapType)
+        {
+            case UGCTrapType.Interval:
+                return new NewUGCTrapInterval(_info, _group, _parent);
+            case UGCTrapType.Shoot:
+                return new NewUGCTrapShootNormal(_info, _group, _parent);
+            case UGCTrapType.Condition:
+                return new NewUGCTrapCondition(_info, _group, _parent);
+            case UGCTrapType.Laser:
+                return new NewUGCTrapShootLaser(_info, _group, _parent);
+            case UGCTrapType.Multi:
+                return new NewUGCTrapShootMulti(_info, _group, _parent);
+            case UGCTrapType.Summon:
+                return new NewUGCTrapBarrack(_info, _group, _parent);
+            case UGCTrapType.Station:
+                return new NewUGCTrapHeroTemple(_info, _group, _parent);
+        }
+        return new NewUGCTrap(_info, _group, _parent);
+    }
+
+    /// <summary>
+    /// 每帧驱动总部(连带兵营、陷阱、炮台)和各路的怪物
+    /// </summary>
+    private void UpdateBattleField()
+    {
+        if (attackHq != null)
+        {
+            attackHq.Update();
+        }
+        if (defendHq != null)
+        {
+            defendHq.Update();
+        }
+        UpdateWayMonsters(attackWayMonsterDict);
+        UpdateWayMonsters(defendWayMonsterDict);
+    }
+
+    private static void UpdateWayMonsters(Dictionary<UGCWayType, List<NewUGCMonster>> _dict)
+    {
+        foreach (var pair in _dict)
+        {
+            for (int i = pair.Value.Count - 1; i >= 0; --i)
+            {
+                if (i < pair.Value.Count)
+                {
+                    pair.Value[i].Update();
+                }
+            }
+        }
     }
 }

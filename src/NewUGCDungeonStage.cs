@@ -1,3 +1,8 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using NetClient;
+
 /// <summary>
 /// The dungeon stage of a UGC castle battle: a dungeon whose map, buildings and monster cards come
 /// from the UGC map, run by NewUGCBattleManager.
@@ -37,6 +42,106 @@ public class NewUGCDungeonStage : DungeonStage
         if (battleMgr != null && battleMgr.battlePhase != NewUGCBattleManager.BattlePhase.Over)
         {
             battleMgr.StartFight();
+        }
+    }
+
+    // 战斗结果只上报一次
+    private bool mIsResultSent = false;
+
+    /// <summary>
+    /// 先加载关卡和地图上的建筑；浏览模式到此为止，掠夺模式再放入进攻方英雄、怪物卡和全局技能后开战
+    /// </summary>
+    protected override IEnumerator DoLogicLoad(OnProgress onProgress)
+    {
+        yield return StartCoroutine(DoDungeonLoad(onProgress));
+        yield return StartCoroutine(base.DoLogicLoad(onProgress));
+
+        NewUGCBattleManager battleMgr = BattleMgr as NewUGCBattleManager;
+        UGCMapModel mapModel = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
+        UGCBuildingMapInfo mapInfo = Singleton<UGCCastleEditMgr>.Instance.UgcCampAttr == UGCCampAttr.owner
+            ? mapModel.GetMyBattleMapInfo() : mapModel.GetCurOpponentBattleMapInfo();
+        battleMgr.InitUGCBattle(Singleton<LocalAssetMgr>.Instance.Load_UGCConfigs(), mapInfo);
+        battleMgr.CreateBuildings();
+        onProgress(80);
+
+        if (Mode == StageMode.View)
+        {
+            MsgSender.SendMsg(SendType.DungeonLoadFinished);
+            yield break;
+        }
+
+        DoLoadPlayer();
+        battleMgr.MonsterCardManager = new NewUGCMonsterCardManager(mapModel);
+        battleMgr.MonsterCardManager.Initialize();
+        Singleton<UGCGlobalSkillMgr>.Instance.Init(mapModel.GetAtkInUsedSkillRefDataIdList());
+        onProgress(88);
+
+        MsgSender.SendMsg(SendType.DungeonLoadFinished);
+        BattleBegin();
+        battleMgr.StartFight();
+    }
+
+    /// <summary>
+    /// 进攻队伍的第一个英雄为主角，站在进攻方大本营
+    /// </summary>
+    public void DoLoadPlayer()
+    {
+        NewUGCBattleManager battleMgr = BattleMgr as NewUGCBattleManager;
+        int teamId = DungeonTeamIds.Get(EDungeonType.UGCMode, EDungeonTeamType.Attacker);
+        List<int> unitList = Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(teamId).HeroList;
+        if (unitList.Count == 0)
+        {
+            return;
+        }
+        ActorInfo actorInfo = ActorInfo.CreateActor(GenerateActorInstId(), unitList[0], false, true);
+        if (actorInfo == null)
+        {
+            return;
+        }
+        BattleMgr.AddActor(actorInfo, (int)EFighterType.Attacker, EFighterType.Attacker);
+        BattleMgr.CreatPlayerBattleData(actorInfo.InstId, actorInfo.Refdata.Id);
+        actorInfo.InitBattleProperties(-1, -1, -1, -1, false);
+        actorInfo.Actor.Position = battleMgr.attackStrongHold;
+        actorInfo.Actor.EnableAIControl(false);
+        battleMgr.actorIdToIsRevive[actorInfo.Refdata.Id] = false;
+        battleMgr.actorIdToReviviTime[actorInfo.Refdata.Id] = 0f;
+    }
+
+    protected override void OnDungeonPass(params object[] _objs)
+    {
+        IsCompleted.Value = true;
+        SendUGCResult(true);
+    }
+
+    protected override void OnDungeonFail(params object[] _objs)
+    {
+        IsFailure.Value = true;
+        SendUGCResult(false);
+    }
+
+    /// <summary>
+    /// 上报掠夺结果，服务器确认后打开结算界面
+    /// </summary>
+    private void SendUGCResult(bool _isWin)
+    {
+        if (mIsResultSent)
+        {
+            return;
+        }
+        mIsResultSent = true;
+        string fightRecord = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetAtkOppStrZ();
+        System.Action<ProtoSend, ProtoRecv> handler = (send, recv) =>
+        {
+            Singleton<UIWindowController>.Instance.CloseAllWindow();
+            Singleton<UIWindowController>.Instance.OpenWindow(_isWin ? "UGCBattleWinWin" : "BattleFailureWin", null);
+        };
+        if (_isWin)
+        {
+            ProtoSender.Send_UGCAttackOpponentWin(fightRecord, handler);
+        }
+        else
+        {
+            ProtoSender.Send_UGCAttackOpponentLose(fightRecord, handler);
         }
     }
 }
