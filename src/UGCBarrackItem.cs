@@ -6,4 +6,8 @@ using UniRx;
 public class UGCBarrackItem : UGCBuildingPositionInfo
 {
     public ReactiveProperty<int> mStationHeroId = new ReactiveProperty<int>(0);
+
+    public UGCBarrackItem(int _posId) : base(_posId)
+    {
+    }
 }

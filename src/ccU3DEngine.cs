@@ -1,0 +1,4 @@
+// 引擎框架的命名空间，UGC进攻准备引用它
+namespace ccU3DEngine
+{
+}
