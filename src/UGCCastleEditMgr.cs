@@ -195,53 +195,38 @@ public class UGCCastleEditMgr : Singleton<UGCCastleEditMgr>
     }
 
     /// <summary>
-    /// 地形本地坐标所在格子的陷阱位index，离格子中心超过半格或不是陷阱位时为-1
+    /// 地形本地坐标所在格子的index(行×列数+列)，格子不是陷阱位或在地图外时为-1
     /// </summary>
     public int FindTrapSlot(Vector3 _localPos)
     {
         UGCBuildingMapInfo mapInfo = GetMapInfo();
-        if (mapInfo == null)
+        if (mapInfo == null || _localPos.x < 0 || _localPos.z < 0)
         {
             return -1;
         }
-        int result = -1;
-        float minSqrDist = (GridSize / 2) * (GridSize / 2);
-        foreach (var pair in mapInfo.GetAllBuildingDict())
+        int row = (int)(_localPos.x / GridSize);
+        int column = (int)(_localPos.z / GridSize);
+        if (row >= mapInfo.mapRows || column >= mapInfo.mapColumns)
         {
-            if (pair.Value.type != UGC_BUILDING_TYPE.TYPE_TRAP)
-            {
-                continue;
-            }
-            Vector3 slotPos = GetSlotLocalPosition(pair.Value);
-            float sqrDist = (slotPos.x - _localPos.x) * (slotPos.x - _localPos.x) + (slotPos.z - _localPos.z) * (slotPos.z - _localPos.z);
-            if (sqrDist <= minSqrDist)
-            {
-                minSqrDist = sqrDist;
-                result = pair.Key;
-            }
+            return -1;
         }
-        return result;
+        int index = row * mapInfo.mapColumns + column;
+        UGCBuildingMapInfo.UGCBuildingBase slot;
+        if (!mapInfo.GetAllBuildingDict().TryGetValue(index, out slot) || slot.type != UGC_BUILDING_TYPE.TYPE_TRAP)
+        {
+            return -1;
+        }
+        return index;
     }
 
     /// <summary>
-    /// Row取mapPosition.y，Column取mapPosition.x，建筑站在格子中心
+    /// 把拖动中的陷阱放到_index陷阱位；位子被占、陷阱不可用或超出消耗上限时返回false。
+    /// _isOwn为已摆好的陷阱换位置，不再检查数量和消耗
     /// </summary>
-    public static Vector3 GetSlotLocalPosition(UGCBuildingMapInfo.UGCBuildingBase _building)
-    {
-        return new Vector3(_building.mapPosition.y * GridSize + GridSize / 2, 0, _building.mapPosition.x * GridSize + GridSize / 2);
-    }
-
-    /// <summary>
-    /// 把拖动中的陷阱放到_index陷阱位；位子被占或陷阱不可用时返回false
-    /// </summary>
-    public bool TileTrap(int _index, int _trapId, UGCBuilding _building)
+    public bool TileTrap(int _index, int _trapId, UGCBuilding _building, bool _isOwn = false)
     {
         IUGCMapInterface mapData = Singleton<PersistentMgr>.Instance.GetInterface<IUGCMapInterface>();
-        if (_index < 0 || mapData == null || !mapData.CanTileId(_index, _trapId, true))
-        {
-            return false;
-        }
-        if (!mapData.Tile(_index, _trapId, true))
+        if (_index < 0 || mapData == null || !mapData.Tile(_index, _trapId, _isOwn))
         {
             return false;
         }
@@ -251,12 +236,9 @@ public class UGCCastleEditMgr : Singleton<UGCCastleEditMgr>
             buildingMgr.usedTrapList.Remove(old);
             old.Recycle();
         }
-        UGCBuildingMapInfo.UGCBuildingBase slot;
         UGCBuildingMapInfo mapInfo = GetMapInfo();
-        if (mapInfo != null && mapInfo.GetAllBuildingDict().TryGetValue(_index, out slot))
-        {
-            _building.Initialize(UGC_BUILDING_TYPE.TYPE_TRAP, _trapId, GetSlotLocalPosition(slot), _index);
-        }
+        int columns = mapInfo.mapColumns;
+        _building.Initialize(UGC_BUILDING_TYPE.TYPE_TRAP, _trapId, UGCMapInfoManager.Instance.GetLocalPosition(_index / columns, _index % columns), _index);
         RecordBuildingIndex(_index, _building);
         if (!buildingMgr.usedTrapList.Contains(_building))
         {
@@ -267,6 +249,28 @@ public class UGCCastleEditMgr : Singleton<UGCCastleEditMgr>
             TileTrapEvent();
         }
         return true;
+    }
+
+    /// <summary>
+    /// 把_fromIndex上已摆好的陷阱移到_toIndex；放不下时留在原位
+    /// </summary>
+    public bool MoveTrap(int _fromIndex, int _toIndex, UGCBuilding _building)
+    {
+        IUGCMapInterface mapData = Singleton<PersistentMgr>.Instance.GetInterface<IUGCMapInterface>();
+        UGCBuildingMapInfo mapInfo = GetMapInfo();
+        int columns = mapInfo.mapColumns;
+        if (_toIndex < 0 || _toIndex == _fromIndex || !mapData.UnTile(_fromIndex))
+        {
+            _building.transform.localPosition = UGCMapInfoManager.Instance.GetLocalPosition(_fromIndex / columns, _fromIndex % columns);
+            return false;
+        }
+        mIndexToBuilding.Remove(_fromIndex);
+        if (TileTrap(_toIndex, _building.Id, _building))
+        {
+            return true;
+        }
+        TileTrap(_fromIndex, _building.Id, _building, true);
+        return false;
     }
 
     /// <summary>

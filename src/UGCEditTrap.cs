@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// 编辑场景中的陷阱：拆除模式下点击它会把它从陷阱位上拆掉。
+/// 编辑场景中的陷阱：拆除模式下点击它会把它从陷阱位上拆掉；平时按住可以拖到别的陷阱位。
 /// </summary>
 public class UGCEditTrap : UGCBuilding
 {
@@ -17,6 +17,20 @@ public class UGCEditTrap : UGCBuilding
         {
             Singleton<UGCCastleEditMgr>.Instance.TearDownTrap(gridIndex);
         }
+    }
+
+    public override void OnPointerDown(PointerEventData eventData)
+    {
+        UGCCastleEditMgr editMgr = Singleton<UGCCastleEditMgr>.Instance;
+        if (editMgr.EditState != UGCEditState.None || editMgr.UgcCampAttr != UGCCampAttr.owner || gridIndex < 0)
+        {
+            return;
+        }
+        SingletonMonoBehaviour<UGCCloseUpCameraMgr>.Instance.IsAcceptInput = false;
+        this.AddMissingComponent<UGCEditTrapMove>().Init(this, Type, Id, delegate ()
+        {
+            SingletonMonoBehaviour<UGCCloseUpCameraMgr>.Instance.IsAcceptInput = true;
+        }, gridIndex);
     }
 
     /// <summary>

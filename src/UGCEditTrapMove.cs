@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// 拖动中的陷阱：跟随指针在地面上移动，松开时放到最近的陷阱位上，放不下就销毁。
+/// 拖动中的陷阱：跟随指针在地面上移动，松开时放到指针下的陷阱位上；新放的放不下就销毁，移动的放不下回到原位。
 /// </summary>
 public class UGCEditTrapMove : MonoBehaviour
 {
@@ -10,9 +10,12 @@ public class UGCEditTrapMove : MonoBehaviour
     private UGC_BUILDING_TYPE mType;
     private int mTrapId;
     private Action mMoveEndCallBack;
+    // 移动已摆好的陷阱时为它原来的陷阱位，新放的陷阱为-1
+    private int mFromIndex = -1;
 
-    public void Init(UGCBuilding _building, UGC_BUILDING_TYPE _type, int _trapId, Action _moveEndCallBack)
+    public void Init(UGCBuilding _building, UGC_BUILDING_TYPE _type, int _trapId, Action _moveEndCallBack, int _fromIndex = -1)
     {
+        mFromIndex = _fromIndex;
         mBuilding = _building;
         mType = _type;
         mTrapId = _trapId;
@@ -46,7 +49,11 @@ public class UGCEditTrapMove : MonoBehaviour
     {
         UGCCastleEditMgr editMgr = Singleton<UGCCastleEditMgr>.Instance;
         int index = editMgr.FindTrapSlot(mBuilding.transform.localPosition);
-        if (mType != UGC_BUILDING_TYPE.TYPE_TRAP || !editMgr.TileTrap(index, mTrapId, mBuilding))
+        if (mFromIndex >= 0)
+        {
+            editMgr.MoveTrap(mFromIndex, index, mBuilding);
+        }
+        else if (mType != UGC_BUILDING_TYPE.TYPE_TRAP || !editMgr.TileTrap(index, mTrapId, mBuilding))
         {
             Destroy(mBuilding.gameObject);
         }
