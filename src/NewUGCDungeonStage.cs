@@ -82,6 +82,7 @@ public class NewUGCDungeonStage : DungeonStage
 
         MsgSender.SendMsg(SendType.DungeonLoadFinished);
         BattleBegin();
+        Singleton<UIWindowController>.Instance.OpenWindow(typeof(UGCBattleWin).Name, new UGCBattleBiz(battleMgr, battleMgr.MonsterCardManager, mapModel));
         battleMgr.StartFight();
     }
 
