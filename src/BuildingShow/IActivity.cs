@@ -1,0 +1,9 @@
+namespace BuildingShow
+{
+    /// <summary>
+    /// 活动
+    /// </summary>
+    public interface IActivity
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BuildingShow
+{
+    /// <summary>
+    /// 水晶采集
+    /// </summary>
+    public interface ICrystalCollector
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BuildingShow
+{
+    /// <summary>
+    /// 能量之泉
+    /// </summary>
+    public interface IEnergySpring
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BuildingShow
+{
+    /// <summary>
+    /// 生命之泉
+    /// </summary>
+    public interface ILifeSpring
+    {
+    }
+}

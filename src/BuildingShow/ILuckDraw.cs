@@ -1,0 +1,9 @@
+namespace BuildingShow
+{
+    /// <summary>
+    /// 抽卡
+    /// </summary>
+    public interface ILuckDraw
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BuildingShow
+{
+    /// <summary>
+    /// 邮箱
+    /// </summary>
+    public interface IMailBox
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BuildingShow
+{
+    /// <summary>
+    /// 神秘商店
+    /// </summary>
+    public interface IMysteryStore
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BuildingShow
+{
+    /// <summary>
+    /// 排行榜
+    /// </summary>
+    public interface IRank
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BuildingShow
+{
+    /// <summary>
+    /// 冶炼厂
+    /// </summary>
+    public interface ISmelt
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BuildingShow
+{
+    /// <summary>
+    /// 铁匠铺
+    /// </summary>
+    public interface ISmithy
+    {
+    }
+}

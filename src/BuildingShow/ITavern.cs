@@ -1,0 +1,9 @@
+namespace BuildingShow
+{
+    /// <summary>
+    /// 招募处
+    /// </summary>
+    public interface ITavern
+    {
+    }
+}

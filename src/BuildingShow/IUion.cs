@@ -1,0 +1,9 @@
+namespace BuildingShow
+{
+    /// <summary>
+    /// 联盟
+    /// </summary>
+    public interface IUion
+    {
+    }
+}
