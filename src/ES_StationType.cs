@@ -5,7 +5,8 @@ public enum StationType
 {
 	Short = 1,
 	Medium = 2,
-	Long = 3
+	Long = 3,
+	Repair = 4
 }
 
 public enum SpaceTimeType

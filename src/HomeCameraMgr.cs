@@ -265,7 +265,7 @@ public class HomeCameraMgr : SingletonMonoBehaviour<HomeCameraMgr>
         }
         switch (MainStageAreaConverter.CurrentMainStageArea)
         {
-            case MainStageType.SHIP:
+            case MainStageAreaType.AirShip:
                 DoMouseActionInAirShip();
                 UpdateAirRotation();
                 UpdateCameraZ();

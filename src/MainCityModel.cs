@@ -170,7 +170,7 @@ public class MainCityModel : IMainCityData, IMainCityNetWork, IPersistent
 
                     CatDebugger.Log(string.Format("{0}升级成功！", (BuildingType)_sendProtoData._bldg_id));
 
-                    MsgSender.SendMsg(SendType.BuildingUpgrade, _buildingData.buildingId);
+                    MsgSender.SendMsg(SendType.BuildingStartUpgrade, _buildingData.buildingId);
 
                     // Unlike the unlock callback this one is not cleared, so it stays set until
                     // the next upgrade request replaces it.

@@ -379,7 +379,7 @@ public class MainStage : Stage
             // cleared before or after the send, so the prompt opens once per trigger.
             if (updateOpenDaiySignFlag && OpenDaiySignFlag)
             {
-                if (MainStageAreaConverter.CurrentMainStageArea == MainStageArea.Bar)
+                if (MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.AirShip)
                 {
                     OpenDaiySignFlag = false;
                     WinMsg.SendMsg(WinMsgType.IsOpenDailySign, null);
