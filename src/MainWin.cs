@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UniRx;
-using Cat;
 
 public class MainWin : UIBaseWindow
 {
@@ -272,12 +271,12 @@ public class MainWin : UIBaseWindow
         subscribe.Add(ppMenu.isUnfold.Subscribe(x => ShowQuestIndicator(x)));
         subscribe.Add(((MainStage)Singleton<StageMgr>.Instance.Stage).HeroRedPoint.HeroListRedPointState.Subscribe(x => RefreshMenuRedPoint()));
 
-        var floatIsLand = Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>().GetBuildingData(Cat.GameData.BuildingType.FloatIsland);
+        var floatIsLand = Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>().GetBuildingData(BuildingType.FloatIsland);
         subscribe.Add(floatIsLand.level.Subscribe(x => OnFloatIsLandLevelChange(x)));
 
         // Challenge Red Point
-        subscribe.Add(((Stage.MainStage)Singleton<StageMgr>.Instance.Stage).TowerRedPoint.TowerRedPointSweep.Subscribe(x => RefreshChallengeRedPoint()));
-        subscribe.Add(((Stage.MainStage)Singleton<StageMgr>.Instance.Stage).TowerRedPoint.TowerRedPointStarsReward.Subscribe(x => RefreshChallengeRedPoint()));
+        subscribe.Add(((MainStage)Singleton<StageMgr>.Instance.Stage).TowerRedPoint.TowerRedPointSweep.Subscribe(x => RefreshChallengeRedPoint()));
+        subscribe.Add(((MainStage)Singleton<StageMgr>.Instance.Stage).TowerRedPoint.TowerRedPointStarsReward.Subscribe(x => RefreshChallengeRedPoint()));
         subscribe.Add(Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>().GetRedPointFlagReactiveProperty().Subscribe(x => RefreshChallengeRedPoint()));
         // Friend Red Point
         subscribe.Add(Singleton<PersistentMgr>.Instance.GetInterface<FriendModel>().AddRequestRedPoint.Subscribe(x => RefreshFriendRedPoint()));
@@ -926,7 +925,7 @@ public class MainWin : UIBaseWindow
 
         // ugc
         var mainCityModel = Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>();
-        bool isUGCOpen = mainCityModel.GetBuildingData(Cat.GameData.BuildingType.FloatIsland).level.Value >= 1;
+        bool isUGCOpen = mainCityModel.GetBuildingData(BuildingType.FloatIsland).level.Value >= 1;
         goChatMask.SetActive(false);
 
         goTeamInfo.SetActive(isAirShip);
@@ -1019,7 +1018,7 @@ public class MainWin : UIBaseWindow
 
         // ugc
         var mainCityModel = Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>();
-        bool isUGCOpen = mainCityModel.GetBuildingData(Cat.GameData.BuildingType.FloatIsland).level.Value >= 1;
+        bool isUGCOpen = mainCityModel.GetBuildingData(BuildingType.FloatIsland).level.Value >= 1;
         goChatMask.SetActive(false);
 
         goTeamInfo.SetActive(isAirShip);
@@ -1531,7 +1530,7 @@ public class MainWin : UIBaseWindow
         chatAnim.Play("ChatForward", 0, 0.0f);
 
         string chatChannel;
-        if (chatData.chattype == ChatGroup.Nearby)
+        if (chatData.chattype == ChatType.PrivateChat)
         {
             chatChannel = GameMessage.GetLang("ChatPrivate");
         }
@@ -1540,7 +1539,7 @@ public class MainWin : UIBaseWindow
             chatChannel = GameMessage.GetLang("ChatWorld");
         }
 
-        txtChannel.color = chatData.chattype == ChatGroup.Nearby ? Constant.PrivateChatColor : Constant.WorldChatColor;
+        txtChannel.color = chatData.chattype == ChatType.PrivateChat ? Constant.PrivateChatColor : Constant.WorldChatColor;
         txtChannel.text = chatChannel;
 
         txtChatPlayerName.text = string.Format("{0} :", chatData.PlayerName);
