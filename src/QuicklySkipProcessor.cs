@@ -427,7 +427,7 @@ public static class QuicklySkipProcessor
             {
                 // Every slot is assumed to hold an equip whose Value and refEquipData are
                 // readable.
-                if ((int)(herQuipSlots[j].Equip.Value.refEquipData.Slot) == (int)EquipSlotType.ATK_PYX
+                if ((int)(herQuipSlots[j].Equip.Value.refEquipData.Slot) == (int)EquipmentType.Pyx01
                     && !isAtkPXWear)            
                 { 
                     isAtkPXWear = true; 
@@ -475,7 +475,7 @@ public static class QuicklySkipProcessor
 
             for (int j = 0; j < herQuipSlots.Count; j++)
             {
-                if ((int)(herQuipSlots[j].Equip.Value.refEquipData.Slot) == (int)EquipSlotType.DEF_PYX
+                if ((int)(herQuipSlots[j].Equip.Value.refEquipData.Slot) == (int)EquipmentType.Pyx02
                     && !isDefPXWear)
                 { 
                     isDefPXWear = true; 
