@@ -24,4 +24,13 @@ public class ChapterStateMgr : FSMBase
 	    // Advances the state machine once per frame.
 	    Tick();
 	}
+
+    /// <summary>
+    /// 从初始状态重新开始
+    /// </summary>
+    public void RestartFSM()
+    {
+        StopFSM();
+        StartFSM();
+    }
 }
