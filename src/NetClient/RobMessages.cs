@@ -11,6 +11,12 @@ namespace NetClient
 
     public class RobbedRecord
     {
+        public int _icon;
+        public int _level;
+        public string _name;
+        public bool _rob_success;
+        public ushort _shard_id;
+        public uint _ts;
     }
 
     public class ShardCompose
