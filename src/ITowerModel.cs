@@ -17,7 +17,7 @@ public interface ITowerModel
       /// <summary>
       /// Tower ids are bytes, which caps them at 255.
       /// </summary>
-      void TowerBeginFight(byte _towerId, Action<bool> _callBack);
+      void TowerBeginFight(byte _towerId, Action<bool> _callBack = null);
       /// <summary>
       /// Stars are sent as a byte on a win. A loss sends only the battle data.
       /// </summary>

@@ -22,7 +22,7 @@ public interface ITrialModel
     /// <summary>
     /// 请求进入战斗
     /// </summary>
-    void RequestTrialBeginFight(System.Action<bool> _requestTrialBeginFight);
+    void RequestTrialBeginFight(System.Action<bool> _requestTrialBeginFight = null);
 
     /// <summary>
     /// The kill counts are split by mob, elite and boss. The star-level flag and the battle data go

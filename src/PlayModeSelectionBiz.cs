@@ -40,7 +40,7 @@ public class PlayModeSelectionBiz {
 					if (_ok)
 					{
 						Singleton<UIWindowController>.Instance.CloseAllWindow();
-						Singleton<UIWindowController>.Instance.OpenWindow("RobWin", _contextData:robBiz);
+						Singleton<UIWindowController>.Instance.OpenWindow("RobWin", _windowBiz:robBiz);
 					}
 				});
 				break;
@@ -189,7 +189,7 @@ public class PlayModeSelectionBiz {
 			Singleton<UIWindowController>.Instance.CloseAllWindow();
 			BossInvadeModel bossModel = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
 			BossInvadeInfoBiz infoBiz = new BossInvadeInfoBiz(_progressList);
-			Singleton<UIWindowController>.Instance.OpenWindow("BossInvadeInfoWin", _contextData:infoBiz);
+			Singleton<UIWindowController>.Instance.OpenWindow("BossInvadeInfoWin", _windowBiz:infoBiz);
 		}
 		else
 		{

@@ -645,7 +645,7 @@ public class TowerModel:IPersistent, ITowerModel
 	/// <summary>
 	/// _towerId (1 based)
 	/// </summary>
-	public void TowerBeginFight(byte _towerId, Action<bool> _callBack)
+	public void TowerBeginFight(byte _towerId, Action<bool> _callBack = null)
 	{
         requestCallBack = _callBack;
 		

@@ -204,7 +204,7 @@ public class TrialModel : IPersistent, ITrialModel
 		this.requestCallBack = null;
 	}
 
-	public void RequestTrialBeginFight(Action<bool> _requestTrialBeginFight)
+	public void RequestTrialBeginFight(Action<bool> _requestTrialBeginFight = null)
 	{
 		this.requestCallBack = _requestTrialBeginFight;
 		TrialBeginFight trialBeginFight = new TrialBeginFight();

@@ -345,7 +345,7 @@ public class TrialsInfoWin : UIBaseWindow, IEscapeClickHandler
             if (j < _data.refData.rewardForClient.Count)
             {
                 rewardList[j].gameObject.SetActive(true);
-                rewardList[j].Init(_data.refData.rewardForClient[j]);
+                rewardList[j].Init(_data.refData.rewardForClient[j], 0);
             }
             else
             {

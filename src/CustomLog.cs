@@ -1,0 +1,4 @@
+// 日志的命名空间
+namespace CustomLog
+{
+}

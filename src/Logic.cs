@@ -1,0 +1,4 @@
+// 逻辑层的命名空间
+namespace Logic
+{
+}
