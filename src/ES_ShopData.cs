@@ -5,6 +5,7 @@ public enum ShopType
 	ConvenientBuyShop = 4,	//便捷购买商店
 	MysteryShop = 5,	//神秘商店
 	UGCShop = 6, //领地商店
+	WelfareShop = 7, //福利商店
     DuelistShop = 8, //排位商店
     TowerShop = 9,   // 试炼商店
 	GuildShop = 10, //公会商店

@@ -171,7 +171,7 @@ public enum LuckDrawType
 {
     gold = 1,
     diamond = 2,
-    Activity = 3
+    activity = 3
 }
 
 public enum MailType
@@ -183,7 +183,7 @@ public enum MailType
 
 public enum MailitemType
 {
-    None,
+    NoAward,
     Award
 }
 

@@ -3,8 +3,8 @@ using System.Collections;
 
 public interface ICurrencyEditor
 {
-    bool VigorCanAdd(int count, bool _isNatural);
-    bool EnergyCanAdd(int count, bool _isNatural);
+    bool VigorCanAdd(int count, bool _isNatural = false);
+    bool EnergyCanAdd(int count, bool _isNatural = false);
     void SetEnergyNextRecoverTime(DateTime lastRecoverDateTime);
     DateTime GetEnergyNextRecoverTime();
     void SetVigorNextRecoverTime(DateTime lastRecoverDateTime);

@@ -3738,6 +3738,14 @@ public class ItemManager : Singleton<ItemManager>
         ProcessGoodPurchase(_type);
     }
 
+    /// <summary>
+    /// 货币的值即其物品ID
+    /// </summary>
+    public void PopupGoodPurchaseTip(CurrencyType _type)
+    {
+        PopupGoodPurchaseTip((int)_type);
+    }
+
     void ProcessGoodPurchase(ItemType _type, string _itemName = null)
     {
         switch (_type)

@@ -188,7 +188,7 @@ public class MysterStoreViewWin : UIBaseWindow, IEscapeClickHandler
         MysteryStoreViewBiz.ViewType viewType;
         // Without a requested view, the mystery shop comes first, then upgrade if it is available,
         // and otherwise the mystery shop again.
-        if (biz.VType == MysteryStoreViewBiz.ViewType.NONE)
+        if (biz.VType == MysteryStoreViewBiz.ViewType.None)
         {
             if (biz.Building.Mysteryable.Value)
                 viewType = MysteryStoreViewBiz.ViewType.Mystery;

@@ -13,6 +13,15 @@ public class RefLuckDraw : CatConfigDataBase<RefLuckDraw>
 	public int  firstMustDrop;//新手必抽水晶
 
 	/// <summary>
+	/// 表中的行：1 为金币抽卡，2 为钻石抽卡
+	/// </summary>
+	public enum LuckDrawType
+	{
+		GoldLuckDraw = 1,
+		DiamondLuckDraw = 2,
+	}
+
+	/// <summary>
 	/// A missing id is logged and yields an empty row whose fields are all zero.
 	/// </summary>
 	public static RefLuckDraw GetRefData(int _id)
