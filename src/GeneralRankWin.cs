@@ -8,6 +8,8 @@ using UniRx;
 /// </summary>
 public class GeneralRankWin : UIBaseWindow, IEscapeClickHandler
 {
+    public const string WinName = "GeneralRankWin";
+
     Toggle powerrank;
     Toggle customspass;
     Toggle asypvprank;

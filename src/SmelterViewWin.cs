@@ -91,7 +91,7 @@ public class SmelterViewWin : UIBaseWindow, IEscapeClickHandler
 			Singleton<UIWindowController>.Instance.OpenWindow("ChapterMapWin", null, null);
 			Singleton<UIWindowController>.Instance.OpenWindow("MainWin", null, null);
 		}
-		else if (MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.GottenRes)
+		else if (MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.AirShip)
 		{
 			Singleton<UIWindowController>.Instance.OpenWindow("ResourceWin", null, null);
 			Singleton<UIWindowController>.Instance.OpenWindow("MainWin", null, null);
