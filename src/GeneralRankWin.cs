@@ -8,8 +8,6 @@ using UniRx;
 /// </summary>
 public class GeneralRankWin : UIBaseWindow, IEscapeClickHandler
 {
-    public const string WinName = "GeneralRankWin";
-
     Toggle powerrank;
     Toggle customspass;
     Toggle asypvprank;
