@@ -173,11 +173,12 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
     private void InitManagers()
     {
         Singleton<WaitingLink>.Instance.Init();
+        // The models (the guild's own help entry) and the currencies read the player, so the
+        // character data comes first.
+        Singleton<CharacterMgr>.Instance.Init();
         Singleton<PersistentMgr>.Instance.Init();
         Singleton<GameGuideManager>.Instance.Init();
         Singleton<DungeonMgr>.Instance.Init();
-        // The currencies follow the team level, so the character data comes first.
-        Singleton<CharacterMgr>.Instance.Init();
         Singleton<CurrencyMgr>.Instance.Init();
         Singleton<MainCityMgr>.Instance.Init();
         Singleton<BossInvadeObserver>.Instance.Init();

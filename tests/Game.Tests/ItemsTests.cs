@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[Collection("PlayerLoop")]
+public class ItemsTests
+{
+    // A good's price climbs its tiers with each unit bought, then stays at the last tier.
+    [Fact]
+    public void AGoodsCostClimbsItsPriceTiersThenStaysAtTheLast()
+    {
+        Good good = new Good(1) { mPrice = new List<int> { 10, 20, 30 }, mBuyTimes = 1 };
+        Assert.Equal(20, good.GetCostCurrencyNum(1));
+        Assert.Equal(110, good.GetCostCurrencyNum(4));
+        good.mBuyTimes = 5;
+        Assert.Equal(60, good.GetCostCurrencyNum(2));
+    }
+
+    // Runs the draw show's frames with the home camera the end state gives back.
+    static void WithDrawShow(System.Action<LuckDrawBehaviorMgr, LuckDrawStateMachine> _run)
+    {
+        GameObject camera = new GameObject("HomeCamera");
+        camera.AddComponent<HomeCameraMgr>();
+        LuckDrawBehaviorMgr mgr = Singleton<LuckDrawBehaviorMgr>.Instance;
+        mgr.Init();
+        try
+        {
+            mgr.lucdDrawBiz = new LuckDrawBiz(new LuckDrawData());
+            mgr.AwardItemList = new List<LuckDrawResultInfo>();
+            _run(mgr, LuckDrawStateMachine.Instance);
+        }
+        finally
+        {
+            mgr.UnInit();
+            UnityEngine.Object.DestroyImmediate(camera);
+            // The machine's object goes at the end of the frame, as when the main stage closes.
+            PlayerLoop.RunFrame();
+        }
+    }
+
+    // The draw's show runs from the default state through the awards to the end, and back.
+    [Fact]
+    public void ADrawsShowRunsThroughItsAwardsAndBackToTheDefaultState()
+    {
+        WithDrawShow((mgr, machine) =>
+        {
+            Assert.IsType<LuckDrawDefault>(machine.stateMachine.CurrentStates[0]);
+            int shownEnd = 0;
+            mgr.AwardShowEndEvent += (_index, _oneShot) => shownEnd++;
+
+            machine.BeginLuckDraw(LuckDrawType.gold, false);
+            PlayerLoop.RunFrame();
+            Assert.IsType<LuckDrawAwardShow>(machine.stateMachine.CurrentStates[0]);
+            Assert.False(machine.HasLuckDraw);
+            PlayerLoop.RunFrame();
+            Assert.Equal(1, shownEnd);
+            Assert.IsType<LuckDrawAwardShow>(machine.stateMachine.CurrentStates[0]);
+
+            // The player confirms the results.
+            mgr.CardShowEnd = true;
+            PlayerLoop.RunFrame();
+            Assert.IsType<LuckDrawOver>(machine.stateMachine.CurrentStates[0]);
+            PlayerLoop.RunFrame();
+            PlayerLoop.RunFrame();
+            Assert.IsType<LuckDrawDefault>(machine.stateMachine.CurrentStates[0]);
+            Assert.Equal(1, shownEnd);
+        });
+    }
+
+    // Drawing again from the results: the next answer starts a new show once this one has ended.
+    [Fact]
+    public void ADrawAgainShowsItsAwardsAfterTheCurrentShowEnds()
+    {
+        WithDrawShow((mgr, machine) =>
+        {
+            machine.BeginLuckDraw(LuckDrawType.gold, false);
+            PlayerLoop.RunFrame();
+            PlayerLoop.RunFrame();
+
+            machine.BeginLuckDraw(LuckDrawType.diamond, true);
+            mgr.CardShowEnd = true;
+            mgr.StateMachineRestart = true;
+            for (int i = 0; i < 3; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+            Assert.IsType<LuckDrawAwardShow>(machine.stateMachine.CurrentStates[0]);
+            Assert.Equal(LuckDrawType.diamond, machine.CurrentType);
+            Assert.True(machine.IsOnce);
+            Assert.False(mgr.CardShowEnd);
+            Assert.False(mgr.StateMachineRestart);
+        });
+    }
+}
