@@ -8,6 +8,7 @@ using UniRx;
 /// </summary>
 public class GeneralRankWin : UIBaseWindow, IEscapeClickHandler
 {
+    public static string WinName = "GeneralRankWin";
     Toggle powerrank;
     Toggle customspass;
     Toggle asypvprank;
