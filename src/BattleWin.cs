@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -37,6 +38,7 @@ public class BattleWin : UIBaseWindow
         comboSkillCtrl.Init();
         btnPause.onClick.AddListener(BtnPause_OnClick);
         btnAutoBattle.onClick.AddListener(BtnAutoBattle_OnClick);
+        MsgSender.RegisterMsg(SendType.SetBattleWinSkillButtonActive, OnSetSkillButtonActive);
     }
 
     protected override void OnPreClose()
@@ -44,6 +46,7 @@ public class BattleWin : UIBaseWindow
         base.OnPreClose();
         btnPause.onClick.RemoveAllListeners();
         btnAutoBattle.onClick.RemoveAllListeners();
+        MsgSender.UnregisterMsg(SendType.SetBattleWinSkillButtonActive, OnSetSkillButtonActive);
         heroSkillCtrl.Dispose();
         teamCtrl.Dispose();
         comboSkillCtrl.UnInit();
@@ -71,6 +74,14 @@ public class BattleWin : UIBaseWindow
     public void RefreshSkillCD(ActorInfo _heroInfo)
     {
         heroSkillCtrl.RefreshSkillCD(_heroInfo);
+    }
+
+    /// <summary>
+    /// 引导指定哪些技能按钮可用
+    /// </summary>
+    private void OnSetSkillButtonActive(params object[] _objs)
+    {
+        heroSkillCtrl.SetButtonActive(_objs[0] as List<int>);
     }
 
     private void BtnPause_OnClick()

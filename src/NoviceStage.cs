@@ -505,6 +505,14 @@ public class NoviceStage : DungeonStage
         Util.CallMethod(GuideModule, "ActiveSkillButton", _state);
     }
 
+    /// <summary>
+    /// 引导只放开列出的技能按钮（1 普攻，2、3 技能，4 特殊技，5 怒气技，6 队伍技）。
+    /// </summary>
+    public void ActiveSkillButton(List<int> _state)
+    {
+        MsgSender.SendMsg(SendType.SetBattleWinSkillButtonActive, _state);
+    }
+
     public void AddTeamSkillEnergyToFull()
     {
         NewTeamSkillMgr.Instance.TeamEnergyObserverable.Value = NewTeamSkillMgr.Instance.TeamEnergyUpperLimit;
