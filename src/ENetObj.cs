@@ -6,5 +6,4 @@ public enum ENetObj
     Master,  // 绑定
     Opc,  // PC客户端角色
     Npc,  // npc客户端角色
-    Self = Master,  // 本机操控的角色
 }

@@ -1,9 +1,0 @@
-/// <summary>
-/// 攻击按钮的点击状态：按下、按住、松开。
-/// </summary>
-public enum ClickState
-{
-    Press,
-    Hold,
-    Release,
-}
