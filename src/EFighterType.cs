@@ -7,7 +7,4 @@ public enum EFighterType
     Attacker,
     Defencer,
     Thirder,
-    // 网络战斗按分组区分：自己这组同攻方，其他组同守方
-    FRIEND = Attacker,
-    ENEMY = Defencer,
 }
