@@ -55,6 +55,13 @@ public class AnimationLayout : MonoBehaviour {
     }
 
     /// <summary>
+    /// 新增子对象到第一格，原有的子对象依次后移，并重新排列位置
+    /// </summary>
+    public void AddChild(Transform trans) {
+        AddChild(trans, 0, true);
+    }
+
+    /// <summary>
     /// 设置子对象 ( 新增或者改变位置 ) 
     /// </summary>
     public void AddChild(Transform trans, int index, bool resetPosition) {

@@ -33,9 +33,27 @@ public class CatDebugger
         }
     }
 
+    public static void LogWarning(object _message, UnityEngine.Object _context)
+    {
+        if (useLog)
+        {
+            Debug.LogWarning(_message, _context);
+        }
+    }
+
     public static void LogError(object _message)
     {
         Debug.LogError(_message);
+    }
+
+    public static void LogError(string _message, UnityEngine.Object _context)
+    {
+        Debug.LogError(_message, _context);
+    }
+
+    public static void LogError(string _format, params object[] _args)
+    {
+        Debug.LogError(_args.Length == 0 ? _format : string.Format(_format, _args));
     }
 
     public static void LogException(Exception _exception)

@@ -18,7 +18,7 @@ public class FuncGuideMessageBox : MonoBehaviour
 
     static private GameObject goBox;
 
-    GuideInfo info = null;
+    GuideInfo info = default(GuideInfo);
 
     #region 缓存对象
 

@@ -160,7 +160,7 @@ public class NewGuideSkipConfirmBox : MonoBehaviour
             goBox = GameObject.Instantiate(go) as GameObject;
 
             //由于功能指引被关闭不能使用，但提示还是需要的，所以新手关引导提示渲染的图层改成游戏指引图层
-            StageBase curStage =  Singleton<StageMgr>.Instance.Stage;
+            Stage curStage =  Singleton<StageMgr>.Instance.Stage;
             // In NoviceStage the prefab keeps its own layers. Everywhere else the whole hierarchy
             // moves to the game guide layer.
             if (curStage is NoviceStage)

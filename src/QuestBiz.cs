@@ -286,7 +286,7 @@ public class QuestBiz : CatBizBase
 	}
 }
 
-public struct QuestProgress
+public class QuestProgress
 {
 	public int Current;
 	

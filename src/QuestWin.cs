@@ -238,7 +238,7 @@ public class QuestWin : UIBaseWindow, IEscapeClickHandler
 
         // A view type kept on the biz takes priority, so the window reopens on that tab even if
         // the red points would suggest the other.
-        if (biz.VType == QuestBiz.ViewType.Null)
+        if (biz.VType == QuestBiz.ViewType.None)
         {
             if (isOpen)
             {

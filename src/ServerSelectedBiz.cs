@@ -101,7 +101,7 @@ public class ServerSelectedBiz : CatBizBase
 		ServerStateData serverData = GetServerData(_serverId);
 
 		// States not listed here leave the result false and _errorId at -1.
-		switch ((ServerState)serverData.state) {
+		switch ((ServerState)serverData.lo) {
 			case ServerState.None:
 				isSuccess = false;
 				_errorId = 0;
@@ -114,7 +114,7 @@ public class ServerSelectedBiz : CatBizBase
 			case ServerState.Maintain:
 				isSuccess = false;
 				// For a server under maintenance, the error id is the state's own numeric value.
-				_errorId = (int)serverData.state;
+				_errorId = (int)serverData.lo;
 				break;
 
 			case ServerState.Hot:
@@ -190,7 +190,7 @@ public class ServerSelectedBiz : CatBizBase
 	private void SortServer(List<ServerStateData> _serverList) {
 		// Sorts in ascending order. Equal orders compare as 0, and List.Sort is not stable, so
 		// servers with the same order may swap.
-		_serverList.Sort((a, b) => a.order >= b.order ? (a.order <= b.order) ? 0 : 1 : -1);
+		_serverList.Sort((a, b) => a.so >= b.so ? (a.so <= b.so) ? 0 : 1 : -1);
 	}
 
 	/// <summary>

@@ -271,6 +271,12 @@ namespace NetClient
             l_logicSessionPingWithUnpack = _ping;
         }
 
+        // 调试用账号登录：没有附加信息，正式登录
+        public void AccLogin(UInt32 _serverId, string _accountId, string _password)
+        {
+            AccLogin(_serverId, _accountId, _password, string.Empty, LoginType.Formal);
+        }
+
         // 账号登录 0
         public void AccLogin(UInt32 _serverId, string _accountId, string _password, string _extra, LoginType _loginType, System.Action<bool> _successCallBack = null)
         {

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace NetClient
 {
     public class TaskAchievement
@@ -38,5 +40,50 @@ namespace NetClient
     public class TaskQueryStoreAchievementShow
     {
         public string _show_info;
+    }
+
+    public class TaskGlobalCountNotify
+    {
+        public List<GlobalCount> _count_set = new List<GlobalCount>();
+    }
+
+    public class TaskQueryAchievementOk
+    {
+        public List<uint> _task_set = new List<uint>();
+        public List<uint> _completed_set = new List<uint>();
+        public string _show_info;
+    }
+
+    public class TaskQueryAchievementPandectOk
+    {
+        public List<TaskAchievement> _achievement_set = new List<TaskAchievement>();
+        public uint _got_score;
+    }
+
+    public class TaskQueryAchievementScoreRewardsOk2
+    {
+        public uint _got_score;
+    }
+
+    public class TaskQueryCompleteOk
+    {
+        public uint _task_id;
+    }
+
+    public class TaskQueryDailyOk
+    {
+        public List<uint> _task_set = new List<uint>();
+        public List<uint> _completed_set = new List<uint>();
+        public uint _got_vitality;
+    }
+
+    public class TaskQueryDailyVitalityRewardsOk2
+    {
+        public uint _got_vitality;
+    }
+
+    public class TaskQueryMainLineOk
+    {
+        public List<uint> _task_set = new List<uint>();
     }
 }

@@ -1,0 +1,11 @@
+namespace Engine
+{
+}
+
+namespace Engine.Utility
+{
+}
+
+namespace Engine.Singleton
+{
+}
