@@ -71,7 +71,7 @@ public class GuildMutualHelpChestSelectWin : UIBaseWindow
         if (box0 != null)
         {
             // Locked chests cannot be posted; the player gets a tip and no request is sent.
-            if (box0.state.Value == ProtoTable.MapChestTable.eState.LOCKED)
+            if (box0.state.Value == UGCChestState.Closs)
             {
                 GameMessage.TipsMessage(GameMessage.GetLang("ChestLocked"), 200, 1f);
                 return;
@@ -87,7 +87,7 @@ public class GuildMutualHelpChestSelectWin : UIBaseWindow
     {
         if (box1 != null)
         {
-            if (box1.state.Value == ProtoTable.MapChestTable.eState.LOCKED)
+            if (box1.state.Value == UGCChestState.Closs)
             {
                 GameMessage.TipsMessage(GameMessage.GetLang("ChestLocked"), 200, 1f);
                 return;
@@ -101,7 +101,7 @@ public class GuildMutualHelpChestSelectWin : UIBaseWindow
     {
         if (box2 != null)
         {
-            if (box2.state.Value == ProtoTable.MapChestTable.eState.LOCKED)
+            if (box2.state.Value == UGCChestState.Closs)
             {
                 GameMessage.TipsMessage(GameMessage.GetLang("ChestLocked"), 200, 1f);
                 return;

@@ -715,7 +715,7 @@ public class GuildStagePlayer
 
                     }
                     //未到达且已不再寻路时,重新寻路.
-                    else if (m_Player.PathFindingAI.MovingState == EnumPathFindingState.None)
+                    else if (m_Player.PathFindingAI.MovingState == PF.MovingState.Stop)
                     {
                         m_Player.TrackingTargetPosition(m_PrevRequestPosition);
                     }

@@ -116,7 +116,7 @@ public class HeroUpgradeSuccessWin : UIBaseWindow, IPointerClickHandler,IEscapeC
         }
         // All flags false gives the current hero data for the "after" panel.
         heroInfoPanelNow.DisplayHeroInfo(_successType, biz.GetHeroData(false, false, false, false));
-        if (biz.SpecialProperty.Type != Attr.ATTR_TYPE.NONE)
+        if (biz.SpecialProperty.Type != ActorPropertyType.None)
         {
             goUnCommonSkillUnlockTip.SetActive(true);
             // Shows only the gained part of the extra attribute, in hundredths of a percent:

@@ -42,7 +42,7 @@ public class RemoteFile
             yield return null;
         }
 
-        if (task.Status == TaskStatus.RanToCompletion)
+        if (task.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
         {
             Interlocked.Add(ref gTotalDownloadSize, task.Result);
         }

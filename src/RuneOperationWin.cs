@@ -356,7 +356,7 @@ public class RuneOperationWin : UIBaseWindow,IEscapeClickHandler
 			var _item = RefItemIndex.GetRefData (_uitem.ProduceIdList [i]);
 			// Stage sources are looked up through RefChallenge and StageData. Those with Id_Server
 			// 0 are skipped, while every other source type is always listed.
-			if (_item.type == ChallengeForm.Stage) {
+			if (_item.type == ItemAcquiringType.stage) {
 				_refChallenge = RefChallenge.GetRefdata (_item.id);
 				var stagedata = StageData.GetRefData (_refChallenge.stageID);
 				if (stagedata.Id_Server == 0) {continue;} // 如果是主线关卡。主线关卡未开启。 不显示

@@ -575,7 +575,7 @@ namespace NetClient
 
             if(this.t_sessionThread != null && this.t_sessionThread.IsAlive)
             {
-                this.t_sessionThread.Abort();
+                // 连接线程不能中止（Thread.Abort 已不受支持），下面断开连接后它自行结束
             }
 
 			this.t_sessionThread = null;
@@ -612,7 +612,7 @@ namespace NetClient
 
             if(this.t_sessionThread != null && this.t_sessionThread.IsAlive)
             {
-                this.t_sessionThread.Abort();
+                // 连接线程不能中止（Thread.Abort 已不受支持），下面断开连接后它自行结束
             }
 
             this.t_sessionThread = null;
@@ -673,7 +673,7 @@ namespace NetClient
 
 			if(this.t_sessionThread != null && this.t_sessionThread.IsAlive)
 			{
-				this.t_sessionThread.Abort();
+				// 连接线程不能中止（Thread.Abort 已不受支持），下面断开连接后它自行结束
 			}
 
 			this.t_sessionThread = null;
@@ -1072,7 +1072,7 @@ namespace NetClient
 
 			if(this.t_sessionThread != null && this.t_sessionThread.IsAlive)
 			{
-    			this.t_sessionThread.Abort();
+    			// 连接线程不能中止（Thread.Abort 已不受支持），下面断开连接后它自行结束
 			}
 
 			this.t_sessionThread = null;

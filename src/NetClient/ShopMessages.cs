@@ -11,6 +11,17 @@ namespace NetClient
 
     public class ChargeQueryShopInfo
     {
+        /// <summary>
+        /// 打包后的消息体长度：没有字段，长度为0
+        /// </summary>
+        public int Size
+        {
+            get { return 0; }
+        }
+
+        public void Pack(ProtoBodyStream _stream)
+        {
+        }
     }
 
     public class LuckyDiscountNotify

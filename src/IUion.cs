@@ -1,0 +1,6 @@
+/// <summary>
+/// 建筑：联盟
+/// </summary>
+public interface IUion
+{
+}
