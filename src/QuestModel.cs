@@ -128,7 +128,7 @@ public class QuestModel : IPersistent, IQuest
     }
 
     /// <summary>
-    /// 进度取任务内容对应的全局计数，总数为任务需求数量
+    /// 进度取任务内容对应的全局计数（战队等级取当前等级），总数为任务需求数量
     /// </summary>
     public QuestProgress GetQuestProgress(int _id)
     {
@@ -138,7 +138,14 @@ public class QuestModel : IPersistent, IQuest
             return new QuestProgress(0, 0);
         }
         int current;
-        countDict.TryGetValue((int)refQuest.questContent, out current);
+        if (refQuest.questContent == QuestContent.MLTeamLevel)
+        {
+            current = Singleton<CharacterMgr>.Instance.TeamLevel.Value;
+        }
+        else
+        {
+            countDict.TryGetValue((int)refQuest.questContent, out current);
+        }
         return new QuestProgress(current, refQuest.requireNum);
     }
 
