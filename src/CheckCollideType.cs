@@ -12,5 +12,10 @@ public enum CheckCollideType
     /// <summary>
     /// 判断矩形区域
     /// </summary>
-    Rect
+    Rect,
+    /// <summary>
+    /// 圆形范围（与球形范围相同）
+    /// </summary>
+    Circle = Sphere,
+    Radius = Sphere
 }

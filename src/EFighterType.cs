@@ -7,4 +7,7 @@ public enum EFighterType
     Attacker,
     Defencer,
     Thirder,
+    // 联机战斗中：己方、敌方
+    FRIEND = Attacker,
+    ENEMY = Defencer,
 }

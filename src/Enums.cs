@@ -82,7 +82,9 @@ public enum ItemType
     GiftBag = 63,
     UGCCard = 64,
     OtherCurrency = 65,
-    BossSummonScroll = 66
+    BossSummonScroll = 66,
+    // 英雄培养消耗的培养石
+    IT_TRAIN_FOOD = TrainStone
 }
 
 public enum JudgementType
@@ -171,7 +173,8 @@ public enum LuckDrawType
 {
     gold = 1,
     diamond = 2,
-    Activity = 3
+    Activity = 3,
+    activity = Activity
 }
 
 public enum MailType
@@ -183,7 +186,7 @@ public enum MailType
 
 public enum MailitemType
 {
-    None,
+    NoAward,
     Award
 }
 
@@ -195,7 +198,8 @@ public enum MainStageAreaType
     UGCOverLook,
     MainCity,
     Tower,
-    Bank
+    Bank,
+    GottenRes   // 资源界面
 }
 
 public enum MapTriggerType
@@ -387,7 +391,12 @@ public enum PropertiesType
     OneLevel = 1,
     Base = 2,
     AtkGain = 3,
-    DefGain = 4
+    DefGain = 4,
+    // 属性详情界面的分组名，与上面的类型一一对应
+    BaseVal = OneLevel,
+    BattleVal = Base,
+    Unit2FloatVal = AtkGain,
+    Unit2PerVal = DefGain
 }
 
 public enum QualityLevel

@@ -72,7 +72,7 @@ public class Go_MailAbstract : MonoBehaviour,IPointerClickHandler
         this.data = _data;
         DisposeSubscribe();
         AddSubscribe();
-        if (data.mailitemType==MailType.NO_INCLUDE) {
+        if (data.mailitemType==MailitemType.NoAward) {
             // Mails without attachments follow read state. The subscription fires at once and sets
             // the red point and seen background.
             getChage = _data.IsRead.Subscribe(x => ChangeReadState());
@@ -147,7 +147,7 @@ public class Go_MailAbstract : MonoBehaviour,IPointerClickHandler
             biz.CurMail.Value = data; 
         }
         if (biz.CurMail.Value != null) {
-            if (data.IsRead.Value==false && data.mailitemType==MailType.NO_INCLUDE) {
+            if (data.IsRead.Value==false && data.mailitemType==MailitemType.NoAward) {
                 biz.mailBoxNet.ReadMail(data.Mail_Id);
             } else {
                 biz.OpenMail();

@@ -68,7 +68,7 @@ public class NewUGCSceneBuff {
 			if (_dis <= __cast_radius_square) {
 				__calu_actor_list.Clear();
 				// 监测英雄
-				if (__ref_data_scene_buff.target == RefSceneBuff.Target.Hero) {
+				if (__ref_data_scene_buff.target == SceneBuffEffectTarget.self) {
 					__calu_actor_list.Add (_hero.ActorData);
 				} else {
 					__calu_actor_list.AddRange (Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage().BattleMgr.GetGroupActorList (_hero.ActorData.GroupID));

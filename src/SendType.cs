@@ -176,4 +176,6 @@ public enum SendType
 
 	ResetChallangeNum,//重置挑战次数
 
+	BuildingUpgrade,//建筑开始升级
+
 }
