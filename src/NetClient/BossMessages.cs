@@ -8,6 +8,21 @@ namespace NetClient
         public string _token;
     }
 
+    public class BossAcceptJoinOk
+    {
+        public int _boss_id;
+        public int _boss_level;
+        public int _index;
+        public int _seconds_left;
+        public List<BossTeammate> _teammates = new List<BossTeammate>();
+    }
+
+    public class BossAddTeammateNotify
+    {
+        public int _index;
+        public BossTeammate _teammate;
+    }
+
     public class BossBeginFight
     {
     }
@@ -18,6 +33,17 @@ namespace NetClient
 
     public class BossCancelReady
     {
+    }
+
+    public class BossCancelReadyNotify
+    {
+        public int _index;
+    }
+
+    public class BossChangeFormNotify
+    {
+        public int _index;
+        public BossTeammate _teammate;
     }
 
     public class BossCreateTeam
@@ -100,8 +126,18 @@ namespace NetClient
         public uint _player_id;
     }
 
+    public class BossKickTeammateNotify
+    {
+        public int _index;
+    }
+
     public class BossLeaveTeam
     {
+    }
+
+    public class BossLeaveTeamNotify
+    {
+        public int _index;
     }
 
     public class BossLuckyHero
@@ -121,8 +157,23 @@ namespace NetClient
     {
     }
 
+    public class BossQueryBossProgressOk
+    {
+        public int _buy_times;
+        public int _downgrade_times;
+        public List<BossLuckyHero> _lucky_heroes = new List<BossLuckyHero>();
+        public List<BossProgress> _progress_set = new List<BossProgress>();
+        public int _rank_award_flag;
+        public int _reward_times;
+    }
+
     public class BossQueryInviteeList2
     {
+    }
+
+    public class BossQueryInviteeList2Ok
+    {
+        public List<BossInvitee2> _invitees = new List<BossInvitee2>();
     }
 
     public class BossQueryRankList
@@ -163,8 +214,18 @@ namespace NetClient
         public List<ushort> _hero_id_set = new List<ushort>();
     }
 
+    public class BossSetFormOk
+    {
+        public uint _power;
+    }
+
     public class BossSetReady
     {
+    }
+
+    public class BossSetReadyNotify
+    {
+        public int _index;
     }
 
     public class BossSummon

@@ -8,43 +8,13 @@ namespace NetClient
         public uint _val;
     }
 
-    public class TaskQueryAchievement
-    {
-    }
-
-    public class TaskQueryAchievementPandect
-    {
-    }
-
-    public class TaskQueryAchievementScoreRewards2
-    {
-    }
-
-    public class TaskQueryComplete
-    {
-        public uint _task_id;
-    }
-
-    public class TaskQueryDaily
-    {
-    }
-
-    public class TaskQueryDailyVitalityRewards2
-    {
-    }
-
-    public class TaskQueryMainLine
-    {
-    }
-
-    public class TaskQueryStoreAchievementShow
-    {
-        public string _show_info;
-    }
-
     public class TaskGlobalCountNotify
     {
         public List<GlobalCount> _count_set = new List<GlobalCount>();
+    }
+
+    public class TaskQueryAchievement
+    {
     }
 
     public class TaskQueryAchievementOk
@@ -54,10 +24,18 @@ namespace NetClient
         public string _show_info;
     }
 
+    public class TaskQueryAchievementPandect
+    {
+    }
+
     public class TaskQueryAchievementPandectOk
     {
         public List<TaskAchievement> _achievement_set = new List<TaskAchievement>();
         public uint _got_score;
+    }
+
+    public class TaskQueryAchievementScoreRewards2
+    {
     }
 
     public class TaskQueryAchievementScoreRewardsOk2
@@ -65,9 +43,18 @@ namespace NetClient
         public uint _got_score;
     }
 
+    public class TaskQueryComplete
+    {
+        public uint _task_id;
+    }
+
     public class TaskQueryCompleteOk
     {
         public uint _task_id;
+    }
+
+    public class TaskQueryDaily
+    {
     }
 
     public class TaskQueryDailyOk
@@ -77,13 +64,26 @@ namespace NetClient
         public uint _got_vitality;
     }
 
+    public class TaskQueryDailyVitalityRewards2
+    {
+    }
+
     public class TaskQueryDailyVitalityRewardsOk2
     {
         public uint _got_vitality;
     }
 
+    public class TaskQueryMainLine
+    {
+    }
+
     public class TaskQueryMainLineOk
     {
         public List<uint> _task_set = new List<uint>();
+    }
+
+    public class TaskQueryStoreAchievementShow
+    {
+        public string _show_info;
     }
 }
