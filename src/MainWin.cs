@@ -272,7 +272,7 @@ public class MainWin : UIBaseWindow
         subscribe.Add(ppMenu.isUnfold.Subscribe(x => ShowQuestIndicator(x)));
         subscribe.Add(((MainStage)Singleton<StageMgr>.Instance.Stage).HeroRedPoint.HeroListRedPointState.Subscribe(x => RefreshMenuRedPoint()));
 
-        var floatIsLand = Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>().GetBuildingData(Cat.GameData.BuildingType.FloatIsland);
+        var floatIsLand = Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>().GetBuildingData(BuildingType.FloatIsland);
         subscribe.Add(floatIsLand.level.Subscribe(x => OnFloatIsLandLevelChange(x)));
 
         // Challenge Red Point
@@ -926,7 +926,7 @@ public class MainWin : UIBaseWindow
 
         // ugc
         var mainCityModel = Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>();
-        bool isUGCOpen = mainCityModel.GetBuildingData(Cat.GameData.BuildingType.FloatIsland).level.Value >= 1;
+        bool isUGCOpen = mainCityModel.GetBuildingData(BuildingType.FloatIsland).level.Value >= 1;
         goChatMask.SetActive(false);
 
         goTeamInfo.SetActive(isAirShip);
@@ -1019,7 +1019,7 @@ public class MainWin : UIBaseWindow
 
         // ugc
         var mainCityModel = Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>();
-        bool isUGCOpen = mainCityModel.GetBuildingData(Cat.GameData.BuildingType.FloatIsland).level.Value >= 1;
+        bool isUGCOpen = mainCityModel.GetBuildingData(BuildingType.FloatIsland).level.Value >= 1;
         goChatMask.SetActive(false);
 
         goTeamInfo.SetActive(isAirShip);
