@@ -36,7 +36,7 @@ public class RobFailureWin : UIBaseWindow
     void OnCloseBtnClick()
     {  
         //发送抢夺完成协议
-        MsgSender.SendMsg(Msgcodes.SendType.RobQuickEnd);
+        MsgSender.SendMsg(SendType.RobQuickEnd);
         Singleton<UIWindowController>.Instance.CloseWindow("RobBattleWin");
         Singleton<UIWindowController>.Instance.CloseWindow("RobFailureWin");
     }
