@@ -35,4 +35,27 @@ public class TweenAndPoolTests
         Assert.Equal(0f, back.transform.localEulerAngles.y, 3);
         Assert.Empty(back.GetComponents<iTween>());
     }
+
+    [Fact]
+    public void EffectPoolReusesTheOldestIdleInstanceAndGrowsWhenEmpty()
+    {
+        GameObject prefab = new GameObject("Effect_Hit");
+        exEffectPool pool = new exEffectPool(prefab, 2);
+        GameObject first = pool.Require();
+        GameObject second = pool.Require();
+        GameObject extra = pool.Require();
+        Assert.Equal(0, pool.GetAvaliableCount);
+        Assert.Equal("Effect_Hit", extra.name);
+        Assert.NotSame(first, extra);
+
+        pool.Recycle(second);
+        pool.Recycle(second);
+        pool.Recycle(first);
+        Assert.Equal(2, pool.GetAvaliableCount);
+        Assert.Same(LocalAssetMgr.GoEffectRoot.transform, first.transform.parent);
+        Assert.Same(second, pool.Require());
+
+        pool.RecycleAll();
+        Assert.Equal(3, pool.GetAvaliableCount);
+    }
 }
