@@ -173,7 +173,7 @@ public enum LuckDrawType
 {
     gold = 1,
     diamond = 2,
-    Activity = 3
+    activity = 3
 }
 
 public enum MailType
@@ -185,7 +185,7 @@ public enum MailType
 
 public enum MailitemType
 {
-    None,
+    NoAward,
     Award
 }
 
