@@ -156,4 +156,76 @@ public class HeroesTests
             tables.Execute("DROP TABLE IF EXISTS temp.RefActor");
         }
     }
+
+    // The hero list opened from the city: hero 1, owned, shows its level and stars; hero 2 is not
+    // owned yet and shows its shards; clicking hero 1 makes it the current hero.
+    [Fact]
+    public void TheHeroListShowsOwnedHeroesWithTheirLevelAndTheOthersWithTheirShards()
+    {
+        LoadHeroOne();
+        // Hero 2 is summoned with 30 shards.
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefHeroStar (actorID integer primary key not null, starLv integer, needShard integer)");
+        tables.Execute("INSERT OR REPLACE INTO RefHeroStar VALUES (?, ?, ?)", 1, 2, 30);
+        tables.Execute("INSERT OR REPLACE INTO RefHeroStar VALUES (?, ?, ?)", 2, 1, 30);
+        GeneralDefine.HeroList = new List<int> { 1, 2 };
+        HeroModule.BizHero.Initialize();
+        HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
+        {
+            new NetClient.HeroInfo { _hero_id = 1, _level = 12, _star = 20, _runes = string.Empty, _skills_level = "1,1,1,1,1,1" },
+        });
+        HeroesTests.OpenUi();
+        try
+        {
+            UIBaseWindow window = Singleton<UIWindowController>.Instance.OpenWindowSync("HeroListWin");
+            Assert.NotNull(window);
+            for (int i = 0; i < 5; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+            HeroListItem[] items = window.GetComponentsInChildren<HeroListItem>();
+            Assert.Equal(2, items.Length);
+            Transform owned = items[0].transform;
+            Assert.Equal("Aria", owned.Find("Txt_Name").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Lv.12", owned.Find("Txt_Level").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(owned.Find("Go_Star/Img_Star2").gameObject.activeSelf);
+            Assert.False(owned.Find("Go_Star/Img_Star3").gameObject.activeSelf);
+            Assert.False(owned.Find("Go_Shard").gameObject.activeSelf);
+            Transform other = items[1].transform;
+            Assert.False(other.Find("Txt_Level").gameObject.activeSelf);
+            Assert.True(other.Find("Go_Shard").gameObject.activeSelf);
+
+            HeroModule.BizHero.SetCurrentHero(2);
+            owned.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(1, HeroModule.BizHero.GetCurrentHero());
+        }
+        finally
+        {
+            Singleton<UIWindowController>.Instance.CloseWindow("HeroListWin", false);
+        }
+    }
+
+    // The game's root and UI root without the start, and the city camera the hero windows hold still.
+    static void OpenUi()
+    {
+        if (!CatGame.IsValid())
+        {
+            new GameObject("CatGame").AddComponent<CatGame>().enabled = false;
+            new GameObject("GameBase").AddComponent<GameBase>();
+        }
+        if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
+        }
+        if (!SingletonMonoBehaviour<HomeCameraMgr>.IsValid())
+        {
+            GameObject city = new GameObject("HomeCamera");
+            GameObject zoom = new GameObject("CameraZoom");
+            zoom.transform.SetParent(new GameObject("CameraPivot").transform);
+            zoom.transform.parent.SetParent(city.transform);
+            new GameObject("Main Camera").AddComponent<Camera>().transform.SetParent(zoom.transform);
+            city.AddComponent<HomeCameraMgr>();
+            UnityEngine.Object.DontDestroyOnLoad(city);
+        }
+    }
 }
