@@ -205,6 +205,50 @@ public class HeroesTests
         }
     }
 
+    // Strengthening a piece takes the gold of its next level, and stops at the lower of the team
+    // level's cap and the last level of the table.
+    [Fact]
+    public void StrengtheningAPieceNeedsTheGoldOfItsNextLevel()
+    {
+        LoadHeroOne();
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        // Item 2001 is a weapon, kept with the shipped items in a temporary copy of their table.
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefUniformItem AS SELECT * FROM main.RefUniformItem");
+        tables.Execute("DELETE FROM temp.RefUniformItem WHERE ItemID = ?", 2001);
+        tables.Execute("INSERT INTO temp.RefUniformItem (ItemID, ItemType, Quality) VALUES (?, ?, ?)", 2001, "Equip", 2);
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefEquip (ItemID integer primary key not null, Slot integer)");
+        tables.Execute("INSERT OR REPLACE INTO RefEquip VALUES (?, ?)", 2001, 0);
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefEquUp (UpgradeLevel integer primary key not null, UpgradeCostGold integer)");
+        tables.Execute("INSERT OR REPLACE INTO RefEquUp VALUES (?, ?)", 1, 100);
+        tables.Execute("INSERT OR REPLACE INTO RefEquUp VALUES (?, ?)", 2, 250);
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefPlayerExp (Level integer primary key not null, heroLv integer, equipMax integer)");
+        tables.Execute("INSERT OR REPLACE INTO RefPlayerExp VALUES (?, ?, ?)", 12, 14, 30);
+        Singleton<CharacterMgr>.Instance.Init();
+        Singleton<CharacterMgr>.Instance.TeamLevel.Value = 12;
+        Singleton<CurrencyMgr>.Instance.Init();
+        try
+        {
+            HeroEquip weapon = new HeroEquip(1, new Item(2001), 1, 0, 0, 1, 0, 0, 0, 0);
+            Assert.Equal(250, weapon.GetUpgradeNextLevelCost());
+
+            Singleton<CurrencyMgr>.Instance.Data.InitCurrencyValue(249, ItemType.Gold);
+            Assert.False(weapon.CheckUpgradeCost());
+            Assert.False(weapon.CheckCanUpgrade());
+            Singleton<CurrencyMgr>.Instance.Data.InitCurrencyValue(250, ItemType.Gold);
+            Assert.True(weapon.CheckCanUpgrade());
+            Assert.Equal(1, weapon.GetUpgardeNum());
+
+            // At the table's last level nothing is left to strengthen, whatever the gold.
+            weapon.EnchantLvl.Value = 2;
+            Assert.False(weapon.CheckUpgradeLevelLimit());
+            Assert.Equal(0, weapon.GetUpgardeNum());
+        }
+        finally
+        {
+            tables.Execute("DROP TABLE IF EXISTS temp.RefUniformItem");
+        }
+    }
+
     // The game's root and UI root without the start, and the city camera the hero windows hold still.
     static void OpenUi()
     {
