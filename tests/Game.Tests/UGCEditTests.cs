@@ -24,14 +24,22 @@ public class UGCEditTests
         NewUGCBattleManager battle = NewRaid(1);
         Assert.Equal(new Vector3(2, 0, 6), battle.attackStrongHold);
         Assert.Equal(new Vector3(42, 0, 6), battle.defendStrongHold);
+        int failures = 0;
+        BroadcastCallBack onFail = _objs => failures++;
+        MsgSender.RegisterMsg(SendType.DungeonFail, onFail);
         battle.StartFight();
         for (int i = 0; i < 120 && battle.battlePhase != NewUGCBattleManager.BattlePhase.Over; i++)
         {
             PlayerLoop.RunFrame();
         }
+        // A few more frames: the loss is reported once.
+        PlayerLoop.RunFrame();
+        PlayerLoop.RunFrame();
+        MsgSender.UnregisterMsg(SendType.DungeonFail, onFail);
         Assert.Equal(NewUGCBattleManager.BattlePhase.Over, battle.battlePhase);
         Assert.False(battle.IsAttackerWin);
         Assert.Equal(0f, battle.fightCountDownTime.Value);
+        Assert.Equal(1, failures);
         Object.Destroy(battle.gameObject);
     }
 
