@@ -212,12 +212,7 @@ public class HeroesTests
     {
         LoadHeroOne();
         CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
-        // Item 2001 is a weapon, kept with the shipped items in a temporary copy of their table.
-        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefUniformItem AS SELECT * FROM main.RefUniformItem");
-        tables.Execute("DELETE FROM temp.RefUniformItem WHERE ItemID = ?", 2001);
-        tables.Execute("INSERT INTO temp.RefUniformItem (ItemID, ItemType, Quality) VALUES (?, ?, ?)", 2001, "Equip", 2);
-        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefEquip (ItemID integer primary key not null, Slot integer)");
-        tables.Execute("INSERT OR REPLACE INTO RefEquip VALUES (?, ?)", 2001, 0);
+        HeroesTests.AddPieces();
         tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefEquUp (UpgradeLevel integer primary key not null, UpgradeCostGold integer)");
         tables.Execute("INSERT OR REPLACE INTO RefEquUp VALUES (?, ?)", 1, 100);
         tables.Execute("INSERT OR REPLACE INTO RefEquUp VALUES (?, ?)", 2, 250);
@@ -246,6 +241,94 @@ public class HeroesTests
         finally
         {
             tables.Execute("DROP TABLE IF EXISTS temp.RefUniformItem");
+        }
+    }
+
+    // Replacing hero 1's weapon: the bag's weapons are listed with the one recommended for the
+    // hero first and selected; another row's click selects it and the details follow.
+    [Fact]
+    public void ReplacingAPieceListsTheBagsPiecesForItsSlotWithTheRecommendedOneFirst()
+    {
+        LoadHeroOne();
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        HeroesTests.AddPieces();
+        Singleton<CharacterMgr>.Instance.Init();
+        Singleton<CharacterMgr>.Instance.TeamLevel.Value = 12;
+        HeroesTests.OpenUi();
+        Singleton<ItemManager>.Instance.Initialize();
+        try
+        {
+            HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
+            {
+                new NetClient.HeroInfo
+                {
+                    _hero_id = 1, _level = 12, _star = 20, _runes = string.Empty, _skills_level = "1,1,1,1,1,1",
+                    _equips = new List<NetClient.HeroEquipInfo> { new NetClient.HeroEquipInfo { _slot_idx = 0, _equip = new NetClient.EquipInfo { _inst_id = 1, _item_id = 2001 } } },
+                },
+            });
+            Dictionary<int, HeroEquip> bag = new Dictionary<int, HeroEquip>();
+            for (int i = 2; i <= 4; i++)
+            {
+                bag[i] = new HeroEquip(i, new Item(2000 + i), 0, 0, 0, 0, 0, 0, 0, 0);
+            }
+            Singleton<ItemManager>.Instance.AddEquipment(bag);
+            HeroModule.BizHero.SetCurrentHero(1);
+            Singleton<ItemManager>.Instance.CurShowEquip.Value = Singleton<ItemManager>.Instance.WeaponSlot.Equip.Value;
+            Assert.Equal(2001, Singleton<ItemManager>.Instance.CurShowEquip.Value.refEquipData.ItemID);
+
+            Singleton<ItemManager>.Instance.DoOpenReplaceEquipList();
+            PlayerLoop.RunFrame();
+            Assert.True(Singleton<UIWindowController>.Instance.IsWindowOpened("CandidateEquipWin"));
+            CandidateEquipControl[] rows = UnityEngine.Object.FindObjectsOfType<CandidateEquipControl>();
+            Array.Sort(rows, (a, b) => string.CompareOrdinal(a.name, b.name));
+            Assert.Equal(2, rows.Length);
+            Assert.Equal(2002, rows[0].HeroEquip.Value.refEquipData.ItemID);
+            Assert.True(rows[0].Img_Recommend.gameObject.activeSelf);
+            Assert.Equal(2003, rows[1].HeroEquip.Value.refEquipData.ItemID);
+            Assert.False(rows[1].Img_Recommend.gameObject.activeSelf);
+            Assert.True(rows[0].transform.Find("Go_BGSelected").gameObject.activeSelf);
+            Transform info = GameObject.Find("Go_PropertyAndButton").transform.parent;
+            Assert.Equal("Physical Attack", info.Find("Go_PropertyAndButton/Go_Property/Go_Property0/Txt_Name").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("+30", info.Find("Go_PropertyAndButton/Go_Property/Go_Property0/Txt_Value").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(info.Find("Go_PropertyAndButton/Go_Property/Go_Property1").gameObject.activeSelf);
+
+            UnityEngine.EventSystems.PointerEventData press = new UnityEngine.EventSystems.PointerEventData(null);
+            rows[1].OnPointerDown(press);
+            rows[1].OnPointerUp(press);
+            rows[1].OnPointerClick(press);
+            Assert.Equal(2003, Singleton<ItemManager>.Instance.SelectedCandidateEquip.Value.refEquipData.ItemID);
+            Assert.True(rows[1].transform.Find("Go_BGSelected").gameObject.activeSelf);
+            Assert.False(rows[0].transform.Find("Go_BGSelected").gameObject.activeSelf);
+            Assert.Equal("+10", info.Find("Go_PropertyAndButton/Go_Property/Go_Property0/Txt_Value").GetComponent<UnityEngine.UI.Text>().text);
+        }
+        finally
+        {
+            Singleton<UIWindowController>.Instance.CloseWindow("CandidateEquipWin", false);
+            Singleton<ItemManager>.Instance.UnInit();
+            tables.Execute("DROP TABLE IF EXISTS temp.RefUniformItem");
+        }
+    }
+
+    // Weapons 2001, 2002 (recommended for hero 1) and 2003 and armour 2004, kept with the shipped
+    // items in a temporary copy of their table.
+    static void AddPieces()
+    {
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefUniformItem AS SELECT * FROM main.RefUniformItem");
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefEquip (ItemID integer primary key not null, Slot integer, BaseAttributeType varchar, BaseAttributeValue varchar, RecommendHeroList varchar)");
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefProperties (Property integer primary key not null, Name varchar)");
+        tables.Execute("INSERT OR REPLACE INTO RefProperties VALUES (?, ?)", (int)ActorPropertyType.PhysAtk, "PhysAtk");
+        foreach (object[] piece in new object[][]
+        {
+            new object[] { 2001, 2, 0, "20", "" },
+            new object[] { 2002, 3, 0, "30", "1" },
+            new object[] { 2003, 1, 0, "10", "" },
+            new object[] { 2004, 3, 1, "40", "1" },
+        })
+        {
+            tables.Execute("DELETE FROM temp.RefUniformItem WHERE ItemID = ?", piece[0]);
+            tables.Execute("INSERT INTO temp.RefUniformItem (ItemID, ItemType, Quality) VALUES (?, ?, ?)", piece[0], "Equip", piece[1]);
+            tables.Execute("INSERT OR REPLACE INTO RefEquip VALUES (?, ?, ?, ?, ?)", piece[0], piece[2], "PhysAtk", piece[3], piece[4]);
         }
     }
 
