@@ -118,4 +118,65 @@ public class ModesTests
         Assert.True(biz.IsCanSweep());
         Assert.True(tower.TowerSweepFlag.Value);
     }
+
+    // Without a first pass the line to the next stage is not drawn: the chapter's machine goes
+    // back to waiting at once, and leaves it again only on the next trigger.
+    [Fact]
+    public void AChaptersPassTriggerMovesItsMachineOnceAndWithoutAFirstPassTheLineEndsAtOnce()
+    {
+        GameObject island = new GameObject("Island");
+        try
+        {
+            WorldMapChapter chapter = island.AddComponent<WorldMapChapter>();
+            fsm.Machine machine = new fsm.Machine();
+            NoneState none = new NoneState(chapter, ChapterState.NONE, machine);
+            DrawLineState line = new DrawLineState(chapter, ChapterState.DRAWLINE, machine);
+            line.to(none).when(chapter.IsShowLineEnd);
+            machine.initState = none;
+            machine.Start();
+
+            machine.Update();
+            Assert.Same(none, machine.CurrentStates[0]);
+            none.to(line).trigger = true;
+            machine.Update();
+            Assert.Same(line, machine.CurrentStates[0]);
+            machine.Update();
+            Assert.Same(none, machine.CurrentStates[0]);
+            machine.Update();
+            Assert.Same(none, machine.CurrentStates[0]);
+            Assert.Single(none.transitionList);
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(island);
+        }
+    }
+
+    // Clearing the arena's challenge cooldown costs five diamonds for each minute begun.
+    [Fact]
+    public void ClearingTheArenaCooldownCostsFiveForEachMinuteBegun()
+    {
+        AsyncArenaModel arena = new AsyncArenaModel();
+        Assert.Equal(0, arena.GetRefreshCost(0));
+        Assert.Equal(5, arena.GetRefreshCost(1));
+        Assert.Equal(10, arena.GetRefreshCost(120));
+        Assert.Equal(15, arena.GetRefreshCost(125));
+    }
+
+    // A robot is robbed at the compose item's NPC chance, a player at the player chance.
+    [Fact]
+    public void ARobotIsRobbedAtTheNpcChanceAndAPlayerAtThePlayerChance()
+    {
+        LoadTables();
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefRobFragmentData (id integer primary key not null, compoundItem integer, quality integer, plunderPlayer integer, plunderNpc integer, isBase integer, requireShardId varchar)");
+        tables.Execute("INSERT OR REPLACE INTO RefRobFragmentData VALUES (?, ?, ?, ?, ?, ?, ?)", 5001, 5001, 2, 20, 60, 0, "5101;5102");
+
+        RobPlayerListModel robot = new RobPlayerListModel { GetIsRobot = true };
+        robot.SetProbability(5001);
+        Assert.Equal(60, robot.GetProbability);
+        RobPlayerListModel player = new RobPlayerListModel { GetIsRobot = false };
+        player.SetProbability(5001);
+        Assert.Equal(20, player.GetProbability);
+    }
 }
