@@ -106,17 +106,25 @@ public class ModesTests
         Assert.Equal(1, floors[1].refTower.stageLv);
 
         // The biz finds the tower among the player's models.
-        typeof(PersistentMgr).GetField("interfaceList", BindingFlags.NonPublic | BindingFlags.Instance)
-            .SetValue(Singleton<PersistentMgr>.Instance, new List<IPersistent> { tower });
-        TowerBiz biz = new TowerBiz();
-        floors[1].historystar = 3;
-        floors[1].star = 3;
-        Assert.False(biz.IsCanSweep());
-        Assert.False(tower.TowerSweepFlag.Value);
+        FieldInfo models = typeof(PersistentMgr).GetField("interfaceList", BindingFlags.NonPublic | BindingFlags.Instance);
+        object before = models.GetValue(Singleton<PersistentMgr>.Instance);
+        models.SetValue(Singleton<PersistentMgr>.Instance, new List<IPersistent> { tower });
+        try
+        {
+            TowerBiz biz = new TowerBiz();
+            floors[1].historystar = 3;
+            floors[1].star = 3;
+            Assert.False(biz.IsCanSweep());
+            Assert.False(tower.TowerSweepFlag.Value);
 
-        floors[2].historystar = 2;
-        Assert.True(biz.IsCanSweep());
-        Assert.True(tower.TowerSweepFlag.Value);
+            floors[2].historystar = 2;
+            Assert.True(biz.IsCanSweep());
+            Assert.True(tower.TowerSweepFlag.Value);
+        }
+        finally
+        {
+            models.SetValue(Singleton<PersistentMgr>.Instance, before);
+        }
     }
 
     // Without a first pass the line to the next stage is not drawn: the chapter's machine goes
