@@ -44,6 +44,7 @@ public class MainCityModel : IMainCityData, IMainCityNetWork, IPersistent
         buildingDataDict[(int)BuildingType.HeroHall]     = new BuildingData((int)BuildingType.HeroHall);
         buildingDataDict[(int)BuildingType.ActivityHall] = new BuildingData((int)BuildingType.ActivityHall);
         buildingDataDict[(int)BuildingType.GuildHall] = new BuildingData((int)BuildingType.GuildHall);
+        buildingDataDict[(int)BuildingType.FloatIsland] = new BuildingData((int)BuildingType.FloatIsland);
     }
     #endregion//接口 IPersistent
 

@@ -1,4 +1,8 @@
+using System.Collections;
 using System.Collections.Generic;
+using NetClient;
+using SQLite4Unity3d;
+using UnityEngine;
 using Xunit;
 
 public class UGCMapTests
@@ -59,5 +63,128 @@ public class UGCMapTests
         Assert.Equal(new List<int> { 1, 0 }, bits);
         Assert.Equal(2u, UGCDataParser.CovertBits(bits, 8));
         Assert.Empty(bits);
+    }
+
+    static void RunToEnd(IEnumerator _routine)
+    {
+        bool done = false;
+        CoDelegator.Coroutine(Then(_routine, () => done = true));
+        for (int i = 0; i < 300 && !done; i++)
+        {
+            PlayerLoop.RunFrame();
+        }
+        Assert.True(done);
+    }
+
+    static IEnumerator Then(IEnumerator _routine, System.Action _end)
+    {
+        yield return CoDelegator.Coroutine(_routine);
+        _end();
+    }
+
+    static RefUGCTrap Trap(int _class, int _level, int _unitX, int _setNum, int _round, UGCTrapType _type = UGCTrapType.Interval)
+    {
+        return new RefUGCTrap
+        {
+            trapId = CatMathUtil.UGCTrapRefDataId(_class, _level), trapClass = _class, trapLvl = _level, tileType = UGC_BUILDING_TYPE.TYPE_TRAP,
+            trapType = _type, unit_x = _unitX, unit_z = 1, setNum = _setNum, trapRound = _round,
+            costId = new List<int> { 1 }, costNum = new List<int> { 100 * _level }
+        };
+    }
+
+    static UGCBuildingMapInfo.UGCBuildingBase Slot(UGC_BUILDING_TYPE _type, int _index, int _activeLevel = 1)
+    {
+        return new UGCBuildingMapInfo.UGCBuildingBase { type = _type, index = _index, activeLevel = _activeLevel };
+    }
+
+    // The player's own map 9 at float island level 1, with traps of class 1 (one tile, two may be set, cost 3),
+    // class 2 (two rows long, cost 4) and class 3 (a station trap) unlocked, and 1000 gold.
+    static UGCMapModel EnterMyMap()
+    {
+        DebugAsset.Load_LocalAsset = true;
+        Singleton<RefDataMgr>.Instance.InitLoadingBasic();
+        RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+
+        // The game reads its own copy of the tables; the UGC rows are written into that copy.
+        SQLiteConnection db = new SQLiteConnection(Singleton<CatConfigDataMgr>.Instance.DS.Connection.DatabasePath, SQLiteOpenFlags.ReadWrite);
+        db.DropTable<RefUGCTrap>();
+        db.CreateTable<RefUGCTrap>();
+        db.Insert(Trap(1, 1, 1, 2, 3));
+        db.Insert(Trap(1, 2, 1, 2, 3));
+        db.Insert(Trap(1, 3, 1, 2, 3));
+        db.Insert(Trap(2, 1, 2, 1, 4));
+        db.Insert(Trap(3, 1, 1, 1, 1, UGCTrapType.Station));
+        db.DropTable<RefFloatIslandRank>();
+        db.CreateTable<RefFloatIslandRank>();
+        db.Insert(new RefFloatIslandRank { Id = 12000, TrapUnLockList = new List<int>(), CardUnLockList = new List<int>(),
+            GlobalSkillUnLockList = new List<int>(), CardLocationUnLock = new List<int>() });
+        db.Insert(new RefFloatIslandRank { Id = 12001, TrapLevelLimit = 2, trapCostLimit = 10, TrapUnLockList = new List<int> { 1, 2, 3 },
+            CardUnLockList = new List<int>(), GlobalSkillUnLockList = new List<int>(), CardLocationUnLock = new List<int>() });
+        // the game's other tables the player's models read at login, left empty
+        foreach (System.Type table in typeof(ConfigDataBase).Assembly.GetTypes())
+        {
+            if (table.IsClass && !table.IsAbstract && !table.ContainsGenericParameters && typeof(ConfigDataBase).IsAssignableFrom(table))
+            {
+                typeof(SQLiteConnection).GetMethod("CreateTable").MakeGenericMethod(table).Invoke(db, null);
+            }
+        }
+        db.Close();
+
+        // the player's data comes before the player's models, as at login
+        Singleton<CharacterMgr>.Instance.Init();
+        Singleton<CurrencyMgr>.Instance.Init();
+        HeroModule.BizHero.Initialize();
+        Singleton<PersistentMgr>.Instance.Init();
+        IMainCityData city = Singleton<PersistentMgr>.Instance.GetInterface<IMainCityData>();
+        city.GetBuildingData(BuildingType.FloatIsland).level.Value = 1;
+
+        UGCBuildingMapInfo layout = Resources.LoadAssetAtPath<UGCBuildingMapInfo>("Assets/ExternalResources/dungeon_static/ugc_9.asset");
+        layout.Initialize();
+        layout.attackHeadquarters.index = 7;
+        layout.defendHeadquarters.index = 56;
+        // trap slots down column 0 (rows 0 to 3), one slot opening at level 2 on row 4, a barrack at row 6
+        for (int row = 0; row < 4; row++)
+        {
+            layout.defendHeadquarters.traps.Add(Slot(UGC_BUILDING_TYPE.TYPE_TRAP, row * 8));
+        }
+        layout.defendHeadquarters.traps.Add(Slot(UGC_BUILDING_TYPE.TYPE_TRAP, 32, 2));
+        layout.defendHeadquarters.barracks.Add(new UGCBuildingMapInfo.UGCBuildingBarrack { type = UGC_BUILDING_TYPE.TYPE_BARRACK, index = 48, activeLevel = 1 });
+
+        UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
+        model.InitBaseData();
+        model.InitUGCTrapList(new List<UgcUnitSet>());
+        List<int> header = new List<int>();
+        UGCDataParser.AppendBits(header, 9, 4);
+        header.AddRange(new int[8 + 12 * 16 + 8 + 8]);
+        model.InitDefForm(UGCDataParser.BitsToString(header));
+        return model;
+    }
+
+    [Fact]
+    public void ATrapGoesOnAFreeOpenSlotOfItsKindAndNotOnATakenTile()
+    {
+        UGCMapModel model = EnterMyMap();
+        UGCItemTrap trap = model.GetBoUGCItem(BoUGCItemType.ME).GetTrapById(1);
+        Assert.True(trap.IsActive());
+        Assert.Equal(2, trap.mCanSetNum.Value);
+
+        Assert.True(model.Tile(0, 1));
+        Assert.Equal(1, trap.mCanSetNum.Value);
+        Assert.Equal(3, model.GetCurrentTrapCost());
+        Assert.True(model.IsDefFormDirty());
+        // the tile is taken
+        Assert.False(model.CanTileId(0, 1));
+        Assert.False(model.Tile(0, 1));
+        // not a trap slot, a slot not open at level 1, off the map
+        Assert.False(model.CanTileId(1, 1));
+        Assert.False(model.CanTileId(32, 1));
+        Assert.False(model.CanTileId(64, 1));
+
+        // moving the placed trap back onto its own tile is allowed
+        Assert.True(model.CanTileId(0, 1, true));
+        Assert.True(model.UnTile(0));
+        Assert.Equal(2, trap.mCanSetNum.Value);
+        Assert.False(model.UnTile(0));
     }
 }
