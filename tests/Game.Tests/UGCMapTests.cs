@@ -121,6 +121,9 @@ public class UGCMapTests
             GlobalSkillUnLockList = new List<int>(), CardLocationUnLock = new List<int>() });
         db.Insert(new RefFloatIslandRank { Id = 12001, TrapLevelLimit = 2, trapCostLimit = 10, TrapUnLockList = new List<int> { 1, 2, 3 },
             CardUnLockList = new List<int>(), GlobalSkillUnLockList = new List<int>(), CardLocationUnLock = new List<int>() });
+        // the traps' upgrade cost is paid in gold, item 1
+        db.Delete<RefUniformItem>(1);
+        db.Insert(new RefUniformItem { ItemID = 1, ItemType = ItemType.Gold });
         // the game's other tables the player's models read at login, left empty
         foreach (System.Type table in typeof(ConfigDataBase).Assembly.GetTypes())
         {
@@ -143,11 +146,13 @@ public class UGCMapTests
         layout.Initialize();
         layout.attackHeadquarters.index = 7;
         layout.defendHeadquarters.index = 56;
-        // trap slots down column 0 (rows 0 to 3), one slot opening at level 2 on row 4, a barrack at row 6
+        // trap slots down column 0 (rows 0 to 3) and on column 2 of row 0, one slot opening at level 2 on row 4,
+        // a barrack at row 6
         for (int row = 0; row < 4; row++)
         {
             layout.defendHeadquarters.traps.Add(Slot(UGC_BUILDING_TYPE.TYPE_TRAP, row * 8));
         }
+        layout.defendHeadquarters.traps.Add(Slot(UGC_BUILDING_TYPE.TYPE_TRAP, 2));
         layout.defendHeadquarters.traps.Add(Slot(UGC_BUILDING_TYPE.TYPE_TRAP, 32, 2));
         layout.defendHeadquarters.barracks.Add(new UGCBuildingMapInfo.UGCBuildingBarrack { type = UGC_BUILDING_TYPE.TYPE_BARRACK, index = 48, activeLevel = 1 });
 
@@ -186,5 +191,97 @@ public class UGCMapTests
         Assert.True(model.UnTile(0));
         Assert.Equal(2, trap.mCanSetNum.Value);
         Assert.False(model.UnTile(0));
+    }
+
+    [Fact]
+    public void ALongTrapNeedsEveryTileItCoversOpenAndFree()
+    {
+        UGCMapModel model = EnterMyMap();
+        // class 2 is two rows long: on row 0 it covers rows 0 and 1
+        Assert.Equal(new List<int> { 0, 8 }, model.GetTileIndexList(0, 2));
+        // on row 3 its second tile (row 4) is not open at level 1; on row 7 it runs off the map
+        Assert.False(model.CanTileId(24, 2));
+        Assert.Empty(model.GetTileIndexList(56, 2));
+        Assert.True(model.Tile(0, 2));
+        // row 1 is covered by the long trap
+        Assert.False(model.Tile(8, 1));
+        Assert.True(model.Tile(16, 1));
+        Assert.Equal(7, model.GetCurrentTrapCost());
+    }
+
+    [Fact]
+    public void TrapsStopAtTheirCountAndAtTheIslandsCostLimit()
+    {
+        UGCMapModel model = EnterMyMap();
+        Assert.True(model.Tile(0, 1));
+        Assert.True(model.Tile(8, 1));
+        // class 1 may be set twice
+        Assert.Equal(0, model.GetBoUGCItem(BoUGCItemType.ME).GetTrapById(1).mCanSetNum.Value);
+        Assert.False(model.Tile(16, 1));
+        // 6 spent of 10: the long trap (4) fits, then the station trap (1) would pass the limit
+        Assert.True(model.Tile(16, 2));
+        Assert.Equal(10, model.GetCurrentTrapCost());
+        Assert.False(model.CanTileId(2, 3));
+        // lifting a trap gives its cost back
+        Assert.True(model.UnTile(0));
+        Assert.True(model.Tile(2, 3));
+        Assert.Equal(8, model.GetCurrentTrapCost());
+    }
+
+    [Fact]
+    public void ATrapUpgradesOnlyWithItsCostPaidAndBelowTheIslandsLevelLimit()
+    {
+        UGCMapModel model = EnterMyMap();
+        UGCItemTrap trap = model.GetBoUGCItem(BoUGCItemType.ME).GetTrapById(1);
+        Assert.Equal(1, trap.GetItemLevel());
+        Assert.True(trap.IsMaxLevel());
+        Assert.True(trap.CanAddItemLevel());
+
+        // level 1 costs 100 gold
+        Singleton<CurrencyMgr>.Instance.Data.InitCurrencyValue(99, ItemType.Gold);
+        Assert.False(trap.CanUpgrade());
+        Singleton<CurrencyMgr>.Instance.Data.InitCurrencyValue(100, ItemType.Gold);
+        Assert.True(trap.CanUpgrade());
+
+        // the island at level 1 allows traps up to level 2; level 3 is the trap's last
+        trap.SetItemLevel(2);
+        Singleton<CurrencyMgr>.Instance.Data.InitCurrencyValue(1000, ItemType.Gold);
+        Assert.True(trap.IsMaxLevel());
+        Assert.False(trap.CanAddItemLevel());
+        Assert.False(trap.CanUpgrade());
+        trap.SetItemLevel(3);
+        Assert.False(trap.IsMaxLevel());
+    }
+
+    [Fact]
+    public void TheSavedDefenceFormPlacesItsTrapsAndCardsOnMyBattleMap()
+    {
+        UGCMapModel model = EnterMyMap();
+        List<int> bits = new List<int>();
+        AppendHeader(bits, 9, 1, 0, 0);
+        // a class 1 trap at level 2 on row 1 and a class 3 station trap on row 2
+        UGCDataParser.AppendBits(bits, 2, 8);
+        UGCDataParser.AppendBits(bits, 1, 16);
+        UGCDataParser.AppendBits(bits, 0, 16);
+        UGCDataParser.AppendBits(bits, 1, 8);
+        UGCDataParser.AppendBits(bits, 2, 8);
+        UGCDataParser.AppendBits(bits, 2, 16);
+        UGCDataParser.AppendBits(bits, 0, 16);
+        UGCDataParser.AppendBits(bits, 3, 8);
+        UGCDataParser.AppendBits(bits, 1, 8);
+        UGCDataParser.AppendBits(bits, 0, 8);
+        model.InitDefForm(UGCDataParser.BitsToString(bits));
+
+        Assert.False(model.IsDefFormDirty());
+        Assert.Equal(1, model.GetBoUGCItem(BoUGCItemType.ME).GetTrapById(1).mCanSetNum.Value);
+        Assert.Equal(0, model.GetBoUGCItem(BoUGCItemType.ME).GetTrapById(3).mCanSetNum.Value);
+        Assert.False(model.CanTileId(8, 1));
+        UGCBuildingMapInfo battleMap = model.GetMyBattleMapInfo();
+        Dictionary<int, UGCBuildingMapInfo.UGCBuildingBase> buildings = battleMap.GetAllBuildingDict();
+        Assert.Equal(102, buildings[8].id);
+        Assert.Equal(301, buildings[16].id);
+        Assert.Equal(0, buildings[24].id);
+        // the map's own layout is left as it was
+        Assert.Equal(0, UGCMapInfoManager.Instance.Load(9).GetAllBuildingDict()[8].id);
     }
 }
