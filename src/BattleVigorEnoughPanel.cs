@@ -6,6 +6,6 @@ public class BattleVigorEnoughPanel
     public enum BattleVigorEnoughErrorType
     {
         None,
-        Vigor_lack
+        Vigor_lack = 4,//出战检查里 1-3 是空着的卡牌排
     }
 }
