@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -5,6 +7,33 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class ItemsTests
 {
+    // The game's tables, from the shipped files of Assets/ExternalResources.
+    static void LoadTables()
+    {
+        bool local = DebugAsset.Load_LocalAsset;
+        DebugAsset.Load_LocalAsset = true;
+        try
+        {
+            bool done = false;
+            CoDelegator.Coroutine(Then(Singleton<CatConfigDataMgr>.Instance.Init(), () => done = true));
+            for (int i = 0; i < 300 && !done; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+            Assert.True(done);
+        }
+        finally
+        {
+            DebugAsset.Load_LocalAsset = local;
+        }
+    }
+
+    static IEnumerator Then(IEnumerator _routine, Action _end)
+    {
+        yield return CoDelegator.Coroutine(_routine);
+        _end();
+    }
+
     // A good's price climbs its tiers with each unit bought, then stays at the last tier.
     [Fact]
     public void AGoodsCostClimbsItsPriceTiersThenStaysAtTheLast()
@@ -90,5 +119,57 @@ public class ItemsTests
             Assert.False(mgr.CardShowEnd);
             Assert.False(mgr.StateMachineRestart);
         });
+    }
+
+    // An item kept in the backpack is one stack whose count the server sets; at zero it leaves.
+    [Fact]
+    public void AnItemsStackKeepsOneEntryWhoseCountFollowsTheServerAndLeavesAtZero()
+    {
+        LoadTables();
+        ItemManager items = Singleton<ItemManager>.Instance;
+        int before = items.GetItemStackCount();
+        items.SetOtherItemCount(1001, 3);
+        ItemStack stack = items.OtherItemDict[1001];
+        Assert.Equal(ItemType.ExpBook, stack.Item.UniformRefdata.ItemType);
+        Assert.Equal(before + 1, items.GetItemStackCount());
+
+        items.SetOtherItemCount(1001, 5);
+        Assert.Same(stack, items.OtherItemDict[1001]);
+        Assert.Equal(5, items.GetItemNum(1001));
+
+        items.SetOtherItemCount(1001, 0);
+        Assert.Equal(0, stack.Count.Value);
+        Assert.False(items.OtherItemDict.ContainsKey(1001));
+        Assert.Equal(before, items.GetItemStackCount());
+    }
+
+    // The recycle selection holds stacks by reference and drops a whole item type at once.
+    [Fact]
+    public void TheRecycleSelectionDropsEveryStackOfAType()
+    {
+        LoadTables();
+        ItemStack books = new ItemStack(3, ItemFactory.CreateItem(1001));
+        List<object[]> changes = new List<object[]>();
+        BroadcastCallBack onChange = _objs => changes.Add(_objs);
+        WinMsg.RegisterMsg(WinMsgType.RecycleSelectChange, onChange);
+        try
+        {
+            RecycleBiz.selectList.Clear();
+            RecycleBiz.AddSelect(books);
+            Assert.True(RecycleBiz.HasSelect(books));
+            Assert.False(RecycleBiz.HasSelect(new ItemStack(3, books.Item)));
+            Assert.True(RecycleBiz.HasTypeSelect(ItemType.ExpBook));
+
+            RecycleBiz.RemoveTypeSelect(ItemType.ExpBook);
+            Assert.False(RecycleBiz.HasSelect(books));
+            Assert.Empty(RecycleBiz.selectList);
+        }
+        finally
+        {
+            WinMsg.UnregisterMsg(WinMsgType.RecycleSelectChange, onChange);
+        }
+        Assert.Equal(2, changes.Count);
+        Assert.Same(books, changes[1][0]);
+        Assert.Equal(false, changes[1][1]);
     }
 }
