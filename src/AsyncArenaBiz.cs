@@ -1,24 +1,35 @@
 using UniRx;
 
 /// <summary>
-/// 竞技场挑战准备：自己的排名、体力，以及扫荡
+/// 竞技场对手列表一行用到的数据：自己的排名、体力，以及扫荡
 /// </summary>
 public class AsyncArenaBiz : CatBizBase
 {
     public ReactiveProperty<int> mMyRank = new ReactiveProperty<int>();
     public ReactiveProperty<int> mVigorCount = new ReactiveProperty<int>();
 
-    private IAsyncArenaData mIAsyncArenaData;
+    private IAsyncArenaData iAsyncArenaData;
+    private ICurrencyData iCurrencyData;
 
-    public AsyncArenaBiz(IAsyncArenaData _iAsyncArenaData)
+    public AsyncArenaBiz(IAsyncArenaData _iAsyncArenaData, ICurrencyData _iCurrencyData)
     {
-        mIAsyncArenaData = _iAsyncArenaData;
-        mMyRank.Value = _iAsyncArenaData.GetMyRank();
-        Singleton<CurrencyMgr>.Instance.Vigor.Subscribe(x => mVigorCount.Value = x);
+        iAsyncArenaData = _iAsyncArenaData;
+        iCurrencyData = _iCurrencyData;
+        mMyRank.Value = iAsyncArenaData.GetMyRank();
+        mVigorCount.Value = iCurrencyData.GetCurrency(ItemType.Vigour);
+        iAsyncArenaData.SubscribeMyRankChange(OnMyRankChange);
     }
 
+    private void OnMyRankChange()
+    {
+        mMyRank.Value = iAsyncArenaData.GetMyRank();
+    }
+
+    /// <summary>
+    /// 扫荡排名比自己低的对手，扫荡结果由竞技场数据推送
+    /// </summary>
     public void DoAsyncArenaSwipe(int _rank, int _swipeTimes)
     {
-        mIAsyncArenaData.DoAsyncArenaSwipe(_rank, _swipeTimes);
+        iAsyncArenaData.DoAsyncArenaSwipe(_rank, _swipeTimes);
     }
 }

@@ -1,5 +1,5 @@
 /// <summary>
-/// A recycled row of the boss raid damage rank list; it takes its data from the rank list.
+/// 魔王入侵排行列表的循环行
 /// </summary>
 public class BossAttackRankInfiniteItem : InfiniteItem
 {

@@ -1,9 +1,9 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The damage rank list of the boss raid: preList holds the players scrolled past above the rows,
-/// currentList those on the rows, rearList those below.
+/// 魔王入侵伤害排行列表：行只显示一段数据，preList 是滚过上方的，currentList 是行上的，rearList 是下方的
 /// </summary>
 public class BossInvadeRankScrollView : InfiniteScrollRect
 {
@@ -11,13 +11,13 @@ public class BossInvadeRankScrollView : InfiniteScrollRect
     private readonly List<BossAttackRankPlayerData> preList = new List<BossAttackRankPlayerData>();
     private readonly List<BossAttackRankPlayerData> currentList = new List<BossAttackRankPlayerData>();
     private readonly List<BossAttackRankPlayerData> rearList = new List<BossAttackRankPlayerData>();
+    private Go_BossAttackRankListItem[] itemArray;
 
     public void RefreshContent(List<BossAttackRankPlayerData> _dataList)
     {
-        dataList = _dataList ?? new List<BossAttackRankPlayerData>();
-        Go_BossAttackRankListItem[] itemArray = content.GetComponentsInChildren<Go_BossAttackRankListItem>(true);
+        dataList = _dataList;
+        itemArray = content.GetComponentsInChildren<Go_BossAttackRankListItem>(true);
 
-        InitPosition();
         preList.Clear();
         currentList.Clear();
         rearList.Clear();
@@ -27,25 +27,15 @@ public class BossInvadeRankScrollView : InfiniteScrollRect
         upable = rearList.Count > 0;
         downable = preList.Count > 0;
 
-        for (int i = 0; i < itemArray.Length; i++)
+        content.gameObject.SetActive(dataList.Count > 0);
+        if (dataList.Count > 0 && gameObject.activeInHierarchy)
         {
-            bool used = i < currentList.Count;
-            itemArray[i].gameObject.SetActive(used);
-            if (used)
-            {
-                itemArray[i].Init(currentList[i]);
-            }
-        }
-        if (itemArray.Length > 0)
-        {
-            float sizeY = itemArray[0].GetComponent<RectTransform>().sizeDelta.y;
-            contentMinY = content.localPosition.y;
-            contentMaxY = contentMinY + Mathf.Clamp(sizeY * dataList.Count - mRectTransform.rect.height, 0, float.MaxValue);
+            StartCoroutine(Co_InitInfo());
         }
     }
 
     /// <summary>
-    /// 下面滚进来的玩家，没有时为null
+    /// 下方滚入的一行，窗口下移一格；没有时返回 null
     /// </summary>
     public BossAttackRankPlayerData GetNextItem()
     {
@@ -64,7 +54,7 @@ public class BossInvadeRankScrollView : InfiniteScrollRect
     }
 
     /// <summary>
-    /// 上面滚进来的玩家，没有时为null
+    /// 上方滚入的一行，窗口上移一格；没有时返回 null
     /// </summary>
     public BossAttackRankPlayerData GetLastItem()
     {
@@ -80,5 +70,27 @@ public class BossInvadeRankScrollView : InfiniteScrollRect
         upable = rearList.Count > 0;
         downable = preList.Count > 0;
         return data;
+    }
+
+    // 等一帧布局完成，再从上往下填行
+    IEnumerator Co_InitInfo()
+    {
+        yield return null;
+        InitPosition();
+        for (int i = 0; i < itemArray.Length; i++)
+        {
+            bool used = i < currentList.Count;
+            itemArray[i].gameObject.SetActive(used);
+            if (used)
+            {
+                itemArray[i].Init(currentList[i]);
+            }
+        }
+        if (itemArray.Length > 0)
+        {
+            float sizeY = itemArray[0].GetComponent<RectTransform>().sizeDelta.y;
+            contentMinY = content.localPosition.y;
+            contentMaxY = contentMinY + Mathf.Clamp(sizeY * dataList.Count - mRectTransform.rect.height, 0, float.MaxValue);
+        }
     }
 }
