@@ -172,4 +172,43 @@ public class ItemsTests
         Assert.Same(books, changes[1][0]);
         Assert.Equal(false, changes[1][1]);
     }
+
+    // The player's managers as the game makes them before the login.
+    static void InitPlayer()
+    {
+        LoadTables();
+        Singleton<CharacterMgr>.Instance.Init();
+        Singleton<PersistentMgr>.Instance.Init();
+        Singleton<CurrencyMgr>.Instance.Init();
+    }
+
+    // How many units the player can afford: the tiers in order, then the last price for the rest.
+    [Fact]
+    public void TheMostAPlayerCanBuyIsWhatTheirCurrencyCoversTierByTier()
+    {
+        InitPlayer();
+        Singleton<CurrencyMgr>.Instance.GoldCount.Value = 100;
+        Good good = new Good(1) { mCurrencyType = CurrencyType.Gold, mPrice = new List<int> { 10, 20 } };
+        Assert.Equal(100, good.GetCurrencyOwn());
+        Assert.Equal(5, good.GetMaxCanBuy());
+        Singleton<CurrencyMgr>.Instance.GoldCount.Value = 25;
+        Assert.Equal(1, good.GetMaxCanBuy());
+    }
+
+    // A draw is once or ten times at the table's price, and a second draw waits for the server's
+    // answer to the first.
+    [Fact]
+    public void ALuckDrawSendsOneRequestAtATime()
+    {
+        InitPlayer();
+        LuckDrawBiz biz = new LuckDrawBiz(Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawData>().GetLuckDrawData());
+        Singleton<CurrencyMgr>.Instance.GoldCount.Value = 90000;
+        Assert.False(biz.GoldLuckDraw(5, false));
+        Assert.False(biz.isServerQuiring);
+
+        Assert.True(biz.GoldLuckDraw(10, false));
+        Assert.True(biz.isServerQuiring);
+        Assert.False(biz.DiamondLuckDraw(1, true));
+        Assert.False(biz.GoldLuckDraw(10, false));
+    }
 }
