@@ -1,0 +1,125 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+[Collection("PlayerLoop")]
+public class CityTests
+{
+    // The windows come from the shipped prefab descriptions, under the 2D UI root's canvases.
+    static void WithWindows(Action<UIWindowController> _run)
+    {
+        bool local = DebugAsset.Load_LocalAsset;
+        DebugAsset.Load_LocalAsset = true;
+        if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
+        }
+        UIWindowController controller = Singleton<UIWindowController>.Instance;
+        try
+        {
+            _run(controller);
+        }
+        finally
+        {
+            controller.CloseAllWindow();
+            controller.DestroyWin("ConfirmCancelWin");
+            controller.DestroyWin("CostConfirmCancelWin");
+            PlayerLoop.RunFrame();
+            DebugAsset.Load_LocalAsset = local;
+        }
+    }
+
+    static void Press(GameObject _button)
+    {
+        ExecuteEvents.Execute(_button, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+    }
+
+    // Masked windows stack: the mask lies under the topmost one, goes back down when it closes,
+    // and is put away when the last closes; opening an open window gives the same one again.
+    [Fact]
+    public void TheMaskFollowsTheTopmostMaskedWindowAndIsPutAwayWithTheLast()
+    {
+        WithWindows(controller =>
+        {
+            UIBaseWindow confirm = controller.OpenWindowSync("ConfirmCancelWin");
+            Assert.True(controller.IsWindowOpened("ConfirmCancelWin"));
+            Assert.Same(confirm.transform, SingletonMonoBehaviour<UIRootTwoD>.Instance.modalCanvas.transform.Find("ConfirmCancelWin"));
+            GameObject mask = GameObject.Find("WindowMask");
+            Assert.True(mask.activeSelf);
+            Assert.Same(confirm.transform, mask.transform.parent);
+
+            UIBaseWindow cost = controller.OpenWindowSync("CostConfirmCancelWin");
+            Assert.Same(cost.transform, mask.transform.parent);
+            Assert.Same(cost, controller.OpenWindowSync("CostConfirmCancelWin"));
+
+            controller.CloseWindow("CostConfirmCancelWin", false);
+            Assert.False(controller.IsWindowOpened("CostConfirmCancelWin"));
+            Assert.False(cost.gameObject.activeSelf);
+            Assert.Same(confirm.transform, mask.transform.parent);
+
+            controller.CloseWindow("ConfirmCancelWin", false);
+            Assert.False(mask.activeSelf);
+            Assert.Null(mask.transform.parent);
+
+            // A closed window is kept and opens again as the same object.
+            Assert.Same(confirm, controller.OpenWindowSync("ConfirmCancelWin"));
+            Assert.Same(confirm.transform, mask.transform.parent);
+        });
+    }
+
+    // The confirm box shows the question and answers with the callback of the button pressed,
+    // then closes.
+    [Fact]
+    public void AConfirmBoxShowsItsQuestionAndAnswersWithThePressedButton()
+    {
+        WithWindows(controller =>
+        {
+            string answer = null;
+            GameMessage.ConfirmCancelBox("Upgrade the hall?", "No", "Yes", () => answer = "cancel", () => answer = "ensure", "Hall");
+
+            Assert.True(controller.IsWindowOpened("ConfirmCancelWin"));
+            GameObject win = controller.GetWindowGameObject("ConfirmCancelWin");
+            Assert.Equal("Upgrade the hall?", win.transform.Find("Go_MessageBox/Txt_Content").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Hall", win.transform.Find("Go_MessageBox/Txt_Title").GetComponent<UnityEngine.UI.Text>().text);
+            Transform ensure = win.transform.Find("Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            Assert.Equal("Yes", ensure.Find("Txt_ButtonTitle").GetComponent<UnityEngine.UI.Text>().text);
+
+            PlayerLoop.RunFrame();
+            Press(ensure.gameObject);
+            Assert.Equal("ensure", answer);
+            Assert.False(controller.IsWindowOpened("ConfirmCancelWin"));
+
+            // Asked again, the other button gives the other answer.
+            GameMessage.ConfirmCancelBox("Leave?", "No", "Yes", () => answer = "cancel", () => answer = "ensure", "Hall");
+            PlayerLoop.RunFrame();
+            Press(win.transform.Find("Go_MessageBox/Go_ButtonGrid/Btn_Cancel").gameObject);
+            Assert.Equal("cancel", answer);
+            Assert.False(controller.IsWindowOpened("ConfirmCancelWin"));
+        });
+    }
+
+    // A pulse grows the counter to its peak at half time and puts it back at the end.
+    [Fact]
+    public void ACounterPulseGrowsToItsPeakAndReturnsToItsSize()
+    {
+        GameObject counter = new GameObject("Txt_GoldCount");
+        try
+        {
+            HeartBeatScale beat = counter.AddComponent<HeartBeatScale>();
+            beat.Trigger(1.5f, 4 * PlayerLoop.FrameTime);
+            PlayerLoop.RunFrame();
+            PlayerLoop.RunFrame();
+            Assert.Equal(1.5f, counter.transform.localScale.x, 3);
+            PlayerLoop.RunFrame();
+            Assert.True(counter.transform.localScale.x > 1f && counter.transform.localScale.x < 1.5f);
+            PlayerLoop.RunFrame();
+            PlayerLoop.RunFrame();
+            Assert.Equal(Vector3.one, counter.transform.localScale);
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(counter);
+        }
+    }
+}
