@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using NetClient;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -121,5 +123,39 @@ public class CityTests
         {
             UnityEngine.Object.DestroyImmediate(counter);
         }
+    }
+
+    // The login's timers start a building's upgrade countdown and settle the garrisons: time left
+    // means stationing, none left means vacant; a building the city does not hold is passed over.
+    [Fact]
+    public void TheLoginsTimersStartAnUpgradeCountdownAndSettleTheGarrisons()
+    {
+        MainCityModel model = new MainCityModel();
+        model.Init();
+        BuildingData upgrading;
+        Assert.False(model.TryGetUpgradingBuilding(out upgrading));
+
+        model.SetBuildingTimerData(new List<MsgRemainTime>
+        {
+            new MsgRemainTime { _etype = (byte)PlayerTimerType.Upgrade, _id = (int)BuildingType.Smelter, _remain_tm = 90 },
+            new MsgRemainTime { _etype = (byte)PlayerTimerType.Station, _id = (int)BuildingType.HeroHall, _remain_tm = 600 },
+            new MsgRemainTime { _etype = (byte)PlayerTimerType.Upgrade, _id = 99, _remain_tm = 30 },
+        });
+
+        Assert.True(model.TryGetUpgradingBuilding(out upgrading));
+        Assert.Equal((int)BuildingType.Smelter, upgrading.buildingId);
+        Assert.Equal(90, upgrading.upGradeRemainTime.Value);
+        BuildingData hall = model.GetBuildingData(BuildingType.HeroHall);
+        Assert.Equal(BuildingStationState.Stationing, hall.stationState);
+        Assert.Equal(600, hall.stationReduceTime);
+        model.SetBuildingTimerData(new List<MsgRemainTime>
+        {
+            new MsgRemainTime { _etype = (byte)PlayerTimerType.Station, _id = (int)BuildingType.HeroHall, _remain_tm = 0 },
+        });
+        Assert.Equal(BuildingStationState.Vacant, hall.stationState);
+
+        // The countdown's end puts the building out of the upgrading set.
+        upgrading.upGradeRemainTime.Value = 0;
+        Assert.False(model.TryGetUpgradingBuilding(out upgrading));
     }
 }
