@@ -158,4 +158,59 @@ public class CityTests
         upgrading.upGradeRemainTime.Value = 0;
         Assert.False(model.TryGetUpgradingBuilding(out upgrading));
     }
+
+    static void RunToEnd(System.Collections.IEnumerator _routine)
+    {
+        bool done = false;
+        CoDelegator.Coroutine(Then(_routine, () => done = true));
+        for (int i = 0; i < 300 && !done; i++)
+        {
+            PlayerLoop.RunFrame();
+        }
+        Assert.True(done);
+    }
+
+    static System.Collections.IEnumerator Then(System.Collections.IEnumerator _routine, Action _end)
+    {
+        yield return CoDelegator.Coroutine(_routine);
+        _end();
+    }
+
+    // A tip rises into the tips window shortly after it is given, shows its text, and goes back
+    // to the pool when its time is up.
+    [Fact]
+    public void ATipShowsItsTextInTheTipsWindowThenGoes()
+    {
+        WithWindows(controller =>
+        {
+            RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+            try
+            {
+                GameMessage.TipsMessage("The hall is upgraded");
+                Assert.True(controller.IsWindowOpened("TipsMessageWin"));
+                Transform win = controller.GetWindowGameObject("TipsMessageWin").transform;
+                Assert.Same(SingletonMonoBehaviour<UIRootTwoD>.Instance.tipsCanvas.transform, win.parent);
+
+                TipControl tip = null;
+                for (int i = 0; i < 30 && tip == null; i++)
+                {
+                    PlayerLoop.RunFrame();
+                    tip = win.GetComponentInChildren<TipControl>();
+                }
+                Assert.NotNull(tip);
+                Assert.Equal("The hall is upgraded", tip.GetComponentInChildren<UnityEngine.UI.Text>().text);
+
+                for (int i = 0; i < 90 && tip.gameObject.activeInHierarchy && tip.transform.IsChildOf(win); i++)
+                {
+                    PlayerLoop.RunFrame();
+                }
+                Assert.False(tip.gameObject.activeInHierarchy && tip.transform.IsChildOf(win));
+            }
+            finally
+            {
+                controller.CloseWindow("TipsMessageWin", false);
+                controller.DestroyWin("TipsMessageWin");
+            }
+        });
+    }
 }
