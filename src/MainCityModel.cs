@@ -44,6 +44,17 @@ public class MainCityModel : IMainCityData, IMainCityNetWork, IPersistent
         buildingDataDict[(int)BuildingType.HeroHall]     = new BuildingData((int)BuildingType.HeroHall);
         buildingDataDict[(int)BuildingType.ActivityHall] = new BuildingData((int)BuildingType.ActivityHall);
         buildingDataDict[(int)BuildingType.GuildHall] = new BuildingData((int)BuildingType.GuildHall);
+        buildingDataDict[(int)BuildingType.AdministrationHall] = new BuildingData((int)BuildingType.AdministrationHall);
+        buildingDataDict[(int)BuildingType.CrystalCollector] = new BuildingData((int)BuildingType.CrystalCollector);
+        buildingDataDict[(int)BuildingType.LifeSpring] = new BuildingData((int)BuildingType.LifeSpring);
+        buildingDataDict[(int)BuildingType.EnergySpring] = new BuildingData((int)BuildingType.EnergySpring);
+        buildingDataDict[(int)BuildingType.WarCollege] = new BuildingData((int)BuildingType.WarCollege);
+        buildingDataDict[(int)BuildingType.BeastTraining] = new BuildingData((int)BuildingType.BeastTraining);
+        buildingDataDict[(int)BuildingType.Union] = new BuildingData((int)BuildingType.Union);
+        buildingDataDict[(int)BuildingType.MysteryStore] = new BuildingData((int)BuildingType.MysteryStore);
+        buildingDataDict[(int)BuildingType.Tavern] = new BuildingData((int)BuildingType.Tavern);
+        buildingDataDict[(int)BuildingType.FloatIsland] = new BuildingData((int)BuildingType.FloatIsland);
+        buildingDataDict[(int)BuildingType.Mail] = new BuildingData((int)BuildingType.Mail);
     }
     #endregion//接口 IPersistent
 

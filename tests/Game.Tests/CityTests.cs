@@ -134,6 +134,9 @@ public class CityTests
         model.Init();
         BuildingData upgrading;
         Assert.False(model.TryGetUpgradingBuilding(out upgrading));
+        // Every building the city shows is held from the start, locked until the server says.
+        Assert.Equal(0, model.GetBuildingData(BuildingType.FloatIsland).level.Value);
+        Assert.Equal(0, model.GetBuildingData(BuildingType.CrystalCollector).level.Value);
 
         model.SetBuildingTimerData(new List<MsgRemainTime>
         {
