@@ -216,4 +216,62 @@ public class CityTests
             }
         });
     }
+
+    // A fade from the city to the island runs its start at once, keeps InProgress up while both
+    // cameras show, and hands over to the island camera before its end runs.
+    [Fact]
+    public void AFadeFromTheCityToTheIslandHandsOverTheCameras()
+    {
+        GameObject rig = new GameObject("CrossFade");
+        GameObject city = new GameObject("CityCamera");
+        GameObject world = new GameObject("WorldCamera");
+        GameObject island = new GameObject("UGCCamera");
+        try
+        {
+            CrossFadeExample fade = rig.AddComponent<CrossFadeExample>();
+            fade.cityCamera = city.AddComponent<Camera>();
+            fade.worldCamera = world.AddComponent<Camera>();
+            fade.ugcCamera = island.AddComponent<Camera>();
+            fade.fadeTime = 3 * PlayerLoop.FrameTime;
+            fade.SwitchCameraGo(MainStageAreaType.AirShip);
+            Assert.True(city.activeSelf);
+            Assert.False(world.activeSelf);
+            Assert.False(island.activeSelf);
+
+            int started = 0;
+            int ended = 0;
+            fade.DoMainCityToUGCFade(() => started++, () =>
+            {
+                Assert.False(SingletonMonoBehaviour<CrossFadeExample>.Instance.InProgress);
+                ended++;
+            });
+            Assert.Equal(1, started);
+            Assert.True(fade.InProgress);
+            Assert.True(city.activeSelf);
+            Assert.True(island.activeSelf);
+
+            for (int i = 0; i < 10 && ended == 0; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+            Assert.Equal(1, ended);
+            Assert.False(city.activeSelf);
+            Assert.True(island.activeSelf);
+            Assert.True(fade.ugcCamera.enabled);
+            Assert.False(fade.cityCamera.enabled);
+            Assert.False(fade.worldCamera.enabled);
+
+            // The chapter map shares the world map's camera.
+            fade.SwitchCameraGo(MainStageAreaType.ChapterMap);
+            Assert.True(world.activeSelf);
+            Assert.False(island.activeSelf);
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(rig);
+            UnityEngine.Object.DestroyImmediate(city);
+            UnityEngine.Object.DestroyImmediate(world);
+            UnityEngine.Object.DestroyImmediate(island);
+        }
+    }
 }
