@@ -119,7 +119,7 @@ public class NetworkTests
         return packet.ToArray();
     }
 
-    private static int FreePort()
+    internal static int FreePort()
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();

@@ -9,8 +9,6 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class StartTests
 {
-    const int ServerPort = 47200;
-
     // What the host does: Launch wakes with the server stand-in up, and the frames run until the
     // login stage has opened its window.
     [Fact]
@@ -23,8 +21,10 @@ public class StartTests
         }
         string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
         Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
-        Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", ServerPort + 1));
-        gameserver::GameServer.Server.Start(ServerPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+        // A free port, so that another run of the tests on this machine does not collide.
+        int serverPort = NetworkTests.FreePort();
+        Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", serverPort + 1));
+        gameserver::GameServer.Server.Start(serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
         int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
         PlayerPrefs.SetInt("Load_LocalAsset", 1);
         try
