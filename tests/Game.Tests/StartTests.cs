@@ -19,10 +19,9 @@ public class StartTests
         {
             root = Path.GetDirectoryName(root);
         }
+        int serverPort = NetworkTests.FreePort();
         string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
         Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
-        // A free port, so that another run of the tests on this machine does not collide.
-        int serverPort = NetworkTests.FreePort();
         Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", serverPort + 1));
         gameserver::GameServer.Server.Start(serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
         int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
