@@ -1,16 +1,21 @@
-// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass: there is no Java side here, so calls reach nothing and return defaults.
+// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass: there is no Java side here, so calls reach nothing and return defaults, except the current activity's sign-in calls, which reach the account kit (AccountKit.cs).
 using System;
 
 namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
+        readonly string m_className;
+
         public AndroidJavaObject(string className, params object[] args)
         {
+            m_className = className;
         }
 
         public void Call(string methodName, params object[] args)
         {
+            if (m_className == "currentActivity")
+                AccountKit.Call(methodName, args);
         }
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
