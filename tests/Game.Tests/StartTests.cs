@@ -34,7 +34,8 @@ public class StartTests
 
             // Frames at the device's pace, so the web server's answers come in the frames they would.
             Stopwatch clock = Stopwatch.StartNew();
-            for (int i = 0; i < 600 && !Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin"); i++)
+            // Until the login stage has finished loading too, so no load is left running for a later start.
+            for (int i = 0; i < 600 && !(Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin") && !Singleton<StageMgr>.Instance.IsLoading); i++)
             {
                 PlayerLoop.RunFrame();
                 Thread.Sleep(Math.Max(0, (int)((i + 1) * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds)));
