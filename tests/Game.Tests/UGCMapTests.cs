@@ -1,11 +1,13 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using NetClient;
 using SQLite4Unity3d;
 using UnityEngine;
 using Xunit;
 
-public class UGCMapTests
+public class UGCMapTests : System.IDisposable
 {
     // 12 card slots of the header: id and level, 8 bits each.
     static void AppendHeader(List<int> _bits, int _mapId, int _mapLevel, int _cardId, int _cardLevel)
@@ -82,6 +84,48 @@ public class UGCMapTests
         _end();
     }
 
+    // The game's copy of the tables is a file that other runs may write over: the rows of these tests go into temp
+    // tables on the game's own connection, which reads them before the file's, and they go when the test ends.
+    static readonly List<string> s_tempTables = new List<string>();
+
+    static bool HasTable(string _name)
+    {
+        SQLiteConnection db = Singleton<CatConfigDataMgr>.Instance.DS.Connection;
+        return db.CreateCommand("select count(*) from sqlite_master where type = 'table' and name = ?", _name).ExecuteScalar<int>() > 0;
+    }
+
+    static void TempTable<T>(params T[] _rows) where T : ConfigDataBase
+    {
+        SQLiteConnection db = Singleton<CatConfigDataMgr>.Instance.DS.Connection;
+        TableMapping map = db.GetMapping(typeof(T));
+        string columns = string.Join(", ", map.Columns.Select(c => "\"" + c.Name + "\""));
+        db.Execute(string.Format("drop table if exists temp.\"{0}\"", map.TableName));
+        if (HasTable(map.TableName))
+        {
+            // the file's rows stay readable beside the test's
+            db.Execute(string.Format("create temp table \"{0}\" as select * from main.\"{0}\"", map.TableName));
+        }
+        else
+        {
+            db.Execute(string.Format("create temp table \"{0}\" ({1})", map.TableName, columns));
+        }
+        string values = string.Join(", ", map.Columns.Select(c => "?"));
+        foreach (T row in _rows)
+        {
+            db.Execute(string.Format("insert into temp.\"{0}\" ({1}) values ({2})", map.TableName, columns, values), map.Columns.Select(c => c.GetValue(row)).ToArray());
+        }
+        s_tempTables.Add(map.TableName);
+    }
+
+    public void Dispose()
+    {
+        foreach (string table in s_tempTables)
+        {
+            Singleton<CatConfigDataMgr>.Instance.DS.Connection.Execute(string.Format("drop table if exists temp.\"{0}\"", table));
+        }
+        s_tempTables.Clear();
+    }
+
     static RefUGCTrap Trap(int _class, int _level, int _unitX, int _setNum, int _round, UGCTrapType _type = UGCTrapType.Interval)
     {
         return new RefUGCTrap
@@ -106,33 +150,23 @@ public class UGCMapTests
         RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
         RunToEnd(Singleton<RefDataMgr>.Instance.Init());
 
-        // The game reads its own copy of the tables; the UGC rows are written into that copy.
-        SQLiteConnection db = new SQLiteConnection(Singleton<CatConfigDataMgr>.Instance.DS.Connection.DatabasePath, SQLiteOpenFlags.ReadWrite);
-        db.DropTable<RefUGCTrap>();
-        db.CreateTable<RefUGCTrap>();
-        db.Insert(Trap(1, 1, 1, 2, 3));
-        db.Insert(Trap(1, 2, 1, 2, 3));
-        db.Insert(Trap(1, 3, 1, 2, 3));
-        db.Insert(Trap(2, 1, 2, 1, 4));
-        db.Insert(Trap(3, 1, 1, 1, 1, UGCTrapType.Station));
-        db.DropTable<RefFloatIslandRank>();
-        db.CreateTable<RefFloatIslandRank>();
-        db.Insert(new RefFloatIslandRank { Id = 12000, TrapUnLockList = new List<int>(), CardUnLockList = new List<int>(),
-            GlobalSkillUnLockList = new List<int>(), CardLocationUnLock = new List<int>() });
-        db.Insert(new RefFloatIslandRank { Id = 12001, TrapLevelLimit = 2, trapCostLimit = 10, TrapUnLockList = new List<int> { 1, 2, 3 },
-            CardUnLockList = new List<int>(), GlobalSkillUnLockList = new List<int>(), CardLocationUnLock = new List<int>() });
+        TempTable(Trap(1, 1, 1, 2, 3), Trap(1, 2, 1, 2, 3), Trap(1, 3, 1, 2, 3), Trap(2, 1, 2, 1, 4), Trap(3, 1, 1, 1, 1, UGCTrapType.Station));
+        TempTable(new RefFloatIslandRank { Id = 12000, TrapUnLockList = new List<int>(), CardUnLockList = new List<int>(),
+                GlobalSkillUnLockList = new List<int>(), CardLocationUnLock = new List<int>() },
+            new RefFloatIslandRank { Id = 12001, TrapLevelLimit = 2, trapCostLimit = 10, TrapUnLockList = new List<int> { 1, 2, 3 },
+                CardUnLockList = new List<int>(), GlobalSkillUnLockList = new List<int>(), CardLocationUnLock = new List<int>() });
         // the traps' upgrade cost is paid in gold, item 1
-        db.Delete<RefUniformItem>(1);
-        db.Insert(new RefUniformItem { ItemID = 1, ItemType = ItemType.Gold });
+        TempTable(new RefUniformItem { ItemID = 1, ItemType = ItemType.Gold });
         // the game's other tables the player's models read at login, left empty
         foreach (System.Type table in typeof(ConfigDataBase).Assembly.GetTypes())
         {
-            if (table.IsClass && !table.IsAbstract && !table.ContainsGenericParameters && typeof(ConfigDataBase).IsAssignableFrom(table))
+            if (table.IsClass && !table.IsAbstract && !table.ContainsGenericParameters && typeof(ConfigDataBase).IsAssignableFrom(table)
+                && !HasTable(table.Name) && !s_tempTables.Contains(table.Name))
             {
-                typeof(SQLiteConnection).GetMethod("CreateTable").MakeGenericMethod(table).Invoke(db, null);
+                typeof(UGCMapTests).GetMethod("TempTable", BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(table)
+                    .Invoke(null, new object[] { System.Array.CreateInstance(table, 0) });
             }
         }
-        db.Close();
 
         // the player's data comes before the player's models, as at login
         Singleton<CharacterMgr>.Instance.Init();
