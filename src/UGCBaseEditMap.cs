@@ -14,7 +14,7 @@ public class UGCBaseEditMap
     }
 
     /// <summary>
-    /// 可驻守的候选英雄：玩家的英雄中还没有驻守在防守地图上的
+    /// 可驻守的候选英雄：玩家已拥有且还没有驻守在防守地图上的英雄
     /// </summary>
     public List<BoHeroInList> GetCandidateHeroList()
     {
@@ -23,16 +23,17 @@ public class UGCBaseEditMap
         List<BoHeroInList> ret = new List<BoHeroInList>();
         for (int i = 0; i < heroList.Count; i++)
         {
-            bool stationed = false;
+            // 未拥有或已驻守的英雄不在候选中
+            bool leftOut = !HeroModule.BizHero.IsHeroActived(heroList[i].id);
             for (int j = 0; j < grids.Count; j++)
             {
                 if (grids[j].mStationHeroId == heroList[i].id)
                 {
-                    stationed = true;
+                    leftOut = true;
                     break;
                 }
             }
-            if (stationed)
+            if (leftOut)
             {
                 heroList[i].DisposeAll();
             }

@@ -920,8 +920,7 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
         {
             return false;
         }
-        HeroModule.BoHeroInList hero = HeroModule.BizHero.GetBoHeroInList(heroId, false);
-        if (hero == null)
+        if (!HeroModule.BizHero.IsHeroActived(heroId))
         {
             return false;
         }

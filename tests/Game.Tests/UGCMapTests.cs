@@ -318,4 +318,22 @@ public class UGCMapTests : System.IDisposable
         // the map's own layout is left as it was
         Assert.Equal(0, UGCMapInfoManager.Instance.Load(9).GetAllBuildingDict()[8].id);
     }
+
+    [Fact]
+    public void OnlyAnOwnedHeroIsStationedAndOnlyOnABarrackOrAStationTrap()
+    {
+        UGCMapModel model = EnterMyMap();
+        int stationed = 0;
+        Assert.False(HeroModule.BizHero.IsHeroActived(1));
+        // hero 1 is not the player's yet: not even the barrack takes it
+        Assert.False(model.StationHero(48, 1, x => stationed = x));
+        // a plain trap's tile and an empty trap slot take no hero
+        Assert.True(model.Tile(0, 1));
+        Assert.False(model.StationHero(0, 1, x => stationed = x));
+        Assert.False(model.StationHero(8, 1, x => stationed = x));
+        Assert.Equal(0, stationed);
+        Assert.False(model.UnStationHero(48));
+        Assert.DoesNotContain(model.GetMyDefSeriliazeDataList(), grid => grid.mStationHeroId != 0);
+        Assert.DoesNotContain(model.GetUGCMapEditHandle().GetCandidateHeroList(), hero => hero.id == 1);
+    }
 }
