@@ -142,7 +142,7 @@ public class UGCMapTests : System.IDisposable
     }
 
     // The player's own map 9 at float island level 1, with traps of class 1 (one tile, two may be set, cost 3),
-    // class 2 (two rows long, cost 4) and class 3 (a station trap) unlocked, and 1000 gold.
+    // class 2 (two rows long, cost 4) and class 3 (a station trap) unlocked.
     static UGCMapModel EnterMyMap()
     {
         DebugAsset.Load_LocalAsset = true;
