@@ -274,4 +274,105 @@ public class CityTests
             UnityEngine.Object.DestroyImmediate(island);
         }
     }
+
+    // The player's models over the shipped tables, as the game makes them after the login.
+    static void WithCity(Action<MainCityModel> _run)
+    {
+        bool local = DebugAsset.Load_LocalAsset;
+        DebugAsset.Load_LocalAsset = true;
+        try
+        {
+            RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+            Singleton<CharacterMgr>.Instance.Init();
+            Singleton<PersistentMgr>.Instance.Init();
+            Singleton<CurrencyMgr>.Instance.Init();
+            _run(Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>());
+        }
+        finally
+        {
+            Singleton<CurrencyMgr>.Instance.UnInit();
+            Singleton<PersistentMgr>.Instance.UnInit();
+            Singleton<CharacterMgr>.Instance.UnInit();
+            DebugAsset.Load_LocalAsset = local;
+        }
+    }
+
+    // An upgrade's conditions are read from the current level's row in order (team level, then
+    // gold), and finishing it at once costs by the time left: free in the last five minutes.
+    [Fact]
+    public void AnUpgradeNeedsItsLevelsRowAndFinishingItCostsByTheTimeLeft()
+    {
+        WithCity(model =>
+        {
+            BuildingData smelter = model.GetBuildingData(BuildingType.Smelter);
+            smelter.level.Value = 1;
+            BuildingUpgradeBiz biz = new BuildingUpgradeBiz(smelter);
+            int error;
+            Singleton<CurrencyMgr>.Instance.GoldCount.Value = 99;
+            Assert.False(biz.CheckUpgradable(out error));
+            Assert.Equal(3, error);
+            Singleton<CurrencyMgr>.Instance.GoldCount.Value = 100;
+            Assert.True(biz.CheckUpgradable(out error));
+            Assert.Equal(0, error);
+
+            // The next level's row asks a team level the player has not reached.
+            smelter.level.Value = 2;
+            Assert.False(biz.CheckUpgradable(out error));
+            Assert.Equal(1, error);
+            Assert.Equal(3, biz.NextLevel);
+
+            smelter.upGradeRemainTime.Value = 300;
+            Assert.Equal(0, biz.CalCulateFastUpGradeCost(smelter.buildingId));
+            smelter.upGradeRemainTime.Value = 1800;
+            Assert.Equal(11, biz.CalCulateFastUpGradeCost(smelter.buildingId));
+            smelter.upGradeRemainTime.Value = 7200;
+            Assert.Equal(30, biz.CalCulateFastUpGradeCost(smelter.buildingId));
+            smelter.upGradeRemainTime.Value = 2 * 86400;
+            Assert.Equal(380, biz.CalCulateFastUpGradeCost(smelter.buildingId));
+        });
+    }
+
+    // The building timer takes the seconds that pass off an upgrade, and when none are left the
+    // building goes up one level and the completion is sent.
+    [Fact]
+    public void TheBuildingTimerRunsAnUpgradeOutAndRaisesTheLevel()
+    {
+        WithCity(model =>
+        {
+            GameObject gameBase = SingletonMonoBehaviour<GameBase>.IsValid() ? null : new GameObject("GameBase");
+            if (gameBase != null)
+            {
+                gameBase.AddComponent<GameBase>();
+            }
+            BuildingData smelter = model.GetBuildingData(BuildingType.Smelter);
+            smelter.level.Value = 1;
+            smelter.upGradeRemainTime.Value = 2;
+            List<int> completed = new List<int>();
+            BroadcastCallBack onComplete = _objs => completed.Add((int)_objs[0]);
+            MsgSender.RegisterMsg(SendType.BuildingUpgradeComplete, onComplete);
+            Singleton<BuildingTimer>.Instance.Init();
+            try
+            {
+                System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+                for (int i = 0; i < 150 && completed.Count == 0; i++)
+                {
+                    PlayerLoop.RunFrame();
+                    System.Threading.Thread.Sleep(Math.Max(0, (int)((i + 1) * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds)));
+                }
+                Assert.Equal(new List<int> { (int)BuildingType.Smelter }, completed);
+                Assert.Equal(2, smelter.level.Value);
+                Assert.False(smelter.isUpgrading.Value);
+                Assert.True(clock.Elapsed.TotalSeconds >= 1.5);
+            }
+            finally
+            {
+                Singleton<BuildingTimer>.Instance.UnInit();
+                MsgSender.UnregisterMsg(SendType.BuildingUpgradeComplete, onComplete);
+                if (gameBase != null)
+                {
+                    UnityEngine.Object.DestroyImmediate(gameBase);
+                }
+            }
+        });
+    }
 }
