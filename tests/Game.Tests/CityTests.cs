@@ -375,4 +375,41 @@ public class CityTests
             }
         });
     }
+
+    // The first tip line the tips window shows within a second.
+    static TipControl WaitForTip(UIWindowController _controller)
+    {
+        Transform win = _controller.GetWindowGameObject("TipsMessageWin").transform;
+        TipControl tip = null;
+        for (int i = 0; i < 30 && tip == null; i++)
+        {
+            PlayerLoop.RunFrame();
+            tip = win.GetComponentInChildren<TipControl>();
+        }
+        Assert.NotNull(tip);
+        return tip;
+    }
+
+    // A tapped building runs its own answer: the tavern, not open yet, says so in a tip.
+    [Fact]
+    public void ATappedTavernAnswersThatItIsComingSoon()
+    {
+        WithCity(model => WithWindows(controller =>
+        {
+            RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+            Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+            try
+            {
+                BuildingBase tavern = new BuildingBase(model.GetBuildingData(BuildingType.Tavern));
+                tavern.OpenFunctionList();
+                Assert.True(controller.IsWindowOpened("TipsMessageWin"));
+                Assert.Equal("Coming soon", WaitForTip(controller).GetComponentInChildren<UnityEngine.UI.Text>().text);
+            }
+            finally
+            {
+                controller.CloseWindow("TipsMessageWin", false);
+                controller.DestroyWin("TipsMessageWin");
+            }
+        }));
+    }
 }
