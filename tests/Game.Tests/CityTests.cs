@@ -412,4 +412,29 @@ public class CityTests
             }
         }));
     }
+
+    // The login's building string sets each building's level, held to its table's top level, its
+    // garrison mode, points and heroes, and the upgrade time of the level it is at; an empty mode
+    // reads as repair and an empty point level as 1.
+    [Fact]
+    public void TheLoginsBuildingStringSetsTheBuildingsHeldToTheirTopLevel()
+    {
+        WithCity(model =>
+        {
+            model.SetBuildingBaseData("1.10,5,2,30,,7,0,0,0;24,1,,0,1,0,0,0,0");
+
+            BuildingData smelter = model.GetBuildingData(BuildingType.Smelter);
+            Assert.Equal(3, smelter.level.Value);
+            Assert.Equal(StationType.Medium, smelter.stationType);
+            Assert.Equal(30, smelter.point);
+            Assert.Equal(1, smelter.pointLevel);
+            Assert.Equal(7, smelter.hero01);
+            Assert.Equal(3600, smelter.upGradeTotalTime);
+
+            BuildingData tavern = model.GetBuildingData(BuildingType.Tavern);
+            Assert.Equal(1, tavern.level.Value);
+            Assert.Equal(StationType.Repair, tavern.stationType);
+            Assert.Equal(0, model.GetBuildingData(BuildingType.Mail).level.Value);
+        });
+    }
 }
