@@ -437,4 +437,28 @@ public class CityTests
             Assert.Equal(0, model.GetBuildingData(BuildingType.Mail).level.Value);
         });
     }
+
+    // The island cannot be entered before the float island is built: the switch says so in a tip
+    // and does not start.
+    [Fact]
+    public void TheIslandStaysShutUntilTheFloatIslandIsBuilt()
+    {
+        WithCity(model => WithWindows(controller =>
+        {
+            RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+            Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+            try
+            {
+                MainStageAreaConverter converter = new MainStageAreaConverter();
+                converter.ConvertAirShipToUGCOverLook();
+                Assert.False(converter.isInTransitioning);
+                Assert.Equal("Build the float island first", WaitForTip(controller).GetComponentInChildren<UnityEngine.UI.Text>().text);
+            }
+            finally
+            {
+                controller.CloseWindow("TipsMessageWin", false);
+                controller.DestroyWin("TipsMessageWin");
+            }
+        }));
+    }
 }
