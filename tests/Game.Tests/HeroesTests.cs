@@ -255,6 +255,8 @@ public class HeroesTests
         Singleton<CharacterMgr>.Instance.Init();
         Singleton<CharacterMgr>.Instance.TeamLevel.Value = 12;
         HeroesTests.OpenUi();
+        // As at login, no hero is current before the player's heroes and pieces arrive.
+        HeroModule.BizHero.SetCurrentHero(0);
         Singleton<ItemManager>.Instance.Initialize();
         try
         {
@@ -307,6 +309,102 @@ public class HeroesTests
             Singleton<ItemManager>.Instance.UnInit();
             tables.Execute("DROP TABLE IF EXISTS temp.RefUniformItem");
         }
+    }
+
+    // Hero 1's equipment: the worn weapon shows in its slot, the first relic slot is empty with a
+    // relic of its kind in the bag and offers to add it, the second has none to add; a gear
+    // slot's click opens its button list and shows the piece, and a second click closes it.
+    [Fact]
+    public void TheEquipmentWindowShowsTheWornPiecesAndOffersTheBagsRelicForAnEmptySlot()
+    {
+        LoadHeroOne();
+        HeroesTests.AddPieces();
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        tables.Execute("DELETE FROM temp.RefUniformItem WHERE ItemID = ?", 2005);
+        tables.Execute("INSERT INTO temp.RefUniformItem (ItemID, ItemType, Quality) VALUES (?, ?, ?)", 2005, "Pyx", 2);
+        tables.Execute("INSERT OR REPLACE INTO RefEquip VALUES (?, ?, ?, ?, ?)", 2005, 4, "PhysAtk", "5", "");
+        List<string> empty = HeroesTests.EmptyTables();
+        // Refining opens at team level 20 and star-up at 30.
+        tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 25, 20);
+        tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 46, 30);
+        Singleton<CharacterMgr>.Instance.Init();
+        Singleton<CharacterMgr>.Instance.TeamLevel.Value = 12;
+        Singleton<CurrencyMgr>.Instance.Init();
+        HeroesTests.OpenUi();
+        // As at login, no hero is current before the player's heroes and pieces arrive.
+        HeroModule.BizHero.SetCurrentHero(0);
+        Singleton<ItemManager>.Instance.Initialize();
+        try
+        {
+            HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
+            {
+                new NetClient.HeroInfo
+                {
+                    _hero_id = 1, _level = 12, _star = 20, _runes = string.Empty, _skills_level = "1,1,1,1,1,1",
+                    _equips = new List<NetClient.HeroEquipInfo> { new NetClient.HeroEquipInfo { _slot_idx = 0, _equip = new NetClient.EquipInfo { _inst_id = 1, _item_id = 2001 } } },
+                },
+            });
+            Singleton<ItemManager>.Instance.AddEquipment(new Dictionary<int, HeroEquip> { { 5, new HeroEquip(5, new Item(2005), 0, 0, 0, 0, 0, 0, 0, 0) } });
+            HeroModule.BizHero.SetCurrentHero(1);
+
+            UIBaseWindow window = Singleton<UIWindowController>.Instance.OpenWindowSync("HeroEquipWin");
+            PlayerLoop.RunFrame();
+            Assert.NotNull(window);
+            Transform slots = window.transform.Find("Img_Mask/Go_EquipSlots");
+            Transform weapon = slots.Find("Go_EquipSlot_1");
+            Assert.True(weapon.Find("Go_EquipSlot/Go_EquipIcon/Img_ItemIcon").gameObject.activeSelf);
+            Assert.False(weapon.Find("Go_EquipSlot/Btn_Add").gameObject.activeSelf);
+            Assert.False(slots.Find("Go_EquipSlot_2/Go_EquipSlot/Go_EquipIcon/Img_ItemIcon").gameObject.activeSelf);
+            Transform relic1 = slots.Find("Go_HallowsSlot_1");
+            Assert.False(relic1.Find("Go_EquipSlot/Go_EquipIcon/Img_ItemIcon").gameObject.activeSelf);
+            Assert.True(relic1.Find("Go_EquipSlot/Btn_Add").gameObject.activeSelf);
+            Assert.False(relic1.Find("Go_EquipBtnList").gameObject.activeSelf);
+            Assert.False(slots.Find("Go_HallowsSlot_2/Go_EquipSlot/Btn_Add").gameObject.activeSelf);
+
+            weapon.Find("Go_EquipSlot/Img_BG").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(weapon.Find("Go_EquipBtnList").gameObject.activeSelf);
+            Assert.Equal(2001, Singleton<ItemManager>.Instance.CurShowEquip.Value.refEquipData.ItemID);
+            weapon.Find("Go_EquipSlot/Img_BG").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.False(weapon.Find("Go_EquipBtnList").gameObject.activeSelf);
+        }
+        finally
+        {
+            Singleton<UIWindowController>.Instance.CloseWindow("HeroEquipWin", false);
+            Singleton<ItemManager>.Instance.UnInit();
+            foreach (string table in empty)
+            {
+                tables.Execute(string.Format("DROP TABLE IF EXISTS temp.\"{0}\"", table));
+            }
+            tables.Execute("DROP TABLE IF EXISTS temp.RefUniformItem");
+        }
+    }
+
+    // The game's tables that neither the file nor the test has, made empty for the test so that
+    // their rows read as missing.
+    static List<string> EmptyTables()
+    {
+        SQLite4Unity3d.SQLiteConnection db = Singleton<CatConfigDataMgr>.Instance.DS.Connection;
+        List<string> made = new List<string>();
+        foreach (Type table in typeof(ConfigDataBase).Assembly.GetTypes())
+        {
+            if (!table.IsClass || table.IsAbstract || table.ContainsGenericParameters || !typeof(ConfigDataBase).IsAssignableFrom(table))
+            {
+                continue;
+            }
+            SQLite4Unity3d.TableMapping map = db.GetMapping(table);
+            int count = db.CreateCommand("SELECT count(*) FROM (SELECT name FROM sqlite_master UNION ALL SELECT name FROM sqlite_temp_master) WHERE name = ?", map.TableName).ExecuteScalar<int>();
+            if (count == 0 && map.Columns.Length > 0)
+            {
+                List<string> columns = new List<string>();
+                foreach (SQLite4Unity3d.TableMapping.Column column in map.Columns)
+                {
+                    columns.Add("\"" + column.Name + "\"");
+                }
+                db.Execute(string.Format("CREATE TEMP TABLE \"{0}\" ({1})", map.TableName, string.Join(", ", columns)));
+                made.Add(map.TableName);
+            }
+        }
+        return made;
     }
 
     // Weapons 2001, 2002 (recommended for hero 1) and 2003 and armour 2004, kept with the shipped
