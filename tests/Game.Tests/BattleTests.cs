@@ -143,4 +143,100 @@ public class BattleTests
         Assert.True(stage.starRatingIsFinish2);
         RunUntil(() => !stage.starRatingIsFinish2, 45);
     }
+
+    // A survival stage passes once it has lasted its time.
+    [Fact]
+    public void ASurvivalStagePassesOnceItsTimeIsUp()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        SurvivalModeController mode = stage.gameObject.AddComponent<SurvivalModeController>();
+
+        mode.Init(new StageData { OverTime = 1f });
+
+        PlayerLoop.RunFrame();
+        Assert.False(stage.IsCompleted.Value);
+        RunUntil(() => stage.IsCompleted.Value, 45);
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
+
+    // Defence is lost when its time runs out.
+    [Fact]
+    public void ADefenceIsLostWhenItsTimeRunsOut()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo tower = Spawn(stage, 2, EFighterType.Attacker);
+        DefendModeController mode = stage.gameObject.AddComponent<DefendModeController>();
+
+        mode.Init(new System.Collections.Generic.List<ActorInfo> { tower }, new StageData { OverTime = 1f });
+
+        PlayerLoop.RunFrame();
+        Assert.False(stage.IsFailure.Value);
+        RunUntil(() => stage.IsFailure.Value, 45);
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
+
+    // Defence is lost two seconds after its last target falls.
+    [Fact]
+    public void ADefenceIsLostTwoSecondsAfterItsLastTargetFalls()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo tower = Spawn(stage, 2, EFighterType.Attacker);
+        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
+        DefendModeController mode = stage.gameObject.AddComponent<DefendModeController>();
+        mode.Init(new System.Collections.Generic.List<ActorInfo> { tower }, new StageData());
+
+        for (int i = 0; i < 10 && !tower.IsDead(); i++)
+        {
+            AttackInfo hit = AttackInfo.Spawn();
+            hit.casterActor = mob.Actor;
+            hit.casterActorInfo = mob;
+            hit.hitData = new HitData();
+            hit.skillInfo = RefSkill.GetRefData(201);
+            hit.skillPhaseInfo = RefSkillPhase.GetRefData(10101);
+            tower.Actor.AttackedDeal.PushAttacked(hit);
+        }
+        Assert.Equal(0, tower.Properties.Hp.Value);
+        for (int i = 0; i < 30; i++)
+        {
+            PlayerLoop.RunFrame();
+        }
+        Assert.False(stage.IsFailure.Value);
+        RunUntil(() => stage.IsFailure.Value, 60);
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
+
+    // A rescue is lost when its time runs out.
+    [Fact]
+    public void ARescueIsLostWhenItsTimeRunsOut()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        RescueModeController mode = stage.gameObject.AddComponent<RescueModeController>();
+
+        mode.Init(null, null, null, null, new StageData { OverTime = 1f });
+
+        PlayerLoop.RunFrame();
+        Assert.False(stage.IsFailure.Value);
+        RunUntil(() => stage.IsFailure.Value, 45);
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
+
+    // "2,2" asks for two kills of actor 2: other kills do not count, the second one completes.
+    [Fact]
+    public void KillingTheNamedMonstersCompletesTheStageAndOthersDoNotCount()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        KillSpecifiedMonsterModeController mode = stage.gameObject.AddComponent<KillSpecifiedMonsterModeController>();
+        mode.Init(new StageData { arguments = "2,2" });
+
+        Assert.False(mode.DealWithMobDeath(2));
+        Assert.False(mode.DealWithMobDeath(1));
+        Assert.True(mode.DealWithMobDeath(2));
+
+        // "0,3" counts any three kills.
+        mode.Init(new StageData { arguments = "0,3" });
+        Assert.False(mode.DealWithMobDeath(1));
+        Assert.False(mode.DealWithMobDeath(2));
+        Assert.True(mode.DealWithMobDeath(1));
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
 }
