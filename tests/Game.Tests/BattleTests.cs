@@ -74,6 +74,21 @@ public class BattleTests
         return actor;
     }
 
+    // The caster's skill 201 hits the target until it falls (at most ten hits).
+    static void HitUntilDead(ActorInfo _caster, ActorInfo _target)
+    {
+        for (int i = 0; i < 10 && !_target.IsDead(); i++)
+        {
+            AttackInfo hit = AttackInfo.Spawn();
+            hit.casterActor = _caster.Actor;
+            hit.casterActorInfo = _caster;
+            hit.hitData = new HitData();
+            hit.skillInfo = RefSkill.GetRefData(201);
+            hit.skillPhaseInfo = RefSkillPhase.GetRefData(10101);
+            _target.Actor.AttackedDeal.PushAttacked(hit);
+        }
+    }
+
     // A physical hit deals the phase's percent of attack less half the defence, plus its fixed damage.
     [Fact]
     public void AHitDealsItsPhaseDamageAfterHalfTheDefence()
@@ -185,16 +200,7 @@ public class BattleTests
         DefendModeController mode = stage.gameObject.AddComponent<DefendModeController>();
         mode.Init(new System.Collections.Generic.List<ActorInfo> { tower }, new StageData());
 
-        for (int i = 0; i < 10 && !tower.IsDead(); i++)
-        {
-            AttackInfo hit = AttackInfo.Spawn();
-            hit.casterActor = mob.Actor;
-            hit.casterActorInfo = mob;
-            hit.hitData = new HitData();
-            hit.skillInfo = RefSkill.GetRefData(201);
-            hit.skillPhaseInfo = RefSkillPhase.GetRefData(10101);
-            tower.Actor.AttackedDeal.PushAttacked(hit);
-        }
+        HitUntilDead(mob, tower);
         Assert.Equal(0, tower.Properties.Hp.Value);
         for (int i = 0; i < 30; i++)
         {
@@ -237,6 +243,48 @@ public class BattleTests
         Assert.False(mode.DealWithMobDeath(1));
         Assert.False(mode.DealWithMobDeath(2));
         Assert.True(mode.DealWithMobDeath(1));
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
+
+    // An escape passes once the leader reaches the destination, and is lost when its time runs
+    // out first.
+    [Fact]
+    public void AnEscapePassesAtTheDestinationAndIsLostWhenTimeRunsOut()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        EscapeModeController mode = stage.gameObject.AddComponent<EscapeModeController>();
+        mode.Init(new StageData { Destination = Singleton<PlayerMgr>.Instance.GetMainHero().Position + new Vector3(0f, 0f, 50f), OverTime = 1f });
+        PlayerLoop.RunFrame();
+        Assert.False(stage.IsFailure.Value);
+        RunUntil(() => stage.IsFailure.Value, 45);
+        Assert.False(stage.IsCompleted.Value);
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+
+        stage = EnterDungeon();
+        mode = stage.gameObject.AddComponent<EscapeModeController>();
+        mode.Init(new StageData { Destination = Singleton<PlayerMgr>.Instance.GetMainHero().Position });
+        RunUntil(() => stage.IsCompleted.Value, 2);
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
+
+    // An escort is lost two seconds after its target falls (checked once the 3 s opening is over).
+    [Fact]
+    public void AnEscortIsLostWhenItsTargetFalls()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo target = Spawn(stage, 2, EFighterType.Attacker);
+        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
+        ProtectModeController mode = stage.gameObject.AddComponent<ProtectModeController>();
+        mode.Initialize(target, new StageData { Destination = target.Position + new Vector3(0f, 0f, 50f) });
+        HitUntilDead(mob, target);
+        Assert.True(target.IsDead());
+
+        for (int i = 0; i < 120; i++)
+        {
+            PlayerLoop.RunFrame();
+        }
+        Assert.False(stage.IsFailure.Value);
+        RunUntil(() => stage.IsFailure.Value, 60);
         UnityEngine.Object.DestroyImmediate(stage.gameObject);
     }
 }
