@@ -175,7 +175,7 @@ public class MainCityBiz
     private void CreateBuildingBiz(BuildingData _data , bool isCombineMeshRender = false)
     {
         // The building ID doubles as the BuildingType value. An ID with no case leaves buildBase
-        // null, and that null is still passed to AddBuildingBase.
+        // null and the building gets no scene object.
         BuildingType buildingType = (BuildingType)_data.buildingId;
         // A second record with the same ID replaces the typed property, but both objects are still
         // registered for the mesh.
@@ -258,7 +258,11 @@ public class MainCityBiz
                 buildBase = rank;
                 break;
         }
-        Singleton<CombineMainCityBuildingMesh>.Instance.AddBuildingBase(buildBase);
+        // 没有功能的建筑不进场景
+        if (buildBase != null)
+        {
+            Singleton<CombineMainCityBuildingMesh>.Instance.AddBuildingBase(buildBase);
+        }
     }
 
     /// <summary>
