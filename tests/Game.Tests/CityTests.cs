@@ -1,5 +1,9 @@
+extern alias gameserver;
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
 using NetClient;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -460,5 +464,98 @@ public class CityTests
                 controller.DestroyWin("TipsMessageWin");
             }
         }));
+    }
+
+    // Open and alive: a window of an earlier start in this process may still be listed.
+    static bool IsOpen(string _window)
+    {
+        GameObject window = Singleton<UIWindowController>.Instance.GetWindowGameObject(_window);
+        return Singleton<UIWindowController>.Instance.IsWindowOpened(_window) && window != null && window.activeInHierarchy;
+    }
+
+    static Transform FindIn(string _window, string _path)
+    {
+        return Singleton<UIWindowController>.Instance.GetWindowGameObject(_window).transform.Find(_path);
+    }
+
+    // The start as the host runs it, the notice confirmed, the account signed in and the game
+    // started against the server stand-in: the main city's scene loads, its buildings stand on
+    // the airship at the levels the server gave, and after the camera's show the main window
+    // shows the team's name and level and the resource bar its gold.
+    [Fact]
+    public void LoggingInLandsInTheMainCityWithItsMainWindowAndBuildings()
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
+        {
+            root = Path.GetDirectoryName(root);
+        }
+        int serverPort = NetworkTests.FreePort();
+        string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
+        Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
+        Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", serverPort + 1));
+        gameserver::GameServer.Server.Start(serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+        int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
+        PlayerPrefs.SetInt("Load_LocalAsset", 1);
+        Stopwatch clock = Stopwatch.StartNew();
+        int frame = 0;
+        // Frames at the device's pace, so the server's answers come in the frames they would.
+        Action<int, Func<bool>> frames = (_count, _until) =>
+        {
+            for (int i = 0; i < _count && !_until(); i++)
+            {
+                PlayerLoop.RunFrame();
+                frame++;
+                Thread.Sleep(Math.Max(0, (int)(frame * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds)));
+            }
+        };
+        try
+        {
+            new GameObject("Launch").AddComponent<Launch>();
+            frames(600, () => IsOpen("AnnouncementWin"));
+            FindIn("AnnouncementWin", "Go_Announcement/Btn_Confirm").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            frames(60, () => IsOpen("ServerShowWin"));
+            FindIn("ServerShowWin", "Go_ChooseServer/Btn_ChooseServer").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            frames(60, () => IsOpen("ServerSelectedWin"));
+            FindIn("ServerSelectedWin", "Go_ServerSelected/Go_ScrollRect/Go_ServerList/Go_ServerSelected_0").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            frames(30, () => !IsOpen("ServerSelectedWin"));
+            FindIn("WelComeWin", "GO_StartGame/Btn_StartGame").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            AccountKit.SignIn("tester");
+            FindIn("WelComeWin", "GO_StartGame/Btn_StartGame").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
+            frames(900, () => IsOpen("MainWin") && IsOpen("ResourceWin"));
+            MainStage stage = Assert.IsType<MainStage>(Singleton<StageMgr>.Instance.Stage);
+            Assert.Equal(GameStage.MainCity, Singleton<StageMgr>.Instance.GameScene);
+            Assert.True(IsOpen("MainWin"));
+            Assert.Equal("Aria", FindIn("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("12", FindIn("MainWin", "Go_TeamInfo/Go_PlayerLevel/Txt_PlayerLevel").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(IsOpen("ResourceWin"));
+            Assert.Equal("25000", FindIn("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(IsOpen("WelComeWin"));
+
+            // The smelter the server built stands on the airship at its level; the float island,
+            // not built, is there locked.
+            BuildingController smelter = stage.MainCityPresent.GetBuilding(BuildingType.Smelter);
+            Assert.Same(SingletonMonoBehaviour<AirShipController>.Instance.transform, smelter.transform.parent);
+            Assert.Equal(BuildingType.Smelter, smelter.buildingType);
+            Assert.Equal(1, stage.MainCityBiz.Smelter.buildingData.level.Value);
+            Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.FloatIsland));
+            Assert.Equal(0, stage.MainCityBiz.Wharf.buildingData.level.Value);
+            Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.HeroHall));
+            Assert.True(stage.IsMainCityShowEnd);
+        }
+        finally
+        {
+            // The game's objects outlive scene loads: they go, so later tests run without the game.
+            foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
+            {
+                if (node != null && node.parent == null)
+                {
+                    UnityEngine.Object.DestroyImmediate(node.gameObject);
+                }
+            }
+            Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
+            PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
+        }
     }
 }

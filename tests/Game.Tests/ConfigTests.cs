@@ -54,7 +54,7 @@ public class ConfigTests
                 RunToEnd(Singleton<RefDataMgr>.Instance.Init());
                 Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
             });
-            Assert.Equal("1", RefGeneral.GetStringValue("HeroList"));
+            Assert.Equal("1;3;4", RefGeneral.GetStringValue("HeroList"));
             Assert.Equal("Getting the server list...", RefLanguage.GetLanguage("WaitForServerList").Content);
             Assert.Equal("Aria", RefLanguage.GetLanguage(RefActor.GetRefData(1).Name).Content);
             Assert.Equal("LoadingTip_1", RefLoadingLanguage.GetRefDataByActorId(1).LanguageKeys);
