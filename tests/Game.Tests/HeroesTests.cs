@@ -33,15 +33,16 @@ public class HeroesTests
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
         RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
         RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
 
         CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
         tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefSkillLevel (SkillId integer primary key not null, HeroId integer, Category varchar, CostIdList01 varchar, CostIdList02 varchar, CostBaseNumList01 varchar, CostBaseNumList02 varchar, CostGrowthRate integer)");
         tables.Execute("INSERT OR REPLACE INTO RefSkillLevel VALUES (?, ?, ?, ?, ?, ?, ?, ?)", 101, 1, "MobaSkill01", "1001", "1002", "10", "4", 5000);
         tables.Execute("INSERT OR REPLACE INTO RefSkillLevel VALUES (?, ?, ?, ?, ?, ?, ?, ?)", 102, 1, "MobaSkill02", "1001", null, "6", null, 0);
-        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefSkillUnlock (Level integer primary key not null, MobaNeed1 integer, MobaNeed2 integer)");
-        tables.Execute("INSERT OR REPLACE INTO RefSkillUnlock VALUES (?, ?, ?)", 1, 5, 15);
-        tables.Execute("INSERT OR REPLACE INTO RefSkillUnlock VALUES (?, ?, ?)", 2, 10, 15);
-        tables.Execute("INSERT OR REPLACE INTO RefSkillUnlock VALUES (?, ?, ?)", 3, 20, 25);
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefSkillUnlock (Level integer primary key not null, MobaNeed1 integer, MobaNeed2 integer, RageNeed1 integer, RageNeed2 integer, RageNeed3 integer, SpecialSkillNeed integer)");
+        tables.Execute("INSERT OR REPLACE INTO RefSkillUnlock VALUES (?, ?, ?, ?, ?, ?, ?)", 1, 5, 15, 20, 20, 20, 1);
+        tables.Execute("INSERT OR REPLACE INTO RefSkillUnlock VALUES (?, ?, ?, ?, ?, ?, ?)", 2, 10, 15, 20, 20, 20, 30);
+        tables.Execute("INSERT OR REPLACE INTO RefSkillUnlock VALUES (?, ?, ?, ?, ?, ?, ?)", 3, 20, 25, 20, 20, 20, 30);
 
         HeroModule.BizHero.Initialize();
         HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
@@ -79,5 +80,196 @@ public class HeroesTests
         Assert.Equal(15, HeroSkillTrainBiz.QuerySkillUnLockLevel(102));
         // The general table caps moba skills at 60.
         Assert.Equal(HeroSkillTrainBiz.SkillState.MaxLevel, HeroSkillTrainBiz.QuerySkillState(1, 101, 60));
+    }
+
+    // The skill training window opened on a hero with a skill of each kind: the first moba skill
+    // can go up and shows its costs, the second is locked, the special skill waits for a higher
+    // hero level and the rage group is locked; a skill's button opens and closes its detail.
+    [Fact]
+    public void TheSkillTrainingWindowShowsEachSkillsStateForTheCurrentHero()
+    {
+        LoadHeroOne();
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        // Hero 3 is hero 1 with a skill of each kind, kept in a temporary copy of the actor table.
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefActor AS SELECT * FROM main.RefActor");
+        tables.Execute("DELETE FROM temp.RefActor WHERE Id = ?", 3);
+        tables.Execute("INSERT INTO temp.RefActor SELECT * FROM main.RefActor WHERE Id = ?", 1);
+        tables.Execute("UPDATE temp.RefActor SET Id = ?, mobaSkillIds = ?, RageSkill_1_Ids = ?, OffsettingSkillId = ? WHERE rowid = (SELECT max(rowid) FROM temp.RefActor)", 3, "101;102", "104;105;106", 107);
+        foreach (object[] skill in new object[][] { new object[] { 104, "RageSkill01" }, new object[] { 105, "RageSkill02" }, new object[] { 106, "RageSkill03" }, new object[] { 107, "SpecialSkill" } })
+        {
+            tables.Execute("INSERT OR REPLACE INTO RefSkillLevel VALUES (?, ?, ?, ?, ?, ?, ?, ?)", skill[0], 3, skill[1], "1001", null, "5", null, 0);
+        }
+        GeneralDefine.HeroList = new List<int> { 1, 3 };
+        HeroModule.BizHero.Initialize();
+        HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
+        {
+            new NetClient.HeroInfo { _hero_id = 3, _level = 12, _star = 20, _runes = string.Empty, _skills_level = "1,1,1,1,1,1" },
+        });
+        HeroModule.BizHero.SetCurrentHero(3);
+        if (!CatGame.IsValid())
+        {
+            new GameObject("CatGame").AddComponent<CatGame>().enabled = false;
+            new GameObject("GameBase").AddComponent<GameBase>();
+        }
+        if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
+        }
+        try
+        {
+            UIBaseWindow window = Singleton<UIWindowController>.Instance.OpenWindowSync("HeroSkillTrainWin", new HeroSkillTrainBiz());
+            PlayerLoop.RunFrame();
+            Assert.NotNull(window);
+            Transform skills = window.transform.Find("Go_SkillTrain");
+
+            Transform moba1 = skills.Find("Go_BasicSkill/Go_MobaSkill1");
+            Assert.Equal("1", moba1.Find("Go_SkillIcon/Txt_Level").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(moba1.Find("Btn_Upgrade").gameObject.activeSelf);
+            Assert.True(moba1.Find("Go_SkillInfo/Go_Cost/Go_ItemCost0").gameObject.activeSelf);
+            // Level 2 of skill 101 costs 10 × 1.5.
+            Assert.Equal("15", moba1.Find("Go_SkillInfo/Go_Cost/Go_ItemCost0/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(moba1.Find("Go_SkillIcon/Go_Lock").gameObject.activeSelf);
+
+            Transform moba2 = skills.Find("Go_BasicSkill/Go_MobaSkill2");
+            Assert.True(moba2.Find("Go_SkillIcon/Go_Lock").gameObject.activeSelf);
+            Assert.False(moba2.Find("Btn_Upgrade").gameObject.activeSelf);
+
+            Transform special = skills.Find("Go_BasicSkill/Go_SpecialSkill");
+            Assert.False(special.Find("Go_SkillIcon/Go_Lock").gameObject.activeSelf);
+            Assert.False(special.Find("Btn_Upgrade").gameObject.activeSelf);
+            Assert.True(special.Find("Go_SkillInfo/Txt_Tip").gameObject.activeSelf);
+
+            Transform rage = skills.Find("Go_RageSkill");
+            Assert.False(rage.Find("Go_Upgrade/Btn_Upgrade").gameObject.activeSelf);
+            Assert.True(rage.Find("Go_RageSkillList/Go_RageSkill0/Go_SkillIcon/Go_Lock").gameObject.activeSelf);
+
+            GameObject detail = window.transform.Find("Go_SkillInfo").gameObject;
+            Assert.False(detail.activeSelf);
+            moba1.Find("Btn_Click").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(detail.activeSelf);
+            moba1.Find("Btn_Click").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.False(detail.activeSelf);
+        }
+        finally
+        {
+            Singleton<UIWindowController>.Instance.CloseWindow("HeroSkillTrainWin", false);
+            tables.Execute("DROP TABLE IF EXISTS temp.RefActor");
+        }
+    }
+
+    // The hero list opened from the city: hero 1, owned, shows its level and stars; hero 2 is not
+    // owned yet and shows its shards; clicking hero 1 makes it the current hero.
+    [Fact]
+    public void TheHeroListShowsOwnedHeroesWithTheirLevelAndTheOthersWithTheirShards()
+    {
+        LoadHeroOne();
+        // Hero 2 is summoned with 30 shards.
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefHeroStar (actorID integer primary key not null, starLv integer, needShard integer)");
+        tables.Execute("INSERT OR REPLACE INTO RefHeroStar VALUES (?, ?, ?)", 1, 2, 30);
+        tables.Execute("INSERT OR REPLACE INTO RefHeroStar VALUES (?, ?, ?)", 2, 1, 30);
+        GeneralDefine.HeroList = new List<int> { 1, 2 };
+        HeroModule.BizHero.Initialize();
+        HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
+        {
+            new NetClient.HeroInfo { _hero_id = 1, _level = 12, _star = 20, _runes = string.Empty, _skills_level = "1,1,1,1,1,1" },
+        });
+        HeroesTests.OpenUi();
+        try
+        {
+            UIBaseWindow window = Singleton<UIWindowController>.Instance.OpenWindowSync("HeroListWin");
+            Assert.NotNull(window);
+            for (int i = 0; i < 5; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+            HeroListItem[] items = window.GetComponentsInChildren<HeroListItem>();
+            Assert.Equal(2, items.Length);
+            Transform owned = items[0].transform;
+            Assert.Equal("Aria", owned.Find("Txt_Name").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Lv.12", owned.Find("Txt_Level").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(owned.Find("Go_Star/Img_Star2").gameObject.activeSelf);
+            Assert.False(owned.Find("Go_Star/Img_Star3").gameObject.activeSelf);
+            Assert.False(owned.Find("Go_Shard").gameObject.activeSelf);
+            Transform other = items[1].transform;
+            Assert.False(other.Find("Txt_Level").gameObject.activeSelf);
+            Assert.True(other.Find("Go_Shard").gameObject.activeSelf);
+
+            HeroModule.BizHero.SetCurrentHero(2);
+            owned.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(1, HeroModule.BizHero.GetCurrentHero());
+        }
+        finally
+        {
+            Singleton<UIWindowController>.Instance.CloseWindow("HeroListWin", false);
+        }
+    }
+
+    // Strengthening a piece takes the gold of its next level, and stops at the lower of the team
+    // level's cap and the last level of the table.
+    [Fact]
+    public void StrengtheningAPieceNeedsTheGoldOfItsNextLevel()
+    {
+        LoadHeroOne();
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        // Item 2001 is a weapon, kept with the shipped items in a temporary copy of their table.
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefUniformItem AS SELECT * FROM main.RefUniformItem");
+        tables.Execute("DELETE FROM temp.RefUniformItem WHERE ItemID = ?", 2001);
+        tables.Execute("INSERT INTO temp.RefUniformItem (ItemID, ItemType, Quality) VALUES (?, ?, ?)", 2001, "Equip", 2);
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefEquip (ItemID integer primary key not null, Slot integer)");
+        tables.Execute("INSERT OR REPLACE INTO RefEquip VALUES (?, ?)", 2001, 0);
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefEquUp (UpgradeLevel integer primary key not null, UpgradeCostGold integer)");
+        tables.Execute("INSERT OR REPLACE INTO RefEquUp VALUES (?, ?)", 1, 100);
+        tables.Execute("INSERT OR REPLACE INTO RefEquUp VALUES (?, ?)", 2, 250);
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefPlayerExp (Level integer primary key not null, heroLv integer, equipMax integer)");
+        tables.Execute("INSERT OR REPLACE INTO RefPlayerExp VALUES (?, ?, ?)", 12, 14, 30);
+        Singleton<CharacterMgr>.Instance.Init();
+        Singleton<CharacterMgr>.Instance.TeamLevel.Value = 12;
+        Singleton<CurrencyMgr>.Instance.Init();
+        try
+        {
+            HeroEquip weapon = new HeroEquip(1, new Item(2001), 1, 0, 0, 1, 0, 0, 0, 0);
+            Assert.Equal(250, weapon.GetUpgradeNextLevelCost());
+
+            Singleton<CurrencyMgr>.Instance.Data.InitCurrencyValue(249, ItemType.Gold);
+            Assert.False(weapon.CheckUpgradeCost());
+            Assert.False(weapon.CheckCanUpgrade());
+            Singleton<CurrencyMgr>.Instance.Data.InitCurrencyValue(250, ItemType.Gold);
+            Assert.True(weapon.CheckCanUpgrade());
+            Assert.Equal(1, weapon.GetUpgardeNum());
+
+            // At the table's last level nothing is left to strengthen, whatever the gold.
+            weapon.EnchantLvl.Value = 2;
+            Assert.False(weapon.CheckUpgradeLevelLimit());
+            Assert.Equal(0, weapon.GetUpgardeNum());
+        }
+        finally
+        {
+            tables.Execute("DROP TABLE IF EXISTS temp.RefUniformItem");
+        }
+    }
+
+    // The game's root and UI root without the start, and the city camera the hero windows hold still.
+    static void OpenUi()
+    {
+        if (!CatGame.IsValid())
+        {
+            new GameObject("CatGame").AddComponent<CatGame>().enabled = false;
+            new GameObject("GameBase").AddComponent<GameBase>();
+        }
+        if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
+        }
+        if (!SingletonMonoBehaviour<HomeCameraMgr>.IsValid())
+        {
+            GameObject city = new GameObject("HomeCamera");
+            GameObject zoom = new GameObject("CameraZoom");
+            zoom.transform.SetParent(new GameObject("CameraPivot").transform);
+            zoom.transform.parent.SetParent(city.transform);
+            new GameObject("Main Camera").AddComponent<Camera>().transform.SetParent(zoom.transform);
+            city.AddComponent<HomeCameraMgr>();
+            UnityEngine.Object.DontDestroyOnLoad(city);
+        }
     }
 }

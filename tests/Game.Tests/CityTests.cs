@@ -1,0 +1,277 @@
+using System;
+using System.Collections.Generic;
+using NetClient;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+[Collection("PlayerLoop")]
+public class CityTests
+{
+    // The windows come from the shipped prefab descriptions, under the 2D UI root's canvases.
+    static void WithWindows(Action<UIWindowController> _run)
+    {
+        bool local = DebugAsset.Load_LocalAsset;
+        DebugAsset.Load_LocalAsset = true;
+        if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
+        }
+        UIWindowController controller = Singleton<UIWindowController>.Instance;
+        try
+        {
+            _run(controller);
+        }
+        finally
+        {
+            controller.CloseAllWindow();
+            controller.DestroyWin("ConfirmCancelWin");
+            controller.DestroyWin("CostConfirmCancelWin");
+            PlayerLoop.RunFrame();
+            DebugAsset.Load_LocalAsset = local;
+        }
+    }
+
+    static void Press(GameObject _button)
+    {
+        ExecuteEvents.Execute(_button, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+    }
+
+    // Masked windows stack: the mask lies under the topmost one, goes back down when it closes,
+    // and is put away when the last closes; opening an open window gives the same one again.
+    [Fact]
+    public void TheMaskFollowsTheTopmostMaskedWindowAndIsPutAwayWithTheLast()
+    {
+        WithWindows(controller =>
+        {
+            UIBaseWindow confirm = controller.OpenWindowSync("ConfirmCancelWin");
+            Assert.True(controller.IsWindowOpened("ConfirmCancelWin"));
+            Assert.Same(confirm.transform, SingletonMonoBehaviour<UIRootTwoD>.Instance.modalCanvas.transform.Find("ConfirmCancelWin"));
+            GameObject mask = GameObject.Find("WindowMask");
+            Assert.True(mask.activeSelf);
+            Assert.Same(confirm.transform, mask.transform.parent);
+
+            UIBaseWindow cost = controller.OpenWindowSync("CostConfirmCancelWin");
+            Assert.Same(cost.transform, mask.transform.parent);
+            Assert.Same(cost, controller.OpenWindowSync("CostConfirmCancelWin"));
+
+            controller.CloseWindow("CostConfirmCancelWin", false);
+            Assert.False(controller.IsWindowOpened("CostConfirmCancelWin"));
+            Assert.False(cost.gameObject.activeSelf);
+            Assert.Same(confirm.transform, mask.transform.parent);
+
+            controller.CloseWindow("ConfirmCancelWin", false);
+            Assert.False(mask.activeSelf);
+            Assert.Null(mask.transform.parent);
+
+            // A closed window is kept and opens again as the same object.
+            Assert.Same(confirm, controller.OpenWindowSync("ConfirmCancelWin"));
+            Assert.Same(confirm.transform, mask.transform.parent);
+        });
+    }
+
+    // The confirm box shows the question and answers with the callback of the button pressed,
+    // then closes.
+    [Fact]
+    public void AConfirmBoxShowsItsQuestionAndAnswersWithThePressedButton()
+    {
+        WithWindows(controller =>
+        {
+            string answer = null;
+            GameMessage.ConfirmCancelBox("Upgrade the hall?", "No", "Yes", () => answer = "cancel", () => answer = "ensure", "Hall");
+
+            Assert.True(controller.IsWindowOpened("ConfirmCancelWin"));
+            GameObject win = controller.GetWindowGameObject("ConfirmCancelWin");
+            Assert.Equal("Upgrade the hall?", win.transform.Find("Go_MessageBox/Txt_Content").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Hall", win.transform.Find("Go_MessageBox/Txt_Title").GetComponent<UnityEngine.UI.Text>().text);
+            Transform ensure = win.transform.Find("Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            Assert.Equal("Yes", ensure.Find("Txt_ButtonTitle").GetComponent<UnityEngine.UI.Text>().text);
+
+            PlayerLoop.RunFrame();
+            Press(ensure.gameObject);
+            Assert.Equal("ensure", answer);
+            Assert.False(controller.IsWindowOpened("ConfirmCancelWin"));
+
+            // Asked again, the other button gives the other answer.
+            GameMessage.ConfirmCancelBox("Leave?", "No", "Yes", () => answer = "cancel", () => answer = "ensure", "Hall");
+            PlayerLoop.RunFrame();
+            Press(win.transform.Find("Go_MessageBox/Go_ButtonGrid/Btn_Cancel").gameObject);
+            Assert.Equal("cancel", answer);
+            Assert.False(controller.IsWindowOpened("ConfirmCancelWin"));
+        });
+    }
+
+    // A pulse grows the counter to its peak at half time and puts it back at the end.
+    [Fact]
+    public void ACounterPulseGrowsToItsPeakAndReturnsToItsSize()
+    {
+        GameObject counter = new GameObject("Txt_GoldCount");
+        try
+        {
+            HeartBeatScale beat = counter.AddComponent<HeartBeatScale>();
+            beat.Trigger(1.5f, 4 * PlayerLoop.FrameTime);
+            PlayerLoop.RunFrame();
+            PlayerLoop.RunFrame();
+            Assert.Equal(1.5f, counter.transform.localScale.x, 3);
+            PlayerLoop.RunFrame();
+            Assert.True(counter.transform.localScale.x > 1f && counter.transform.localScale.x < 1.5f);
+            PlayerLoop.RunFrame();
+            PlayerLoop.RunFrame();
+            Assert.Equal(Vector3.one, counter.transform.localScale);
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(counter);
+        }
+    }
+
+    // The login's timers start a building's upgrade countdown and settle the garrisons: time left
+    // means stationing, none left means vacant; a building the city does not hold is passed over.
+    [Fact]
+    public void TheLoginsTimersStartAnUpgradeCountdownAndSettleTheGarrisons()
+    {
+        MainCityModel model = new MainCityModel();
+        model.Init();
+        BuildingData upgrading;
+        Assert.False(model.TryGetUpgradingBuilding(out upgrading));
+        // Every building the city shows is held from the start, locked until the server says.
+        Assert.Equal(0, model.GetBuildingData(BuildingType.FloatIsland).level.Value);
+        Assert.Equal(0, model.GetBuildingData(BuildingType.CrystalCollector).level.Value);
+
+        model.SetBuildingTimerData(new List<MsgRemainTime>
+        {
+            new MsgRemainTime { _etype = (byte)PlayerTimerType.Upgrade, _id = (int)BuildingType.Smelter, _remain_tm = 90 },
+            new MsgRemainTime { _etype = (byte)PlayerTimerType.Station, _id = (int)BuildingType.HeroHall, _remain_tm = 600 },
+            new MsgRemainTime { _etype = (byte)PlayerTimerType.Upgrade, _id = 99, _remain_tm = 30 },
+        });
+
+        Assert.True(model.TryGetUpgradingBuilding(out upgrading));
+        Assert.Equal((int)BuildingType.Smelter, upgrading.buildingId);
+        Assert.Equal(90, upgrading.upGradeRemainTime.Value);
+        BuildingData hall = model.GetBuildingData(BuildingType.HeroHall);
+        Assert.Equal(BuildingStationState.Stationing, hall.stationState);
+        Assert.Equal(600, hall.stationReduceTime);
+        model.SetBuildingTimerData(new List<MsgRemainTime>
+        {
+            new MsgRemainTime { _etype = (byte)PlayerTimerType.Station, _id = (int)BuildingType.HeroHall, _remain_tm = 0 },
+        });
+        Assert.Equal(BuildingStationState.Vacant, hall.stationState);
+
+        // The countdown's end puts the building out of the upgrading set.
+        upgrading.upGradeRemainTime.Value = 0;
+        Assert.False(model.TryGetUpgradingBuilding(out upgrading));
+    }
+
+    static void RunToEnd(System.Collections.IEnumerator _routine)
+    {
+        bool done = false;
+        CoDelegator.Coroutine(Then(_routine, () => done = true));
+        for (int i = 0; i < 300 && !done; i++)
+        {
+            PlayerLoop.RunFrame();
+        }
+        Assert.True(done);
+    }
+
+    static System.Collections.IEnumerator Then(System.Collections.IEnumerator _routine, Action _end)
+    {
+        yield return CoDelegator.Coroutine(_routine);
+        _end();
+    }
+
+    // A tip rises into the tips window shortly after it is given, shows its text, and goes back
+    // to the pool when its time is up.
+    [Fact]
+    public void ATipShowsItsTextInTheTipsWindowThenGoes()
+    {
+        WithWindows(controller =>
+        {
+            RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+            try
+            {
+                GameMessage.TipsMessage("The hall is upgraded");
+                Assert.True(controller.IsWindowOpened("TipsMessageWin"));
+                Transform win = controller.GetWindowGameObject("TipsMessageWin").transform;
+                Assert.Same(SingletonMonoBehaviour<UIRootTwoD>.Instance.tipsCanvas.transform, win.parent);
+
+                TipControl tip = null;
+                for (int i = 0; i < 30 && tip == null; i++)
+                {
+                    PlayerLoop.RunFrame();
+                    tip = win.GetComponentInChildren<TipControl>();
+                }
+                Assert.NotNull(tip);
+                Assert.Equal("The hall is upgraded", tip.GetComponentInChildren<UnityEngine.UI.Text>().text);
+
+                for (int i = 0; i < 90 && tip.gameObject.activeInHierarchy && tip.transform.IsChildOf(win); i++)
+                {
+                    PlayerLoop.RunFrame();
+                }
+                Assert.False(tip.gameObject.activeInHierarchy && tip.transform.IsChildOf(win));
+            }
+            finally
+            {
+                controller.CloseWindow("TipsMessageWin", false);
+                controller.DestroyWin("TipsMessageWin");
+            }
+        });
+    }
+
+    // A fade from the city to the island runs its start at once, keeps InProgress up while both
+    // cameras show, and hands over to the island camera before its end runs.
+    [Fact]
+    public void AFadeFromTheCityToTheIslandHandsOverTheCameras()
+    {
+        GameObject rig = new GameObject("CrossFade");
+        GameObject city = new GameObject("CityCamera");
+        GameObject world = new GameObject("WorldCamera");
+        GameObject island = new GameObject("UGCCamera");
+        try
+        {
+            CrossFadeExample fade = rig.AddComponent<CrossFadeExample>();
+            fade.cityCamera = city.AddComponent<Camera>();
+            fade.worldCamera = world.AddComponent<Camera>();
+            fade.ugcCamera = island.AddComponent<Camera>();
+            fade.fadeTime = 3 * PlayerLoop.FrameTime;
+            fade.SwitchCameraGo(MainStageAreaType.AirShip);
+            Assert.True(city.activeSelf);
+            Assert.False(world.activeSelf);
+            Assert.False(island.activeSelf);
+
+            int started = 0;
+            int ended = 0;
+            fade.DoMainCityToUGCFade(() => started++, () =>
+            {
+                Assert.False(SingletonMonoBehaviour<CrossFadeExample>.Instance.InProgress);
+                ended++;
+            });
+            Assert.Equal(1, started);
+            Assert.True(fade.InProgress);
+            Assert.True(city.activeSelf);
+            Assert.True(island.activeSelf);
+
+            for (int i = 0; i < 10 && ended == 0; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+            Assert.Equal(1, ended);
+            Assert.False(city.activeSelf);
+            Assert.True(island.activeSelf);
+            Assert.True(fade.ugcCamera.enabled);
+            Assert.False(fade.cityCamera.enabled);
+            Assert.False(fade.worldCamera.enabled);
+
+            // The chapter map shares the world map's camera.
+            fade.SwitchCameraGo(MainStageAreaType.ChapterMap);
+            Assert.True(world.activeSelf);
+            Assert.False(island.activeSelf);
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(rig);
+            UnityEngine.Object.DestroyImmediate(city);
+            UnityEngine.Object.DestroyImmediate(world);
+            UnityEngine.Object.DestroyImmediate(island);
+        }
+    }
+}
