@@ -5,6 +5,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
+[Collection("PlayerLoop")]
 public class ConfigTests
 {
     static void RunToEnd(IEnumerator _routine)

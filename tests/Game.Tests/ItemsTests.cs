@@ -1,7 +1,12 @@
+extern alias gameserver;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -210,5 +215,95 @@ public class ItemsTests
         Assert.True(biz.isServerQuiring);
         Assert.False(biz.DiamondLuckDraw(1, true));
         Assert.False(biz.GoldLuckDraw(10, false));
+    }
+
+    /// <summary>
+    /// The game from its start with the server stand-in, at the first screen; the frames run at the
+    /// device's pace until _done.
+    /// </summary>
+    static void WithStartedGame(Action<Action<Func<bool>>> _run)
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
+        {
+            root = Path.GetDirectoryName(root);
+        }
+        int port = NetworkTests.FreePort();
+        string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
+        string web = Environment.GetEnvironmentVariable("GAME_WEB_URL");
+        Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
+        Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", port + 1));
+        gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+        int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
+        PlayerPrefs.SetInt("Load_LocalAsset", 1);
+        Stopwatch clock = Stopwatch.StartNew();
+        int frame = 0;
+        Action<Func<bool>> frames = _done =>
+        {
+            for (int i = 0; i < 600 && !_done(); i++)
+            {
+                PlayerLoop.RunFrame();
+                frame++;
+                Thread.Sleep(Math.Max(0, (int)(frame * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds)));
+            }
+            Assert.True(_done());
+        };
+        try
+        {
+            new GameObject("Launch").AddComponent<Launch>();
+            // Open and alive: a window of an earlier start in this process may still be listed.
+            frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin")
+                && Singleton<UIWindowController>.Instance.GetWindowGameObject("WelComeWin") != null
+                && Singleton<UIWindowController>.Instance.GetWindowGameObject("WelComeWin").activeInHierarchy);
+            _run(frames);
+        }
+        finally
+        {
+            foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
+            {
+                if (node != null && node.parent == null)
+                {
+                    UnityEngine.Object.DestroyImmediate(node.gameObject);
+                }
+            }
+            Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
+            Environment.SetEnvironmentVariable("GAME_WEB_URL", web);
+            PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
+        }
+    }
+
+    // A single draw's result: the award shows with its count, its name once its effect lands, and
+    // when the show ends the player may draw again at the table's price or confirm.
+    [Fact]
+    public void ADrawsResultShowsItsAwardThenOffersToDrawAgainAtItsPrice()
+    {
+        WithStartedGame(frames =>
+        {
+            LuckDrawBehaviorMgr mgr = Singleton<LuckDrawBehaviorMgr>.Instance;
+            LuckDrawBiz draw = new LuckDrawBiz(new LuckDrawData());
+            List<LuckDrawResultInfo> awards = new List<LuckDrawResultInfo> { new LuckDrawResultInfo { ItemId = 1001, Count = 3 } };
+            UIBaseWindow win = Singleton<UIWindowController>.Instance.OpenWindowSync("LuckDrawResultWin", new LuckDrawResultBiz(draw, true, false, awards));
+            frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
+
+            Text name = win.transform.Find("Go_OneTimeResult/Go_Item/Txt_ItemName").GetComponent<Text>();
+            Assert.Equal("3", win.transform.Find("Go_OneTimeResult/Go_Item/Img_ItemFrame/Img_NumBg/Txt_Num").GetComponent<Text>().text);
+            Assert.False(name.gameObject.activeSelf);
+            Assert.False(win.transform.Find("Go_TenTimeResult").gameObject.activeSelf);
+
+            mgr.SingleAwardLightingEffectEnd(1, true);
+            frames(() => name.gameObject.activeSelf);
+
+            GameObject ok = win.transform.Find("Btn_OK").gameObject;
+            Assert.False(ok.activeSelf);
+            mgr.AwardShowEnd(1, true);
+            frames(() => ok.activeSelf);
+            Assert.True(win.transform.Find("Btn_Again").gameObject.activeSelf);
+            Assert.Equal("10000", win.transform.Find("Go_Cost/Txt_Cost").GetComponent<Text>().text);
+            Assert.True(win.transform.Find("Go_Cost/Img_GoldIcon").gameObject.activeSelf);
+
+            ok.GetComponent<Button>().onClick.Invoke();
+            Assert.True(mgr.CardShowEnd);
+            frames(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
+        });
     }
 }

@@ -5,6 +5,8 @@ using SQLite4Unity3d;
 using UnityEngine;
 using Xunit;
 
+// Its tables are the game's copy, which every start of the tables writes anew: it runs apart from the others.
+[Collection("PlayerLoop")]
 public class UGCMapTests
 {
     // 12 card slots of the header: id and level, 8 bits each.
