@@ -31,9 +31,9 @@ public class LuckDrawAwardShow : LuckDrawState
         {
             HomeCameraMgr.Instance.enabled = false;
         }
-        CameraManager.Shut3DUICamera();
         if (SingletonMonoBehaviour<UIRootThreeD>.IsValid())
         {
+            CameraManager.Shut3DUICamera();
             SingletonMonoBehaviour<UIRootThreeD>.Instance.ShutUpRaycaster();
         }
         Singleton<UIWindowController>.Instance.CloseWindow("ResourceWin", false);

@@ -66,6 +66,7 @@ public class ItemsTests
         finally
         {
             mgr.UnInit();
+            Singleton<UIWindowController>.Instance.DestroyWin("LuckDrawResultWin");
             UnityEngine.Object.DestroyImmediate(camera);
             // The machine's object goes at the end of the frame, as when the main stage closes.
             PlayerLoop.RunFrame();
@@ -132,6 +133,7 @@ public class ItemsTests
     {
         LoadTables();
         ItemManager items = Singleton<ItemManager>.Instance;
+        items.SetOtherItemCount(1001, 0);
         int before = items.GetItemStackCount();
         items.SetOtherItemCount(1001, 3);
         ItemStack stack = items.OtherItemDict[1001];
@@ -259,6 +261,9 @@ public class ItemsTests
         }
         finally
         {
+            // The windows opened here go with the game, so a later test opens them anew.
+            Singleton<UIWindowController>.Instance.DestroyWin("ConfirmCancelWin");
+            Singleton<UIWindowController>.Instance.DestroyWin("LuckDrawResultWin");
             foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
             {
                 if (node != null && node.parent == null)
@@ -272,15 +277,26 @@ public class ItemsTests
         }
     }
 
-    // A single draw's result: the award shows with its count, its name once its effect lands, and
-    // when the show ends the player may draw again at the table's price or confirm.
+    // Short of gold, a ten draw sends nothing and offers to buy gold instead. A single draw's
+    // result: the award shows with its count, its name once its effect lands, and when the show
+    // ends the player may draw again at the table's price or confirm.
     [Fact]
-    public void ADrawsResultShowsItsAwardThenOffersToDrawAgainAtItsPrice()
+    public void ADrawShortOfGoldOffersGoldAndADrawsResultShowsItsAwardAndTheDrawAgainPrice()
     {
         WithStartedGame(frames =>
         {
+            LuckDrawBiz draw = new LuckDrawBiz(Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawData>().GetLuckDrawData());
+            Singleton<CurrencyMgr>.Instance.GoldCount.Value = 89999;
+            Assert.False(draw.GoldLuckDraw(10, false));
+            Assert.False(draw.isServerQuiring);
+            frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin")
+                && Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").activeInHierarchy);
+            Assert.Equal("Not enough gold. Buy some?", Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin")
+                .transform.Find("Go_MessageBox/Txt_Content").GetComponent<Text>().text);
+            Singleton<UIWindowController>.Instance.CloseWindow("ConfirmCancelWin", false);
+            frames(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin"));
+
             LuckDrawBehaviorMgr mgr = Singleton<LuckDrawBehaviorMgr>.Instance;
-            LuckDrawBiz draw = new LuckDrawBiz(new LuckDrawData());
             List<LuckDrawResultInfo> awards = new List<LuckDrawResultInfo> { new LuckDrawResultInfo { ItemId = 1001, Count = 3 } };
             UIBaseWindow win = Singleton<UIWindowController>.Instance.OpenWindowSync("LuckDrawResultWin", new LuckDrawResultBiz(draw, true, false, awards));
             frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
