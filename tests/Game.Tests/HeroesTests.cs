@@ -212,12 +212,7 @@ public class HeroesTests
     {
         LoadHeroOne();
         CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
-        // Item 2001 is a weapon, kept with the shipped items in a temporary copy of their table.
-        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefUniformItem AS SELECT * FROM main.RefUniformItem");
-        tables.Execute("DELETE FROM temp.RefUniformItem WHERE ItemID = ?", 2001);
-        tables.Execute("INSERT INTO temp.RefUniformItem (ItemID, ItemType, Quality) VALUES (?, ?, ?)", 2001, "Equip", 2);
-        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefEquip (ItemID integer primary key not null, Slot integer)");
-        tables.Execute("INSERT OR REPLACE INTO RefEquip VALUES (?, ?)", 2001, 0);
+        HeroesTests.AddPieces();
         tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefEquUp (UpgradeLevel integer primary key not null, UpgradeCostGold integer)");
         tables.Execute("INSERT OR REPLACE INTO RefEquUp VALUES (?, ?)", 1, 100);
         tables.Execute("INSERT OR REPLACE INTO RefEquUp VALUES (?, ?)", 2, 250);
@@ -246,6 +241,192 @@ public class HeroesTests
         finally
         {
             tables.Execute("DROP TABLE IF EXISTS temp.RefUniformItem");
+        }
+    }
+
+    // Replacing hero 1's weapon: the bag's weapons are listed with the one recommended for the
+    // hero first and selected; another row's click selects it and the details follow.
+    [Fact]
+    public void ReplacingAPieceListsTheBagsPiecesForItsSlotWithTheRecommendedOneFirst()
+    {
+        LoadHeroOne();
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        HeroesTests.AddPieces();
+        Singleton<CharacterMgr>.Instance.Init();
+        Singleton<CharacterMgr>.Instance.TeamLevel.Value = 12;
+        HeroesTests.OpenUi();
+        // As at login, no hero is current before the player's heroes and pieces arrive.
+        HeroModule.BizHero.SetCurrentHero(0);
+        Singleton<ItemManager>.Instance.Initialize();
+        try
+        {
+            HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
+            {
+                new NetClient.HeroInfo
+                {
+                    _hero_id = 1, _level = 12, _star = 20, _runes = string.Empty, _skills_level = "1,1,1,1,1,1",
+                    _equips = new List<NetClient.HeroEquipInfo> { new NetClient.HeroEquipInfo { _slot_idx = 0, _equip = new NetClient.EquipInfo { _inst_id = 1, _item_id = 2001 } } },
+                },
+            });
+            Dictionary<int, HeroEquip> bag = new Dictionary<int, HeroEquip>();
+            for (int i = 2; i <= 4; i++)
+            {
+                bag[i] = new HeroEquip(i, new Item(2000 + i), 0, 0, 0, 0, 0, 0, 0, 0);
+            }
+            Singleton<ItemManager>.Instance.AddEquipment(bag);
+            HeroModule.BizHero.SetCurrentHero(1);
+            Singleton<ItemManager>.Instance.CurShowEquip.Value = Singleton<ItemManager>.Instance.WeaponSlot.Equip.Value;
+            Assert.Equal(2001, Singleton<ItemManager>.Instance.CurShowEquip.Value.refEquipData.ItemID);
+
+            Singleton<ItemManager>.Instance.DoOpenReplaceEquipList();
+            PlayerLoop.RunFrame();
+            Assert.True(Singleton<UIWindowController>.Instance.IsWindowOpened("CandidateEquipWin"));
+            CandidateEquipControl[] rows = UnityEngine.Object.FindObjectsOfType<CandidateEquipControl>();
+            Array.Sort(rows, (a, b) => string.CompareOrdinal(a.name, b.name));
+            Assert.Equal(2, rows.Length);
+            Assert.Equal(2002, rows[0].HeroEquip.Value.refEquipData.ItemID);
+            Assert.True(rows[0].Img_Recommend.gameObject.activeSelf);
+            Assert.Equal(2003, rows[1].HeroEquip.Value.refEquipData.ItemID);
+            Assert.False(rows[1].Img_Recommend.gameObject.activeSelf);
+            Assert.True(rows[0].transform.Find("Go_BGSelected").gameObject.activeSelf);
+            Transform info = GameObject.Find("Go_PropertyAndButton").transform.parent;
+            Assert.Equal("Physical Attack", info.Find("Go_PropertyAndButton/Go_Property/Go_Property0/Txt_Name").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("+30", info.Find("Go_PropertyAndButton/Go_Property/Go_Property0/Txt_Value").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(info.Find("Go_PropertyAndButton/Go_Property/Go_Property1").gameObject.activeSelf);
+
+            UnityEngine.EventSystems.PointerEventData press = new UnityEngine.EventSystems.PointerEventData(null);
+            rows[1].OnPointerDown(press);
+            rows[1].OnPointerUp(press);
+            rows[1].OnPointerClick(press);
+            Assert.Equal(2003, Singleton<ItemManager>.Instance.SelectedCandidateEquip.Value.refEquipData.ItemID);
+            Assert.True(rows[1].transform.Find("Go_BGSelected").gameObject.activeSelf);
+            Assert.False(rows[0].transform.Find("Go_BGSelected").gameObject.activeSelf);
+            Assert.Equal("+10", info.Find("Go_PropertyAndButton/Go_Property/Go_Property0/Txt_Value").GetComponent<UnityEngine.UI.Text>().text);
+        }
+        finally
+        {
+            Singleton<UIWindowController>.Instance.CloseWindow("CandidateEquipWin", false);
+            Singleton<ItemManager>.Instance.UnInit();
+            tables.Execute("DROP TABLE IF EXISTS temp.RefUniformItem");
+        }
+    }
+
+    // Hero 1's equipment: the worn weapon shows in its slot, the first relic slot is empty with a
+    // relic of its kind in the bag and offers to add it, the second has none to add; a gear
+    // slot's click opens its button list and shows the piece, and a second click closes it.
+    [Fact]
+    public void TheEquipmentWindowShowsTheWornPiecesAndOffersTheBagsRelicForAnEmptySlot()
+    {
+        LoadHeroOne();
+        HeroesTests.AddPieces();
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        tables.Execute("DELETE FROM temp.RefUniformItem WHERE ItemID = ?", 2005);
+        tables.Execute("INSERT INTO temp.RefUniformItem (ItemID, ItemType, Quality) VALUES (?, ?, ?)", 2005, "Pyx", 2);
+        tables.Execute("INSERT OR REPLACE INTO RefEquip VALUES (?, ?, ?, ?, ?)", 2005, 4, "PhysAtk", "5", "");
+        List<string> empty = HeroesTests.EmptyTables();
+        // Refining opens at team level 20 and star-up at 30.
+        tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 25, 20);
+        tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 46, 30);
+        Singleton<CharacterMgr>.Instance.Init();
+        Singleton<CharacterMgr>.Instance.TeamLevel.Value = 12;
+        Singleton<CurrencyMgr>.Instance.Init();
+        HeroesTests.OpenUi();
+        // As at login, no hero is current before the player's heroes and pieces arrive.
+        HeroModule.BizHero.SetCurrentHero(0);
+        Singleton<ItemManager>.Instance.Initialize();
+        try
+        {
+            HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
+            {
+                new NetClient.HeroInfo
+                {
+                    _hero_id = 1, _level = 12, _star = 20, _runes = string.Empty, _skills_level = "1,1,1,1,1,1",
+                    _equips = new List<NetClient.HeroEquipInfo> { new NetClient.HeroEquipInfo { _slot_idx = 0, _equip = new NetClient.EquipInfo { _inst_id = 1, _item_id = 2001 } } },
+                },
+            });
+            Singleton<ItemManager>.Instance.AddEquipment(new Dictionary<int, HeroEquip> { { 5, new HeroEquip(5, new Item(2005), 0, 0, 0, 0, 0, 0, 0, 0) } });
+            HeroModule.BizHero.SetCurrentHero(1);
+
+            UIBaseWindow window = Singleton<UIWindowController>.Instance.OpenWindowSync("HeroEquipWin");
+            PlayerLoop.RunFrame();
+            Assert.NotNull(window);
+            Transform slots = window.transform.Find("Img_Mask/Go_EquipSlots");
+            Transform weapon = slots.Find("Go_EquipSlot_1");
+            Assert.True(weapon.Find("Go_EquipSlot/Go_EquipIcon/Img_ItemIcon").gameObject.activeSelf);
+            Assert.False(weapon.Find("Go_EquipSlot/Btn_Add").gameObject.activeSelf);
+            Assert.False(slots.Find("Go_EquipSlot_2/Go_EquipSlot/Go_EquipIcon/Img_ItemIcon").gameObject.activeSelf);
+            Transform relic1 = slots.Find("Go_HallowsSlot_1");
+            Assert.False(relic1.Find("Go_EquipSlot/Go_EquipIcon/Img_ItemIcon").gameObject.activeSelf);
+            Assert.True(relic1.Find("Go_EquipSlot/Btn_Add").gameObject.activeSelf);
+            Assert.False(relic1.Find("Go_EquipBtnList").gameObject.activeSelf);
+            Assert.False(slots.Find("Go_HallowsSlot_2/Go_EquipSlot/Btn_Add").gameObject.activeSelf);
+
+            weapon.Find("Go_EquipSlot/Img_BG").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(weapon.Find("Go_EquipBtnList").gameObject.activeSelf);
+            Assert.Equal(2001, Singleton<ItemManager>.Instance.CurShowEquip.Value.refEquipData.ItemID);
+            weapon.Find("Go_EquipSlot/Img_BG").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.False(weapon.Find("Go_EquipBtnList").gameObject.activeSelf);
+        }
+        finally
+        {
+            Singleton<UIWindowController>.Instance.CloseWindow("HeroEquipWin", false);
+            Singleton<ItemManager>.Instance.UnInit();
+            foreach (string table in empty)
+            {
+                tables.Execute(string.Format("DROP TABLE IF EXISTS temp.\"{0}\"", table));
+            }
+            tables.Execute("DROP TABLE IF EXISTS temp.RefUniformItem");
+        }
+    }
+
+    // The game's tables that neither the file nor the test has, made empty for the test so that
+    // their rows read as missing.
+    static List<string> EmptyTables()
+    {
+        SQLite4Unity3d.SQLiteConnection db = Singleton<CatConfigDataMgr>.Instance.DS.Connection;
+        List<string> made = new List<string>();
+        foreach (Type table in typeof(ConfigDataBase).Assembly.GetTypes())
+        {
+            if (!table.IsClass || table.IsAbstract || table.ContainsGenericParameters || !typeof(ConfigDataBase).IsAssignableFrom(table))
+            {
+                continue;
+            }
+            SQLite4Unity3d.TableMapping map = db.GetMapping(table);
+            int count = db.CreateCommand("SELECT count(*) FROM (SELECT name FROM sqlite_master UNION ALL SELECT name FROM sqlite_temp_master) WHERE name = ?", map.TableName).ExecuteScalar<int>();
+            if (count == 0 && map.Columns.Length > 0)
+            {
+                List<string> columns = new List<string>();
+                foreach (SQLite4Unity3d.TableMapping.Column column in map.Columns)
+                {
+                    columns.Add("\"" + column.Name + "\"");
+                }
+                db.Execute(string.Format("CREATE TEMP TABLE \"{0}\" ({1})", map.TableName, string.Join(", ", columns)));
+                made.Add(map.TableName);
+            }
+        }
+        return made;
+    }
+
+    // Weapons 2001, 2002 (recommended for hero 1) and 2003 and armour 2004, kept with the shipped
+    // items in a temporary copy of their table.
+    static void AddPieces()
+    {
+        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefUniformItem AS SELECT * FROM main.RefUniformItem");
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefEquip (ItemID integer primary key not null, Slot integer, BaseAttributeType varchar, BaseAttributeValue varchar, RecommendHeroList varchar)");
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefProperties (Property integer primary key not null, Name varchar)");
+        tables.Execute("INSERT OR REPLACE INTO RefProperties VALUES (?, ?)", (int)ActorPropertyType.PhysAtk, "PhysAtk");
+        foreach (object[] piece in new object[][]
+        {
+            new object[] { 2001, 2, 0, "20", "" },
+            new object[] { 2002, 3, 0, "30", "1" },
+            new object[] { 2003, 1, 0, "10", "" },
+            new object[] { 2004, 3, 1, "40", "1" },
+        })
+        {
+            tables.Execute("DELETE FROM temp.RefUniformItem WHERE ItemID = ?", piece[0]);
+            tables.Execute("INSERT INTO temp.RefUniformItem (ItemID, ItemType, Quality) VALUES (?, ?, ?)", piece[0], "Equip", piece[1]);
+            tables.Execute("INSERT OR REPLACE INTO RefEquip VALUES (?, ?, ?, ?, ?)", piece[0], piece[2], "PhysAtk", piece[3], piece[4]);
         }
     }
 
