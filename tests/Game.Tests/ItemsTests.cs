@@ -322,4 +322,34 @@ public class ItemsTests
             frames(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
         });
     }
+
+    // The arena's bonus goods are listed from the highest rank needed down; one sells only to a
+    // player whose best rank reaches it, and a once-only good only once.
+    [Fact]
+    public void AnArenaGoodSellsWithinItsLimitAndToTheBestRankItNeeds()
+    {
+        InitPlayer();
+        ShopModel shop = Singleton<PersistentMgr>.Instance.GetInterface<ShopModel>();
+        shop.SetArenaBonusGoodList(new List<NetClient.Goods>
+        {
+            new NetClient.Goods { _id = 1, _item_id = 1001, _limit = (int)GoodBuyLimit.OnlyOnce, _total_times = 1, _cond_type = (int)ShopCondType.RankNeed, _cond_val = 10, _price_list = { 5 } },
+            new NetClient.Goods { _id = 2, _item_id = 1001, _limit = (int)GoodBuyLimit.OnlyOnce, _total_times = 1, _cond_type = (int)ShopCondType.RankNeed, _cond_val = 100, _price_list = { 5 } },
+        });
+        Singleton<CharacterMgr>.Instance.historyhighest.Value = 50;
+        ArenaShopBiz biz = new ArenaShopBiz(shop, Singleton<CurrencyMgr>.Instance.Data, Singleton<CharacterMgr>.Instance);
+        biz.SetArenaShopRack(ArenaShopRack.BonusShop);
+        Assert.Equal(ArenaShopRack.BonusShop, biz.mCurArenaShopRack.Value);
+        Assert.Equal(new List<int> { 100, 10 }, biz.mCurShowGoodList.ConvertAll(_good => _good.GoodBuyCondVal));
+
+        Good top10 = biz.mCurShowGoodList[1];
+        Good top100 = biz.mCurShowGoodList[0];
+        Assert.False(biz.CheckBuyCondition(top10));
+        Assert.True(biz.CheckBuyCondition(top100));
+        top100.mBuyTimes = 1;
+        Assert.False(biz.CheckBuyCondition(top100));
+
+        // No best rank yet is no rank at all.
+        Singleton<CharacterMgr>.Instance.historyhighest.Value = 0;
+        Assert.False(biz.CheckRankNeed(biz.mCurShowGoodList[0]));
+    }
 }
