@@ -252,6 +252,8 @@ public class ItemsTests
         };
         try
         {
+            // A session an earlier start left logged in would go on entering its world here.
+            NetClient.LogicSession.Instance.Destroy();
             new GameObject("Launch").AddComponent<Launch>();
             // Open and alive: a window of an earlier start in this process may still be listed.
             frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin")
@@ -261,6 +263,7 @@ public class ItemsTests
         }
         finally
         {
+            NetClient.LogicSession.Instance.Destroy();
             // The windows opened here go with the game, so a later test opens them anew.
             Singleton<UIWindowController>.Instance.DestroyWin("ConfirmCancelWin");
             Singleton<UIWindowController>.Instance.DestroyWin("LuckDrawResultWin");
