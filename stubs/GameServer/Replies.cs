@@ -1,6 +1,7 @@
 // Stand-in for the game server's answers: the reply the client takes as success, its fields from one player's data.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
 using NetClient;
@@ -33,11 +34,18 @@ namespace GameServer
 
         private int i_port;
         private JsonObject j_data;
+        // 有角色的账号及其角色名：数据文件的账号拥有其玩家，其余账号创建角色后才有
+        private Dictionary<string, string> d_roles = new Dictionary<string, string>();
+        private Random r_names = new Random();
 
         public Replies(int _port, string _data)
         {
             this.i_port = _port;
             this.j_data = JsonNode.Parse(_data).AsObject();
+            foreach (JsonNode account in this.j_data["accounts"].AsArray())
+            {
+                this.d_roles[account.GetValue<string>()] = this.j_data["player"]["_name"].GetValue<string>();
+            }
         }
 
         public static InCodes ReplyCode(OutCodes _request)
@@ -62,22 +70,57 @@ namespace GameServer
         /// <summary>
         /// The reply body is the data file's entry for that reply if it has one, else every field
         /// of the player; the client reads the fields its message has. The login reply points the
-        /// client back at this server.
+        /// client back at this server, its login string naming the account (the one the sign-in
+        /// named in _extra, else _acc_name); binding with it makes _account the connection's
+        /// account. An account without a role gets an empty role list until it creates one.
         /// </summary>
-        public byte[] Answer(OutCodes _request, byte[] _body, out InCodes _reply)
+        public byte[] Answer(OutCodes _request, byte[] _body, ref string _account, out InCodes _reply)
         {
             _reply = Replies.ReplyCode(_request);
             JsonNode own = this.j_data["replies"] != null ? this.j_data["replies"][_reply.ToString()] : null;
             JsonObject reply = (own ?? this.j_data["player"]).DeepClone().AsObject();
+            JsonNode request = _body.Length > 0 ? JsonNode.Parse(_body) : null;
+            string role;
+            lock (this.d_roles)
+            {
+                this.d_roles.TryGetValue(_account ?? string.Empty, out role);
+            }
             if (_reply == InCodes.AccLoginOk)
             {
-                JsonNode request = _body.Length > 0 ? JsonNode.Parse(_body) : null;
+                string account = Replies.Field(request, "_extra");
                 reply["_lok"] = new JsonObject
                 {
                     ["_ip"] = "127.0.0.1",
                     ["_port"] = this.i_port,
-                    ["_login_str"] = request != null && request["_acc_name"] != null ? request["_acc_name"].GetValue<string>() : string.Empty,
+                    ["_login_str"] = account != string.Empty ? account : Replies.Field(request, "_acc_name"),
                 };
+            }
+            else if (_reply == InCodes.PlayerRoleList)
+            {
+                _account = Replies.Field(request, "_login_str");
+                lock (this.d_roles)
+                {
+                    if (!this.d_roles.ContainsKey(_account))
+                    {
+                        reply["_roles"] = new JsonArray();
+                    }
+                }
+            }
+            else if (_reply == InCodes.AllocPlayerRoleNameOk)
+            {
+                JsonArray names = this.j_data["roleNames"].AsArray();
+                reply["_name"] = names[this.r_names.Next(names.Count)].GetValue<string>() + this.r_names.Next(1000, 10000);
+            }
+            else if (_reply == InCodes.PlayerRoleBriefInfo && _account != null)
+            {
+                lock (this.d_roles)
+                {
+                    this.d_roles[_account] = Replies.Field(request, "_name");
+                }
+            }
+            else if (_reply == InCodes.MyPlayerInfo && role != null)
+            {
+                reply["_name"] = role;
             }
             else if (_reply == InCodes.GetServerTimeOk)
             {
@@ -92,9 +135,16 @@ namespace GameServer
             return Encoding.UTF8.GetBytes(reply.ToJsonString());
         }
 
+        private static string Field(JsonNode _request, string _name)
+        {
+            return _request != null && _request[_name] != null ? _request[_name].GetValue<string>() : string.Empty;
+        }
+
         /// <summary>
-        /// The web answers by request type: 101 client version, 201 asset version, 301 server
-        /// list, 302 one server's address, 501 notice; anything else is acknowledged.
+        /// The web answers by request type: 101 client version, 201 asset version (the data file's
+        /// version list, its bundles under cdn/ of this web port), 301 server list (the servers
+        /// the client names as recent first among the recent ones), 302 one server's address, 501
+        /// notice; anything else is acknowledged.
         /// </summary>
         public string Web(string _form)
         {
@@ -106,24 +156,48 @@ namespace GameServer
             }
             string type;
             form.TryGetValue("type", out type);
-            JsonObject server = new JsonObject { ["id"] = "1", ["ip"] = "127.0.0.1", ["po"] = this.i_port.ToString() };
             switch (type)
             {
                 case "101":
                     return new JsonObject { ["status"] = "true", ["newestVersion"] = form.GetValueOrDefault("clientVersion", string.Empty), ["forceUpdate"] = "false", ["updateUrl"] = string.Empty }.ToJsonString();
                 case "201":
-                    return new JsonObject { ["status"] = "false" }.ToJsonString();
+                    JsonNode assets = this.j_data["assets"];
+                    return new JsonObject
+                    {
+                        ["status"] = "true",
+                        ["resVersion"] = assets["resVersion"].GetValue<string>(),
+                        ["versionTxt"] = string.Join("\n", assets["versionTxt"].AsArray().Select(_line => _line.GetValue<string>())),
+                        ["cdnUrl"] = string.Format("http://127.0.0.1:{0}/cdn/", this.i_port + 1),
+                    }.ToJsonString();
                 case "301":
-                    JsonObject state = new JsonObject { ["id"] = "1", ["so"] = 1, ["na"] = this.j_data["serverName"].GetValue<string>(), ["lo"] = 2 };
-                    return new JsonObject { ["recommendIDList"] = new JsonArray(server), ["recentIDList"] = new JsonArray(), ["serverList"] = new JsonArray(state) }.ToJsonString();
+                    JsonArray servers = new JsonArray();
+                    JsonArray recent = new JsonArray();
+                    foreach (JsonNode one in this.j_data["servers"].AsArray())
+                    {
+                        servers.Add(new JsonObject { ["id"] = one["id"].GetValue<string>(), ["so"] = 1, ["na"] = one["na"].GetValue<string>(), ["lo"] = 2 });
+                    }
+                    foreach (string id in form.GetValueOrDefault("recentIDList", string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        if (servers.Any(_s => _s["id"].GetValue<string>() == id))
+                        {
+                            recent.Add(this.Address(id));
+                        }
+                    }
+                    return new JsonObject { ["recommendIDList"] = new JsonArray(this.Address(this.j_data["servers"][0]["id"].GetValue<string>())), ["recentIDList"] = recent, ["serverList"] = servers }.ToJsonString();
                 case "302":
-                    return server.ToJsonString();
+                    return this.Address(form.GetValueOrDefault("serverID", "1")).ToJsonString();
                 case "501":
                     JsonNode notice = this.j_data["notice"];
                     return notice == null ? "[]" : "[" + notice.ToJsonString() + "]";
                 default:
                     return "{}";
             }
+        }
+
+        // 每个服务器都在这个端口
+        private JsonObject Address(string _id)
+        {
+            return new JsonObject { ["id"] = _id, ["ip"] = "127.0.0.1", ["po"] = this.i_port.ToString() };
         }
     }
 }

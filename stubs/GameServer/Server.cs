@@ -57,6 +57,8 @@ namespace GameServer
             using (_client)
             {
                 NetworkStream stream = _client.GetStream();
+                // 这条连接登录的账号（绑定客户端后才知道）
+                string account = null;
                 try
                 {
                     while (true)
@@ -82,7 +84,7 @@ namespace GameServer
                             continue;
                         }
                         InCodes code;
-                        byte[] reply = _replies.Answer((OutCodes)fields[1], body, out code);
+                        byte[] reply = _replies.Answer((OutCodes)fields[1], body, ref account, out code);
                         byte[] packet = Server.Pack((uint)code, fields[3], header1[1] >> 2, reply);
                         stream.Write(packet, 0, packet.Length);
                     }

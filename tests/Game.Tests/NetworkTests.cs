@@ -6,10 +6,142 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using NetClient;
+using UnityEngine;
 using Xunit;
 
+[Collection("PlayerLoop")]
 public class NetworkTests
 {
+    // The game's login chain against the stand-in: an account with a role is logged in, bound
+    // and enters the world, its data reaching the player's managers; then a shop request of the
+    // game gets its reply and runs its handler.
+    [Fact]
+    public void TheLogicSessionLogsAnAccountInEntersTheWorldAndAShopRequestRunsItsHandler()
+    {
+        NetworkTests.StartToTheLogin(() =>
+        {
+            NetworkTests.Login("tester");
+            NetworkTests.Frames(() => NetworkTests.s_built);
+            Assert.True(NetworkTests.s_built);
+            Assert.Equal("Aria", Singleton<CharacterMgr>.Instance.TeamName.Value);
+            Assert.Equal(12, Singleton<CharacterMgr>.Instance.TeamLevel.Value);
+            Assert.Equal(25000, Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold));
+            Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin"));
+
+            bool? answered = null;
+            Singleton<PersistentMgr>.Instance.GetInterface<IShopData>().RequestShopInfo(5, _ok => answered = _ok);
+            NetworkTests.Frames(() => answered != null);
+            Assert.True(answered);
+        });
+    }
+
+    // An account without a role gets an empty role list: the game plays the novice stage instead
+    // of entering the world; a random name is allocated, the role is made with the chosen hero
+    // and the world is entered under that name.
+    [Fact]
+    public void ANewAccountPlaysTheNoviceStageThenCreatesItsRoleAndEntersTheWorld()
+    {
+        NetworkTests.StartToTheLogin(() =>
+        {
+            NetworkTests.Login("newcomer" + NetworkTests.FreePort());
+            NetworkTests.Frames(() => Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.Novice);
+            Assert.Equal(EDungeonType.Novice, Singleton<DungeonMgr>.Instance.EDungeonType);
+            Assert.False(NetworkTests.s_built);
+
+            string name = null;
+            NewbieGuideNameWin.Send_AllocplayerRoleName(1, (_ps, _pr) =>
+            {
+                AllocPlayerRoleNameOk allocated = new AllocPlayerRoleNameOk();
+                _pr.UnPack(allocated);
+                name = allocated._name;
+            });
+            NetworkTests.Frames(() => name != null);
+            Assert.False(string.IsNullOrEmpty(name));
+
+            LogicSession.Instance.CreatePlayerRole(11, 1, name, 1);
+            NetworkTests.Frames(() => NetworkTests.s_built);
+            Assert.True(NetworkTests.s_built);
+            Assert.Equal(name, Singleton<CharacterMgr>.Instance.TeamName.Value);
+        });
+    }
+
+    /// <summary>
+    /// The start as the host does it, with the stand-in up, until the login stage has the server
+    /// list; then _steps, and the game's objects and session go.
+    /// </summary>
+    private static void StartToTheLogin(Action _steps)
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
+        {
+            root = Path.GetDirectoryName(root);
+        }
+        int port = NetworkTests.FreePort();
+        string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
+        Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
+        gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+        // The web addresses are read once a run: this start's requests go to this stand-in.
+        string web = string.Format("http://127.0.0.1:{0}/", port + 1);
+        Environment.SetEnvironmentVariable("GAME_WEB_URL", web);
+        ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = web + "/Source/index";
+        ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPIP = web + "/Source/index";
+        int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
+        PlayerPrefs.SetInt("Load_LocalAsset", 1);
+        NetworkTests.s_port = port;
+        try
+        {
+            new GameObject("Launch").AddComponent<Launch>();
+            NetworkTests.Frames(() => Singleton<StageMgr>.Instance.GameScene == GameStage.Login && !Singleton<StageMgr>.Instance.IsLoading
+                && Singleton<LoginMgr>.Instance.selectedServer.id != null);
+            Assert.NotNull(Singleton<LoginMgr>.Instance.selectedServer.id);
+            _steps();
+        }
+        finally
+        {
+            LogicSession.Instance.Destroy();
+            foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
+            {
+                if (node != null && node.parent == null)
+                {
+                    UnityEngine.Object.DestroyImmediate(node.gameObject);
+                }
+            }
+            Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
+            PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
+        }
+    }
+
+    private static int s_port;
+    // 会话创建完成（进入世界后）
+    private static bool s_built;
+
+    // As LoginMgr builds the session once it has the server's address, and logs the account in.
+    private static void Login(string _account)
+    {
+        LogicSession.Instance.Destroy();
+        NetworkTests.s_built = false;
+        LogicSession.Instance.UnRegSessionBuiltEvent(NetworkTests.OnBuilt);
+        LogicSession.Instance.RegSessionBuiltEvent(NetworkTests.OnBuilt);
+        LogicSession.Instance.Build("127.0.0.1", NetworkTests.s_port.ToString(), () =>
+            LogicSession.Instance.AccLogin(1, _account, "password"));
+    }
+
+    private static void OnBuilt()
+    {
+        NetworkTests.s_built = true;
+    }
+
+    // Frames at the device's pace until _done, at most 20 seconds.
+    private static void Frames(Func<bool> _done)
+    {
+        DateTime deadline = DateTime.Now.AddSeconds(20);
+        while (!_done() && DateTime.Now < deadline)
+        {
+            PlayerLoop.RunFrame();
+            Thread.Sleep((int)(PlayerLoop.FrameTime * 1000));
+        }
+    }
+
     [Fact]
     public void LogsInAndEntersTheWorldAgainstTheServerStandIn()
     {
