@@ -1,3 +1,5 @@
+extern alias gameserver;
+using System;
 using System.Collections;
 using System.IO;
 using System.Net;
@@ -70,6 +72,59 @@ public class AssetTests
         Assert.True(ZipProxy.unzip(archive, bundle, null, null));
         GameObject tipWin = AssetBundle.CreateFromFile(bundle).Load("TipWin", typeof(GameObject)) as GameObject;
         Assert.Equal("Downloaded", tipWin.transform.Find("Txt_Tip").GetComponent<Text>().text);
+    }
+
+    // The web server's version list against the installed one: a bundle the server has at a
+    // higher version replaces the installed one and is fetched from the server's asset address
+    // under its versioned name; one installed at a higher version stays.
+    [Fact]
+    public void TheServersVersionListReplacesOnlyTheBundlesItHasNewer()
+    {
+        int port = NetworkTests.FreePort();
+        gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+        string web = ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL;
+        ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = string.Format("http://127.0.0.1:{0}/Source/index", port + 1);
+        bool localAsset = DebugAsset.Load_LocalAsset;
+        bool downloadAsset = DebugAsset.Use_DownloadAsset;
+        string assetUrl = DebugAsset.Asset_Url;
+        DebugAsset.Load_LocalAsset = false;
+        DebugAsset.Use_DownloadAsset = true;
+        RefAssetVersionMgr versions = Singleton<RefAssetVersionMgr>.Instance;
+        versions.instalAssetVersions.Clear();
+        versions.instalAssetVersions["ui/uitip.unity3d"] = Installed("ui/uitip.unity3d", 1);
+        versions.instalAssetVersions["ui/login.unity3d"] = Installed("ui/login.unity3d", 3);
+        try
+        {
+            Singleton<AssetVersionMgr>.Instance.RequestAssetVersion();
+            for (int i = 0; i < 300 && !AssetVersionMgr.sIsProcessOK; i++)
+            {
+                PlayerLoop.RunFrame();
+                Thread.Sleep(10);
+            }
+            Assert.True(AssetVersionMgr.sIsDownloadOK && AssetVersionMgr.sIsProcessOK);
+
+            RefAssetVersion changed = versions.assetVersions["ui/uitip.unity3d"];
+            Assert.Equal(2, changed.Version);
+            Assert.Equal(string.Format("http://127.0.0.1:{0}/cdn/{1}/ui/uitip_ver2.unity3d", port + 1, Unity.GetPlatFormName()), changed.GetUrl());
+            Assert.EndsWith("ui/uitip_ver2.unity3d", changed.GetLoadUrl());
+            Assert.Equal(3, versions.assetVersions["ui/login.unity3d"].Version);
+        }
+        finally
+        {
+            ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = web;
+            DebugAsset.Load_LocalAsset = localAsset;
+            DebugAsset.Use_DownloadAsset = downloadAsset;
+            DebugAsset.Asset_Url = assetUrl;
+            versions.instalAssetVersions.Clear();
+        }
+    }
+
+    // An installed bundle as the install list gives it: loaded from the local folder by name.
+    static RefAssetVersion Installed(string _path, int _version)
+    {
+        RefAssetVersion installed = new RefAssetVersion { Path = _path, Version = _version, Priority = 1 };
+        installed.SetLoadUrl(LocalSave.GetLocalPath() + _path);
+        return installed;
     }
 
     // Serves the files of a folder on a free loopback port, as the asset server does.

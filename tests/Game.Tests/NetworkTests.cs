@@ -65,6 +65,17 @@ public class NetworkTests
         });
     }
 
+    // The server logged in to last is chosen again at the next start, the web server listing it
+    // among the recent ones; without one the recommended server is.
+    [Fact]
+    public void TheServerLoggedInToLastIsChosenAgainAtTheNextStart()
+    {
+        LocalSave.SetString("RecentLoginServer", "2,1");
+        NetworkTests.StartToTheLogin(() => Assert.Equal("2", Singleton<LoginMgr>.Instance.selectedServer.id));
+        LocalSave.SetString("RecentLoginServer", string.Empty);
+        NetworkTests.StartToTheLogin(() => Assert.Equal("1", Singleton<LoginMgr>.Instance.selectedServer.id));
+    }
+
     /// <summary>
     /// The start as the host does it, with the stand-in up, until the login stage has the server
     /// list; then _steps, and the game's objects and session go.
@@ -88,6 +99,7 @@ public class NetworkTests
         int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
         PlayerPrefs.SetInt("Load_LocalAsset", 1);
         NetworkTests.s_port = port;
+        Singleton<LoginMgr>.Instance.selectedServer = default(ServerStateData);
         try
         {
             new GameObject("Launch").AddComponent<Launch>();
