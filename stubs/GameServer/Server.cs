@@ -13,7 +13,9 @@ namespace GameServer
     {
         /// <summary>
         /// Listens on 127.0.0.1: the game's packets on _port, its web requests on _port + 1. The
-        /// answers come from the player in _dataFile. The listeners run on background threads.
+        /// answers come from the player in _dataFile; the asset files under cdn/ of the web port
+        /// come from the cdn folder beside it, the same for every platform. The listeners run on
+        /// background threads.
         /// </summary>
         public static void Start(int _port, string _dataFile)
         {
@@ -36,7 +38,7 @@ namespace GameServer
                 while (true)
                 {
                     HttpListenerContext context = web.GetContext();
-                    Server.Run(() => Server.Answer(context, replies));
+                    Server.Run(() => Server.Answer(context, replies, Path.Combine(Path.GetDirectoryName(Path.GetFullPath(_dataFile)), "cdn")));
                 }
             });
         }
@@ -127,8 +129,23 @@ namespace GameServer
             return buffer;
         }
 
-        private static void Answer(HttpListenerContext _context, Replies _replies)
+        private static void Answer(HttpListenerContext _context, Replies _replies, string _cdn)
         {
+            string[] path = _context.Request.Url.AbsolutePath.Split('/', StringSplitOptions.RemoveEmptyEntries);
+            if (path.Length > 2 && path[0] == "cdn")
+            {
+                // cdn/<平台>/<资源路径>
+                string file = Path.Combine(_cdn, Path.Combine(path[2..]));
+                _context.Response.StatusCode = File.Exists(file) ? 200 : 404;
+                if (File.Exists(file))
+                {
+                    byte[] bytes = File.ReadAllBytes(file);
+                    _context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                }
+                _context.Response.Close();
+                return;
+            }
+
             string form = _context.Request.Url.Query.TrimStart('?');
             using (StreamReader reader = new StreamReader(_context.Request.InputStream, Encoding.UTF8))
             {

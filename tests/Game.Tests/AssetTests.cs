@@ -80,6 +80,41 @@ public class AssetTests
     [Fact]
     public void TheServersVersionListReplacesOnlyTheBundlesItHasNewer()
     {
+        AssetTests.WithTheServersVersions(_port =>
+        {
+            RefAssetVersion changed = Singleton<RefAssetVersionMgr>.Instance.assetVersions["ui/uitip.7z"];
+            Assert.Equal(2, changed.Version);
+            Assert.Equal(string.Format("http://127.0.0.1:{0}/cdn/{1}/ui/uitip_ver2.7z", _port + 1, Unity.GetPlatFormName()), changed.GetUrl());
+            Assert.EndsWith("ui/uitip_ver2.unity3d", changed.GetLoadUrl());
+            Assert.Equal(3, Singleton<RefAssetVersionMgr>.Instance.assetVersions["ui/login.unity3d"].Version);
+        });
+    }
+
+    // The first priority's changed bundle is downloaded from the server stand-in, unpacked
+    // beside the others and opens.
+    [Fact]
+    public void TheChangedBundleOfAPriorityIsDownloadedFromTheServerUnpackedAndLoads()
+    {
+        AssetTests.WithTheServersVersions(_port =>
+        {
+            string bundle = Singleton<RefAssetVersionMgr>.Instance.assetVersions["ui/uitip.7z"].GetLoadUrl();
+            LocalSave.DeleteFile(bundle);
+            IEnumerator download = Singleton<DownloadAssetBundleMgr>.Instance.DownloadProrityAssetBundle(1);
+            for (int i = 0; i < 500 && (download.MoveNext() || !File.Exists(bundle)); i++)
+            {
+                PlayerLoop.RunFrame();
+                Thread.Sleep(10);
+            }
+            Assert.True(File.Exists(bundle));
+            GameObject tipWin = AssetBundle.CreateFromFile(bundle).Load("TipWin", typeof(GameObject)) as GameObject;
+            Assert.Equal("Downloaded", tipWin.transform.Find("Txt_Tip").GetComponent<Text>().text);
+        });
+    }
+
+    // The asset version check of the start against a server stand-in, with bundles installed at
+    // version 1 (the tip window, first priority) and 3 (the login, second); then _checks with the stand-in's port.
+    static void WithTheServersVersions(System.Action<int> _checks)
+    {
         int port = NetworkTests.FreePort();
         gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
         string web = ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL;
@@ -91,8 +126,9 @@ public class AssetTests
         DebugAsset.Use_DownloadAsset = true;
         RefAssetVersionMgr versions = Singleton<RefAssetVersionMgr>.Instance;
         versions.instalAssetVersions.Clear();
-        versions.instalAssetVersions["ui/uitip.unity3d"] = Installed("ui/uitip.unity3d", 1);
-        versions.instalAssetVersions["ui/login.unity3d"] = Installed("ui/login.unity3d", 3);
+        versions.instalAssetVersions["ui/uitip.7z"] = Installed("ui/uitip.7z", 1, 1);
+        versions.instalAssetVersions["ui/login.unity3d"] = Installed("ui/login.unity3d", 3, 2);
+        Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
         try
         {
             Singleton<AssetVersionMgr>.Instance.RequestAssetVersion();
@@ -102,12 +138,7 @@ public class AssetTests
                 Thread.Sleep(10);
             }
             Assert.True(AssetVersionMgr.sIsDownloadOK && AssetVersionMgr.sIsProcessOK);
-
-            RefAssetVersion changed = versions.assetVersions["ui/uitip.unity3d"];
-            Assert.Equal(2, changed.Version);
-            Assert.Equal(string.Format("http://127.0.0.1:{0}/cdn/{1}/ui/uitip_ver2.unity3d", port + 1, Unity.GetPlatFormName()), changed.GetUrl());
-            Assert.EndsWith("ui/uitip_ver2.unity3d", changed.GetLoadUrl());
-            Assert.Equal(3, versions.assetVersions["ui/login.unity3d"].Version);
+            _checks(port);
         }
         finally
         {
@@ -116,13 +147,14 @@ public class AssetTests
             DebugAsset.Use_DownloadAsset = downloadAsset;
             DebugAsset.Asset_Url = assetUrl;
             versions.instalAssetVersions.Clear();
+            Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
         }
     }
 
     // An installed bundle as the install list gives it: loaded from the local folder by name.
-    static RefAssetVersion Installed(string _path, int _version)
+    static RefAssetVersion Installed(string _path, int _version, int _priority)
     {
-        RefAssetVersion installed = new RefAssetVersion { Path = _path, Version = _version, Priority = 1 };
+        RefAssetVersion installed = new RefAssetVersion { Path = _path, Version = _version, Priority = _priority };
         installed.SetLoadUrl(LocalSave.GetLocalPath() + _path);
         return installed;
     }
