@@ -32,6 +32,15 @@ public class NetworkTests
             Singleton<PersistentMgr>.Instance.GetInterface<IShopData>().RequestShopInfo(5, _ok => answered = _ok);
             NetworkTests.Frames(() => answered != null);
             Assert.True(answered);
+
+            // Logged out as on a disconnect, the game is back at the login and logs in again.
+            NetworkTests.ReLogin();
+            Assert.Equal(GameStage.Login, Singleton<StageMgr>.Instance.GameScene);
+            Assert.False(LogicSession.Instance.IsBuilt);
+            NetworkTests.Login("tester");
+            NetworkTests.Frames(() => NetworkTests.s_built);
+            Assert.True(NetworkTests.s_built);
+            Assert.Equal(12, Singleton<CharacterMgr>.Instance.TeamLevel.Value);
         });
     }
 
@@ -111,6 +120,10 @@ public class NetworkTests
         finally
         {
             LogicSession.Instance.Destroy();
+            NetworkTests.BackToTheLoginStage();
+            // The player's items go with the player, as a new login starts them.
+            Singleton<ItemManager>.Instance.UnInit();
+            Singleton<ItemManager>.Instance.Initialize();
             foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
             {
                 if (node != null && node.parent == null)
@@ -136,6 +149,25 @@ public class NetworkTests
         LogicSession.Instance.RegSessionBuiltEvent(NetworkTests.OnBuilt);
         LogicSession.Instance.Build("127.0.0.1", NetworkTests.s_port.ToString(), () =>
             LogicSession.Instance.AccLogin(1, _account, "password"));
+    }
+
+    // A stage the world or the novice entry loads may stop half way (its scene is not described
+    // yet): the login stage is loaded over it.
+    private static void BackToTheLoginStage()
+    {
+        if (Singleton<StageMgr>.Instance.IsLoading)
+        {
+            Singleton<StageMgr>.Instance.LoadStage(GameStage.Login, "level_Login", null, true);
+            NetworkTests.Frames(() => !Singleton<StageMgr>.Instance.IsLoading);
+        }
+    }
+
+    // CatGame.ReLogin, until the login stage is loaded.
+    private static void ReLogin()
+    {
+        NetworkTests.BackToTheLoginStage();
+        SingletonMonoBehaviour<CatGame>.Instance.ReLogin();
+        NetworkTests.Frames(() => !Singleton<StageMgr>.Instance.IsLoading && Singleton<StageMgr>.Instance.GameScene == GameStage.Login);
     }
 
     private static void OnBuilt()
