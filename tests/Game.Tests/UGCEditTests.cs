@@ -1,4 +1,10 @@
+extern alias gameserver;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -40,7 +46,7 @@ public class UGCEditTests
         Assert.False(battle.IsAttackerWin);
         Assert.Equal(0f, battle.fightCountDownTime.Value);
         Assert.Equal(1, failures);
-        Object.Destroy(battle.gameObject);
+        UnityEngine.Object.Destroy(battle.gameObject);
     }
 
     [Fact]
@@ -64,5 +70,149 @@ public class UGCEditTests
         Assert.False(editMgr.TearDownTrap(5));
         editMgr.ExitUGCCastleEdit();
         Assert.Equal(UGCEditState.None, editMgr.EditState);
+    }
+
+    static Stopwatch s_clock;
+    static int s_frame;
+
+    // Frames at the device's pace, so the server's answers come in the frames they would.
+    static void Frames(int _count, Func<bool> _until)
+    {
+        for (int i = 0; i < _count && !_until(); i++)
+        {
+            PlayerLoop.RunFrame();
+            s_frame++;
+            Thread.Sleep(Math.Max(0, (int)(s_frame * PlayerLoop.FrameTime * 1000 - s_clock.ElapsedMilliseconds)));
+        }
+        Assert.True(_until());
+    }
+
+    static void Click(string _window, string _path)
+    {
+        Singleton<UIWindowController>.Instance.GetWindowGameObject(_window).transform.Find(_path).GetComponent<Button>().onClick.Invoke();
+    }
+
+    static bool IsOpen(string _window)
+    {
+        GameObject window = Singleton<UIWindowController>.Instance.GetWindowGameObject(_window);
+        return Singleton<UIWindowController>.Instance.IsWindowOpened(_window) && window != null && window.activeInHierarchy;
+    }
+
+    // The game from its start against the server stand-in, logged in as the player does, until the login's player
+    // data has made the player's UGC map; then _job runs with the player's UGC model.
+    static void InTheWorld(Action<UGCMapModel> _job)
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
+        {
+            root = Path.GetDirectoryName(root);
+        }
+        int serverPort = NetworkTests.FreePort();
+        string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
+        Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
+        Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", serverPort + 1));
+        gameserver::GameServer.Server.Start(serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+        int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
+        PlayerPrefs.SetInt("Load_LocalAsset", 1);
+        LocalSave.SetString("RecentLoginServer", string.Empty);
+        s_clock = Stopwatch.StartNew();
+        s_frame = 0;
+        try
+        {
+            new GameObject("Launch").AddComponent<Launch>();
+            Frames(600, () => IsOpen("AnnouncementWin"));
+            Click("AnnouncementWin", "Go_Announcement/Btn_Confirm");
+            Frames(60, () => IsOpen("ServerShowWin"));
+            Click("ServerShowWin", "Go_ChooseServer/Btn_ChooseServer");
+            Frames(60, () => IsOpen("ServerSelectedWin"));
+            Click("ServerSelectedWin", "Go_ServerSelected/Go_ScrollRect/Go_ServerList/Go_ServerSelected_0");
+            AccountKit.SignIn("tester");
+            Click("WelComeWin", "GO_StartGame/Btn_StartGame");
+            UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
+            model.SetUGCScore(0);
+            // the player's UGC score, 100, comes with the login's player data; once the world is entered the main city loads
+            Frames(600, () => model.GetUGCScore() == 100 && (Singleton<StageMgr>.Instance.IsLoading || Singleton<StageMgr>.Instance.GameScene == GameStage.MainCity));
+            _job(model);
+        }
+        finally
+        {
+            // the session goes with the game, so a later start logs in anew; a main city load left unfinished is given up
+            NetClient.LogicSession.Instance.Destroy();
+            typeof(StageMgr).GetField("__isLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Singleton<StageMgr>.Instance, false);
+            foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
+            {
+                if (node != null && node.parent == null)
+                {
+                    UnityEngine.Object.DestroyImmediate(node.gameObject);
+                }
+            }
+            Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
+            PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
+        }
+    }
+
+    [Fact]
+    public void MyMapFromTheLoginTakesATrapAndTheLayoutIsSavedToTheServer()
+    {
+        InTheWorld(model =>
+        {
+            // map 1 at float island level 1: the player's three traps are unlocked
+            UGCBuildingMapInfo layout = UGCMapInfoManager.Instance.Load(1);
+            Assert.Equal(8, layout.mapColumns);
+            Assert.Equal(UGC_BUILDING_TYPE.TYPE_TRAP, layout.GetAllBuildingDict()[27].type);
+            Assert.True(model.GetBoUGCItem().GetTrapById(1).IsActive());
+
+            Assert.True(model.Tile(27, 1));
+            // the tile is taken; the long trap may not start on row 3 above it either
+            Assert.False(model.Tile(27, 3));
+            Assert.False(model.CanTileId(19, 2));
+            Assert.True(model.IsDefFormDirty());
+
+            bool saved = false;
+            new UGCBiz(model).SaveDefenderFormToServer(() => saved = true);
+            Frames(300, () => saved);
+            Assert.False(model.IsDefFormDirty());
+            Assert.Equal(101, model.GetMyBattleMapInfo().GetAllBuildingDict()[27].id);
+        });
+    }
+
+    [Fact]
+    public void AnOpponentOnTheMapIsViewedAndAttackedAndTheFightRecordsListed()
+    {
+        InTheWorld(model =>
+        {
+            model.RequestUGCSceneOpponentList();
+            Frames(300, () => model.GetUGCSceneOpponentInfoList().Count > 0);
+            UGCSceneOpponentInfo opponent = Assert.Single(model.GetUGCSceneOpponentInfoList());
+            Assert.Equal("Bran", opponent.mName);
+
+            bool viewed = false;
+            model.RequestUGCOpponentDetail(opponent.mPosId, () => viewed = true);
+            Frames(300, () => viewed);
+            // the opponent's map 1 with its class 1 trap on row 3, column 3, and its card 1 defending
+            UGCBuildingMapInfo map = model.GetCurOpponentBattleMapInfo();
+            Assert.Equal(101, map.GetAllBuildingDict()[27].id);
+            Assert.Equal(101, map.defMonsterCard[0]);
+
+            bool attacked = false;
+            model.AttackOpponent(opponent.mPosId, () => attacked = true);
+            Frames(300, () => attacked);
+            Assert.Equal(11, model.GetUgcBattleInfoData().mSeedForAttackerCard);
+
+            // the raid is laid out on the opponent's map: from my stronghold on row 0 to theirs on row 7
+            NewUGCConfigs configs = new NewUGCConfigs();
+            configs.limitTime = 60;
+            NewUGCBattleManager battle = new GameObject("UGCBattle").AddComponent<NewUGCBattleManager>();
+            battle.InitUGCBattle(configs, map);
+            Assert.Equal(new Vector3(2, 0, 14), battle.attackStrongHold);
+            Assert.Equal(new Vector3(30, 0, 14), battle.defendStrongHold);
+
+            bool listed = false;
+            model.UgcQueryFightRecords(_ok => listed = _ok);
+            Frames(300, () => listed);
+            UgcFightRecords record = Assert.Single(model.GetRecordsList());
+            Assert.Equal("Bran", record.attackername);
+            Assert.True(record.defenderwin);
+        });
     }
 }

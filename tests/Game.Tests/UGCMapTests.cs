@@ -7,6 +7,7 @@ using SQLite4Unity3d;
 using UnityEngine;
 using Xunit;
 
+[Collection("PlayerLoop")]
 public class UGCMapTests : System.IDisposable
 {
     // 12 card slots of the header: id and level, 8 bits each.
@@ -102,8 +103,9 @@ public class UGCMapTests : System.IDisposable
         db.Execute(string.Format("drop table if exists temp.\"{0}\"", map.TableName));
         if (HasTable(map.TableName))
         {
-            // the file's rows stay readable beside the test's
-            db.Execute(string.Format("create temp table \"{0}\" as select * from main.\"{0}\"", map.TableName));
+            // the file's rows stay readable beside the test's, save those the test gives anew
+            string keys = string.Join(", ", _rows.Select(r => map.PK.GetValue(r)));
+            db.Execute(string.Format("create temp table \"{0}\" as select * from main.\"{0}\" where \"{1}\" not in ({2})", map.TableName, map.PK.Name, keys));
         }
         else
         {
