@@ -147,9 +147,14 @@ public class UGCWorld : IDisposable
 
     public void Dispose()
     {
-        // the session goes with the game, so a later start logs in anew; a main city load left unfinished is given up
+        // the session goes with the game, so a later start logs in anew; a main city load left unfinished is given up,
+        // the effects' pools go with the objects, and neither the player's items nor a chosen dungeon are left
         NetClient.LogicSession.Instance.Destroy();
+        Singleton<ItemManager>.Instance.UnInit();
+        Singleton<ItemManager>.Instance.Initialize();
         typeof(StageMgr).GetField("__isLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Singleton<StageMgr>.Instance, false);
+        Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
+        Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
         foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
         {
             if (node != null && node.parent == null)
