@@ -205,14 +205,20 @@ public class MainStage : Stage
         {
             SingletonMonoBehaviour<UIRootTwoD>.Instance.OpenPiexPerfect();
         }
-        MainCityPresent.UnInit();
+        // 加载中途销毁时 Start 可能还没执行
+        if (MainCityPresent != null)
+        {
+            MainCityPresent.UnInit();
+        }
         Singleton<LuckDrawBehaviorMgr>.Instance.UnInit();
         BuildingSuspendedTipMgr.DestroyAllBubble();
         ambSoundEvent.start();
         ambSoundEvent.release();
-        // Assumes DoOnSceneLoadEnd already ran, because that is where the red point object is
-        // created.
-        __redHeroPointBiz.Destroy();
+        // The red point object is created in DoOnSceneLoadEnd.
+        if (__redHeroPointBiz != null)
+        {
+            __redHeroPointBiz.Destroy();
+        }
         if (questMsgProcessor != null)
         {
             questMsgProcessor.UnRegEvent();

@@ -478,6 +478,18 @@ public class CityTests
         return Singleton<UIWindowController>.Instance.GetWindowGameObject(_window).transform.Find(_path);
     }
 
+    // The game's objects outlive scene loads: a start begins, and leaves, without any.
+    static void DestroyRoots()
+    {
+        foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
+        {
+            if (node != null && node.parent == null)
+            {
+                UnityEngine.Object.DestroyImmediate(node.gameObject);
+            }
+        }
+    }
+
     // The start as the host runs it, the notice confirmed, the account signed in and the game
     // started against the server stand-in: the main city's scene loads, its buildings stand on
     // the airship at the levels the server gave, and after the camera's show the main window
@@ -491,10 +503,10 @@ public class CityTests
             root = Path.GetDirectoryName(root);
         }
         int serverPort = NetworkTests.FreePort();
+        gameserver::GameServer.Server.Start(serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
         string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
         Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
         Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", serverPort + 1));
-        gameserver::GameServer.Server.Start(serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
         int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
         PlayerPrefs.SetInt("Load_LocalAsset", 1);
         Stopwatch clock = Stopwatch.StartNew();
@@ -509,8 +521,14 @@ public class CityTests
                 Thread.Sleep(Math.Max(0, (int)(frame * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds)));
             }
         };
+        // A new start: the city's first entry of the process plays the airship show, and no
+        // session of an earlier start goes on entering its world.
+        MainStage.isFirstCreat = true;
+        LocalSave.SetString("RecentLoginServer", string.Empty);
         try
         {
+            NetClient.LogicSession.Instance.Destroy();
+            DestroyRoots();
             new GameObject("Launch").AddComponent<Launch>();
             frames(600, () => IsOpen("AnnouncementWin"));
             FindIn("AnnouncementWin", "Go_Announcement/Btn_Confirm").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
@@ -533,27 +551,28 @@ public class CityTests
             Assert.Equal("25000", FindIn("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount").GetComponent<UnityEngine.UI.Text>().text);
             Assert.False(IsOpen("WelComeWin"));
 
-            // The smelter the server built stands on the airship at its level; the float island,
-            // not built, is there locked.
+            // The smelter the server built stands on the airship at its level; the crystal
+            // collector, not built, is there locked.
             BuildingController smelter = stage.MainCityPresent.GetBuilding(BuildingType.Smelter);
             Assert.Same(SingletonMonoBehaviour<AirShipController>.Instance.transform, smelter.transform.parent);
             Assert.Equal(BuildingType.Smelter, smelter.buildingType);
             Assert.Equal(1, stage.MainCityBiz.Smelter.buildingData.level.Value);
-            Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.FloatIsland));
-            Assert.Equal(0, stage.MainCityBiz.Wharf.buildingData.level.Value);
+            Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.CrystalCollector));
+            Assert.Equal(0, stage.MainCityBiz.CrystalCollector.buildingData.level.Value);
             Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.HeroHall));
             Assert.True(stage.IsMainCityShowEnd);
         }
         finally
         {
-            // The game's objects outlive scene loads: they go, so later tests run without the game.
-            foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
-            {
-                if (node != null && node.parent == null)
-                {
-                    UnityEngine.Object.DestroyImmediate(node.gameObject);
-                }
-            }
+            // The session, the city's windows and the player's items go with the game, so a later
+            // start logs in anew.
+            NetClient.LogicSession.Instance.Destroy();
+            Singleton<UIWindowController>.Instance.DestroyWin("MainWin");
+            Singleton<UIWindowController>.Instance.DestroyWin("ResourceWin");
+            Singleton<ItemManager>.Instance.UnInit();
+            Singleton<ItemManager>.Instance.Initialize();
+            Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
+            DestroyRoots();
             Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
             PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
         }
