@@ -205,15 +205,18 @@ public class MainStage : Stage
         {
             SingletonMonoBehaviour<UIRootTwoD>.Instance.OpenPiexPerfect();
         }
-        // 加载中途销毁时 Start 可能还没执行
+        // 加载中途销毁时 Start、DoOnSceneLoadEnd 可能还没执行
         if (MainCityPresent != null)
         {
             MainCityPresent.UnInit();
         }
         Singleton<LuckDrawBehaviorMgr>.Instance.UnInit();
         BuildingSuspendedTipMgr.DestroyAllBubble();
-        ambSoundEvent.start();
-        ambSoundEvent.release();
+        if (ambSoundEvent != null)
+        {
+            ambSoundEvent.start();
+            ambSoundEvent.release();
+        }
         // The red point object is created in DoOnSceneLoadEnd.
         if (__redHeroPointBiz != null)
         {
