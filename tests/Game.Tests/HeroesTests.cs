@@ -325,6 +325,7 @@ public class HeroesTests
         tables.Execute("INSERT OR REPLACE INTO RefEquip VALUES (?, ?, ?, ?, ?)", 2005, 4, "PhysAtk", "5", "");
         List<string> empty = HeroesTests.EmptyTables();
         // Refining opens at team level 20 and star-up at 30.
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefFunctionOpen AS SELECT * FROM main.RefFunctionOpen");
         tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 25, 20);
         tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 46, 30);
         Singleton<CharacterMgr>.Instance.Init();
@@ -376,6 +377,7 @@ public class HeroesTests
                 tables.Execute(string.Format("DROP TABLE IF EXISTS temp.\"{0}\"", table));
             }
             tables.Execute("DROP TABLE IF EXISTS temp.RefUniformItem");
+            tables.Execute("DROP TABLE IF EXISTS temp.RefFunctionOpen");
         }
     }
 

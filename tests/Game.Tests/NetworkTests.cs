@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using NetClient;
@@ -109,6 +110,8 @@ public class NetworkTests
         PlayerPrefs.SetInt("Load_LocalAsset", 1);
         NetworkTests.s_port = port;
         Singleton<LoginMgr>.Instance.selectedServer = default(ServerStateData);
+        EDungeonType dungeonType = Singleton<DungeonMgr>.Instance.EDungeonType;
+        NetworkTests.s_built = false;
         try
         {
             new GameObject("Launch").AddComponent<Launch>();
@@ -121,9 +124,23 @@ public class NetworkTests
         {
             LogicSession.Instance.Destroy();
             NetworkTests.BackToTheLoginStage();
-            // The player's items go with the player, as a new login starts them.
-            Singleton<ItemManager>.Instance.UnInit();
-            Singleton<ItemManager>.Instance.Initialize();
+            // The player's items and models go with the player, as a new login starts them, and
+            // the kind of dungeon is the one before.
+            if (NetworkTests.s_built)
+            {
+                Singleton<ItemManager>.Instance.UnInit();
+                Singleton<PersistentMgr>.Instance.Init();
+                // The lists of cards, skills and traps the UGC model built from the tables at login
+                // are built again by the next reader, which may bring tables of its own.
+                foreach (Type table in new Type[] { typeof(RefUGCTrap), typeof(RefMosterCard), typeof(RefUGCGlobalSkill) })
+                {
+                    foreach (FieldInfo list in table.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+                    {
+                        list.SetValue(null, null);
+                    }
+                }
+            }
+            Singleton<DungeonMgr>.Instance.EDungeonType = dungeonType;
             foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
             {
                 if (node != null && node.parent == null)
