@@ -54,6 +54,7 @@ public class BattleTests
 
         Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
 
+        Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
         DungeonStage.stageData = StageData.GetRefData(1);
         DungeonStage.challenge = RefChallenge.GetRefdata(DungeonStage.stageData.Id_Server);
         Unity.LoadLevel(DungeonStage.stageData.sceneName, false);
