@@ -1,0 +1,145 @@
+extern alias gameserver;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using SQLite4Unity3d;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// What the host and the player do for a test: the game starts against a server stand-in of its
+/// own, frames run at the device's pace (so the web server's answers come in the frames they
+/// would), windows' buttons are pressed, and at the end the game's objects go.
+/// </summary>
+static class GameRun
+{
+    static Stopwatch s_clock;
+    static int s_frame;
+    static string s_assets;
+    static int s_localAsset;
+
+    public static void Start()
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
+        {
+            root = Path.GetDirectoryName(root);
+        }
+        int serverPort = NetworkTests.FreePort();
+        s_assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
+        Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
+        Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", serverPort + 1));
+        gameserver::GameServer.Server.Start(serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+        s_localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
+        PlayerPrefs.SetInt("Load_LocalAsset", 1);
+        s_clock = Stopwatch.StartNew();
+        s_frame = 0;
+        FreshStageMgr();
+        // Objects an earlier test left (a game of its own) go first, so this start is the only one.
+        DestroyAll();
+        new GameObject("Launch").AddComponent<Launch>();
+    }
+
+    public static void Frames(int _count, Func<bool> _until)
+    {
+        for (int i = 0; i < _count && !_until(); i++)
+        {
+            PlayerLoop.RunFrame();
+            s_frame++;
+            Thread.Sleep(Math.Max(0, (int)(s_frame * PlayerLoop.FrameTime * 1000 - s_clock.ElapsedMilliseconds)));
+        }
+    }
+
+    // Open and alive: a window of an earlier start in this process may still be listed.
+    public static bool IsOpen(string _window)
+    {
+        GameObject window = Singleton<UIWindowController>.Instance.GetWindowGameObject(_window);
+        return Singleton<UIWindowController>.Instance.IsWindowOpened(_window) && window != null && window.activeInHierarchy;
+    }
+
+    public static Transform Find(string _window, string _path)
+    {
+        return Singleton<UIWindowController>.Instance.GetWindowGameObject(_window).transform.Find(_path);
+    }
+
+    public static void Click(string _window, string _path)
+    {
+        Find(_window, _path).GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>
+    /// The notice is confirmed, _account signs in through the account kit and the game is started:
+    /// the login runs until the player's quests have come, which the game asks for once it is in
+    /// the world.
+    /// </summary>
+    public static void EnterWorld(string _account)
+    {
+        Frames(600, () => IsOpen("AnnouncementWin"));
+        IslandRank(true);
+        Click("AnnouncementWin", "Go_Announcement/Btn_Confirm");
+        Frames(60, () => IsOpen("ServerShowWin"));
+        Click("WelComeWin", "GO_StartGame/Btn_StartGame");
+        AccountKit.SignIn(_account);
+        Click("WelComeWin", "GO_StartGame/Btn_StartGame");
+        QuestModel quests = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
+        Frames(600, () => quests.GetQuestList(QuestType.achievement).Count > 0);
+    }
+
+    // The player's float island is at level 0, whose rank row the UGC tests give themselves: it is
+    // a temp row on the game's own connection while the player is in the world, and the rank
+    // table's cached rows go with it.
+    static void IslandRank(bool _add)
+    {
+        SQLiteConnection db = Singleton<CatConfigDataMgr>.Instance.DS.Connection;
+        db.Execute("drop table if exists temp.\"RefFloatIslandRank\"");
+        if (_add)
+        {
+            db.Execute("create temp table \"RefFloatIslandRank\" as select * from main.\"RefFloatIslandRank\"");
+            db.Execute("insert or replace into temp.\"RefFloatIslandRank\" (\"Id\", \"TrapUnLockList\", \"CardUnLockList\", \"GlobalSkillUnLockList\", \"CampHp\") values (12000, '', '', '', 1000)");
+        }
+        Type table = typeof(CatConfigDataBase<RefFloatIslandRank>);
+        table.GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        ((System.Collections.IDictionary)table.GetField("cacheIndexList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+    }
+
+    // A load left running by an earlier test (the main city's scene is not described yet, so a
+    // load into it never ends) would hold the next one back: the start gets a stage manager of its
+    // own, as a new run of the game would.
+    static void FreshStageMgr()
+    {
+        if (Singleton<StageMgr>.Instance.IsLoading)
+        {
+            typeof(Singleton<StageMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+    }
+
+    // The game's objects outlive scene loads: they go, so later tests run without the game.
+    public static void End()
+    {
+        if (Singleton<CatConfigDataMgr>.Instance.DS != null && Singleton<CatConfigDataMgr>.Instance.DS.Connection != null)
+        {
+            IslandRank(false);
+        }
+        Frames(300, () => !Singleton<StageMgr>.Instance.IsLoading);
+        FreshStageMgr();
+        // As a run of the game ends: the session to the server closes and the pooled effects go.
+        NetClient.LogicSession.Instance.Destroy();
+        Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
+        DestroyAll();
+        Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", s_assets);
+        PlayerPrefs.SetInt("Load_LocalAsset", s_localAsset);
+    }
+
+    static void DestroyAll()
+    {
+        foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
+        {
+            if (node != null && node.parent == null)
+            {
+                UnityEngine.Object.DestroyImmediate(node.gameObject);
+            }
+        }
+    }
+}
