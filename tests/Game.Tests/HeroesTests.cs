@@ -324,6 +324,12 @@ public class HeroesTests
         tables.Execute("INSERT INTO temp.RefUniformItem (ItemID, ItemType, Quality) VALUES (?, ?, ?)", 2005, "Pyx", 2);
         tables.Execute("INSERT OR REPLACE INTO RefEquip VALUES (?, ?, ?, ?, ?)", 2005, 4, "PhysAtk", "5", "");
         List<string> empty = HeroesTests.EmptyTables();
+        // The shipped function-open rows are kept in a temporary copy beside the test's.
+        if (!empty.Contains("RefFunctionOpen"))
+        {
+            tables.Execute("CREATE TEMP TABLE RefFunctionOpen AS SELECT * FROM main.RefFunctionOpen");
+            empty.Add("RefFunctionOpen");
+        }
         // Refining opens at team level 20 and star-up at 30.
         tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 25, 20);
         tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 46, 30);
