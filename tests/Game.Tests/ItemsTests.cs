@@ -1,7 +1,12 @@
+extern alias gameserver;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -61,6 +66,7 @@ public class ItemsTests
         finally
         {
             mgr.UnInit();
+            Singleton<UIWindowController>.Instance.DestroyWin("LuckDrawResultWin");
             UnityEngine.Object.DestroyImmediate(camera);
             // The machine's object goes at the end of the frame, as when the main stage closes.
             PlayerLoop.RunFrame();
@@ -127,6 +133,7 @@ public class ItemsTests
     {
         LoadTables();
         ItemManager items = Singleton<ItemManager>.Instance;
+        items.SetOtherItemCount(1001, 0);
         int before = items.GetItemStackCount();
         items.SetOtherItemCount(1001, 3);
         ItemStack stack = items.OtherItemDict[1001];
@@ -210,5 +217,142 @@ public class ItemsTests
         Assert.True(biz.isServerQuiring);
         Assert.False(biz.DiamondLuckDraw(1, true));
         Assert.False(biz.GoldLuckDraw(10, false));
+    }
+
+    /// <summary>
+    /// The game from its start with the server stand-in, at the first screen; the frames run at the
+    /// device's pace until _done.
+    /// </summary>
+    static void WithStartedGame(Action<Action<Func<bool>>> _run)
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
+        {
+            root = Path.GetDirectoryName(root);
+        }
+        int port = NetworkTests.FreePort();
+        string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
+        string web = Environment.GetEnvironmentVariable("GAME_WEB_URL");
+        Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
+        Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", port + 1));
+        gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+        int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
+        PlayerPrefs.SetInt("Load_LocalAsset", 1);
+        Stopwatch clock = Stopwatch.StartNew();
+        int frame = 0;
+        Action<Func<bool>> frames = _done =>
+        {
+            for (int i = 0; i < 600 && !_done(); i++)
+            {
+                PlayerLoop.RunFrame();
+                frame++;
+                Thread.Sleep(Math.Max(0, (int)(frame * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds)));
+            }
+            Assert.True(_done());
+        };
+        try
+        {
+            // A session an earlier start left logged in would go on entering its world here.
+            NetClient.LogicSession.Instance.Destroy();
+            new GameObject("Launch").AddComponent<Launch>();
+            // Open and alive: a window of an earlier start in this process may still be listed.
+            frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin")
+                && Singleton<UIWindowController>.Instance.GetWindowGameObject("WelComeWin") != null
+                && Singleton<UIWindowController>.Instance.GetWindowGameObject("WelComeWin").activeInHierarchy);
+            _run(frames);
+        }
+        finally
+        {
+            NetClient.LogicSession.Instance.Destroy();
+            // The windows opened here go with the game, so a later test opens them anew.
+            Singleton<UIWindowController>.Instance.DestroyWin("ConfirmCancelWin");
+            Singleton<UIWindowController>.Instance.DestroyWin("LuckDrawResultWin");
+            foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
+            {
+                if (node != null && node.parent == null)
+                {
+                    UnityEngine.Object.DestroyImmediate(node.gameObject);
+                }
+            }
+            Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
+            Environment.SetEnvironmentVariable("GAME_WEB_URL", web);
+            PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
+        }
+    }
+
+    // Short of gold, a ten draw sends nothing and offers to buy gold instead. A single draw's
+    // result: the award shows with its count, its name once its effect lands, and when the show
+    // ends the player may draw again at the table's price or confirm.
+    [Fact]
+    public void ADrawShortOfGoldOffersGoldAndADrawsResultShowsItsAwardAndTheDrawAgainPrice()
+    {
+        WithStartedGame(frames =>
+        {
+            LuckDrawBiz draw = new LuckDrawBiz(Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawData>().GetLuckDrawData());
+            Singleton<CurrencyMgr>.Instance.GoldCount.Value = 89999;
+            Assert.False(draw.GoldLuckDraw(10, false));
+            Assert.False(draw.isServerQuiring);
+            frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin")
+                && Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").activeInHierarchy);
+            Assert.Equal("Not enough gold. Buy some?", Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin")
+                .transform.Find("Go_MessageBox/Txt_Content").GetComponent<Text>().text);
+            Singleton<UIWindowController>.Instance.CloseWindow("ConfirmCancelWin", false);
+            frames(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin"));
+
+            LuckDrawBehaviorMgr mgr = Singleton<LuckDrawBehaviorMgr>.Instance;
+            List<LuckDrawResultInfo> awards = new List<LuckDrawResultInfo> { new LuckDrawResultInfo { ItemId = 1001, Count = 3 } };
+            UIBaseWindow win = Singleton<UIWindowController>.Instance.OpenWindowSync("LuckDrawResultWin", new LuckDrawResultBiz(draw, true, false, awards));
+            frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
+
+            Text name = win.transform.Find("Go_OneTimeResult/Go_Item/Txt_ItemName").GetComponent<Text>();
+            Assert.Equal("3", win.transform.Find("Go_OneTimeResult/Go_Item/Img_ItemFrame/Img_NumBg/Txt_Num").GetComponent<Text>().text);
+            Assert.False(name.gameObject.activeSelf);
+            Assert.False(win.transform.Find("Go_TenTimeResult").gameObject.activeSelf);
+
+            mgr.SingleAwardLightingEffectEnd(1, true);
+            frames(() => name.gameObject.activeSelf);
+
+            GameObject ok = win.transform.Find("Btn_OK").gameObject;
+            Assert.False(ok.activeSelf);
+            mgr.AwardShowEnd(1, true);
+            frames(() => ok.activeSelf);
+            Assert.True(win.transform.Find("Btn_Again").gameObject.activeSelf);
+            Assert.Equal("10000", win.transform.Find("Go_Cost/Txt_Cost").GetComponent<Text>().text);
+            Assert.True(win.transform.Find("Go_Cost/Img_GoldIcon").gameObject.activeSelf);
+
+            ok.GetComponent<Button>().onClick.Invoke();
+            Assert.True(mgr.CardShowEnd);
+            frames(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
+        });
+    }
+
+    // The arena's bonus goods are listed from the highest rank needed down; one sells only to a
+    // player whose best rank reaches it, and a once-only good only once.
+    [Fact]
+    public void AnArenaGoodSellsWithinItsLimitAndToTheBestRankItNeeds()
+    {
+        InitPlayer();
+        ShopModel shop = Singleton<PersistentMgr>.Instance.GetInterface<ShopModel>();
+        shop.SetArenaBonusGoodList(new List<NetClient.Goods>
+        {
+            new NetClient.Goods { _id = 1, _item_id = 1001, _limit = (int)GoodBuyLimit.OnlyOnce, _total_times = 1, _cond_type = (int)ShopCondType.RankNeed, _cond_val = 10, _price_list = { 5 } },
+            new NetClient.Goods { _id = 2, _item_id = 1001, _limit = (int)GoodBuyLimit.OnlyOnce, _total_times = 1, _cond_type = (int)ShopCondType.RankNeed, _cond_val = 100, _price_list = { 5 } },
+        });
+        Singleton<CharacterMgr>.Instance.historyhighest.Value = 50;
+        ArenaShopBiz biz = new ArenaShopBiz(shop, Singleton<CurrencyMgr>.Instance.Data, Singleton<CharacterMgr>.Instance);
+        biz.SetArenaShopRack(ArenaShopRack.BonusShop);
+        Assert.Equal(ArenaShopRack.BonusShop, biz.mCurArenaShopRack.Value);
+        Assert.Equal(new List<int> { 100, 10 }, biz.mCurShowGoodList.ConvertAll(_good => _good.GoodBuyCondVal));
+
+        Good top10 = biz.mCurShowGoodList[1];
+        Good top100 = biz.mCurShowGoodList[0];
+        Assert.False(biz.CheckBuyCondition(top10));
+        Assert.True(biz.CheckBuyCondition(top100));
+        top100.mBuyTimes = 1;
+        Assert.False(biz.CheckBuyCondition(top100));
+
+        // No best rank yet is no rank at all.
+        Singleton<CharacterMgr>.Instance.historyhighest.Value = 0;
+        Assert.False(biz.CheckRankNeed(biz.mCurShowGoodList[0]));
     }
 }
