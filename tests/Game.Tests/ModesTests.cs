@@ -187,4 +187,331 @@ public class ModesTests
         player.SetProbability(5001);
         Assert.Equal(20, player.GetProbability);
     }
+
+    // Enters the shipped single-player dungeon as the stage manager does (its scene, then its stage
+    // and battle manager, hero 1 in the attack team), with the stage row set to a mode.
+    static SinglePlayerDungeonStage EnterMode(CompleteType _mode, float _overTime)
+    {
+        DebugAsset.Load_LocalAsset = true;
+        if (!CatGame.IsValid())
+        {
+            new GameObject("CatGame").AddComponent<CatGame>().enabled = false;
+            new GameObject("GameBase").AddComponent<GameBase>();
+        }
+        if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
+        }
+        // The last hit's slow motion turns the 3D UI camera off.
+        if (!SingletonMonoBehaviour<UIRootThreeD>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD")));
+        }
+        RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
+        Singleton<RefDataMgr>.Instance.InitLoadingBasic();
+        RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+        Singleton<CharacterMgr>.Instance.Init();
+        HeroModule.BizHero.Initialize();
+        Singleton<GameGuideManager>.Instance.Init();
+        Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
+
+        // A copy of the row, so the table's own row keeps its mode.
+        StageData row = StageData.GetRefData(1);
+        DungeonStage.stageData = (StageData)typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(row, null);
+        DungeonStage.challenge = RefChallenge.GetRefdata(DungeonStage.stageData.Id_Server);
+        Unity.LoadLevel(DungeonStage.stageData.sceneName, false);
+        PlayerLoop.RunFrame();
+        GameObject stageGo = new GameObject("Stage");
+        stageGo.AddComponent<SinglePlayerBattleManager>();
+        SinglePlayerDungeonStage stage = stageGo.AddComponent<SinglePlayerDungeonStage>();
+        RunToEnd(stage.StageLoad(_progress => { }));
+        // The last hit slows the time with the camera's post effect.
+        if (!SingletonMonoBehaviour<PostEffect>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("PostEffect").AddComponent<PostEffect>().gameObject);
+        }
+        // The mode's controller is set up by the test, once its targets are on the map.
+        DungeonStage.stageData.completeType = _mode;
+        DungeonStage.stageData.OverTime = _overTime;
+        return stage;
+    }
+
+    static ActorInfo Spawn(DungeonStage _stage, int _actorId, EFighterType _side)
+    {
+        ActorInfo actor = ActorInfo.CreateActor(_stage.GenerateActorInstId(), _actorId, true, false);
+        _stage.BattleMgr.AddActor(actor, (int)_side, _side);
+        actor.InitBattleProperties();
+        return actor;
+    }
+
+    // Runs frames and counts the passes and fails the mode controller sends.
+    class Outcome
+    {
+        public int passes;
+        public int fails;
+        void OnPass(params object[] _objs) { passes++; }
+        void OnFail(params object[] _objs) { fails++; }
+        public Outcome()
+        {
+            MsgSender.RegisterMsg(SendType.DungeonPass, OnPass);
+            MsgSender.RegisterMsg(SendType.DungeonFail, OnFail);
+        }
+        public void Run(int _frames)
+        {
+            for (int i = 0; i < _frames; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+        }
+        public void End(DungeonStage _stage)
+        {
+            MsgSender.UnregisterMsg(SendType.DungeonPass, OnPass);
+            MsgSender.UnregisterMsg(SendType.DungeonFail, OnFail);
+            UnityEngine.Object.DestroyImmediate(_stage.gameObject);
+        }
+    }
+
+    // Survival passes once its time is up, and only once.
+    [Fact]
+    public void ASurvivalStagePassesWhenItsTimeIsUp()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.SurvivalMode, 2f);
+        Outcome outcome = new Outcome();
+        try
+        {
+            stage.InitModeController();
+            outcome.Run(50);
+            Assert.Equal(0, outcome.passes);
+            outcome.Run(20);
+            Assert.Equal(1, outcome.passes);
+            Assert.Equal(0, outcome.fails);
+            Assert.True(stage.IsCompleted.Value);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+    }
+
+    // A defence holds while one target stands; once every target is down it fails two seconds later.
+    [Fact]
+    public void ADefenceFailsTwoSecondsAfterItsLastTargetFalls()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.DefenceMode, 0f);
+        Outcome outcome = new Outcome();
+        try
+        {
+            ActorInfo tower1 = Spawn(stage, 2, EFighterType.Attacker);
+            ActorInfo tower2 = Spawn(stage, 2, EFighterType.Attacker);
+            stage.DefendMode_targetList.Add(tower1);
+            stage.DefendMode_targetList.Add(tower2);
+            stage.InitModeController();
+
+            tower1.Properties.Hp.Value = 0;
+            outcome.Run(90);
+            Assert.Equal(0, outcome.fails);
+
+            tower2.Properties.Hp.Value = 0;
+            outcome.Run(50);
+            Assert.Equal(0, outcome.fails);
+            outcome.Run(20);
+            Assert.Equal(1, outcome.fails);
+            outcome.Run(30);
+            Assert.Equal(1, outcome.fails);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+    }
+
+    // An escape passes when the main hero reaches the destination, and fails when its time runs out first.
+    [Fact]
+    public void AnEscapePassesAtTheDestinationAndFailsWhenTimeRunsOut()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.EscapeMode, 0f);
+        Outcome outcome = new Outcome();
+        try
+        {
+            Player hero = Singleton<PlayerMgr>.Instance.GetMainHero();
+            DungeonStage.stageData.Destination = hero.Position + new Vector3(30f, 0f, 0f);
+            stage.InitModeController();
+            outcome.Run(30);
+            Assert.Equal(0, outcome.passes);
+
+            hero.ActorData.Actor.transform.position = DungeonStage.stageData.Destination;
+            outcome.Run(2);
+            Assert.Equal(1, outcome.passes);
+            Assert.Equal(0, outcome.fails);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+
+        stage = EnterMode(CompleteType.EscapeMode, 1f);
+        outcome = new Outcome();
+        try
+        {
+            Player hero = Singleton<PlayerMgr>.Instance.GetMainHero();
+            DungeonStage.stageData.Destination = hero.Position + new Vector3(30f, 0f, 0f);
+            stage.InitModeController();
+            outcome.Run(40);
+            Assert.Equal(1, outcome.fails);
+            Assert.Equal(0, outcome.passes);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+    }
+
+    // An intercepted target that dies completes the stage; one that reaches its destination fails it.
+    [Fact]
+    public void AnInterceptIsWonByKillingTheTargetAndLostWhenItGetsAway()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.InterceptMode, 0f);
+        Outcome outcome = new Outcome();
+        try
+        {
+            stage.Intercept_target = Spawn(stage, 2, EFighterType.Defencer);
+            DungeonStage.stageData.Destination = stage.Intercept_target.Position + new Vector3(0f, 0f, 50f);
+            stage.InitModeController();
+            // The entrance shot lasts four seconds.
+            outcome.Run(125);
+            stage.Intercept_target.Properties.Hp.Value = 0;
+            for (int i = 0; i < 150 && !stage.IsCompleted.Value; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+            Assert.True(stage.IsCompleted.Value);
+            Assert.Equal(0, outcome.fails);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+
+        stage = EnterMode(CompleteType.InterceptMode, 0f);
+        outcome = new Outcome();
+        try
+        {
+            stage.Intercept_target = Spawn(stage, 2, EFighterType.Defencer);
+            DungeonStage.stageData.Destination = stage.Intercept_target.Position;
+            stage.InitModeController();
+            outcome.Run(125);
+            Assert.Equal(0, outcome.fails);
+            outcome.Run(65);
+            Assert.Equal(1, outcome.fails);
+            Assert.False(stage.IsCompleted.Value);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+    }
+
+    // A listed kill goal needs each listed count; kills of others do not count. A goal of id 0 counts any kill.
+    [Fact]
+    public void AKillGoalNeedsEachListedCountOrAnyKillsForIdZero()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.KillSpecifiedMonster, 0f);
+        try
+        {
+            DungeonStage.stageData.arguments = "2,2";
+            stage.InitModeController();
+            Assert.False(stage.killsm_ctrl.DealWithMobDeath(2));
+            Assert.False(stage.killsm_ctrl.DealWithMobDeath(1));
+            Assert.True(stage.killsm_ctrl.DealWithMobDeath(2));
+
+            DungeonStage.stageData.arguments = "0,2";
+            stage.InitModeController();
+            Assert.False(stage.killsm_ctrl.DealWithMobDeath(1));
+            Assert.True(stage.killsm_ctrl.DealWithMobDeath(2));
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(stage.gameObject);
+        }
+    }
+
+    // An escort passes once its target stands at the destination with no monster left; it fails
+    // two seconds after the target dies.
+    [Fact]
+    public void AnEscortPassesAtTheDestinationAndFailsWhenItsTargetDies()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.ProtectMode, 0f);
+        Outcome outcome = new Outcome();
+        try
+        {
+            stage.protect_npc = Spawn(stage, 2, EFighterType.Attacker);
+            DungeonStage.stageData.IsCanAttack = false;
+            DungeonStage.stageData.Destination = stage.protect_npc.Position;
+            // A cleared wave: a fight trigger without monsters left.
+            stage.ProgressMgrDic.Add(1, new DungeonProgress(1, stage, new TriggerData(), new int[0]));
+            stage.OpenDungeonProgress(1);
+            stage.InitModeController();
+            // Nothing is checked in the first three seconds.
+            outcome.Run(85);
+            Assert.Equal(0, outcome.passes);
+            outcome.Run(10);
+            Assert.Equal(1, outcome.passes);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+
+        stage = EnterMode(CompleteType.ProtectMode, 0f);
+        outcome = new Outcome();
+        try
+        {
+            stage.protect_npc = Spawn(stage, 2, EFighterType.Attacker);
+            DungeonStage.stageData.IsCanAttack = false;
+            DungeonStage.stageData.Destination = stage.protect_npc.Position + new Vector3(0f, 0f, 50f);
+            stage.InitModeController();
+            stage.protect_npc.Properties.Hp.Value = 0;
+            outcome.Run(140);
+            Assert.Equal(0, outcome.fails);
+            outcome.Run(20);
+            Assert.Equal(1, outcome.fails);
+            Assert.Equal(0, outcome.passes);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+    }
+
+    // A rescue ends only when its time runs out, as a failure; without a limit it never ends.
+    [Fact]
+    public void ARescueFailsOnlyWhenItsTimeRunsOut()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.RescueMode, 1f);
+        Outcome outcome = new Outcome();
+        try
+        {
+            ActorInfo captive = Spawn(stage, 2, EFighterType.Attacker);
+            RescueModeController limited = stage.gameObject.AddComponent<RescueModeController>();
+            limited.Init(captive, null, null, null, DungeonStage.stageData);
+            captive.Properties.Hp.Value = 0;
+            outcome.Run(25);
+            Assert.Equal(0, outcome.fails);
+            outcome.Run(10);
+            Assert.Equal(1, outcome.fails);
+
+            DungeonStage.stageData.OverTime = 0f;
+            RescueModeController unlimited = new GameObject("Rescue").AddComponent<RescueModeController>();
+            unlimited.Init(captive, null, null, null, DungeonStage.stageData);
+            outcome.Run(60);
+            Assert.Equal(1, outcome.fails);
+            UnityEngine.Object.DestroyImmediate(unlimited.gameObject);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+    }
 }
