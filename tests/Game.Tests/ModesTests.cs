@@ -1,7 +1,10 @@
+extern alias gameserver;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using System.Threading;
 using NetClient;
 using UnityEngine;
 using Xunit;
@@ -188,9 +191,8 @@ public class ModesTests
         Assert.Equal(20, player.GetProbability);
     }
 
-    // Enters the shipped single-player dungeon as the stage manager does (its scene, then its stage
-    // and battle manager, hero 1 in the attack team), with the stage row set to a mode.
-    static SinglePlayerDungeonStage EnterMode(CompleteType _mode, float _overTime)
+    // The game's root, without its start, and its UI roots.
+    static void GameRoot()
     {
         DebugAsset.Load_LocalAsset = true;
         if (!CatGame.IsValid())
@@ -207,6 +209,13 @@ public class ModesTests
         {
             UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD")));
         }
+    }
+
+    // Enters the shipped single-player dungeon as the stage manager does (its scene, then its stage
+    // and battle manager, hero 1 in the attack team), with the stage row set to a mode.
+    static SinglePlayerDungeonStage EnterMode(CompleteType _mode, float _overTime)
+    {
+        GameRoot();
         RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
         RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
@@ -513,5 +522,115 @@ public class ModesTests
         {
             outcome.End(stage);
         }
+    }
+
+    static int s_serverPort;
+
+    // The game's logic session, built against the server stand-in (started once, on a free port).
+    static void ConnectSession()
+    {
+        if (s_serverPort == 0)
+        {
+            s_serverPort = NetworkTests.FreePort();
+            gameserver::GameServer.Server.Start(s_serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+        }
+        GameRoot();
+        LoadTables();
+        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+        // The player's models and managers, as the game makes them before its login.
+        typeof(CatGame).GetMethod("InitManagers", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SingletonMonoBehaviour<CatGame>.Instance, null);
+
+        LogicSession.Instance.Destroy();
+        bool connected = false;
+        // The account login points the session at the game server's connection. The player's
+        // data that the login goes on to fetch is the start's job: the session counts as built
+        // once that connection is up.
+        LogicSession.Instance.Build("127.0.0.1", s_serverPort.ToString(), () =>
+            LogicSession.Instance.AccLogin(1, "tester", string.Empty, string.Empty, LoginType.Formal, _ok =>
+            {
+                typeof(LogicSession).GetMethod("OnBuilt", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(LogicSession.Instance, null);
+                connected = _ok;
+            }));
+        Pump(() => connected);
+    }
+
+    // Frames as the game runs them, the session dispatching what came in, until _done.
+    static void Pump(Func<bool> _done)
+    {
+        DateTime deadline = DateTime.Now.AddSeconds(10);
+        while (!_done() && DateTime.Now < deadline)
+        {
+            LogicSession.Instance.OnFrameUpdate();
+            PlayerLoop.RunFrame();
+            Thread.Sleep(5);
+        }
+        Assert.True(_done());
+    }
+
+    // The player's models as the game keeps them, for the bizs that look them up.
+    static void WithModels(Action _body, params IPersistent[] _models)
+    {
+        FieldInfo models = typeof(PersistentMgr).GetField("interfaceList", BindingFlags.NonPublic | BindingFlags.Instance);
+        object before = models.GetValue(Singleton<PersistentMgr>.Instance);
+        models.SetValue(Singleton<PersistentMgr>.Instance, new List<IPersistent>(_models));
+        try
+        {
+            _body();
+        }
+        finally
+        {
+            models.SetValue(Singleton<PersistentMgr>.Instance, before);
+        }
+    }
+
+    // Buying the avoid-war shield: the server's remaining seconds protect the player.
+    [Fact]
+    public void TheAvoidWarShieldIsBoughtFromTheServer()
+    {
+        LoadTables();
+        ConnectSession();
+        try
+        {
+            RobBiz.avoidWarTime = 0;
+            RobBiz rob = new RobBiz();
+            rob.GetAvoidWarReq(1, 1);
+            Pump(() => RobBiz.avoidWarTime > 0);
+            Assert.Equal(3600f, RobBiz.avoidWarTime);
+        }
+        finally
+        {
+            RobBiz.avoidWarTime = 0;
+            LogicSession.Instance.Destroy();
+        }
+    }
+
+    // The arena opens with the server's opponents: the higher grade first, then by rank from the
+    // highest number down; the player's rank and today's rewards come with them.
+    [Fact]
+    public void TheArenaOpensWithItsOpponentsFromTheServer()
+    {
+        LoadTables();
+        ConnectSession();
+        AsyncArenaModel arena = new AsyncArenaModel();
+        try
+        {
+            WithModels(() =>
+            {
+                AsyncArenaPvpBiz.RequestOpponentInfo();
+                Pump(() => arena.GetOpponentList().Count > 0);
+            }, arena);
+        }
+        finally
+        {
+            LogicSession.Instance.Destroy();
+        }
+
+        List<OpponentInfo> opponents = arena.GetOpponentList();
+        Assert.Equal(new[] { "Cora", "Dain", "Bram" }, opponents.ConvertAll(_o => _o.name).ToArray());
+        Assert.Equal(2, opponents[0].captainId);
+        Assert.Equal(2, opponents[0].heroList.Count);
+        Assert.Equal(12, arena.GetMyRank());
+        Assert.Equal(40, arena.GetCurAward()[1].mItemNum);
     }
 }
