@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using NetClient;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -255,6 +256,15 @@ public class ModesTests
         return actor;
     }
 
+    // A unit on the player's side at full health (500).
+    static ActorInfo Ally(DungeonStage _stage)
+    {
+        ActorInfo ally = Spawn(_stage, 2, EFighterType.Attacker);
+        ally.Properties.MaxHp.Value = 500;
+        ally.Properties.Hp.Value = 500;
+        return ally;
+    }
+
     // Runs frames and counts the passes and fails the mode controller sends.
     class Outcome
     {
@@ -312,8 +322,8 @@ public class ModesTests
         Outcome outcome = new Outcome();
         try
         {
-            ActorInfo tower1 = Spawn(stage, 2, EFighterType.Attacker);
-            ActorInfo tower2 = Spawn(stage, 2, EFighterType.Attacker);
+            ActorInfo tower1 = Ally(stage);
+            ActorInfo tower2 = Ally(stage);
             stage.DefendMode_targetList.Add(tower1);
             stage.DefendMode_targetList.Add(tower2);
             stage.InitModeController();
@@ -455,7 +465,7 @@ public class ModesTests
         Outcome outcome = new Outcome();
         try
         {
-            stage.protect_npc = Spawn(stage, 2, EFighterType.Attacker);
+            stage.protect_npc = Ally(stage);
             DungeonStage.stageData.IsCanAttack = false;
             DungeonStage.stageData.Destination = stage.protect_npc.Position;
             // A cleared wave: a fight trigger without monsters left.
@@ -477,7 +487,7 @@ public class ModesTests
         outcome = new Outcome();
         try
         {
-            stage.protect_npc = Spawn(stage, 2, EFighterType.Attacker);
+            stage.protect_npc = Ally(stage);
             DungeonStage.stageData.IsCanAttack = false;
             DungeonStage.stageData.Destination = stage.protect_npc.Position + new Vector3(0f, 0f, 50f);
             stage.InitModeController();
@@ -502,7 +512,7 @@ public class ModesTests
         Outcome outcome = new Outcome();
         try
         {
-            ActorInfo captive = Spawn(stage, 2, EFighterType.Attacker);
+            ActorInfo captive = Ally(stage);
             RescueModeController limited = stage.gameObject.AddComponent<RescueModeController>();
             limited.Init(captive, null, null, null, DungeonStage.stageData);
             captive.Properties.Hp.Value = 0;
@@ -526,6 +536,17 @@ public class ModesTests
 
     static int s_serverPort;
 
+    // The game's root with its tables, and the player's models and managers as the game makes
+    // them before its login.
+    static void StartManagers()
+    {
+        GameRoot();
+        LoadTables();
+        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+        typeof(CatGame).GetMethod("InitManagers", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SingletonMonoBehaviour<CatGame>.Instance, null);
+    }
+
     // The game's logic session, built against the server stand-in (started once, on a free port).
     static void ConnectSession()
     {
@@ -534,12 +555,7 @@ public class ModesTests
             s_serverPort = NetworkTests.FreePort();
             gameserver::GameServer.Server.Start(s_serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
         }
-        GameRoot();
-        LoadTables();
-        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
-        Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
-        // The player's models and managers, as the game makes them before its login.
-        typeof(CatGame).GetMethod("InitManagers", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SingletonMonoBehaviour<CatGame>.Instance, null);
+        StartManagers();
 
         LogicSession.Instance.Destroy();
         bool connected = false;
@@ -632,5 +648,35 @@ public class ModesTests
         Assert.Equal(2, opponents[0].heroList.Count);
         Assert.Equal(12, arena.GetMyRank());
         Assert.Equal(40, arena.GetCurAward()[1].mItemNum);
+    }
+
+    // An opponent's fight button goes on to the team edit, with that opponent chosen, only while
+    // the player has arena fights left today.
+    [Fact]
+    public void AnArenaOpponentIsFoughtOnlyWithFightsLeft()
+    {
+        StartManagers();
+        Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
+        AsyncArenaModel arena = (AsyncArenaModel)Singleton<PersistentMgr>.Instance.GetInterface<IAsyncArenaData>();
+        AsyncArenaPvpBiz biz = new AsyncArenaPvpBiz(arena, Singleton<CurrencyMgr>.Instance.Data, Singleton<CharacterMgr>.Instance);
+        OpponentInfo opponent = new OpponentInfo { name = "Bram", rank = 5, TeamViewID = 7, captainId = 1, teamLevel = 10, Periodnumber = biz.mMyStage, heroList = new List<TeamViewHeroData>() };
+        GameObject row = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Test/TargetAsyncArena"));
+        try
+        {
+            row.GetComponent<Go_TargetAsyncArena>().InitInfo(opponent, biz);
+            Button fight = row.transform.Find("Btn_Fight").GetComponent<Button>();
+
+            Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value = 0;
+            fight.onClick.Invoke();
+            Assert.Equal(0, arena.GetGetChallengerRank());
+
+            Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value = 1;
+            fight.onClick.Invoke();
+            Assert.Equal(5, arena.GetGetChallengerRank());
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(row);
+        }
     }
 }
