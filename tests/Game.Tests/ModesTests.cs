@@ -679,4 +679,37 @@ public class ModesTests
             UnityEngine.Object.DestroyImmediate(row);
         }
     }
+
+    // A boss raid team: the player opens it as its leader, the server lists the players who can
+    // be invited, and one of them is invited.
+    [Fact]
+    public void ABossRaidTeamIsCreatedAndAPlayerInvited()
+    {
+        ConnectSession();
+        try
+        {
+            BossInvadeModel boss = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
+            Singleton<CharacterMgr>.Instance.PlayerId.Value = 41;
+            bool? created = null;
+            boss.RequestCreateTeam(_ok => created = _ok);
+            Pump(() => created != null);
+            Assert.True(created.Value);
+            Assert.True(boss.isLeader);
+            Assert.Equal(41, boss.teamLeader.PlayerId);
+
+            List<BIInviteeData> invitees = null;
+            boss.RequestQueryInviteeList((_ok, _list) => invitees = _list);
+            Pump(() => invitees != null);
+            Assert.Equal(new[] { "Bram", "Cora" }, invitees.ConvertAll(_i => _i.PlayerName).ToArray());
+
+            bool? invited = null;
+            boss.RequestInviteJoin(invitees[1].PlayerId, _ok => invited = _ok);
+            Pump(() => invited != null);
+            Assert.True(invited.Value);
+        }
+        finally
+        {
+            LogicSession.Instance.Destroy();
+        }
+    }
 }
