@@ -179,10 +179,8 @@ public class ModesTests
     [Fact]
     public void ARobotIsRobbedAtTheNpcChanceAndAPlayerAtThePlayerChance()
     {
+        // The shipped compose item 5001: players 20, robots 60.
         LoadTables();
-        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
-        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefRobFragmentData (id integer primary key not null, compoundItem integer, quality integer, plunderPlayer integer, plunderNpc integer, isBase integer, requireShardId varchar)");
-        tables.Execute("INSERT OR REPLACE INTO RefRobFragmentData VALUES (?, ?, ?, ?, ?, ?, ?)", 5001, 5001, 2, 20, 60, 0, "5101;5102");
 
         RobPlayerListModel robot = new RobPlayerListModel { GetIsRobot = true };
         robot.SetProbability(5001);
@@ -550,10 +548,18 @@ public class ModesTests
     // The game's logic session, built against the server stand-in (started once, on a free port).
     static void ConnectSession()
     {
-        if (s_serverPort == 0)
+        // The web requests take the next port, which another program may hold: then another pair.
+        for (int i = 0; i < 5 && s_serverPort == 0; i++)
         {
-            s_serverPort = NetworkTests.FreePort();
-            gameserver::GameServer.Server.Start(s_serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+            int port = NetworkTests.FreePort();
+            try
+            {
+                gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+                s_serverPort = port;
+            }
+            catch (System.Net.HttpListenerException)
+            {
+            }
         }
         StartManagers();
 
@@ -706,6 +712,45 @@ public class ModesTests
             boss.RequestInviteJoin(invitees[1].PlayerId, _ok => invited = _ok);
             Pump(() => invited != null);
             Assert.True(invited.Value);
+        }
+        finally
+        {
+            LogicSession.Instance.Destroy();
+        }
+    }
+
+    // A shard is robbed: the server's shards fill the compose items, the opponents for the missing
+    // shard come from the server, and a quick rob of one that wins brings that shard and the gold.
+    [Fact]
+    public void AMissingShardIsRobbedFromAnOpponent()
+    {
+        ConnectSession();
+        try
+        {
+            // The player's heroes, as the login's player data sets them.
+            HeroModule.BizHero.Initialize();
+            HeroModule.BizHero.InitServerHero(new List<HeroInfo> { new HeroInfo { _hero_id = 1, _level = 12, _star = 20, _rank = 1, _runes = "", _skills_level = "1,1,1,1,1,1" } });
+            RobBiz rob = new RobBiz();
+            bool? owned = null;
+            rob.GetShardOwnerListReq(_ok => owned = _ok);
+            Pump(() => owned != null);
+            RobComposeItemModel pyx = rob.GetRobFragmentModelWithItemId(5001);
+            Assert.Equal(1, pyx.GetFragmenRewardWithFragmentId(5101).Count);
+            Assert.Equal(0, pyx.GetFragmenRewardWithFragmentId(5102).Count);
+
+            rob.selCurrentID = 5001;
+            rob.selCurrentFragmentID = 5102;
+            rob.ChangePlayerOrOpenPlayerWin(true);
+            Pump(() => rob.playerFragmentList != null);
+            Assert.Equal(new[] { "Bram", "Cora" }, rob.playerFragmentList.ConvertAll(_p => _p.GetName).ToArray());
+            Assert.Equal(60, rob.playerFragmentList[0].GetProbability);
+
+            rob.QuickRobReq(62, 5001, 1, 5102, 1);
+            Pump(() => rob.robResultModel != null);
+            Assert.True(rob.robResultModel.IsWin);
+            Assert.Equal(120, rob.robResultModel.GetGoldReward);
+            Assert.Equal(1, pyx.GetFragmenRewardWithFragmentId(5102).Count);
+            rob.Clear();
         }
         finally
         {
