@@ -203,11 +203,6 @@ public class ModesTests
         {
             UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
         }
-        // The last hit's slow motion turns the 3D UI camera off.
-        if (!SingletonMonoBehaviour<UIRootThreeD>.IsValid())
-        {
-            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD")));
-        }
     }
 
     // Enters the shipped single-player dungeon as the stage manager does (its scene, then its stage
@@ -235,11 +230,9 @@ public class ModesTests
         stageGo.AddComponent<SinglePlayerBattleManager>();
         SinglePlayerDungeonStage stage = stageGo.AddComponent<SinglePlayerDungeonStage>();
         RunToEnd(stage.StageLoad(_progress => { }));
-        // The last hit slows the time with the camera's post effect.
-        if (!SingletonMonoBehaviour<PostEffect>.IsValid())
-        {
-            UnityEngine.Object.DontDestroyOnLoad(new GameObject("PostEffect").AddComponent<PostEffect>().gameObject);
-        }
+        // The last hit slows the time with the camera's post effect and turns the 3D UI camera off.
+        UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD"));
+        new GameObject("PostEffect").AddComponent<PostEffect>();
         // The mode's controller is set up by the test, once its targets are on the map.
         DungeonStage.stageData.completeType = _mode;
         DungeonStage.stageData.OverTime = _overTime;
@@ -261,6 +254,24 @@ public class ModesTests
         ally.Properties.MaxHp.Value = 500;
         ally.Properties.Hp.Value = 500;
         return ally;
+    }
+
+    // The stage and the game's objects go, so later tests (and a later start) run without them.
+    static void LeaveDungeon(DungeonStage _stage)
+    {
+        UnityEngine.Object.DestroyImmediate(_stage.gameObject);
+        LeaveGame();
+    }
+
+    static void LeaveGame()
+    {
+        foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
+        {
+            if (node != null && node.parent == null)
+            {
+                UnityEngine.Object.DestroyImmediate(node.gameObject);
+            }
+        }
     }
 
     // Runs frames and counts the passes and fails the mode controller sends.
@@ -286,7 +297,7 @@ public class ModesTests
         {
             MsgSender.UnregisterMsg(SendType.DungeonPass, OnPass);
             MsgSender.UnregisterMsg(SendType.DungeonFail, OnFail);
-            UnityEngine.Object.DestroyImmediate(_stage.gameObject);
+            LeaveDungeon(_stage);
         }
     }
 
@@ -450,7 +461,7 @@ public class ModesTests
         }
         finally
         {
-            UnityEngine.Object.DestroyImmediate(stage.gameObject);
+            LeaveDungeon(stage);
         }
     }
 
@@ -624,6 +635,7 @@ public class ModesTests
         {
             RobBiz.avoidWarTime = 0;
             LogicSession.Instance.Destroy();
+            LeaveGame();
         }
     }
 
@@ -646,6 +658,8 @@ public class ModesTests
         finally
         {
             LogicSession.Instance.Destroy();
+            LeaveGame();
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
         }
 
         List<OpponentInfo> opponents = arena.GetOpponentList();
@@ -682,7 +696,7 @@ public class ModesTests
         }
         finally
         {
-            UnityEngine.Object.DestroyImmediate(row);
+            LeaveGame();
         }
     }
 
@@ -716,6 +730,7 @@ public class ModesTests
         finally
         {
             LogicSession.Instance.Destroy();
+            LeaveGame();
         }
     }
 
@@ -755,6 +770,7 @@ public class ModesTests
         finally
         {
             LogicSession.Instance.Destroy();
+            LeaveGame();
         }
     }
 }
