@@ -773,4 +773,45 @@ public class ModesTests
             LeaveGame();
         }
     }
+
+    // The tower as the server keeps it: its progress and resets left come when it is opened; a
+    // floor below its best lets it be swept back to the best stars, and a reset uses one reset
+    // and clears this run's stars.
+    [Fact]
+    public void TheTowerIsOpenedSweptAndResetFromTheServer()
+    {
+        ConnectSession();
+        try
+        {
+            ITowerModel model = Singleton<PersistentMgr>.Instance.GetInterface<ITowerModel>();
+            TowerBiz.OpenTowerWin();
+            Pump(() => model.GetMaxProgressTier() > 0);
+            TowerBiz tower = new TowerBiz();
+            // Floors 1 and 2 are climbed: floor 3 is the next one open.
+            Assert.Equal(3, tower.GetMaxTower);
+            Assert.Equal(2, tower.TowerResetTimes);
+            Assert.True(tower.IsCanSweep());
+
+            bool? swept = null;
+            tower.TowerSweep(_ok => swept = _ok);
+            Pump(() => swept != null);
+            Assert.True(swept.Value);
+            Assert.Equal(2, tower.GetTowerTierInfo(2).star);
+            Assert.Single(tower.TowerResulInfoList);
+            Assert.False(tower.IsCanSweep());
+
+            bool? reset = null;
+            tower.ResetChallenge(_ok => reset = _ok);
+            Pump(() => reset != null);
+            Assert.True(reset.Value);
+            Assert.Equal(1, tower.TowerResetTimes);
+            Assert.Equal(0, tower.GetTowerTierInfo(1).star);
+            Assert.Equal(3, tower.GetTowerTierInfo(1).historystar);
+        }
+        finally
+        {
+            LogicSession.Instance.Destroy();
+            LeaveGame();
+        }
+    }
 }
