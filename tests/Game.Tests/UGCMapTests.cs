@@ -128,23 +128,13 @@ public class UGCMapTests : System.IDisposable
         s_tempTables.Clear();
     }
 
-    static RefUGCTrap Trap(int _class, int _level, int _unitX, int _setNum, int _round, UGCTrapType _type = UGCTrapType.Interval)
-    {
-        return new RefUGCTrap
-        {
-            trapId = CatMathUtil.UGCTrapRefDataId(_class, _level), trapClass = _class, trapLvl = _level, tileType = UGC_BUILDING_TYPE.TYPE_TRAP,
-            trapType = _type, unit_x = _unitX, unit_z = 1, setNum = _setNum, trapRound = _round,
-            costId = new List<int> { 1 }, costNum = new List<int> { 100 * _level }
-        };
-    }
-
     static UGCBuildingMapInfo.UGCBuildingBase Slot(UGC_BUILDING_TYPE _type, int _index, int _activeLevel = 1)
     {
         return new UGCBuildingMapInfo.UGCBuildingBase { type = _type, index = _index, activeLevel = _activeLevel };
     }
 
-    // The player's own map 9 at float island level 1, with traps of class 1 (one tile, two may be set, cost 3),
-    // class 2 (two rows long, cost 4) and class 3 (a station trap) unlocked.
+    // The player's own map 9 at float island level 1 (traps up to level 2, cost limit 10), with traps of class 1
+    // (one tile, two may be set, cost 3, levels 1-3), class 2 (two rows long, cost 4) and class 3 (a station trap) unlocked.
     static UGCMapModel EnterMyMap()
     {
         DebugAsset.Load_LocalAsset = true;
@@ -152,11 +142,7 @@ public class UGCMapTests : System.IDisposable
         RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
         RunToEnd(Singleton<RefDataMgr>.Instance.Init());
 
-        TempTable(Trap(1, 1, 1, 2, 3), Trap(1, 2, 1, 2, 3), Trap(1, 3, 1, 2, 3), Trap(2, 1, 2, 1, 4), Trap(3, 1, 1, 1, 1, UGCTrapType.Station));
-        TempTable(new RefFloatIslandRank { Id = 12000, TrapUnLockList = new List<int>(), CardUnLockList = new List<int>(),
-                GlobalSkillUnLockList = new List<int>(), CardLocationUnLock = new List<int>() },
-            new RefFloatIslandRank { Id = 12001, TrapLevelLimit = 2, trapCostLimit = 10, TrapUnLockList = new List<int> { 1, 2, 3 },
-                CardUnLockList = new List<int>(), GlobalSkillUnLockList = new List<int>(), CardLocationUnLock = new List<int>() });
+        // the traps and the float island's levels are the shipped tables' rows
         // the traps' upgrade cost is paid in gold, item 1
         TempTable(new RefUniformItem { ItemID = 1, ItemType = ItemType.Gold });
         // the game's other tables the player's models read at login, left empty
