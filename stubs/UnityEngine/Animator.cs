@@ -1,4 +1,12 @@
 // Stand-in for UnityEngine.Animator and its state records: parameters and the current state per layer, timed from Time.time; no pose is computed.
+// A controller (a .controller file) is a data asset description of its base layer:
+//   Actor_1_Animator_Controller
+//       RuntimeAnimatorController
+//           actionParameter = BaseLayerAction        the int parameter whose value picks the state
+//           parameters = SkillComplete, true         parameters and their start values (true / false, 1.5, 3)
+//           states = Idle_0, Idle, 1, 0, true; Attack_1001, AttackCombo, 0.8, 1001, false
+//             each state: name, tag, clip length, the action value that enters it from any state, loops
+// The first state is the default one; a state that does not loop goes back to it at its clip's end.
 using System;
 using System.Collections.Generic;
 
@@ -27,6 +35,9 @@ namespace UnityEngine
         {
             public int fullPathHash;
             public int shortNameHash;
+            public int tagHash;
+            public int action;
+            public bool loop;
             public float length = 1f;
             public float timeAtMark;
             public float mark;
@@ -36,7 +47,26 @@ namespace UnityEngine
         readonly Dictionary<int, State> m_layers = new Dictionary<int, State>();
         float m_speed = 1f;
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        RuntimeAnimatorController m_controller;
+
+        // Setting a controller starts it over: its parameters take their start values, its default state plays.
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { return m_controller; }
+            set
+            {
+                m_controller = value;
+                m_parameters.Clear();
+                m_layers.Clear();
+                RuntimeAnimatorController graph = value != null ? value.Graph : null;
+                if (graph == null)
+                    return;
+                foreach (AnimatorParameterDescription parameter in graph.parameters)
+                    m_parameters[StringToHash(parameter.name)] = parameter.StartValue();
+                if (graph.states.Length > 0)
+                    Play(graph.states[0].name, 0, 0f);
+            }
+        }
         public AnimatorCullingMode cullingMode { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
         public bool applyRootMotion { get; set; }
@@ -78,7 +108,8 @@ namespace UnityEngine
         }
 
         // The state starts at normalizedTime (0 unless given); its length is that of the clip of the
-        // same name in the controller, else 1 second. A hash not made by StringToHash stays bare.
+        // same name in the controller, else the described state's, else 1 second. A hash not made by
+        // StringToHash stays bare.
         void Start(string name, int hash, int layer, float normalizedTime)
         {
             layer = Math.Max(layer, 0);
@@ -91,7 +122,22 @@ namespace UnityEngine
                     name = name.Substring(prefix.Length);
             }
             State state = new State { mark = Time.time };
-            state.shortNameHash = name != null ? StringToHash(name) : hash;
+            RuntimeAnimatorController graph = runtimeAnimatorController != null ? runtimeAnimatorController.Graph : null;
+            AnimatorStateDescription? described = graph != null && name != null ? graph.FindState(name) : null;
+            if (described.HasValue)
+                name = described.Value.name;
+            state.shortNameHash = name != null ? StringToHash(name.Substring(name.LastIndexOf('.') + 1)) : hash;
+            if (described.HasValue)
+            {
+                state.tagHash = StringToHash(described.Value.tag);
+                state.action = described.Value.action;
+                state.loop = described.Value.loop;
+                state.length = described.Value.length > 0f ? described.Value.length : 1f;
+            }
+            else if (graph != null)
+            {
+                state.action = Get<int>(StringToHash(graph.actionParameter));
+            }
             state.fullPathHash = name != null ? StringToHash(prefix + name) : hash;
             AnimationClip clip = runtimeAnimatorController != null && name != null ? runtimeAnimatorController.FindClip(name) : null;
             if (clip != null && clip.length > 0f)
@@ -108,11 +154,39 @@ namespace UnityEngine
             State state;
             if (!m_layers.TryGetValue(layerIndex, out state))
                 return new AnimatorStateInfo();
-            return new AnimatorStateInfo(state.fullPathHash, state.shortNameHash, state.length, StateTime(state) / state.length);
+            return new AnimatorStateInfo(state.fullPathHash, state.shortNameHash, state.tagHash, state.length, StateTime(state) / state.length);
         }
 
-        // Transitions come from the controller's graph, which is not loaded: a state change is
-        // immediate, so no layer is ever between two states.
+        // One step of the base layer's graph, once a frame before OnAnimatorMove: a new value of the action
+        // parameter moves to the state it names; a state that does not loop goes back to the default one at its end.
+        internal void Evaluate()
+        {
+            RuntimeAnimatorController graph = runtimeAnimatorController != null ? runtimeAnimatorController.Graph : null;
+            if (graph == null || graph.states.Length == 0)
+                return;
+            State state;
+            if (!m_layers.TryGetValue(0, out state))
+            {
+                Play(graph.states[0].name, 0, 0f);
+                return;
+            }
+            int action = Get<int>(StringToHash(graph.actionParameter));
+            if (action != state.action)
+            {
+                foreach (AnimatorStateDescription next in graph.states)
+                {
+                    if (next.action == action)
+                    {
+                        Play(next.name, 0, 0f);
+                        return;
+                    }
+                }
+            }
+            if (!state.loop && StateTime(state) >= state.length)
+                Play(graph.states[0].name, 0, 0f);
+        }
+
+        // A state change is immediate (nothing is blended), so no layer is ever between two states.
         public bool IsInTransition(int layerIndex) { return false; }
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return new AnimatorTransitionInfo(); }
@@ -138,8 +212,7 @@ namespace UnityEngine
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
         public bool GetBool(int id) { return Get<bool>(id); }
 
-        // With no state graph to follow, a trigger moves the base layer to the state of the same
-        // name, which uses it up.
+        // A trigger moves the base layer to the state of the same name, which uses it up.
         public void SetTrigger(string name) { Play(name, 0); }
     }
 
@@ -147,20 +220,21 @@ namespace UnityEngine
     {
         int m_fullPathHash;
         int m_shortNameHash;
+        int m_tagHash;
         float m_length;
         float m_normalizedTime;
 
-        internal AnimatorStateInfo(int fullPathHash, int shortNameHash, float length, float normalizedTime)
+        internal AnimatorStateInfo(int fullPathHash, int shortNameHash, int tagHash, float length, float normalizedTime)
         {
             m_fullPathHash = fullPathHash;
             m_shortNameHash = shortNameHash;
+            m_tagHash = tagHash;
             m_length = length;
             m_normalizedTime = normalizedTime;
         }
 
         public int nameHash { get { return m_fullPathHash; } }
-        // Tags live in the controller asset, which is not loaded, so no state has one.
-        public int tagHash { get { return 0; } }
+        public int tagHash { get { return m_tagHash; } }
         public float length { get { return m_length; } }
         public float normalizedTime { get { return m_normalizedTime; } }
 
@@ -171,7 +245,7 @@ namespace UnityEngine
             return m_fullPathHash != 0 && (hash == m_fullPathHash || hash == m_shortNameHash);
         }
 
-        public bool IsTag(string tag) { return false; }
+        public bool IsTag(string tag) { return m_tagHash != 0 && Animator.StringToHash(tag) == m_tagHash; }
     }
 
     public struct AnimatorTransitionInfo
@@ -179,9 +253,51 @@ namespace UnityEngine
         public int nameHash { get { return 0; } }
     }
 
+    public struct AnimatorStateDescription
+    {
+        public string name;
+        public string tag;
+        public float length;
+        public int action;
+        public bool loop;
+    }
+
+    public struct AnimatorParameterDescription
+    {
+        public string name;
+        public string value;
+
+        internal object StartValue()
+        {
+            bool flag;
+            if (bool.TryParse(value, out flag))
+                return flag;
+            if (value.Contains("."))
+                return float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+            return int.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+        public string actionParameter;
+        public AnimatorParameterDescription[] parameters = new AnimatorParameterDescription[0];
+        public AnimatorStateDescription[] states = new AnimatorStateDescription[0];
+
+        // The controller whose states play: an override controller plays those of the one it overrides.
+        internal virtual RuntimeAnimatorController Graph { get { return this; } }
+
+        // By full path ("Base Layer.Idle_0"), as named, or by the last part of the name.
+        internal AnimatorStateDescription? FindState(string name)
+        {
+            foreach (AnimatorStateDescription state in states)
+            {
+                if (state.name == name || "Base Layer." + state.name == name || state.name.EndsWith("." + name, StringComparison.Ordinal))
+                    return state;
+            }
+            return null;
+        }
 
         internal virtual AnimationClip FindClip(string name)
         {
@@ -200,6 +316,8 @@ namespace UnityEngine
         readonly Dictionary<string, AnimationClip> m_overrides = new Dictionary<string, AnimationClip>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        internal override RuntimeAnimatorController Graph { get { return runtimeAnimatorController != null ? runtimeAnimatorController.Graph : null; } }
 
         public AnimationClip this[string name]
         {

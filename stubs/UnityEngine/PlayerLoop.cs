@@ -24,7 +24,7 @@ namespace UnityEngine
 
         sealed class Messages
         {
-            public MethodInfo Awake, Start, Update, LateUpdate, FixedUpdate, OnEnable, OnDisable, OnDestroy;
+            public MethodInfo Awake, Start, Update, LateUpdate, FixedUpdate, OnEnable, OnDisable, OnDestroy, OnAnimatorMove;
         }
 
         sealed class InvokeTimer
@@ -69,6 +69,7 @@ namespace UnityEngine
             SendToRunning(m => m.Update);
             ResumeCoroutines();
             RunInvokes();
+            UpdateAnimators();
             SendToRunning(m => m.LateUpdate);
             DestroyDue();
         }
@@ -79,6 +80,24 @@ namespace UnityEngine
             {
                 if (behaviour.m_started && behaviour.m_enableCalled && !behaviour.m_destroyed)
                     Call(behaviour, message(MessagesOf(behaviour)), null);
+            }
+        }
+
+        // The animators of scripts that take OnAnimatorMove step their graphs, then the scripts are told.
+        static void UpdateAnimators()
+        {
+            HashSet<Animator> evaluated = new HashSet<Animator>();
+            foreach (MonoBehaviour behaviour in s_behaviours.ToArray())
+            {
+                MethodInfo onAnimatorMove = MessagesOf(behaviour).OnAnimatorMove;
+                if (onAnimatorMove == null || !behaviour.m_started || !behaviour.m_enableCalled || behaviour.m_destroyed)
+                    continue;
+                Animator animator = behaviour.GetComponent<Animator>();
+                if ((object)animator == null || !animator.enabled)
+                    continue;
+                if (evaluated.Add(animator))
+                    animator.Evaluate();
+                Call(behaviour, onAnimatorMove, null);
             }
         }
 
@@ -96,7 +115,8 @@ namespace UnityEngine
                     FixedUpdate = FindMessage(type, "FixedUpdate"),
                     OnEnable = FindMessage(type, "OnEnable"),
                     OnDisable = FindMessage(type, "OnDisable"),
-                    OnDestroy = FindMessage(type, "OnDestroy")
+                    OnDestroy = FindMessage(type, "OnDestroy"),
+                    OnAnimatorMove = FindMessage(type, "OnAnimatorMove")
                 };
                 s_messages[type] = messages;
             }

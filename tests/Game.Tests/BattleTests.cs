@@ -287,4 +287,27 @@ public class BattleTests
         RunUntil(() => stage.IsFailure.Value, 60);
         UnityEngine.Object.DestroyImmediate(stage.gameObject);
     }
+
+    // A mob sent across the wall of the path finder's room walks round the wall's top along its
+    // path to the destination.
+    [Fact]
+    public void AMobSentAcrossAWallWalksRoundItToTheDestination()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        Singleton<PF.PathFinder>.Instance.Load_ScriptableObject(PathFinderTests.RoomData());
+        ActorInfo mob = Spawn(stage, 2, EFighterType.Attacker);
+        mob.Actor.Position = new Vector3(2f, 0f, 2f);
+        mob.Actor.UsePathFinding = true;
+        PlayerLoop.RunFrame();
+
+        Assert.True(mob.Actor.TrackingTargetPosition(new Vector3(8f, 0f, 2f)));
+        float highest = 0f;
+        RunUntil(() =>
+        {
+            highest = Mathf.Max(highest, mob.Position.z);
+            return Vector3.Distance(mob.Position, new Vector3(8f, 0f, 2f)) < 0.1f;
+        }, 300);
+        Assert.True(highest > 7.5f);
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
 }

@@ -5,7 +5,7 @@ public class PathFinderTests
 {
     // A 10 x 10 room with a wall from the bottom edge up to z = 7 between x = 4 and x = 6: a left
     // and a right column joined by a strip along the top.
-    static PathFinder LoadRoom()
+    internal static PathFinderData RoomData()
     {
         PathFinderData data = new PathFinderData();
         data.name = "room";
@@ -16,8 +16,13 @@ public class PathFinderTests
             6, 0, 10, 0, 10, 7, 6, 7,
             0, 7, 4, 7, 6, 7, 10, 7, 10, 10, 0, 10,
         };
+        return data;
+    }
+
+    static PathFinder LoadRoom()
+    {
         PathFinder pf = new PathFinder();
-        pf.Load_ScriptableObject(data, "DataForLua/NavigationData/room.bytes");
+        pf.Load_ScriptableObject(RoomData(), "DataForLua/NavigationData/room.bytes");
         return pf;
     }
 
