@@ -379,6 +379,86 @@ public class HeroesTests
         }
     }
 
+    // After entering the world as the program does: hero 1 reads an exp book and the server's
+    // level and exp become the hero's, its attributes recomputed at the new level.
+    [Fact]
+    public void AnExpBookLevelsAHeroUpAfterEnteringTheWorld()
+    {
+        NetworkTests.StartToTheLogin(() =>
+        {
+            NetworkTests.Login("tester");
+            NetworkTests.Frames(() => NetworkTests.s_built);
+            Assert.True(NetworkTests.s_built);
+            Assert.Equal(12, HeroModule.BizHero.GetHeroLevel(1));
+            int hp = HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp);
+
+            HeroModule.BizHero.HeroUpgradeLevel(1, 1001, 1);
+            NetworkTests.Frames(() => HeroModule.BizHero.GetHeroLevel(1) != 12);
+            Assert.Equal(13, HeroModule.BizHero.GetHeroLevel(1));
+            Assert.Equal(50, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
+            Assert.True(HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp) > hp);
+        });
+    }
+
+    // A skill trained, a breakthrough and a star-up of hero 1, each answered by the server.
+    [Fact]
+    public void AHerosSkillBreakthroughAndStarGoUpAfterEnteringTheWorld()
+    {
+        NetworkTests.StartToTheLogin(() =>
+        {
+            NetworkTests.Login("tester");
+            NetworkTests.Frames(() => NetworkTests.s_built);
+            Assert.True(NetworkTests.s_built);
+
+            bool? trained = null;
+            HeroModule.BizHero.HeroSkillLevelUp(1, SkillCategory.MobaSkill01, (_ok, _data) => trained = _ok);
+            NetworkTests.Frames(() => trained != null);
+            Assert.True(trained);
+            Assert.Equal(2, HeroModule.BizHero.GetHeroSkillTrainData(1).mobaLevel01);
+
+            // The first breakthrough adds 10% of the base life and a talent of 5 attack.
+            int hp = HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+            bool? broken = null;
+            HeroModule.BizHero.HeroBreak(1, _ok => broken = _ok);
+            NetworkTests.Frames(() => broken != null);
+            Assert.True(broken);
+            Assert.Equal(1, HeroModule.BizHero.GetHeroBreakLevel(1));
+            Assert.Equal(hp + 100, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
+            Assert.Equal(attack + 5, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+
+            HeroModule.BizHero.SetCurrentHero(1);
+            HeroModule.BoHeroInfoStruct before = HeroModule.BizHero.GetBoHeroStructInList(1);
+            HeroModule.BizHero.HeroUpgradeStar();
+            NetworkTests.Frames(() => HeroModule.BizHero.GetBoHeroStructInList(1).phase != before.phase);
+            Assert.Equal(before.phase + 1, HeroModule.BizHero.GetBoHeroStructInList(1).phase);
+        });
+    }
+
+    // The bag's weapon from the player's data put on hero 1: the slot holds it and the hero's
+    // physical attack grows by the weapon's 20.
+    [Fact]
+    public void PuttingOnAWeaponAddsItsAttackToTheHeroAfterEnteringTheWorld()
+    {
+        NetworkTests.StartToTheLogin(() =>
+        {
+            NetworkTests.Login("tester");
+            NetworkTests.Frames(() => NetworkTests.s_built);
+            Assert.True(NetworkTests.s_built);
+            HeroModule.BizHero.SetCurrentHero(1);
+            ItemManager items = Singleton<ItemManager>.Instance;
+            Assert.Null(items.WeaponSlot.Equip.Value);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+
+            items.CurShowEquip.Value = null;
+            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[7];
+            items.DoReplaceEquip();
+            NetworkTests.Frames(() => items.WeaponSlot.Equip.Value != null);
+            Assert.Equal(7, items.WeaponSlot.Equip.Value.InstanceId);
+            Assert.Equal(attack + 20, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
     // The game's tables that neither the file nor the test has, made empty for the test so that
     // their rows read as missing.
     static List<string> EmptyTables()

@@ -80,7 +80,7 @@ public class NetworkTests
     /// The start as the host does it, with the stand-in up, until the login stage has the server
     /// list; then _steps, and the game's objects and session go.
     /// </summary>
-    private static void StartToTheLogin(Action _steps)
+    internal static void StartToTheLogin(Action _steps)
     {
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
@@ -125,10 +125,10 @@ public class NetworkTests
 
     private static int s_port;
     // 会话创建完成（进入世界后）
-    private static bool s_built;
+    internal static bool s_built;
 
     // As LoginMgr builds the session once it has the server's address, and logs the account in.
-    private static void Login(string _account)
+    internal static void Login(string _account)
     {
         LogicSession.Instance.Destroy();
         NetworkTests.s_built = false;
@@ -144,7 +144,7 @@ public class NetworkTests
     }
 
     // Frames at the device's pace until _done, at most 20 seconds.
-    private static void Frames(Func<bool> _done)
+    internal static void Frames(Func<bool> _done)
     {
         DateTime deadline = DateTime.Now.AddSeconds(20);
         while (!_done() && DateTime.Now < deadline)
