@@ -384,11 +384,8 @@ public class HeroesTests
     [Fact]
     public void AnExpBookLevelsAHeroUpAfterEnteringTheWorld()
     {
-        NetworkTests.StartToTheLogin(() =>
+        HeroesTests.InTheWorld(() =>
         {
-            NetworkTests.Login("tester");
-            NetworkTests.Frames(() => NetworkTests.s_built);
-            Assert.True(NetworkTests.s_built);
             Assert.Equal(12, HeroModule.BizHero.GetHeroLevel(1));
             int hp = HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp);
 
@@ -396,7 +393,8 @@ public class HeroesTests
             NetworkTests.Frames(() => HeroModule.BizHero.GetHeroLevel(1) != 12);
             Assert.Equal(13, HeroModule.BizHero.GetHeroLevel(1));
             Assert.Equal(50, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
-            Assert.True(HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp) > hp);
+            // Each level turns the 10 strength into 10 life apiece.
+            Assert.Equal(hp + 100, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
         });
     }
 
@@ -404,11 +402,8 @@ public class HeroesTests
     [Fact]
     public void AHerosSkillBreakthroughAndStarGoUpAfterEnteringTheWorld()
     {
-        NetworkTests.StartToTheLogin(() =>
+        HeroesTests.InTheWorld(() =>
         {
-            NetworkTests.Login("tester");
-            NetworkTests.Frames(() => NetworkTests.s_built);
-            Assert.True(NetworkTests.s_built);
 
             bool? trained = null;
             HeroModule.BizHero.HeroSkillLevelUp(1, SkillCategory.MobaSkill01, (_ok, _data) => trained = _ok);
@@ -416,7 +411,8 @@ public class HeroesTests
             Assert.True(trained);
             Assert.Equal(2, HeroModule.BizHero.GetHeroSkillTrainData(1).mobaLevel01);
 
-            // The first breakthrough adds 10% of the base life and a talent of 5 attack.
+            // The first breakthrough adds 10% of the base life (1000 and 11 levels of 10 strength
+            // turned to 10 life each) and a talent of 5 attack.
             int hp = HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp);
             int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
             bool? broken = null;
@@ -424,7 +420,8 @@ public class HeroesTests
             NetworkTests.Frames(() => broken != null);
             Assert.True(broken);
             Assert.Equal(1, HeroModule.BizHero.GetHeroBreakLevel(1));
-            Assert.Equal(hp + 100, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
+            Assert.Equal(2100, hp);
+            Assert.Equal(2310, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
             Assert.Equal(attack + 5, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
 
             HeroModule.BizHero.SetCurrentHero(1);
@@ -432,19 +429,18 @@ public class HeroesTests
             HeroModule.BizHero.HeroUpgradeStar();
             NetworkTests.Frames(() => HeroModule.BizHero.GetBoHeroStructInList(1).phase != before.phase);
             Assert.Equal(before.phase + 1, HeroModule.BizHero.GetBoHeroStructInList(1).phase);
+            // The next phase's life factor of 1.1 on the actor's 1000.
+            Assert.Equal(2420, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
         });
     }
 
     // The bag's weapon from the player's data put on hero 1: the slot holds it and the hero's
-    // physical attack grows by the weapon's 20.
+    // physical attack grows by the weapon's 20; then it is strengthened and taken off.
     [Fact]
     public void PuttingOnAWeaponAddsItsAttackToTheHeroAfterEnteringTheWorld()
     {
-        NetworkTests.StartToTheLogin(() =>
+        HeroesTests.InTheWorld(() =>
         {
-            NetworkTests.Login("tester");
-            NetworkTests.Frames(() => NetworkTests.s_built);
-            Assert.True(NetworkTests.s_built);
             HeroModule.BizHero.SetCurrentHero(1);
             ItemManager items = Singleton<ItemManager>.Instance;
             Assert.Null(items.WeaponSlot.Equip.Value);
@@ -456,6 +452,31 @@ public class HeroesTests
             NetworkTests.Frames(() => items.WeaponSlot.Equip.Value != null);
             Assert.Equal(7, items.WeaponSlot.Equip.Value.InstanceId);
             Assert.Equal(attack + 20, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+
+            // Strengthened to level 1 its attack grows by half; taken off, the hero is back to its own.
+            items.StrengthenEquipment(items.WeaponSlot.Equip.Value, 1);
+            NetworkTests.Frames(() => items.HeroEquipDict[7].EnchantLvl.Value == 1);
+            Assert.Equal(1, items.HeroEquipDict[7].EnchantLvl.Value);
+            Assert.Equal(attack + 30, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+            items.CurShowEquip.Value = items.WeaponSlot.Equip.Value;
+            items.DoUnfixEquip();
+            NetworkTests.Frames(() => items.WeaponSlot.Equip.Value == null);
+            Assert.True(items.EquipBackpackDict.ContainsKey(7));
+            Assert.Equal(attack, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
+    // The start as the program does it with the server stand-in up, the tester's account logged
+    // in until the city has loaded; then _steps.
+    static void InTheWorld(Action _steps)
+    {
+        NetworkTests.StartToTheLogin(() =>
+        {
+            NetworkTests.Login("tester");
+            NetworkTests.Frames(() => NetworkTests.s_built && Singleton<StageMgr>.Instance.GameScene == GameStage.MainCity && !Singleton<StageMgr>.Instance.IsLoading);
+            Assert.True(NetworkTests.s_built);
+            Assert.False(Singleton<StageMgr>.Instance.IsLoading);
+            _steps();
         });
     }
 

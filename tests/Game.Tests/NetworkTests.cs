@@ -121,6 +121,8 @@ public class NetworkTests
         {
             LogicSession.Instance.Destroy();
             NetworkTests.BackToTheLoginStage();
+            // The effect pools keep objects under the roots that go now: the next start makes them anew.
+            Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
             // The player's items go with the player, as a new login starts them.
             Singleton<ItemManager>.Instance.UnInit();
             Singleton<ItemManager>.Instance.Initialize();
