@@ -231,6 +231,7 @@ public class ItemsTests
             root = Path.GetDirectoryName(root);
         }
         int port = NetworkTests.FreePort();
+        ItemsTests.s_port = port;
         string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
         string web = Environment.GetEnvironmentVariable("GAME_WEB_URL");
         Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
@@ -264,6 +265,18 @@ public class ItemsTests
         finally
         {
             NetClient.LogicSession.Instance.Destroy();
+            // The world's stage, loaded or half loaded: the login stage is loaded over it.
+            if (Singleton<StageMgr>.Instance.IsLoading || Singleton<StageMgr>.Instance.GameScene != GameStage.Login)
+            {
+                Singleton<StageMgr>.Instance.LoadStage(GameStage.Login, "level_Login", null, true);
+                for (int i = 0; i < 600 && Singleton<StageMgr>.Instance.IsLoading; i++)
+                {
+                    PlayerLoop.RunFrame();
+                }
+            }
+            // The player's items go with the player, as a new login starts them.
+            Singleton<ItemManager>.Instance.UnInit();
+            Singleton<ItemManager>.Instance.Initialize();
             // The windows opened here go with the game, so a later test opens them anew.
             Singleton<UIWindowController>.Instance.DestroyWin("ConfirmCancelWin");
             Singleton<UIWindowController>.Instance.DestroyWin("LuckDrawResultWin");
@@ -278,6 +291,78 @@ public class ItemsTests
             Environment.SetEnvironmentVariable("GAME_WEB_URL", web);
             PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
         }
+    }
+
+    private static int s_port;
+
+    /// <summary>
+    /// The game from its start logged in as the data file's account and in the world, as the
+    /// login stage builds the session and logs in; then _run with the frames.
+    /// </summary>
+    internal static void InTheWorld(Action<Action<Func<bool>>> _run)
+    {
+        ItemsTests.WithStartedGame(frames =>
+        {
+            frames(() => Singleton<StageMgr>.Instance.GameScene == GameStage.Login && !Singleton<StageMgr>.Instance.IsLoading);
+            bool built = false;
+            Action onBuilt = () => built = true;
+            NetClient.LogicSession.Instance.RegSessionBuiltEvent(onBuilt);
+            try
+            {
+                NetClient.LogicSession.Instance.Build("127.0.0.1", ItemsTests.s_port.ToString(), () =>
+                    NetClient.LogicSession.Instance.AccLogin(1, "tester", "password"));
+                frames(() => built);
+            }
+            finally
+            {
+                NetClient.LogicSession.Instance.UnRegSessionBuiltEvent(onBuilt);
+            }
+            _run(frames);
+        });
+    }
+
+    // In the world: a shop good is bought and its count of purchases grows by the units bought;
+    // a luck draw once brings its awards to the draw show.
+    [Fact]
+    public void InTheWorldAGoodIsBoughtAndAGoldDrawBringsItsAwards()
+    {
+        InTheWorld(frames =>
+        {
+            Good good = new Good(3) { mCurrencyType = CurrencyType.Gold, mPrice = new List<int> { 100 } };
+            good.Purchase(2);
+            frames(() => good.mBuyTimes == 2);
+
+            LuckDrawBiz draw = new LuckDrawBiz(Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawData>().GetLuckDrawData());
+            Assert.True(draw.GoldLuckDraw(1, false));
+            frames(() => !draw.isServerQuiring);
+            LuckDrawResultInfo award = Assert.Single(Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList);
+            Assert.Equal(1001, award.ItemId);
+            Assert.Equal(3, award.Count);
+        });
+    }
+
+    // In the world: an item is used and its gains come back; one the player lacks is not sent. A
+    // stack is sold and the sale's answer reaches the seller.
+    [Fact]
+    public void InTheWorldAnItemIsUsedAndSold()
+    {
+        InTheWorld(frames =>
+        {
+            ItemManager items = Singleton<ItemManager>.Instance;
+            Assert.Equal(5, items.GetItemNum(1001));
+            bool? used = null;
+            items.ItemUse(4242, 1, _ok => used = _ok);
+            Assert.Null(used);
+            items.ItemUse(1001, 9, _ok => used = _ok);
+            frames(() => used != null);
+            Assert.True(used);
+
+            NetClient.OtherItem2 sold = null;
+            RecycleBiz.saleItemStack = items.OtherItemDict[1001];
+            Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendSellItem(1001, 1, false, _item => sold = _item);
+            frames(() => sold != null);
+            Assert.Equal(1001, (int)sold._item_id);
+        });
     }
 
     // Short of gold, a ten draw sends nothing and offers to buy gold instead. A single draw's

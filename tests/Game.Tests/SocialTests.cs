@@ -2,8 +2,98 @@ using System.Collections.Generic;
 using UniRx;
 using Xunit;
 
+[Collection("PlayerLoop")]
 public class SocialTests
 {
+    // In the world: the mailbox lists the server's mails, a mail read is marked read, and taking
+    // a mail's attachment deletes it.
+    [Fact]
+    public void InTheWorldMailIsListedReadAndItsAttachmentTaken()
+    {
+        ItemsTests.InTheWorld(frames =>
+        {
+            MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
+            mail.InitMailBoxData();
+            frames(() => mail.GetAllMailBoxData().Count == 2);
+            MailData gift = mail.GetAllMailBoxData().Find(_mail => _mail.Mail_Id == 11);
+            Assert.Equal(MailitemType.Award, gift.mailitemType);
+            Assert.Equal(2, gift.MainItem[0].Quantity);
+            Assert.False(gift.IsRead.Value);
+
+            mail.ReadMail(11);
+            frames(() => gift.IsRead.Value);
+            mail.GetRewAward(11);
+            frames(() => mail.GetAllMailBoxData().Count == 1);
+            Assert.Equal(12, mail.GetAllMailBoxData()[0].Mail_Id);
+        });
+    }
+
+    // In the world: the world channel read brings another player's message; one sent joins it.
+    [Fact]
+    public void InTheWorldAWorldMessageIsReceivedAndOneSent()
+    {
+        ItemsTests.InTheWorld(frames =>
+        {
+            ChatModel chat = Singleton<PersistentMgr>.Instance.GetInterface<ChatModel>();
+            bool read = false;
+            chat.ChatReadWorldChannel(_ok => read = _ok);
+            frames(() => read);
+            ChatData received = Assert.Single(chat.GetWorldChannel());
+            Assert.Equal("Bran", received.PlayerName);
+            Assert.False(received.IsSelf);
+
+            bool sent = false;
+            chat.ChatSendWorldChannel(new ChatData { ChatContent = "Hi Bran", IsSelf = true }, _ok => sent = _ok);
+            frames(() => sent);
+            Assert.Equal("Hi Bran", chat.GetWorldChannel()[1].ChatContent);
+        });
+    }
+
+    // In the world: a player is found by name and asked to be a friend, which takes them off the
+    // search results.
+    [Fact]
+    public void InTheWorldAPlayerFoundByNameIsAskedToBeAFriend()
+    {
+        ItemsTests.InTheWorld(frames =>
+        {
+            FriendModel friends = Singleton<PersistentMgr>.Instance.GetInterface<FriendModel>();
+            bool? found = null;
+            friends.QueryUserByName("Bran", _ok => found = _ok);
+            frames(() => found != null);
+            Assert.True(found);
+            Assert.Equal(2, Assert.Single(friends.SearchList).PlayerId);
+
+            friends.AddFriend(2, null);
+            frames(() => friends.SearchList.Count == 0);
+            Assert.Empty(friends.SearchList);
+        });
+    }
+
+    // In the world: a guild is created with the player as its president; the power rank list is
+    // fetched with the player's own place.
+    [Fact]
+    public void InTheWorldAGuildIsCreatedAndThePowerRankFetched()
+    {
+        ItemsTests.InTheWorld(frames =>
+        {
+            GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
+            bool? created = null;
+            guild.RequestGuildCreate("Lanterns", 1, (_error, _ok) => created = _ok);
+            frames(() => created != null);
+            Assert.True(created);
+            Assert.Equal(7, Singleton<CharacterMgr>.Instance.GuildId.Value);
+            Assert.Equal("Lanterns", Singleton<CharacterMgr>.Instance.GuildName.Value);
+            Assert.Equal(GuildJob.President, guild.GetGuildMemberData(Singleton<CharacterMgr>.Instance.PlayerId.Value).Job);
+
+            IGeneralRank rank = Singleton<PersistentMgr>.Instance.GetInterface<IGeneralRank>();
+            bool fetched = false;
+            rank.QueryPowerrank(_ok => fetched = _ok);
+            frames(() => fetched);
+            Assert.Equal(new List<string> { "Bran", "Aria" }, rank.GetPowerrank().ConvertAll(_info => _info.name));
+            Assert.Equal(2, rank.GetmyRank());
+        });
+    }
+
     // A private message lands in the conversation on screen; one for another conversation marks
     // that friend and lights the private red point instead.
     [Fact]
