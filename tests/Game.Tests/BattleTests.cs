@@ -54,6 +54,7 @@ public class BattleTests
 
         Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
 
+        Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
         DungeonStage.stageData = StageData.GetRefData(1);
         DungeonStage.challenge = RefChallenge.GetRefdata(DungeonStage.stageData.Id_Server);
         Unity.LoadLevel(DungeonStage.stageData.sceneName, false);
@@ -285,6 +286,29 @@ public class BattleTests
         }
         Assert.False(stage.IsFailure.Value);
         RunUntil(() => stage.IsFailure.Value, 60);
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
+
+    // A mob sent across the wall of the path finder's room walks round the wall's top along its
+    // path to the destination.
+    [Fact]
+    public void AMobSentAcrossAWallWalksRoundItToTheDestination()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        Singleton<PF.PathFinder>.Instance.Load_ScriptableObject(PathFinderTests.RoomData());
+        ActorInfo mob = Spawn(stage, 2, EFighterType.Attacker);
+        mob.Actor.Position = new Vector3(2f, 0f, 2f);
+        mob.Actor.UsePathFinding = true;
+        PlayerLoop.RunFrame();
+
+        Assert.True(mob.Actor.TrackingTargetPosition(new Vector3(8f, 0f, 2f)));
+        float highest = 0f;
+        RunUntil(() =>
+        {
+            highest = Mathf.Max(highest, mob.Position.z);
+            return Vector3.Distance(mob.Position, new Vector3(8f, 0f, 2f)) < 0.1f;
+        }, 300);
+        Assert.True(highest > 7.5f);
         UnityEngine.Object.DestroyImmediate(stage.gameObject);
     }
 }

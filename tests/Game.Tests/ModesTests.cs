@@ -1,9 +1,13 @@
+extern alias gameserver;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using System.Threading;
 using NetClient;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -175,10 +179,8 @@ public class ModesTests
     [Fact]
     public void ARobotIsRobbedAtTheNpcChanceAndAPlayerAtThePlayerChance()
     {
+        // The shipped compose item 5001: players 20, robots 60.
         LoadTables();
-        CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
-        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefRobFragmentData (id integer primary key not null, compoundItem integer, quality integer, plunderPlayer integer, plunderNpc integer, isBase integer, requireShardId varchar)");
-        tables.Execute("INSERT OR REPLACE INTO RefRobFragmentData VALUES (?, ?, ?, ?, ?, ?, ?)", 5001, 5001, 2, 20, 60, 0, "5101;5102");
 
         RobPlayerListModel robot = new RobPlayerListModel { GetIsRobot = true };
         robot.SetProbability(5001);
@@ -186,5 +188,630 @@ public class ModesTests
         RobPlayerListModel player = new RobPlayerListModel { GetIsRobot = false };
         player.SetProbability(5001);
         Assert.Equal(20, player.GetProbability);
+    }
+
+    // The game's root, without its start, and its UI roots.
+    static void GameRoot()
+    {
+        DebugAsset.Load_LocalAsset = true;
+        if (!CatGame.IsValid())
+        {
+            new GameObject("CatGame").AddComponent<CatGame>().enabled = false;
+            new GameObject("GameBase").AddComponent<GameBase>();
+        }
+        if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
+        }
+    }
+
+    // Enters the shipped single-player dungeon as the stage manager does (its scene, then its stage
+    // and battle manager, hero 1 in the attack team), with the stage row set to a mode.
+    static SinglePlayerDungeonStage EnterMode(CompleteType _mode, float _overTime)
+    {
+        GameRoot();
+        RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
+        Singleton<RefDataMgr>.Instance.InitLoadingBasic();
+        RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+        Singleton<CharacterMgr>.Instance.Init();
+        HeroModule.BizHero.Initialize();
+        Singleton<GameGuideManager>.Instance.Init();
+        Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
+
+        // A copy of the row, so the table's own row keeps its mode.
+        StageData row = StageData.GetRefData(1);
+        DungeonStage.stageData = (StageData)typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(row, null);
+        DungeonStage.challenge = RefChallenge.GetRefdata(DungeonStage.stageData.Id_Server);
+        Unity.LoadLevel(DungeonStage.stageData.sceneName, false);
+        PlayerLoop.RunFrame();
+        GameObject stageGo = new GameObject("Stage");
+        stageGo.AddComponent<SinglePlayerBattleManager>();
+        SinglePlayerDungeonStage stage = stageGo.AddComponent<SinglePlayerDungeonStage>();
+        RunToEnd(stage.StageLoad(_progress => { }));
+        // The last hit slows the time with the camera's post effect and turns the 3D UI camera off.
+        UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD"));
+        new GameObject("PostEffect").AddComponent<PostEffect>();
+        // The mode's controller is set up by the test, once its targets are on the map.
+        DungeonStage.stageData.completeType = _mode;
+        DungeonStage.stageData.OverTime = _overTime;
+        return stage;
+    }
+
+    static ActorInfo Spawn(DungeonStage _stage, int _actorId, EFighterType _side)
+    {
+        ActorInfo actor = ActorInfo.CreateActor(_stage.GenerateActorInstId(), _actorId, true, false);
+        _stage.BattleMgr.AddActor(actor, (int)_side, _side);
+        actor.InitBattleProperties();
+        return actor;
+    }
+
+    // A unit on the player's side at full health (500).
+    static ActorInfo Ally(DungeonStage _stage)
+    {
+        ActorInfo ally = Spawn(_stage, 2, EFighterType.Attacker);
+        ally.Properties.MaxHp.Value = 500;
+        ally.Properties.Hp.Value = 500;
+        return ally;
+    }
+
+    // The stage and the game's objects go, so later tests (and a later start) run without them.
+    static void LeaveDungeon(DungeonStage _stage)
+    {
+        UnityEngine.Object.DestroyImmediate(_stage.gameObject);
+        LeaveGame();
+    }
+
+    static void LeaveGame()
+    {
+        foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
+        {
+            if (node != null && node.parent == null)
+            {
+                UnityEngine.Object.DestroyImmediate(node.gameObject);
+            }
+        }
+    }
+
+    // Runs frames and counts the passes and fails the mode controller sends.
+    class Outcome
+    {
+        public int passes;
+        public int fails;
+        void OnPass(params object[] _objs) { passes++; }
+        void OnFail(params object[] _objs) { fails++; }
+        public Outcome()
+        {
+            MsgSender.RegisterMsg(SendType.DungeonPass, OnPass);
+            MsgSender.RegisterMsg(SendType.DungeonFail, OnFail);
+        }
+        public void Run(int _frames)
+        {
+            for (int i = 0; i < _frames; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+        }
+        public void End(DungeonStage _stage)
+        {
+            MsgSender.UnregisterMsg(SendType.DungeonPass, OnPass);
+            MsgSender.UnregisterMsg(SendType.DungeonFail, OnFail);
+            LeaveDungeon(_stage);
+        }
+    }
+
+    // Survival passes once its time is up, and only once.
+    [Fact]
+    public void ASurvivalStagePassesWhenItsTimeIsUp()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.SurvivalMode, 2f);
+        Outcome outcome = new Outcome();
+        try
+        {
+            stage.InitModeController();
+            outcome.Run(50);
+            Assert.Equal(0, outcome.passes);
+            outcome.Run(20);
+            Assert.Equal(1, outcome.passes);
+            Assert.Equal(0, outcome.fails);
+            Assert.True(stage.IsCompleted.Value);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+    }
+
+    // A defence holds while one target stands; once every target is down it fails two seconds later.
+    [Fact]
+    public void ADefenceFailsTwoSecondsAfterItsLastTargetFalls()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.DefenceMode, 0f);
+        Outcome outcome = new Outcome();
+        try
+        {
+            ActorInfo tower1 = Ally(stage);
+            ActorInfo tower2 = Ally(stage);
+            stage.DefendMode_targetList.Add(tower1);
+            stage.DefendMode_targetList.Add(tower2);
+            stage.InitModeController();
+
+            tower1.Properties.Hp.Value = 0;
+            outcome.Run(90);
+            Assert.Equal(0, outcome.fails);
+
+            tower2.Properties.Hp.Value = 0;
+            outcome.Run(50);
+            Assert.Equal(0, outcome.fails);
+            outcome.Run(20);
+            Assert.Equal(1, outcome.fails);
+            outcome.Run(30);
+            Assert.Equal(1, outcome.fails);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+    }
+
+    // An escape passes when the main hero reaches the destination, and fails when its time runs out first.
+    [Fact]
+    public void AnEscapePassesAtTheDestinationAndFailsWhenTimeRunsOut()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.EscapeMode, 0f);
+        Outcome outcome = new Outcome();
+        try
+        {
+            Player hero = Singleton<PlayerMgr>.Instance.GetMainHero();
+            DungeonStage.stageData.Destination = hero.Position + new Vector3(30f, 0f, 0f);
+            stage.InitModeController();
+            outcome.Run(30);
+            Assert.Equal(0, outcome.passes);
+
+            hero.ActorData.Actor.transform.position = DungeonStage.stageData.Destination;
+            outcome.Run(2);
+            Assert.Equal(1, outcome.passes);
+            Assert.Equal(0, outcome.fails);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+
+        stage = EnterMode(CompleteType.EscapeMode, 1f);
+        outcome = new Outcome();
+        try
+        {
+            Player hero = Singleton<PlayerMgr>.Instance.GetMainHero();
+            DungeonStage.stageData.Destination = hero.Position + new Vector3(30f, 0f, 0f);
+            stage.InitModeController();
+            outcome.Run(40);
+            Assert.Equal(1, outcome.fails);
+            Assert.Equal(0, outcome.passes);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+    }
+
+    // An intercepted target that dies completes the stage; one that reaches its destination fails it.
+    [Fact]
+    public void AnInterceptIsWonByKillingTheTargetAndLostWhenItGetsAway()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.InterceptMode, 0f);
+        Outcome outcome = new Outcome();
+        try
+        {
+            stage.Intercept_target = Spawn(stage, 2, EFighterType.Defencer);
+            DungeonStage.stageData.Destination = stage.Intercept_target.Position + new Vector3(0f, 0f, 50f);
+            stage.InitModeController();
+            // The entrance shot lasts four seconds.
+            outcome.Run(125);
+            stage.Intercept_target.Properties.Hp.Value = 0;
+            for (int i = 0; i < 150 && !stage.IsCompleted.Value; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+            Assert.True(stage.IsCompleted.Value);
+            Assert.Equal(0, outcome.fails);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+
+        stage = EnterMode(CompleteType.InterceptMode, 0f);
+        outcome = new Outcome();
+        try
+        {
+            stage.Intercept_target = Spawn(stage, 2, EFighterType.Defencer);
+            DungeonStage.stageData.Destination = stage.Intercept_target.Position;
+            stage.InitModeController();
+            outcome.Run(125);
+            Assert.Equal(0, outcome.fails);
+            outcome.Run(65);
+            Assert.Equal(1, outcome.fails);
+            Assert.False(stage.IsCompleted.Value);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+    }
+
+    // A listed kill goal needs each listed count; kills of others do not count. A goal of id 0 counts any kill.
+    [Fact]
+    public void AKillGoalNeedsEachListedCountOrAnyKillsForIdZero()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.KillSpecifiedMonster, 0f);
+        try
+        {
+            DungeonStage.stageData.arguments = "2,2";
+            stage.InitModeController();
+            Assert.False(stage.killsm_ctrl.DealWithMobDeath(2));
+            Assert.False(stage.killsm_ctrl.DealWithMobDeath(1));
+            Assert.True(stage.killsm_ctrl.DealWithMobDeath(2));
+
+            DungeonStage.stageData.arguments = "0,2";
+            stage.InitModeController();
+            Assert.False(stage.killsm_ctrl.DealWithMobDeath(1));
+            Assert.True(stage.killsm_ctrl.DealWithMobDeath(2));
+        }
+        finally
+        {
+            LeaveDungeon(stage);
+        }
+    }
+
+    // An escort passes once its target stands at the destination with no monster left; it fails
+    // two seconds after the target dies.
+    [Fact]
+    public void AnEscortPassesAtTheDestinationAndFailsWhenItsTargetDies()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.ProtectMode, 0f);
+        Outcome outcome = new Outcome();
+        try
+        {
+            stage.protect_npc = Ally(stage);
+            DungeonStage.stageData.IsCanAttack = false;
+            DungeonStage.stageData.Destination = stage.protect_npc.Position;
+            // A cleared wave: a fight trigger without monsters left.
+            stage.ProgressMgrDic.Add(1, new DungeonProgress(1, stage, new TriggerData(), new int[0]));
+            stage.OpenDungeonProgress(1);
+            stage.InitModeController();
+            // Nothing is checked in the first three seconds.
+            outcome.Run(85);
+            Assert.Equal(0, outcome.passes);
+            outcome.Run(10);
+            Assert.Equal(1, outcome.passes);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+
+        stage = EnterMode(CompleteType.ProtectMode, 0f);
+        outcome = new Outcome();
+        try
+        {
+            stage.protect_npc = Ally(stage);
+            DungeonStage.stageData.IsCanAttack = false;
+            DungeonStage.stageData.Destination = stage.protect_npc.Position + new Vector3(0f, 0f, 50f);
+            stage.InitModeController();
+            stage.protect_npc.Properties.Hp.Value = 0;
+            outcome.Run(140);
+            Assert.Equal(0, outcome.fails);
+            outcome.Run(20);
+            Assert.Equal(1, outcome.fails);
+            Assert.Equal(0, outcome.passes);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+    }
+
+    // A rescue ends only when its time runs out, as a failure; without a limit it never ends.
+    [Fact]
+    public void ARescueFailsOnlyWhenItsTimeRunsOut()
+    {
+        SinglePlayerDungeonStage stage = EnterMode(CompleteType.RescueMode, 1f);
+        Outcome outcome = new Outcome();
+        try
+        {
+            ActorInfo captive = Ally(stage);
+            RescueModeController limited = stage.gameObject.AddComponent<RescueModeController>();
+            limited.Init(captive, null, null, null, DungeonStage.stageData);
+            captive.Properties.Hp.Value = 0;
+            outcome.Run(25);
+            Assert.Equal(0, outcome.fails);
+            outcome.Run(10);
+            Assert.Equal(1, outcome.fails);
+
+            DungeonStage.stageData.OverTime = 0f;
+            RescueModeController unlimited = new GameObject("Rescue").AddComponent<RescueModeController>();
+            unlimited.Init(captive, null, null, null, DungeonStage.stageData);
+            outcome.Run(60);
+            Assert.Equal(1, outcome.fails);
+            UnityEngine.Object.DestroyImmediate(unlimited.gameObject);
+        }
+        finally
+        {
+            outcome.End(stage);
+        }
+    }
+
+    static int s_serverPort;
+
+    // The game's root with its tables, and the player's models and managers as the game makes
+    // them before its login.
+    static void StartManagers()
+    {
+        GameRoot();
+        LoadTables();
+        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+        typeof(CatGame).GetMethod("InitManagers", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SingletonMonoBehaviour<CatGame>.Instance, null);
+    }
+
+    // The game's logic session, built against the server stand-in (started once, on a free port).
+    static void ConnectSession()
+    {
+        // The web requests take the next port, which another program may hold: then another pair.
+        for (int i = 0; i < 5 && s_serverPort == 0; i++)
+        {
+            int port = NetworkTests.FreePort();
+            try
+            {
+                gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+                s_serverPort = port;
+            }
+            catch (System.Net.HttpListenerException)
+            {
+            }
+        }
+        StartManagers();
+
+        LogicSession.Instance.Destroy();
+        bool connected = false;
+        // The account login points the session at the game server's connection. The player's
+        // data that the login goes on to fetch is the start's job: the session counts as built
+        // once that connection is up.
+        LogicSession.Instance.Build("127.0.0.1", s_serverPort.ToString(), () =>
+            LogicSession.Instance.AccLogin(1, "tester", string.Empty, string.Empty, LoginType.Formal, _ok =>
+            {
+                typeof(LogicSession).GetMethod("OnBuilt", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(LogicSession.Instance, null);
+                connected = _ok;
+            }));
+        Pump(() => connected);
+    }
+
+    // Frames as the game runs them, the session dispatching what came in, until _done.
+    static void Pump(Func<bool> _done)
+    {
+        DateTime deadline = DateTime.Now.AddSeconds(10);
+        while (!_done() && DateTime.Now < deadline)
+        {
+            LogicSession.Instance.OnFrameUpdate();
+            PlayerLoop.RunFrame();
+            Thread.Sleep(5);
+        }
+        Assert.True(_done());
+    }
+
+    // The player's models as the game keeps them, for the bizs that look them up.
+    static void WithModels(Action _body, params IPersistent[] _models)
+    {
+        FieldInfo models = typeof(PersistentMgr).GetField("interfaceList", BindingFlags.NonPublic | BindingFlags.Instance);
+        object before = models.GetValue(Singleton<PersistentMgr>.Instance);
+        models.SetValue(Singleton<PersistentMgr>.Instance, new List<IPersistent>(_models));
+        try
+        {
+            _body();
+        }
+        finally
+        {
+            models.SetValue(Singleton<PersistentMgr>.Instance, before);
+        }
+    }
+
+    // Buying the avoid-war shield: the server's remaining seconds protect the player.
+    [Fact]
+    public void TheAvoidWarShieldIsBoughtFromTheServer()
+    {
+        LoadTables();
+        ConnectSession();
+        try
+        {
+            RobBiz.avoidWarTime = 0;
+            RobBiz rob = new RobBiz();
+            rob.GetAvoidWarReq(1, 1);
+            Pump(() => RobBiz.avoidWarTime > 0);
+            Assert.Equal(3600f, RobBiz.avoidWarTime);
+        }
+        finally
+        {
+            RobBiz.avoidWarTime = 0;
+            LogicSession.Instance.Destroy();
+            LeaveGame();
+        }
+    }
+
+    // The arena opens with the server's opponents: the higher grade first, then by rank from the
+    // highest number down; the player's rank and today's rewards come with them.
+    [Fact]
+    public void TheArenaOpensWithItsOpponentsFromTheServer()
+    {
+        LoadTables();
+        ConnectSession();
+        AsyncArenaModel arena = new AsyncArenaModel();
+        try
+        {
+            WithModels(() =>
+            {
+                AsyncArenaPvpBiz.RequestOpponentInfo();
+                Pump(() => arena.GetOpponentList().Count > 0);
+            }, arena);
+        }
+        finally
+        {
+            LogicSession.Instance.Destroy();
+            LeaveGame();
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
+        }
+
+        List<OpponentInfo> opponents = arena.GetOpponentList();
+        Assert.Equal(new[] { "Cora", "Dain", "Bram" }, opponents.ConvertAll(_o => _o.name).ToArray());
+        Assert.Equal(2, opponents[0].captainId);
+        Assert.Equal(2, opponents[0].heroList.Count);
+        Assert.Equal(12, arena.GetMyRank());
+        Assert.Equal(40, arena.GetCurAward()[1].mItemNum);
+    }
+
+    // An opponent's fight button goes on to the team edit, with that opponent chosen, only while
+    // the player has arena fights left today.
+    [Fact]
+    public void AnArenaOpponentIsFoughtOnlyWithFightsLeft()
+    {
+        StartManagers();
+        Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
+        AsyncArenaModel arena = (AsyncArenaModel)Singleton<PersistentMgr>.Instance.GetInterface<IAsyncArenaData>();
+        AsyncArenaPvpBiz biz = new AsyncArenaPvpBiz(arena, Singleton<CurrencyMgr>.Instance.Data, Singleton<CharacterMgr>.Instance);
+        OpponentInfo opponent = new OpponentInfo { name = "Bram", rank = 5, TeamViewID = 7, captainId = 1, teamLevel = 10, Periodnumber = biz.mMyStage, heroList = new List<TeamViewHeroData>() };
+        GameObject row = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Test/TargetAsyncArena"));
+        try
+        {
+            row.GetComponent<Go_TargetAsyncArena>().InitInfo(opponent, biz);
+            Button fight = row.transform.Find("Btn_Fight").GetComponent<Button>();
+
+            Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value = 0;
+            fight.onClick.Invoke();
+            Assert.Equal(0, arena.GetGetChallengerRank());
+
+            Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value = 1;
+            fight.onClick.Invoke();
+            Assert.Equal(5, arena.GetGetChallengerRank());
+        }
+        finally
+        {
+            LeaveGame();
+        }
+    }
+
+    // A boss raid team: the player opens it as its leader, the server lists the players who can
+    // be invited, and one of them is invited.
+    [Fact]
+    public void ABossRaidTeamIsCreatedAndAPlayerInvited()
+    {
+        ConnectSession();
+        try
+        {
+            BossInvadeModel boss = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
+            Singleton<CharacterMgr>.Instance.PlayerId.Value = 41;
+            bool? created = null;
+            boss.RequestCreateTeam(_ok => created = _ok);
+            Pump(() => created != null);
+            Assert.True(created.Value);
+            Assert.True(boss.isLeader);
+            Assert.Equal(41, boss.teamLeader.PlayerId);
+
+            List<BIInviteeData> invitees = null;
+            boss.RequestQueryInviteeList((_ok, _list) => invitees = _list);
+            Pump(() => invitees != null);
+            Assert.Equal(new[] { "Bram", "Cora" }, invitees.ConvertAll(_i => _i.PlayerName).ToArray());
+
+            bool? invited = null;
+            boss.RequestInviteJoin(invitees[1].PlayerId, _ok => invited = _ok);
+            Pump(() => invited != null);
+            Assert.True(invited.Value);
+        }
+        finally
+        {
+            LogicSession.Instance.Destroy();
+            LeaveGame();
+        }
+    }
+
+    // A shard is robbed: the server's shards fill the compose items, the opponents for the missing
+    // shard come from the server, and a quick rob of one that wins brings that shard and the gold.
+    [Fact]
+    public void AMissingShardIsRobbedFromAnOpponent()
+    {
+        ConnectSession();
+        try
+        {
+            // The player's heroes, as the login's player data sets them.
+            HeroModule.BizHero.Initialize();
+            HeroModule.BizHero.InitServerHero(new List<HeroInfo> { new HeroInfo { _hero_id = 1, _level = 12, _star = 20, _rank = 1, _runes = "", _skills_level = "1,1,1,1,1,1" } });
+            RobBiz rob = new RobBiz();
+            bool? owned = null;
+            rob.GetShardOwnerListReq(_ok => owned = _ok);
+            Pump(() => owned != null);
+            RobComposeItemModel pyx = rob.GetRobFragmentModelWithItemId(5001);
+            Assert.Equal(1, pyx.GetFragmenRewardWithFragmentId(5101).Count);
+            Assert.Equal(0, pyx.GetFragmenRewardWithFragmentId(5102).Count);
+
+            rob.selCurrentID = 5001;
+            rob.selCurrentFragmentID = 5102;
+            rob.ChangePlayerOrOpenPlayerWin(true);
+            Pump(() => rob.playerFragmentList != null);
+            Assert.Equal(new[] { "Bram", "Cora" }, rob.playerFragmentList.ConvertAll(_p => _p.GetName).ToArray());
+            Assert.Equal(60, rob.playerFragmentList[0].GetProbability);
+
+            rob.QuickRobReq(62, 5001, 1, 5102, 1);
+            Pump(() => rob.robResultModel != null);
+            Assert.True(rob.robResultModel.IsWin);
+            Assert.Equal(120, rob.robResultModel.GetGoldReward);
+            Assert.Equal(1, pyx.GetFragmenRewardWithFragmentId(5102).Count);
+            rob.Clear();
+        }
+        finally
+        {
+            LogicSession.Instance.Destroy();
+            LeaveGame();
+        }
+    }
+
+    // The tower as the server keeps it: its progress and resets left come when it is opened; a
+    // floor below its best lets it be swept back to the best stars, and a reset uses one reset
+    // and clears this run's stars.
+    [Fact]
+    public void TheTowerIsOpenedSweptAndResetFromTheServer()
+    {
+        ConnectSession();
+        try
+        {
+            ITowerModel model = Singleton<PersistentMgr>.Instance.GetInterface<ITowerModel>();
+            TowerBiz.OpenTowerWin();
+            Pump(() => model.GetMaxProgressTier() > 0);
+            TowerBiz tower = new TowerBiz();
+            // Floors 1 and 2 are climbed: floor 3 is the next one open.
+            Assert.Equal(3, tower.GetMaxTower);
+            Assert.Equal(2, tower.TowerResetTimes);
+            Assert.True(tower.IsCanSweep());
+
+            bool? swept = null;
+            tower.TowerSweep(_ok => swept = _ok);
+            Pump(() => swept != null);
+            Assert.True(swept.Value);
+            Assert.Equal(2, tower.GetTowerTierInfo(2).star);
+            Assert.Single(tower.TowerResulInfoList);
+            Assert.False(tower.IsCanSweep());
+
+            bool? reset = null;
+            tower.ResetChallenge(_ok => reset = _ok);
+            Pump(() => reset != null);
+            Assert.True(reset.Value);
+            Assert.Equal(1, tower.TowerResetTimes);
+            Assert.Equal(0, tower.GetTowerTierInfo(1).star);
+            Assert.Equal(3, tower.GetTowerTierInfo(1).historystar);
+        }
+        finally
+        {
+            LogicSession.Instance.Destroy();
+            LeaveGame();
+        }
     }
 }

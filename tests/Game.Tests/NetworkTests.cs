@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using NetClient;
@@ -89,7 +90,7 @@ public class NetworkTests
     /// The start as the host does it, with the stand-in up, until the login stage has the server
     /// list; then _steps, and the game's objects and session go.
     /// </summary>
-    private static void StartToTheLogin(Action _steps)
+    internal static void StartToTheLogin(Action _steps)
     {
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
@@ -109,6 +110,8 @@ public class NetworkTests
         PlayerPrefs.SetInt("Load_LocalAsset", 1);
         NetworkTests.s_port = port;
         Singleton<LoginMgr>.Instance.selectedServer = default(ServerStateData);
+        EDungeonType dungeonType = Singleton<DungeonMgr>.Instance.EDungeonType;
+        NetworkTests.s_built = false;
         try
         {
             new GameObject("Launch").AddComponent<Launch>();
@@ -121,9 +124,26 @@ public class NetworkTests
         {
             LogicSession.Instance.Destroy();
             NetworkTests.BackToTheLoginStage();
-            // The player's items go with the player, as a new login starts them.
+            // The effect pools keep objects under the roots that go now: the next start makes them anew.
+            Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
+            // The player's items and models go with the player, as a new login starts them, and
+            // the kind of dungeon is the one before.
             Singleton<ItemManager>.Instance.UnInit();
             Singleton<ItemManager>.Instance.Initialize();
+            if (NetworkTests.s_built)
+            {
+                Singleton<PersistentMgr>.Instance.Init();
+                // The lists of cards, skills and traps the UGC model built from the tables at login
+                // are built again by the next reader, which may bring tables of its own.
+                foreach (Type table in new Type[] { typeof(RefUGCTrap), typeof(RefMosterCard), typeof(RefUGCGlobalSkill) })
+                {
+                    foreach (FieldInfo list in table.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+                    {
+                        list.SetValue(null, null);
+                    }
+                }
+            }
+            Singleton<DungeonMgr>.Instance.EDungeonType = dungeonType;
             foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
             {
                 if (node != null && node.parent == null)
@@ -138,10 +158,10 @@ public class NetworkTests
 
     private static int s_port;
     // 会话创建完成（进入世界后）
-    private static bool s_built;
+    internal static bool s_built;
 
     // As LoginMgr builds the session once it has the server's address, and logs the account in.
-    private static void Login(string _account)
+    internal static void Login(string _account)
     {
         LogicSession.Instance.Destroy();
         NetworkTests.s_built = false;
@@ -176,7 +196,7 @@ public class NetworkTests
     }
 
     // Frames at the device's pace until _done, at most 20 seconds.
-    private static void Frames(Func<bool> _done)
+    internal static void Frames(Func<bool> _done)
     {
         DateTime deadline = DateTime.Now.AddSeconds(20);
         while (!_done() && DateTime.Now < deadline)

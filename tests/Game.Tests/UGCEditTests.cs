@@ -151,10 +151,10 @@ public class UGCWorld : IDisposable
         // the effects' pools go with the objects, and neither the player's items nor a chosen dungeon are left
         NetClient.LogicSession.Instance.Destroy();
         Singleton<ItemManager>.Instance.UnInit();
-        Singleton<ItemManager>.Instance.Initialize();
         typeof(StageMgr).GetField("__isLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Singleton<StageMgr>.Instance, false);
         Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
         Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
+        Singleton<StageMgr>.Instance.Stage = null;
         foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
         {
             if (node != null && node.parent == null)
@@ -216,13 +216,32 @@ public class UGCJobTests : IClassFixture<UGCWorld>
         UGCWorld.Frames(300, () => attacked);
         Assert.Equal(11, model.GetUgcBattleInfoData().mSeedForAttackerCard);
 
-        // the raid is laid out on the opponent's map: from my stronghold on row 0 to theirs on row 7
+        // the raid on the opponent's map, set up as the UGC dungeon stage is: the stage and its battle manager on one object
         NewUGCConfigs configs = new NewUGCConfigs();
         configs.limitTime = 60;
-        NewUGCBattleManager battle = new GameObject("UGCBattle").AddComponent<NewUGCBattleManager>();
+        GameObject stageGo = new GameObject("UGCStage");
+        // the dungeon scene's team skill manager and settings, and the dungeon's camera
+        stageGo.AddComponent<NewTeamSkillMgr>();
+        stageGo.AddComponent<DungeonDefine>();
+        UnityEngine.Object.Instantiate(Resources.Load("Camera/OrbitCameraCtrl"));
+        NewUGCBattleManager battle = stageGo.AddComponent<NewUGCBattleManager>();
+        NewUGCDungeonStage stage = stageGo.AddComponent<NewUGCDungeonStage>();
+        stage.BattleMgr = battle;
         battle.InitUGCBattle(configs, map);
+        battle.CreateBuildings();
+        // from my stronghold on row 0 to theirs on row 7, which guards its trap
         Assert.Equal(new Vector3(2, 0, 14), battle.attackStrongHold);
         Assert.Equal(new Vector3(30, 0, 14), battle.defendStrongHold);
+        Assert.Single(battle.defendHq.Traps);
+        battle.StartFight();
+
+        // the defending stronghold falls: the raid is won and the win reported to the server
+        battle.defendHq.Hurt(1000000);
+        Assert.True(battle.defendHq.IsDead());
+        UGCWorld.Frames(60, () => battle.battlePhase == NewUGCBattleManager.BattlePhase.Over);
+        Assert.True(battle.IsAttackerWin);
+        Assert.True(stage.IsCompleted.Value);
+        UGCWorld.Frames(300, () => Singleton<UIWindowController>.Instance.IsWindowOpened("UGCBattleWinWin"));
 
         bool listed = false;
         model.UgcQueryFightRecords(_ok => listed = _ok);
