@@ -485,6 +485,8 @@ public class HeroesTests
             Assert.True(NetworkTests.s_built);
             Assert.False(Singleton<StageMgr>.Instance.IsLoading);
             _steps();
+            // Leaving the world no hero is current, so the items' next start fills the slots anew.
+            HeroModule.BizHero.SetCurrentHero(0);
         });
     }
 
