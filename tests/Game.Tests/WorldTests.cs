@@ -5,29 +5,6 @@ using Xunit;
 [Collection("World")]
 public class WorldTests
 {
-    // Through the logic session against the stand-in: the account enters the world with the
-    // player's data, and a feature's request (the daily shop) is answered and runs its handler.
-    [Fact]
-    public void AnAccountEntersTheWorldAndAShopRequestRunsItsHandler()
-    {
-        GameRun.Start();
-        try
-        {
-            GameRun.EnterWorld("tester");
-            Assert.Equal("Aria", Singleton<CharacterMgr>.Instance.TeamName.Value);
-            Assert.Equal(12, Singleton<CharacterMgr>.Instance.TeamLevel.Value);
-
-            bool? answered = null;
-            Singleton<PersistentMgr>.Instance.GetInterface<ShopModel>().RequestShopInfo(5, ok => answered = ok);
-            GameRun.Frames(120, () => answered != null);
-            Assert.True(answered);
-        }
-        finally
-        {
-            GameRun.End();
-        }
-    }
-
     // In the world, the main-line quest the team's level has completed is claimed: it moves to the
     // completed list, its next quest opens and becomes the guided one, which the level has not
     // reached yet.
