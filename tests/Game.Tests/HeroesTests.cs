@@ -331,6 +331,7 @@ public class HeroesTests
             empty.Add("RefFunctionOpen");
         }
         // Refining opens at team level 20 and star-up at 30.
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefFunctionOpen AS SELECT * FROM main.RefFunctionOpen");
         tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 25, 20);
         tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 46, 30);
         Singleton<CharacterMgr>.Instance.Init();
@@ -382,7 +383,109 @@ public class HeroesTests
                 tables.Execute(string.Format("DROP TABLE IF EXISTS temp.\"{0}\"", table));
             }
             tables.Execute("DROP TABLE IF EXISTS temp.RefUniformItem");
+            tables.Execute("DROP TABLE IF EXISTS temp.RefFunctionOpen");
         }
+    }
+
+    // After entering the world as the program does: hero 1 reads an exp book and the server's
+    // level and exp become the hero's, its attributes recomputed at the new level.
+    [Fact]
+    public void AnExpBookLevelsAHeroUpAfterEnteringTheWorld()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+            Assert.Equal(12, HeroModule.BizHero.GetHeroLevel(1));
+            int hp = HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp);
+
+            HeroModule.BizHero.HeroUpgradeLevel(1, 1001, 1);
+            NetworkTests.Frames(() => HeroModule.BizHero.GetHeroLevel(1) != 12);
+            Assert.Equal(13, HeroModule.BizHero.GetHeroLevel(1));
+            Assert.Equal(50, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
+            // Each level turns the 10 strength into 10 life apiece.
+            Assert.Equal(hp + 100, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
+        });
+    }
+
+    // A skill trained, a breakthrough and a star-up of hero 1, each answered by the server.
+    [Fact]
+    public void AHerosSkillBreakthroughAndStarGoUpAfterEnteringTheWorld()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+
+            bool? trained = null;
+            HeroModule.BizHero.HeroSkillLevelUp(1, SkillCategory.MobaSkill01, (_ok, _data) => trained = _ok);
+            NetworkTests.Frames(() => trained != null);
+            Assert.True(trained);
+            Assert.Equal(2, HeroModule.BizHero.GetHeroSkillTrainData(1).mobaLevel01);
+
+            // The first breakthrough adds 10% of the base life (1000 and 11 levels of 10 strength
+            // turned to 10 life each) and a talent of 5 attack.
+            int hp = HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+            bool? broken = null;
+            HeroModule.BizHero.HeroBreak(1, _ok => broken = _ok);
+            NetworkTests.Frames(() => broken != null);
+            Assert.True(broken);
+            Assert.Equal(1, HeroModule.BizHero.GetHeroBreakLevel(1));
+            Assert.Equal(2100, hp);
+            Assert.Equal(2310, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
+            Assert.Equal(attack + 5, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+
+            HeroModule.BizHero.SetCurrentHero(1);
+            HeroModule.BoHeroInfoStruct before = HeroModule.BizHero.GetBoHeroStructInList(1);
+            HeroModule.BizHero.HeroUpgradeStar();
+            NetworkTests.Frames(() => HeroModule.BizHero.GetBoHeroStructInList(1).phase != before.phase);
+            Assert.Equal(before.phase + 1, HeroModule.BizHero.GetBoHeroStructInList(1).phase);
+            // The next phase's life factor of 1.1 on the actor's 1000.
+            Assert.Equal(2420, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
+        });
+    }
+
+    // The bag's weapon from the player's data put on hero 1: the slot holds it and the hero's
+    // physical attack grows by the weapon's 20; then it is strengthened and taken off.
+    [Fact]
+    public void PuttingOnAWeaponAddsItsAttackToTheHeroAfterEnteringTheWorld()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            ItemManager items = Singleton<ItemManager>.Instance;
+            Assert.Null(items.WeaponSlot.Equip.Value);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+
+            items.CurShowEquip.Value = null;
+            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[7];
+            items.DoReplaceEquip();
+            NetworkTests.Frames(() => items.WeaponSlot.Equip.Value != null);
+            Assert.Equal(7, items.WeaponSlot.Equip.Value.InstanceId);
+            Assert.Equal(attack + 20, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+
+            // Strengthened to level 1 its attack grows by half; taken off, the hero is back to its own.
+            items.StrengthenEquipment(items.WeaponSlot.Equip.Value, 1);
+            NetworkTests.Frames(() => items.HeroEquipDict[7].EnchantLvl.Value == 1);
+            Assert.Equal(1, items.HeroEquipDict[7].EnchantLvl.Value);
+            Assert.Equal(attack + 30, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+            items.CurShowEquip.Value = items.WeaponSlot.Equip.Value;
+            items.DoUnfixEquip();
+            NetworkTests.Frames(() => items.WeaponSlot.Equip.Value == null);
+            Assert.True(items.EquipBackpackDict.ContainsKey(7));
+            Assert.Equal(attack, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
+    // The start as the program does it with the server stand-in up, the tester's account logged
+    // in until the city has loaded; then _steps.
+    static void InTheWorld(Action _steps)
+    {
+        NetworkTests.StartToTheLogin(() =>
+        {
+            NetworkTests.Login("tester");
+            NetworkTests.Frames(() => NetworkTests.s_built && Singleton<StageMgr>.Instance.GameScene == GameStage.MainCity && !Singleton<StageMgr>.Instance.IsLoading);
+            Assert.True(NetworkTests.s_built);
+            Assert.False(Singleton<StageMgr>.Instance.IsLoading);
+            _steps();
+        });
     }
 
     // The game's tables that neither the file nor the test has, made empty for the test so that
