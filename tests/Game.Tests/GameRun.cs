@@ -34,6 +34,8 @@ static class GameRun
         gameserver::GameServer.Server.Start(serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
         s_localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
         PlayerPrefs.SetInt("Load_LocalAsset", 1);
+        // The player accepted the user agreement on an earlier run: the login begins at the notice.
+        LocalSave.SetBool("CopyRightReadMark", true);
         s_clock = Stopwatch.StartNew();
         s_frame = 0;
         FreshStageMgr();
