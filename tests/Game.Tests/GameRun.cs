@@ -20,7 +20,7 @@ static class GameRun
     static string s_assets;
     static int s_localAsset;
 
-    public static void Start()
+    public static void Start(bool _agreementAccepted = true)
     {
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
@@ -34,8 +34,9 @@ static class GameRun
         gameserver::GameServer.Server.Start(serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
         s_localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
         PlayerPrefs.SetInt("Load_LocalAsset", 1);
-        // The player accepted the user agreement on an earlier run: the login begins at the notice.
-        LocalSave.SetBool("CopyRightReadMark", true);
+        // Unless a test says otherwise, the player accepted the user agreement on an earlier run:
+        // the login begins at the notice.
+        LocalSave.SetBool("CopyRightReadMark", _agreementAccepted);
         s_clock = Stopwatch.StartNew();
         s_frame = 0;
         FreshStageMgr();

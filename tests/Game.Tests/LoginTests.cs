@@ -56,4 +56,27 @@ public class LoginTests
             GameRun.End();
         }
     }
+
+    // On a device that has not accepted the user agreement, the login shows it first; accepting
+    // it is kept and the notice follows.
+    [Fact]
+    public void TheUserAgreementComesFirstUntilItIsAccepted()
+    {
+        GameRun.Start(false);
+        try
+        {
+            GameRun.Frames(600, () => GameRun.IsOpen("CopyRightWin"));
+            Assert.True(GameRun.IsOpen("CopyRightWin"));
+            Assert.False(GameRun.IsOpen("AnnouncementWin"));
+            GameRun.Click("CopyRightWin", "Go_UserAgreement/Btn_Agree");
+            GameRun.Frames(120, () => GameRun.IsOpen("AnnouncementWin"));
+            Assert.True(GameRun.IsOpen("AnnouncementWin"));
+            Assert.False(GameRun.IsOpen("CopyRightWin"));
+            Assert.True(LocalSave.GetBool("CopyRightReadMark"));
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
