@@ -1,6 +1,0 @@
-/// <summary>
-/// 建筑：联盟
-/// </summary>
-public interface IUion
-{
-}
