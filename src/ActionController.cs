@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -14,6 +15,23 @@ public class ActionController : BaseActionController
         base.OnInit();
         actor = GetComponent<Actor>();
         baseActionObj = GetComponent<BaseActionObj>();
+    }
+
+    /// <summary>
+    /// The commands preset on the actor before it started (its entrance) run first.
+    /// </summary>
+    protected override void OnStart()
+    {
+        base.OnStart();
+        if (baseActionObj != null)
+        {
+            List<ActionCmd> presets = baseActionObj.GetPresetActionCmdList();
+            for (int i = 0; i < presets.Count; i++)
+            {
+                PushCommand(presets[i]);
+            }
+            baseActionObj.ClearPresetActionCmdList();
+        }
     }
 
     protected override void InitCommandDic()

@@ -14,7 +14,8 @@ public class BaseActionController : MonoBehaviour, IActionController
     private ActionCmd runningCmd;
 
     /// <summary>
-    /// Commands run only once the controller has started; dying or leaving the stage stops it.
+    /// Commands run only once the controller has started; dying or leaving the stage stops it. A
+    /// stopped controller (its actor taken again from the pool) starts anew on its next update.
     /// </summary>
     public bool IsStarted { get; set; }
 
@@ -90,7 +91,8 @@ public class BaseActionController : MonoBehaviour, IActionController
     {
         if (!IsStarted)
         {
-            return;
+            OnStart();
+            IsStarted = true;
         }
         if (runningCmd != null && !runningCmd.IsComplete && !Handle(runningCmd))
         {

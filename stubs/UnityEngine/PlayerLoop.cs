@@ -63,6 +63,7 @@ namespace UnityEngine
                 Time.s_fixedTime += Time.fixedDeltaTime;
                 Time.s_inFixedStep = true;
                 SendToRunning(m => m.FixedUpdate);
+                TriggerEvents.Step();
                 Time.s_inFixedStep = false;
             }
 

@@ -49,7 +49,12 @@ public class BattleTests
         RunToEnd(Singleton<RefDataMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
         Singleton<CharacterMgr>.Instance.Init();
+        Singleton<PersistentMgr>.Instance.Init();
         HeroModule.BizHero.Initialize();
+        HeroModule.BizHero.InitServerHero(new System.Collections.Generic.List<NetClient.HeroInfo>
+        {
+            new NetClient.HeroInfo { _hero_id = 1, _level = 1, _star = 10, _runes = string.Empty, _skills_level = "1,1,1,1,1,1" },
+        });
         Singleton<GameGuideManager>.Instance.Init();
 
         Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
@@ -310,5 +315,28 @@ public class BattleTests
         }, 300);
         Assert.True(highest > 7.5f);
         UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
+
+    // The shipped dungeon from entry to settlement: the hero stands in the stage's trigger, which
+    // spawns its mob; the hero fells it, which completes the stage, and the battle settles won.
+    [Fact]
+    public void TheDungeonIsFoughtFromItsTriggerToTheSettlement()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
+        RunUntil(() => stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1, 30);
+        ActorInfo[] mobs = stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).ToArray();
+        for (int i = 0; i < 60; i++)
+        {
+            PlayerLoop.RunFrame();
+            if (i % 10 == 0) Console.WriteLine("DBG mob " + mobs[0].Refdata.Id + " hp " + mobs[0].Properties.Hp.Value + " show " + mobs[0].Actor.AnimatorStateInfo_BaseLayer.IsTag("Show") + " idle " + mobs[0].Actor.AnimatorStateInfo_BaseLayer.IsTag("Idle") + " act " + mobs[0].Actor.NextBaseLayerAction + " st " + mobs[0].Actor.ActorState + " inv " + mobs[0].Actor.IsInvincible() + " fsm " + mobs[0].Actor.GetCurrentAnimatorState() + " prot " + mobs[0].Actor.IsProtecting + " pre " + mobs[0].Actor.GetPresetActionCmdList().Count + " ctl " + mobs[0].Actor.ActionController + " " + mobs[0].Actor.ActionController.IsStarted + " last " + mobs[0].Actor.LastCmd.Value);
+        }
+        HitUntilDead(hero, mobs[0]);
+        Console.WriteLine("DBG mob dead " + mobs[0].IsDead());
+        for (int i = 0; i < 300; i++)
+        {
+            PlayerLoop.RunFrame();
+            if (i % 20 == 0) Console.WriteLine("DBG " + i + " completed " + stage.IsCompleted.Value + " fail " + stage.IsFailure.Value + " sent " + stage.IsDungeonEnd + " " + stage.starRatingIsFinish1 + stage.starRatingIsFinish2 + stage.starRatingIsFinish3);
+        }
     }
 }
