@@ -43,8 +43,9 @@ namespace UnityEngine
             public float mark;
         }
 
-        readonly Dictionary<int, object> m_parameters = new Dictionary<int, object>();
-        readonly Dictionary<int, State> m_layers = new Dictionary<int, State>();
+        // Each animator has its own parameters and states: a copy starts without them.
+        [NonSerialized] readonly Dictionary<int, object> m_parameters = new Dictionary<int, object>();
+        [NonSerialized] readonly Dictionary<int, State> m_layers = new Dictionary<int, State>();
         float m_speed = 1f;
 
         RuntimeAnimatorController m_controller;

@@ -38,10 +38,15 @@ public class BattleTests
             // The game's root, without its start: the tables and the player's data are set here.
             new GameObject("CatGame").AddComponent<CatGame>().enabled = false;
             new GameObject("GameBase").AddComponent<GameBase>();
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("PostEffect").AddComponent<PostEffect>().gameObject);
         }
         if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
         {
             UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
+        }
+        if (!SingletonMonoBehaviour<UIRootThreeD>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD")));
         }
         RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
@@ -301,7 +306,9 @@ public class BattleTests
     {
         SinglePlayerDungeonStage stage = EnterDungeon();
         Singleton<PF.PathFinder>.Instance.Load_ScriptableObject(PathFinderTests.RoomData());
-        ActorInfo mob = Spawn(stage, 2, EFighterType.Attacker);
+        // The stage's own mob comes first (the hero stands in its trigger); this one joins its side.
+        RunUntil(() => stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1, 30);
+        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
         mob.Actor.Position = new Vector3(2f, 0f, 2f);
         mob.Actor.UsePathFinding = true;
         PlayerLoop.RunFrame();
@@ -318,25 +325,24 @@ public class BattleTests
     }
 
     // The shipped dungeon from entry to settlement: the hero stands in the stage's trigger, which
-    // spawns its mob; the hero fells it, which completes the stage, and the battle settles won.
+    // spawns its mob; once the mob's entrance is over the hero fells it, the stage completes with
+    // its three stars (cleared, in time, with the hero's life) and the result is sent.
     [Fact]
     public void TheDungeonIsFoughtFromItsTriggerToTheSettlement()
     {
         SinglePlayerDungeonStage stage = EnterDungeon();
         ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
         RunUntil(() => stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1, 30);
-        ActorInfo[] mobs = stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).ToArray();
-        for (int i = 0; i < 60; i++)
-        {
-            PlayerLoop.RunFrame();
-            if (i % 10 == 0) Console.WriteLine("DBG mob " + mobs[0].Refdata.Id + " hp " + mobs[0].Properties.Hp.Value + " show " + mobs[0].Actor.AnimatorStateInfo_BaseLayer.IsTag("Show") + " idle " + mobs[0].Actor.AnimatorStateInfo_BaseLayer.IsTag("Idle") + " act " + mobs[0].Actor.NextBaseLayerAction + " st " + mobs[0].Actor.ActorState + " inv " + mobs[0].Actor.IsInvincible() + " fsm " + mobs[0].Actor.GetCurrentAnimatorState() + " prot " + mobs[0].Actor.IsProtecting + " pre " + mobs[0].Actor.GetPresetActionCmdList().Count + " ctl " + mobs[0].Actor.ActionController + " " + mobs[0].Actor.ActionController.IsStarted + " last " + mobs[0].Actor.LastCmd.Value);
-        }
-        HitUntilDead(hero, mobs[0]);
-        Console.WriteLine("DBG mob dead " + mobs[0].IsDead());
-        for (int i = 0; i < 300; i++)
-        {
-            PlayerLoop.RunFrame();
-            if (i % 20 == 0) Console.WriteLine("DBG " + i + " completed " + stage.IsCompleted.Value + " fail " + stage.IsFailure.Value + " sent " + stage.IsDungeonEnd + " " + stage.starRatingIsFinish1 + stage.starRatingIsFinish2 + stage.starRatingIsFinish3);
-        }
+        ActorInfo mob = stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer)[0];
+        Assert.True(mob.Actor.IsInvincible());
+        RunUntil(() => !mob.Actor.IsInvincible(), 60);
+
+        HitUntilDead(hero, mob);
+
+        Assert.True(mob.IsDead());
+        RunUntil(() => stage.IsDungeonEnd, 60);
+        Assert.True(stage.IsCompleted.Value);
+        Assert.True(stage.starRatingIsFinish1 && stage.starRatingIsFinish2 && stage.starRatingIsFinish3);
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
     }
 }
