@@ -760,8 +760,15 @@ public class ModesTests
             Assert.Equal(new[] { "Bram", "Cora" }, rob.playerFragmentList.ConvertAll(_p => _p.GetName).ToArray());
             Assert.Equal(60, rob.playerFragmentList[0].GetProbability);
 
+            // Under the avoid-war shield the rob asks first, and goes out once confirmed, which
+            // drops the shield.
+            RobBiz.avoidWarTime = 600;
             rob.QuickRobReq(62, 5001, 1, 5102, 1);
+            Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin"));
+            Assert.Null(rob.robResultModel);
+            Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").transform.Find("Go_MessageBox/Go_ButtonGrid/Btn_Ensure").GetComponent<Button>().onClick.Invoke();
             Pump(() => rob.robResultModel != null);
+            Assert.Equal(0f, RobBiz.avoidWarTime);
             Assert.True(rob.robResultModel.IsWin);
             Assert.Equal(120, rob.robResultModel.GetGoldReward);
             Assert.Equal(1, pyx.GetFragmenRewardWithFragmentId(5102).Count);
