@@ -671,11 +671,11 @@ public class ModesTests
     }
 
     // An opponent's fight button goes on to the team edit, with that opponent chosen, only while
-    // the player has arena fights left today.
+    // the player has arena fights left today; a fight bought from the server gives one more.
     [Fact]
     public void AnArenaOpponentIsFoughtOnlyWithFightsLeft()
     {
-        StartManagers();
+        ConnectSession();
         Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
         AsyncArenaModel arena = (AsyncArenaModel)Singleton<PersistentMgr>.Instance.GetInterface<IAsyncArenaData>();
         AsyncArenaPvpBiz biz = new AsyncArenaPvpBiz(arena, Singleton<CurrencyMgr>.Instance.Data, Singleton<CharacterMgr>.Instance);
@@ -690,12 +690,14 @@ public class ModesTests
             fight.onClick.Invoke();
             Assert.Equal(0, arena.GetGetChallengerRank());
 
-            Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value = 1;
+            arena.BuyChallenge(1);
+            Pump(() => Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value == 1);
             fight.onClick.Invoke();
             Assert.Equal(5, arena.GetGetChallengerRank());
         }
         finally
         {
+            LogicSession.Instance.Destroy();
             LeaveGame();
         }
     }
