@@ -572,6 +572,11 @@ public class ModesTests
             {
             }
         }
+        // The game reads its web address once: it is the stand-in's, as at the start.
+        if (Environment.GetEnvironmentVariable("GAME_WEB_URL") == null)
+        {
+            Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", s_serverPort + 1));
+        }
         StartManagers();
 
         LogicSession.Instance.Destroy();
