@@ -572,6 +572,11 @@ public class ModesTests
             {
             }
         }
+        // The game reads its web address once: it is the stand-in's, as at the start.
+        if (Environment.GetEnvironmentVariable("GAME_WEB_URL") == null)
+        {
+            Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", s_serverPort + 1));
+        }
         StartManagers();
 
         LogicSession.Instance.Destroy();
@@ -671,11 +676,11 @@ public class ModesTests
     }
 
     // An opponent's fight button goes on to the team edit, with that opponent chosen, only while
-    // the player has arena fights left today.
+    // the player has arena fights left today; a fight bought from the server gives one more.
     [Fact]
     public void AnArenaOpponentIsFoughtOnlyWithFightsLeft()
     {
-        StartManagers();
+        ConnectSession();
         Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
         AsyncArenaModel arena = (AsyncArenaModel)Singleton<PersistentMgr>.Instance.GetInterface<IAsyncArenaData>();
         AsyncArenaPvpBiz biz = new AsyncArenaPvpBiz(arena, Singleton<CurrencyMgr>.Instance.Data, Singleton<CharacterMgr>.Instance);
@@ -690,12 +695,14 @@ public class ModesTests
             fight.onClick.Invoke();
             Assert.Equal(0, arena.GetGetChallengerRank());
 
-            Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value = 1;
+            arena.BuyChallenge(1);
+            Pump(() => Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value == 1);
             fight.onClick.Invoke();
             Assert.Equal(5, arena.GetGetChallengerRank());
         }
         finally
         {
+            LogicSession.Instance.Destroy();
             LeaveGame();
         }
     }
@@ -760,8 +767,15 @@ public class ModesTests
             Assert.Equal(new[] { "Bram", "Cora" }, rob.playerFragmentList.ConvertAll(_p => _p.GetName).ToArray());
             Assert.Equal(60, rob.playerFragmentList[0].GetProbability);
 
+            // Under the avoid-war shield the rob asks first, and goes out once confirmed, which
+            // drops the shield.
+            RobBiz.avoidWarTime = 600;
             rob.QuickRobReq(62, 5001, 1, 5102, 1);
+            Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin"));
+            Assert.Null(rob.robResultModel);
+            Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").transform.Find("Go_MessageBox/Go_ButtonGrid/Btn_Ensure").GetComponent<Button>().onClick.Invoke();
             Pump(() => rob.robResultModel != null);
+            Assert.Equal(0f, RobBiz.avoidWarTime);
             Assert.True(rob.robResultModel.IsWin);
             Assert.Equal(120, rob.robResultModel.GetGoldReward);
             Assert.Equal(1, pyx.GetFragmenRewardWithFragmentId(5102).Count);
