@@ -324,7 +324,9 @@ public class HeroesTests
         tables.Execute("INSERT INTO temp.RefUniformItem (ItemID, ItemType, Quality) VALUES (?, ?, ?)", 2005, "Pyx", 2);
         tables.Execute("INSERT OR REPLACE INTO RefEquip VALUES (?, ?, ?, ?, ?)", 2005, 4, "PhysAtk", "5", "");
         List<string> empty = HeroesTests.EmptyTables();
-        // Refining opens at team level 20 and star-up at 30.
+        // Refining opens at team level 20 and star-up at 30, kept in a temporary copy of the table.
+        tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefFunctionOpen AS SELECT * FROM main.RefFunctionOpen");
+        tables.Execute("DELETE FROM temp.RefFunctionOpen WHERE Id IN (?, ?)", 25, 46);
         tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 25, 20);
         tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 46, 30);
         Singleton<CharacterMgr>.Instance.Init();
@@ -376,6 +378,7 @@ public class HeroesTests
                 tables.Execute(string.Format("DROP TABLE IF EXISTS temp.\"{0}\"", table));
             }
             tables.Execute("DROP TABLE IF EXISTS temp.RefUniformItem");
+            tables.Execute("DROP TABLE IF EXISTS temp.RefFunctionOpen");
         }
     }
 
@@ -466,10 +469,45 @@ public class HeroesTests
         });
     }
 
+    // The level team edited after entering the world: hero 1 goes in as captain, once only; the
+    // team is saved and the edit ends; taken out, the team has no captain.
+    [Fact]
+    public void TheTeamIsEditedAndSavedAfterEnteringTheWorld()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+            BattleTeamMgr teams = Singleton<BattleTeamMgr>.Instance;
+            BattleTeamBiz team = teams.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker));
+            team.Clear();
+            Assert.True(team.AddHero(1));
+            Assert.Equal(1, team.CaptainId);
+            Assert.False(team.AddHero(1));
+
+            teams.IsEditorTeam = true;
+            bool? saved = null;
+            teams.SetDungeonTeam(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker, _ok => saved = _ok);
+            NetworkTests.Frames(() => saved != null);
+            Assert.True(saved);
+            Assert.False(teams.IsEditorTeam);
+
+            Assert.True(team.RemoveHero(1));
+            Assert.Equal(-9999, team.CaptainId);
+            Assert.Empty(team.HeroList);
+        });
+    }
+
     // The start as the program does it with the server stand-in up, the tester's account logged
     // in until the city has loaded; then _steps.
     static void InTheWorld(Action _steps)
     {
+        // The start makes the game's objects anew: those another test set up without a start go.
+        foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
+        {
+            if (node != null && node.parent == null)
+            {
+                UnityEngine.Object.DestroyImmediate(node.gameObject);
+            }
+        }
         NetworkTests.StartToTheLogin(() =>
         {
             NetworkTests.Login("tester");
