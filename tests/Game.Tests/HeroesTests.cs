@@ -258,6 +258,8 @@ public class HeroesTests
         // As at login, no hero is current before the player's heroes and pieces arrive.
         HeroModule.BizHero.SetCurrentHero(0);
         Singleton<ItemManager>.Instance.Initialize();
+        // A hero shown in an earlier test is no longer the one the slots were built for.
+        Singleton<ItemManager>.Instance.oldHeroId = -1;
         try
         {
             HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
@@ -336,6 +338,8 @@ public class HeroesTests
         // As at login, no hero is current before the player's heroes and pieces arrive.
         HeroModule.BizHero.SetCurrentHero(0);
         Singleton<ItemManager>.Instance.Initialize();
+        // A hero shown in an earlier test is no longer the one the slots were built for.
+        Singleton<ItemManager>.Instance.oldHeroId = -1;
         try
         {
             HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>

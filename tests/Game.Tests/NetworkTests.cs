@@ -123,7 +123,8 @@ public class NetworkTests
             NetworkTests.BackToTheLoginStage();
             // The effect pools keep objects under the roots that go now: the next start makes them anew.
             Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
-            // The player's items go with the player, as a new login starts them.
+            // The player's items go with the player, as a new login starts them, with no hero current.
+            HeroModule.BizHero.SetCurrentHero(0);
             Singleton<ItemManager>.Instance.UnInit();
             Singleton<ItemManager>.Instance.Initialize();
             foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
