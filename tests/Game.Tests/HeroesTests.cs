@@ -473,6 +473,25 @@ public class HeroesTests
         });
     }
 
+    // Hero 1's unique weapon trained to level 1 after entering the world: the level's 15 attack
+    // counts once the hero's attributes are summed again, as the success window does.
+    [Fact]
+    public void TheUniqueWeaponIsTrainedAfterEnteringTheWorld()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+            bool? trained = null;
+            Singleton<ItemManager>.Instance.UpUniqueWeapon(1, _ok => trained = _ok);
+            NetworkTests.Frames(() => trained != null);
+            Assert.True(trained);
+            Assert.Equal(1, HeroModule.BizHero.GetUniqueWeapon());
+            HeroModule.BizHero.CalculateProperties(1, false);
+            Assert.Equal(attack + 15, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
     // The level team edited after entering the world: hero 1 goes in as captain, once only; the
     // team is saved and the edit ends; taken out, the team has no captain.
     [Fact]
