@@ -492,6 +492,23 @@ public class HeroesTests
         });
     }
 
+    // A rune set in hero 1's first slot after entering the world: the slot takes the rune its
+    // rank names and the rune's 12 defence counts.
+    [Fact]
+    public void ARuneIsSetAfterEnteringTheWorld()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            int defence = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysDef);
+            Assert.Equal(0, HeroModule.BizRune.GetRuneIdAtSlot(1, 0));
+            HeroModule.BizHero.HeroRuneInlay(0);
+            NetworkTests.Frames(() => HeroModule.BizRune.GetRuneIdAtSlot(1, 0) != 0);
+            Assert.Equal(3001, HeroModule.BizRune.GetRuneIdAtSlot(1, 0));
+            Assert.Equal(defence + 12, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysDef));
+        });
+    }
+
     // The level team edited after entering the world: hero 1 goes in as captain, once only; the
     // team is saved and the edit ends; taken out, the team has no captain.
     [Fact]
