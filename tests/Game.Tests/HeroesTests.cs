@@ -509,6 +509,29 @@ public class HeroesTests
         });
     }
 
+    // The weapon put on hero 1 refined to level 1 after entering the world: half its base again
+    // and the level's 5 attack count.
+    [Fact]
+    public void ARefinedWeaponAddsItsLevelsAttackAfterEnteringTheWorld()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            ItemManager items = Singleton<ItemManager>.Instance;
+            items.CurShowEquip.Value = null;
+            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[7];
+            items.DoReplaceEquip();
+            NetworkTests.Frames(() => items.WeaponSlot.Equip.Value != null);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+
+            items.CurShowEquip.Value = items.WeaponSlot.Equip.Value;
+            items.DoEquipRefine();
+            NetworkTests.Frames(() => items.HeroEquipDict[7].RefineLv.Value == 1);
+            Assert.Equal(1, items.HeroEquipDict[7].RefineLv.Value);
+            Assert.Equal(attack + 15, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
     // The level team edited after entering the world: hero 1 goes in as captain, once only; the
     // team is saved and the edit ends; taken out, the team has no captain.
     [Fact]
