@@ -205,6 +205,38 @@ public class HeroesTests
         }
     }
 
+    // Exp given to hero 1 (level 12, no exp) in the world is spent level by level: 180 covers
+    // level 12's 100 and leaves 80 of level 13's 150; past the team level's cap of 20 the rest
+    // is dropped, and at the cap exp books can no longer be used.
+    [Fact]
+    public void AHerosExpIsSpentLevelByLevelUpToTheTeamLevelsCap()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+            CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+            tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefExp (Level integer primary key not null, ActorExp integer)");
+            for (int level = 12; level < 20; level++)
+            {
+                tables.Execute("INSERT OR REPLACE INTO RefExp VALUES (?, ?)", level, level == 12 ? 100 : 150);
+            }
+            try
+            {
+                HeroModule.BizHero.AddHeroExp(1, 180);
+                Assert.Equal(13, HeroModule.BizHero.GetHeroLevel(1));
+                Assert.Equal(80, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
+
+                HeroModule.BizHero.AddHeroExp(1, 5000);
+                Assert.Equal(20, HeroModule.BizHero.GetHeroLevel(1));
+                Assert.Equal(0, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
+                Assert.False(HeroModule.BizHero.CheckDataHeroCanUseExpBook(1));
+            }
+            finally
+            {
+                tables.Execute("DROP TABLE IF EXISTS temp.RefExp");
+            }
+        });
+    }
+
     // Strengthening a piece takes the gold of its next level, and stops at the lower of the team
     // level's cap and the last level of the table.
     [Fact]
