@@ -565,7 +565,7 @@ public class HeroesTests
     }
 
     // The level team edited after entering the world: hero 1 goes in as captain, once only; the
-    // team is saved and the edit ends; taken out, the team has no captain.
+    // team is saved and the edit ends; taken out, the team has no captain; the team icon changes.
     [Fact]
     public void TheTeamIsEditedAndSavedAfterEnteringTheWorld()
     {
@@ -588,6 +588,12 @@ public class HeroesTests
             Assert.True(team.RemoveHero(1));
             Assert.Equal(-9999, team.CaptainId);
             Assert.Empty(team.HeroList);
+
+            // The team's icon becomes hero 1's once the server agrees.
+            Assert.NotEqual(1, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
+            new TeamIconChangeBiz().SetPlayerRoleHeadIcon(1);
+            NetworkTests.Frames(() => Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value == 1);
+            Assert.Equal(1, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
         });
     }
 
