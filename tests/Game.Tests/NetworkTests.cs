@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using NetClient;
@@ -109,6 +110,8 @@ public class NetworkTests
         PlayerPrefs.SetInt("Load_LocalAsset", 1);
         NetworkTests.s_port = port;
         Singleton<LoginMgr>.Instance.selectedServer = default(ServerStateData);
+        EDungeonType dungeonType = Singleton<DungeonMgr>.Instance.EDungeonType;
+        NetworkTests.s_built = false;
         try
         {
             new GameObject("Launch").AddComponent<Launch>();
@@ -123,10 +126,25 @@ public class NetworkTests
             NetworkTests.BackToTheLoginStage();
             // The effect pools keep objects under the roots that go now: the next start makes them anew.
             Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
-            // The player's items go with the player, as a new login starts them, with no hero current.
+            // The player's items and models go with the player, as a new login starts them with no
+            // hero current, and the kind of dungeon is the one before.
             HeroModule.BizHero.SetCurrentHero(0);
             Singleton<ItemManager>.Instance.UnInit();
             Singleton<ItemManager>.Instance.Initialize();
+            if (NetworkTests.s_built)
+            {
+                Singleton<PersistentMgr>.Instance.Init();
+                // The lists of cards, skills and traps the UGC model built from the tables at login
+                // are built again by the next reader, which may bring tables of its own.
+                foreach (Type table in new Type[] { typeof(RefUGCTrap), typeof(RefMosterCard), typeof(RefUGCGlobalSkill) })
+                {
+                    foreach (FieldInfo list in table.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+                    {
+                        list.SetValue(null, null);
+                    }
+                }
+            }
+            Singleton<DungeonMgr>.Instance.EDungeonType = dungeonType;
             foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
             {
                 if (node != null && node.parent == null)
