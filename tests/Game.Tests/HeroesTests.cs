@@ -205,6 +205,38 @@ public class HeroesTests
         }
     }
 
+    // Exp given to hero 1 (level 12, no exp) in the world is spent level by level: 180 covers
+    // level 12's 100 and leaves 80 of level 13's 150; past the team level's cap of 20 the rest
+    // is dropped, and at the cap exp books can no longer be used.
+    [Fact]
+    public void AHerosExpIsSpentLevelByLevelUpToTheTeamLevelsCap()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+            CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+            tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefExp (Level integer primary key not null, ActorExp integer)");
+            for (int level = 12; level < 20; level++)
+            {
+                tables.Execute("INSERT OR REPLACE INTO RefExp VALUES (?, ?)", level, level == 12 ? 100 : 150);
+            }
+            try
+            {
+                HeroModule.BizHero.AddHeroExp(1, 180);
+                Assert.Equal(13, HeroModule.BizHero.GetHeroLevel(1));
+                Assert.Equal(80, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
+
+                HeroModule.BizHero.AddHeroExp(1, 5000);
+                Assert.Equal(20, HeroModule.BizHero.GetHeroLevel(1));
+                Assert.Equal(0, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
+                Assert.False(HeroModule.BizHero.CheckDataHeroCanUseExpBook(1));
+            }
+            finally
+            {
+                tables.Execute("DROP TABLE IF EXISTS temp.RefExp");
+            }
+        });
+    }
+
     // Strengthening a piece takes the gold of its next level, and stops at the lower of the team
     // level's cap and the last level of the table.
     [Fact]
@@ -258,6 +290,8 @@ public class HeroesTests
         // As at login, no hero is current before the player's heroes and pieces arrive.
         HeroModule.BizHero.SetCurrentHero(0);
         Singleton<ItemManager>.Instance.Initialize();
+        // A hero shown in an earlier test is no longer the one the slots were built for.
+        Singleton<ItemManager>.Instance.oldHeroId = -1;
         try
         {
             HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
@@ -332,6 +366,7 @@ public class HeroesTests
         }
         // Refining opens at team level 20 and star-up at 30.
         tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefFunctionOpen AS SELECT * FROM main.RefFunctionOpen");
+        tables.Execute("DELETE FROM temp.RefFunctionOpen WHERE Id IN (?, ?)", 25, 46);
         tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 25, 20);
         tables.Execute("INSERT INTO RefFunctionOpen (Id, TeamLevelNeed) VALUES (?, ?)", 46, 30);
         Singleton<CharacterMgr>.Instance.Init();
@@ -341,6 +376,8 @@ public class HeroesTests
         // As at login, no hero is current before the player's heroes and pieces arrive.
         HeroModule.BizHero.SetCurrentHero(0);
         Singleton<ItemManager>.Instance.Initialize();
+        // A hero shown in an earlier test is no longer the one the slots were built for.
+        Singleton<ItemManager>.Instance.oldHeroId = -1;
         try
         {
             HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
@@ -474,10 +511,110 @@ public class HeroesTests
         });
     }
 
+    // Hero 1's unique weapon trained to level 1 after entering the world: the level's 15 attack
+    // counts once the hero's attributes are summed again, as the success window does.
+    [Fact]
+    public void TheUniqueWeaponIsTrainedAfterEnteringTheWorld()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+            bool? trained = null;
+            Singleton<ItemManager>.Instance.UpUniqueWeapon(1, _ok => trained = _ok);
+            NetworkTests.Frames(() => trained != null);
+            Assert.True(trained);
+            Assert.Equal(1, HeroModule.BizHero.GetUniqueWeapon());
+            HeroModule.BizHero.CalculateProperties(1, false);
+            Assert.Equal(attack + 15, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
+    // A rune set in hero 1's first slot after entering the world: the slot takes the rune its
+    // rank names and the rune's 12 defence counts.
+    [Fact]
+    public void ARuneIsSetAfterEnteringTheWorld()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            int defence = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysDef);
+            Assert.Equal(0, HeroModule.BizRune.GetRuneIdAtSlot(1, 0));
+            HeroModule.BizHero.HeroRuneInlay(0);
+            NetworkTests.Frames(() => HeroModule.BizRune.GetRuneIdAtSlot(1, 0) != 0);
+            Assert.Equal(3001, HeroModule.BizRune.GetRuneIdAtSlot(1, 0));
+            Assert.Equal(defence + 12, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysDef));
+        });
+    }
+
+    // The weapon put on hero 1 refined to level 1 after entering the world: half its base again
+    // and the level's 5 attack count.
+    [Fact]
+    public void ARefinedWeaponAddsItsLevelsAttackAfterEnteringTheWorld()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            ItemManager items = Singleton<ItemManager>.Instance;
+            items.CurShowEquip.Value = null;
+            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[7];
+            items.DoReplaceEquip();
+            NetworkTests.Frames(() => items.WeaponSlot.Equip.Value != null);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+
+            items.CurShowEquip.Value = items.WeaponSlot.Equip.Value;
+            items.DoEquipRefine();
+            NetworkTests.Frames(() => items.HeroEquipDict[7].RefineLv.Value == 1);
+            Assert.Equal(1, items.HeroEquipDict[7].RefineLv.Value);
+            Assert.Equal(attack + 15, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
+    // The level team edited after entering the world: hero 1 goes in as captain, once only; the
+    // team is saved and the edit ends; taken out, the team has no captain; the team icon changes.
+    [Fact]
+    public void TheTeamIsEditedAndSavedAfterEnteringTheWorld()
+    {
+        HeroesTests.InTheWorld(() =>
+        {
+            BattleTeamMgr teams = Singleton<BattleTeamMgr>.Instance;
+            BattleTeamBiz team = teams.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker));
+            team.Clear();
+            Assert.True(team.AddHero(1));
+            Assert.Equal(1, team.CaptainId);
+            Assert.False(team.AddHero(1));
+
+            teams.IsEditorTeam = true;
+            bool? saved = null;
+            teams.SetDungeonTeam(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker, _ok => saved = _ok);
+            NetworkTests.Frames(() => saved != null);
+            Assert.True(saved);
+            Assert.False(teams.IsEditorTeam);
+
+            Assert.True(team.RemoveHero(1));
+            Assert.Equal(-9999, team.CaptainId);
+            Assert.Empty(team.HeroList);
+
+            // The team's icon becomes hero 1's once the server agrees.
+            Assert.NotEqual(1, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
+            new TeamIconChangeBiz().SetPlayerRoleHeadIcon(1);
+            NetworkTests.Frames(() => Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value == 1);
+            Assert.Equal(1, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
+        });
+    }
+
     // The start as the program does it with the server stand-in up, the tester's account logged
     // in until the city has loaded; then _steps.
     static void InTheWorld(Action _steps)
     {
+        // The start makes the game's objects anew: those another test set up without a start go.
+        foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
+        {
+            if (node != null && node.parent == null)
+            {
+                UnityEngine.Object.DestroyImmediate(node.gameObject);
+            }
+        }
         NetworkTests.StartToTheLogin(() =>
         {
             NetworkTests.Login("tester");

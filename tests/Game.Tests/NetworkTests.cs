@@ -126,8 +126,9 @@ public class NetworkTests
             NetworkTests.BackToTheLoginStage();
             // The effect pools keep objects under the roots that go now: the next start makes them anew.
             Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
-            // The player's items and models go with the player, as a new login starts them, and
-            // the kind of dungeon is the one before.
+            // The player's items and models go with the player, as a new login starts them with no
+            // hero current, and the kind of dungeon is the one before.
+            HeroModule.BizHero.SetCurrentHero(0);
             Singleton<ItemManager>.Instance.UnInit();
             Singleton<ItemManager>.Instance.Initialize();
             if (NetworkTests.s_built)
