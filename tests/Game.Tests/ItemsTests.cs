@@ -272,6 +272,7 @@ public class ItemsTests
                 for (int i = 0; i < 600 && Singleton<StageMgr>.Instance.IsLoading; i++)
                 {
                     PlayerLoop.RunFrame();
+                    Thread.Sleep((int)(PlayerLoop.FrameTime * 1000));
                 }
             }
             // The player's items go with the player, as a new login starts them.
@@ -317,6 +318,8 @@ public class ItemsTests
             {
                 NetClient.LogicSession.Instance.UnRegSessionBuiltEvent(onBuilt);
             }
+            // The main city's stage, which entering the world loads.
+            frames(() => Singleton<StageMgr>.Instance.GameScene == GameStage.MainCity && !Singleton<StageMgr>.Instance.IsLoading);
             _run(frames);
         });
     }
@@ -338,6 +341,33 @@ public class ItemsTests
             LuckDrawResultInfo award = Assert.Single(Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList);
             Assert.Equal(1001, award.ItemId);
             Assert.Equal(3, award.Count);
+        });
+    }
+
+    // In the world: the mystery store is refreshed and shows its new goods; one dearer than the
+    // player's gold is not sent and says so, one within it is bought.
+    [Fact]
+    public void InTheWorldTheMysteryStoreIsRefreshedAndSellsWithinThePlayersGold()
+    {
+        InTheWorld(frames =>
+        {
+            IShopData shop = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>();
+            bool? refreshed = null;
+            shop.RefreshShop(ShopType.MysteryShop, _ok => refreshed = _ok);
+            frames(() => refreshed != null);
+            Assert.True(refreshed);
+            List<Good> goods = shop.GetGoodListByShopType(ShopType.MysteryShop);
+            Assert.Equal(new List<int> { 31, 32 }, goods.ConvertAll(_good => _good.mGoodId));
+            Assert.Equal(3600, shop.GetShopRefreshData(ShopType.MysteryShop).mNextRefreshLeftTime.Value);
+
+            GeneralShopPurchaseBiz dear = new GeneralShopPurchaseBiz(goods[0], Singleton<CharacterMgr>.Instance, ShopType.MysteryShop);
+            Assert.False(dear.Purchase(1));
+            dear.RemoveSubscribe();
+            GeneralShopPurchaseBiz cheap = new GeneralShopPurchaseBiz(goods[1], Singleton<CharacterMgr>.Instance, ShopType.MysteryShop);
+            Assert.True(cheap.Purchase(1));
+            cheap.RemoveSubscribe();
+            frames(() => goods[1].mBuyTimes == 1);
+            Assert.Equal(0, goods[0].mBuyTimes);
         });
     }
 

@@ -46,6 +46,15 @@ public class SocialTests
             chat.ChatSendWorldChannel(new ChatData { ChatContent = "Hi Bran", IsSelf = true }, _ok => sent = _ok);
             frames(() => sent);
             Assert.Equal("Hi Bran", chat.GetWorldChannel()[1].ChatContent);
+
+            // A private message to the conversation on screen lands in it once the server takes it.
+            ChatWinBiz biz = new ChatWinBiz(chat);
+            biz.SetCurPrivateID(2);
+            List<ChatData> shown = null;
+            biz.PrivateContentChange += _list => shown = _list;
+            chat.ChatSendPrivateChannel(new ChatData { ReceiveID = 2, ChatContent = "Psst", IsSelf = true });
+            frames(() => shown != null);
+            Assert.Equal("Psst", Assert.Single(shown).ChatContent);
         });
     }
 
@@ -66,6 +75,61 @@ public class SocialTests
             friends.AddFriend(2, null);
             frames(() => friends.SearchList.Count == 0);
             Assert.Empty(friends.SearchList);
+
+            // A friend of the list is removed.
+            bool listed = false;
+            friends.QueryFriendList(_ok => listed = _ok);
+            frames(() => listed);
+            Assert.Equal("Cato", Assert.Single(friends.FriendList).Name);
+            bool? removed = null;
+            friends.DeleteFriend(3, _ok => removed = _ok);
+            frames(() => removed != null);
+            Assert.Empty(friends.FriendList);
+        });
+    }
+
+    // In the world: the recommended guilds are listed and one asked to join is marked as asked; a
+    // guild is found by name.
+    [Fact]
+    public void InTheWorldAGuildIsAskedToJoinAndFoundByName()
+    {
+        ItemsTests.InTheWorld(frames =>
+        {
+            GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
+            bool listed = false;
+            guild.GuildQueryRecommendList(0, _ok => listed = _ok);
+            frames(() => listed);
+            GuildSpecificInfo oaks = Assert.Single(guild.ApplyInfoList);
+            Assert.Equal("Oaks", oaks.name);
+            Assert.False(oaks.isCompleteApply);
+
+            bool asked = false;
+            guild.GuildRequestJoin(oaks.id, _ok => asked = _ok);
+            frames(() => asked);
+            Assert.True(guild.ApplyInfoList[0].isCompleteApply);
+
+            // Found by name, it shows as already asked.
+            bool found = false;
+            guild.QueryGuildSearchByNameOrId("Oaks", _ok => found = _ok);
+            frames(() => found);
+            Assert.True(Assert.Single(guild.SearchInfoList).isCompleteApply);
+        });
+    }
+
+    // In the world: taking every attachment at once deletes the mails the server names.
+    [Fact]
+    public void InTheWorldEveryAttachmentIsTakenAtOnce()
+    {
+        ItemsTests.InTheWorld(frames =>
+        {
+            MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
+            mail.InitMailBoxData();
+            frames(() => mail.GetAllMailBoxData().Count == 2);
+            bool taken = false;
+            mail.GetAllAward(_ok => taken = _ok);
+            frames(() => taken);
+            Assert.Equal(12, Assert.Single(mail.GetAllMailBoxData()).Mail_Id);
+            Assert.Equal(1001, mail.GetGainItemBatch()._item_set[0]._item_id);
         });
     }
 
