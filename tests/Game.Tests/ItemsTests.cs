@@ -231,12 +231,24 @@ public class ItemsTests
             root = Path.GetDirectoryName(root);
         }
         int port = NetworkTests.FreePort();
+        // The web port beside it may be taken by another run: another free port is tried.
+        for (int tries = 0; ; tries++)
+        {
+            try
+            {
+                gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+                break;
+            }
+            catch (System.Net.HttpListenerException) when (tries < 5)
+            {
+                port = NetworkTests.FreePort();
+            }
+        }
         ItemsTests.s_port = port;
         string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
         string web = Environment.GetEnvironmentVariable("GAME_WEB_URL");
         Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
         Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", port + 1));
-        gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
         int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
         PlayerPrefs.SetInt("Load_LocalAsset", 1);
         Stopwatch clock = Stopwatch.StartNew();
@@ -341,6 +353,13 @@ public class ItemsTests
             LuckDrawResultInfo award = Assert.Single(Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList);
             Assert.Equal(1001, award.ItemId);
             Assert.Equal(3, award.Count);
+
+            // Ten at once, with the gold for it.
+            Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList = null;
+            Singleton<CurrencyMgr>.Instance.GoldCount.Value = 90000;
+            Assert.True(draw.GoldLuckDraw(10, false));
+            frames(() => !draw.isServerQuiring);
+            Assert.NotNull(Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList);
         });
     }
 
@@ -392,6 +411,17 @@ public class ItemsTests
             Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendSellItem(1001, 1, false, _item => sold = _item);
             frames(() => sold != null);
             Assert.Equal(1001, (int)sold._item_id);
+
+            // The selection recycled as the shards' tab sends it: the rewards come back and the
+            // selection is cleared.
+            List<NetClient.OtherItem2> rewards = null;
+            RecycleBiz.selectList.Clear();
+            RecycleBiz.AddSelect(items.OtherItemDict[1001]);
+            ItemStack shards = RecycleBiz.selectList[0];
+            Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendHeroDecompose((ushort)shards.Item.UniformRefdata.ItemID, (ushort)shards.Count.Value, _rewards => rewards = _rewards);
+            frames(() => rewards != null);
+            Assert.Equal(40, (int)Assert.Single(rewards)._quantity);
+            Assert.Empty(RecycleBiz.selectList);
         });
     }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UniRx;
 using Xunit;
@@ -148,6 +149,26 @@ public class SocialTests
             Assert.Equal(7, Singleton<CharacterMgr>.Instance.GuildId.Value);
             Assert.Equal("Lanterns", Singleton<CharacterMgr>.Instance.GuildName.Value);
             Assert.Equal(GuildJob.President, guild.GetGuildMemberData(Singleton<CharacterMgr>.Instance.PlayerId.Value).Job);
+
+            // Its notice and its limits for joining are edited once the server takes them.
+            int changes = 0;
+            EventHandler onChange = (_sender, _args) => changes++;
+            guild.GuildNoticeChanged += onChange;
+            guild.GuildRequirementChanged += onChange;
+            try
+            {
+                guild.SetGuildNotice("Meet at dawn", null);
+                guild.SetJoinRequirement(10, 500, null);
+                frames(() => changes == 2);
+            }
+            finally
+            {
+                guild.GuildNoticeChanged -= onChange;
+                guild.GuildRequirementChanged -= onChange;
+            }
+            Assert.Equal("Meet at dawn", guild.GetGuildBaseData().Notice);
+            Assert.Equal(10, guild.GetGuildBaseData().Requirement.level);
+            Assert.Equal(500, guild.GetGuildBaseData().Requirement.power);
 
             IGeneralRank rank = Singleton<PersistentMgr>.Instance.GetInterface<IGeneralRank>();
             bool fetched = false;
