@@ -391,7 +391,7 @@ public class ItemsTests
     }
 
     // In the world: an item is used and its gains come back; one the player lacks is not sent. A
-    // stack is sold and the sale's answer reaches the seller.
+    // stack is sold, recycled and shards composed, each answer reaching its window's handler.
     [Fact]
     public void InTheWorldAnItemIsUsedAndSold()
     {
@@ -422,6 +422,12 @@ public class ItemsTests
             frames(() => rewards != null);
             Assert.Equal(40, (int)Assert.Single(rewards)._quantity);
             Assert.Empty(RecycleBiz.selectList);
+
+            // Shards composed: what they make comes back to the compose window's handler.
+            NetClient.GainItemBatch made = null;
+            Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendEquipCompose(5101, false, _made => made = _made);
+            frames(() => made != null);
+            Assert.Equal(5001, Assert.Single(made._item_set)._item_id);
         });
     }
 
