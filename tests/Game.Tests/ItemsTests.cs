@@ -390,6 +390,32 @@ public class ItemsTests
         });
     }
 
+    // In the world: the launch week's first day lists its tasks, a claimable one first; its reward
+    // claimed, the task is marked claimed and goes last, and the day's badge is cleared.
+    [Fact]
+    public void InTheWorldALaunchWeekTasksRewardIsClaimed()
+    {
+        InTheWorld(frames =>
+        {
+            // As the activity list's answer builds it.
+            OpenServiceActivityJsonData week = new OpenServiceActivityJsonData { _activity = "OpenService", _result = "OpOk", _f = 1, _d = 1 };
+            week._a.Add(new List<OpenServiceActivityIdJsonData> { new OpenServiceActivityIdJsonData { id = 1, f = true } });
+            ActivityGiftWeekBiz gifts = new ActivityGiftWeekBiz(week);
+            frames(() => gifts.OpenServerActivityDataDict.ContainsKey(1));
+            List<OpenServerTaskData> tasks = gifts.OpenServerActivityDataDict[1].OpenServerTaskDataList;
+            Assert.Equal(new List<int> { 1, 2 }, tasks.ConvertAll(_task => _task.t));
+            Assert.Equal((int)TaskStatus.CanReward, tasks[0].s);
+
+            bool claimed = false;
+            gifts.GetTaskRaward(1, 1, () => claimed = true);
+            frames(() => claimed);
+            Assert.Equal(new List<int> { 2, 1 }, tasks.ConvertAll(_task => _task.t));
+            Assert.Equal((int)TaskStatus.Rewarded, tasks[1].s);
+            Assert.False(gifts.openServerActivityDayDataList[0].f[0]);
+            Assert.Equal(0, gifts.sevenDayFlag);
+        });
+    }
+
     // In the world: an item is used and its gains come back; one the player lacks is not sent. A
     // stack is sold, recycled and shards composed, each answer reaching its window's handler.
     [Fact]
