@@ -117,6 +117,30 @@ public class SocialTests
         });
     }
 
+    // In the world: the player's guild comes with its members, and a member kicked out leaves it.
+    [Fact]
+    public void InTheWorldTheGuildsMembersComeAndOneIsKickedOut()
+    {
+        ItemsTests.InTheWorld(frames =>
+        {
+            GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
+            bool? queried = null;
+            guild.RequestQueryGuildInfo(_ok => queried = _ok);
+            frames(() => queried != null);
+            Assert.True(queried);
+            Assert.Equal("Oaks", Singleton<CharacterMgr>.Instance.GuildName.Value);
+            Assert.Equal(GuildJob.President, guild.GetGuildMemberData(2).Job);
+            Assert.Equal("Cato", guild.GetGuildMemberData(3).PlayerName);
+
+            bool? kicked = null;
+            guild.RequestKickMember(3, _ok => kicked = _ok);
+            frames(() => kicked != null);
+            Assert.True(kicked);
+            Assert.Equal(0, guild.GetGuildMemberData(3).PlayerId);
+            Assert.Equal(2, guild.GetGuildMemberData(2).PlayerId);
+        });
+    }
+
     // In the world: taking every attachment at once deletes the mails the server names.
     [Fact]
     public void InTheWorldEveryAttachmentIsTakenAtOnce()
