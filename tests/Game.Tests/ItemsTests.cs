@@ -231,12 +231,24 @@ public class ItemsTests
             root = Path.GetDirectoryName(root);
         }
         int port = NetworkTests.FreePort();
+        // The web port beside it may be taken by another run: another free port is tried.
+        for (int tries = 0; ; tries++)
+        {
+            try
+            {
+                gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
+                break;
+            }
+            catch (System.Net.HttpListenerException) when (tries < 5)
+            {
+                port = NetworkTests.FreePort();
+            }
+        }
         ItemsTests.s_port = port;
         string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
         string web = Environment.GetEnvironmentVariable("GAME_WEB_URL");
         Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
         Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", port + 1));
-        gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
         int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
         PlayerPrefs.SetInt("Load_LocalAsset", 1);
         Stopwatch clock = Stopwatch.StartNew();
@@ -272,6 +284,7 @@ public class ItemsTests
                 for (int i = 0; i < 600 && Singleton<StageMgr>.Instance.IsLoading; i++)
                 {
                     PlayerLoop.RunFrame();
+                    Thread.Sleep((int)(PlayerLoop.FrameTime * 1000));
                 }
             }
             // The player's items go with the player, as a new login starts them.
@@ -317,6 +330,8 @@ public class ItemsTests
             {
                 NetClient.LogicSession.Instance.UnRegSessionBuiltEvent(onBuilt);
             }
+            // The main city's stage, which entering the world loads.
+            frames(() => Singleton<StageMgr>.Instance.GameScene == GameStage.MainCity && !Singleton<StageMgr>.Instance.IsLoading);
             _run(frames);
         });
     }
@@ -338,11 +353,71 @@ public class ItemsTests
             LuckDrawResultInfo award = Assert.Single(Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList);
             Assert.Equal(1001, award.ItemId);
             Assert.Equal(3, award.Count);
+
+            // Ten at once, with the gold for it.
+            Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList = null;
+            Singleton<CurrencyMgr>.Instance.GoldCount.Value = 90000;
+            Assert.True(draw.GoldLuckDraw(10, false));
+            frames(() => !draw.isServerQuiring);
+            Assert.NotNull(Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList);
+        });
+    }
+
+    // In the world: the mystery store is refreshed and shows its new goods; one dearer than the
+    // player's gold is not sent and says so, one within it is bought.
+    [Fact]
+    public void InTheWorldTheMysteryStoreIsRefreshedAndSellsWithinThePlayersGold()
+    {
+        InTheWorld(frames =>
+        {
+            IShopData shop = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>();
+            bool? refreshed = null;
+            shop.RefreshShop(ShopType.MysteryShop, _ok => refreshed = _ok);
+            frames(() => refreshed != null);
+            Assert.True(refreshed);
+            List<Good> goods = shop.GetGoodListByShopType(ShopType.MysteryShop);
+            Assert.Equal(new List<int> { 31, 32 }, goods.ConvertAll(_good => _good.mGoodId));
+            Assert.Equal(3600, shop.GetShopRefreshData(ShopType.MysteryShop).mNextRefreshLeftTime.Value);
+
+            GeneralShopPurchaseBiz dear = new GeneralShopPurchaseBiz(goods[0], Singleton<CharacterMgr>.Instance, ShopType.MysteryShop);
+            Assert.False(dear.Purchase(1));
+            dear.RemoveSubscribe();
+            GeneralShopPurchaseBiz cheap = new GeneralShopPurchaseBiz(goods[1], Singleton<CharacterMgr>.Instance, ShopType.MysteryShop);
+            Assert.True(cheap.Purchase(1));
+            cheap.RemoveSubscribe();
+            frames(() => goods[1].mBuyTimes == 1);
+            Assert.Equal(0, goods[0].mBuyTimes);
+        });
+    }
+
+    // In the world: the launch week's first day lists its tasks, a claimable one first; its reward
+    // claimed, the task is marked claimed and goes last, and the day's badge is cleared.
+    [Fact]
+    public void InTheWorldALaunchWeekTasksRewardIsClaimed()
+    {
+        InTheWorld(frames =>
+        {
+            // As the activity list's answer builds it.
+            OpenServiceActivityJsonData week = new OpenServiceActivityJsonData { _activity = "OpenService", _result = "OpOk", _f = 1, _d = 1 };
+            week._a.Add(new List<OpenServiceActivityIdJsonData> { new OpenServiceActivityIdJsonData { id = 1, f = true } });
+            ActivityGiftWeekBiz gifts = new ActivityGiftWeekBiz(week);
+            frames(() => gifts.OpenServerActivityDataDict.ContainsKey(1));
+            List<OpenServerTaskData> tasks = gifts.OpenServerActivityDataDict[1].OpenServerTaskDataList;
+            Assert.Equal(new List<int> { 1, 2 }, tasks.ConvertAll(_task => _task.t));
+            Assert.Equal((int)TaskStatus.CanReward, tasks[0].s);
+
+            bool claimed = false;
+            gifts.GetTaskRaward(1, 1, () => claimed = true);
+            frames(() => claimed);
+            Assert.Equal(new List<int> { 2, 1 }, tasks.ConvertAll(_task => _task.t));
+            Assert.Equal((int)TaskStatus.Rewarded, tasks[1].s);
+            Assert.False(gifts.openServerActivityDayDataList[0].f[0]);
+            Assert.Equal(0, gifts.sevenDayFlag);
         });
     }
 
     // In the world: an item is used and its gains come back; one the player lacks is not sent. A
-    // stack is sold and the sale's answer reaches the seller.
+    // stack is sold, recycled and shards composed, each answer reaching its window's handler.
     [Fact]
     public void InTheWorldAnItemIsUsedAndSold()
     {
@@ -362,6 +437,23 @@ public class ItemsTests
             Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendSellItem(1001, 1, false, _item => sold = _item);
             frames(() => sold != null);
             Assert.Equal(1001, (int)sold._item_id);
+
+            // The selection recycled as the shards' tab sends it: the rewards come back and the
+            // selection is cleared.
+            List<NetClient.OtherItem2> rewards = null;
+            RecycleBiz.selectList.Clear();
+            RecycleBiz.AddSelect(items.OtherItemDict[1001]);
+            ItemStack shards = RecycleBiz.selectList[0];
+            Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendHeroDecompose((ushort)shards.Item.UniformRefdata.ItemID, (ushort)shards.Count.Value, _rewards => rewards = _rewards);
+            frames(() => rewards != null);
+            Assert.Equal(40, (int)Assert.Single(rewards)._quantity);
+            Assert.Empty(RecycleBiz.selectList);
+
+            // Shards composed: what they make comes back to the compose window's handler.
+            NetClient.GainItemBatch made = null;
+            Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendEquipCompose(5101, false, _made => made = _made);
+            frames(() => made != null);
+            Assert.Equal(5001, Assert.Single(made._item_set)._item_id);
         });
     }
 

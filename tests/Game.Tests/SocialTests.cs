@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UniRx;
 using Xunit;
@@ -46,6 +47,15 @@ public class SocialTests
             chat.ChatSendWorldChannel(new ChatData { ChatContent = "Hi Bran", IsSelf = true }, _ok => sent = _ok);
             frames(() => sent);
             Assert.Equal("Hi Bran", chat.GetWorldChannel()[1].ChatContent);
+
+            // A private message to the conversation on screen lands in it once the server takes it.
+            ChatWinBiz biz = new ChatWinBiz(chat);
+            biz.SetCurPrivateID(2);
+            List<ChatData> shown = null;
+            biz.PrivateContentChange += _list => shown = _list;
+            chat.ChatSendPrivateChannel(new ChatData { ReceiveID = 2, ChatContent = "Psst", IsSelf = true });
+            frames(() => shown != null);
+            Assert.Equal("Psst", Assert.Single(shown).ChatContent);
         });
     }
 
@@ -66,6 +76,85 @@ public class SocialTests
             friends.AddFriend(2, null);
             frames(() => friends.SearchList.Count == 0);
             Assert.Empty(friends.SearchList);
+
+            // A friend of the list is removed.
+            bool listed = false;
+            friends.QueryFriendList(_ok => listed = _ok);
+            frames(() => listed);
+            Assert.Equal("Cato", Assert.Single(friends.FriendList).Name);
+            bool? removed = null;
+            friends.DeleteFriend(3, _ok => removed = _ok);
+            frames(() => removed != null);
+            Assert.Empty(friends.FriendList);
+        });
+    }
+
+    // In the world: the recommended guilds are listed and one asked to join is marked as asked; a
+    // guild is found by name.
+    [Fact]
+    public void InTheWorldAGuildIsAskedToJoinAndFoundByName()
+    {
+        ItemsTests.InTheWorld(frames =>
+        {
+            GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
+            bool listed = false;
+            guild.GuildQueryRecommendList(0, _ok => listed = _ok);
+            frames(() => listed);
+            GuildSpecificInfo oaks = Assert.Single(guild.ApplyInfoList);
+            Assert.Equal("Oaks", oaks.name);
+            Assert.False(oaks.isCompleteApply);
+
+            bool asked = false;
+            guild.GuildRequestJoin(oaks.id, _ok => asked = _ok);
+            frames(() => asked);
+            Assert.True(guild.ApplyInfoList[0].isCompleteApply);
+
+            // Found by name, it shows as already asked.
+            bool found = false;
+            guild.QueryGuildSearchByNameOrId("Oaks", _ok => found = _ok);
+            frames(() => found);
+            Assert.True(Assert.Single(guild.SearchInfoList).isCompleteApply);
+        });
+    }
+
+    // In the world: the player's guild comes with its members, and a member kicked out leaves it.
+    [Fact]
+    public void InTheWorldTheGuildsMembersComeAndOneIsKickedOut()
+    {
+        ItemsTests.InTheWorld(frames =>
+        {
+            GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
+            bool? queried = null;
+            guild.RequestQueryGuildInfo(_ok => queried = _ok);
+            frames(() => queried != null);
+            Assert.True(queried);
+            Assert.Equal("Oaks", Singleton<CharacterMgr>.Instance.GuildName.Value);
+            Assert.Equal(GuildJob.President, guild.GetGuildMemberData(2).Job);
+            Assert.Equal("Cato", guild.GetGuildMemberData(3).PlayerName);
+
+            bool? kicked = null;
+            guild.RequestKickMember(3, _ok => kicked = _ok);
+            frames(() => kicked != null);
+            Assert.True(kicked);
+            Assert.Equal(0, guild.GetGuildMemberData(3).PlayerId);
+            Assert.Equal(2, guild.GetGuildMemberData(2).PlayerId);
+        });
+    }
+
+    // In the world: taking every attachment at once deletes the mails the server names.
+    [Fact]
+    public void InTheWorldEveryAttachmentIsTakenAtOnce()
+    {
+        ItemsTests.InTheWorld(frames =>
+        {
+            MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
+            mail.InitMailBoxData();
+            frames(() => mail.GetAllMailBoxData().Count == 2);
+            bool taken = false;
+            mail.GetAllAward(_ok => taken = _ok);
+            frames(() => taken);
+            Assert.Equal(12, Assert.Single(mail.GetAllMailBoxData()).Mail_Id);
+            Assert.Equal(1001, mail.GetGainItemBatch()._item_set[0]._item_id);
         });
     }
 
@@ -84,6 +173,26 @@ public class SocialTests
             Assert.Equal(7, Singleton<CharacterMgr>.Instance.GuildId.Value);
             Assert.Equal("Lanterns", Singleton<CharacterMgr>.Instance.GuildName.Value);
             Assert.Equal(GuildJob.President, guild.GetGuildMemberData(Singleton<CharacterMgr>.Instance.PlayerId.Value).Job);
+
+            // Its notice and its limits for joining are edited once the server takes them.
+            int changes = 0;
+            EventHandler onChange = (_sender, _args) => changes++;
+            guild.GuildNoticeChanged += onChange;
+            guild.GuildRequirementChanged += onChange;
+            try
+            {
+                guild.SetGuildNotice("Meet at dawn", null);
+                guild.SetJoinRequirement(10, 500, null);
+                frames(() => changes == 2);
+            }
+            finally
+            {
+                guild.GuildNoticeChanged -= onChange;
+                guild.GuildRequirementChanged -= onChange;
+            }
+            Assert.Equal("Meet at dawn", guild.GetGuildBaseData().Notice);
+            Assert.Equal(10, guild.GetGuildBaseData().Requirement.level);
+            Assert.Equal(500, guild.GetGuildBaseData().Requirement.power);
 
             IGeneralRank rank = Singleton<PersistentMgr>.Instance.GetInterface<IGeneralRank>();
             bool fetched = false;
