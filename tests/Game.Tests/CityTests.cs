@@ -533,14 +533,14 @@ public class CityTests
             Assert.Equal("25000", FindIn("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount").GetComponent<UnityEngine.UI.Text>().text);
             Assert.False(IsOpen("WelComeWin"));
 
-            // The smelter the server built stands on the airship at its level; the float island,
-            // not built, is there locked.
+            // The smelter the server built stands on the airship at its level; so does the float
+            // island, which the server built too.
             BuildingController smelter = stage.MainCityPresent.GetBuilding(BuildingType.Smelter);
             Assert.Same(SingletonMonoBehaviour<AirShipController>.Instance.transform, smelter.transform.parent);
             Assert.Equal(BuildingType.Smelter, smelter.buildingType);
             Assert.Equal(1, stage.MainCityBiz.Smelter.buildingData.level.Value);
             Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.FloatIsland));
-            Assert.Equal(0, stage.MainCityBiz.Wharf.buildingData.level.Value);
+            Assert.Equal(1, stage.MainCityBiz.Wharf.buildingData.level.Value);
             Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.HeroHall));
             Assert.True(stage.IsMainCityShowEnd);
         }

@@ -136,7 +136,7 @@ public class UGCWorld : IDisposable
             UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
             model.SetUGCScore(0);
             // the player's UGC score, 100, comes with the login's player data; once the world is entered the main city loads
-            Frames(600, () => model.GetUGCScore() == 100 && (Singleton<StageMgr>.Instance.IsLoading || Singleton<StageMgr>.Instance.GameScene == GameStage.MainCity));
+            Frames(900, () => model.GetUGCScore() == 100 && Singleton<StageMgr>.Instance.GameScene == GameStage.MainCity && !Singleton<StageMgr>.Instance.IsLoading);
         }
         catch
         {
@@ -147,11 +147,10 @@ public class UGCWorld : IDisposable
 
     public void Dispose()
     {
-        // the session goes with the game, so a later start logs in anew; a main city load left unfinished is given up,
-        // the effects' pools go with the objects, and neither the player's items nor a chosen dungeon are left
+        // the session goes with the game, so a later start logs in anew; the effects' pools go with the objects, and
+        // neither the player's items, the raid's stage nor a chosen dungeon are left
         NetClient.LogicSession.Instance.Destroy();
         Singleton<ItemManager>.Instance.UnInit();
-        typeof(StageMgr).GetField("__isLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Singleton<StageMgr>.Instance, false);
         Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
         Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
         Singleton<StageMgr>.Instance.Stage = null;
@@ -172,7 +171,7 @@ public class UGCWorld : IDisposable
 public class UGCJobTests : IClassFixture<UGCWorld>
 {
     [Fact]
-    public void MyMapFromTheLoginTakesATrapAndTheLayoutIsSavedToTheServer()
+    public void MyMapFromTheLoginTakesATrapAndADefenderTheLayoutIsSavedAndTheTrapUpgraded()
     {
         UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
         // map 1 at float island level 1: the player's three traps are unlocked
@@ -186,12 +185,21 @@ public class UGCJobTests : IClassFixture<UGCWorld>
         Assert.False(model.Tile(27, 3));
         Assert.False(model.CanTileId(19, 2));
         Assert.True(model.IsDefFormDirty());
+        // my hero 1 defends from the barrack on row 6
+        Assert.True(model.StationHero(51, 1, null));
 
         bool saved = false;
         model.SetMyDefenderFormToServer(() => saved = true);
         UGCWorld.Frames(300, () => saved);
         Assert.False(model.IsDefFormDirty());
         Assert.Equal(101, model.GetMyBattleMapInfo().GetAllBuildingDict()[27].id);
+        Assert.Equal(1, model.GetMyBattleMapInfo().GetAllBuildingDict()[51].stationHeroId);
+
+        // the server upgrades the trap to level 2, the island's limit at level 1
+        UGCItemTrap trap = model.GetBoUGCItem().GetTrapById(1);
+        trap.Upgrade();
+        UGCWorld.Frames(300, () => trap.GetItemLevel() == 2);
+        Assert.False(trap.CanAddItemLevel());
     }
 
     [Fact]
