@@ -143,8 +143,7 @@ public class UGCMapTests : System.IDisposable
         RunToEnd(Singleton<RefDataMgr>.Instance.Init());
 
         // the traps and the float island's levels are the shipped tables' rows
-        // the traps' upgrade cost is paid in gold, item 1
-        TempTable(new RefUniformItem { ItemID = 1, ItemType = ItemType.Gold });
+        // the traps' upgrade cost is paid in gold, the shipped item 2
         // the game's other tables the player's models read at login, left empty
         foreach (System.Type table in typeof(ConfigDataBase).Assembly.GetTypes())
         {
