@@ -38,10 +38,15 @@ public class BattleTests
             // The game's root, without its start: the tables and the player's data are set here.
             new GameObject("CatGame").AddComponent<CatGame>().enabled = false;
             new GameObject("GameBase").AddComponent<GameBase>();
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("PostEffect").AddComponent<PostEffect>().gameObject);
         }
         if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
         {
             UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
+        }
+        if (!SingletonMonoBehaviour<UIRootThreeD>.IsValid())
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD")));
         }
         RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
@@ -49,7 +54,12 @@ public class BattleTests
         RunToEnd(Singleton<RefDataMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
         Singleton<CharacterMgr>.Instance.Init();
+        Singleton<PersistentMgr>.Instance.Init();
         HeroModule.BizHero.Initialize();
+        HeroModule.BizHero.InitServerHero(new System.Collections.Generic.List<NetClient.HeroInfo>
+        {
+            new NetClient.HeroInfo { _hero_id = 1, _level = 1, _star = 10, _runes = string.Empty, _skills_level = "1,1,1,1,1,1" },
+        });
         Singleton<GameGuideManager>.Instance.Init();
 
         Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
@@ -296,7 +306,9 @@ public class BattleTests
     {
         SinglePlayerDungeonStage stage = EnterDungeon();
         Singleton<PF.PathFinder>.Instance.Load_ScriptableObject(PathFinderTests.RoomData());
-        ActorInfo mob = Spawn(stage, 2, EFighterType.Attacker);
+        // The stage's own mob comes first (the hero stands in its trigger); this one joins its side.
+        RunUntil(() => stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1, 30);
+        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
         mob.Actor.Position = new Vector3(2f, 0f, 2f);
         mob.Actor.UsePathFinding = true;
         PlayerLoop.RunFrame();
@@ -309,6 +321,28 @@ public class BattleTests
             return Vector3.Distance(mob.Position, new Vector3(8f, 0f, 2f)) < 0.1f;
         }, 300);
         Assert.True(highest > 7.5f);
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
+
+    // The shipped dungeon from entry to settlement: the hero stands in the stage's trigger, which
+    // spawns its mob; once the mob's entrance is over the hero fells it, the stage completes with
+    // its three stars (cleared, in time, with the hero's life) and the result is sent.
+    [Fact]
+    public void TheDungeonIsFoughtFromItsTriggerToTheSettlement()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
+        RunUntil(() => stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1, 30);
+        ActorInfo mob = stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer)[0];
+        Assert.True(mob.Actor.IsInvincible());
+        RunUntil(() => !mob.Actor.IsInvincible(), 60);
+
+        HitUntilDead(hero, mob);
+
+        Assert.True(mob.IsDead());
+        RunUntil(() => stage.IsDungeonEnd, 60);
+        Assert.True(stage.IsCompleted.Value);
+        Assert.True(stage.starRatingIsFinish1 && stage.starRatingIsFinish2 && stage.starRatingIsFinish3);
         UnityEngine.Object.DestroyImmediate(stage.gameObject);
     }
 }
