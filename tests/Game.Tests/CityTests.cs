@@ -551,14 +551,16 @@ public class CityTests
             Assert.Equal("25000", FindIn("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount").GetComponent<UnityEngine.UI.Text>().text);
             Assert.False(IsOpen("WelComeWin"));
 
-            // The smelter the server built stands on the airship at its level; the crystal
-            // collector, not built, is there locked.
+            // The smelter the server built stands on the airship at its level, and so does the
+            // float island; the crystal collector, not built, is there locked.
             BuildingController smelter = stage.MainCityPresent.GetBuilding(BuildingType.Smelter);
             Assert.Same(SingletonMonoBehaviour<AirShipController>.Instance.transform, smelter.transform.parent);
             Assert.Equal(BuildingType.Smelter, smelter.buildingType);
             Assert.Equal(1, stage.MainCityBiz.Smelter.buildingData.level.Value);
             Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.CrystalCollector));
             Assert.Equal(0, stage.MainCityBiz.CrystalCollector.buildingData.level.Value);
+            Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.FloatIsland));
+            Assert.Equal(1, stage.MainCityBiz.Wharf.buildingData.level.Value);
             Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.HeroHall));
             Assert.True(stage.IsMainCityShowEnd);
         }

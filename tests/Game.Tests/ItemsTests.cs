@@ -293,6 +293,8 @@ public class ItemsTests
             // The windows opened here go with the game, so a later test opens them anew.
             Singleton<UIWindowController>.Instance.DestroyWin("ConfirmCancelWin");
             Singleton<UIWindowController>.Instance.DestroyWin("LuckDrawResultWin");
+            // The effects' pools go with the objects they hold, so the next start's login logo is made anew.
+            Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
             foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
             {
                 if (node != null && node.parent == null)
