@@ -316,12 +316,25 @@ public class NetworkTests
         return packet.ToArray();
     }
 
+    // A free port whose next one, where the stand-in answers web requests, is free too.
     internal static int FreePort()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
+        while (true)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            TcpListener next = new TcpListener(IPAddress.Loopback, port + 1);
+            try
+            {
+                next.Start();
+                next.Stop();
+                return port;
+            }
+            catch (SocketException)
+            {
+            }
+        }
     }
 }
