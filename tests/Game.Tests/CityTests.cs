@@ -525,6 +525,7 @@ public class CityTests
         // session of an earlier start goes on entering its world.
         MainStage.isFirstCreat = true;
         LocalSave.SetString("RecentLoginServer", string.Empty);
+        LocalSave.SetBool("CopyRightReadMark", true);
         try
         {
             NetClient.LogicSession.Instance.Destroy();
