@@ -147,6 +147,7 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
         yield return StartCoroutine(Singleton<RefDataMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
         SingletonMonoBehaviour<SoundManager>.Instance.InitialVolumn();
+        LuaFramework.AppFacade.Instance.StartUp();
 
         InitManagers();
         IsStarted = true;

@@ -45,6 +45,8 @@ public class StartTests
             Assert.IsType<LoginStage>(Singleton<StageMgr>.Instance.Stage);
             Assert.Equal(GameStage.Login, Singleton<StageMgr>.Instance.GameScene);
             Assert.Null(GameObject.Find("FirstScreen(Clone)"));
+            // The Lua framework started with the game: its state is up.
+            Assert.NotNull(LuaFramework.LuaHelper.GetLuaManager().State);
         }
         finally
         {
