@@ -15,19 +15,6 @@ public class BattleTests
         Assert.True(_done());
     }
 
-    static void RunToEnd(IEnumerator _routine)
-    {
-        bool done = false;
-        CoDelegator.Coroutine(Then(_routine, () => done = true));
-        RunUntil(() => done, 300);
-    }
-
-    static IEnumerator Then(IEnumerator _routine, Action _end)
-    {
-        yield return CoDelegator.Coroutine(_routine);
-        _end();
-    }
-
     // Enters the shipped single-player dungeon as the stage manager does: its scene, then its stage
     // and battle manager, loaded with hero 1 in the attack team.
     static SinglePlayerDungeonStage EnterDungeon()
@@ -48,10 +35,10 @@ public class BattleTests
         {
             UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD")));
         }
-        RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
-        RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
-        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
         Singleton<CharacterMgr>.Instance.Init();
         Singleton<PersistentMgr>.Instance.Init();
@@ -72,7 +59,7 @@ public class BattleTests
         GameObject stageGo = new GameObject("Stage");
         stageGo.AddComponent<SinglePlayerBattleManager>();
         SinglePlayerDungeonStage stage = stageGo.AddComponent<SinglePlayerDungeonStage>();
-        RunToEnd(stage.StageLoad(_progress => { }));
+        GameRun.RunToEnd(stage.StageLoad(_progress => { }));
         return stage;
     }
 

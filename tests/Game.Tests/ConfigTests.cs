@@ -8,23 +8,6 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class ConfigTests
 {
-    static void RunToEnd(IEnumerator _routine)
-    {
-        bool done = false;
-        CoDelegator.Coroutine(Then(_routine, () => done = true));
-        for (int i = 0; i < 300 && !done; i++)
-        {
-            PlayerLoop.RunFrame();
-        }
-        Assert.True(done);
-    }
-
-    static IEnumerator Then(IEnumerator _routine, Action _end)
-    {
-        yield return CoDelegator.Coroutine(_routine);
-        _end();
-    }
-
     // The loaders read the shipped files of Assets/ExternalResources when the local-asset switch is on.
     static void WithLocalAssets(Action _action)
     {
@@ -51,8 +34,8 @@ public class ConfigTests
             WithLocalAssets(() =>
             {
                 Singleton<RefDataMgr>.Instance.InitLoadingBasic();
-                RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
-                RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+                GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+                GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
                 Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
             });
             Assert.Equal("1;3;4", RefGeneral.GetStringValue("HeroList"));
@@ -91,7 +74,7 @@ public class ConfigTests
     [Fact]
     public void AKeyLookupFindsTheRowAndAMissResetsTheKey()
     {
-        WithLocalAssets(() => RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init()));
+        WithLocalAssets(() => GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init()));
         RefUniformItem item = new RefUniformItem();
         Singleton<CatConfigDataMgr>.Instance.Query(ref item, 1001);
         Assert.Equal("Item_1001_Name", item.Name);

@@ -1,5 +1,6 @@
 extern alias gameserver;
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -7,6 +8,7 @@ using System.Threading;
 using SQLite4Unity3d;
 using UnityEngine;
 using UnityEngine.UI;
+using Xunit;
 
 /// <summary>
 /// What the host and the player do for a test: the game starts against a server stand-in of its
@@ -43,6 +45,24 @@ static class GameRun
         // Objects an earlier test left (a game of its own) go first, so this start is the only one.
         DestroyAll();
         new GameObject("Launch").AddComponent<Launch>();
+    }
+
+    // A coroutine of the game run on plain frames to its end, within 300 of them.
+    public static void RunToEnd(IEnumerator _routine)
+    {
+        bool done = false;
+        CoDelegator.Coroutine(GameRun.Then(_routine, () => done = true));
+        for (int i = 0; i < 300 && !done; i++)
+        {
+            PlayerLoop.RunFrame();
+        }
+        Assert.True(done);
+    }
+
+    public static IEnumerator Then(IEnumerator _routine, Action _end)
+    {
+        yield return CoDelegator.Coroutine(_routine);
+        _end();
     }
 
     public static void Frames(int _count, Func<bool> _until)

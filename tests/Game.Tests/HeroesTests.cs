@@ -7,32 +7,15 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class HeroesTests
 {
-    static void RunToEnd(IEnumerator _routine)
-    {
-        bool done = false;
-        CoDelegator.Coroutine(Then(_routine, () => done = true));
-        for (int i = 0; i < 300 && !done; i++)
-        {
-            PlayerLoop.RunFrame();
-        }
-        Assert.True(done);
-    }
-
-    static IEnumerator Then(IEnumerator _routine, Action _end)
-    {
-        yield return CoDelegator.Coroutine(_routine);
-        _end();
-    }
-
     // The shipped tables, two skills of hero 1 and their unlock levels (kept in the connection's
     // temporary tables), and hero 1 as the server sends it: level 12, every skill at level 1.
     static void LoadHeroOne()
     {
         DebugAsset.Load_LocalAsset = true;
-        RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
-        RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
-        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
 
         CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;

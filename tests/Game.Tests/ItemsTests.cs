@@ -19,24 +19,12 @@ public class ItemsTests
         DebugAsset.Load_LocalAsset = true;
         try
         {
-            bool done = false;
-            CoDelegator.Coroutine(Then(Singleton<CatConfigDataMgr>.Instance.Init(), () => done = true));
-            for (int i = 0; i < 300 && !done; i++)
-            {
-                PlayerLoop.RunFrame();
-            }
-            Assert.True(done);
+            GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
         }
         finally
         {
             DebugAsset.Load_LocalAsset = local;
         }
-    }
-
-    static IEnumerator Then(IEnumerator _routine, Action _end)
-    {
-        yield return CoDelegator.Coroutine(_routine);
-        _end();
     }
 
     // A good's price climbs its tiers with each unit bought, then stays at the last tier.

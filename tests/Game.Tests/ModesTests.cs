@@ -13,29 +13,12 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class ModesTests
 {
-    static void RunToEnd(IEnumerator _routine)
-    {
-        bool done = false;
-        CoDelegator.Coroutine(Then(_routine, () => done = true));
-        for (int i = 0; i < 300 && !done; i++)
-        {
-            PlayerLoop.RunFrame();
-        }
-        Assert.True(done);
-    }
-
-    static IEnumerator Then(IEnumerator _routine, Action _end)
-    {
-        yield return CoDelegator.Coroutine(_routine);
-        _end();
-    }
-
     // The shipped tables: chapter 1 (stages 1 and 2) and chapter 2 (stages 3 and 4, after chapter 1),
     // and a tower of three floors.
     static void LoadTables()
     {
         DebugAsset.Load_LocalAsset = true;
-        RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
     }
 
     // The chapters as the login reply sets them: the newest chapter and the stars of each stage sent.
@@ -210,10 +193,10 @@ public class ModesTests
     static SinglePlayerDungeonStage EnterMode(CompleteType _mode, float _overTime)
     {
         GameRoot();
-        RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
-        RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
-        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
         Singleton<CharacterMgr>.Instance.Init();
         HeroModule.BizHero.Initialize();
@@ -229,7 +212,7 @@ public class ModesTests
         GameObject stageGo = new GameObject("Stage");
         stageGo.AddComponent<SinglePlayerBattleManager>();
         SinglePlayerDungeonStage stage = stageGo.AddComponent<SinglePlayerDungeonStage>();
-        RunToEnd(stage.StageLoad(_progress => { }));
+        GameRun.RunToEnd(stage.StageLoad(_progress => { }));
         // The last hit slows the time with the camera's post effect and turns the 3D UI camera off.
         UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD"));
         new GameObject("PostEffect").AddComponent<PostEffect>();
@@ -551,7 +534,7 @@ public class ModesTests
     {
         GameRoot();
         LoadTables();
-        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
         Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
         typeof(CatGame).GetMethod("InitManagers", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SingletonMonoBehaviour<CatGame>.Instance, null);
     }

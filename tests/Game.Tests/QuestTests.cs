@@ -8,30 +8,13 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class QuestTests
 {
-    static void RunToEnd(IEnumerator _routine)
-    {
-        bool done = false;
-        CoDelegator.Coroutine(Then(_routine, () => done = true));
-        for (int i = 0; i < 300 && !done; i++)
-        {
-            PlayerLoop.RunFrame();
-        }
-        Assert.True(done);
-    }
-
-    static IEnumerator Then(IEnumerator _routine, Action _end)
-    {
-        yield return CoDelegator.Coroutine(_routine);
-        _end();
-    }
-
     static void LoadTables()
     {
         bool local = DebugAsset.Load_LocalAsset;
         DebugAsset.Load_LocalAsset = true;
         try
         {
-            RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+            GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
         }
         finally
         {

@@ -68,23 +68,6 @@ public class UGCMapTests : System.IDisposable
         Assert.Empty(bits);
     }
 
-    static void RunToEnd(IEnumerator _routine)
-    {
-        bool done = false;
-        CoDelegator.Coroutine(Then(_routine, () => done = true));
-        for (int i = 0; i < 300 && !done; i++)
-        {
-            PlayerLoop.RunFrame();
-        }
-        Assert.True(done);
-    }
-
-    static IEnumerator Then(IEnumerator _routine, System.Action _end)
-    {
-        yield return CoDelegator.Coroutine(_routine);
-        _end();
-    }
-
     // The game's copy of the tables is a file that other runs may write over: the rows of these tests go into temp
     // tables on the game's own connection, which reads them before the file's, and they go when the test ends.
     static readonly List<string> s_tempTables = new List<string>();
@@ -139,8 +122,8 @@ public class UGCMapTests : System.IDisposable
     {
         DebugAsset.Load_LocalAsset = true;
         Singleton<RefDataMgr>.Instance.InitLoadingBasic();
-        RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
-        RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+        GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
 
         // the traps and the float island's levels are the shipped tables' rows
         // the traps' upgrade cost is paid in gold, the shipped item 2
