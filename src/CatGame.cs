@@ -137,6 +137,17 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
             {
                 yield return null;
             }
+            // 各优先级中有变化的资源包下载、解压完后才读取资源
+            DownloadAssetBundleMgr download = Singleton<DownloadAssetBundleMgr>.Instance;
+            for (int priority = 1; priority <= Singleton<RefAssetVersionMgr>.Instance.MaxPriority; priority++)
+            {
+                yield return StartCoroutine(download.DownloadProrityAssetBundle(priority));
+                while (download.ProcessCompleteCount < download.ProcessTotalCount)
+                {
+                    yield return null;
+                }
+                download.ProcessFinish(priority);
+            }
         }
         Singleton<CatQualitySetting>.Instance.Init();
         yield return StartCoroutine(Singleton<LocalAssetMgr>.Instance.Init());

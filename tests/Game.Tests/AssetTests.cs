@@ -90,25 +90,45 @@ public class AssetTests
         });
     }
 
-    // The first priority's changed bundle is downloaded from the server stand-in, unpacked
-    // beside the others and opens.
+    // Started with assets read from bundles, the game asks the web server for the asset
+    // versions and downloads and unpacks each priority's bundles that the server has newer
+    // before it goes on to the tables.
     [Fact]
-    public void TheChangedBundleOfAPriorityIsDownloadedFromTheServerUnpackedAndLoads()
+    public void TheStartDownloadsAndUnpacksTheBundlesTheServerHasNewer()
     {
-        AssetTests.WithTheServersVersions(_port =>
+        GameRun.Start();
+        string web = ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL;
+        ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = System.Environment.GetEnvironmentVariable("GAME_WEB_URL") + "Source/index";
+        bool downloadAsset = DebugAsset.Use_DownloadAsset;
+        string assetUrl = DebugAsset.Asset_Url;
+        DebugAsset.Load_LocalAsset = false;
+        DebugAsset.Use_DownloadAsset = true;
+        RefAssetVersionMgr versions = Singleton<RefAssetVersionMgr>.Instance;
+        versions.instalAssetVersions.Clear();
+        versions.instalAssetVersions["ui/uitip.7z"] = Installed("ui/uitip.7z", 1, 1);
+        versions.instalAssetVersions["ui/login.unity3d"] = Installed("ui/login.unity3d", 3, 2);
+        LocalSave.SaveFile(LocalSave.GetLocalPath() + "ui/login.unity3d", new byte[0]);
+        Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
+        string bundle = LocalSave.GetLocalPath() + "ui/uitip_ver2.unity3d";
+        LocalSave.DeleteFile(bundle);
+        try
         {
-            string bundle = Singleton<RefAssetVersionMgr>.Instance.assetVersions["ui/uitip.7z"].GetLoadUrl();
-            LocalSave.DeleteFile(bundle);
-            IEnumerator download = Singleton<DownloadAssetBundleMgr>.Instance.DownloadProrityAssetBundle(1);
-            for (int i = 0; i < 500 && (download.MoveNext() || !File.Exists(bundle)); i++)
-            {
-                PlayerLoop.RunFrame();
-                Thread.Sleep(10);
-            }
+            GameRun.Frames(600, () => Singleton<LocalAssetMgr>.Instance.Inited);
             Assert.True(File.Exists(bundle));
             GameObject tipWin = AssetBundle.CreateFromFile(bundle).Load("TipWin", typeof(GameObject)) as GameObject;
             Assert.Equal("Downloaded", tipWin.transform.Find("Txt_Tip").GetComponent<Text>().text);
-        });
+        }
+        finally
+        {
+            ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = web;
+            DebugAsset.Use_DownloadAsset = downloadAsset;
+            DebugAsset.Asset_Url = assetUrl;
+            versions.instalAssetVersions.Clear();
+            Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
+            // The game's own assets are described under Assets/, not built into bundles.
+            DebugAsset.Load_LocalAsset = true;
+            GameRun.End();
+        }
     }
 
     // The asset version check of the start against a server stand-in, with bundles installed at
