@@ -131,6 +131,45 @@ public class AssetTests
         }
     }
 
+    // Read from bundles, a table comes out of the refdata bundle that the version list names,
+    // as the same file does from Assets/.
+    [Fact]
+    public void ATableLoadsFromItsBundleAsFromAssets()
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
+        {
+            root = Path.GetDirectoryName(root);
+        }
+        string table = File.ReadAllText(Path.Combine(root, "Assets", "ExternalResources", "refdata", "music.txt"));
+        string bundle = LocalSave.GetLocalPath() + "refdata.unity3d";
+        using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.Open(bundle, System.IO.Compression.ZipArchiveMode.Create))
+        using (StreamWriter entry = new StreamWriter(zip.CreateEntry("music.txt").Open()))
+        {
+            entry.Write(table);
+        }
+        RefAssetVersionMgr versions = Singleton<RefAssetVersionMgr>.Instance;
+        versions.assetVersions["refdata.7z"] = Installed("refdata.unity3d", 1, 1);
+        bool localAsset = DebugAsset.Load_LocalAsset;
+        DebugAsset.Load_LocalAsset = false;
+        try
+        {
+            TextAsset loaded = null;
+            Singleton<LocalAssetMgr>.Instance.Load_RefData("music", _asset => loaded = _asset);
+            for (int i = 0; i < 10 && loaded == null; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+            Assert.Equal(table, loaded.text);
+        }
+        finally
+        {
+            DebugAsset.Load_LocalAsset = localAsset;
+            versions.assetVersions.Remove("refdata.7z");
+            LocalSave.DeleteFile(bundle);
+        }
+    }
+
     // The asset version check of the start against a server stand-in, with bundles installed at
     // version 1 (the tip window, first priority) and 3 (the login, second); then _checks with the stand-in's port.
     static void WithTheServersVersions(System.Action<int> _checks)
