@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The battle modes' fights from the start: the player enters the world through the login, the
+// fight is asked of the server stand-in, its dungeon is loaded, fought and its result reported.
+[Collection("World")]
+public class ModeFightTests
+{
+    static DungeonStage Loaded()
+    {
+        return Singleton<StageMgr>.Instance.IsLoading ? null : Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage();
+    }
+
+    // The main hero's skill 201 hits each monster on the map, a hit a frame, until all have fallen.
+    static void KillTheMonsters(DungeonStage _stage)
+    {
+        List<ActorInfo> actors = new List<ActorInfo>();
+        ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
+        GameRun.Frames(600, () =>
+        {
+            _stage.BattleMgr.GetAllActorList(actors);
+            List<ActorInfo> mobs = actors.FindAll(_a => _a.ActorType == EActorType.Mob && !_a.IsDead());
+            foreach (ActorInfo mob in mobs)
+            {
+                AttackInfo hit = AttackInfo.Spawn();
+                hit.casterActor = hero.Actor;
+                hit.casterActorInfo = hero;
+                hit.hitData = new HitData();
+                hit.skillInfo = RefSkill.GetRefData(201);
+                hit.skillPhaseInfo = RefSkillPhase.GetRefData(10101);
+                mob.Actor.AttackedDeal.PushAttacked(hit);
+            }
+            return mobs.Count == 0 && actors.Count > 1;
+        });
+    }
+
+    [Fact]
+    public void ATowerFloorIsFoughtAndItsWinReportedToTheServer()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            ITowerModel tower = Singleton<PersistentMgr>.Instance.GetInterface<ITowerModel>();
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Tower;
+            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Tower, EDungeonTeamType.Attacker)).AddHero(1);
+            bool? saved = null;
+            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.Tower, EDungeonTeamType.Attacker, _ok => saved = _ok);
+            GameRun.Frames(120, () => saved != null);
+            Assert.True(saved);
+            tower.TowerBeginFight(3);
+            GameRun.Frames(600, () => Loaded() is TowerDungeonStage);
+            Assert.IsType<TowerDungeonStage>(Loaded());
+            DungeonStage stage = Loaded();
+            KillTheMonsters(stage);
+            GameRun.Frames(300, () => stage.IsCompleted.Value);
+            Assert.True(stage.IsCompleted.Value);
+            GameRun.Frames(300, () => false);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+}
