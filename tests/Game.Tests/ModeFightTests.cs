@@ -64,4 +64,45 @@ public class ModeFightTests
             GameRun.End();
         }
     }
+
+    // A poison trial: its attempts and difficulties come from the server, its stage is fought to
+    // the last kill, and the win's stars are reported: the trial keeps them and one attempt less.
+    [Fact]
+    public void ATrialIsFoughtAndItsStarsReportedToTheServer()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            ITrialModel trial = Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>();
+            bool? shown = null;
+            trial.RequestTrialDailyActivity(_ok => shown = _ok);
+            GameRun.Frames(120, () => shown != null);
+            shown = null;
+            trial.RequestTrialQueryDifficultyInfo((byte)ETrialType.poison, _ok => shown = _ok);
+            GameRun.Frames(120, () => shown != null);
+            Assert.Equal(301, trial.GetCurTrialdataList()[0].refData.id);
+
+            trial.SetCurTrialId(301);
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Trial;
+            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Trial, EDungeonTeamType.Attacker)).AddHero(1);
+            bool? saved = null;
+            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.Trial, EDungeonTeamType.Attacker, _ok => saved = _ok);
+            GameRun.Frames(120, () => saved != null);
+            trial.RequestTrialBeginFight();
+            GameRun.Frames(600, () => Loaded() is TrialDungeonStage);
+            DungeonStage stage = Loaded();
+            Assert.IsType<TrialDungeonStage>(stage);
+
+            KillTheMonsters(stage);
+            GameRun.Frames(300, () => trial.GetTrialClientList()[0]._times < 3);
+            Assert.True(stage.IsCompleted.Value);
+            Assert.Equal(2, trial.GetTrialClientList()[0]._times);
+            Assert.Equal(3, trial.GetCurTrialdataList()[0].star);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
