@@ -16,12 +16,18 @@ public class ModeFightTests
     // The main hero's skill 201 hits each monster on the map, a hit a frame, until all have fallen.
     static void KillTheMonsters(DungeonStage _stage)
     {
+        KillTheDefenders(_stage, EActorType.Mob);
+    }
+
+    // ... or each actor of that type on the defending side.
+    static void KillTheDefenders(DungeonStage _stage, EActorType _type)
+    {
         List<ActorInfo> actors = new List<ActorInfo>();
         ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
         GameRun.Frames(600, () =>
         {
             _stage.BattleMgr.GetAllActorList(actors);
-            List<ActorInfo> mobs = actors.FindAll(_a => _a.ActorType == EActorType.Mob && !_a.IsDead());
+            List<ActorInfo> mobs = actors.FindAll(_a => _a.ActorType == _type && _a.FighterType == EFighterType.Defencer && !_a.IsDead());
             foreach (ActorInfo mob in mobs)
             {
                 AttackInfo hit = AttackInfo.Spawn();
@@ -99,6 +105,39 @@ public class ModeFightTests
             Assert.True(stage.IsCompleted.Value);
             Assert.Equal(2, trial.GetTrialClientList()[0]._times);
             Assert.Equal(3, trial.GetCurTrialdataList()[0].star);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // An arena opponent is challenged: the server matches the fight, the opponent's team stands
+    // in the arena stage and falls, and the win settled with the server gives the opponent's rank.
+    [Fact]
+    public void AnArenaFightIsWonAndTheNewRankSettledWithTheServer()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            AsyncArenaModel arena = (AsyncArenaModel)Singleton<PersistentMgr>.Instance.GetInterface<IAsyncArenaData>();
+            AsyncArenaPvpBiz.RequestOpponentInfo();
+            GameRun.Frames(120, () => arena.GetOpponentList().Count > 0);
+            Assert.Equal(12, arena.GetMyRank());
+            OpponentInfo bram = arena.GetOpponentList().Find(_o => _o.name == "Bram");
+            Singleton<PersistentMgr>.Instance.GetInterface<IAsyncBattleHeroData>().SetChallengerRank(bram.rank, bram.TeamViewID, bram.Periodnumber);
+
+            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.AsyncBattle, EDungeonTeamType.Attacker)).AddHero(1);
+            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.AsyncBattle, EDungeonTeamType.Attacker, _ok => Singleton<PersistentMgr>.Instance.GetInterface<IAsyncBattleHeroData>().RequestChallengerInformation());
+            GameRun.Frames(600, () => Loaded() is AsyncBattleDungeonStage);
+            AsyncBattleDungeonStage stage = (AsyncBattleDungeonStage)Loaded();
+            Assert.Single(stage.DefencerTeam);
+
+            KillTheDefenders(stage, EActorType.Player);
+            GameRun.Frames(300, () => arena.GetMyRank() != 12);
+            Assert.Equal(PVPCompleteType.AttackerWin, stage.CompleteType.Value);
+            Assert.Equal(5, arena.GetMyRank());
         }
         finally
         {
