@@ -1,4 +1,10 @@
-// Stand-in for UnityEngine.Animation, AnimationState, AnimationClip and WrapMode: legacy clip playback timed from Time.time; nothing is posed.
+// Stand-in for UnityEngine.Animation, AnimationState, AnimationClip, AnimationEvent and WrapMode: legacy clip playback timed from Time.time; nothing is posed.
+// A clip (a .anim file) is a data asset description; its events are described by the items of m_events:
+//   Attack
+//       UnityEngine.AnimationClip
+//           length = 1
+//           m_events[0].time = 0.3
+//           m_events[0].functionName = OnSkillEvent
 using System.Collections;
 using System.Collections.Generic;
 
@@ -16,8 +22,29 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
+        List<AnimationEvent> m_events = new List<AnimationEvent>();
+
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
+
+        // The clip's events by time: an animator playing the clip sends each to its object as the state's time passes it.
+        public AnimationEvent[] events
+        {
+            get { return m_events.ToArray(); }
+            set { m_events = new List<AnimationEvent>(value); }
+        }
+
+        public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
+    }
+
+    // A call of a method of the animated object's behaviours at a time of a clip, with its one parameter.
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public string stringParameter;
+        public float floatParameter;
+        public int intParameter;
     }
 
     public sealed class AnimationState

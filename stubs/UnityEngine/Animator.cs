@@ -5,7 +5,8 @@
 //           actionParameter = BaseLayerAction        the int parameter whose value picks the state
 //           parameters = SkillComplete, true         parameters and their start values (true / false, 1.5, 3)
 //           states = Idle_0, Idle, 1, 0, true; Attack_1001, AttackCombo, 0.8, 1001, false
-//             each state: name, tag, clip length, the action value that enters it from any state, loops
+//             each state: name, tag, clip length, the action value that enters it from any state, loops, and the name of
+//             its clip if not the state's (an override controller replaces clips by that name)
 // The first state is the default one; a state that does not loop goes back to it at its clip's end.
 using System;
 using System.Collections.Generic;
@@ -41,6 +42,8 @@ namespace UnityEngine
             public float length = 1f;
             public float timeAtMark;
             public float mark;
+            public AnimationClip clip;
+            public float sent;
         }
 
         // Each animator has its own parameters and states: a copy starts without them.
@@ -140,10 +143,13 @@ namespace UnityEngine
                 state.action = Get<int>(StringToHash(graph.actionParameter));
             }
             state.fullPathHash = name != null ? StringToHash(prefix + name) : hash;
-            AnimationClip clip = runtimeAnimatorController != null && name != null ? runtimeAnimatorController.FindClip(name) : null;
+            string clipName = described.HasValue && !string.IsNullOrEmpty(described.Value.clip) ? described.Value.clip : name;
+            AnimationClip clip = runtimeAnimatorController != null && clipName != null ? runtimeAnimatorController.FindClip(clipName) : null;
             if (clip != null && clip.length > 0f)
                 state.length = clip.length;
+            state.clip = clip;
             state.timeAtMark = float.IsInfinity(normalizedTime) ? 0f : normalizedTime * state.length;
+            state.sent = state.timeAtMark;
             m_layers[layer] = state;
         }
 
@@ -171,6 +177,7 @@ namespace UnityEngine
                 Play(graph.states[0].name, 0, 0f);
                 return;
             }
+            SendEvents(state);
             int action = Get<int>(StringToHash(graph.actionParameter));
             if (action != state.action)
             {
@@ -185,6 +192,24 @@ namespace UnityEngine
             }
             if (!state.loop && StateTime(state) >= state.length)
                 Play(graph.states[0].name, 0, 0f);
+        }
+
+        // The events of the state's clip whose time the state has passed since the last frame (up to the clip's end) go
+        // to the animated object, each once.
+        void SendEvents(State state)
+        {
+            if (state.clip == null)
+                return;
+            float now = Math.Min(StateTime(state), state.length);
+            foreach (AnimationEvent evt in state.clip.events)
+            {
+                if (evt.time >= state.sent && evt.time < now || evt.time == now && evt.time > state.sent)
+                {
+                    object value = evt.stringParameter != null ? (object)evt.stringParameter : evt.intParameter != 0 ? (object)evt.intParameter : evt.floatParameter;
+                    gameObject.SendMessage(evt.functionName, value);
+                }
+            }
+            state.sent = now;
         }
 
         // A state change is immediate (nothing is blended), so no layer is ever between two states.
@@ -261,6 +286,7 @@ namespace UnityEngine
         public float length;
         public int action;
         public bool loop;
+        public string clip;
     }
 
     public struct AnimatorParameterDescription

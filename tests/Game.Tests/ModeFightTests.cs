@@ -144,4 +144,43 @@ public class ModeFightTests
             GameRun.End();
         }
     }
+
+    // A shard is robbed from the start: the duel is played, the winner's blow lands on the other,
+    // and at the end of its attack the won rob's window shows the gold the server gave; its button
+    // ends the rob.
+    [Fact]
+    public void ARobDuelIsFoughtAndTheWonRobSettled()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            RobBiz rob = new RobBiz();
+            bool? owned = null;
+            rob.GetShardOwnerListReq(_ok => owned = _ok);
+            GameRun.Frames(120, () => owned != null);
+            rob.selCurrentID = 5001;
+            rob.selCurrentFragmentID = 5102;
+            rob.ChangePlayerOrOpenPlayerWin(true);
+            GameRun.Frames(120, () => rob.playerFragmentList != null);
+
+            rob.QuickRobReq(62, 5001, 1, 5102, 1);
+            GameRun.Frames(120, () => GameRun.IsOpen("RobBattleWin"));
+            Assert.True(GameRun.IsOpen("RobBattleWin"));
+            Assert.Equal("Cora", GameRun.Find("RobBattleWin", "Go_RobBattle/Go_EnemyInfo/Go_Name/Txt_Name").GetComponent<UnityEngine.UI.Text>().text);
+            GameRun.Frames(120, () => GameRun.IsOpen("RobVictoryWin"));
+            Assert.True(GameRun.IsOpen("RobVictoryWin"));
+            Assert.Equal("120", GameRun.Find("RobVictoryWin", "Go_Gold/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(1, rob.GetRobFragmentModelWithItemId(5001).GetFragmenRewardWithFragmentId(5102).Count);
+
+            GameRun.Click("RobVictoryWin", "Btn_Confirm");
+            Assert.False(GameRun.IsOpen("RobBattleWin"));
+            Assert.False(GameRun.IsOpen("RobVictoryWin"));
+            rob.Clear();
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
