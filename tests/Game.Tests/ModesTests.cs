@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using NetClient;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -809,6 +810,66 @@ public class ModesTests
         {
             LogicSession.Instance.Destroy();
             LeaveGame();
+        }
+    }
+
+    // The game started and the player in the world, its main city loaded: the mode buildings'
+    // windows open over it.
+    static void InTheWorld()
+    {
+        GameRun.Start();
+        GameRun.EnterWorld("tester");
+        GameRun.Frames(300, () => !Singleton<StageMgr>.Instance.IsLoading);
+    }
+
+    static void Tap(Transform _node)
+    {
+        ExecuteEvents.Execute(_node.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+    }
+
+    static string Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<Text>().text;
+    }
+
+    // The trial building opens the trials with the server's tries left; the poison trial's tile
+    // opens its difficulties with the server's stars, the one above the team's level locked, and
+    // a difficulty chosen shows its detail and becomes the trial to fight.
+    [Fact]
+    public void ATrialIsChosenWithItsDifficulty()
+    {
+        InTheWorld();
+        try
+        {
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.trial);
+            GameRun.Frames(120, () => GameRun.IsOpen("TrialsSelectionWin"));
+            Assert.True(GameRun.IsOpen("TrialsSelectionWin"));
+            string poison = "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2";
+            Assert.Equal("2/3", Label("TrialsSelectionWin", poison + "/Go_Times/Txt_Num"));
+            Assert.True(GameRun.Find("TrialsSelectionWin", poison + "/Img_Redpoint").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials0/Img_Redpoint").gameObject.activeSelf);
+
+            Tap(GameRun.Find("TrialsSelectionWin", poison));
+            GameRun.Frames(120, () => GameRun.IsOpen("TrialsInfoWin"));
+            Assert.True(GameRun.IsOpen("TrialsInfoWin"));
+            string list = "Go_DifficultyList/Go_ScrollRect/Go_List/Go_Difficulty";
+            // Difficulty 1 has all three stars, 2 one star, and 3 is locked.
+            Assert.True(GameRun.Find("TrialsInfoWin", list + "0/Go_Info/Go_Star/Img_Star2_Grey/Img_Star").gameObject.activeSelf);
+            Assert.True(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star0_Grey/Img_Star").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star1_Grey/Img_Star").gameObject.activeSelf);
+            Assert.Equal("Unlocks at team level 20", Label("TrialsInfoWin", list + "2/Go_UnLock/Txt_LockCondition"));
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "3").gameObject.activeSelf);
+
+            Tap(GameRun.Find("TrialsInfoWin", list + "1"));
+            Assert.True(GameRun.Find("TrialsInfoWin", "Go_TrialsInfo").gameObject.activeSelf);
+            Assert.Equal("Poison Trial", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Title/Txt_Title"));
+            Assert.Equal("2", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
+            Assert.Equal("6", Label("TrialsInfoWin", "Go_TrialsInfo/Go_ItemCost/Txt_CostNum"));
+            Assert.Equal(302, Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>().GetCurTrialId());
+        }
+        finally
+        {
+            GameRun.End();
         }
     }
 }
