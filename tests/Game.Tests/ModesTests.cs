@@ -820,6 +820,15 @@ public class ModesTests
         GameRun.Start();
         GameRun.EnterWorld("tester");
         GameRun.Frames(300, () => !Singleton<StageMgr>.Instance.IsLoading);
+        Answered();
+    }
+
+    // Runs frames until every request sent has its answer, as the player waits behind the
+    // game's waiting window.
+    static void Answered()
+    {
+        FieldInfo waiting = typeof(Session).GetField("d_protoSendWaitingResp", BindingFlags.NonPublic | BindingFlags.Instance);
+        GameRun.Frames(300, () => ((System.Collections.IDictionary)waiting.GetValue(LogicSession.Instance)).Count == 0);
     }
 
     static void Tap(Transform _node)
@@ -866,6 +875,66 @@ public class ModesTests
             Assert.Equal("2", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
             Assert.Equal("6", Label("TrialsInfoWin", "Go_TrialsInfo/Go_ItemCost/Txt_CostNum"));
             Assert.Equal(302, Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>().GetCurTrialId());
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The text of the tip the tips window shows next.
+    static string NextTip()
+    {
+        Transform tips = Singleton<UIWindowController>.Instance.GetWindowGameObject("TipsMessageWin").transform;
+        TipControl tip = null;
+        GameRun.Frames(30, () => (tip = tips.GetComponentInChildren<TipControl>()) != null);
+        return tip.GetComponentInChildren<Text>().text;
+    }
+
+    // The tower building opens the tower at the server's progress. While a floor is below its
+    // best the reset is refused; the sweep brings the floor back to its best, and then the reset
+    // is confirmed at its diamond cost and uses one reset. The full-star rewards show the
+    // milestone the stars reach.
+    [Fact]
+    public void TheTowerIsSweptBeforeItIsResetFromItsWindow()
+    {
+        InTheWorld();
+        try
+        {
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.tower);
+            GameRun.Frames(120, () => GameRun.IsOpen("TowerWin"));
+            Assert.True(GameRun.IsOpen("TowerWin"));
+            string front = "Go_Bable/Front/";
+            Assert.Equal("2/3", Label("TowerWin", front + "Go_Btn/Go_Reset/Txt_Times"));
+            Assert.Equal("3", Label("TowerWin", front + "Go_Btn/Go_FastPass/Txt_Level"));
+            Assert.True(GameRun.Find("TowerWin", front + "Go_Btn/Go_FastPass/Btn_FastPass/Img_RedPoint").gameObject.activeSelf);
+
+            GameRun.Click("TowerWin", front + "Go_Btn/Go_Reset/Btn_Reset");
+            Assert.Equal("Sweep the tower before resetting it", NextTip());
+            Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("CostConfirmCancelWin"));
+
+            GameRun.Click("TowerWin", front + "Go_Btn/Go_FastPass/Btn_FastPass");
+            GameRun.Frames(120, () => GameRun.IsOpen("TowerRushResultWin"));
+            string row = "Go_TowerRushResult/Go_RushResult/Go_ScrollList/Content/Go_Result0/";
+            Assert.Equal("Floor 2", Label("TowerRushResultWin", row + "Go_LevelInfoResult/Txt_Time"));
+            Assert.True(GameRun.Find("TowerRushResultWin", row + "Go_LevelInfoResult/Go_Star/Img_Star1/Img_Star").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TowerRushResultWin", row + "Go_LevelInfoResult/Go_Star/Img_Star2/Img_Star").gameObject.activeSelf);
+            GameRun.Click("TowerRushResultWin", "Go_TowerRushResult/Btn_Confirm");
+            Assert.False(GameRun.Find("TowerWin", front + "Go_Btn/Go_FastPass/Btn_FastPass/Img_RedPoint").gameObject.activeSelf);
+
+            // One reset used of three: the second costs 20 diamonds.
+            GameRun.Click("TowerWin", front + "Go_Btn/Go_Reset/Btn_Reset");
+            Assert.True(GameRun.IsOpen("CostConfirmCancelWin"));
+            Assert.Equal("20", Label("CostConfirmCancelWin", "Go_MessageBox/Go_CostList/Go_Cost_1/Txt_Num"));
+            GameRun.Click("CostConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            GameRun.Frames(120, () => Label("TowerWin", front + "Go_Btn/Go_Reset/Txt_Times") == "1/3");
+            Assert.Equal("1/3", Label("TowerWin", front + "Go_Btn/Go_Reset/Txt_Times"));
+
+            GameRun.Click("TowerWin", front + "Go_StarResources/Btn_ClearReward");
+            GameRun.Frames(120, () => GameRun.Find("TowerWin", front + "Go_FullStarReward").gameObject.activeSelf);
+            string milestone = front + "Go_FullStarReward/Go_RewardList/Go_ScrollRect/Content/Go_StarReward0/";
+            Assert.Equal("3", Label("TowerWin", milestone + "Go_StarNum/Txt_Num"));
+            Assert.True(GameRun.Find("TowerWin", milestone + "Btn_Receive").gameObject.activeSelf);
         }
         finally
         {
