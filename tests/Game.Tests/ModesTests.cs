@@ -941,4 +941,52 @@ public class ModesTests
             GameRun.End();
         }
     }
+
+    // The duelist building opens the duelist's arena with the server's score, rank and title,
+    // a star for each three points above the title's score. The title button lists the titles,
+    // those the highest score has not reached dimmed; the duelists' ranking lists the server's
+    // duelists by rank.
+    [Fact]
+    public void TheDuelistsRanksAndRewardsShow()
+    {
+        InTheWorld();
+        try
+        {
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.duelist);
+            GameRun.Frames(120, () => GameRun.IsOpen("DuelistMainWin"));
+            Assert.True(GameRun.IsOpen("DuelistMainWin"));
+            string main = "Go_DuelistMain/";
+            Assert.Equal("1006", Label("DuelistMainWin", main + "Go_PlayerInfo/Go_MyScore/Txt_Num"));
+            Assert.Equal("3", Label("DuelistMainWin", main + "Go_PlayerInfo/Go_MyRank/Txt_Num"));
+            Assert.Equal("20", Label("DuelistMainWin", main + "Go_PlayerInfo/Go_DailyReward/Txt_Num"));
+            Assert.True(GameRun.Find("DuelistMainWin", main + "Go_TitleAndStar/Go_Star/Img_Star1/Img_Star1").GetComponent<Image>().enabled);
+            Assert.False(GameRun.Find("DuelistMainWin", main + "Go_TitleAndStar/Go_Star/Img_Star2/Img_Star2").GetComponent<Image>().enabled);
+
+            GameRun.Click("DuelistMainWin", main + "Go_TitleAndStar/Btn_Title");
+            GameRun.Frames(60, () => GameRun.IsOpen("DuelistRewardWin"));
+            Assert.Equal("1100", Label("DuelistRewardWin", "Go_HighestScore/Txt_Num"));
+            string titles = "Go_RewardList/Content/Go_Title";
+            Assert.Equal("Duelist", Label("DuelistRewardWin", titles + "1/Txt_Name"));
+            Assert.Equal("100", Label("DuelistRewardWin", titles + "1/Go_Reward/Txt_Num0"));
+            Assert.False(GameRun.Find("DuelistRewardWin", titles + "1/Go_Bg_Unactivated").gameObject.activeSelf);
+            Assert.Equal("2000", Label("DuelistRewardWin", titles + "2/Go_ScoreRequired/Txt_Num"));
+            Assert.True(GameRun.Find("DuelistRewardWin", titles + "2/Go_Bg_Unactivated").gameObject.activeSelf);
+            Assert.False(GameRun.Find("DuelistRewardWin", titles + "3").gameObject.activeSelf);
+            GameRun.Click("DuelistRewardWin", "Btn_Close");
+
+            RankBiz.OpenRankWin(RankType.duelist);
+            GameRun.Frames(120, () => GameRun.IsOpen("DuelistRankWin"));
+            Assert.True(GameRun.IsOpen("RankWin"));
+            Assert.Equal("3", Label("DuelistRankWin", "Go_MyRankInfo/Go_MyRank/Txt_RankNum"));
+            string rows = "Go_RankList/Content/Go_Rank";
+            Assert.Equal("Bram", Label("DuelistRankWin", rows + "0/Go_GeneralRankGroup/Go_Group/Txt_Name"));
+            Assert.Equal("1200", Label("DuelistRankWin", rows + "1/Go_GeneralRankGroup/Go_Group/Txt_Score"));
+            Assert.Equal("3", Label("DuelistRankWin", rows + "2/Go_GeneralRankGroup/Go_Group/Txt_Rank"));
+            Assert.False(GameRun.Find("DuelistRankWin", rows + "3").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
