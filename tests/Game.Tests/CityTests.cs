@@ -7,6 +7,7 @@ using System.Threading;
 using NetClient;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -553,13 +554,13 @@ public class CityTests
             Assert.False(IsOpen("WelComeWin"));
 
             // The smelter the server built stands on the airship at its level, and so does the
-            // float island; the crystal collector, not built, is there locked.
+            // float island; the administration hall, not built, is there locked.
             BuildingController smelter = stage.MainCityPresent.GetBuilding(BuildingType.Smelter);
             Assert.Same(SingletonMonoBehaviour<AirShipController>.Instance.transform, smelter.transform.parent);
             Assert.Equal(BuildingType.Smelter, smelter.buildingType);
             Assert.Equal(1, stage.MainCityBiz.Smelter.buildingData.level.Value);
-            Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.CrystalCollector));
-            Assert.Equal(0, stage.MainCityBiz.CrystalCollector.buildingData.level.Value);
+            Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.AdministrationHall));
+            Assert.Equal(0, stage.MainCityBiz.AdminstrationHall.buildingData.level.Value);
             Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.FloatIsland));
             Assert.Equal(1, stage.MainCityBiz.Wharf.buildingData.level.Value);
             Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.HeroHall));
@@ -578,6 +579,111 @@ public class CityTests
             DestroyRoots();
             Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
             PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
+        }
+    }
+
+    // In the world, once the camera's show is over, the main window up and the buildings' names
+    // shown.
+    static MainStage InTheCity()
+    {
+        GameRun.EnterWorld("tester");
+        GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && GameRun.IsOpen("ResourceWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd
+            && SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy);
+        return Assert.IsType<MainStage>(Singleton<StageMgr>.Instance.Stage);
+    }
+
+    // The player taps the building's name label in the city.
+    static void TapBuilding(BuildingType _type)
+    {
+        string name = RefBuildingInfo.GetRefData((int)_type).Name;
+        Transform label = SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform.Find(name);
+        Press(label.gameObject);
+    }
+
+    // The locked administration hall is tapped: its unlock box asks team level 10, which the
+    // player has; unlocking it shows the unlocked card. Tapped again it opens its view on the
+    // upgrade page, which asks 1000 gold for three seconds; upgrading it starts the countdown,
+    // the page shows the upgrading panel, and when the time is up the hall is at level 2.
+    [Fact]
+    public void ABuildingIsUnlockedAndUpgradedAndItsTimerCompletes()
+    {
+        GameRun.Start();
+        try
+        {
+            MainStage stage = InTheCity();
+            BuildingData hall = stage.MainCityBiz.AdminstrationHall.buildingData;
+            Assert.Equal(0, hall.level.Value);
+
+            TapBuilding(BuildingType.AdministrationHall);
+            GameRun.Frames(30, () => GameRun.IsOpen("BuildingUnlockWin"));
+            Assert.True(GameRun.IsOpen("BuildingUnlockWin"));
+            Assert.Contains("10", GameRun.Find("BuildingUnlockWin", "Go_Win/Go_Info/Go_UnlockLevel/Txt_Level").GetComponent<Text>().text);
+            GameRun.Click("BuildingUnlockWin", "Go_Win/Btn_UnLock");
+            GameRun.Frames(120, () => GameRun.IsOpen("BuildingUnlockSuccessWin"));
+            Assert.Equal(1, hall.level.Value);
+            Assert.False(GameRun.IsOpen("BuildingUnlockWin"));
+            GameRun.Click("BuildingUnlockSuccessWin", "Txt_txt");
+            Assert.False(GameRun.IsOpen("BuildingUnlockSuccessWin"));
+
+            // A building takes one tap a second.
+            GameRun.Frames(40, () => false);
+            TapBuilding(BuildingType.AdministrationHall);
+            GameRun.Frames(30, () => GameRun.IsOpen("GeneralBuildingUpgradeWin"));
+            Assert.True(GameRun.IsOpen("BuildingViewWin"));
+            Assert.False(GameRun.IsOpen("MainWin"));
+            Assert.True(GameRun.IsOpen("GeneralBuildingUpgradeWin"));
+            Assert.Equal("1000", GameRun.Find("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeRequirement/Go_RequirementGrid/Go_Gold/Txt_Count").GetComponent<Text>().text);
+            Assert.Equal("2", GameRun.Find("GeneralBuildingUpgradeWin", "Go_BG/Go_Title/Text_NextLevel").GetComponent<Text>().text);
+
+            GameRun.Click("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_UpGrade");
+            GameRun.Frames(120, () => hall.isUpgrading.Value);
+            Assert.Equal(3, hall.upGradeTotalTime);
+            Assert.True(GameRun.Find("GeneralBuildingUpgradeWin", "Go_info/Go_Upgrading").gameObject.activeSelf);
+
+            GameRun.Frames(300, () => hall.level.Value == 2);
+            Assert.Equal(2, hall.level.Value);
+            Assert.False(hall.isUpgrading.Value);
+            Assert.Contains("2", GameRun.Find("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
+            Assert.False(GameRun.Find("GeneralBuildingUpgradeWin", "Go_info/Go_Upgrading").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The garrisons the login gave the crystal collector, the life spring and the energy spring
+    // end within a second: each shows its reward bubble, and tapping it collects: the rewards
+    // window shows what the server gave, the building is vacant again and its bubble goes.
+    [Fact]
+    public void ResourcesAreCollectedFromTheCollectorAndTheSprings()
+    {
+        GameRun.Start();
+        try
+        {
+            MainStage stage = InTheCity();
+            Transform bubbles = SingletonMonoBehaviour<UIRootTwoD>.Instance.mainCityBubbleContainer.transform;
+            foreach (BuildingType type in new[] { BuildingType.CrystalCollector, BuildingType.LifeSpring, BuildingType.EnergySpring })
+            {
+                BuildingData data = stage.MainCityBiz.GetBuildingBiz(type).buildingData;
+                string name = StringUtil.StringBuild(BuildingBubble.StationReward, "_", type);
+                GameRun.Frames(120, () => bubbles.Find(name) != null && bubbles.Find(name).gameObject.activeInHierarchy);
+                Assert.Equal(BuildingStationState.Award, data.stationState);
+
+                Press(bubbles.Find(name).gameObject);
+                GameRun.Frames(120, () => GameRun.IsOpen("AwardReceiveWin") && GameRun.Find("AwardReceiveWin", "Txt_Continue").gameObject.activeSelf);
+                Assert.Equal(BuildingStationState.Vacant, data.stationState);
+                Assert.Equal("Garrison rewards", GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Txt_DropItem").GetComponent<Text>().text);
+                Assert.Equal("120", GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item").GetComponentInChildren<ItemSlotCtrl>().txtCount.text);
+                GameRun.Click("AwardReceiveWin", "Btn_Bg");
+                Assert.False(GameRun.IsOpen("AwardReceiveWin"));
+                GameRun.Frames(2, () => false);
+                Assert.True(bubbles.Find(name) == null);
+            }
+        }
+        finally
+        {
+            GameRun.End();
         }
     }
 }
