@@ -73,22 +73,22 @@ public class HeroesTests
     {
         LoadHeroOne();
         CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
-        // Hero 3 is hero 1 with a skill of each kind, kept in a temporary copy of the actor table.
+        // Hero 4 is hero 1 with a skill of each kind, kept in a temporary copy of the actor table.
         tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefActor AS SELECT * FROM main.RefActor");
-        tables.Execute("DELETE FROM temp.RefActor WHERE Id = ?", 3);
+        tables.Execute("DELETE FROM temp.RefActor WHERE Id = ?", 4);
         tables.Execute("INSERT INTO temp.RefActor SELECT * FROM main.RefActor WHERE Id = ?", 1);
-        tables.Execute("UPDATE temp.RefActor SET Id = ?, mobaSkillIds = ?, RageSkill_1_Ids = ?, OffsettingSkillId = ? WHERE rowid = (SELECT max(rowid) FROM temp.RefActor)", 3, "101;102", "104;105;106", 107);
+        tables.Execute("UPDATE temp.RefActor SET Id = ?, mobaSkillIds = ?, RageSkill_1_Ids = ?, OffsettingSkillId = ? WHERE rowid = (SELECT max(rowid) FROM temp.RefActor)", 4, "101;102", "104;105;106", 107);
         foreach (object[] skill in new object[][] { new object[] { 104, "RageSkill01" }, new object[] { 105, "RageSkill02" }, new object[] { 106, "RageSkill03" }, new object[] { 107, "SpecialSkill" } })
         {
-            tables.Execute("INSERT OR REPLACE INTO RefSkillLevel VALUES (?, ?, ?, ?, ?, ?, ?, ?)", skill[0], 3, skill[1], "1001", null, "5", null, 0);
+            tables.Execute("INSERT OR REPLACE INTO RefSkillLevel VALUES (?, ?, ?, ?, ?, ?, ?, ?)", skill[0], 4, skill[1], "1001", null, "5", null, 0);
         }
-        GeneralDefine.HeroList = new List<int> { 1, 3 };
+        GeneralDefine.HeroList = new List<int> { 1, 4 };
         HeroModule.BizHero.Initialize();
         HeroModule.BizHero.InitServerHero(new List<NetClient.HeroInfo>
         {
-            new NetClient.HeroInfo { _hero_id = 3, _level = 12, _star = 20, _runes = string.Empty, _skills_level = "1,1,1,1,1,1" },
+            new NetClient.HeroInfo { _hero_id = 4, _level = 12, _star = 20, _runes = string.Empty, _skills_level = "1,1,1,1,1,1" },
         });
-        HeroModule.BizHero.SetCurrentHero(3);
+        HeroModule.BizHero.SetCurrentHero(4);
         if (!CatGame.IsValid())
         {
             new GameObject("CatGame").AddComponent<CatGame>().enabled = false;
@@ -682,6 +682,115 @@ public class HeroesTests
             new GameObject("Main Camera").AddComponent<Camera>().transform.SetParent(zoom.transform);
             city.AddComponent<HomeCameraMgr>();
             UnityEngine.Object.DontDestroyOnLoad(city);
+        }
+    }
+}
+
+// The jobs on heroes and their pieces from the start: the game is started against the server
+// stand-in and the tester enters the world through the login, in a process of their own, since the
+// world's managers keep the player.
+[Collection("PlayerLoop")]
+public class HeroesWorldTests
+{
+    // Hero 3 starred up in the world: the five affinities hero 1 has with it go from level 1 to
+    // level 2, each adding another tenth of hero 1's base magic defence of 50.
+    [Fact]
+    public void AHerosAffinitiesRiseWhenTheLinkedHeroIsStarredUp()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            Assert.Equal(5, HeroModule.BizHero.GetHeroAffinityCount(1));
+            Assert.Equal(75, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MagicDef));
+
+            HeroModule.BizHero.SetCurrentHero(3);
+            HeroModule.BizHero.HeroUpgradeStar();
+            GameRun.Frames(120, () => HeroModule.BizHero.GetBoHeroStructInList(3).starLevel == 2);
+            Assert.Equal(2, HeroModule.BizHero.GetBoHeroStructInList(3).starLevel);
+            Assert.Equal(100, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MagicDef));
+        });
+    }
+
+    // The bag's pyx put in hero 1's first pyx slot adds its 30 attack; strengthened with the
+    // other pyx of the bag, as the strengthening window sends the materials chosen, it reaches
+    // level 1, whose coefficient adds half its attack, and the pyx eaten leaves the bag.
+    [Fact]
+    public void APyxIsSetAndStrengthenedWithAnotherPyx()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            ItemManager items = Singleton<ItemManager>.Instance;
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+            items.CurShowEquip.Value = null;
+            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[8];
+            items.DoReplaceEquip();
+            GameRun.Frames(120, () => items.Pyx01Slot.Equip.Value != null);
+            Assert.Equal(8, items.Pyx01Slot.Equip.Value.InstanceId);
+            Assert.Equal(attack + 30, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+
+            items.CurShowEquip.Value = items.Pyx01Slot.Equip.Value;
+            items.DoPyxStrengthening(new List<uint>(), new List<uint> { 9 });
+            GameRun.Frames(120, () => items.HeroEquipDict[8].EnchantLvl.Value == 1);
+            Assert.Equal(1, items.HeroEquipDict[8].EnchantLvl.Value);
+            Assert.False(items.EquipBackpackDict.ContainsKey(9));
+            Assert.Equal(attack + 45, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
+    // Two runes 3001 of the bag composed into rune 3002: the server agrees and the tips window
+    // names the rune made.
+    [Fact]
+    public void TwoRunesAreComposedIntoTheNextAndTheTipNamesIt()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            Assert.True(HeroModule.BizRune.IsRuneCanCompose(3002));
+            HeroModule.BizRune.RuneCompose(3002);
+            GameRun.Frames(120, () => GameRun.IsOpen("TipsMessageWin") && GameRun.Find("TipsMessageWin", "").GetComponentInChildren<TipControl>() != null);
+            TipControl tip = GameRun.Find("TipsMessageWin", "").GetComponentInChildren<TipControl>();
+            Assert.Contains("Ember Rune</color> is composed.", tip.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        });
+    }
+
+    // Two weapons of the bag smelted, as the combine window sends its selection: they leave the
+    // bag and the weapon the server gives comes in and is the one shown.
+    [Fact]
+    public void TwoPiecesAreSmeltedIntoTheOneTheServerGives()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            ItemManager items = Singleton<ItemManager>.Instance;
+            CombineBiz combine = new CombineBiz();
+            combine.SelectAdd(items.EquipBackpackDict[10]);
+            combine.SelectAdd(items.EquipBackpackDict[11]);
+            Assert.True(combine.IsCostEnough());
+            bool? smelted = null;
+            combine.CompoundEquip(_ok => smelted = _ok);
+            GameRun.Frames(120, () => smelted != null);
+            Assert.True(smelted);
+            Assert.Empty(combine.CurEquipList);
+            Assert.False(items.EquipBackpackDict.ContainsKey(10));
+            Assert.False(items.EquipBackpackDict.ContainsKey(11));
+            Assert.Equal(2002, items.EquipBackpackDict[12].Item.UniformRefdata.ItemID);
+            Assert.Equal(2002, items.GetCompoundItemID().Item.UniformRefdata.ItemID);
+        });
+    }
+
+    // The game started and the tester in the world; then _steps, and the game ends.
+    static void World(Action _steps)
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            _steps();
+        }
+        finally
+        {
+            // Leaving the world no hero is current, so the items' next start fills the slots anew.
+            HeroModule.BizHero.SetCurrentHero(0);
+            GameRun.End();
         }
     }
 }
