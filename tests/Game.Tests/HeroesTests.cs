@@ -777,6 +777,40 @@ public class HeroesWorldTests
         });
     }
 
+    // Hero 1's worn weapon starred up through the equipment window: the weapon's star-up button
+    // opens the star-up window, a first-grade stone put in a slot gives half the chance, and the
+    // star the server grants adds half the weapon's 20 attack.
+    [Fact]
+    public void AWornPieceIsStarredUpWithAStoneInTheStarUpWindow()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            ItemManager items = Singleton<ItemManager>.Instance;
+            items.CurShowEquip.Value = null;
+            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[7];
+            items.DoReplaceEquip();
+            GameRun.Frames(120, () => items.WeaponSlot.Equip.Value != null);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+
+            Singleton<UIWindowController>.Instance.OpenWindow("HeroEquipWin");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroEquipWin"));
+            GameRun.Click("HeroEquipWin", "Img_Mask/Go_EquipSlots/Go_EquipSlot_1/Go_EquipSlot/Img_BG");
+            GameRun.Click("HeroEquipWin", "Img_Mask/Go_EquipSlots/Go_EquipSlot_1/Go_EquipBtnList/Btn_Forging");
+            GameRun.Frames(30, () => GameRun.IsOpen("EquipUpgradeWin"));
+            Assert.True(GameRun.IsOpen("EquipUpgradeWin"));
+            Assert.Equal("3", GameRun.Find("EquipUpgradeWin", "Go_EquipRefine/Go_Gens/Go_Gen1/Text_Num").GetComponent<UnityEngine.UI.Text>().text);
+
+            GameRun.Click("EquipUpgradeWin", "Go_EquipRefine/Go_Gens/Go_Gen1");
+            Assert.Equal("2", GameRun.Find("EquipUpgradeWin", "Go_EquipRefine/Go_Gens/Go_Gen1/Text_Num").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("50 %", GameRun.Find("EquipUpgradeWin", "Go_EquipRefine/Go_Successrate/Txt_Successrate").GetComponent<UnityEngine.UI.Text>().text);
+            GameRun.Click("EquipUpgradeWin", "Go_EquipRefine/Btn_Upgrade");
+            GameRun.Frames(120, () => items.HeroEquipDict[7].StarLv.Value == 1);
+            Assert.Equal(1, items.HeroEquipDict[7].StarLv.Value);
+            Assert.Equal(attack + 10, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
     // The game started and the tester in the world; then _steps, and the game ends.
     static void World(Action _steps)
     {
