@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UniRx;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -129,7 +130,7 @@ public class SocialTests
             frames(() => queried != null);
             Assert.True(queried);
             Assert.Equal("Oaks", Singleton<CharacterMgr>.Instance.GuildName.Value);
-            Assert.Equal(GuildJob.President, guild.GetGuildMemberData(2).Job);
+            Assert.Equal(GuildJob.VicePresident, guild.GetGuildMemberData(2).Job);
             Assert.Equal("Cato", guild.GetGuildMemberData(3).PlayerName);
 
             bool? kicked = null;
@@ -293,5 +294,244 @@ public class SocialTests
         Assert.Null(biz.CurMail.Value);
         Assert.True(biz.ViewMail(2));
         Assert.Equal(2, biz.CurMail.Value.Mail_Id);
+    }
+
+    // The game from its start through the login into the world, then _run.
+    static void FromTheStart(Action _run)
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            _run();
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    static void Until(Func<bool> _done)
+    {
+        GameRun.Frames(300, _done);
+        Assert.True(_done());
+    }
+
+    // The player's guild as its window asks for it: the player is its president.
+    static GuildModel MyGuild()
+    {
+        bool? queried = null;
+        new GuildNavigationBiz(GuildNavigationBiz.ViewType.BaseInfo).RequestGuildBaseInfo(_ok => queried = _ok);
+        Until(() => queried != null);
+        Assert.True(queried);
+        return Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
+    }
+
+    // From the start: the president renames the guild from the rename window; the guild's window
+    // hears of the new name. The same name again is not sent.
+    [Fact]
+    public void FromTheStartThePresidentRenamesTheGuild()
+    {
+        FromTheStart(() =>
+        {
+            MyGuild();
+            GuildBaseInfoBiz info = new GuildBaseInfoBiz();
+            int renamed = 0;
+            info.GuildNameChangedEvent += () => renamed++;
+            GuildOperationBiz rename = new GuildOperationBiz();
+            bool? ok = null;
+            rename.ModifyGuildName("Lamps", _ok => ok = _ok);
+            Until(() => ok != null);
+            Assert.True(ok);
+            Assert.Equal("Lamps", info.guildName);
+            Assert.Equal(1, renamed);
+
+            ok = null;
+            rename.ModifyGuildName("Lamps", _ok => ok = _ok);
+            GameRun.Frames(15, () => ok != null);
+            Assert.Null(ok);
+        });
+    }
+
+    // From the start: the guild's log tab lists the server's log newest first.
+    [Fact]
+    public void FromTheStartTheGuildLogIsReadNewestFirst()
+    {
+        FromTheStart(() =>
+        {
+            bool? read = null;
+            new GuildNavigationBiz(GuildNavigationBiz.ViewType.Log).RequestGuildLog(_ok => read = _ok);
+            Until(() => read != null);
+            List<ClientGuildLog> log = new GuildLogBiz().QueryGuildLogList();
+            Assert.Equal(new List<string> { "Dara", "Cato" }, log.ConvertAll(_log => _log.PlayerName));
+            Assert.Equal(2, log[0].LogType);
+        });
+    }
+
+    // From the start: the president lists the requests to join, accepts one and refuses the other;
+    // with none left the requests' badge goes out.
+    [Fact]
+    public void FromTheStartJoinRequestsAreAcceptedAndRefused()
+    {
+        FromTheStart(() =>
+        {
+            GuildModel guild = MyGuild();
+            GuildNavigationBiz navigation = new GuildNavigationBiz(GuildNavigationBiz.ViewType.ApplyInfo);
+            Assert.True(navigation.CanViewJoinApplyInfo());
+            bool? listed = null;
+            navigation.RequestGuildApplyInfo(_ok => listed = _ok);
+            Until(() => listed != null);
+            GuildOperationBiz manage = new GuildOperationBiz();
+            List<JoinRequestInfo> requests = manage.GuildOperation.QueryJoinRequestList();
+            Assert.Equal(new List<string> { "Dara", "Eve" }, requests.ConvertAll(_request => _request.PlayerName));
+
+            bool? accepted = null;
+            manage.PassJoinRequest(4, _ok => accepted = _ok);
+            Until(() => accepted != null);
+            Assert.True(accepted);
+            Assert.Equal(5, Assert.Single(manage.GuildOperation.QueryJoinRequestList()).PlayerInstId);
+
+            bool? refused = null;
+            manage.RefuseJoinRequest(5, _ok => refused = _ok);
+            Until(() => refused != null);
+            Assert.True(refused);
+            Assert.Empty(manage.GuildOperation.QueryJoinRequestList());
+            Assert.False(guild.joinRequest.Value);
+        });
+    }
+
+    // From the start: the president appoints a member elite and hands the presidency to the vice
+    // president, becoming a plain member who may no longer manage.
+    [Fact]
+    public void FromTheStartThePresidentAppointsAMemberAndHandsOverThePresidency()
+    {
+        FromTheStart(() =>
+        {
+            GuildModel guild = MyGuild();
+            GuildBaseInfoBiz members = new GuildBaseInfoBiz();
+            Assert.True(members.IsManager());
+            Assert.False(members.TryOperatePlayer(1));
+            Assert.True(members.TryOperatePlayer(3));
+
+            bool? appointed = null;
+            members.RequestAppointJob(3, GuildJob.Elite, _ok => appointed = _ok);
+            Until(() => appointed != null);
+            Assert.True(appointed);
+            Assert.Equal(GuildJob.Elite, guild.GetGuildMemberData(3).Job);
+
+            bool? demised = null;
+            members.RequestDemisePresident(2, _ok => demised = _ok);
+            Until(() => demised != null);
+            Assert.True(demised);
+            Assert.Equal(GuildJob.President, guild.GetGuildMemberData(2).Job);
+            Assert.Equal(GuildJob.Normal, guild.GetGuildMemberData(1).Job);
+            Assert.False(members.IsManager());
+        });
+    }
+
+    // From the start: the mutual help tab lists the members' requests for hero shards and collects
+    // what was given to the player's own; the player gives a shard to another's and asks for one.
+    [Fact]
+    public void FromTheStartHeroShardsAreGivenAndCollectedInMutualHelp()
+    {
+        FromTheStart(() =>
+        {
+            GuildMutualHelpBiz help = new GuildMutualHelpBiz(MyGuild());
+            bool? listed = null;
+            help.QueryMutualHelpHeroList(_ok => listed = _ok);
+            Until(() => listed != null);
+            Assert.True(listed);
+            Assert.Equal(new List<int> { 21, 22 }, help.mutualHelpHeroList.ConvertAll(_hero => _hero.helpID));
+            Assert.Equal(1, help.GetHerodonate());
+            // The player's own request was collected: who gave how many.
+            Assert.Equal(new List<int> { 2, 1 }, help.GetHelpLogList().ConvertAll(_log => _log.quantity));
+            Assert.Equal(3, help.GetHelpLogFinishNum());
+
+            MutualHelpHero given = default(MutualHelpHero);
+            help.RefreshDonateHeroShard += _hero => given = _hero;
+            help.SetCurMutualHelpHero(help.GetMutualHelpHero(21));
+            bool donated = false;
+            help.GuildDonateHeroShard(_ok => donated = _ok);
+            Until(() => donated);
+            Assert.Equal(21, given.helpID);
+            Assert.Equal(3, given.completedonate);
+
+            bool asked = false;
+            help.GuildRequestHeroShardHelp(2, _ok => asked = _ok);
+            Until(() => asked);
+            MutualHelpHero mine = help.mutualHelpHeroList.Find(_hero => _hero.playID == 1);
+            Assert.Equal(2, mine.heroID);
+            Assert.Equal(0, mine.helpID);
+            Assert.Equal(7200, help.HerohelpCDtime());
+        });
+    }
+
+    // From the start: the chests tab lists the members' chests and the player helps open one.
+    [Fact]
+    public void FromTheStartAMembersChestIsHelped()
+    {
+        FromTheStart(() =>
+        {
+            GuildMutualHelpBiz help = new GuildMutualHelpBiz(MyGuild());
+            bool listed = false;
+            help.QueryMutualChestsHeroList(_ok => listed = _ok);
+            Until(() => listed);
+            MutualHelpChests chest = Assert.Single(help.mutualHelpChestsList);
+            Assert.Equal("Cato", chest.name);
+            Assert.Equal(2, help.GetChestdonate());
+
+            MutualHelpChests helped = default(MutualHelpChests);
+            help.RefreshDonateChest += _chest => helped = _chest;
+            help.SetCurMutualHelpChest(chest);
+            bool? ok = null;
+            help.GuildHelpUgcBox(chest.helpID, _ok => ok = _ok);
+            Until(() => ok != null);
+            Assert.True(ok);
+            Assert.Equal(31, helped.helpID);
+            Assert.Equal(2, helped.helpTime);
+        });
+    }
+
+    // From the start: the private channel read files each message under the other player of it,
+    // whichever way it went.
+    [Fact]
+    public void FromTheStartPrivateMessagesAreFiledUnderTheOtherPlayer()
+    {
+        FromTheStart(() =>
+        {
+            IChatData chat = Singleton<PersistentMgr>.Instance.GetInterface<IChatData>();
+            chat.ChatReadPrivateChannel();
+            Until(() => chat.GetCurList(3).Count == 1);
+            Assert.Equal("Thanks", chat.GetCurList(3)[0].ChatContent);
+            ChatData received = Assert.Single(chat.GetCurList(2));
+            Assert.Equal("Need shards?", received.ChatContent);
+            Assert.Equal("Bran", received.PlayerName);
+            Assert.Empty(chat.GetCurList(1));
+        });
+    }
+
+    // From the start: the rank window's duelist detail brings the player's rank, score and stars
+    // and the list, and selects the duelist tab.
+    [Fact]
+    public void FromTheStartTheDuelistRankDetailShows()
+    {
+        FromTheStart(() =>
+        {
+            RankBiz rank = new RankBiz();
+            rank.ReqRankDetailInfo(RankType.duelist);
+            Until(() => rank.RankDetailIsSelect[RankType.duelist].Value);
+            IDuelistRankModel duelist = Singleton<PersistentMgr>.Instance.GetInterface<IDuelistRankModel>();
+            Assert.Equal(4, duelist.GetRpDuelistRank().Value);
+            Assert.Equal(1300, duelist.GetRpDuelistScore().Value);
+            Assert.Equal(1000, duelist.GetScoreRank());
+            Assert.Equal(new List<string> { "Bran", "Cato" }, duelist.GetDuelistRankInfos().ConvertAll(_info => _info._name));
+
+            // The ranking window shows the player's place and the ranked rows.
+            Until(() => GameRun.IsOpen("DuelistRankWin"));
+            Assert.Equal("1300", GameRun.Find("DuelistRankWin", "Go_MyRankInfo/Go_MyScore/Txt_ScoreNum").GetComponent<Text>().text);
+            Assert.Equal("4", GameRun.Find("DuelistRankWin", "Go_MyRankInfo/Go_MyRank/Txt_RankNum").GetComponent<Text>().text);
+            Assert.Equal("Cato", GameRun.Find("DuelistRankWin", "Go_RankList/Content/Go_Row1/Go_GeneralRankGroup/Go_Group/Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("1500", GameRun.Find("DuelistRankWin", "Go_RankList/Content/Go_Row1/Go_GeneralRankGroup/Go_Group/Txt_Score").GetComponent<Text>().text);
+        });
     }
 }
