@@ -522,4 +522,50 @@ public class ItemsTests
         Singleton<CharacterMgr>.Instance.historyhighest.Value = 0;
         Assert.False(biz.CheckRankNeed(biz.mCurShowGoodList[0]));
     }
+
+    // The game from its start through the login into the world, then _run.
+    static void FromTheStart(Action _run)
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            _run();
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    static void Until(Func<bool> _done)
+    {
+        GameRun.Frames(300, _done);
+        Assert.True(_done());
+    }
+
+    // From the start: the main window's backpack button opens the backpack on all the player's
+    // items; the supplies tab shows the books with their count, the hero shards tab is empty.
+    [Fact]
+    public void FromTheStartTheBackpackOpensByCategory()
+    {
+        FromTheStart(() =>
+        {
+            Until(() => GameRun.IsOpen("MainWin"));
+            GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Backpack");
+            Until(() => GameRun.IsOpen("BackpackWin"));
+            Assert.Equal(BackpackManager.Category.All, Singleton<BackpackManager>.Instance.CurCategory);
+            const string slot = "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot0/";
+            Until(() => GameRun.Find("BackpackWin", slot + "Img_Icon").gameObject.activeSelf);
+
+            GameRun.Find("BackpackWin", "Go_Toggle/Go_ToggleGroup/Tog_Supplies").GetComponent<Toggle>().isOn = true;
+            Assert.Equal(BackpackManager.Category.Other, Singleton<BackpackManager>.Instance.CurCategory);
+            Until(() => GameRun.Find("BackpackWin", slot + "Txt_Count").GetComponent<Text>().text == "5");
+            Assert.False(GameRun.Find("BackpackWin", "Go_BackpackEmpty").gameObject.activeSelf);
+
+            GameRun.Find("BackpackWin", "Go_Toggle/Go_ToggleGroup/Tog_HeroShard").GetComponent<Toggle>().isOn = true;
+            Assert.True(GameRun.Find("BackpackWin", "Go_BackpackEmpty").gameObject.activeSelf);
+            Assert.False(GameRun.Find("BackpackWin", "Go_Grid/Go_ItemSlot").gameObject.activeSelf);
+        });
+    }
 }
