@@ -7,6 +7,7 @@ using System.IO;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -567,5 +568,59 @@ public class ItemsTests
             Assert.True(GameRun.Find("BackpackWin", "Go_BackpackEmpty").gameObject.activeSelf);
             Assert.False(GameRun.Find("BackpackWin", "Go_Grid/Go_ItemSlot").gameObject.activeSelf);
         });
+    }
+
+    static void Tap(string _window, string _path)
+    {
+        ExecuteEvents.Execute(GameRun.Find(_window, _path).gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+    }
+
+    // From the start: the smelter's recycling tab lists the spare equipment; one tapped and
+    // recycled leaves the backpack and the list.
+    [Fact]
+    public void FromTheStartSpareEquipmentIsRecycled()
+    {
+        FromTheStart(() =>
+        {
+            ItemManager items = Singleton<ItemManager>.Instance;
+            Assert.Single(items.EquipBackpackDict);
+            Singleton<UIWindowController>.Instance.OpenWindow(RecycleWin.recycleWinName, new RecycleBiz());
+            Until(() => GameRun.IsOpen("RecycleWin"));
+            const string slot = "Go_Recycle/Go_Layout/Go_ScrollRect/Content/Go_Row0/Go_Item0";
+            Assert.True(GameRun.Find("RecycleWin", slot).gameObject.activeSelf);
+            Assert.False(GameRun.Find("RecycleWin", "Go_Recycle/Go_Layout/Go_ScrollRect/Content/Go_Row0/Go_Item1").gameObject.activeSelf);
+
+            Tap("RecycleWin", slot);
+            Assert.True(GameRun.Find("RecycleWin", slot + "/Go_Select").gameObject.activeSelf);
+            GameRun.Click("RecycleWin", "Go_Recycle/Btn_Recycle");
+            Until(() => items.EquipBackpackDict.Count == 0);
+            Assert.Empty(RecycleBiz.selectList);
+            Assert.True(GameRun.Find("RecycleWin", "Go_Recycle/Go_Layout/Go_Null").gameObject.activeSelf);
+
+            // The rewards show, one slot each, until the player taps past them.
+            Until(() => GameRun.IsOpen("AwardReceiveWin") && GameRun.Find("AwardReceiveWin", "Txt_Continue").gameObject.activeSelf);
+            Transform shown = GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item");
+            Assert.Equal(2, shown.childCount);
+            Assert.Equal("4", shown.GetChild(0).Find("Txt_Num").GetComponent<Text>().text);
+            Assert.Equal("300", shown.GetChild(1).Find("Txt_Num").GetComponent<Text>().text);
+            GameRun.Click("AwardReceiveWin", "Btn_Bg");
+            Until(() => !GameRun.IsOpen("AwardReceiveWin"));
+        });
+    }
+
+    // A recycle's rewards of the same item are summed into one.
+    [Fact]
+    public void ARecyclesRewardsOfOneItemAreSummed()
+    {
+        LoadTables();
+        AwardReceiveBiz awards = new AwardReceiveBiz(null, null, new List<NetClient.OtherItem2>
+        {
+            new NetClient.OtherItem2 { _item_id = 1001, _quantity = 2 },
+            new NetClient.OtherItem2 { _item_id = 2, _quantity = 300 },
+            new NetClient.OtherItem2 { _item_id = 1001, _quantity = 3 },
+        });
+        List<Reward> piled = awards.GetPileUpAward();
+        Assert.Equal(new List<int> { 1001, 2 }, piled.ConvertAll(_reward => _reward.ItemId));
+        Assert.Equal(new List<int> { 5, 300 }, piled.ConvertAll(_reward => _reward.Count));
     }
 }
