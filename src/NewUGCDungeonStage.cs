@@ -108,6 +108,9 @@ public class NewUGCDungeonStage : DungeonStage
         actorInfo.InitBattleProperties(-1, -1, -1, -1, false);
         actorInfo.Actor.Position = battleMgr.attackStrongHold;
         actorInfo.Actor.EnableAIControl(false);
+        // 主角登记到玩家队伍，开战时由它接收输入
+        Singleton<PlayerMgr>.Instance.PlayerInfo.AddTeamHero(new TeamMateInfo(actorInfo));
+        Singleton<PlayerMgr>.Instance.PlayerInfo.SetLeaderHero(actorInfo.InstId);
         battleMgr.actorIdToIsRevive[actorInfo.Refdata.Id] = false;
         battleMgr.actorIdToReviviTime[actorInfo.Refdata.Id] = 0f;
     }

@@ -384,7 +384,11 @@ public class UGCMapModel : IPersistent, IUGCMapInterface
         for (int i = 0; i < mAtkInUsedSkillIdList.Count; i++)
         {
             UGCItemGlobalSkill skill = mAtkInUsedSkillIdList[i] > 0 ? me.GetGlobalSkillById(mAtkInUsedSkillIdList[i]) : null;
-            ret.Add(skill == null ? 0 : skill.GetRefDataId());
+            // 空的技能位不算在内
+            if (skill != null)
+            {
+                ret.Add(skill.GetRefDataId());
+            }
         }
         return ret;
     }
