@@ -90,25 +90,84 @@ public class AssetTests
         });
     }
 
-    // The first priority's changed bundle is downloaded from the server stand-in, unpacked
-    // beside the others and opens.
+    // Started with assets read from bundles, the game asks the web server for the asset
+    // versions and downloads and unpacks each priority's bundles that the server has newer
+    // before it goes on to the tables.
     [Fact]
-    public void TheChangedBundleOfAPriorityIsDownloadedFromTheServerUnpackedAndLoads()
+    public void TheStartDownloadsAndUnpacksTheBundlesTheServerHasNewer()
     {
-        AssetTests.WithTheServersVersions(_port =>
+        GameRun.Start();
+        string web = ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL;
+        ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = System.Environment.GetEnvironmentVariable("GAME_WEB_URL") + "Source/index";
+        bool downloadAsset = DebugAsset.Use_DownloadAsset;
+        string assetUrl = DebugAsset.Asset_Url;
+        DebugAsset.Load_LocalAsset = false;
+        DebugAsset.Use_DownloadAsset = true;
+        RefAssetVersionMgr versions = Singleton<RefAssetVersionMgr>.Instance;
+        versions.instalAssetVersions.Clear();
+        versions.instalAssetVersions["ui/uitip.7z"] = Installed("ui/uitip.7z", 1, 1);
+        versions.instalAssetVersions["ui/login.unity3d"] = Installed("ui/login.unity3d", 3, 2);
+        LocalSave.SaveFile(LocalSave.GetLocalPath() + "ui/login.unity3d", new byte[0]);
+        Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
+        string bundle = LocalSave.GetLocalPath() + "ui/uitip_ver2.unity3d";
+        LocalSave.DeleteFile(bundle);
+        try
         {
-            string bundle = Singleton<RefAssetVersionMgr>.Instance.assetVersions["ui/uitip.7z"].GetLoadUrl();
-            LocalSave.DeleteFile(bundle);
-            IEnumerator download = Singleton<DownloadAssetBundleMgr>.Instance.DownloadProrityAssetBundle(1);
-            for (int i = 0; i < 500 && (download.MoveNext() || !File.Exists(bundle)); i++)
-            {
-                PlayerLoop.RunFrame();
-                Thread.Sleep(10);
-            }
+            GameRun.Frames(600, () => Singleton<LocalAssetMgr>.Instance.Inited);
             Assert.True(File.Exists(bundle));
             GameObject tipWin = AssetBundle.CreateFromFile(bundle).Load("TipWin", typeof(GameObject)) as GameObject;
             Assert.Equal("Downloaded", tipWin.transform.Find("Txt_Tip").GetComponent<Text>().text);
-        });
+        }
+        finally
+        {
+            ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = web;
+            DebugAsset.Use_DownloadAsset = downloadAsset;
+            DebugAsset.Asset_Url = assetUrl;
+            versions.instalAssetVersions.Clear();
+            Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
+            // The game's own assets are described under Assets/, not built into bundles.
+            DebugAsset.Load_LocalAsset = true;
+            GameRun.End();
+        }
+    }
+
+    // Read from bundles, a table comes out of the refdata bundle that the version list names,
+    // as the same file does from Assets/.
+    [Fact]
+    public void ATableLoadsFromItsBundleAsFromAssets()
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
+        {
+            root = Path.GetDirectoryName(root);
+        }
+        string table = File.ReadAllText(Path.Combine(root, "Assets", "ExternalResources", "refdata", "music.txt"));
+        string bundle = LocalSave.GetLocalPath() + "refdata.unity3d";
+        using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.Open(bundle, System.IO.Compression.ZipArchiveMode.Create))
+        using (StreamWriter entry = new StreamWriter(zip.CreateEntry("music.txt").Open()))
+        {
+            entry.Write(table);
+        }
+        RefAssetVersionMgr versions = Singleton<RefAssetVersionMgr>.Instance;
+        versions.assetVersions["refdata.7z"] = Installed("refdata.unity3d", 1, 1);
+        bool localAsset = DebugAsset.Load_LocalAsset;
+        DebugAsset.Load_LocalAsset = false;
+        try
+        {
+            TextAsset loaded = null;
+            Singleton<LocalAssetMgr>.Instance.Load_RefData("music", _asset => loaded = _asset);
+            for (int i = 0; i < 10 && loaded == null; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+            Assert.Equal(table, loaded.text);
+        }
+        finally
+        {
+            DebugAsset.Load_LocalAsset = localAsset;
+            versions.assetVersions.Remove("refdata.7z");
+            LocalSave.DeleteFile(bundle);
+        }
     }
 
     // The asset version check of the start against a server stand-in, with bundles installed at
