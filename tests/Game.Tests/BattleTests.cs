@@ -25,7 +25,6 @@ public class BattleTests
             // The game's root, without its start: the tables and the player's data are set here.
             new GameObject("CatGame").AddComponent<CatGame>().enabled = false;
             new GameObject("GameBase").AddComponent<GameBase>();
-            UnityEngine.Object.DontDestroyOnLoad(new GameObject("PostEffect").AddComponent<PostEffect>().gameObject);
         }
         if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
         {

@@ -214,9 +214,8 @@ public class ModesTests
         stageGo.AddComponent<SinglePlayerBattleManager>();
         SinglePlayerDungeonStage stage = stageGo.AddComponent<SinglePlayerDungeonStage>();
         GameRun.RunToEnd(stage.StageLoad(_progress => { }));
-        // The last hit slows the time with the camera's post effect and turns the 3D UI camera off.
+        // The last hit slows the time with the camera rig's post effect and turns the 3D UI camera off.
         UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD"));
-        new GameObject("PostEffect").AddComponent<PostEffect>();
         // The mode's controller is set up by the test, once its targets are on the map.
         DungeonStage.stageData.completeType = _mode;
         DungeonStage.stageData.OverTime = _overTime;
