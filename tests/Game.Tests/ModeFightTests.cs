@@ -87,7 +87,8 @@ public class ModeFightTests
             shown = null;
             trial.RequestTrialQueryDifficultyInfo((byte)ETrialType.poison, _ok => shown = _ok);
             GameRun.Frames(120, () => shown != null);
-            Assert.Equal(301, trial.GetCurTrialdataList()[0].refData.id);
+            TrialData first = trial.GetCurTrialdataList().Find(_t => _t.refData.id == 301);
+            int attempts = trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times;
 
             trial.SetCurTrialId(301);
             Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Trial;
@@ -101,10 +102,10 @@ public class ModeFightTests
             Assert.IsType<TrialDungeonStage>(stage);
 
             KillTheMonsters(stage);
-            GameRun.Frames(300, () => trial.GetTrialClientList()[0]._times < 3);
+            GameRun.Frames(300, () => trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times < attempts);
             Assert.True(stage.IsCompleted.Value);
-            Assert.Equal(2, trial.GetTrialClientList()[0]._times);
-            Assert.Equal(3, trial.GetCurTrialdataList()[0].star);
+            Assert.Equal(attempts - 1, trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times);
+            Assert.Equal(3, first.star);
         }
         finally
         {

@@ -735,6 +735,11 @@ public class ModesTests
             // The player's heroes, as the login's player data sets them.
             HeroModule.BizHero.Initialize();
             HeroModule.BizHero.InitServerHero(new List<HeroInfo> { new HeroInfo { _hero_id = 1, _level = 12, _star = 20, _rank = 1, _runes = "", _skills_level = "1,1,1,1,1,1" } });
+            // The rob's duel plays by the game's sound object and on the 3D UI root, as a started game has them,
+            // and shows the team's name as the login sets it.
+            Singleton<CharacterMgr>.Instance.TeamName.Value = "Aria";
+            new GameObject("GameSound");
+            UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD"));
             RobBiz rob = new RobBiz();
             bool? owned = null;
             rob.GetShardOwnerListReq(_ok => owned = _ok);
