@@ -30,6 +30,7 @@ namespace GameServer
             { OutCodes.FriendApplyAdd, InCodes.FriendOpReturn },
             { OutCodes.FriendMangerAdd, InCodes.FriendOpReturn },
             { OutCodes.FriendDelete, InCodes.FriendOpReturn },
+            { OutCodes.GetFightResult, InCodes.BossFightResult },
         };
 
         private int i_port;
@@ -37,6 +38,10 @@ namespace GameServer
         // 有角色的账号及其角色名：数据文件的账号拥有其玩家，其余账号创建角色后才有
         private Dictionary<string, string> d_roles = new Dictionary<string, string>();
         private Random r_names = new Random();
+        // 战斗服：战斗中各英雄（实例id）的血量与阵营，准备好时由其进场数据给出
+        private Dictionary<int, int> d_fightHp = new Dictionary<int, int>();
+        private Dictionary<int, int> d_fightCamp = new Dictionary<int, int>();
+        private Dictionary<int, JsonObject> d_fightPos = new Dictionary<int, JsonObject>();
 
         public Replies(int _port, string _data)
         {
@@ -122,6 +127,14 @@ namespace GameServer
             {
                 reply["_name"] = role;
             }
+            else if (_reply == InCodes.FSSetReady2Ok)
+            {
+                this.Ready(reply);
+            }
+            else if (_reply == InCodes.FSSkillHitOk)
+            {
+                reply["_hit_results"] = this.Hit(request);
+            }
             else if (_reply == InCodes.GetServerTimeOk)
             {
                 DateTime now = DateTime.Now;
@@ -133,6 +146,109 @@ namespace GameServer
                 reply["_second"] = now.Second;
             }
             return Encoding.UTF8.GetBytes(reply.ToJsonString());
+        }
+
+        /// <summary>
+        /// The notifies a request answered with _reply brings about: the boss raid's start sends
+        /// the team to the fight server, which is this server too; in the fight a player's move
+        /// sets the fight's own heroes walking to him, and once a hit fells the last of them the
+        /// fight is won.
+        /// </summary>
+        public List<KeyValuePair<InCodes, byte[]>> Notifies(OutCodes _request, byte[] _body, InCodes _reply)
+        {
+            List<KeyValuePair<InCodes, byte[]>> notifies = new List<KeyValuePair<InCodes, byte[]>>();
+            JsonNode request = _body.Length > 0 ? JsonNode.Parse(_body) : null;
+            if (_request == OutCodes.FSMove)
+            {
+                // 战斗服的怪追着移动的玩家走
+                foreach (KeyValuePair<int, int> camp in this.d_fightCamp.Where(_c => _c.Value != 1 && this.d_fightHp[_c.Key] > 0))
+                {
+                    JsonObject along = new JsonObject
+                    {
+                        ["_hero_inst_id"] = camp.Key,
+                        ["_poss"] = new JsonArray(this.d_fightPos[camp.Key].DeepClone(), new JsonObject { ["_x"] = request["_x"].DeepClone(), ["_z"] = request["_z"].DeepClone() }),
+                        ["_speed"] = 2,
+                        ["_stop_r"] = 1,
+                    };
+                    notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.FSMoveAlongNotify, Encoding.UTF8.GetBytes(along.ToJsonString())));
+                    this.d_fightPos[camp.Key] = along["_poss"][1].DeepClone().AsObject();
+                }
+            }
+            else if (_request == OutCodes.FSSkillHit && this.d_fightHp.Count > 0 && !this.d_fightCamp.Any(_c => _c.Value != 1 && this.d_fightHp[_c.Key] > 0))
+            {
+                // 敌方全倒，战斗胜利
+                this.d_fightHp.Clear();
+                notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.FSFinishFightNotify, Encoding.UTF8.GetBytes(new JsonObject { ["_win"] = true }.ToJsonString())));
+            }
+            if (_request == OutCodes.BossBeginFight && _reply == InCodes.OpOk)
+            {
+                JsonObject field = new JsonObject
+                {
+                    ["_fight_id"] = 1,
+                    ["_fight_server_addr"] = "127.0.0.1",
+                    ["_fight_server_port"] = this.i_port,
+                    ["_player_id"] = 1,
+                    ["_token"] = "fight",
+                };
+                notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.EnterBattleFieldNotify, Encoding.UTF8.GetBytes(field.ToJsonString())));
+            }
+            return notifies;
+        }
+
+        /// <summary>
+        /// The fight begins with the heroes the ready reply gives, theirs and the fight's own, where
+        /// they stand.
+        /// </summary>
+        private void Ready(JsonObject _reply)
+        {
+            this.d_fightHp.Clear();
+            this.d_fightCamp.Clear();
+            this.d_fightPos.Clear();
+            foreach (JsonNode stop in _reply["_stop_states"].AsArray())
+            {
+                this.d_fightPos[stop["_hero_inst_id"].GetValue<int>()] = new JsonObject { ["_x"] = stop["_x"].DeepClone(), ["_z"] = stop["_z"].DeepClone() };
+            }
+            List<JsonNode> heroes = new List<JsonNode>();
+            heroes.AddRange(_reply["_my_infos"]["_heros"].AsArray());
+            foreach (JsonNode other in _reply["_other_player_infos"].AsArray())
+            {
+                heroes.AddRange(other["_heros"].AsArray());
+            }
+            heroes.AddRange(_reply["_npc_heros"].AsArray());
+            foreach (JsonNode hero in heroes)
+            {
+                this.d_fightHp[hero["_hero_inst_id"].GetValue<int>()] = hero["_hp"].GetValue<int>();
+                this.d_fightCamp[hero["_hero_inst_id"].GetValue<int>()] = hero["_camp"].GetValue<int>();
+            }
+        }
+
+        /// <summary>
+        /// A skill's hit takes the data file's fight hurt from each living target it names; a
+        /// target brought to 0 falls.
+        /// </summary>
+        private JsonArray Hit(JsonNode _request)
+        {
+            JsonArray results = new JsonArray();
+            int hurt = this.j_data["fight"]["hurt"].GetValue<int>();
+            foreach (JsonNode target in _request["_targets"].AsArray())
+            {
+                int id = target["_hero_inst_id"].GetValue<int>();
+                int hp;
+                if (!this.d_fightHp.TryGetValue(id, out hp) || hp <= 0)
+                {
+                    continue;
+                }
+                this.d_fightHp[id] = Math.Max(0, hp - hurt);
+                results.Add(new JsonObject
+                {
+                    ["_target_hero_inst_id"] = id,
+                    ["_hurt"] = hp - this.d_fightHp[id],
+                    ["_hit_x"] = target["_x"].DeepClone(),
+                    ["_hit_z"] = target["_z"].DeepClone(),
+                    ["_dead_flag"] = this.d_fightHp[id] == 0 ? 1 : 0,
+                });
+            }
+            return results;
         }
 
         private static string Field(JsonNode _request, string _name)

@@ -52,7 +52,8 @@ namespace GameServer
 
         /// <summary>
         /// Reads packets until the client leaves and answers each request with one response of the
-        /// same sid and destination. Notifies from the client need no answer.
+        /// same sid and destination, followed by the notifies the request brings about. Notifies
+        /// from the client need no answer.
         /// </summary>
         private static void Talk(TcpClient _client, Replies _replies)
         {
@@ -87,8 +88,13 @@ namespace GameServer
                         }
                         InCodes code;
                         byte[] reply = _replies.Answer((OutCodes)fields[1], body, ref account, out code);
-                        byte[] packet = Server.Pack((uint)code, fields[3], header1[1] >> 2, reply);
+                        byte[] packet = Server.Pack((uint)code, fields[3], header1[1] >> 2, reply, 3);
                         stream.Write(packet, 0, packet.Length);
+                        foreach (var notify in _replies.Notifies((OutCodes)fields[1], body, code))
+                        {
+                            packet = Server.Pack((uint)notify.Key, 0, header1[1] >> 2, notify.Value, 1);
+                            stream.Write(packet, 0, packet.Length);
+                        }
                     }
                 }
                 catch (IOException)
@@ -98,14 +104,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A response packet: code and sid as 4 bytes, body size as 4 bytes, no receiver; the
-        /// destination field as the request had it.
+        /// A response (_type 3) or notify (_type 1) packet: code and sid as 4 bytes, body size as
+        /// 4 bytes, no receiver; the destination field as the request had it.
         /// </summary>
-        private static byte[] Pack(uint _code, uint _sid, int _destField, byte[] _body)
+        private static byte[] Pack(uint _code, uint _sid, int _destField, byte[] _body, int _type)
         {
             MemoryStream packet = new MemoryStream();
             packet.WriteByte(0xF3);
-            packet.WriteByte((byte)((_destField << 2) | 3));
+            packet.WriteByte((byte)((_destField << 2) | _type));
             foreach (uint value in new uint[] { (uint)_body.Length, _code, _sid })
             {
                 packet.Write(BitConverter.GetBytes(value), 0, 4);

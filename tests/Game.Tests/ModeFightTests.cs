@@ -184,4 +184,68 @@ public class ModeFightTests
             GameRun.End();
         }
     }
+
+    // A boss raid: the leader's team is made and its heroes set, the fight begun goes to the fight
+    // server, whose session loads the boss's stage; the boss walks as the fight server moves it,
+    // takes the hurt of the leader's hits, falls, and the won raid's rewards come.
+    [Fact]
+    public void ABossRaidIsPreparedAndFought()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            // The raid is begun from the main city once it stands, its main window open.
+            GameRun.Frames(600, () => GameRun.IsOpen("MainWin"));
+            BossInvadeModel boss = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
+            bool? done = null;
+            boss.RequestCreateTeam(_ok => done = _ok);
+            GameRun.Frames(120, () => done != null);
+            done = null;
+            boss.RequestSetForm(new List<int> { 1 }, 0, (_ok, _power) => done = _ok);
+            GameRun.Frames(120, () => done != null);
+            Assert.True(done);
+
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.BossInvade;
+            done = null;
+            boss.RequestBeginFight(_ok => done = _ok);
+            GameRun.Frames(600, () => Loaded() is MultiDungeonStage);
+            Assert.IsType<MultiDungeonStage>(Loaded());
+            NetBattleMgr fight = Singleton<NetBattleMgr>.Instance;
+            GameRun.Frames(300, () => fight.IsStage_GameBegin);
+            Assert.True(fight.IsStage_GameBegin);
+
+            // The leader moves: the fight server sets the boss walking to him, and the boss walks.
+            ActorInfo bossActor = fight.GetNetHero(2).ActorInfo;
+            Vector3 start = fight.GetNetHero(1).ActorInfo.Actor.Position;
+            Vector3 bossStart = bossActor.Actor.Position;
+            ProtoSender.Send_FSMove(1, start.x, start.z, 90f, 90f, 5f, 0, fight.DungeonDurationMs, (_send, _recv) => { });
+            GameRun.Frames(30, () => false);
+            Assert.True(Vector3.Distance(bossActor.Actor.Position, start) < Vector3.Distance(bossStart, start) - 0.5f);
+
+            // Two hits on the boss, as the leader's skill reports them: the fight server's hurt
+            // takes its health, the second fells it and the raid is won.
+            for (int i = 0; i < 2; i++)
+            {
+                List<NetClient.FSSkillHitTarget> targets = new List<NetClient.FSSkillHitTarget> { new NetClient.FSSkillHitTarget { _hero_inst_id = 2, _x = 0f, _z = 5f } };
+                ProtoSender.Send_FSSkillHit(1, start.x, start.z, 90f, 201, 1, targets, fight.DungeonDurationMs, (_send, _recv) =>
+                {
+                    NetClient.FSSkillHitOk hit = new NetClient.FSSkillHitOk();
+                    _recv.UnPack(hit);
+                    fight.DealHitRess(201, 1, 1, hit._hit_results);
+                });
+                GameRun.Frames(30, () => false);
+                if (i == 0)
+                {
+                    Assert.Equal(250, bossActor.Properties.Hp.Value);
+                }
+            }
+            GameRun.Frames(600, () => boss.bossRewardTimes == 2);
+            Assert.Equal(2, boss.bossRewardTimes);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
