@@ -30,7 +30,6 @@ namespace GameServer
             { OutCodes.FriendApplyAdd, InCodes.FriendOpReturn },
             { OutCodes.FriendMangerAdd, InCodes.FriendOpReturn },
             { OutCodes.FriendDelete, InCodes.FriendOpReturn },
-            { OutCodes.GetFightResult, InCodes.BossFightResult },
         };
 
         private int i_port;
@@ -42,6 +41,8 @@ namespace GameServer
         private Dictionary<int, int> d_fightHp = new Dictionary<int, int>();
         private Dictionary<int, int> d_fightCamp = new Dictionary<int, int>();
         private Dictionary<int, JsonObject> d_fightPos = new Dictionary<int, JsonObject>();
+        // 正在打的战斗：数据文件 fights 中开始它的请求那一项
+        private JsonNode j_fight;
 
         public Replies(int _port, string _data)
         {
@@ -82,6 +83,10 @@ namespace GameServer
         public byte[] Answer(OutCodes _request, byte[] _body, ref string _account, out InCodes _reply)
         {
             _reply = Replies.ReplyCode(_request);
+            if (_request == OutCodes.GetFightResult && this.j_fight != null)
+            {
+                _reply = Enum.Parse<InCodes>(this.j_fight["result"].GetValue<string>());
+            }
             JsonNode own = this.j_data["replies"] != null ? this.j_data["replies"][_reply.ToString()] : null;
             JsonObject reply = (own ?? this.j_data["player"]).DeepClone().AsObject();
             JsonNode request = _body.Length > 0 ? JsonNode.Parse(_body) : null;
@@ -127,8 +132,13 @@ namespace GameServer
             {
                 reply["_name"] = role;
             }
-            else if (_reply == InCodes.FSSetReady2Ok)
+            else if (_reply == InCodes.FSBindClient2Ok && this.j_fight != null)
             {
+                reply = this.j_fight["bind"].DeepClone().AsObject();
+            }
+            else if (_reply == InCodes.FSSetReady2Ok && this.j_fight != null)
+            {
+                reply = this.j_fight["ready"].DeepClone().AsObject();
                 this.Ready(reply);
             }
             else if (_reply == InCodes.FSSkillHitOk)
@@ -149,8 +159,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The notifies a request answered with _reply brings about: the boss raid's start sends
-        /// the team to the fight server, which is this server too; in the fight a player's move
+        /// The notifies a request answered with _reply brings about: the start of a fight of the
+        /// data file's fights (a boss raid, a duel) sends the player to the fight server, which is
+        /// this server too, with that fight's binding, ready heroes and result; in the fight a player's move
         /// sets the fight's own heroes walking to him, and once a hit fells the last of them the
         /// fight is won.
         /// </summary>
@@ -180,8 +191,9 @@ namespace GameServer
                 this.d_fightHp.Clear();
                 notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.FSFinishFightNotify, Encoding.UTF8.GetBytes(new JsonObject { ["_win"] = true }.ToJsonString())));
             }
-            if (_request == OutCodes.BossBeginFight && _reply == InCodes.OpOk)
+            if (this.j_data["fights"][_request.ToString()] != null && _reply == InCodes.OpOk)
             {
+                this.j_fight = this.j_data["fights"][_request.ToString()];
                 JsonObject field = new JsonObject
                 {
                     ["_fight_id"] = 1,

@@ -248,4 +248,45 @@ public class ModeFightTests
             GameRun.End();
         }
     }
+
+    // A duel is joined over the fight session: the queue's match sends the player to the fight
+    // server, the opponent's hero walks as the fight server moves it, and the player's hit takes
+    // the fight server's hurt from it.
+    [Fact]
+    public void AMultiplayerFightIsJoinedAndItsMovesAndHitsApplied()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            GameRun.Frames(600, () => GameRun.IsOpen("MainWin"));
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Duelist;
+            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Duelist, EDungeonTeamType.Attacker)).AddHero(1);
+            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.Duelist, EDungeonTeamType.Attacker, _ok => Singleton<PersistentMgr>.Instance.GetInterface<IDuelistModel>().JoinFightQueue());
+            NetBattleMgr fight = Singleton<NetBattleMgr>.Instance;
+            GameRun.Frames(600, () => Loaded() is MultiDungeonStage && fight.IsStage_GameBegin);
+            Assert.True(fight.IsStage_GameBegin);
+
+            ActorInfo opponent = fight.GetNetHero(2).ActorInfo;
+            Vector3 start = fight.GetNetHero(1).ActorInfo.Actor.Position;
+            Vector3 opponentStart = opponent.Actor.Position;
+            ProtoSender.Send_FSMove(1, start.x, start.z, 90f, 90f, 5f, 0, fight.DungeonDurationMs, (_send, _recv) => { });
+            GameRun.Frames(30, () => false);
+            Assert.True(Vector3.Distance(opponent.Actor.Position, start) < Vector3.Distance(opponentStart, start) - 0.5f);
+
+            List<NetClient.FSSkillHitTarget> targets = new List<NetClient.FSSkillHitTarget> { new NetClient.FSSkillHitTarget { _hero_inst_id = 2, _x = 0f, _z = 5f } };
+            ProtoSender.Send_FSSkillHit(1, start.x, start.z, 90f, 201, 1, targets, fight.DungeonDurationMs, (_send, _recv) =>
+            {
+                NetClient.FSSkillHitOk hit = new NetClient.FSSkillHitOk();
+                _recv.UnPack(hit);
+                fight.DealHitRess(201, 1, 1, hit._hit_results);
+            });
+            GameRun.Frames(30, () => opponent.Properties.Hp.Value < 900);
+            Assert.Equal(650, opponent.Properties.Hp.Value);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
