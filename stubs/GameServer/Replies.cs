@@ -43,6 +43,8 @@ namespace GameServer
         private Dictionary<int, JsonObject> d_fightPos = new Dictionary<int, JsonObject>();
         // 正在打的战斗：数据文件 fights 中开始它的请求那一项
         private JsonNode j_fight;
+        // 爬塔开打的层
+        private int i_towerFloor;
 
         public Replies(int _port, string _data)
         {
@@ -132,6 +134,15 @@ namespace GameServer
             {
                 reply["_name"] = role;
             }
+            else if (_request == OutCodes.TowerBeginFight)
+            {
+                this.i_towerFloor = request["_tower_id"].GetValue<int>();
+            }
+            else if (_reply == InCodes.TowerFightWinOk2)
+            {
+                reply["_stars"] = request["_stars"].DeepClone();
+                this.TowerWon(request["_stars"].GetValue<int>());
+            }
             else if (_reply == InCodes.FSBindClient2Ok && this.j_fight != null)
             {
                 reply = this.j_fight["bind"].DeepClone().AsObject();
@@ -205,6 +216,23 @@ namespace GameServer
                 notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.EnterBattleFieldNotify, Encoding.UTF8.GetBytes(field.ToJsonString())));
             }
             return notifies;
+        }
+
+        /// <summary>
+        /// The tower's floor fought is won with _stars: the progress the tower's query answers
+        /// holds them for this run, and as the best if they beat it.
+        /// </summary>
+        private void TowerWon(int _stars)
+        {
+            JsonArray floors = this.j_data["replies"]["TowerQueryProgress2Ok"]["_tower_set"].AsArray();
+            JsonNode floor = floors.FirstOrDefault(_f => _f["_tower_id"].GetValue<int>() == this.i_towerFloor);
+            if (floor == null)
+            {
+                floor = new JsonObject { ["_tower_id"] = this.i_towerFloor, ["_star"] = 0, ["_history_star"] = 0 };
+                floors.Add(floor);
+            }
+            floor["_star"] = _stars;
+            floor["_history_star"] = Math.Max(_stars, floor["_history_star"].GetValue<int>());
         }
 
         /// <summary>

@@ -8,6 +8,11 @@ using Xunit;
 [Collection("World")]
 public class ModeFightTests
 {
+    static bool InTheCity()
+    {
+        return !Singleton<StageMgr>.Instance.IsLoading && Singleton<StageMgr>.Instance.Stage is MainStage;
+    }
+
     static DungeonStage Loaded()
     {
         return Singleton<StageMgr>.Instance.IsLoading ? null : Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage();
@@ -42,6 +47,8 @@ public class ModeFightTests
         });
     }
 
+    // A tower floor: its fight is asked of the server, its tower stage loads with the tower's
+    // team, its wave is killed and the win's stars go to the server, which keeps them.
     [Fact]
     public void ATowerFloorIsFoughtAndItsWinReportedToTheServer()
     {
@@ -64,6 +71,13 @@ public class ModeFightTests
             GameRun.Frames(300, () => stage.IsCompleted.Value);
             Assert.True(stage.IsCompleted.Value);
             GameRun.Frames(300, () => false);
+
+            // Opened again, the tower asks the server anew: the floor keeps the stars won.
+            bool? asked = null;
+            tower.RequestTowerInfo(_ok => asked = _ok);
+            GameRun.Frames(120, () => asked != null);
+            Assert.Equal(3, tower.GetTowerTierInfos()[3].star);
+            Assert.Equal(3, tower.GetTowerTierInfos()[3].historystar);
         }
         finally
         {
@@ -191,12 +205,17 @@ public class ModeFightTests
     [Fact]
     public void ABossRaidIsPreparedAndFought()
     {
+        // The raid's notifies are taken by a processor the main window makes once a run: a new
+        // run of the game makes its own, on its own session.
+        typeof(Singleton<BossInvadeMsgProcessor>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         GameRun.Start();
         try
         {
             GameRun.EnterWorld("tester");
-            // The raid is begun from the main city once it stands, its main window open.
-            GameRun.Frames(600, () => GameRun.IsOpen("MainWin"));
+            // The raid is begun from the main city once it stands; its main window takes the
+            // raid's processor, as here.
+            GameRun.Frames(600, () => InTheCity());
+            Assert.NotNull(Singleton<BossInvadeMsgProcessor>.Instance);
             BossInvadeModel boss = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
             bool? done = null;
             boss.RequestCreateTeam(_ok => done = _ok);
@@ -259,7 +278,7 @@ public class ModeFightTests
         try
         {
             GameRun.EnterWorld("tester");
-            GameRun.Frames(600, () => GameRun.IsOpen("MainWin"));
+            GameRun.Frames(600, () => InTheCity());
             Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Duelist;
             Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Duelist, EDungeonTeamType.Attacker)).AddHero(1);
             Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.Duelist, EDungeonTeamType.Attacker, _ok => Singleton<PersistentMgr>.Instance.GetInterface<IDuelistModel>().JoinFightQueue());
