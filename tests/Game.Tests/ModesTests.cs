@@ -813,13 +813,13 @@ public class ModesTests
         }
     }
 
-    // The game started and the player in the world, its main city loaded: the mode buildings'
-    // windows open over it.
+    // The game started and the player in the world, its main city shown with its main window:
+    // the mode buildings' windows open over it.
     static void InTheWorld()
     {
         GameRun.Start();
         GameRun.EnterWorld("tester");
-        GameRun.Frames(300, () => !Singleton<StageMgr>.Instance.IsLoading);
+        GameRun.Frames(600, () => GameRun.IsOpen("MainWin"));
         Answered();
     }
 
@@ -831,9 +831,13 @@ public class ModesTests
         GameRun.Frames(300, () => ((System.Collections.IDictionary)waiting.GetValue(LogicSession.Instance)).Count == 0);
     }
 
+    // A finger put down on the node and lifted at once.
     static void Tap(Transform _node)
     {
-        ExecuteEvents.Execute(_node.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+        PointerEventData finger = new PointerEventData(null);
+        ExecuteEvents.Execute(_node.gameObject, finger, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(_node.gameObject, finger, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(_node.gameObject, finger, ExecuteEvents.pointerClickHandler);
     }
 
     static string Label(string _window, string _path)
@@ -983,6 +987,57 @@ public class ModesTests
             Assert.Equal("1200", Label("DuelistRankWin", rows + "1/Go_GeneralRankGroup/Go_Group/Txt_Score"));
             Assert.Equal("3", Label("DuelistRankWin", rows + "2/Go_GeneralRankGroup/Go_Group/Txt_Rank"));
             Assert.False(GameRun.Find("DuelistRankWin", rows + "3").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The adventure button takes the player to the chapter map, which shows the stars earned;
+    // the star rewards offer the chest the stars reach and claim it from the server, the next
+    // chest then asking for more. A stage building tapped opens the stage's entry with its
+    // stars and goals, and its start goes on to the team edit.
+    [Fact]
+    public void AChaptersStagesStarsAndStarRewardsShowAndAStageIsEntered()
+    {
+        InTheWorld();
+        try
+        {
+            // Chapter 1's island tapped on the world map.
+            ChapterBiz chapters = SingletonMonoBehaviour<WorldMapEnviroMgr>.Instance.mChapterBiz;
+            chapters.GetWorldMapChapter(1).OpenWroldMapChapter(1);
+            GameRun.Frames(300, () => GameRun.IsOpen("ChapterMapWin"));
+            Assert.True(GameRun.IsOpen("ChapterMapWin"));
+            // Chapter 1 is the newest: its two stages count three stars each.
+            Assert.Equal("6", Label("ChapterMapWin", "Btn_StarReward/Txt_Num"));
+
+            GameRun.Click("ChapterMapWin", "Btn_StarReward");
+            GameRun.Frames(60, () => GameRun.IsOpen("StageStarRewardWin"));
+            string chest = "Go_StageStarReward/Go_Reward/";
+            Assert.Equal("6/3", Label("StageStarRewardWin", chest + "Go_Star/Txt_Num"));
+            GameRun.Click("StageStarRewardWin", chest + "Btn_Receive");
+            GameRun.Frames(120, () => Label("StageStarRewardWin", chest + "Go_Star/Txt_Num") == "6/6");
+            Assert.Equal("6/6", Label("StageStarRewardWin", chest + "Go_Star/Txt_Num"));
+            GameRun.Click("StageStarRewardWin", "Go_StageStarReward/Btn_Back");
+            Assert.True(GameRun.IsOpen("ChapterMapWin"));
+
+            // The chapter's stages stand on its island with their stars.
+            GameObject building = GameObject.Find("Challenge_2");
+            Assert.True(building.transform.Find("Stars/Star_3").gameObject.activeSelf);
+            Tap(building.transform);
+            GameRun.Frames(60, () => GameRun.IsOpen("StageInfoWin"));
+            string info = "Go_StageInfo/Go_Stageinfo/";
+            Assert.Equal("The Second Gate", Label("StageInfoWin", info + "Img_title/Txt_stagename"));
+            Assert.True(GameRun.Find("StageInfoWin", info + "Img_Star3/Img_").gameObject.activeSelf);
+            Assert.Equal("Clear within 60 seconds", Label("StageInfoWin", info + "Go_Condition2/Txt_Condition"));
+            Assert.Equal(2, chapters.mChapterData.GetCurChallengeId().Value);
+
+            // Energy, level and unlock allow the stage: the windows close for the team edit.
+            GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
+            Assert.False(GameRun.IsOpen("StageInfoWin"));
+            Assert.False(GameRun.IsOpen("ChapterMapWin"));
+            Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("TipsMessageWin"));
         }
         finally
         {
