@@ -1044,4 +1044,36 @@ public class ModesTests
             GameRun.End();
         }
     }
+
+    // The arena building opens the arena with the server's opponents, the higher grade first
+    // and shown only by its grade, the player's rank and today's rank reward, and the fights
+    // left today.
+    [Fact]
+    public void TheArenaOpensWithItsOpponentsAndRankFromItsBuilding()
+    {
+        InTheWorld();
+        try
+        {
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.asyncArena);
+            GameRun.Frames(120, () => GameRun.IsOpen("AsyncArenaWin"));
+            Assert.True(GameRun.IsOpen("ArenaBgWin"));
+            Assert.True(GameRun.IsOpen("AsyncArenaWin"));
+            string player = "Go_Content/Go_PlayerInfo/";
+            Assert.Equal("12", Label("AsyncArenaWin", player + "Go_RankInfo/Go_Rank/Go_RankNum/Txt_PlayRankNum"));
+            Assert.Equal("40", Label("AsyncArenaWin", player + "Go_RankReward/Go_Reward_1/Txt_Num"));
+            string opponents = "Go_Content/Go_TargetInfo/OpponentInfoRect/Go_OpponentInfoRoot/Go_Target_Win_AsyncArena_";
+            // Cora is a grade above the player: her grade shows in place of her name and rank.
+            Assert.Equal("Silver", Label("AsyncArenaWin", opponents + "0/Txt_Name"));
+            Assert.False(GameRun.Find("AsyncArenaWin", opponents + "0/Go_Rank").gameObject.activeSelf);
+            Assert.Equal("Rank up first", Label("AsyncArenaWin", opponents + "0/Btn_Fight/Text_Fight"));
+            Assert.Equal("Dain", Label("AsyncArenaWin", opponents + "1/Txt_Name"));
+            Assert.Equal("5", Label("AsyncArenaWin", opponents + "2/Go_Rank/Txt_RankNum"));
+            Assert.Equal("Fight", Label("AsyncArenaWin", opponents + "2/Btn_Fight/Text_Fight"));
+            Assert.Equal(Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value.ToString(), Label("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Txt_LimitNum"));
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
