@@ -214,9 +214,9 @@ public class ModesTests
         stageGo.AddComponent<SinglePlayerBattleManager>();
         SinglePlayerDungeonStage stage = stageGo.AddComponent<SinglePlayerDungeonStage>();
         GameRun.RunToEnd(stage.StageLoad(_progress => { }));
-        // The last hit slows the time with the camera's post effect and turns the 3D UI camera off.
+        // The last hit slows the time with the battle camera's post effect and turns the 3D UI
+        // camera off.
         UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD"));
-        new GameObject("PostEffect").AddComponent<PostEffect>();
         // The mode's controller is set up by the test, once its targets are on the map.
         DungeonStage.stageData.completeType = _mode;
         DungeonStage.stageData.OverTime = _overTime;
@@ -1073,6 +1073,47 @@ public class ModesTests
         }
         finally
         {
+            GameRun.End();
+        }
+    }
+
+    // The rob building opens the rob window with the pyx whose shards the server says the
+    // player holds; its avoid-war button lists the shields with their hours and prices, and a
+    // shield used is answered with the seconds the player is protected, which the rob window
+    // then counts down.
+    [Fact]
+    public void AnAvoidWarShieldIsBoughtFromTheRobWindow()
+    {
+        InTheWorld();
+        RobBiz.avoidWarTime = 0;
+        try
+        {
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.rob);
+            GameRun.Frames(120, () => GameRun.IsOpen("RobWin"));
+            GameRun.Frames(2, () => false);
+            Assert.True(GameRun.IsOpen("RobWin"));
+            Assert.True(GameRun.Find("RobWin", "Go_Rob/Go_Shard/Go_Quality_2").gameObject.activeSelf);
+            Assert.False(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
+
+            GameRun.Click("RobWin", "Go_Rob/Btn_Warfree");
+            GameRun.Frames(60, () => GameRun.IsOpen("RobAvoidWarWin"));
+            string shield = "Go_RobWarFree/Go_WarFreeType/Go_Type1/";
+            Assert.Contains("Shield of Four Hours", Label("RobAvoidWarWin", shield + "Txt_Name"));
+            Assert.Equal("4", Label("RobAvoidWarWin", shield + "Txt_Time"));
+            Assert.Equal("30", Label("RobAvoidWarWin", shield + "Go_Price/Txt_Num"));
+
+            GameRun.Click("RobAvoidWarWin", shield + "Btn_Use");
+            GameRun.Frames(120, () => RobBiz.avoidWarTime > 0);
+            GameRun.Frames(2, () => false);
+            Assert.True(GameRun.Find("RobAvoidWarWin", "Go_RobWarFree/Go_TimeLeft").gameObject.activeSelf);
+            GameRun.Click("RobAvoidWarWin", "Btn_Close");
+            GameRun.Frames(2, () => false);
+            Assert.True(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
+            Assert.StartsWith("00:59:", Label("RobWin", "Go_Rob/Go_TimeLeft/Txt_Num"));
+        }
+        finally
+        {
+            RobBiz.avoidWarTime = 0;
             GameRun.End();
         }
     }
