@@ -947,7 +947,7 @@ public class ModesTests
 
     // The duelist building opens the duelist's arena with the server's score, rank and title,
     // a star for each three points above the title's score. The title button lists the titles,
-    // those the highest score has not reached dimmed; the duelists' ranking lists the server's
+    // those the highest score has not reached dimmed; the rank button lists the server's
     // duelists by rank.
     [Fact]
     public void TheDuelistsRanksAndRewardsShow()
@@ -977,15 +977,15 @@ public class ModesTests
             Assert.False(GameRun.Find("DuelistRewardWin", titles + "3").gameObject.activeSelf);
             GameRun.Click("DuelistRewardWin", "Btn_Close");
 
-            RankBiz.OpenRankWin(RankType.duelist);
-            GameRun.Frames(120, () => GameRun.IsOpen("DuelistRankWin"));
-            Assert.True(GameRun.IsOpen("RankWin"));
-            Assert.Equal("3", Label("DuelistRankWin", "Go_MyRankInfo/Go_MyRank/Txt_RankNum"));
+            // The duelists' ranking: the server's duelists by rank with their scores.
+            GameRun.Click("DuelistMainWin", main + "Go_BtnList/Go_Rank/Btn_Rank");
+            GameRun.Frames(120, () => GameRun.IsOpen("GeneralRankWin"));
+            Assert.Equal("3", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
             string rows = "Go_RankList/Content/Go_Rank";
-            Assert.Equal("Bram", Label("DuelistRankWin", rows + "0/Go_GeneralRankGroup/Go_Group/Txt_Name"));
-            Assert.Equal("1200", Label("DuelistRankWin", rows + "1/Go_GeneralRankGroup/Go_Group/Txt_Score"));
-            Assert.Equal("3", Label("DuelistRankWin", rows + "2/Go_GeneralRankGroup/Go_Group/Txt_Rank"));
-            Assert.False(GameRun.Find("DuelistRankWin", rows + "3").gameObject.activeSelf);
+            Assert.Equal("Bram", Label("GeneralRankWin", rows + "0/Go_Group/Txt_Name"));
+            Assert.Equal("1200", Label("GeneralRankWin", rows + "1/Go_Group/Go_Layout/Txt_Score"));
+            Assert.Equal("Aria", Label("GeneralRankWin", rows + "2/Go_Group/Txt_Name"));
+            Assert.False(GameRun.Find("GeneralRankWin", rows + "3").gameObject.activeSelf);
         }
         finally
         {
@@ -1046,7 +1046,7 @@ public class ModesTests
 
     // The arena building opens the arena with the server's opponents, the higher grade first
     // and shown only by its grade, the player's rank and today's rank reward, and the fights
-    // left today.
+    // left today; its rank button lists the arena's ranking.
     [Fact]
     public void TheArenaOpensWithItsOpponentsAndRankFromItsBuilding()
     {
@@ -1069,6 +1069,14 @@ public class ModesTests
             Assert.Equal("5", Label("AsyncArenaWin", opponents + "2/Go_Rank/Txt_RankNum"));
             Assert.Equal("Fight", Label("AsyncArenaWin", opponents + "2/Btn_Fight/Text_Fight"));
             Assert.Equal(Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value.ToString(), Label("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Txt_LimitNum"));
+
+            // The rank button lists the arena's ranking from the server, the player's rank with it.
+            GameRun.Click("AsyncArenaWin", player + "Go_Function/Go_Rank/Btn_Rank");
+            GameRun.Frames(120, () => GameRun.IsOpen("GeneralRankWin"));
+            Assert.Equal("12", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            Assert.Equal("Bronze", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_Score/Txt_CurOwnNum"));
+            Assert.Equal("Cora", Label("GeneralRankWin", "Go_RankList/Content/Go_Rank0/Go_Group/Txt_Name"));
+            Assert.Equal("5", Label("GeneralRankWin", "Go_RankList/Content/Go_Rank1/Go_Group/Txt_Rank"));
         }
         finally
         {
