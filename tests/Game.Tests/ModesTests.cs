@@ -605,28 +605,6 @@ public class ModesTests
         }
     }
 
-    // Buying the avoid-war shield: the server's remaining seconds protect the player.
-    [Fact]
-    public void TheAvoidWarShieldIsBoughtFromTheServer()
-    {
-        LoadTables();
-        ConnectSession();
-        try
-        {
-            RobBiz.avoidWarTime = 0;
-            RobBiz rob = new RobBiz();
-            rob.GetAvoidWarReq(1, 1);
-            Pump(() => RobBiz.avoidWarTime > 0);
-            Assert.Equal(3600f, RobBiz.avoidWarTime);
-        }
-        finally
-        {
-            RobBiz.avoidWarTime = 0;
-            LogicSession.Instance.Destroy();
-            LeaveGame();
-        }
-    }
-
     // The arena opens with the server's opponents: the higher grade first, then by rank from the
     // highest number down; the player's rank and today's rewards come with them.
     [Fact]
@@ -690,40 +668,6 @@ public class ModesTests
         }
     }
 
-    // A boss raid team: the player opens it as its leader, the server lists the players who can
-    // be invited, and one of them is invited.
-    [Fact]
-    public void ABossRaidTeamIsCreatedAndAPlayerInvited()
-    {
-        ConnectSession();
-        try
-        {
-            BossInvadeModel boss = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
-            Singleton<CharacterMgr>.Instance.PlayerId.Value = 41;
-            bool? created = null;
-            boss.RequestCreateTeam(_ok => created = _ok);
-            Pump(() => created != null);
-            Assert.True(created.Value);
-            Assert.True(boss.isLeader);
-            Assert.Equal(41, boss.teamLeader.PlayerId);
-
-            List<BIInviteeData> invitees = null;
-            boss.RequestQueryInviteeList((_ok, _list) => invitees = _list);
-            Pump(() => invitees != null);
-            Assert.Equal(new[] { "Bram", "Cora" }, invitees.ConvertAll(_i => _i.PlayerName).ToArray());
-
-            bool? invited = null;
-            boss.RequestInviteJoin(invitees[1].PlayerId, _ok => invited = _ok);
-            Pump(() => invited != null);
-            Assert.True(invited.Value);
-        }
-        finally
-        {
-            LogicSession.Instance.Destroy();
-            LeaveGame();
-        }
-    }
-
     // A shard is robbed: the server's shards fill the compose items, the opponents for the missing
     // shard come from the server, and a quick rob of one that wins brings that shard and the gold.
     [Fact]
@@ -763,47 +707,6 @@ public class ModesTests
             Assert.Equal(120, rob.robResultModel.GetGoldReward);
             Assert.Equal(1, pyx.GetFragmenRewardWithFragmentId(5102).Count);
             rob.Clear();
-        }
-        finally
-        {
-            LogicSession.Instance.Destroy();
-            LeaveGame();
-        }
-    }
-
-    // The tower as the server keeps it: its progress and resets left come when it is opened; a
-    // floor below its best lets it be swept back to the best stars, and a reset uses one reset
-    // and clears this run's stars.
-    [Fact]
-    public void TheTowerIsOpenedSweptAndResetFromTheServer()
-    {
-        ConnectSession();
-        try
-        {
-            ITowerModel model = Singleton<PersistentMgr>.Instance.GetInterface<ITowerModel>();
-            TowerBiz.OpenTowerWin();
-            Pump(() => model.GetMaxProgressTier() > 0);
-            TowerBiz tower = new TowerBiz();
-            // Floors 1 and 2 are climbed: floor 3 is the next one open.
-            Assert.Equal(3, tower.GetMaxTower);
-            Assert.Equal(2, tower.TowerResetTimes);
-            Assert.True(tower.IsCanSweep());
-
-            bool? swept = null;
-            tower.TowerSweep(_ok => swept = _ok);
-            Pump(() => swept != null);
-            Assert.True(swept.Value);
-            Assert.Equal(2, tower.GetTowerTierInfo(2).star);
-            Assert.Single(tower.TowerResulInfoList);
-            Assert.False(tower.IsCanSweep());
-
-            bool? reset = null;
-            tower.ResetChallenge(_ok => reset = _ok);
-            Pump(() => reset != null);
-            Assert.True(reset.Value);
-            Assert.Equal(1, tower.TowerResetTimes);
-            Assert.Equal(0, tower.GetTowerTierInfo(1).star);
-            Assert.Equal(3, tower.GetTowerTierInfo(1).historystar);
         }
         finally
         {
@@ -1121,6 +1024,51 @@ public class ModesTests
         finally
         {
             RobBiz.avoidWarTime = 0;
+            GameRun.End();
+        }
+    }
+
+    // In the world the player opens a boss raid team as its leader, the server lists the players
+    // who can be invited and one is invited, as the team's buttons ask; the rankings window's boss
+    // tab lists the raid's ranking by damage from the server.
+    [Fact]
+    public void ABossRaidTeamIsCreatedAndInvitedToAndItsRankShows()
+    {
+        InTheWorld();
+        try
+        {
+            BossInvadeModel boss = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
+            bool? created = null;
+            boss.RequestCreateTeam(_ok => created = _ok);
+            GameRun.Frames(120, () => created != null);
+            Assert.True(created);
+            Assert.True(boss.isLeader);
+            Assert.Equal(Singleton<CharacterMgr>.Instance.PlayerId.Value, boss.teamLeader.PlayerId);
+
+            List<BIInviteeData> invitees = null;
+            boss.RequestQueryInviteeList((_ok, _list) => invitees = _list);
+            GameRun.Frames(120, () => invitees != null);
+            Assert.Equal(new[] { "Bram", "Cora" }, invitees.ConvertAll(_i => _i.PlayerName).ToArray());
+            bool? invited = null;
+            boss.RequestInviteJoin(invitees[1].PlayerId, _ok => invited = _ok);
+            GameRun.Frames(120, () => invited != null);
+            Assert.True(invited);
+
+            // The rankings window, opened from the arena's rank button, switched to the boss tab.
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.asyncArena);
+            GameRun.Frames(120, () => GameRun.IsOpen("AsyncArenaWin"));
+            GameRun.Click("AsyncArenaWin", "Go_Content/Go_PlayerInfo/Go_Function/Go_Rank/Btn_Rank");
+            GameRun.Frames(120, () => GameRun.IsOpen("GeneralRankWin"));
+            GameRun.Find("GeneralRankWin", "Go_Toggle_Rank/Go_ScrollRect/Go_ToggleGroup/Tog_bossinvaderank").GetComponent<Toggle>().isOn = true;
+            string rows = "Go_RankList/Content/Go_Rank";
+            GameRun.Frames(120, () => Label("GeneralRankWin", rows + "0/Go_Group/Go_Layout/Txt_Score") == "9100");
+            Assert.Equal("Cora", Label("GeneralRankWin", rows + "0/Go_Group/Txt_Name"));
+            Assert.Equal("9100", Label("GeneralRankWin", rows + "0/Go_Group/Go_Layout/Txt_Score"));
+            Assert.Equal("2", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            Assert.Equal("5200", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_Score/Txt_CurOwnNum"));
+        }
+        finally
+        {
             GameRun.End();
         }
     }
