@@ -24,7 +24,7 @@ public static class UGUITool
     /// <summary>
     /// The component T on the child at _path ("A/B/C") below _parent. Only active objects count:
     /// a path through a deactivated object gives null, as does a missing one; use Transform.Find
-    /// for hidden objects.
+    /// for hidden objects. The control itself may be hidden (a button's mask it shows later).
     /// </summary>
     public static T GetChildControl<T>(this GameObject _parent, string _path) where T : Component
     {
@@ -39,7 +39,7 @@ public static class UGUITool
             CatDebugger.LogWarning(string.Format("GetChildControl: {0} 下找不到 {1}", _parent.name, _path));
             return null;
         }
-        for (Transform node = child; node != _parent.transform; node = node.parent)
+        for (Transform node = child.parent; node != _parent.transform; node = node.parent)
         {
             if (!node.gameObject.activeSelf)
             {

@@ -122,6 +122,11 @@ namespace GameServer
             {
                 reply["_name"] = role;
             }
+            else if (_reply == InCodes.CustomPassResult2Ok && request != null)
+            {
+                // 通关结算：星级是客户端报来的
+                reply["_star"] = request["_star"].DeepClone();
+            }
             else if (_reply == InCodes.GetServerTimeOk)
             {
                 DateTime now = DateTime.Now;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animation, AnimationState, AnimationClip and WrapMode: legacy clip playback timed from Time.time; nothing is posed.
+// Stand-in for UnityEngine.Animation, AnimationState, AnimationClip, AnimationEvent and WrapMode: legacy clip playback timed from Time.time; nothing is posed.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -18,6 +18,28 @@ namespace UnityEngine
     {
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
+        // The events an animator sends to its object's scripts as its state plays past their times.
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            AnimationEvent[] more = new AnimationEvent[events.Length + 1];
+            events.CopyTo(more, 0);
+            more[events.Length] = evt;
+            events = more;
+        }
+    }
+
+    // A clip's event: the receiver takes the parameter of its own parameter's type (string, float, int,
+    // an object or the event itself).
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+        public string stringParameter { get; set; }
+        public float floatParameter { get; set; }
+        public int intParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
     }
 
     public sealed class AnimationState

@@ -6,9 +6,14 @@
 //           parameters = SkillComplete, true         parameters and their start values (true / false, 1.5, 3)
 //           states = Idle_0, Idle, 1, 0, true; Attack_1001, AttackCombo, 0.8, 1001, false
 //             each state: name, tag, clip length, the action value that enters it from any state, loops
+//           events = Attack_1, 0, OnSkillStart, 101; Attack_1, 0.3, OnSkillEvent, 0
+//             the events of the clip each state plays: state, time in seconds, function, parameter
 // The first state is the default one; a state that does not loop goes back to it at its clip's end.
+// As a state's time passes an event of its clip, the scripts of the animator's object that have the
+// event's function get it, with the parameter read as their parameter's type (string, float or int).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -41,6 +46,9 @@ namespace UnityEngine
             public float length = 1f;
             public float timeAtMark;
             public float mark;
+            public AnimationClip clip;
+            // The state time up to which the clip's events have been sent.
+            public float eventTime = -1f;
         }
 
         // Each animator has its own parameters and states: a copy starts without them.
@@ -143,7 +151,10 @@ namespace UnityEngine
             AnimationClip clip = runtimeAnimatorController != null && name != null ? runtimeAnimatorController.FindClip(name) : null;
             if (clip != null && clip.length > 0f)
                 state.length = clip.length;
+            state.clip = clip;
             state.timeAtMark = float.IsInfinity(normalizedTime) ? 0f : normalizedTime * state.length;
+            if (state.timeAtMark > 0f)
+                state.eventTime = state.timeAtMark;
             m_layers[layer] = state;
         }
 
@@ -183,8 +194,54 @@ namespace UnityEngine
                     }
                 }
             }
+            SendEvents(state);
+            State current;
+            if (!m_layers.TryGetValue(0, out current) || current != state)
+                return;
             if (!state.loop && StateTime(state) >= state.length)
                 Play(graph.states[0].name, 0, 0f);
+        }
+
+        // The clip's events from the last time sent up to the state's time (its end, for a state that
+        // does not loop), each loop of a looping state sending them again.
+        void SendEvents(State state)
+        {
+            if (state.clip == null || state.clip.events.Length == 0)
+                return;
+            float from = state.eventTime;
+            float to = state.loop ? StateTime(state) : Math.Min(StateTime(state), state.length);
+            if (to <= from)
+                return;
+            state.eventTime = to;
+            for (int loop = Math.Max(0, (int)Math.Floor(from / state.length)); loop * state.length <= to; loop++)
+            {
+                foreach (AnimationEvent evt in state.clip.events)
+                {
+                    float at = loop * state.length + evt.time;
+                    if (at > from && at <= to)
+                        Send(evt);
+                }
+                if (!state.loop)
+                    break;
+            }
+        }
+
+        void Send(AnimationEvent evt)
+        {
+            bool received = false;
+            foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
+            {
+                MethodInfo method = behaviour.m_destroyed ? null : PlayerLoop.FindMethod(behaviour.GetType(), evt.functionName);
+                if (method == null)
+                    continue;
+                ParameterInfo[] parameters = method.GetParameters();
+                Type type = parameters.Length == 1 ? parameters[0].ParameterType : null;
+                object value = type == typeof(string) ? evt.stringParameter : type == typeof(float) ? evt.floatParameter
+                    : type == typeof(int) ? (object)evt.intParameter : type == typeof(AnimationEvent) ? evt : (object)evt.objectReferenceParameter;
+                received |= PlayerLoop.CallByName(behaviour, evt.functionName, value);
+            }
+            if (!received)
+                Console.Error.WriteLine("AnimationEvent " + evt.functionName + " has no receiver!");
         }
 
         // A state change is immediate (nothing is blended), so no layer is ever between two states.
@@ -263,6 +320,23 @@ namespace UnityEngine
         public bool loop;
     }
 
+    public struct AnimatorEventDescription
+    {
+        public string state;
+        public float time;
+        public string function;
+        public string parameter;
+
+        internal AnimationEvent ToEvent()
+        {
+            float number;
+            float.TryParse(parameter, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number);
+            int whole;
+            int.TryParse(parameter, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out whole);
+            return new AnimationEvent { functionName = function, time = time, stringParameter = parameter, floatParameter = number, intParameter = whole };
+        }
+    }
+
     public struct AnimatorParameterDescription
     {
         public string name;
@@ -285,6 +359,9 @@ namespace UnityEngine
         public string actionParameter;
         public AnimatorParameterDescription[] parameters = new AnimatorParameterDescription[0];
         public AnimatorStateDescription[] states = new AnimatorStateDescription[0];
+        public AnimatorEventDescription[] events = new AnimatorEventDescription[0];
+        // The clips of the described states, made once: the state's name and length and its events.
+        readonly Dictionary<string, AnimationClip> m_stateClips = new Dictionary<string, AnimationClip>();
 
         // The controller whose states play: an override controller plays those of the one it overrides.
         internal virtual RuntimeAnimatorController Graph { get { return this; } }
@@ -307,7 +384,20 @@ namespace UnityEngine
                 if (clip != null && clip.name == name)
                     return clip;
             }
-            return null;
+            AnimationClip made;
+            if (m_stateClips.TryGetValue(name, out made))
+                return made;
+            AnimatorStateDescription? state = FindState(name);
+            if (!state.HasValue)
+                return null;
+            made = new AnimationClip { name = state.Value.name, length = state.Value.length, wrapMode = state.Value.loop ? WrapMode.Loop : WrapMode.Once };
+            foreach (AnimatorEventDescription evt in events)
+            {
+                if (evt.state == state.Value.name)
+                    made.AddEvent(evt.ToEvent());
+            }
+            m_stateClips[name] = made;
+            return made;
         }
     }
 

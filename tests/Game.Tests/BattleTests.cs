@@ -332,4 +332,48 @@ public class BattleTests
         Assert.True(stage.starRatingIsFinish1 && stage.starRatingIsFinish2 && stage.starRatingIsFinish3);
         UnityEngine.Object.DestroyImmediate(stage.gameObject);
     }
+    // From the start: in the world the player opens stage 1's challenge (what its building does),
+    // starts it with hero 1 and the server lets the fight begin; the dungeon loads with its battle
+    // window, whose auto battle button hands the hero to its AI. The hero enters the stage's
+    // trigger, the mob spawns, and the two fight with their normal attacks, whose clips start the
+    // skills and land their hits, until the mob falls; the result goes to the server and the
+    // settlement window shows the three stars won and the gold.
+    [Fact]
+    public void AStageIsEnteredFromTheWorldAndFoughtToItsSettlement()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            Singleton<StageInfoMgr>.Instance.Init(1);
+            Assert.True(Singleton<StageInfoMgr>.Instance.IsCanEnterStage());
+            BattleTeamBiz team = Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker));
+            team.AddHero(1);
+            // The team window's start: the team is saved, then the fight is asked for.
+            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker, _ok => Singleton<StageInfoMgr>.Instance.SenPassFight(Singleton<StageInfoMgr>.Instance.StageID, team.HeroList));
+            GameRun.Frames(600, () => Singleton<StageMgr>.Instance.Stage is SinglePlayerDungeonStage && !Singleton<StageMgr>.Instance.IsLoading);
+            SinglePlayerDungeonStage stage = (SinglePlayerDungeonStage)Singleton<StageMgr>.Instance.Stage;
+            Assert.True(GameRun.IsOpen("BattleWin"));
+            ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
+
+            GameRun.Click("BattleWin", "Btn_AutoBattle");
+            Assert.True(Singleton<AutoFightMgr>.Instance.IsAutoFire);
+            GameRun.Frames(60, () => stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1);
+            ActorInfo mob = stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer)[0];
+            GameRun.Frames(900, () => GameRun.IsOpen("BattleSettlementWin"));
+
+            Assert.True(mob.IsDead());
+            // The mob's hits landed too.
+            Assert.True(hero.Properties.Hp.Value < hero.Properties.MaxHp.Value);
+            Assert.True(GameRun.IsOpen("BattleSettlementWin"));
+            Assert.False(GameRun.IsOpen("BattleWin"));
+            Assert.True(GameRun.Find("BattleSettlementWin", "Img_Bg/Go_Vic/Img_Star3/Img_Star3").gameObject.activeSelf);
+            Assert.True(GameRun.Find("BattleSettlementWin", "Img_Bg/Go_Tips/Go_tip3/Img_star/Img_star_light").gameObject.activeSelf);
+            Assert.Equal("+150", GameRun.Find("BattleSettlementWin", "Img_Bg/Img_Info/Txt_GLOD").GetComponent<UnityEngine.UI.Text>().text);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
