@@ -686,4 +686,74 @@ public class CityTests
             GameRun.End();
         }
     }
+
+    // The float island is tapped: the camera goes to it and its view opens with its name and
+    // level in place of the main window; the return button takes the camera back and the main
+    // window and the resource bar open again.
+    [Fact]
+    public void ATappedBuildingOpensItsViewAndItsReturnBringsBackTheMainWindow()
+    {
+        GameRun.Start();
+        try
+        {
+            InTheCity();
+            TapBuilding(BuildingType.FloatIsland);
+            GameRun.Frames(30, () => GameRun.IsOpen("FloatIslandViewWin"));
+            Assert.True(GameRun.IsOpen("FloatIslandViewWin"));
+            Assert.Equal("Float Island", GameRun.Find("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingName").GetComponent<Text>().text);
+            Assert.Equal("Lv.1", GameRun.Find("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
+            Assert.False(GameRun.IsOpen("MainWin"));
+            Assert.False(GameRun.IsOpen("ResourceWin"));
+            Assert.False(BuildingController.IsAllBuildingAcceptInput);
+
+            GameRun.Click("FloatIslandViewWin", "Go_Return/Btn_Return");
+            Assert.False(GameRun.IsOpen("FloatIslandViewWin"));
+            GameRun.Frames(120, () => GameRun.IsOpen("MainWin") && GameRun.IsOpen("ResourceWin"));
+            Assert.True(GameRun.IsOpen("MainWin"));
+            Assert.True(GameRun.IsOpen("ResourceWin"));
+            Assert.True(BuildingController.IsAllBuildingAcceptInput);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // In the float island's view the upgrade tab shows what level 2 brings (card cost limit 10
+    // rising by 5) and asks 500 gold; the upgrade runs its two seconds and the view then shows
+    // level 2, the top one, on its info page.
+    [Fact]
+    public void TheFloatIslandIsViewedAndUpgraded()
+    {
+        GameRun.Start();
+        try
+        {
+            MainStage stage = InTheCity();
+            BuildingData island = stage.MainCityBiz.Wharf.buildingData;
+            TapBuilding(BuildingType.FloatIsland);
+            GameRun.Frames(30, () => GameRun.IsOpen("FloatIslandViewWin"));
+            Toggle upgrade = GameRun.Find("FloatIslandViewWin", "Go_ToggleList/Toggle_1").GetComponent<Toggle>();
+            Assert.True(upgrade.gameObject.activeSelf);
+            Press(upgrade.gameObject);
+            Assert.True(GameRun.IsOpen("FloatIslandUpgradeWin"));
+            Assert.Equal("10", GameRun.Find("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_BaseNum").GetComponent<Text>().text);
+            Assert.Equal("+5", GameRun.Find("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_AddNum").GetComponent<Text>().text);
+            Assert.Equal("500", GameRun.Find("FloatIslandUpgradeWin", "Go_info/Go_UpGradeRequirement/Go_RequirementGrid/Go_Gold/Txt_Count").GetComponent<Text>().text);
+
+            GameRun.Click("FloatIslandUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_UpGrade");
+            GameRun.Frames(120, () => island.isUpgrading.Value);
+            Assert.True(island.isUpgrading.Value);
+            GameRun.Frames(300, () => island.level.Value == 2);
+            Assert.Equal(2, island.level.Value);
+            Assert.Equal("Lv.Max", GameRun.Find("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
+            Assert.False(upgrade.gameObject.activeSelf);
+            Assert.False(GameRun.IsOpen("FloatIslandUpgradeWin"));
+            Assert.True(GameRun.IsOpen("FloatIslandInfoWin"));
+            Assert.Equal("15", GameRun.Find("FloatIslandInfoWin", "Go_info/Go_InfoList/Go_Info0/Txt_Num").GetComponent<Text>().text);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
