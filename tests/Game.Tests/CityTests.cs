@@ -395,27 +395,24 @@ public class CityTests
         return tip;
     }
 
-    // A tapped building runs its own answer: the tavern, not open yet, says so in a tip.
+    // A tapped building runs its own answer: the tavern, not open yet, says so in a tip over the
+    // city, and the main window stays.
     [Fact]
     public void ATappedTavernAnswersThatItIsComingSoon()
     {
-        WithCity(model => WithWindows(controller =>
+        GameRun.Start();
+        try
         {
-            RunToEnd(Singleton<RefDataMgr>.Instance.Init());
-            Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
-            try
-            {
-                BuildingBase tavern = new BuildingBase(model.GetBuildingData(BuildingType.Tavern));
-                tavern.OpenFunctionList();
-                Assert.True(controller.IsWindowOpened("TipsMessageWin"));
-                Assert.Equal("Coming soon", WaitForTip(controller).GetComponentInChildren<UnityEngine.UI.Text>().text);
-            }
-            finally
-            {
-                controller.CloseWindow("TipsMessageWin", false);
-                controller.DestroyWin("TipsMessageWin");
-            }
-        }));
+            InTheCity();
+            TapBuilding(BuildingType.Tavern);
+            Assert.True(GameRun.IsOpen("TipsMessageWin"));
+            Assert.Equal("Coming soon", WaitForTip(Singleton<UIWindowController>.Instance).GetComponentInChildren<Text>().text);
+            Assert.True(GameRun.IsOpen("MainWin"));
+        }
+        finally
+        {
+            GameRun.End();
+        }
     }
 
     // The login's building string sets each building's level, held to its table's top level, its
