@@ -411,7 +411,7 @@ public class CityTests
         }
         finally
         {
-            GameRun.End();
+            LeaveTheCity();
         }
     }
 
@@ -583,10 +583,23 @@ public class CityTests
     // shown.
     static MainStage InTheCity()
     {
+        // A new start: the city's first entry of the process plays the airship show.
+        MainStage.isFirstCreat = true;
         GameRun.EnterWorld("tester");
         GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && GameRun.IsOpen("ResourceWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd
             && SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy);
         return Assert.IsType<MainStage>(Singleton<StageMgr>.Instance.Stage);
+    }
+
+    // The run ends; the city's windows go with the game, so a later start opens its own.
+    static void LeaveTheCity()
+    {
+        foreach (string window in new[] { "MainWin", "ResourceWin", "TipsMessageWin", "BuildingUnlockWin", "BuildingUnlockSuccessWin", "BuildingViewWin",
+            "GeneralBuildingUpgradeWin", "AwardReceiveWin", "FloatIslandViewWin", "FloatIslandUpgradeWin", "FloatIslandInfoWin" })
+        {
+            Singleton<UIWindowController>.Instance.DestroyWin(window);
+        }
+        GameRun.End();
     }
 
     // The player taps the building's name label in the city.
@@ -645,7 +658,7 @@ public class CityTests
         }
         finally
         {
-            GameRun.End();
+            LeaveTheCity();
         }
     }
 
@@ -680,7 +693,7 @@ public class CityTests
         }
         finally
         {
-            GameRun.End();
+            LeaveTheCity();
         }
     }
 
@@ -712,7 +725,7 @@ public class CityTests
         }
         finally
         {
-            GameRun.End();
+            LeaveTheCity();
         }
     }
 
@@ -750,7 +763,7 @@ public class CityTests
         }
         finally
         {
-            GameRun.End();
+            LeaveTheCity();
         }
     }
 }
