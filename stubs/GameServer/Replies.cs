@@ -37,6 +37,8 @@ namespace GameServer
         // 有角色的账号及其角色名：数据文件的账号拥有其玩家，其余账号创建角色后才有
         private Dictionary<string, string> d_roles = new Dictionary<string, string>();
         private Random r_names = new Random();
+        // 建筑等级：数据文件的建筑信息给出，解锁为1级，开始升级即记为下一级（升级完成后的等级）
+        private Dictionary<int, int> d_buildings = new Dictionary<int, int>();
 
         public Replies(int _port, string _data)
         {
@@ -45,6 +47,13 @@ namespace GameServer
             foreach (JsonNode account in this.j_data["accounts"].AsArray())
             {
                 this.d_roles[account.GetValue<string>()] = this.j_data["player"]["_name"].GetValue<string>();
+            }
+            // 格式：1.10,1,...;24,1,...（点号后为各建筑，每组的前两项为ID和等级）
+            string buildings = this.j_data["player"]["_bldgs_info"].GetValue<string>();
+            foreach (string one in buildings.Substring(buildings.IndexOf('.') + 1).Split(';', StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] fields = one.Split(',');
+                this.d_buildings[int.Parse(fields[0])] = int.Parse(fields[1]);
             }
         }
 
@@ -73,6 +82,8 @@ namespace GameServer
         /// client back at this server, its login string naming the account (the one the sign-in
         /// named in _extra, else _acc_name); binding with it makes _account the connection's
         /// account. An account without a role gets an empty role list until it creates one.
+        /// A building's unlock and upgrades are counted from the data file's levels, and finishing
+        /// an upgrade at once answers the level it reaches.
         /// </summary>
         public byte[] Answer(OutCodes _request, byte[] _body, ref string _account, out InCodes _reply)
         {
@@ -121,6 +132,28 @@ namespace GameServer
             else if (_reply == InCodes.MyPlayerInfo && role != null)
             {
                 reply["_name"] = role;
+            }
+            else if (_request == OutCodes.BldgActivate || _reply == InCodes.BldgUpgradeOk || _reply == InCodes.BldgUpgradeQuickenOk)
+            {
+                int building = int.Parse(request["_bldg_id"].ToString());
+                lock (this.d_buildings)
+                {
+                    int level;
+                    this.d_buildings.TryGetValue(building, out level);
+                    if (_request == OutCodes.BldgActivate)
+                    {
+                        this.d_buildings[building] = 1;
+                    }
+                    else if (_reply == InCodes.BldgUpgradeOk)
+                    {
+                        this.d_buildings[building] = level + 1;
+                    }
+                    else
+                    {
+                        // 立即完成：答复升级后的等级
+                        reply["_level"] = level;
+                    }
+                }
             }
             else if (_reply == InCodes.GetServerTimeOk)
             {

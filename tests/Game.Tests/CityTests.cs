@@ -595,7 +595,7 @@ public class CityTests
     static void LeaveTheCity()
     {
         foreach (string window in new[] { "MainWin", "ResourceWin", "TipsMessageWin", "BuildingUnlockWin", "BuildingUnlockSuccessWin", "BuildingViewWin",
-            "GeneralBuildingUpgradeWin", "AwardReceiveWin", "FloatIslandViewWin", "FloatIslandUpgradeWin", "FloatIslandInfoWin" })
+            "GeneralBuildingUpgradeWin", "CostConfirmCancelWin", "AwardReceiveWin", "FloatIslandViewWin", "FloatIslandUpgradeWin", "FloatIslandInfoWin" })
         {
             Singleton<UIWindowController>.Instance.DestroyWin(window);
         }
@@ -615,7 +615,7 @@ public class CityTests
     // upgrade page, which asks 1000 gold for three seconds; upgrading it starts the countdown,
     // the page shows the upgrading panel, and when the time is up the hall is at level 2.
     [Fact]
-    public void ABuildingIsUnlockedAndUpgradedAndItsTimerCompletes()
+    public void ABuildingIsUnlockedAndUpgradedOnItsTimerThenAtOnceThroughTheConfirmBox()
     {
         GameRun.Start();
         try
@@ -653,8 +653,26 @@ public class CityTests
             GameRun.Frames(300, () => hall.level.Value == 2);
             Assert.Equal(2, hall.level.Value);
             Assert.False(hall.isUpgrading.Value);
-            Assert.Contains("2", GameRun.Find("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
+            Assert.Equal("Lv.2", GameRun.Find("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
             Assert.False(GameRun.Find("GeneralBuildingUpgradeWin", "Go_info/Go_Upgrading").gameObject.activeSelf);
+
+            // Level 3 takes ten minutes: the fast button's confirm box asks 4 diamonds for them,
+            // and its ensure has the server finish the upgrade at once.
+            GameRun.Click("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_UpGrade");
+            GameRun.Frames(120, () => hall.isUpgrading.Value);
+            Assert.Equal(600, hall.upGradeTotalTime);
+            GameRun.Click("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_FlashUpGrade");
+            Assert.True(GameRun.IsOpen("CostConfirmCancelWin"));
+            Assert.Equal("Finish the Administration Hall upgrade now?", GameRun.Find("CostConfirmCancelWin", "Go_MessageBox/Txt_Content").GetComponent<Text>().text);
+            Assert.Equal("4", GameRun.Find("CostConfirmCancelWin", "Go_MessageBox/Go_CostList/Go_Cost_1/Txt_Num").GetComponent<Text>().text);
+            GameRun.Frames(1, () => false);
+            Press(GameRun.Find("CostConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure").gameObject);
+            Assert.False(GameRun.IsOpen("CostConfirmCancelWin"));
+            GameRun.Frames(120, () => hall.level.Value == 3);
+            Assert.Equal(3, hall.level.Value);
+            Assert.False(hall.isUpgrading.Value);
+            Assert.Equal("Lv.3", GameRun.Find("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
+            Assert.Equal("Administration Hall is now level 3.", WaitForTip(Singleton<UIWindowController>.Instance).GetComponentInChildren<Text>().text);
         }
         finally
         {
