@@ -1,9 +1,5 @@
-extern alias gameserver;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
 using NetClient;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -167,23 +163,6 @@ public class CityTests
         Assert.False(model.TryGetUpgradingBuilding(out upgrading));
     }
 
-    static void RunToEnd(System.Collections.IEnumerator _routine)
-    {
-        bool done = false;
-        CoDelegator.Coroutine(Then(_routine, () => done = true));
-        for (int i = 0; i < 300 && !done; i++)
-        {
-            PlayerLoop.RunFrame();
-        }
-        Assert.True(done);
-    }
-
-    static System.Collections.IEnumerator Then(System.Collections.IEnumerator _routine, Action _end)
-    {
-        yield return CoDelegator.Coroutine(_routine);
-        _end();
-    }
-
     // A tip rises into the tips window shortly after it is given, shows its text, and goes back
     // to the pool when its time is up.
     [Fact]
@@ -191,7 +170,7 @@ public class CityTests
     {
         WithWindows(controller =>
         {
-            RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+            GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
             try
             {
                 GameMessage.TipsMessage("The hall is upgraded");
@@ -287,7 +266,7 @@ public class CityTests
         DebugAsset.Load_LocalAsset = true;
         try
         {
-            RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+            GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
             Singleton<CharacterMgr>.Instance.Init();
             Singleton<PersistentMgr>.Instance.Init();
             Singleton<CurrencyMgr>.Instance.Init();
@@ -447,7 +426,7 @@ public class CityTests
     {
         WithCity(model => WithWindows(controller =>
         {
-            RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+            GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
             Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
             try
             {
@@ -464,30 +443,6 @@ public class CityTests
         }));
     }
 
-    // Open and alive: a window of an earlier start in this process may still be listed.
-    static bool IsOpen(string _window)
-    {
-        GameObject window = Singleton<UIWindowController>.Instance.GetWindowGameObject(_window);
-        return Singleton<UIWindowController>.Instance.IsWindowOpened(_window) && window != null && window.activeInHierarchy;
-    }
-
-    static Transform FindIn(string _window, string _path)
-    {
-        return Singleton<UIWindowController>.Instance.GetWindowGameObject(_window).transform.Find(_path);
-    }
-
-    // The game's objects outlive scene loads: a start begins, and leaves, without any.
-    static void DestroyRoots()
-    {
-        foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
-        {
-            if (node != null && node.parent == null)
-            {
-                UnityEngine.Object.DestroyImmediate(node.gameObject);
-            }
-        }
-    }
-
     // The start as the host runs it, the notice confirmed, the account signed in and the game
     // started against the server stand-in: the main city's scene loads, its buildings stand on
     // the airship at the levels the server gave, and after the camera's show the main window
@@ -495,60 +450,15 @@ public class CityTests
     [Fact]
     public void LoggingInLandsInTheMainCityWithItsMainWindowAndBuildings()
     {
-        string root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
-        {
-            root = Path.GetDirectoryName(root);
-        }
-        int serverPort = NetworkTests.FreePort();
-        gameserver::GameServer.Server.Start(serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
-        string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
-        Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
-        Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", serverPort + 1));
-        int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
-        PlayerPrefs.SetInt("Load_LocalAsset", 1);
-        Stopwatch clock = Stopwatch.StartNew();
-        int frame = 0;
-        // Frames at the device's pace, so the server's answers come in the frames they would.
-        Action<int, Func<bool>> frames = (_count, _until) =>
-        {
-            for (int i = 0; i < _count && !_until(); i++)
-            {
-                PlayerLoop.RunFrame();
-                frame++;
-                Thread.Sleep(Math.Max(0, (int)(frame * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds)));
-            }
-        };
-        // A new start: the city's first entry of the process plays the airship show, and no
-        // session of an earlier start goes on entering its world.
-        MainStage.isFirstCreat = true;
-        LocalSave.SetString("RecentLoginServer", string.Empty);
-        LocalSave.SetBool("CopyRightReadMark", true);
+        GameRun.Start();
         try
         {
-            NetClient.LogicSession.Instance.Destroy();
-            DestroyRoots();
-            new GameObject("Launch").AddComponent<Launch>();
-            frames(600, () => IsOpen("AnnouncementWin"));
-            FindIn("AnnouncementWin", "Go_Announcement/Btn_Confirm").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            frames(60, () => IsOpen("ServerShowWin"));
-            FindIn("ServerShowWin", "Go_ChooseServer/Btn_ChooseServer").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            frames(60, () => IsOpen("ServerSelectedWin"));
-            FindIn("ServerSelectedWin", "Go_ServerSelected/Go_ScrollRect/Go_ServerList/Go_ServerSelected_0").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            frames(30, () => !IsOpen("ServerSelectedWin"));
-            FindIn("WelComeWin", "GO_StartGame/Btn_StartGame").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            AccountKit.SignIn("tester");
-            FindIn("WelComeWin", "GO_StartGame/Btn_StartGame").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-
-            frames(900, () => IsOpen("MainWin") && IsOpen("ResourceWin"));
-            MainStage stage = Assert.IsType<MainStage>(Singleton<StageMgr>.Instance.Stage);
+            MainStage stage = InTheCity();
             Assert.Equal(GameStage.MainCity, Singleton<StageMgr>.Instance.GameScene);
-            Assert.True(IsOpen("MainWin"));
-            Assert.Equal("Aria", FindIn("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.Equal("12", FindIn("MainWin", "Go_TeamInfo/Go_PlayerLevel/Txt_PlayerLevel").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.True(IsOpen("ResourceWin"));
-            Assert.Equal("25000", FindIn("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.False(IsOpen("WelComeWin"));
+            Assert.Equal("Aria", GameRun.Find("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName").GetComponent<Text>().text);
+            Assert.Equal("12", GameRun.Find("MainWin", "Go_TeamInfo/Go_PlayerLevel/Txt_PlayerLevel").GetComponent<Text>().text);
+            Assert.Equal("25000", GameRun.Find("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount").GetComponent<Text>().text);
+            Assert.False(GameRun.IsOpen("WelComeWin"));
 
             // The smelter the server built stands on the airship at its level, and so does the
             // float island; the administration hall, not built, is there locked.
@@ -561,21 +471,10 @@ public class CityTests
             Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.FloatIsland));
             Assert.Equal(1, stage.MainCityBiz.Wharf.buildingData.level.Value);
             Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.HeroHall));
-            Assert.True(stage.IsMainCityShowEnd);
         }
         finally
         {
-            // The session, the city's windows and the player's items go with the game, so a later
-            // start logs in anew.
-            NetClient.LogicSession.Instance.Destroy();
-            Singleton<UIWindowController>.Instance.DestroyWin("MainWin");
-            Singleton<UIWindowController>.Instance.DestroyWin("ResourceWin");
-            Singleton<ItemManager>.Instance.UnInit();
-            Singleton<ItemManager>.Instance.Initialize();
-            Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
-            DestroyRoots();
-            Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
-            PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
+            LeaveTheCity();
         }
     }
 
