@@ -123,7 +123,6 @@ public class BuildingViewWin : UIBaseWindow, IEscapeClickHandler
         txtName.text = txtCloseTitle.text = GameMessage.GetLang(biz.buildingInfo.Name);
         bool isMax = biz.buildingData.level.Value >= biz.buildingInfo.MaxLevel;
         togUpgrade.gameObject.SetActive(!isMax);
-        togStation.gameObject.SetActive(biz.buildingInfo.CanBeStationed);
         DrawLevel(isMax);
         BuildingViewBiz.ViewType viewType = biz.viewType;
         // 未指定页签时：可驻扎先驻扎，可升级再升级，否则看信息
