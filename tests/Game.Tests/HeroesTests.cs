@@ -188,38 +188,6 @@ public class HeroesTests
         }
     }
 
-    // Exp given to hero 1 (level 12, no exp) in the world is spent level by level: 180 covers
-    // level 12's 100 and leaves 80 of level 13's 150; past the team level's cap of 20 the rest
-    // is dropped, and at the cap exp books can no longer be used.
-    [Fact]
-    public void AHerosExpIsSpentLevelByLevelUpToTheTeamLevelsCap()
-    {
-        HeroesTests.InTheWorld(() =>
-        {
-            CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
-            tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefExp (Level integer primary key not null, ActorExp integer)");
-            for (int level = 12; level < 20; level++)
-            {
-                tables.Execute("INSERT OR REPLACE INTO RefExp VALUES (?, ?)", level, level == 12 ? 100 : 150);
-            }
-            try
-            {
-                HeroModule.BizHero.AddHeroExp(1, 180);
-                Assert.Equal(13, HeroModule.BizHero.GetHeroLevel(1));
-                Assert.Equal(80, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
-
-                HeroModule.BizHero.AddHeroExp(1, 5000);
-                Assert.Equal(20, HeroModule.BizHero.GetHeroLevel(1));
-                Assert.Equal(0, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
-                Assert.False(HeroModule.BizHero.CheckDataHeroCanUseExpBook(1));
-            }
-            finally
-            {
-                tables.Execute("DROP TABLE IF EXISTS temp.RefExp");
-            }
-        });
-    }
-
     // Strengthening a piece takes the gold of its next level, and stops at the lower of the team
     // level's cap and the last level of the table.
     [Fact]
@@ -407,209 +375,6 @@ public class HeroesTests
         }
     }
 
-    // After entering the world as the program does: hero 1 reads an exp book and the server's
-    // level and exp become the hero's, its attributes recomputed at the new level.
-    [Fact]
-    public void AnExpBookLevelsAHeroUpAfterEnteringTheWorld()
-    {
-        HeroesTests.InTheWorld(() =>
-        {
-            Assert.Equal(12, HeroModule.BizHero.GetHeroLevel(1));
-            int hp = HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp);
-
-            HeroModule.BizHero.HeroUpgradeLevel(1, 1001, 1);
-            NetworkTests.Frames(() => HeroModule.BizHero.GetHeroLevel(1) != 12);
-            Assert.Equal(13, HeroModule.BizHero.GetHeroLevel(1));
-            Assert.Equal(50, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
-            // Each level turns the 10 strength into 10 life apiece.
-            Assert.Equal(hp + 100, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
-        });
-    }
-
-    // A skill trained, a breakthrough and a star-up of hero 1, each answered by the server.
-    [Fact]
-    public void AHerosSkillBreakthroughAndStarGoUpAfterEnteringTheWorld()
-    {
-        HeroesTests.InTheWorld(() =>
-        {
-
-            bool? trained = null;
-            HeroModule.BizHero.HeroSkillLevelUp(1, SkillCategory.MobaSkill01, (_ok, _data) => trained = _ok);
-            NetworkTests.Frames(() => trained != null);
-            Assert.True(trained);
-            Assert.Equal(2, HeroModule.BizHero.GetHeroSkillTrainData(1).mobaLevel01);
-
-            // The first breakthrough adds 10% of the base life (1000 and 11 levels of 10 strength
-            // turned to 10 life each) and a talent of 5 attack.
-            int hp = HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp);
-            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
-            bool? broken = null;
-            HeroModule.BizHero.HeroBreak(1, _ok => broken = _ok);
-            NetworkTests.Frames(() => broken != null);
-            Assert.True(broken);
-            Assert.Equal(1, HeroModule.BizHero.GetHeroBreakLevel(1));
-            Assert.Equal(2100, hp);
-            Assert.Equal(2310, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
-            Assert.Equal(attack + 5, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
-
-            HeroModule.BizHero.SetCurrentHero(1);
-            HeroModule.BoHeroInfoStruct before = HeroModule.BizHero.GetBoHeroStructInList(1);
-            HeroModule.BizHero.HeroUpgradeStar();
-            NetworkTests.Frames(() => HeroModule.BizHero.GetBoHeroStructInList(1).phase != before.phase);
-            Assert.Equal(before.phase + 1, HeroModule.BizHero.GetBoHeroStructInList(1).phase);
-            // The next phase's life factor of 1.1 on the actor's 1000.
-            Assert.Equal(2420, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
-        });
-    }
-
-    // The bag's weapon from the player's data put on hero 1: the slot holds it and the hero's
-    // physical attack grows by the weapon's 20; then it is strengthened and taken off.
-    [Fact]
-    public void PuttingOnAWeaponAddsItsAttackToTheHeroAfterEnteringTheWorld()
-    {
-        HeroesTests.InTheWorld(() =>
-        {
-            HeroModule.BizHero.SetCurrentHero(1);
-            ItemManager items = Singleton<ItemManager>.Instance;
-            Assert.Null(items.WeaponSlot.Equip.Value);
-            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
-
-            items.CurShowEquip.Value = null;
-            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[7];
-            items.DoReplaceEquip();
-            NetworkTests.Frames(() => items.WeaponSlot.Equip.Value != null);
-            Assert.Equal(7, items.WeaponSlot.Equip.Value.InstanceId);
-            Assert.Equal(attack + 20, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
-
-            // Strengthened to level 1 its attack grows by half; taken off, the hero is back to its own.
-            items.StrengthenEquipment(items.WeaponSlot.Equip.Value, 1);
-            NetworkTests.Frames(() => items.HeroEquipDict[7].EnchantLvl.Value == 1);
-            Assert.Equal(1, items.HeroEquipDict[7].EnchantLvl.Value);
-            Assert.Equal(attack + 30, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
-            items.CurShowEquip.Value = items.WeaponSlot.Equip.Value;
-            items.DoUnfixEquip();
-            NetworkTests.Frames(() => items.WeaponSlot.Equip.Value == null);
-            Assert.True(items.EquipBackpackDict.ContainsKey(7));
-            Assert.Equal(attack, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
-        });
-    }
-
-    // Hero 1's unique weapon trained to level 1 after entering the world: the level's 15 attack
-    // counts once the hero's attributes are summed again, as the success window does.
-    [Fact]
-    public void TheUniqueWeaponIsTrainedAfterEnteringTheWorld()
-    {
-        HeroesTests.InTheWorld(() =>
-        {
-            HeroModule.BizHero.SetCurrentHero(1);
-            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
-            bool? trained = null;
-            Singleton<ItemManager>.Instance.UpUniqueWeapon(1, _ok => trained = _ok);
-            NetworkTests.Frames(() => trained != null);
-            Assert.True(trained);
-            Assert.Equal(1, HeroModule.BizHero.GetUniqueWeapon());
-            HeroModule.BizHero.CalculateProperties(1, false);
-            Assert.Equal(attack + 15, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
-        });
-    }
-
-    // A rune set in hero 1's first slot after entering the world: the slot takes the rune its
-    // rank names and the rune's 12 defence counts.
-    [Fact]
-    public void ARuneIsSetAfterEnteringTheWorld()
-    {
-        HeroesTests.InTheWorld(() =>
-        {
-            HeroModule.BizHero.SetCurrentHero(1);
-            int defence = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysDef);
-            Assert.Equal(0, HeroModule.BizRune.GetRuneIdAtSlot(1, 0));
-            HeroModule.BizHero.HeroRuneInlay(0);
-            NetworkTests.Frames(() => HeroModule.BizRune.GetRuneIdAtSlot(1, 0) != 0);
-            Assert.Equal(3001, HeroModule.BizRune.GetRuneIdAtSlot(1, 0));
-            Assert.Equal(defence + 12, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysDef));
-        });
-    }
-
-    // The weapon put on hero 1 refined to level 1 after entering the world: half its base again
-    // and the level's 5 attack count.
-    [Fact]
-    public void ARefinedWeaponAddsItsLevelsAttackAfterEnteringTheWorld()
-    {
-        HeroesTests.InTheWorld(() =>
-        {
-            HeroModule.BizHero.SetCurrentHero(1);
-            ItemManager items = Singleton<ItemManager>.Instance;
-            items.CurShowEquip.Value = null;
-            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[7];
-            items.DoReplaceEquip();
-            NetworkTests.Frames(() => items.WeaponSlot.Equip.Value != null);
-            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
-
-            items.CurShowEquip.Value = items.WeaponSlot.Equip.Value;
-            items.DoEquipRefine();
-            NetworkTests.Frames(() => items.HeroEquipDict[7].RefineLv.Value == 1);
-            Assert.Equal(1, items.HeroEquipDict[7].RefineLv.Value);
-            Assert.Equal(attack + 15, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
-        });
-    }
-
-    // The level team edited after entering the world: hero 1 goes in as captain, once only; the
-    // team is saved and the edit ends; taken out, the team has no captain; the team icon changes.
-    [Fact]
-    public void TheTeamIsEditedAndSavedAfterEnteringTheWorld()
-    {
-        HeroesTests.InTheWorld(() =>
-        {
-            BattleTeamMgr teams = Singleton<BattleTeamMgr>.Instance;
-            BattleTeamBiz team = teams.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker));
-            team.Clear();
-            Assert.True(team.AddHero(1));
-            Assert.Equal(1, team.CaptainId);
-            Assert.False(team.AddHero(1));
-
-            teams.IsEditorTeam = true;
-            bool? saved = null;
-            teams.SetDungeonTeam(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker, _ok => saved = _ok);
-            NetworkTests.Frames(() => saved != null);
-            Assert.True(saved);
-            Assert.False(teams.IsEditorTeam);
-
-            Assert.True(team.RemoveHero(1));
-            Assert.Equal(-9999, team.CaptainId);
-            Assert.Empty(team.HeroList);
-
-            // The team's icon becomes hero 1's once the server agrees.
-            Assert.NotEqual(1, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
-            new TeamIconChangeBiz().SetPlayerRoleHeadIcon(1);
-            NetworkTests.Frames(() => Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value == 1);
-            Assert.Equal(1, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
-        });
-    }
-
-    // The start as the program does it with the server stand-in up, the tester's account logged
-    // in until the city has loaded; then _steps.
-    static void InTheWorld(Action _steps)
-    {
-        // The start makes the game's objects anew: those another test set up without a start go.
-        foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
-        {
-            if (node != null && node.parent == null)
-            {
-                UnityEngine.Object.DestroyImmediate(node.gameObject);
-            }
-        }
-        NetworkTests.StartToTheLogin(() =>
-        {
-            NetworkTests.Login("tester");
-            NetworkTests.Frames(() => NetworkTests.s_built && Singleton<StageMgr>.Instance.GameScene == GameStage.MainCity && !Singleton<StageMgr>.Instance.IsLoading);
-            Assert.True(NetworkTests.s_built);
-            Assert.False(Singleton<StageMgr>.Instance.IsLoading);
-            _steps();
-            // Leaving the world no hero is current, so the items' next start fills the slots anew.
-            HeroModule.BizHero.SetCurrentHero(0);
-        });
-    }
-
     // The game's tables that neither the file nor the test has, made empty for the test so that
     // their rows read as missing.
     static List<string> EmptyTables()
@@ -692,6 +457,217 @@ public class HeroesTests
 [Collection("PlayerLoop")]
 public class HeroesWorldTests
 {
+    // Exp given to hero 1 (level 12, no exp) in the world is spent level by level: 180 covers
+    // level 12's 100 and leaves 80 of level 13's 150; past the team level's cap of 20 the rest
+    // is dropped, and at the cap exp books can no longer be used.
+    [Fact]
+    public void AHerosExpIsSpentLevelByLevelUpToTheTeamLevelsCap()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            CatConfigDataMgr tables = Singleton<CatConfigDataMgr>.Instance;
+            tables.Execute("CREATE TEMP TABLE IF NOT EXISTS RefExp (Level integer primary key not null, ActorExp integer)");
+            for (int level = 12; level < 20; level++)
+            {
+                tables.Execute("INSERT OR REPLACE INTO RefExp VALUES (?, ?)", level, level == 12 ? 100 : 150);
+            }
+            try
+            {
+                HeroModule.BizHero.AddHeroExp(1, 180);
+                Assert.Equal(13, HeroModule.BizHero.GetHeroLevel(1));
+                Assert.Equal(80, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
+
+                HeroModule.BizHero.AddHeroExp(1, 5000);
+                Assert.Equal(20, HeroModule.BizHero.GetHeroLevel(1));
+                Assert.Equal(0, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
+                Assert.False(HeroModule.BizHero.CheckDataHeroCanUseExpBook(1));
+            }
+            finally
+            {
+                tables.Execute("DROP TABLE IF EXISTS temp.RefExp");
+            }
+        });
+    }
+
+    // After entering the world as the program does: hero 1 reads an exp book and the server's
+    // level and exp become the hero's, its attributes recomputed at the new level.
+    [Fact]
+    public void AnExpBookLevelsAHeroUpAfterEnteringTheWorld()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            Assert.Equal(12, HeroModule.BizHero.GetHeroLevel(1));
+            int hp = HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp);
+
+            HeroModule.BizHero.HeroUpgradeLevel(1, 1001, 1);
+            GameRun.Frames(120, () => HeroModule.BizHero.GetHeroLevel(1) != 12);
+            Assert.Equal(13, HeroModule.BizHero.GetHeroLevel(1));
+            Assert.Equal(50, HeroModule.BizHero.GetBoHeroStructInList(1).exp);
+            // Each level turns the 10 strength into 10 life apiece.
+            Assert.Equal(hp + 100, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
+        });
+    }
+
+    // A skill trained, a breakthrough and a star-up of hero 1, each answered by the server.
+    [Fact]
+    public void AHerosSkillBreakthroughAndStarGoUpAfterEnteringTheWorld()
+    {
+        HeroesWorldTests.World(() =>
+        {
+
+            bool? trained = null;
+            HeroModule.BizHero.HeroSkillLevelUp(1, SkillCategory.MobaSkill01, (_ok, _data) => trained = _ok);
+            GameRun.Frames(120, () => trained != null);
+            Assert.True(trained);
+            Assert.Equal(2, HeroModule.BizHero.GetHeroSkillTrainData(1).mobaLevel01);
+
+            // The first breakthrough adds 10% of the base life (1000 and 11 levels of 10 strength
+            // turned to 10 life each) and a talent of 5 attack.
+            int hp = HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+            bool? broken = null;
+            HeroModule.BizHero.HeroBreak(1, _ok => broken = _ok);
+            GameRun.Frames(120, () => broken != null);
+            Assert.True(broken);
+            Assert.Equal(1, HeroModule.BizHero.GetHeroBreakLevel(1));
+            Assert.Equal(2100, hp);
+            Assert.Equal(2310, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
+            Assert.Equal(attack + 5, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+
+            HeroModule.BizHero.SetCurrentHero(1);
+            HeroModule.BoHeroInfoStruct before = HeroModule.BizHero.GetBoHeroStructInList(1);
+            HeroModule.BizHero.HeroUpgradeStar();
+            GameRun.Frames(120, () => HeroModule.BizHero.GetBoHeroStructInList(1).phase != before.phase);
+            Assert.Equal(before.phase + 1, HeroModule.BizHero.GetBoHeroStructInList(1).phase);
+            // The next phase's life factor of 1.1 on the actor's 1000.
+            Assert.Equal(2420, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MaxHp));
+        });
+    }
+
+    // The bag's weapon from the player's data put on hero 1: the slot holds it and the hero's
+    // physical attack grows by the weapon's 20; then it is strengthened and taken off.
+    [Fact]
+    public void PuttingOnAWeaponAddsItsAttackToTheHeroAfterEnteringTheWorld()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            ItemManager items = Singleton<ItemManager>.Instance;
+            Assert.Null(items.WeaponSlot.Equip.Value);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+
+            items.CurShowEquip.Value = null;
+            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[7];
+            items.DoReplaceEquip();
+            GameRun.Frames(120, () => items.WeaponSlot.Equip.Value != null);
+            Assert.Equal(7, items.WeaponSlot.Equip.Value.InstanceId);
+            Assert.Equal(attack + 20, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+
+            // Strengthened to level 1 its attack grows by half; taken off, the hero is back to its own.
+            items.StrengthenEquipment(items.WeaponSlot.Equip.Value, 1);
+            GameRun.Frames(120, () => items.HeroEquipDict[7].EnchantLvl.Value == 1);
+            Assert.Equal(1, items.HeroEquipDict[7].EnchantLvl.Value);
+            Assert.Equal(attack + 30, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+            items.CurShowEquip.Value = items.WeaponSlot.Equip.Value;
+            items.DoUnfixEquip();
+            GameRun.Frames(120, () => items.WeaponSlot.Equip.Value == null);
+            Assert.True(items.EquipBackpackDict.ContainsKey(7));
+            Assert.Equal(attack, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
+    // Hero 1's unique weapon trained to level 1 after entering the world: the level's 15 attack
+    // counts once the hero's attributes are summed again, as the success window does.
+    [Fact]
+    public void TheUniqueWeaponIsTrainedAfterEnteringTheWorld()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+            bool? trained = null;
+            Singleton<ItemManager>.Instance.UpUniqueWeapon(1, _ok => trained = _ok);
+            GameRun.Frames(120, () => trained != null);
+            Assert.True(trained);
+            Assert.Equal(1, HeroModule.BizHero.GetUniqueWeapon());
+            HeroModule.BizHero.CalculateProperties(1, false);
+            Assert.Equal(attack + 15, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
+    // A rune set in hero 1's first slot after entering the world: the slot takes the rune its
+    // rank names and the rune's 12 defence counts.
+    [Fact]
+    public void ARuneIsSetAfterEnteringTheWorld()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            int defence = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysDef);
+            Assert.Equal(0, HeroModule.BizRune.GetRuneIdAtSlot(1, 0));
+            HeroModule.BizHero.HeroRuneInlay(0);
+            GameRun.Frames(120, () => HeroModule.BizRune.GetRuneIdAtSlot(1, 0) != 0);
+            Assert.Equal(3001, HeroModule.BizRune.GetRuneIdAtSlot(1, 0));
+            Assert.Equal(defence + 12, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysDef));
+        });
+    }
+
+    // The weapon put on hero 1 refined to level 1 after entering the world: half its base again
+    // and the level's 5 attack count.
+    [Fact]
+    public void ARefinedWeaponAddsItsLevelsAttackAfterEnteringTheWorld()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            HeroModule.BizHero.SetCurrentHero(1);
+            ItemManager items = Singleton<ItemManager>.Instance;
+            items.CurShowEquip.Value = null;
+            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[7];
+            items.DoReplaceEquip();
+            GameRun.Frames(120, () => items.WeaponSlot.Equip.Value != null);
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+
+            items.CurShowEquip.Value = items.WeaponSlot.Equip.Value;
+            items.DoEquipRefine();
+            GameRun.Frames(120, () => items.HeroEquipDict[7].RefineLv.Value == 1);
+            Assert.Equal(1, items.HeroEquipDict[7].RefineLv.Value);
+            Assert.Equal(attack + 15, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
+    // The level team edited after entering the world: hero 1 goes in as captain, once only; the
+    // team is saved and the edit ends; taken out, the team has no captain; the team icon changes.
+    [Fact]
+    public void TheTeamIsEditedAndSavedAfterEnteringTheWorld()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            BattleTeamMgr teams = Singleton<BattleTeamMgr>.Instance;
+            BattleTeamBiz team = teams.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker));
+            team.Clear();
+            Assert.True(team.AddHero(1));
+            Assert.Equal(1, team.CaptainId);
+            Assert.False(team.AddHero(1));
+
+            teams.IsEditorTeam = true;
+            bool? saved = null;
+            teams.SetDungeonTeam(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker, _ok => saved = _ok);
+            GameRun.Frames(120, () => saved != null);
+            Assert.True(saved);
+            Assert.False(teams.IsEditorTeam);
+
+            Assert.True(team.RemoveHero(1));
+            Assert.Equal(-9999, team.CaptainId);
+            Assert.Empty(team.HeroList);
+
+            // The team's icon becomes hero 1's once the server agrees.
+            Assert.NotEqual(1, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
+            new TeamIconChangeBiz().SetPlayerRoleHeadIcon(1);
+            GameRun.Frames(120, () => Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value == 1);
+            Assert.Equal(1, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
+        });
+    }
+
     // Hero 3 starred up in the world: the five affinities hero 1 has with it go from level 1 to
     // level 2, each adding another tenth of hero 1's base magic defence of 50.
     [Fact]
@@ -822,8 +798,10 @@ public class HeroesWorldTests
         }
         finally
         {
-            // Leaving the world no hero is current, so the items' next start fills the slots anew.
+            // Leaving the world no hero is current and the items go, as the game's re-login
+            // drops them, so the next start fills the slots anew.
             HeroModule.BizHero.SetCurrentHero(0);
+            Singleton<ItemManager>.Instance.UnInit();
             GameRun.End();
         }
     }
