@@ -669,7 +669,8 @@ public class HeroesWorldTests
     }
 
     // Hero 3 starred up in the world: the five affinities hero 1 has with it go from level 1 to
-    // level 2, each adding another tenth of hero 1's base magic defence of 50.
+    // level 2, each adding another tenth of hero 1's base magic defence of 50, and hero 1's
+    // affinity window shows the new level's bonus.
     [Fact]
     public void AHerosAffinitiesRiseWhenTheLinkedHeroIsStarredUp()
     {
@@ -683,6 +684,17 @@ public class HeroesWorldTests
             GameRun.Frames(120, () => HeroModule.BizHero.GetBoHeroStructInList(3).starLevel == 2);
             Assert.Equal(2, HeroModule.BizHero.GetBoHeroStructInList(3).starLevel);
             Assert.Equal(100, HeroModule.BizHero.GetProperty(1, ActorPropertyType.MagicDef));
+
+            // Hero 1's affinity window shows the first affinity's bonus now and next, and that
+            // hero 1's third star raises it.
+            HeroModule.BizHero.SetCurrentHero(1);
+            Singleton<UIWindowController>.Instance.OpenWindow("HeroAffinityWin");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroAffinityWin"));
+            string details = "Go_HeroSkill/Go_AffinityDetails/";
+            Assert.Equal("Brothers in arms", HeroesWorldTests.Label("HeroAffinityWin", "Go_HeroSkill/Go_AffinityList/Go_Scroll/Go_Grid/Go_AffinityGroup_For_HeroAffinity0/Txt_AffinitylName"));
+            Assert.Equal("Magic defence +20%", HeroesWorldTests.Label("HeroAffinityWin", details + "Go_BaseValue/Txt_Details"));
+            Assert.Equal("Magic defence +30%", HeroesWorldTests.Label("HeroAffinityWin", details + "Go_NextValue/Txt_Details"));
+            Assert.Equal("Aria at 3 stars", HeroesWorldTests.Label("HeroAffinityWin", details + "Go_LevelUPConditions0/Txt_Details"));
         });
     }
 
@@ -785,6 +797,11 @@ public class HeroesWorldTests
             Assert.Equal(1, items.HeroEquipDict[7].StarLv.Value);
             Assert.Equal(attack + 10, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
         });
+    }
+
+    static string Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<UnityEngine.UI.Text>().text;
     }
 
     // The game started and the tester in the world; then _steps, and the game ends.
