@@ -544,10 +544,13 @@ public class HeroesWorldTests
         });
     }
 
-    // The bag's weapon from the player's data put on hero 1: the slot holds it and the hero's
-    // physical attack grows by the weapon's 20; then it is strengthened and taken off.
+    // Hero 1's weapon put on and strengthened through the windows: the empty weapon slot of the
+    // equipment window lists the bag's weapons with weapon 7 chosen, and replacing puts it on with
+    // its 20 attack; the worn weapon's slot opens its strengthening, which shows the gold held
+    // against level 1's cost of 100, and the level the server grants adds half the weapon's attack
+    // and shows level 2's cost of 250. Taken off, the hero is back to its own attack.
     [Fact]
-    public void PuttingOnAWeaponAddsItsAttackToTheHeroAfterEnteringTheWorld()
+    public void AWeaponIsPutOnAndStrengthenedThroughTheEquipmentWindows()
     {
         HeroesWorldTests.World(() =>
         {
@@ -555,19 +558,35 @@ public class HeroesWorldTests
             ItemManager items = Singleton<ItemManager>.Instance;
             Assert.Null(items.WeaponSlot.Equip.Value);
             int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+            string weapon = "Img_Mask/Go_EquipSlots/Go_EquipSlot_1/Go_EquipSlot/Img_BG";
 
-            items.CurShowEquip.Value = null;
-            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[7];
-            items.DoReplaceEquip();
+            Singleton<UIWindowController>.Instance.OpenWindow("HeroEquipWin");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroEquipWin"));
+            GameRun.Click("HeroEquipWin", weapon);
+            GameRun.Frames(30, () => GameRun.IsOpen("CandidateEquipWin"));
+            Assert.Equal(7, items.SelectedCandidateEquip.Value.InstanceId);
+            GameRun.Click("CandidateEquipWin", "Go_Info/Go_PropertyAndButton/Go_FunctionalButton/Btn_Replace");
             GameRun.Frames(120, () => items.WeaponSlot.Equip.Value != null);
             Assert.Equal(7, items.WeaponSlot.Equip.Value.InstanceId);
             Assert.Equal(attack + 20, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
 
-            // Strengthened to level 1 its attack grows by half; taken off, the hero is back to its own.
-            items.StrengthenEquipment(items.WeaponSlot.Equip.Value, 1);
+            GameRun.Click("HeroEquipWin", weapon);
+            GameRun.Frames(30, () => GameRun.IsOpen("EquipStrengthenWin"));
+            string panel = "Go_Strengthen/";
+            Assert.Equal("25000", HeroesWorldTests.Label("EquipStrengthenWin", panel + "Go_cost/Txt_cost"));
+            Assert.Equal("/100", HeroesWorldTests.Label("EquipStrengthenWin", panel + "Go_cost/Txt_Nextcost"));
+            Assert.Equal("+20", HeroesWorldTests.Label("EquipStrengthenWin", panel + "Go_attribute/Go_attribute1/Txt_beforenum"));
+            Assert.Equal("+30", HeroesWorldTests.Label("EquipStrengthenWin", panel + "Go_attribute/Go_attribute1/Txt_afternum"));
+            GameRun.Click("EquipStrengthenWin", panel + "Btn_strengthen");
             GameRun.Frames(120, () => items.HeroEquipDict[7].EnchantLvl.Value == 1);
             Assert.Equal(1, items.HeroEquipDict[7].EnchantLvl.Value);
+            // The panel shows the new level once the strengthening's effect has played.
+            GameRun.Frames(180, () => HeroesWorldTests.Label("EquipStrengthenWin", panel + "Go_cost/Txt_Nextcost") == "/250");
+            Assert.Equal("Lv.1", HeroesWorldTests.Label("EquipStrengthenWin", panel + "Go_EquipName/Txt_EnhanceLv"));
+            Assert.Equal("/250", HeroesWorldTests.Label("EquipStrengthenWin", panel + "Go_cost/Txt_Nextcost"));
+            Assert.Equal("+30", HeroesWorldTests.Label("EquipStrengthenWin", panel + "Go_attribute/Go_attribute1/Txt_beforenum"));
             Assert.Equal(attack + 30, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+
             items.CurShowEquip.Value = items.WeaponSlot.Equip.Value;
             items.DoUnfixEquip();
             GameRun.Frames(120, () => items.WeaponSlot.Equip.Value == null);
