@@ -655,7 +655,7 @@ public class HeroesWorldTests
     }
 
     // The level team edited after entering the world: hero 1 goes in as captain, once only; the
-    // team is saved and the edit ends; taken out, the team has no captain; the team icon changes.
+    // team is saved and the edit ends; taken out, the team has no captain.
     [Fact]
     public void TheTeamIsEditedAndSavedAfterEnteringTheWorld()
     {
@@ -678,12 +678,31 @@ public class HeroesWorldTests
             Assert.True(team.RemoveHero(1));
             Assert.Equal(-9999, team.CaptainId);
             Assert.Empty(team.HeroList);
+        });
+    }
 
-            // The team's icon becomes hero 1's once the server agrees.
-            Assert.NotEqual(1, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
-            new TeamIconChangeBiz().SetPlayerRoleHeadIcon(1);
-            GameRun.Frames(120, () => Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value == 1);
-            Assert.Equal(1, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
+    // The team icon window lists the heads of the list's heroes, hero 4's masked as it is not
+    // owned; a click on hero 3's head makes it the team's icon once the server agrees, and a click
+    // on hero 4's asks for nothing.
+    [Fact]
+    public void TheTeamIconIsChangedToAnOwnedHerosHeadInItsWindow()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            Singleton<UIWindowController>.Instance.OpenWindow("TeamIconChangeWin");
+            GameRun.Frames(30, () => GameRun.IsOpen("TeamIconChangeWin"));
+            Transform row = GameRun.Find("TeamIconChangeWin", "Go_TeamIconChange/Go_ScrollRect/Content/Go_TeamIconGroup0");
+            List<int> heroes = HeroModule.BizHero.SortOriginalHeroList();
+            Transform owned = row.GetChild(heroes.IndexOf(3));
+            Transform other = row.GetChild(heroes.IndexOf(4));
+            Assert.False(owned.Find("Img_Mask").gameObject.activeSelf);
+            Assert.True(other.Find("Img_Mask").gameObject.activeSelf);
+            Assert.False(row.GetChild(3).gameObject.activeSelf);
+
+            other.GetComponent<TeamIconItemControl>().OnPointerClick(null);
+            owned.GetComponent<TeamIconItemControl>().OnPointerClick(null);
+            GameRun.Frames(120, () => Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value == 3);
+            Assert.Equal(3, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
         });
     }
 
