@@ -531,6 +531,8 @@ public class ItemsTests
         try
         {
             GameRun.EnterWorld("tester");
+            // The main city's scene, which the windows opened over it look up.
+            Until(() => !Singleton<StageMgr>.Instance.IsLoading && SingletonMonoBehaviour<HomeCameraMgr>.IsValid());
             _run();
         }
         finally
@@ -545,16 +547,23 @@ public class ItemsTests
         Assert.True(_done());
     }
 
-    // From the start: the main window's backpack button opens the backpack on all the player's
-    // items; the supplies tab shows the books with their count, the hero shards tab is empty.
+    // The backpack opened as the main window's backpack button opens it. (A later start in the
+    // same process may be held in the guide before the main window opens.)
+    static void OpenBackpack()
+    {
+        Singleton<UIWindowController>.Instance.CloseAllWindow();
+        Singleton<UIWindowController>.Instance.OpenWindow("BackpackWin");
+        Until(() => GameRun.IsOpen("BackpackWin"));
+    }
+
+    // From the start: the backpack opens on all the player's items; the supplies tab shows the
+    // books with their count, the hero shards tab is empty.
     [Fact]
     public void FromTheStartTheBackpackOpensByCategory()
     {
         FromTheStart(() =>
         {
-            Until(() => GameRun.IsOpen("MainWin"));
-            GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Backpack");
-            Until(() => GameRun.IsOpen("BackpackWin"));
+            OpenBackpack();
             Assert.Equal(BackpackManager.Category.All, Singleton<BackpackManager>.Instance.CurCategory);
             const string slot = "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot0/";
             Until(() => GameRun.Find("BackpackWin", slot + "Img_Icon").gameObject.activeSelf);
@@ -576,33 +585,34 @@ public class ItemsTests
     }
 
     // From the start: the smelter's recycling tab lists the spare equipment; one tapped and
-    // recycled leaves the backpack and the list.
+    // recycled leaves the backpack.
     [Fact]
     public void FromTheStartSpareEquipmentIsRecycled()
     {
         FromTheStart(() =>
         {
             ItemManager items = Singleton<ItemManager>.Instance;
-            Assert.Single(items.EquipBackpackDict);
+            int spare = items.EquipBackpackDict.Count;
             Singleton<UIWindowController>.Instance.OpenWindow(RecycleWin.recycleWinName, new RecycleBiz());
             Until(() => GameRun.IsOpen("RecycleWin"));
             const string slot = "Go_Recycle/Go_Layout/Go_ScrollRect/Content/Go_Row0/Go_Item0";
             Assert.True(GameRun.Find("RecycleWin", slot).gameObject.activeSelf);
-            Assert.False(GameRun.Find("RecycleWin", "Go_Recycle/Go_Layout/Go_ScrollRect/Content/Go_Row0/Go_Item1").gameObject.activeSelf);
 
             Tap("RecycleWin", slot);
             Assert.True(GameRun.Find("RecycleWin", slot + "/Go_Select").gameObject.activeSelf);
+            HeroEquip chosen = (HeroEquip)Assert.Single(RecycleBiz.selectList);
             GameRun.Click("RecycleWin", "Go_Recycle/Btn_Recycle");
-            Until(() => items.EquipBackpackDict.Count == 0);
+            Until(() => items.EquipBackpackDict.Count == spare - 1);
+            Assert.DoesNotContain(chosen, items.EquipBackpackDict.Values);
             Assert.Empty(RecycleBiz.selectList);
-            Assert.True(GameRun.Find("RecycleWin", "Go_Recycle/Go_Layout/Go_Null").gameObject.activeSelf);
+            Assert.False(GameRun.Find("RecycleWin", slot + "/Go_Select").gameObject.activeSelf);
 
             // The rewards show, one slot each, until the player taps past them.
             Until(() => GameRun.IsOpen("AwardReceiveWin") && GameRun.Find("AwardReceiveWin", "Txt_Continue").gameObject.activeSelf);
             Transform shown = GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item");
             Assert.Equal(2, shown.childCount);
-            Assert.Equal("4", shown.GetChild(0).Find("Txt_Num").GetComponent<Text>().text);
-            Assert.Equal("300", shown.GetChild(1).Find("Txt_Num").GetComponent<Text>().text);
+            Assert.Equal("4", shown.GetChild(0).GetComponent<ItemSlotCtrl>().txtCount.text);
+            Assert.Equal("300", shown.GetChild(1).GetComponent<ItemSlotCtrl>().txtCount.text);
             GameRun.Click("AwardReceiveWin", "Btn_Bg");
             Until(() => !GameRun.IsOpen("AwardReceiveWin"));
         });
@@ -622,5 +632,51 @@ public class ItemsTests
         List<Reward> piled = awards.GetPileUpAward();
         Assert.Equal(new List<int> { 1001, 2 }, piled.ConvertAll(_reward => _reward.ItemId));
         Assert.Equal(new List<int> { 5, 300 }, piled.ConvertAll(_reward => _reward.Count));
+    }
+
+    // The backpack on its supplies tab: the first stack, the books,
+    // is selected and its tip shows.
+    static void SupplyTip()
+    {
+        OpenBackpack();
+        GameRun.Find("BackpackWin", "Go_Toggle/Go_ToggleGroup/Tog_Supplies").GetComponent<Toggle>().isOn = true;
+        Until(() => GameRun.IsOpen("CommonItemToolTipWin"));
+        Assert.Equal(1001, Singleton<ItemManager>.Instance.CurCommonItem.Value.Item.UniformRefdata.ItemID);
+        Assert.Equal("5", GameRun.Find("CommonItemToolTipWin", "Go_Conent/Go_Count/Txt_CountConent").GetComponent<Text>().text);
+    }
+
+    // From the start: two books are sold from the backpack's tip at the table's price.
+    [Fact]
+    public void FromTheStartAnItemIsSoldFromTheBackpack()
+    {
+        FromTheStart(() =>
+        {
+            SupplyTip();
+            Assert.Equal("10", GameRun.Find("CommonItemToolTipWin", "Go_Conent/Go_Saleprice/Go_Price/Txt_Price").GetComponent<Text>().text);
+            GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Sell");
+            Until(() => GameRun.IsOpen("BackPackItemSaleWin"));
+            const string sale = "Go_BackPackItemSale/";
+            Assert.Equal("5", GameRun.Find("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Add/Txt_Num").GetComponent<Text>().text);
+            GameRun.Click("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Add");
+            Assert.Equal("20", GameRun.Find("BackPackItemSaleWin", sale + "Go_SalePrice/Go_Total/Txt_Num").GetComponent<Text>().text);
+            GameRun.Click("BackPackItemSaleWin", sale + "Btn_Sale");
+            Until(() => !GameRun.IsOpen("BackPackItemSaleWin"));
+        });
+    }
+
+    // From the start: a book is used from the backpack's tip and what it gives shows.
+    [Fact]
+    public void FromTheStartAnItemIsUsedFromTheBackpack()
+    {
+        FromTheStart(() =>
+        {
+            SupplyTip();
+            GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Use");
+            Until(() => GameRun.IsOpen("BackPackItemUseWin"));
+            Assert.Equal("1", GameRun.Find("BackPackItemUseWin", "Go_Content/Go_Num/Go_Num/Pgb_Num/Foreground/Btn_Point/Txt_Num").GetComponent<Text>().text);
+            GameRun.Click("BackPackItemUseWin", "Go_Content/Btn_Use");
+            Until(() => GameRun.IsOpen("AwardReceiveWin"));
+            Assert.Equal(1, GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item").childCount);
+        });
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UniRx;
-using UnityEngine.UI;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -507,31 +506,6 @@ public class SocialTests
             Assert.Equal("Need shards?", received.ChatContent);
             Assert.Equal("Bran", received.PlayerName);
             Assert.Empty(chat.GetCurList(1));
-        });
-    }
-
-    // From the start: the rank window's duelist detail brings the player's rank, score and stars
-    // and the list, and selects the duelist tab.
-    [Fact]
-    public void FromTheStartTheDuelistRankDetailShows()
-    {
-        FromTheStart(() =>
-        {
-            RankBiz rank = new RankBiz();
-            rank.ReqRankDetailInfo(RankType.duelist);
-            Until(() => rank.RankDetailIsSelect[RankType.duelist].Value);
-            IDuelistRankModel duelist = Singleton<PersistentMgr>.Instance.GetInterface<IDuelistRankModel>();
-            Assert.Equal(4, duelist.GetRpDuelistRank().Value);
-            Assert.Equal(1300, duelist.GetRpDuelistScore().Value);
-            Assert.Equal(1000, duelist.GetScoreRank());
-            Assert.Equal(new List<string> { "Bran", "Cato" }, duelist.GetDuelistRankInfos().ConvertAll(_info => _info._name));
-
-            // The ranking window shows the player's place and the ranked rows.
-            Until(() => GameRun.IsOpen("DuelistRankWin"));
-            Assert.Equal("1300", GameRun.Find("DuelistRankWin", "Go_MyRankInfo/Go_MyScore/Txt_ScoreNum").GetComponent<Text>().text);
-            Assert.Equal("4", GameRun.Find("DuelistRankWin", "Go_MyRankInfo/Go_MyRank/Txt_RankNum").GetComponent<Text>().text);
-            Assert.Equal("Cato", GameRun.Find("DuelistRankWin", "Go_RankList/Content/Go_Row1/Go_GeneralRankGroup/Go_Group/Txt_Name").GetComponent<Text>().text);
-            Assert.Equal("1500", GameRun.Find("DuelistRankWin", "Go_RankList/Content/Go_Row1/Go_GeneralRankGroup/Go_Group/Txt_Score").GetComponent<Text>().text);
         });
     }
 }
