@@ -679,4 +679,35 @@ public class ItemsTests
             Assert.Equal(1, GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item").childCount);
         });
     }
+
+    // From the start: the launch week's button asks for the week, whose window opens on the first
+    // day's tasks, a claimable one first; its reward claimed, it shows as claimed after the other
+    // and the day's badge goes out.
+    [Fact]
+    public void FromTheStartALaunchWeekTaskIsClaimedInItsWindow()
+    {
+        FromTheStart(() =>
+        {
+            // What the main window's launch week button does.
+            Singleton<PersistentMgr>.Instance.GetInterface<ActivityModel>().RequestOpenServiceActivity();
+            Until(() => GameRun.IsOpen("ActivityGiftWeekWin"));
+            Transform list = GameRun.Find("ActivityGiftWeekWin", "Go_ActivityGiftWeek/Go_GiftWeek/Go_GiftWeek/Go_GiftItem/Go_ScrollRect/Go_List");
+            Transform first = list.GetChild(0);
+            Transform second = list.GetChild(1);
+            Assert.False(list.GetChild(2).gameObject.activeSelf);
+            Assert.Equal("1/1000", first.Find("Txt_Num").GetComponent<Text>().text);
+            Assert.Equal("Reach a power of 1000", first.Find("Txt_Target").GetComponent<Text>().text);
+            Assert.True(first.Find("Btn_Reward").gameObject.activeSelf);
+            Assert.True(second.Find("Btn_Go").gameObject.activeSelf);
+            Assert.Equal("Welcome gifts", GameRun.Find("ActivityGiftWeekWin", "Go_ActivityGiftWeek/Go_GiftWeek/Go_GiftToggle/Go_ToggleGroup/Btn_Table0/Label").GetComponent<Text>().text);
+            Transform dayBadge = GameRun.Find("ActivityGiftWeekWin", "Go_ActivityGiftWeek/Go_GiftWeek/Go_DaysToggleList/Go_ScrollRect/Go_ToggleGroup/Tog_Day1/Img_Notice");
+            Assert.True(dayBadge.gameObject.activeSelf);
+
+            first.Find("Btn_Reward").GetComponent<Button>().onClick.Invoke();
+            Until(() => second.Find("Go_Received").gameObject.activeSelf);
+            Assert.Equal("0/5000", first.Find("Txt_Num").GetComponent<Text>().text);
+            Assert.True(first.Find("Btn_Go").gameObject.activeSelf);
+            Assert.False(dayBadge.gameObject.activeSelf);
+        });
+    }
 }
