@@ -139,6 +139,29 @@ public class ItemsTests
         Assert.Equal(before, items.GetItemStackCount());
     }
 
+    // Pieces of equipment of one kind stay a stack each, where items of one id make one stack; one
+    // piece taken leaves the other.
+    [Fact]
+    public void EachPieceOfEquipmentIsAStackOfItsOwn()
+    {
+        LoadTables();
+        ItemManager items = Singleton<ItemManager>.Instance;
+        int before = items.GetItemStackCount();
+        items.AddEquipList(new List<NetClient.EquipInfo1>
+        {
+            new NetClient.EquipInfo1 { _inst_id = 901, _item_id = 2001 },
+            new NetClient.EquipInfo1 { _inst_id = 902, _item_id = 2001 },
+        });
+        Assert.Equal(before + 2, items.GetItemStackCount());
+        Assert.Equal(1, items.EquipBackpackDict[901].Count.Value);
+
+        items.DeleteOneEquipment(items.EquipBackpackDict[901]);
+        Assert.False(items.EquipBackpackDict.ContainsKey(901));
+        Assert.True(items.EquipBackpackDict.ContainsKey(902));
+        Assert.Equal(before + 1, items.GetItemStackCount());
+        items.DeleteOneEquipment(items.EquipBackpackDict[902]);
+    }
+
     // The recycle selection holds stacks by reference and drops a whole item type at once.
     [Fact]
     public void TheRecycleSelectionDropsEveryStackOfAType()
@@ -708,6 +731,51 @@ public class ItemsTests
             Assert.Equal("0/5000", first.Find("Txt_Num").GetComponent<Text>().text);
             Assert.True(first.Find("Btn_Go").gameObject.activeSelf);
             Assert.False(dayBadge.gameObject.activeSelf);
+        });
+    }
+
+    static Text Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<Text>();
+    }
+
+    // From the start: the mystery store opens on its goods; a refresh for diamonds brings new
+    // ones. A good dearer than the player's gold is not bought and its window stays; one within it
+    // is bought and its window closes.
+    [Fact]
+    public void FromTheStartTheMysteryStoreIsRefreshedAndAGoodBought()
+    {
+        FromTheStart(() =>
+        {
+            // What the mystery store's building does to open its store.
+            GeneralShopBiz.OpenGeneraShop(ShopType.MysteryShop);
+            Until(() => GameRun.IsOpen("GeneralShopWin"));
+            Assert.Equal("20", Label("GeneralShopWin", "Go_Refresh/Go_CostCurrency/Txt_Num").text);
+            Assert.Equal("300", Label("GeneralShopWin", "Go_ResourceBar/Diamond/Txt_Num").text);
+
+            GameRun.Click("GeneralShopWin", "Go_Refresh/BtnRefresh");
+            Transform goods = GameRun.Find("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList");
+            Until(() => goods.childCount == 2);
+            Assert.Equal("30000", goods.GetChild(0).Find("Txt_CostNum").GetComponent<Text>().text);
+            Assert.Equal(Color.red, goods.GetChild(0).Find("Txt_CostNum").GetComponent<Text>().color);
+            Assert.Equal("500", goods.GetChild(1).Find("Txt_CostNum").GetComponent<Text>().text);
+
+            Tap("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList/ShopItem_0");
+            Until(() => GameRun.IsOpen("GeneralShopPurchaseWin"));
+            GameRun.Click("GeneralShopPurchaseWin", "Go_ItemPurchase/Btn_Confirm");
+            Until(() => GameRun.IsOpen("TipsMessageWin"));
+            Assert.True(GameRun.IsOpen("GeneralShopPurchaseWin"));
+            Singleton<UIWindowController>.Instance.CloseWindow("GeneralShopPurchaseWin");
+            Until(() => !GameRun.IsOpen("GeneralShopPurchaseWin"));
+
+            Tap("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList/ShopItem_1");
+            Until(() => GameRun.IsOpen("GeneralShopPurchaseWin"));
+            Assert.Equal("500", Label("GeneralShopPurchaseWin", "Go_ItemPurchase/Go_Price/Txt_Num").text);
+            GameRun.Click("GeneralShopPurchaseWin", "Go_ItemPurchase/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GeneralShopPurchaseWin"));
+            List<Good> list = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>().GetGoodListByShopType(ShopType.MysteryShop);
+            Until(() => list[1].mBuyTimes == 1);
+            Assert.Equal(0, list[0].mBuyTimes);
         });
     }
 }
