@@ -59,32 +59,34 @@ public class SocialTests
         });
     }
 
-    // In the world: a player is found by name and asked to be a friend, which takes them off the
-    // search results.
+    // From the start: the friends window finds a player by name and asks them to be a friend,
+    // which takes them off the results; the friends list shows a friend's name, level and head,
+    // and a friend removed leaves it.
     [Fact]
-    public void InTheWorldAPlayerFoundByNameIsAskedToBeAFriend()
+    public void FromTheStartAFriendIsFoundAskedListedAndRemoved()
     {
-        ItemsTests.InTheWorld(frames =>
+        FromTheStart(() =>
         {
-            FriendModel friends = Singleton<PersistentMgr>.Instance.GetInterface<FriendModel>();
-            bool? found = null;
-            friends.QueryUserByName("Bran", _ok => found = _ok);
-            frames(() => found != null);
-            Assert.True(found);
+            FriendListBiz friends = new FriendListBiz(Singleton<PersistentMgr>.Instance.GetInterface<FriendModel>(), FriendFunctionType.SearchFriend);
+            int found = 0;
+            friends.SearchListChangeEvent += () => found++;
+            friends.QueryUserByName("Bran", null);
+            Until(() => found > 0);
             Assert.Equal(2, Assert.Single(friends.SearchList).PlayerId);
-
             friends.AddFriend(2, null);
-            frames(() => friends.SearchList.Count == 0);
-            Assert.Empty(friends.SearchList);
+            Until(() => friends.SearchList.Count == 0);
 
-            // A friend of the list is removed.
-            bool listed = false;
-            friends.QueryFriendList(_ok => listed = _ok);
-            frames(() => listed);
-            Assert.Equal("Cato", Assert.Single(friends.FriendList).Name);
-            bool? removed = null;
-            friends.DeleteFriend(3, _ok => removed = _ok);
-            frames(() => removed != null);
+            friends.QueryFriendList(null);
+            Until(() => friends.FunctionType == FriendFunctionType.ViewFriend && friends.FriendCount == 1);
+            Friend cato = friends.FriendList[0];
+            Assert.Equal("Cato", cato.Name);
+            Assert.Equal(14, cato.Level);
+            Assert.Equal(1, cato.Icon);
+
+            int changed = 0;
+            friends.FriendListChangeEvent += () => changed++;
+            friends.DeleteFriend(3, null);
+            Until(() => changed > 0);
             Assert.Empty(friends.FriendList);
         });
     }
