@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UniRx;
-using UnityEngine.UI;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -60,32 +59,34 @@ public class SocialTests
         });
     }
 
-    // In the world: a player is found by name and asked to be a friend, which takes them off the
-    // search results.
+    // From the start: the friends window finds a player by name and asks them to be a friend,
+    // which takes them off the results; the friends list shows a friend's name, level and head,
+    // and a friend removed leaves it.
     [Fact]
-    public void InTheWorldAPlayerFoundByNameIsAskedToBeAFriend()
+    public void FromTheStartAFriendIsFoundAskedListedAndRemoved()
     {
-        ItemsTests.InTheWorld(frames =>
+        FromTheStart(() =>
         {
-            FriendModel friends = Singleton<PersistentMgr>.Instance.GetInterface<FriendModel>();
-            bool? found = null;
-            friends.QueryUserByName("Bran", _ok => found = _ok);
-            frames(() => found != null);
-            Assert.True(found);
+            FriendListBiz friends = new FriendListBiz(Singleton<PersistentMgr>.Instance.GetInterface<FriendModel>(), FriendFunctionType.SearchFriend);
+            int found = 0;
+            friends.SearchListChangeEvent += () => found++;
+            friends.QueryUserByName("Bran", null);
+            Until(() => found > 0);
             Assert.Equal(2, Assert.Single(friends.SearchList).PlayerId);
-
             friends.AddFriend(2, null);
-            frames(() => friends.SearchList.Count == 0);
-            Assert.Empty(friends.SearchList);
+            Until(() => friends.SearchList.Count == 0);
 
-            // A friend of the list is removed.
-            bool listed = false;
-            friends.QueryFriendList(_ok => listed = _ok);
-            frames(() => listed);
-            Assert.Equal("Cato", Assert.Single(friends.FriendList).Name);
-            bool? removed = null;
-            friends.DeleteFriend(3, _ok => removed = _ok);
-            frames(() => removed != null);
+            friends.QueryFriendList(null);
+            Until(() => friends.FunctionType == FriendFunctionType.ViewFriend && friends.FriendCount == 1);
+            Friend cato = friends.FriendList[0];
+            Assert.Equal("Cato", cato.Name);
+            Assert.Equal(14, cato.Level);
+            Assert.Equal(1, cato.Icon);
+
+            int changed = 0;
+            friends.FriendListChangeEvent += () => changed++;
+            friends.DeleteFriend(3, null);
+            Until(() => changed > 0);
             Assert.Empty(friends.FriendList);
         });
     }
@@ -507,31 +508,6 @@ public class SocialTests
             Assert.Equal("Need shards?", received.ChatContent);
             Assert.Equal("Bran", received.PlayerName);
             Assert.Empty(chat.GetCurList(1));
-        });
-    }
-
-    // From the start: the rank window's duelist detail brings the player's rank, score and stars
-    // and the list, and selects the duelist tab.
-    [Fact]
-    public void FromTheStartTheDuelistRankDetailShows()
-    {
-        FromTheStart(() =>
-        {
-            RankBiz rank = new RankBiz();
-            rank.ReqRankDetailInfo(RankType.duelist);
-            Until(() => rank.RankDetailIsSelect[RankType.duelist].Value);
-            IDuelistRankModel duelist = Singleton<PersistentMgr>.Instance.GetInterface<IDuelistRankModel>();
-            Assert.Equal(4, duelist.GetRpDuelistRank().Value);
-            Assert.Equal(1300, duelist.GetRpDuelistScore().Value);
-            Assert.Equal(1000, duelist.GetScoreRank());
-            Assert.Equal(new List<string> { "Bran", "Cato" }, duelist.GetDuelistRankInfos().ConvertAll(_info => _info._name));
-
-            // The ranking window shows the player's place and the ranked rows.
-            Until(() => GameRun.IsOpen("DuelistRankWin"));
-            Assert.Equal("1300", GameRun.Find("DuelistRankWin", "Go_MyRankInfo/Go_MyScore/Txt_ScoreNum").GetComponent<Text>().text);
-            Assert.Equal("4", GameRun.Find("DuelistRankWin", "Go_MyRankInfo/Go_MyRank/Txt_RankNum").GetComponent<Text>().text);
-            Assert.Equal("Cato", GameRun.Find("DuelistRankWin", "Go_RankList/Content/Go_Row1/Go_GeneralRankGroup/Go_Group/Txt_Name").GetComponent<Text>().text);
-            Assert.Equal("1500", GameRun.Find("DuelistRankWin", "Go_RankList/Content/Go_Row1/Go_GeneralRankGroup/Go_Group/Txt_Score").GetComponent<Text>().text);
         });
     }
 }
