@@ -21,6 +21,8 @@ public class MJDebug : MonoBehaviour
     private Vector2 scrollValue = Vector2.zero;
     void Awake()
     {
+        // 和 Launch 建的其他对象一样跨场景保留
+        DontDestroyOnLoad(gameObject);
         UI_POSX = Screen.width - 150;
         UI_POSY = 10;
         UI_WIDTH= 120;

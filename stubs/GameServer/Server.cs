@@ -11,6 +11,9 @@ namespace GameServer
 {
     public static class Server
     {
+        // 已绑定账号的连接：服务器主动推送（如 GM 的滚动公告）发给它们
+        private static readonly System.Collections.Generic.List<NetworkStream> s_players = new System.Collections.Generic.List<NetworkStream>();
+
         /// <summary>
         /// Listens on 127.0.0.1: the game's packets on _port, its web requests on _port + 1. The
         /// answers come from the player in _dataFile; the asset files under cdn/ of the web port
@@ -88,11 +91,55 @@ namespace GameServer
                         InCodes code;
                         byte[] reply = _replies.Answer((OutCodes)fields[1], body, ref account, out code);
                         byte[] packet = Server.Pack((uint)code, fields[3], header1[1] >> 2, reply);
-                        stream.Write(packet, 0, packet.Length);
+                        lock (stream)
+                        {
+                            stream.Write(packet, 0, packet.Length);
+                        }
+                        if (code == InCodes.MyPlayerInfo)
+                        {
+                            lock (Server.s_players)
+                            {
+                                Server.s_players.Add(stream);
+                            }
+                        }
                     }
                 }
                 catch (IOException)
                 {
+                }
+                finally
+                {
+                    lock (Server.s_players)
+                    {
+                        Server.s_players.Remove(stream);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Pushes a notify (the GM tool's scroller message, for one) with a JSON body to every
+        /// player in the game.
+        /// </summary>
+        public static void Notify(InCodes _code, string _body)
+        {
+            byte[] body = Encoding.UTF8.GetBytes(_body);
+            MemoryStream packet = new MemoryStream();
+            packet.WriteByte(0xF0);
+            packet.WriteByte(1);
+            foreach (uint value in new uint[] { (uint)body.Length, (uint)_code })
+            {
+                packet.Write(BitConverter.GetBytes(value), 0, 4);
+            }
+            packet.Write(body, 0, body.Length);
+            lock (Server.s_players)
+            {
+                foreach (NetworkStream stream in Server.s_players)
+                {
+                    lock (stream)
+                    {
+                        stream.Write(packet.ToArray(), 0, (int)packet.Length);
+                    }
                 }
             }
         }

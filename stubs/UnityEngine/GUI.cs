@@ -1,18 +1,32 @@
-// Stand-in for UnityEngine.GUI, GUILayout, GUIStyle and Gizmos: immediate-mode debug drawing with no screen, so nothing is drawn or clicked.
+// Stand-in for UnityEngine.GUI, GUILayout, GUIStyle and Gizmos: immediate-mode debug drawing with no screen, so nothing is drawn;
+// a control is clicked by its text (GUI.Press), as a tap on it would, the next time OnGUI draws it.
 namespace UnityEngine
 {
     public static class GUI
     {
-        public static bool Button(Rect position, string text) { return false; }
+        static string s_pressed;
+
+        // The next button or toggle drawn with this text answers as clicked, once.
+        public static void Press(string text) { s_pressed = text; }
+
+        internal static bool Clicked(string text)
+        {
+            if (s_pressed == null || s_pressed != text)
+                return false;
+            s_pressed = null;
+            return true;
+        }
+
+        public static bool Button(Rect position, string text) { return Clicked(text); }
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static string TextField(Rect position, string text) { return text; }
-        public static bool Toggle(Rect position, bool value, string text) { return value; }
+        public static bool Toggle(Rect position, bool value, string text) { return Clicked(text) ? !value : value; }
     }
 
     public static class GUILayout
     {
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Clicked(text); }
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }

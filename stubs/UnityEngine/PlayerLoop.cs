@@ -24,7 +24,7 @@ namespace UnityEngine
 
         sealed class Messages
         {
-            public MethodInfo Awake, Start, Update, LateUpdate, FixedUpdate, OnEnable, OnDisable, OnDestroy, OnAnimatorMove;
+            public MethodInfo Awake, Start, Update, LateUpdate, FixedUpdate, OnEnable, OnDisable, OnDestroy, OnAnimatorMove, OnGUI;
         }
 
         sealed class InvokeTimer
@@ -72,6 +72,7 @@ namespace UnityEngine
             RunInvokes();
             UpdateAnimators();
             SendToRunning(m => m.LateUpdate);
+            SendToRunning(m => m.OnGUI);
             DestroyDue();
         }
 
@@ -117,7 +118,8 @@ namespace UnityEngine
                     OnEnable = FindMessage(type, "OnEnable"),
                     OnDisable = FindMessage(type, "OnDisable"),
                     OnDestroy = FindMessage(type, "OnDestroy"),
-                    OnAnimatorMove = FindMessage(type, "OnAnimatorMove")
+                    OnAnimatorMove = FindMessage(type, "OnAnimatorMove"),
+                    OnGUI = FindMessage(type, "OnGUI")
                 };
                 s_messages[type] = messages;
             }

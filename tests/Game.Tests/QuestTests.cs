@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using NetClient;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -59,6 +60,62 @@ public class QuestTests
         finally
         {
             Singleton<CharacterMgr>.Instance.TeamLevel.Value = level;
+        }
+    }
+
+    // In the world a newly reached achievement is shown once; the achievements open from the main
+    // window's menu on the overview of points; the battle tab lists the gold-summon achievement
+    // the login's count has completed, and its reward button claims it: the next achievement of
+    // the line takes its row, and its points reach the first point chest, which is claimed from
+    // the overview.
+    [Fact]
+    public void AchievementsShowByCategoryAndAreClaimedWithTheirPointChest()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            // The achievement the login's count has reached is shown once, for a moment.
+            QuestModel model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
+            Assert.Equal(new List<int> { 201 }, model.GetWaitForShowAchievementList());
+            GameRun.Frames(300, () => GameRun.IsOpen("MainWin") && model.GetWaitForShowAchievementList().Count == 0 && !GameRun.IsOpen("AchievementShowWin"));
+            Assert.Empty(model.GetWaitForShowAchievementList());
+            Assert.False(GameRun.IsOpen("AchievementShowWin"));
+            Assert.Equal("First Summon", GameRun.Find("AchievementShowWin", "Go_AchievementShow/Txt_Name").GetComponent<Text>().text);
+
+            GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Achievement");
+            GameRun.Frames(60, () => GameRun.IsOpen("AchievementWin") && GameRun.Find("AchievementWin", "Go_Achievement/Go_AchievementOverView").gameObject.activeSelf);
+            Assert.True(GameRun.IsOpen("AchievementWin"));
+            string overview = "Go_Achievement/Go_AchievementOverView/Go_AchievementPandect/";
+            Assert.Equal("0/30", GameRun.Find("AchievementWin", overview + "Txt_AchievementProgress").GetComponent<Text>().text);
+            Assert.False(GameRun.Find("AchievementWin", overview + "Btn_Reward").gameObject.activeSelf);
+            Assert.True(GameRun.Find("AchievementWin", "Go_Achievement/Go_ToggleList/Tog_Toggle1/Img_RedPoint").gameObject.activeSelf);
+
+            GameRun.Find("AchievementWin", "Go_Achievement/Go_ToggleList/Tog_Toggle1").GetComponent<Toggle>().isOn = true;
+            string row = "Go_Achievement/Go_AchievementList/Go_AchievementScrollRect/Go_Content/Go_Achievement0/";
+            GameRun.Frames(60, () => GameRun.Find("AchievementWin", row + "Btn_Reward").gameObject.activeInHierarchy);
+            Assert.Equal("1", GameRun.Find("AchievementWin", row + "Go_ItemList/Txt_Num0").GetComponent<Text>().text);
+            Assert.False(GameRun.Find("AchievementWin", row + "Txt_Times").gameObject.activeSelf);
+
+            GameRun.Click("AchievementWin", row + "Btn_Reward");
+            GameRun.Frames(120, () => model.GetQuestList(QuestType.achievement).Contains(202) && GameRun.Find("AchievementWin", row + "Txt_Times").gameObject.activeInHierarchy);
+            Assert.Equal(new List<int> { 202 }, model.GetQuestList(QuestType.achievement));
+            Assert.Equal("1/10", GameRun.Find("AchievementWin", row + "Txt_Times").GetComponent<Text>().text);
+            Assert.False(GameRun.Find("AchievementWin", row + "Btn_Reward").gameObject.activeSelf);
+            Assert.Equal(10, model.CurrentAchievementPoint);
+
+            GameRun.Find("AchievementWin", "Go_Achievement/Go_ToggleList/Tog_Toggle0").GetComponent<Toggle>().isOn = true;
+            GameRun.Frames(60, () => GameRun.Find("AchievementWin", overview + "Btn_Reward").gameObject.activeInHierarchy);
+            Assert.Equal("10/30", GameRun.Find("AchievementWin", overview + "Txt_AchievementProgress").GetComponent<Text>().text);
+            GameRun.Click("AchievementWin", overview + "Btn_Reward");
+            GameRun.Frames(120, () => model.nextAchievementPoint == 30);
+            Assert.Equal(30, model.nextAchievementPoint);
+            Assert.False(GameRun.Find("AchievementWin", overview + "Btn_Reward").gameObject.activeSelf);
+            Assert.True(GameRun.Find("AchievementWin", overview + "Btn_Go").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
         }
     }
 }
