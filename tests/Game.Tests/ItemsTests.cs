@@ -7,6 +7,7 @@ using System.IO;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -521,5 +522,105 @@ public class ItemsTests
         // No best rank yet is no rank at all.
         Singleton<CharacterMgr>.Instance.historyhighest.Value = 0;
         Assert.False(biz.CheckRankNeed(biz.mCurShowGoodList[0]));
+    }
+
+    // The game from its start through the login into the world, then _run.
+    static void FromTheStart(Action _run)
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            _run();
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    static void Until(Func<bool> _done)
+    {
+        GameRun.Frames(300, _done);
+        Assert.True(_done());
+    }
+
+    // From the start: the main window's backpack button opens the backpack on all the player's
+    // items; the supplies tab shows the books with their count, the hero shards tab is empty.
+    [Fact]
+    public void FromTheStartTheBackpackOpensByCategory()
+    {
+        FromTheStart(() =>
+        {
+            Until(() => GameRun.IsOpen("MainWin"));
+            GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Backpack");
+            Until(() => GameRun.IsOpen("BackpackWin"));
+            Assert.Equal(BackpackManager.Category.All, Singleton<BackpackManager>.Instance.CurCategory);
+            const string slot = "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot0/";
+            Until(() => GameRun.Find("BackpackWin", slot + "Img_Icon").gameObject.activeSelf);
+
+            GameRun.Find("BackpackWin", "Go_Toggle/Go_ToggleGroup/Tog_Supplies").GetComponent<Toggle>().isOn = true;
+            Assert.Equal(BackpackManager.Category.Other, Singleton<BackpackManager>.Instance.CurCategory);
+            Until(() => GameRun.Find("BackpackWin", slot + "Txt_Count").GetComponent<Text>().text == "5");
+            Assert.False(GameRun.Find("BackpackWin", "Go_BackpackEmpty").gameObject.activeSelf);
+
+            GameRun.Find("BackpackWin", "Go_Toggle/Go_ToggleGroup/Tog_HeroShard").GetComponent<Toggle>().isOn = true;
+            Assert.True(GameRun.Find("BackpackWin", "Go_BackpackEmpty").gameObject.activeSelf);
+            Assert.False(GameRun.Find("BackpackWin", "Go_Grid/Go_ItemSlot").gameObject.activeSelf);
+        });
+    }
+
+    static void Tap(string _window, string _path)
+    {
+        ExecuteEvents.Execute(GameRun.Find(_window, _path).gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+    }
+
+    // From the start: the smelter's recycling tab lists the spare equipment; one tapped and
+    // recycled leaves the backpack and the list.
+    [Fact]
+    public void FromTheStartSpareEquipmentIsRecycled()
+    {
+        FromTheStart(() =>
+        {
+            ItemManager items = Singleton<ItemManager>.Instance;
+            Assert.Single(items.EquipBackpackDict);
+            Singleton<UIWindowController>.Instance.OpenWindow(RecycleWin.recycleWinName, new RecycleBiz());
+            Until(() => GameRun.IsOpen("RecycleWin"));
+            const string slot = "Go_Recycle/Go_Layout/Go_ScrollRect/Content/Go_Row0/Go_Item0";
+            Assert.True(GameRun.Find("RecycleWin", slot).gameObject.activeSelf);
+            Assert.False(GameRun.Find("RecycleWin", "Go_Recycle/Go_Layout/Go_ScrollRect/Content/Go_Row0/Go_Item1").gameObject.activeSelf);
+
+            Tap("RecycleWin", slot);
+            Assert.True(GameRun.Find("RecycleWin", slot + "/Go_Select").gameObject.activeSelf);
+            GameRun.Click("RecycleWin", "Go_Recycle/Btn_Recycle");
+            Until(() => items.EquipBackpackDict.Count == 0);
+            Assert.Empty(RecycleBiz.selectList);
+            Assert.True(GameRun.Find("RecycleWin", "Go_Recycle/Go_Layout/Go_Null").gameObject.activeSelf);
+
+            // The rewards show, one slot each, until the player taps past them.
+            Until(() => GameRun.IsOpen("AwardReceiveWin") && GameRun.Find("AwardReceiveWin", "Txt_Continue").gameObject.activeSelf);
+            Transform shown = GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item");
+            Assert.Equal(2, shown.childCount);
+            Assert.Equal("4", shown.GetChild(0).Find("Txt_Num").GetComponent<Text>().text);
+            Assert.Equal("300", shown.GetChild(1).Find("Txt_Num").GetComponent<Text>().text);
+            GameRun.Click("AwardReceiveWin", "Btn_Bg");
+            Until(() => !GameRun.IsOpen("AwardReceiveWin"));
+        });
+    }
+
+    // A recycle's rewards of the same item are summed into one.
+    [Fact]
+    public void ARecyclesRewardsOfOneItemAreSummed()
+    {
+        LoadTables();
+        AwardReceiveBiz awards = new AwardReceiveBiz(null, null, new List<NetClient.OtherItem2>
+        {
+            new NetClient.OtherItem2 { _item_id = 1001, _quantity = 2 },
+            new NetClient.OtherItem2 { _item_id = 2, _quantity = 300 },
+            new NetClient.OtherItem2 { _item_id = 1001, _quantity = 3 },
+        });
+        List<Reward> piled = awards.GetPileUpAward();
+        Assert.Equal(new List<int> { 1001, 2 }, piled.ConvertAll(_reward => _reward.ItemId));
+        Assert.Equal(new List<int> { 5, 300 }, piled.ConvertAll(_reward => _reward.Count));
     }
 }
