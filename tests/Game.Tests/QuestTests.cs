@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using NetClient;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -112,6 +113,48 @@ public class QuestTests
             Assert.Equal(30, model.nextAchievementPoint);
             Assert.False(GameRun.Find("AchievementWin", overview + "Btn_Reward").gameObject.activeSelf);
             Assert.True(GameRun.Find("AchievementWin", overview + "Btn_Go").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // In the world a story stage's dialogue plays as the chapter's stage opens it: each line is
+    // typed in the box of its speaker's side under the speaker's name, a tap plays the next line,
+    // and the window closes after the last.
+    [Fact]
+    public void AStoryDialoguePlaysLineByLineAndClosesAfterTheLast()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            Singleton<UIWindowController>.Instance.OpenWindow("StoryModeWin", new StoryWinBiz(new List<int> { 1, 2, 3 }, true, null));
+            GameRun.Frames(60, () => GameRun.IsOpen("StoryModeWin"));
+            Assert.True(GameRun.IsOpen("StoryModeWin"));
+            Text line = GameRun.Find("StoryModeWin", "Go_Dialog/Go_Left/Txt_Dialog").GetComponent<Text>();
+            Assert.Equal("Aria", GameRun.Find("StoryModeWin", "Go_Dialog/Go_Left/Go_ActorName/Txt_ActorName").GetComponent<Text>().text);
+            Assert.False(GameRun.Find("StoryModeWin", "Go_Dialog/Go_Right").gameObject.activeSelf);
+            GameRun.Frames(2, () => false);
+            Assert.True(line.text.Length < "The gate is just ahead. Stay close.".Length);
+            GameRun.Frames(120, () => line.text == "The gate is just ahead. Stay close.");
+            Assert.Equal("The gate is just ahead. Stay close.", line.text);
+
+            GameObject window = Singleton<UIWindowController>.Instance.GetWindowGameObject("StoryModeWin");
+            ExecuteEvents.Execute(window, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+            Assert.False(GameRun.Find("StoryModeWin", "Go_Dialog/Go_Left").gameObject.activeSelf);
+            Assert.Equal("Slime", GameRun.Find("StoryModeWin", "Go_Dialog/Go_Right/Go_ActorName/Txt_ActorName").GetComponent<Text>().text);
+            Text reply = GameRun.Find("StoryModeWin", "Go_Dialog/Go_Right/Txt_Dialog").GetComponent<Text>();
+            GameRun.Frames(120, () => reply.text == "None shall pass the First Gate!");
+            Assert.Equal("None shall pass the First Gate!", reply.text);
+
+            ExecuteEvents.Execute(window, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+            GameRun.Frames(120, () => line.text == "We will see about that.");
+            Assert.Equal("We will see about that.", line.text);
+            ExecuteEvents.Execute(window, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+            GameRun.Frames(30, () => !GameRun.IsOpen("StoryModeWin"));
+            Assert.False(GameRun.IsOpen("StoryModeWin"));
         }
         finally
         {
