@@ -36,6 +36,8 @@ namespace GameServer
         private JsonObject j_data;
         // 有角色的账号及其角色名：数据文件的账号拥有其玩家，其余账号创建角色后才有
         private Dictionary<string, string> d_roles = new Dictionary<string, string>();
+        // 各账号存下的新手指引进度，登录时随玩家信息发回
+        private Dictionary<string, JsonNode> d_guides = new Dictionary<string, JsonNode>();
         private Random r_names = new Random();
 
         public Replies(int _port, string _data)
@@ -72,7 +74,8 @@ namespace GameServer
         /// of the player; the client reads the fields its message has. The login reply points the
         /// client back at this server, its login string naming the account (the one the sign-in
         /// named in _extra, else _acc_name); binding with it makes _account the connection's
-        /// account. An account without a role gets an empty role list until it creates one.
+        /// account. An account without a role gets an empty role list until it creates one. The guide
+        /// progress an account saves comes back with its player info.
         /// </summary>
         public byte[] Answer(OutCodes _request, byte[] _body, ref string _account, out InCodes _reply)
         {
@@ -121,6 +124,20 @@ namespace GameServer
             else if (_reply == InCodes.MyPlayerInfo && role != null)
             {
                 reply["_name"] = role;
+                lock (this.d_guides)
+                {
+                    if (this.d_guides.ContainsKey(_account))
+                    {
+                        reply["_guide"] = this.d_guides[_account].DeepClone();
+                    }
+                }
+            }
+            else if (_request == OutCodes.SetGuideData && _account != null && request != null)
+            {
+                lock (this.d_guides)
+                {
+                    this.d_guides[_account] = request["_guide"].DeepClone();
+                }
             }
             else if (_reply == InCodes.GetServerTimeOk)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using NetClient;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -62,6 +63,38 @@ public class QuestTests
         {
             Singleton<CharacterMgr>.Instance.TeamLevel.Value = level;
         }
+    }
+
+    // The guide's progress is a bit a step: after the first story the next guide is the first
+    // stage guide not yet saved, each saved step moves it on, and the steps are kept by their bits
+    // (step 9 is the second bit of the second byte).
+    [Fact]
+    public void TheNextGuideIsTheFirstStepNotYetSaved()
+    {
+        GameGuideManager guide = new GameGuideManager();
+        guide.Init();
+        guide.Update(true, true);
+        Assert.Equal(GuideType.FirstStory, guide.NextFuncGuideStep);
+
+        guide.SaveGuideStep(GuideType.FirstStory);
+        guide.Update(true, true);
+        Assert.Equal(GuideType.level_1_1, guide.NextFuncGuideStep);
+
+        guide.SaveGuideStep(GuideType.level_1_1);
+        guide.SaveGuideStep(GuideType.level_2_2);
+        guide.Update(true, true);
+        Assert.Equal(GuideType.level_2_1, guide.NextFuncGuideStep);
+        Assert.Equal(3, guide.starIndex);
+        guide.SaveGuideStep(GuideType.level_2_1);
+        guide.Update(true, true);
+        Assert.Equal(GuideType.level_3_2, guide.NextFuncGuideStep);
+
+        Assert.Equal(1 + 2 + 8 + 16, guide.GetTotal());
+        Assert.True(guide.IsGuideStepFinished(GuideType.level_2_2));
+        Assert.False(guide.IsGuideStepFinished((GuideType)9));
+        guide.SaveGuideStep((GuideType)9);
+        Assert.Equal(1 + 2 + 8 + 16 + 2, guide.GetTotal());
+        Assert.False(guide.IsGuideStepFinished((GuideType)300));
     }
 
     // In the world a newly reached achievement is shown once; the achievements open from the main
@@ -159,6 +192,50 @@ public class QuestTests
         finally
         {
             GameRun.End();
+        }
+    }
+
+    // The newbie guide's progress is kept by the server: a first entry marks the first story and
+    // the first stage's guide is next; the debug panel's guide switch skips every step, and after
+    // logging out from the settings the next login hands the steps back, so no guide is left.
+    [Fact]
+    public void TheGuideSkippedInTheWorldStaysSkippedAfterLoggingInAgain()
+    {
+        string debugFile = LocalSave.GetLocalPath() + "debug";
+        File.WriteAllText(debugFile, "1");
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
+            GameGuideManager guide = Singleton<GameGuideManager>.Instance;
+            Assert.True(guide.IsGuideStepFinished(GuideType.FirstStory));
+            Assert.False(guide.IsGuideStepFinished(GuideType.level_1_1));
+            GameRun.Frames(60, () => guide.NextFuncGuideStep == GuideType.level_1_1);
+            Assert.Equal(GuideType.level_1_1, guide.NextFuncGuideStep);
+
+            GUI.Press("Debug");
+            GameRun.Frames(1, () => false);
+            GUI.Press("关闭引导");
+            GameRun.Frames(30, () => false);
+            Assert.True(guide.IsGuideStepFinished(GuideType.level_6_3_3));
+            Assert.Equal(GuideType.None, guide.NextFuncGuideStep);
+
+            Singleton<UIWindowController>.Instance.OpenWindow("SystemSettingWin");
+            GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
+            GameRun.Click("SystemSettingWin", "Go_TeamIconChange/Btn_Quit");
+            GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
+            Assert.False(guide.IsGuideStepFinished(GuideType.FirstStory));
+            GameRun.EnterWorld("tester");
+            Assert.True(guide.IsGuideStepFinished(GuideType.level_1_1));
+            Assert.True(guide.IsGuideStepFinished(GuideType.level_6_3_3));
+            Assert.Equal(GuideType.None, guide.NextFuncGuideStep);
+        }
+        finally
+        {
+            GameRun.End();
+            File.Delete(debugFile);
+            MJDebug.isOpen = false;
         }
     }
 }
