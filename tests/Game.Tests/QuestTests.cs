@@ -97,6 +97,45 @@ public class QuestTests
         Assert.False(guide.IsGuideStepFinished((GuideType)300));
     }
 
+    // In the world the quests open from the main window's menu on the daily tab, the daily quest
+    // the login's counts have completed having its reward to claim; the main-line tab lists the
+    // team-level quest the team has reached, whose reward button claims it, and the next quest of
+    // the line takes its row with the team's level against its own.
+    [Fact]
+    public void TheQuestWindowListsTheQuestsAndClaimsOne()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
+            GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Mission");
+            string row = "Go_Quest/Go_QuestList/Go_ScrollRect/Go_Content/Go_Quest0/";
+            GameRun.Frames(60, () => GameRun.IsOpen("QuestWin") && GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeInHierarchy);
+            Assert.True(GameRun.IsOpen("QuestWin"));
+            Assert.True(GameRun.Find("QuestWin", "Go_Dialog/Go_DailyQuestDialogBox").gameObject.activeSelf);
+            Assert.Equal("Daily Battles", GameRun.Find("QuestWin", row + "Go_Name/Txt_Name").GetComponent<Text>().text);
+            Assert.True(GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeSelf);
+
+            GameRun.Click("QuestWin", "Go_Quest/Go_ButtonList/Btn_MainLine");
+            GameRun.Frames(60, () => GameRun.Find("QuestWin", "Go_Dialog/Go_MainQuestDialogBox").gameObject.activeSelf && GameRun.Find("QuestWin", row + "Go_Name/Txt_Name").GetComponent<Text>().text == "Growing Team");
+            Assert.Equal("Growing Team", GameRun.Find("QuestWin", row + "Go_Name/Txt_Name").GetComponent<Text>().text);
+            Assert.True(GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeSelf);
+            Assert.False(GameRun.Find("QuestWin", "Go_Dialog/Go_DailyQuestDialogBox").gameObject.activeSelf);
+
+            QuestModel model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
+            GameRun.Click("QuestWin", row + "Btn_Reward");
+            GameRun.Frames(120, () => model.GetQuestList(QuestType.mainLine).Contains(2) && GameRun.Find("QuestWin", row + "Txt_Times").gameObject.activeInHierarchy);
+            Assert.Equal("Seasoned Team", GameRun.Find("QuestWin", row + "Go_Name/Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("12/20", GameRun.Find("QuestWin", row + "Txt_Times").GetComponent<Text>().text);
+            Assert.False(GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
     // In the world a newly reached achievement is shown once; the achievements open from the main
     // window's menu on the overview of points; the battle tab lists the gold-summon achievement
     // the login's count has completed, and its reward button claims it: the next achievement of
