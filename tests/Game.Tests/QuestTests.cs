@@ -25,6 +25,13 @@ public class QuestTests
         }
     }
 
+    // A new run of the game: the city's first entry plays its show and opens the main window.
+    static void StartGame()
+    {
+        MainStage.isFirstCreat = true;
+        GameRun.Start();
+    }
+
     // The login hands the quest model the player's counts and the guided quest; a quest's progress
     // is its content's count against its required number, and a team-level quest reads the team's
     // level instead.
@@ -104,7 +111,7 @@ public class QuestTests
     [Fact]
     public void TheQuestWindowListsTheQuestsAndClaimsOne()
     {
-        GameRun.Start();
+        StartGame();
         try
         {
             GameRun.EnterWorld("tester");
@@ -144,7 +151,7 @@ public class QuestTests
     [Fact]
     public void AchievementsShowByCategoryAndAreClaimedWithTheirPointChest()
     {
-        GameRun.Start();
+        StartGame();
         try
         {
             GameRun.EnterWorld("tester");
@@ -198,7 +205,7 @@ public class QuestTests
     [Fact]
     public void AStoryDialoguePlaysLineByLineAndClosesAfterTheLast()
     {
-        GameRun.Start();
+        StartGame();
         try
         {
             GameRun.EnterWorld("tester");
@@ -242,7 +249,7 @@ public class QuestTests
     {
         string debugFile = LocalSave.GetLocalPath() + "debug";
         File.WriteAllText(debugFile, "1");
-        GameRun.Start();
+        StartGame();
         try
         {
             GameRun.EnterWorld("tester");
