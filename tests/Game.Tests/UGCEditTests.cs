@@ -77,36 +77,77 @@ public class UGCEditTests
 [Collection("PlayerLoop")]
 public class UGCJobTests
 {
+    // In the world, the opponent on the UGC map is tapped and robbed as the attack window's rob button does, hero 1
+    // is picked in the team edit and its start asks for the attack, sets the team and loads the raid's dungeon.
+    static NewUGCBattleManager EnterRaid()
+    {
+        GameRun.EnterWorld("tester");
+        UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
+        model.RequestUGCSceneOpponentList();
+        GameRun.Frames(300, () => model.GetUGCSceneOpponentInfoList().Count > 0);
+        UGCBattlePrepareBiz prepare = new UGCBattlePrepareBiz(UGCCampAttr.enemy, true, UGCBiz.Currunt, Assert.Single(model.GetUGCSceneOpponentInfoList()));
+        bool robbed = false;
+        prepare.RequestRob(_ok => robbed = _ok);
+        GameRun.Frames(300, () => robbed);
+        NewUGCDungeonStage.Mode = NewUGCDungeonStage.StageMode.Rob;
+        Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.UGCMode;
+        TeamEditBiz team = new TeamEditBiz(true, EDungeonType.UGCMode, EDungeonTeamType.Attacker, TeamEditType.UGCMode);
+        team.SelectedHero(HeroModule.BizHero.GetBoHeroInList(1));
+        Assert.Equal(1, Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.UGCMode, EDungeonTeamType.Attacker)).HeroList[0]);
+        bool teamSet = false;
+        model.AttackOpponent(model.GetCurUGCSceneOpponentInfo().mPosId, () => Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.UGCMode, EDungeonTeamType.Attacker, _ok => teamSet = _ok));
+        GameRun.Frames(300, () => teamSet);
+        Assert.Equal(11, model.GetUgcBattleInfoData().mSeedForAttackerCard);
+        DungeonStage.LoadDungeon((int)EDungeonType.UGCMode);
+        GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is NewUGCDungeonStage && !Singleton<StageMgr>.Instance.IsLoading);
+        return (NewUGCBattleManager)((NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage).BattleMgr;
+    }
+
+    // The run ends out of the raid, so a later login in this process does not come back to the raid's team edit.
+    static void EndRaid()
+    {
+        Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
+        GameRun.End();
+    }
+
+    // The opponent's class 1 trap on row 3, column 3 stands at (14, 0, 14) and hits what comes within its skill's
+    // 4 metres, not what stays outside.
+    [Fact]
+    public void ATrapHitsOnlyAnAttackerWithinItsRange()
+    {
+        GameRun.Start();
+        try
+        {
+            NewUGCBattleManager battle = EnterRaid();
+            // the stronghold's own traps wake once its barrack on row 6 has fallen
+            NewUGCBuilding barrack = battle.defendHq.Barracks.Peek();
+            barrack.Hurt(int.MaxValue);
+            GameRun.Frames(60, () => battle.defendHq.Barracks.Count == 0);
+            Assert.Empty(battle.defendHq.Barracks);
+            Actor hero = Singleton<PlayerMgr>.Instance.GetMainHero();
+            int hp = hero.ActorData.Properties.Hp.Value;
+            hero.Position = new Vector3(14, 0, 9.5f);
+            GameRun.Frames(60, () => false);
+            Assert.Equal(hp, hero.ActorData.Properties.Hp.Value);
+
+            hero.Position = new Vector3(14, 0, 10.5f);
+            GameRun.Frames(60, () => hero.ActorData.Properties.Hp.Value < hp);
+            Assert.True(hero.ActorData.Properties.Hp.Value < hp);
+        }
+        finally
+        {
+            EndRaid();
+        }
+    }
+
     [Fact]
     public void AnOpponentsRaidIsEnteredAsTheAttackButtonDoesAndWon()
     {
         GameRun.Start();
         try
         {
-            GameRun.EnterWorld("tester");
-            UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
-            model.RequestUGCSceneOpponentList();
-            GameRun.Frames(300, () => model.GetUGCSceneOpponentInfoList().Count > 0);
-            UGCSceneOpponentInfo opponent = Assert.Single(model.GetUGCSceneOpponentInfoList());
-            bool viewed = false;
-            model.RequestUGCOpponentDetail(opponent.mPosId, () => viewed = true);
-            GameRun.Frames(300, () => viewed);
-            Singleton<UGCCastleEditMgr>.Instance.EnterUGCCastleEdit(opponent.mMapId, opponent.mMapLevel, UGCCampAttr.enemy, UGCBiz.Currunt);
-
-            // the team edit's start: the attack is asked for, the team set, then the raid's dungeon loads
-            NewUGCDungeonStage.Mode = NewUGCDungeonStage.StageMode.Rob;
-            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.UGCMode;
-            // hero 1 picked in the team edit
-            TeamEditBiz team = new TeamEditBiz(true, EDungeonType.UGCMode, EDungeonTeamType.Attacker, TeamEditType.UGCMode);
-            Assert.True(team.SelectedHero(HeroModule.BizHero.GetBoHeroInList(1)));
-            bool teamSet = false;
-            model.AttackOpponent(opponent.mPosId, () => Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.UGCMode, EDungeonTeamType.Attacker, _ok => teamSet = _ok));
-            GameRun.Frames(300, () => teamSet);
-            Assert.True(teamSet);
-            DungeonStage.LoadDungeon((int)EDungeonType.UGCMode);
-            GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is NewUGCDungeonStage && !Singleton<StageMgr>.Instance.IsLoading);
+            NewUGCBattleManager battle = EnterRaid();
             NewUGCDungeonStage stage = (NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage;
-            NewUGCBattleManager battle = (NewUGCBattleManager)stage.BattleMgr;
             // the raid is fought on the opponent's map: my hero at my stronghold on row 0, their trap on row 3
             Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, battle.battlePhase);
             Assert.Equal(battle.attackStrongHold, Singleton<PlayerMgr>.Instance.GetMainHero().Position);
@@ -123,7 +164,7 @@ public class UGCJobTests
         }
         finally
         {
-            GameRun.End();
+            EndRaid();
         }
     }
 }
