@@ -2,6 +2,7 @@ extern alias gameserver;
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -165,6 +166,34 @@ public class UGCJobTests
         finally
         {
             EndRaid();
+        }
+    }
+
+    // The main window's record button asks for the raids on my map and lists them in the records window.
+    [Fact]
+    public void TheRaidsOnMyMapAreListedInTheRecordsWindow()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
+            GameRun.Click("MainWin", "Go_UGCFunction/Btn_UGCRecord");
+            GameRun.Frames(300, () => GameRun.IsOpen("ArenaRecordWin"));
+            Assert.True(GameRun.IsOpen("ArenaRecordWin"));
+            UgcFightRecords record = Assert.Single(Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetRecordsList());
+            Assert.Equal("Bran", record.attackername);
+
+            // one row: Bran, level 10, whose raid my map held off
+            Transform row = Assert.Single(GameRun.Find("ArenaRecordWin", "ScrollRect/Content").Cast<Transform>(), _row => _row.gameObject.activeSelf);
+            Assert.Equal("Bran", row.Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("10", row.Find("Go_OpponentInfo/Go_Lvl/Txt_Lvl").GetComponent<Text>().text);
+            Assert.True(row.Find("Go_Win").gameObject.activeSelf);
+            Assert.False(row.Find("Go_UGCRecord").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
         }
     }
 }
