@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using NetClient;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -809,6 +810,183 @@ public class ModesTests
         {
             LogicSession.Instance.Destroy();
             LeaveGame();
+        }
+    }
+
+    // The game started and the player in the world, its main city loaded: the mode buildings'
+    // windows open over it.
+    static void InTheWorld()
+    {
+        GameRun.Start();
+        GameRun.EnterWorld("tester");
+        GameRun.Frames(300, () => !Singleton<StageMgr>.Instance.IsLoading);
+        Answered();
+    }
+
+    // Runs frames until every request sent has its answer, as the player waits behind the
+    // game's waiting window.
+    static void Answered()
+    {
+        FieldInfo waiting = typeof(Session).GetField("d_protoSendWaitingResp", BindingFlags.NonPublic | BindingFlags.Instance);
+        GameRun.Frames(300, () => ((System.Collections.IDictionary)waiting.GetValue(LogicSession.Instance)).Count == 0);
+    }
+
+    static void Tap(Transform _node)
+    {
+        ExecuteEvents.Execute(_node.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+    }
+
+    static string Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<Text>().text;
+    }
+
+    // The trial building opens the trials with the server's tries left; the poison trial's tile
+    // opens its difficulties with the server's stars, the one above the team's level locked, and
+    // a difficulty chosen shows its detail and becomes the trial to fight.
+    [Fact]
+    public void ATrialIsChosenWithItsDifficulty()
+    {
+        InTheWorld();
+        try
+        {
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.trial);
+            GameRun.Frames(120, () => GameRun.IsOpen("TrialsSelectionWin"));
+            Assert.True(GameRun.IsOpen("TrialsSelectionWin"));
+            string poison = "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2";
+            Assert.Equal("2/3", Label("TrialsSelectionWin", poison + "/Go_Times/Txt_Num"));
+            Assert.True(GameRun.Find("TrialsSelectionWin", poison + "/Img_Redpoint").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials0/Img_Redpoint").gameObject.activeSelf);
+
+            Tap(GameRun.Find("TrialsSelectionWin", poison));
+            GameRun.Frames(120, () => GameRun.IsOpen("TrialsInfoWin"));
+            Assert.True(GameRun.IsOpen("TrialsInfoWin"));
+            string list = "Go_DifficultyList/Go_ScrollRect/Go_List/Go_Difficulty";
+            // Difficulty 1 has all three stars, 2 one star, and 3 is locked.
+            Assert.True(GameRun.Find("TrialsInfoWin", list + "0/Go_Info/Go_Star/Img_Star2_Grey/Img_Star").gameObject.activeSelf);
+            Assert.True(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star0_Grey/Img_Star").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star1_Grey/Img_Star").gameObject.activeSelf);
+            Assert.Equal("Unlocks at team level 20", Label("TrialsInfoWin", list + "2/Go_UnLock/Txt_LockCondition"));
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "3").gameObject.activeSelf);
+
+            Tap(GameRun.Find("TrialsInfoWin", list + "1"));
+            Assert.True(GameRun.Find("TrialsInfoWin", "Go_TrialsInfo").gameObject.activeSelf);
+            Assert.Equal("Poison Trial", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Title/Txt_Title"));
+            Assert.Equal("2", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
+            Assert.Equal("6", Label("TrialsInfoWin", "Go_TrialsInfo/Go_ItemCost/Txt_CostNum"));
+            Assert.Equal(302, Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>().GetCurTrialId());
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The text of the tip the tips window shows next.
+    static string NextTip()
+    {
+        Transform tips = Singleton<UIWindowController>.Instance.GetWindowGameObject("TipsMessageWin").transform;
+        TipControl tip = null;
+        GameRun.Frames(30, () => (tip = tips.GetComponentInChildren<TipControl>()) != null);
+        return tip.GetComponentInChildren<Text>().text;
+    }
+
+    // The tower building opens the tower at the server's progress. While a floor is below its
+    // best the reset is refused; the sweep brings the floor back to its best, and then the reset
+    // is confirmed at its diamond cost and uses one reset. The full-star rewards show the
+    // milestone the stars reach.
+    [Fact]
+    public void TheTowerIsSweptBeforeItIsResetFromItsWindow()
+    {
+        InTheWorld();
+        try
+        {
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.tower);
+            GameRun.Frames(120, () => GameRun.IsOpen("TowerWin"));
+            Assert.True(GameRun.IsOpen("TowerWin"));
+            string front = "Go_Bable/Front/";
+            Assert.Equal("2/3", Label("TowerWin", front + "Go_Btn/Go_Reset/Txt_Times"));
+            Assert.Equal("3", Label("TowerWin", front + "Go_Btn/Go_FastPass/Txt_Level"));
+            Assert.True(GameRun.Find("TowerWin", front + "Go_Btn/Go_FastPass/Btn_FastPass/Img_RedPoint").gameObject.activeSelf);
+
+            GameRun.Click("TowerWin", front + "Go_Btn/Go_Reset/Btn_Reset");
+            Assert.Equal("Sweep the tower before resetting it", NextTip());
+            Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("CostConfirmCancelWin"));
+
+            GameRun.Click("TowerWin", front + "Go_Btn/Go_FastPass/Btn_FastPass");
+            GameRun.Frames(120, () => GameRun.IsOpen("TowerRushResultWin"));
+            string row = "Go_TowerRushResult/Go_RushResult/Go_ScrollList/Content/Go_Result0/";
+            Assert.Equal("Floor 2", Label("TowerRushResultWin", row + "Go_LevelInfoResult/Txt_Time"));
+            Assert.True(GameRun.Find("TowerRushResultWin", row + "Go_LevelInfoResult/Go_Star/Img_Star1/Img_Star").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TowerRushResultWin", row + "Go_LevelInfoResult/Go_Star/Img_Star2/Img_Star").gameObject.activeSelf);
+            GameRun.Click("TowerRushResultWin", "Go_TowerRushResult/Btn_Confirm");
+            Assert.False(GameRun.Find("TowerWin", front + "Go_Btn/Go_FastPass/Btn_FastPass/Img_RedPoint").gameObject.activeSelf);
+
+            // One reset used of three: the second costs 20 diamonds.
+            GameRun.Click("TowerWin", front + "Go_Btn/Go_Reset/Btn_Reset");
+            Assert.True(GameRun.IsOpen("CostConfirmCancelWin"));
+            Assert.Equal("20", Label("CostConfirmCancelWin", "Go_MessageBox/Go_CostList/Go_Cost_1/Txt_Num"));
+            GameRun.Click("CostConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            GameRun.Frames(120, () => Label("TowerWin", front + "Go_Btn/Go_Reset/Txt_Times") == "1/3");
+            Assert.Equal("1/3", Label("TowerWin", front + "Go_Btn/Go_Reset/Txt_Times"));
+
+            GameRun.Click("TowerWin", front + "Go_StarResources/Btn_ClearReward");
+            GameRun.Frames(120, () => GameRun.Find("TowerWin", front + "Go_FullStarReward").gameObject.activeSelf);
+            string milestone = front + "Go_FullStarReward/Go_RewardList/Go_ScrollRect/Content/Go_StarReward0/";
+            Assert.Equal("3", Label("TowerWin", milestone + "Go_StarNum/Txt_Num"));
+            Assert.True(GameRun.Find("TowerWin", milestone + "Btn_Receive").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The duelist building opens the duelist's arena with the server's score, rank and title,
+    // a star for each three points above the title's score. The title button lists the titles,
+    // those the highest score has not reached dimmed; the duelists' ranking lists the server's
+    // duelists by rank.
+    [Fact]
+    public void TheDuelistsRanksAndRewardsShow()
+    {
+        InTheWorld();
+        try
+        {
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.duelist);
+            GameRun.Frames(120, () => GameRun.IsOpen("DuelistMainWin"));
+            Assert.True(GameRun.IsOpen("DuelistMainWin"));
+            string main = "Go_DuelistMain/";
+            Assert.Equal("1006", Label("DuelistMainWin", main + "Go_PlayerInfo/Go_MyScore/Txt_Num"));
+            Assert.Equal("3", Label("DuelistMainWin", main + "Go_PlayerInfo/Go_MyRank/Txt_Num"));
+            Assert.Equal("20", Label("DuelistMainWin", main + "Go_PlayerInfo/Go_DailyReward/Txt_Num"));
+            Assert.True(GameRun.Find("DuelistMainWin", main + "Go_TitleAndStar/Go_Star/Img_Star1/Img_Star1").GetComponent<Image>().enabled);
+            Assert.False(GameRun.Find("DuelistMainWin", main + "Go_TitleAndStar/Go_Star/Img_Star2/Img_Star2").GetComponent<Image>().enabled);
+
+            GameRun.Click("DuelistMainWin", main + "Go_TitleAndStar/Btn_Title");
+            GameRun.Frames(60, () => GameRun.IsOpen("DuelistRewardWin"));
+            Assert.Equal("1100", Label("DuelistRewardWin", "Go_HighestScore/Txt_Num"));
+            string titles = "Go_RewardList/Content/Go_Title";
+            Assert.Equal("Duelist", Label("DuelistRewardWin", titles + "1/Txt_Name"));
+            Assert.Equal("100", Label("DuelistRewardWin", titles + "1/Go_Reward/Txt_Num0"));
+            Assert.False(GameRun.Find("DuelistRewardWin", titles + "1/Go_Bg_Unactivated").gameObject.activeSelf);
+            Assert.Equal("2000", Label("DuelistRewardWin", titles + "2/Go_ScoreRequired/Txt_Num"));
+            Assert.True(GameRun.Find("DuelistRewardWin", titles + "2/Go_Bg_Unactivated").gameObject.activeSelf);
+            Assert.False(GameRun.Find("DuelistRewardWin", titles + "3").gameObject.activeSelf);
+            GameRun.Click("DuelistRewardWin", "Btn_Close");
+
+            RankBiz.OpenRankWin(RankType.duelist);
+            GameRun.Frames(120, () => GameRun.IsOpen("DuelistRankWin"));
+            Assert.True(GameRun.IsOpen("RankWin"));
+            Assert.Equal("3", Label("DuelistRankWin", "Go_MyRankInfo/Go_MyRank/Txt_RankNum"));
+            string rows = "Go_RankList/Content/Go_Rank";
+            Assert.Equal("Bram", Label("DuelistRankWin", rows + "0/Go_GeneralRankGroup/Go_Group/Txt_Name"));
+            Assert.Equal("1200", Label("DuelistRankWin", rows + "1/Go_GeneralRankGroup/Go_Group/Txt_Score"));
+            Assert.Equal("3", Label("DuelistRankWin", rows + "2/Go_GeneralRankGroup/Go_Group/Txt_Rank"));
+            Assert.False(GameRun.Find("DuelistRankWin", rows + "3").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
         }
     }
 }
