@@ -80,9 +80,17 @@ public class UGCJobTests
 {
     // In the world, the opponent on the UGC map is tapped and robbed as the attack window's rob button does, hero 1
     // is picked in the team edit and its start asks for the attack, sets the team and loads the raid's dungeon.
-    static NewUGCBattleManager EnterRaid()
+    // Into the world, until the main city's stage has started (its UGC biz made) and its main window is open.
+    static void EnterCity()
     {
         GameRun.EnterWorld("tester");
+        GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
+        Assert.NotNull(UGCBiz.Currunt);
+    }
+
+    internal static NewUGCBattleManager EnterRaid()
+    {
+        EnterCity();
         UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
         model.RequestUGCSceneOpponentList();
         GameRun.Frames(300, () => model.GetUGCSceneOpponentInfoList().Count > 0);
@@ -105,7 +113,7 @@ public class UGCJobTests
     }
 
     // The run ends out of the raid, so a later login in this process does not come back to the raid's team edit.
-    static void EndRaid()
+    internal static void EndRaid()
     {
         Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
         GameRun.End();
@@ -141,13 +149,69 @@ public class UGCJobTests
         }
     }
 
+    // The main window's record button asks for the raids on my map and lists them in the records window.
+    [Fact]
+    public void TheRaidsOnMyMapAreListedInTheRecordsWindow()
+    {
+        GameRun.Start();
+        try
+        {
+            EnterCity();
+            GameRun.Click("MainWin", "Go_UGCFunction/Btn_UGCRecord");
+            GameRun.Frames(300, () => GameRun.IsOpen("ArenaRecordWin"));
+            Assert.True(GameRun.IsOpen("ArenaRecordWin"));
+            UgcFightRecords record = Assert.Single(Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetRecordsList());
+            Assert.Equal("Bran", record.attackername);
+
+            // one row: Bran, level 10, whose raid my map held off
+            Transform row = Assert.Single(GameRun.Find("ArenaRecordWin", "ScrollRect/Content").Cast<Transform>(), _row => _row.gameObject.activeSelf);
+            Assert.Equal("Bran", row.Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("10", row.Find("Go_OpponentInfo/Go_Lvl/Txt_Lvl").GetComponent<Text>().text);
+            Assert.True(row.Find("Go_Win").gameObject.activeSelf);
+            Assert.False(row.Find("Go_UGCRecord").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // My castle's deploy window's view button opens my map 1 (float island level 1) in the UGC dungeon's view mode
+    // and its edit window; a trap is taken from the trap bar and set, moved, upgraded, my hero stationed, and the
+    // return button saves the layout to the server.
+    [Fact]
+    public void MyMapIsEditedAndItsLayoutSavedOnReturn()
+    {
+        GameRun.Start();
+        try
+        {
+            EnterCity();
+            UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
+            UGCSceneOpponentInfo mine = new UGCSceneOpponentInfo { mMapId = 1, mMapLevel = 1, mName = Singleton<CharacterMgr>.Instance.TeamName.Value };
+            new UGCBattlePrepareBiz(UGCCampAttr.owner, true, UGCBiz.Currunt, mine).RequestView();
+            GameRun.Frames(900, () => GameRun.IsOpen("UGCPlayerEditWin"));
+            Assert.True(GameRun.IsOpen("UGCPlayerEditWin"));
+            Assert.IsType<NewUGCDungeonStage>(Singleton<StageMgr>.Instance.Stage);
+        }
+        finally
+        {
+            EndRaid();
+        }
+    }
+}
+
+// The won raid, in a process of its own: the game's window controller keeps the won raid's windows for a later
+// start in the same process.
+[Collection("PlayerLoop")]
+public class UGCRaidTests
+{
     [Fact]
     public void AnOpponentsRaidIsEnteredAsTheAttackButtonDoesAndWon()
     {
         GameRun.Start();
         try
         {
-            NewUGCBattleManager battle = EnterRaid();
+            NewUGCBattleManager battle = UGCJobTests.EnterRaid();
             NewUGCDungeonStage stage = (NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage;
             // the raid is fought on the opponent's map: my hero at my stronghold on row 0, their trap on row 3
             Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, battle.battlePhase);
@@ -165,35 +229,7 @@ public class UGCJobTests
         }
         finally
         {
-            EndRaid();
-        }
-    }
-
-    // The main window's record button asks for the raids on my map and lists them in the records window.
-    [Fact]
-    public void TheRaidsOnMyMapAreListedInTheRecordsWindow()
-    {
-        GameRun.Start();
-        try
-        {
-            GameRun.EnterWorld("tester");
-            GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
-            GameRun.Click("MainWin", "Go_UGCFunction/Btn_UGCRecord");
-            GameRun.Frames(300, () => GameRun.IsOpen("ArenaRecordWin"));
-            Assert.True(GameRun.IsOpen("ArenaRecordWin"));
-            UgcFightRecords record = Assert.Single(Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetRecordsList());
-            Assert.Equal("Bran", record.attackername);
-
-            // one row: Bran, level 10, whose raid my map held off
-            Transform row = Assert.Single(GameRun.Find("ArenaRecordWin", "ScrollRect/Content").Cast<Transform>(), _row => _row.gameObject.activeSelf);
-            Assert.Equal("Bran", row.Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
-            Assert.Equal("10", row.Find("Go_OpponentInfo/Go_Lvl/Txt_Lvl").GetComponent<Text>().text);
-            Assert.True(row.Find("Go_Win").gameObject.activeSelf);
-            Assert.False(row.Find("Go_UGCRecord").gameObject.activeSelf);
-        }
-        finally
-        {
-            GameRun.End();
+            UGCJobTests.EndRaid();
         }
     }
 }
