@@ -152,8 +152,11 @@ public class UGCCastleEditMgr : Singleton<UGCCastleEditMgr>
         GameObject go = null;
         if (_type == UGC_BUILDING_TYPE.TYPE_TRAP)
         {
-            RefUGCTrap refData = RefUGCTrap.GetRefData(_buildingId);
-            GameObject original = Singleton<LocalAssetMgr>.Instance.Load_Actor(refData.actorID, false);
+            // 陷阱栏给的是陷阱的类别id(小于100)，取玩家该陷阱当前等级的配置
+            RefUGCTrap refData = _buildingId < 100
+                ? Singleton<PersistentMgr>.Instance.GetInterface<IUGCMapInterface>().GetBoUGCItem().GetTrapById(_buildingId).GetRefData()
+                : RefUGCTrap.GetRefData(_buildingId);
+            GameObject original = Singleton<LocalAssetMgr>.Instance.Load_Actor(RefActor.GetRefData(refData.actorID).ModelId, false);
             if (original != null)
             {
                 go = UnityEngine.Object.Instantiate(original) as GameObject;

@@ -192,6 +192,41 @@ public class UGCJobTests
             GameRun.Frames(900, () => GameRun.IsOpen("UGCPlayerEditWin"));
             Assert.True(GameRun.IsOpen("UGCPlayerEditWin"));
             Assert.IsType<NewUGCDungeonStage>(Singleton<StageMgr>.Instance.Stage);
+            // the trap bar holds my three unlocked traps
+            Assert.Equal(3, GameRun.Find("UGCPlayerEditWin", "Go_Win/Go_Arrangement/Go_ScrollRect/Go_TrapItemList").childCount);
+
+            // trap 1 dragged from the bar and let go over row 3, column 2: it is set there and its cost shown
+            UGCCastleEditMgr editMgr = Singleton<UGCCastleEditMgr>.Instance;
+            Assert.True(editMgr.EnterTrapTileMode(1));
+            UGCBuilding trap = editMgr.GetUGCEditBuilding(-1, UGC_BUILDING_TYPE.TYPE_TRAP, 1);
+            trap.transform.localPosition = UGCMapInfoManager.Instance.GetLocalPosition(3, 2);
+            trap.AddMissingComponent<UGCEditTrapMove>().Init(trap, UGC_BUILDING_TYPE.TYPE_TRAP, 1, null);
+            GameRun.Frames(2, () => false);
+            Assert.Equal(101, model.GetMyBattleMapInfo().GetAllBuildingDict()[26].id);
+            Assert.Equal("3/10", GameRun.Find("UGCPlayerEditWin", "Go_Tip/Txt_Limit").GetComponent<Text>().text);
+
+            // pressed and let go over row 3, column 4, it moves there
+            ((UGCEditTrap)trap).OnPointerDown(null);
+            trap.transform.localPosition = UGCMapInfoManager.Instance.GetLocalPosition(3, 4);
+            GameRun.Frames(2, () => false);
+            Assert.Equal(0, model.GetMyBattleMapInfo().GetAllBuildingDict()[26].id);
+            Assert.Equal(101, model.GetMyBattleMapInfo().GetAllBuildingDict()[28].id);
+
+            // my hero 1 defends from the barrack on row 6; trap 1 is upgraded by the server
+            Assert.True(model.StationHero(51, 1, null));
+            UGCItemTrap item = model.GetBoUGCItem().GetTrapById(1);
+            Assert.True(item.CanUpgrade());
+            item.Upgrade();
+            GameRun.Frames(300, () => item.GetItemLevel() == 2);
+            Assert.Equal(2, item.GetItemLevel());
+
+            // the return button saves the layout to the server and leaves the map
+            Assert.True(model.IsDefFormDirty());
+            GameRun.Click("UGCPlayerEditWin", "Go_Return/Btn_Return");
+            GameRun.Frames(300, () => !model.IsDefFormDirty());
+            Assert.False(model.IsDefFormDirty());
+            Assert.Equal(1, model.GetMyBattleMapInfo().GetAllBuildingDict()[51].stationHeroId);
+            Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("UGCPlayerEditWin"));
         }
         finally
         {
