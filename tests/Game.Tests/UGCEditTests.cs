@@ -233,6 +233,39 @@ public class UGCJobTests
             EndRaid();
         }
     }
+
+    // The opponent's castle tapped opens its attack window, whose view button shows its map in the UGC dungeon's view
+    // mode: its stronghold, barrack and the trap it set, and the window to attack from.
+    [Fact]
+    public void AnOpponentsMapIsViewed()
+    {
+        GameRun.Start();
+        try
+        {
+            EnterCity();
+            UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
+            model.RequestUGCSceneOpponentList();
+            GameRun.Frames(300, () => model.GetUGCSceneOpponentInfoList().Count > 0);
+            UGCSceneOpponentInfo bran = Assert.Single(model.GetUGCSceneOpponentInfoList());
+            bool detailed = false;
+            model.RequestUGCOpponentDetail(bran.mPosId, () => detailed = true);
+            GameRun.Frames(300, () => detailed);
+            new UGCBattlePrepareBiz(UGCCampAttr.enemy, true, UGCBiz.Currunt, bran).RequestView();
+            GameRun.Frames(900, () => GameRun.IsOpen("UGCViewOpponentWin"));
+            Assert.True(GameRun.IsOpen("UGCViewOpponentWin"));
+
+            NewUGCBattleManager map = (NewUGCBattleManager)((NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage).BattleMgr;
+            Assert.Equal(NewUGCBattleManager.BattlePhase.Ready, map.battlePhase);
+            Assert.Equal(new Vector3(30, 0, 14), map.defendStrongHold);
+            Assert.Single(map.defendHq.Barracks);
+            Assert.Single(map.defendHq.Traps);
+            Assert.Equal(UGCCampAttr.enemy, Singleton<UGCCastleEditMgr>.Instance.UgcCampAttr);
+        }
+        finally
+        {
+            EndRaid();
+        }
+    }
 }
 
 // The won raid, in a process of its own: the game's window controller keeps the won raid's windows for a later
