@@ -2,6 +2,7 @@ extern alias gameserver;
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -77,36 +78,209 @@ public class UGCEditTests
 [Collection("PlayerLoop")]
 public class UGCJobTests
 {
+    // In the world, the opponent on the UGC map is tapped and robbed as the attack window's rob button does, hero 1
+    // is picked in the team edit and its start asks for the attack, sets the team and loads the raid's dungeon.
+    // Into the world, until the main city's stage has started (its UGC biz made) and its main window is open.
+    static void EnterCity()
+    {
+        GameRun.EnterWorld("tester");
+        GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
+        Assert.NotNull(UGCBiz.Currunt);
+    }
+
+    internal static NewUGCBattleManager EnterRaid()
+    {
+        EnterCity();
+        UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
+        model.RequestUGCSceneOpponentList();
+        GameRun.Frames(300, () => model.GetUGCSceneOpponentInfoList().Count > 0);
+        UGCBattlePrepareBiz prepare = new UGCBattlePrepareBiz(UGCCampAttr.enemy, true, UGCBiz.Currunt, Assert.Single(model.GetUGCSceneOpponentInfoList()));
+        bool robbed = false;
+        prepare.RequestRob(_ok => robbed = _ok);
+        GameRun.Frames(300, () => robbed);
+        NewUGCDungeonStage.Mode = NewUGCDungeonStage.StageMode.Rob;
+        Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.UGCMode;
+        TeamEditBiz team = new TeamEditBiz(true, EDungeonType.UGCMode, EDungeonTeamType.Attacker, TeamEditType.UGCMode);
+        team.SelectedHero(HeroModule.BizHero.GetBoHeroInList(1));
+        Assert.Equal(1, Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.UGCMode, EDungeonTeamType.Attacker)).HeroList[0]);
+        bool teamSet = false;
+        model.AttackOpponent(model.GetCurUGCSceneOpponentInfo().mPosId, () => Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.UGCMode, EDungeonTeamType.Attacker, _ok => teamSet = _ok));
+        GameRun.Frames(300, () => teamSet);
+        Assert.Equal(11, model.GetUgcBattleInfoData().mSeedForAttackerCard);
+        DungeonStage.LoadDungeon((int)EDungeonType.UGCMode);
+        GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is NewUGCDungeonStage && !Singleton<StageMgr>.Instance.IsLoading);
+        return (NewUGCBattleManager)((NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage).BattleMgr;
+    }
+
+    // The run ends out of the raid, so a later login in this process does not come back to the raid's team edit.
+    internal static void EndRaid()
+    {
+        Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
+        GameRun.End();
+    }
+
+    // The opponent's class 1 trap on row 3, column 3 stands at (14, 0, 14) and hits what comes within its skill's
+    // 4 metres, not what stays outside.
+    [Fact]
+    public void ATrapHitsOnlyAnAttackerWithinItsRange()
+    {
+        GameRun.Start();
+        try
+        {
+            NewUGCBattleManager battle = EnterRaid();
+            // the stronghold's own traps wake once its barrack on row 6 has fallen
+            NewUGCBuilding barrack = battle.defendHq.Barracks.Peek();
+            barrack.Hurt(int.MaxValue);
+            GameRun.Frames(60, () => battle.defendHq.Barracks.Count == 0);
+            Assert.Empty(battle.defendHq.Barracks);
+            Actor hero = Singleton<PlayerMgr>.Instance.GetMainHero();
+            int hp = hero.ActorData.Properties.Hp.Value;
+            hero.Position = new Vector3(14, 0, 9.5f);
+            GameRun.Frames(60, () => false);
+            Assert.Equal(hp, hero.ActorData.Properties.Hp.Value);
+
+            hero.Position = new Vector3(14, 0, 10.5f);
+            GameRun.Frames(60, () => hero.ActorData.Properties.Hp.Value < hp);
+            Assert.True(hero.ActorData.Properties.Hp.Value < hp);
+        }
+        finally
+        {
+            EndRaid();
+        }
+    }
+
+    // The main window's record button asks for the raids on my map and lists them in the records window.
+    [Fact]
+    public void TheRaidsOnMyMapAreListedInTheRecordsWindow()
+    {
+        GameRun.Start();
+        try
+        {
+            EnterCity();
+            GameRun.Click("MainWin", "Go_UGCFunction/Btn_UGCRecord");
+            GameRun.Frames(300, () => GameRun.IsOpen("ArenaRecordWin"));
+            Assert.True(GameRun.IsOpen("ArenaRecordWin"));
+            UgcFightRecords record = Assert.Single(Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetRecordsList());
+            Assert.Equal("Bran", record.attackername);
+
+            // one row: Bran, level 10, whose raid my map held off
+            Transform row = Assert.Single(GameRun.Find("ArenaRecordWin", "ScrollRect/Content").Cast<Transform>(), _row => _row.gameObject.activeSelf);
+            Assert.Equal("Bran", row.Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("10", row.Find("Go_OpponentInfo/Go_Lvl/Txt_Lvl").GetComponent<Text>().text);
+            Assert.True(row.Find("Go_Win").gameObject.activeSelf);
+            Assert.False(row.Find("Go_UGCRecord").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // My castle's deploy window's view button opens my map 1 (float island level 1) in the UGC dungeon's view mode
+    // and its edit window; a trap is taken from the trap bar and set, moved, upgraded, my hero stationed, and the
+    // return button saves the layout to the server.
+    [Fact]
+    public void MyMapIsEditedAndItsLayoutSavedOnReturn()
+    {
+        GameRun.Start();
+        try
+        {
+            EnterCity();
+            UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
+            UGCSceneOpponentInfo mine = new UGCSceneOpponentInfo { mMapId = 1, mMapLevel = 1, mName = Singleton<CharacterMgr>.Instance.TeamName.Value };
+            new UGCBattlePrepareBiz(UGCCampAttr.owner, true, UGCBiz.Currunt, mine).RequestView();
+            GameRun.Frames(900, () => GameRun.IsOpen("UGCPlayerEditWin"));
+            Assert.True(GameRun.IsOpen("UGCPlayerEditWin"));
+            Assert.IsType<NewUGCDungeonStage>(Singleton<StageMgr>.Instance.Stage);
+            // the trap bar holds my three unlocked traps
+            Assert.Equal(3, GameRun.Find("UGCPlayerEditWin", "Go_Win/Go_Arrangement/Go_ScrollRect/Go_TrapItemList").childCount);
+
+            // trap 1 dragged from the bar and let go over row 3, column 2: it is set there and its cost shown
+            UGCCastleEditMgr editMgr = Singleton<UGCCastleEditMgr>.Instance;
+            Assert.True(editMgr.EnterTrapTileMode(1));
+            UGCBuilding trap = editMgr.GetUGCEditBuilding(-1, UGC_BUILDING_TYPE.TYPE_TRAP, 1);
+            trap.transform.localPosition = UGCMapInfoManager.Instance.GetLocalPosition(3, 2);
+            trap.AddMissingComponent<UGCEditTrapMove>().Init(trap, UGC_BUILDING_TYPE.TYPE_TRAP, 1, null);
+            GameRun.Frames(2, () => false);
+            Assert.Equal(101, model.GetMyBattleMapInfo().GetAllBuildingDict()[26].id);
+            Assert.Equal("3/10", GameRun.Find("UGCPlayerEditWin", "Go_Tip/Txt_Limit").GetComponent<Text>().text);
+
+            // pressed and let go over row 3, column 4, it moves there
+            ((UGCEditTrap)trap).OnPointerDown(null);
+            trap.transform.localPosition = UGCMapInfoManager.Instance.GetLocalPosition(3, 4);
+            GameRun.Frames(2, () => false);
+            Assert.Equal(0, model.GetMyBattleMapInfo().GetAllBuildingDict()[26].id);
+            Assert.Equal(101, model.GetMyBattleMapInfo().GetAllBuildingDict()[28].id);
+
+            // my hero 1 defends from the barrack on row 6; trap 1 is upgraded by the server
+            Assert.True(model.StationHero(51, 1, null));
+            UGCItemTrap item = model.GetBoUGCItem().GetTrapById(1);
+            Assert.True(item.CanUpgrade());
+            item.Upgrade();
+            GameRun.Frames(300, () => item.GetItemLevel() == 2);
+            Assert.Equal(2, item.GetItemLevel());
+
+            // the return button saves the layout to the server and leaves the map
+            Assert.True(model.IsDefFormDirty());
+            GameRun.Click("UGCPlayerEditWin", "Go_Return/Btn_Return");
+            GameRun.Frames(300, () => !model.IsDefFormDirty());
+            Assert.False(model.IsDefFormDirty());
+            Assert.Equal(1, model.GetMyBattleMapInfo().GetAllBuildingDict()[51].stationHeroId);
+            Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("UGCPlayerEditWin"));
+        }
+        finally
+        {
+            EndRaid();
+        }
+    }
+
+    // The opponent's castle tapped opens its attack window, whose view button shows its map in the UGC dungeon's view
+    // mode: its stronghold, barrack and the trap it set, and the window to attack from.
+    [Fact]
+    public void AnOpponentsMapIsViewed()
+    {
+        GameRun.Start();
+        try
+        {
+            EnterCity();
+            UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
+            model.RequestUGCSceneOpponentList();
+            GameRun.Frames(300, () => model.GetUGCSceneOpponentInfoList().Count > 0);
+            UGCSceneOpponentInfo bran = Assert.Single(model.GetUGCSceneOpponentInfoList());
+            bool detailed = false;
+            model.RequestUGCOpponentDetail(bran.mPosId, () => detailed = true);
+            GameRun.Frames(300, () => detailed);
+            new UGCBattlePrepareBiz(UGCCampAttr.enemy, true, UGCBiz.Currunt, bran).RequestView();
+            GameRun.Frames(900, () => GameRun.IsOpen("UGCViewOpponentWin"));
+            Assert.True(GameRun.IsOpen("UGCViewOpponentWin"));
+
+            NewUGCBattleManager map = (NewUGCBattleManager)((NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage).BattleMgr;
+            Assert.Equal(NewUGCBattleManager.BattlePhase.Ready, map.battlePhase);
+            Assert.Equal(new Vector3(30, 0, 14), map.defendStrongHold);
+            Assert.Single(map.defendHq.Barracks);
+            Assert.Single(map.defendHq.Traps);
+            Assert.Equal(UGCCampAttr.enemy, Singleton<UGCCastleEditMgr>.Instance.UgcCampAttr);
+        }
+        finally
+        {
+            EndRaid();
+        }
+    }
+}
+
+// The won raid, in a process of its own: the game's window controller keeps the won raid's windows for a later
+// start in the same process.
+[Collection("PlayerLoop")]
+public class UGCRaidTests
+{
     [Fact]
     public void AnOpponentsRaidIsEnteredAsTheAttackButtonDoesAndWon()
     {
         GameRun.Start();
         try
         {
-            GameRun.EnterWorld("tester");
-            UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
-            model.RequestUGCSceneOpponentList();
-            GameRun.Frames(300, () => model.GetUGCSceneOpponentInfoList().Count > 0);
-            UGCSceneOpponentInfo opponent = Assert.Single(model.GetUGCSceneOpponentInfoList());
-            bool viewed = false;
-            model.RequestUGCOpponentDetail(opponent.mPosId, () => viewed = true);
-            GameRun.Frames(300, () => viewed);
-            Singleton<UGCCastleEditMgr>.Instance.EnterUGCCastleEdit(opponent.mMapId, opponent.mMapLevel, UGCCampAttr.enemy, UGCBiz.Currunt);
-
-            // the team edit's start: the attack is asked for, the team set, then the raid's dungeon loads
-            NewUGCDungeonStage.Mode = NewUGCDungeonStage.StageMode.Rob;
-            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.UGCMode;
-            // hero 1 picked in the team edit
-            TeamEditBiz team = new TeamEditBiz(true, EDungeonType.UGCMode, EDungeonTeamType.Attacker, TeamEditType.UGCMode);
-            Assert.True(team.SelectedHero(HeroModule.BizHero.GetBoHeroInList(1)));
-            bool teamSet = false;
-            model.AttackOpponent(opponent.mPosId, () => Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.UGCMode, EDungeonTeamType.Attacker, _ok => teamSet = _ok));
-            GameRun.Frames(300, () => teamSet);
-            Assert.True(teamSet);
-            DungeonStage.LoadDungeon((int)EDungeonType.UGCMode);
-            GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is NewUGCDungeonStage && !Singleton<StageMgr>.Instance.IsLoading);
+            NewUGCBattleManager battle = UGCJobTests.EnterRaid();
             NewUGCDungeonStage stage = (NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage;
-            NewUGCBattleManager battle = (NewUGCBattleManager)stage.BattleMgr;
             // the raid is fought on the opponent's map: my hero at my stronghold on row 0, their trap on row 3
             Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, battle.battlePhase);
             Assert.Equal(battle.attackStrongHold, Singleton<PlayerMgr>.Instance.GetMainHero().Position);
@@ -123,7 +297,7 @@ public class UGCJobTests
         }
         finally
         {
-            GameRun.End();
+            UGCJobTests.EndRaid();
         }
     }
 }
