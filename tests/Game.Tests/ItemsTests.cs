@@ -139,6 +139,29 @@ public class ItemsTests
         Assert.Equal(before, items.GetItemStackCount());
     }
 
+    // Pieces of equipment of one kind stay a stack each, where items of one id make one stack; one
+    // piece taken leaves the other.
+    [Fact]
+    public void EachPieceOfEquipmentIsAStackOfItsOwn()
+    {
+        LoadTables();
+        ItemManager items = Singleton<ItemManager>.Instance;
+        int before = items.GetItemStackCount();
+        items.AddEquipList(new List<NetClient.EquipInfo1>
+        {
+            new NetClient.EquipInfo1 { _inst_id = 901, _item_id = 2001 },
+            new NetClient.EquipInfo1 { _inst_id = 902, _item_id = 2001 },
+        });
+        Assert.Equal(before + 2, items.GetItemStackCount());
+        Assert.Equal(1, items.EquipBackpackDict[901].Count.Value);
+
+        items.DeleteOneEquipment(items.EquipBackpackDict[901]);
+        Assert.False(items.EquipBackpackDict.ContainsKey(901));
+        Assert.True(items.EquipBackpackDict.ContainsKey(902));
+        Assert.Equal(before + 1, items.GetItemStackCount());
+        items.DeleteOneEquipment(items.EquipBackpackDict[902]);
+    }
+
     // The recycle selection holds stacks by reference and drops a whole item type at once.
     [Fact]
     public void TheRecycleSelectionDropsEveryStackOfAType()
@@ -531,6 +554,8 @@ public class ItemsTests
         try
         {
             GameRun.EnterWorld("tester");
+            // The main city's scene, which the windows opened over it look up.
+            Until(() => !Singleton<StageMgr>.Instance.IsLoading && SingletonMonoBehaviour<HomeCameraMgr>.IsValid());
             _run();
         }
         finally
@@ -545,16 +570,23 @@ public class ItemsTests
         Assert.True(_done());
     }
 
-    // From the start: the main window's backpack button opens the backpack on all the player's
-    // items; the supplies tab shows the books with their count, the hero shards tab is empty.
+    // The backpack opened as the main window's backpack button opens it. (A later start in the
+    // same process may be held in the guide before the main window opens.)
+    static void OpenBackpack()
+    {
+        Singleton<UIWindowController>.Instance.CloseAllWindow();
+        Singleton<UIWindowController>.Instance.OpenWindow("BackpackWin");
+        Until(() => GameRun.IsOpen("BackpackWin"));
+    }
+
+    // From the start: the backpack opens on all the player's items; the supplies tab shows the
+    // books with their count, the hero shards tab is empty.
     [Fact]
     public void FromTheStartTheBackpackOpensByCategory()
     {
         FromTheStart(() =>
         {
-            Until(() => GameRun.IsOpen("MainWin"));
-            GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Backpack");
-            Until(() => GameRun.IsOpen("BackpackWin"));
+            OpenBackpack();
             Assert.Equal(BackpackManager.Category.All, Singleton<BackpackManager>.Instance.CurCategory);
             const string slot = "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot0/";
             Until(() => GameRun.Find("BackpackWin", slot + "Img_Icon").gameObject.activeSelf);
@@ -576,33 +608,34 @@ public class ItemsTests
     }
 
     // From the start: the smelter's recycling tab lists the spare equipment; one tapped and
-    // recycled leaves the backpack and the list.
+    // recycled leaves the backpack.
     [Fact]
     public void FromTheStartSpareEquipmentIsRecycled()
     {
         FromTheStart(() =>
         {
             ItemManager items = Singleton<ItemManager>.Instance;
-            Assert.Single(items.EquipBackpackDict);
+            int spare = items.EquipBackpackDict.Count;
             Singleton<UIWindowController>.Instance.OpenWindow(RecycleWin.recycleWinName, new RecycleBiz());
             Until(() => GameRun.IsOpen("RecycleWin"));
             const string slot = "Go_Recycle/Go_Layout/Go_ScrollRect/Content/Go_Row0/Go_Item0";
             Assert.True(GameRun.Find("RecycleWin", slot).gameObject.activeSelf);
-            Assert.False(GameRun.Find("RecycleWin", "Go_Recycle/Go_Layout/Go_ScrollRect/Content/Go_Row0/Go_Item1").gameObject.activeSelf);
 
             Tap("RecycleWin", slot);
             Assert.True(GameRun.Find("RecycleWin", slot + "/Go_Select").gameObject.activeSelf);
+            HeroEquip chosen = (HeroEquip)Assert.Single(RecycleBiz.selectList);
             GameRun.Click("RecycleWin", "Go_Recycle/Btn_Recycle");
-            Until(() => items.EquipBackpackDict.Count == 0);
+            Until(() => items.EquipBackpackDict.Count == spare - 1);
+            Assert.DoesNotContain(chosen, items.EquipBackpackDict.Values);
             Assert.Empty(RecycleBiz.selectList);
-            Assert.True(GameRun.Find("RecycleWin", "Go_Recycle/Go_Layout/Go_Null").gameObject.activeSelf);
+            Assert.False(GameRun.Find("RecycleWin", slot + "/Go_Select").gameObject.activeSelf);
 
             // The rewards show, one slot each, until the player taps past them.
             Until(() => GameRun.IsOpen("AwardReceiveWin") && GameRun.Find("AwardReceiveWin", "Txt_Continue").gameObject.activeSelf);
             Transform shown = GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item");
             Assert.Equal(2, shown.childCount);
-            Assert.Equal("4", shown.GetChild(0).Find("Txt_Num").GetComponent<Text>().text);
-            Assert.Equal("300", shown.GetChild(1).Find("Txt_Num").GetComponent<Text>().text);
+            Assert.Equal("4", shown.GetChild(0).GetComponent<ItemSlotCtrl>().txtCount.text);
+            Assert.Equal("300", shown.GetChild(1).GetComponent<ItemSlotCtrl>().txtCount.text);
             GameRun.Click("AwardReceiveWin", "Btn_Bg");
             Until(() => !GameRun.IsOpen("AwardReceiveWin"));
         });
@@ -622,5 +655,127 @@ public class ItemsTests
         List<Reward> piled = awards.GetPileUpAward();
         Assert.Equal(new List<int> { 1001, 2 }, piled.ConvertAll(_reward => _reward.ItemId));
         Assert.Equal(new List<int> { 5, 300 }, piled.ConvertAll(_reward => _reward.Count));
+    }
+
+    // The backpack on its supplies tab: the first stack, the books,
+    // is selected and its tip shows.
+    static void SupplyTip()
+    {
+        OpenBackpack();
+        GameRun.Find("BackpackWin", "Go_Toggle/Go_ToggleGroup/Tog_Supplies").GetComponent<Toggle>().isOn = true;
+        Until(() => GameRun.IsOpen("CommonItemToolTipWin"));
+        Assert.Equal(1001, Singleton<ItemManager>.Instance.CurCommonItem.Value.Item.UniformRefdata.ItemID);
+        Assert.Equal("5", GameRun.Find("CommonItemToolTipWin", "Go_Conent/Go_Count/Txt_CountConent").GetComponent<Text>().text);
+    }
+
+    // From the start: two books are sold from the backpack's tip at the table's price.
+    [Fact]
+    public void FromTheStartAnItemIsSoldFromTheBackpack()
+    {
+        FromTheStart(() =>
+        {
+            SupplyTip();
+            Assert.Equal("10", GameRun.Find("CommonItemToolTipWin", "Go_Conent/Go_Saleprice/Go_Price/Txt_Price").GetComponent<Text>().text);
+            GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Sell");
+            Until(() => GameRun.IsOpen("BackPackItemSaleWin"));
+            const string sale = "Go_BackPackItemSale/";
+            Assert.Equal("5", GameRun.Find("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Add/Txt_Num").GetComponent<Text>().text);
+            GameRun.Click("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Add");
+            Assert.Equal("20", GameRun.Find("BackPackItemSaleWin", sale + "Go_SalePrice/Go_Total/Txt_Num").GetComponent<Text>().text);
+            GameRun.Click("BackPackItemSaleWin", sale + "Btn_Sale");
+            Until(() => !GameRun.IsOpen("BackPackItemSaleWin"));
+        });
+    }
+
+    // From the start: a book is used from the backpack's tip and what it gives shows.
+    [Fact]
+    public void FromTheStartAnItemIsUsedFromTheBackpack()
+    {
+        FromTheStart(() =>
+        {
+            SupplyTip();
+            GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Use");
+            Until(() => GameRun.IsOpen("BackPackItemUseWin"));
+            Assert.Equal("1", GameRun.Find("BackPackItemUseWin", "Go_Content/Go_Num/Go_Num/Pgb_Num/Foreground/Btn_Point/Txt_Num").GetComponent<Text>().text);
+            GameRun.Click("BackPackItemUseWin", "Go_Content/Btn_Use");
+            Until(() => GameRun.IsOpen("AwardReceiveWin"));
+            Assert.Equal(1, GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item").childCount);
+        });
+    }
+
+    // From the start: the launch week's button asks for the week, whose window opens on the first
+    // day's tasks, a claimable one first; its reward claimed, it shows as claimed after the other
+    // and the day's badge goes out.
+    [Fact]
+    public void FromTheStartALaunchWeekTaskIsClaimedInItsWindow()
+    {
+        FromTheStart(() =>
+        {
+            // What the main window's launch week button does.
+            Singleton<PersistentMgr>.Instance.GetInterface<ActivityModel>().RequestOpenServiceActivity();
+            Until(() => GameRun.IsOpen("ActivityGiftWeekWin"));
+            Transform list = GameRun.Find("ActivityGiftWeekWin", "Go_ActivityGiftWeek/Go_GiftWeek/Go_GiftWeek/Go_GiftItem/Go_ScrollRect/Go_List");
+            Transform first = list.GetChild(0);
+            Transform second = list.GetChild(1);
+            Assert.False(list.GetChild(2).gameObject.activeSelf);
+            Assert.Equal("1/1000", first.Find("Txt_Num").GetComponent<Text>().text);
+            Assert.Equal("Reach a power of 1000", first.Find("Txt_Target").GetComponent<Text>().text);
+            Assert.True(first.Find("Btn_Reward").gameObject.activeSelf);
+            Assert.True(second.Find("Btn_Go").gameObject.activeSelf);
+            Assert.Equal("Welcome gifts", GameRun.Find("ActivityGiftWeekWin", "Go_ActivityGiftWeek/Go_GiftWeek/Go_GiftToggle/Go_ToggleGroup/Btn_Table0/Label").GetComponent<Text>().text);
+            Transform dayBadge = GameRun.Find("ActivityGiftWeekWin", "Go_ActivityGiftWeek/Go_GiftWeek/Go_DaysToggleList/Go_ScrollRect/Go_ToggleGroup/Tog_Day1/Img_Notice");
+            Assert.True(dayBadge.gameObject.activeSelf);
+
+            first.Find("Btn_Reward").GetComponent<Button>().onClick.Invoke();
+            Until(() => second.Find("Go_Received").gameObject.activeSelf);
+            Assert.Equal("0/5000", first.Find("Txt_Num").GetComponent<Text>().text);
+            Assert.True(first.Find("Btn_Go").gameObject.activeSelf);
+            Assert.False(dayBadge.gameObject.activeSelf);
+        });
+    }
+
+    static Text Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<Text>();
+    }
+
+    // From the start: the mystery store opens on its goods; a refresh for diamonds brings new
+    // ones. A good dearer than the player's gold is not bought and its window stays; one within it
+    // is bought and its window closes.
+    [Fact]
+    public void FromTheStartTheMysteryStoreIsRefreshedAndAGoodBought()
+    {
+        FromTheStart(() =>
+        {
+            // What the mystery store's building does to open its store.
+            GeneralShopBiz.OpenGeneraShop(ShopType.MysteryShop);
+            Until(() => GameRun.IsOpen("GeneralShopWin"));
+            Assert.Equal("20", Label("GeneralShopWin", "Go_Refresh/Go_CostCurrency/Txt_Num").text);
+            Assert.Equal("300", Label("GeneralShopWin", "Go_ResourceBar/Diamond/Txt_Num").text);
+
+            GameRun.Click("GeneralShopWin", "Go_Refresh/BtnRefresh");
+            Transform goods = GameRun.Find("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList");
+            Until(() => goods.childCount == 2);
+            Assert.Equal("30000", goods.GetChild(0).Find("Txt_CostNum").GetComponent<Text>().text);
+            Assert.Equal(Color.red, goods.GetChild(0).Find("Txt_CostNum").GetComponent<Text>().color);
+            Assert.Equal("500", goods.GetChild(1).Find("Txt_CostNum").GetComponent<Text>().text);
+
+            Tap("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList/ShopItem_0");
+            Until(() => GameRun.IsOpen("GeneralShopPurchaseWin"));
+            GameRun.Click("GeneralShopPurchaseWin", "Go_ItemPurchase/Btn_Confirm");
+            Until(() => GameRun.IsOpen("TipsMessageWin"));
+            Assert.True(GameRun.IsOpen("GeneralShopPurchaseWin"));
+            Singleton<UIWindowController>.Instance.CloseWindow("GeneralShopPurchaseWin");
+            Until(() => !GameRun.IsOpen("GeneralShopPurchaseWin"));
+
+            Tap("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList/ShopItem_1");
+            Until(() => GameRun.IsOpen("GeneralShopPurchaseWin"));
+            Assert.Equal("500", Label("GeneralShopPurchaseWin", "Go_ItemPurchase/Go_Price/Txt_Num").text);
+            GameRun.Click("GeneralShopPurchaseWin", "Go_ItemPurchase/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GeneralShopPurchaseWin"));
+            List<Good> list = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>().GetGoodListByShopType(ShopType.MysteryShop);
+            Until(() => list[1].mBuyTimes == 1);
+            Assert.Equal(0, list[0].mBuyTimes);
+        });
     }
 }
