@@ -949,9 +949,9 @@ public class ModesTests
 
     // The arena building opens the arena with the server's opponents, the higher grade first
     // and shown only by its grade, the player's rank and today's rank reward, and the fights
-    // left today; its rank button lists the arena's ranking.
+    // left today; its rank button lists the arena's ranking and its record button the fights.
     [Fact]
-    public void TheArenaOpensWithItsOpponentsAndRankFromItsBuilding()
+    public void TheArenaOpensWithItsOpponentsRankAndRecordsFromItsBuilding()
     {
         InTheWorld();
         try
@@ -980,6 +980,18 @@ public class ModesTests
             Assert.Equal("Bronze", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_Score/Txt_CurOwnNum"));
             Assert.Equal("Cora", Label("GeneralRankWin", "Go_RankList/Content/Go_Rank0/Go_Group/Txt_Name"));
             Assert.Equal("5", Label("GeneralRankWin", "Go_RankList/Content/Go_Rank1/Go_Group/Txt_Rank"));
+            Singleton<UIWindowController>.Instance.CloseWindow("GeneralRankWin");
+
+            // The record button lists the server's fights, the newest first, each against the
+            // other side: Dain's attack lost the player two places, the attack on Bram won three.
+            GameRun.Click("AsyncArenaWin", player + "Go_Function/Go_Record/Btn_Record");
+            GameRun.Frames(120, () => GameRun.IsOpen("ArenaRecordWin"));
+            Transform records = GameRun.Find("ArenaRecordWin", "ScrollRect/Content");
+            Assert.Equal(3, records.childCount);
+            Assert.Equal("Dain", records.GetChild(1).Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("-2", records.GetChild(1).Find("Go_RankingChange/Txt_RankingChange").GetComponent<Text>().text);
+            Assert.Equal("Bram", records.GetChild(2).Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
+            Assert.True(records.GetChild(2).Find("Go_Win").gameObject.activeSelf);
         }
         finally
         {
