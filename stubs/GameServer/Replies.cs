@@ -177,6 +177,17 @@ namespace GameServer
                     }
                 }
             }
+            else if (_reply == InCodes.ArenaSweepMatchOk && request != null)
+            {
+                // 扫荡：请求几次答几场，每场是数据文件的那一场
+                JsonArray rounds = new JsonArray();
+                for (int i = 0; i < int.Parse(request["_times"].ToString()); i++)
+                {
+                    rounds.Add(reply["_round"].DeepClone());
+                }
+                reply.Remove("_round");
+                reply["_result"] = rounds;
+            }
             else if (_reply == InCodes.GetServerTimeOk)
             {
                 DateTime now = DateTime.Now;

@@ -949,9 +949,10 @@ public class ModesTests
 
     // The arena building opens the arena with the server's opponents, the higher grade first
     // and shown only by its grade, the player's rank and today's rank reward, and the fights
-    // left today; its rank button lists the arena's ranking and its record button the fights.
+    // left today; its rank button lists the arena's ranking and its record button the fights; a
+    // sweep of a lower opponent brings a round for each time asked.
     [Fact]
-    public void TheArenaOpensWithItsOpponentsRankAndRecordsFromItsBuilding()
+    public void TheArenaOpensWithItsOpponentsRankAndRecordsAndSweepsFromItsBuilding()
     {
         InTheWorld();
         try
@@ -992,6 +993,16 @@ public class ModesTests
             Assert.Equal("-2", records.GetChild(1).Find("Go_RankingChange/Txt_RankingChange").GetComponent<Text>().text);
             Assert.Equal("Bram", records.GetChild(2).Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
             Assert.True(records.GetChild(2).Find("Go_Win").gameObject.activeSelf);
+
+            // A sweep of Dain, below the player, three times, as an opponent's sweep button asks:
+            // the server answers a round for each, numbered in order, with its rewards.
+            IAsyncArenaData arena = Singleton<PersistentMgr>.Instance.GetInterface<IAsyncArenaData>();
+            new AsyncArenaBiz(arena, Singleton<CurrencyMgr>.Instance.Data).DoAsyncArenaSwipe(9, 3);
+            GameRun.Frames(120, () => arena.GetAsyncArenaSwipeDataList().Count > 0);
+            List<SwipeData> rounds = arena.GetAsyncArenaSwipeDataList();
+            Assert.Equal(new[] { 1, 2, 3 }, rounds.ConvertAll(_r => _r.mOrder).ToArray());
+            Assert.True(rounds[2].mIsWin);
+            Assert.Equal(300, rounds[2].mNormalBonusList[0].mItemNum);
         }
         finally
         {
