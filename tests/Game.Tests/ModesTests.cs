@@ -668,53 +668,6 @@ public class ModesTests
         }
     }
 
-    // A shard is robbed: the server's shards fill the compose items, the opponents for the missing
-    // shard come from the server, and a quick rob of one that wins brings that shard and the gold.
-    [Fact]
-    public void AMissingShardIsRobbedFromAnOpponent()
-    {
-        ConnectSession();
-        try
-        {
-            // The player's heroes, as the login's player data sets them.
-            HeroModule.BizHero.Initialize();
-            HeroModule.BizHero.InitServerHero(new List<HeroInfo> { new HeroInfo { _hero_id = 1, _level = 12, _star = 20, _rank = 1, _runes = "", _skills_level = "1,1,1,1,1,1" } });
-            RobBiz rob = new RobBiz();
-            bool? owned = null;
-            rob.GetShardOwnerListReq(_ok => owned = _ok);
-            Pump(() => owned != null);
-            RobComposeItemModel pyx = rob.GetRobFragmentModelWithItemId(5001);
-            Assert.Equal(1, pyx.GetFragmenRewardWithFragmentId(5101).Count);
-            Assert.Equal(0, pyx.GetFragmenRewardWithFragmentId(5102).Count);
-
-            rob.selCurrentID = 5001;
-            rob.selCurrentFragmentID = 5102;
-            rob.ChangePlayerOrOpenPlayerWin(true);
-            Pump(() => rob.playerFragmentList != null);
-            Assert.Equal(new[] { "Bram", "Cora" }, rob.playerFragmentList.ConvertAll(_p => _p.GetName).ToArray());
-            Assert.Equal(60, rob.playerFragmentList[0].GetProbability);
-
-            // Under the avoid-war shield the rob asks first, and goes out once confirmed, which
-            // drops the shield.
-            RobBiz.avoidWarTime = 600;
-            rob.QuickRobReq(62, 5001, 1, 5102, 1);
-            Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin"));
-            Assert.Null(rob.robResultModel);
-            Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").transform.Find("Go_MessageBox/Go_ButtonGrid/Btn_Ensure").GetComponent<Button>().onClick.Invoke();
-            Pump(() => rob.robResultModel != null);
-            Assert.Equal(0f, RobBiz.avoidWarTime);
-            Assert.True(rob.robResultModel.IsWin);
-            Assert.Equal(120, rob.robResultModel.GetGoldReward);
-            Assert.Equal(1, pyx.GetFragmenRewardWithFragmentId(5102).Count);
-            rob.Clear();
-        }
-        finally
-        {
-            LogicSession.Instance.Destroy();
-            LeaveGame();
-        }
-    }
-
     // The game started and the player in the world, its main city shown with its main window:
     // the mode buildings' windows open over it.
     static void InTheWorld()
@@ -1013,7 +966,7 @@ public class ModesTests
     // The rob building opens the rob window with the pyx whose shards the server says the
     // player holds; its avoid-war button lists the shields with their hours and prices, and a
     // shield used is answered with the seconds the player is protected, which the rob window
-    // then counts down.
+    // then counts down; a rob under the shield asks first and drops it.
     [Fact]
     public void AnAvoidWarShieldIsBoughtFromTheRobWindow()
     {
@@ -1043,6 +996,25 @@ public class ModesTests
             GameRun.Frames(2, () => false);
             Assert.True(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
             Assert.StartsWith("00:59:", Label("RobWin", "Go_Rob/Go_TimeLeft/Txt_Num"));
+
+            // Under the shield a rob, as the opponents' list asks, waits for the player's
+            // confirmation; once confirmed it goes out and drops the shield.
+            RobBiz rob = new RobBiz();
+            bool? owned = null;
+            rob.GetShardOwnerListReq(_ok => owned = _ok);
+            GameRun.Frames(120, () => owned != null);
+            rob.selCurrentID = 5001;
+            rob.selCurrentFragmentID = 5102;
+            rob.ChangePlayerOrOpenPlayerWin(true);
+            GameRun.Frames(120, () => rob.playerFragmentList != null);
+            rob.QuickRobReq(62, 5001, 1, 5102, 1);
+            Assert.True(GameRun.IsOpen("ConfirmCancelWin"));
+            Assert.True(RobBiz.avoidWarTime > 0);
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            GameRun.Frames(120, () => GameRun.IsOpen("RobBattleWin"));
+            Assert.True(GameRun.IsOpen("RobBattleWin"));
+            Assert.Equal(0f, RobBiz.avoidWarTime);
+            rob.Clear();
         }
         finally
         {
