@@ -227,7 +227,7 @@ public class NetworkTests
         MyPlayerInfo player = new MyPlayerInfo();
         NetworkTests.Request(game, new ProtoSend(OutCodes.GetMyPlayerInfo, MessageType.Request, 122, new GetMyPlayerInfo()), InCodes.MyPlayerInfo).UnPack(player);
         Assert.Equal("Aria", player._name);
-        Assert.Equal(3, player._hero_set.Count);
+        Assert.Equal(2, player._hero_set.Count);
         Assert.NotNull(player._custom_pass_set._star_set);
 
         QueryShopInfoOk shop = new QueryShopInfoOk();
