@@ -510,7 +510,7 @@ public class CityTests
     }
 
     // The locked administration hall is tapped: its unlock box asks team level 10, which the
-    // player has; unlocking it shows the unlocked card. Tapped again it opens its view on the
+    // player has; unlocking it shows the unlocked card in its place under the mask. Tapped again it opens its view on the
     // upgrade page, which asks 1000 gold for three seconds; upgrading it starts the countdown,
     // the page shows the upgrading panel, and when the time is up the hall is at level 2.
     [Fact]
@@ -527,12 +527,17 @@ public class CityTests
             GameRun.Frames(30, () => GameRun.IsOpen("BuildingUnlockWin"));
             Assert.True(GameRun.IsOpen("BuildingUnlockWin"));
             Assert.Contains("10", GameRun.Find("BuildingUnlockWin", "Go_Win/Go_Info/Go_UnlockLevel/Txt_Level").GetComponent<Text>().text);
+            // The boxes are modal: the window mask lies under the one on top.
+            GameObject mask = GameObject.Find("WindowMask");
+            Assert.Same(Singleton<UIWindowController>.Instance.GetWindowGameObject("BuildingUnlockWin").transform, mask.transform.parent);
             GameRun.Click("BuildingUnlockWin", "Go_Win/Btn_UnLock");
             GameRun.Frames(120, () => GameRun.IsOpen("BuildingUnlockSuccessWin"));
             Assert.Equal(1, hall.level.Value);
             Assert.False(GameRun.IsOpen("BuildingUnlockWin"));
+            Assert.Same(Singleton<UIWindowController>.Instance.GetWindowGameObject("BuildingUnlockSuccessWin").transform, mask.transform.parent);
             GameRun.Click("BuildingUnlockSuccessWin", "Txt_txt");
             Assert.False(GameRun.IsOpen("BuildingUnlockSuccessWin"));
+            Assert.False(mask.activeSelf);
 
             // A building takes one tap a second.
             GameRun.Frames(40, () => false);
