@@ -36,6 +36,8 @@ namespace GameServer
         private JsonObject j_data;
         // 有角色的账号及其角色名：数据文件的账号拥有其玩家，其余账号创建角色后才有
         private Dictionary<string, string> d_roles = new Dictionary<string, string>();
+        // 各账号存下的新手指引进度，登录时随玩家信息发回
+        private Dictionary<string, JsonNode> d_guides = new Dictionary<string, JsonNode>();
         private Random r_names = new Random();
         // 建筑等级：数据文件的建筑信息给出，解锁为1级，开始升级即记为下一级（升级完成后的等级）
         private Dictionary<int, int> d_buildings = new Dictionary<int, int>();
@@ -81,9 +83,10 @@ namespace GameServer
         /// of the player; the client reads the fields its message has. The login reply points the
         /// client back at this server, its login string naming the account (the one the sign-in
         /// named in _extra, else _acc_name); binding with it makes _account the connection's
-        /// account. An account without a role gets an empty role list until it creates one.
-        /// A building's unlock and upgrades are counted from the data file's levels, and finishing
-        /// an upgrade at once answers the level it reaches.
+        /// account. An account without a role gets an empty role list until it creates one. The guide
+        /// progress an account saves comes back with its player info. A building's unlock and
+        /// upgrades are counted from the data file's levels, and finishing an upgrade at once
+        /// answers the level it reaches.
         /// </summary>
         public byte[] Answer(OutCodes _request, byte[] _body, ref string _account, out InCodes _reply)
         {
@@ -132,6 +135,25 @@ namespace GameServer
             else if (_reply == InCodes.MyPlayerInfo && role != null)
             {
                 reply["_name"] = role;
+                lock (this.d_guides)
+                {
+                    if (this.d_guides.ContainsKey(_account))
+                    {
+                        reply["_guide"] = this.d_guides[_account].DeepClone();
+                    }
+                }
+            }
+            else if (_request == OutCodes.SetGuideData && _account != null && request != null)
+            {
+                lock (this.d_guides)
+                {
+                    this.d_guides[_account] = request["_guide"].DeepClone();
+                }
+            }
+            else if (_reply == InCodes.CustomPassResult2Ok && request != null)
+            {
+                // 通关结算：星级是客户端报来的
+                reply["_star"] = request["_star"].DeepClone();
             }
             else if (_request == OutCodes.BldgActivate || _reply == InCodes.BldgUpgradeOk || _reply == InCodes.BldgUpgradeQuickenOk)
             {

@@ -1,4 +1,10 @@
-// Stand-in for UnityEngine.Animation, AnimationState, AnimationClip and WrapMode: legacy clip playback timed from Time.time; nothing is posed.
+// Stand-in for UnityEngine.Animation, AnimationState, AnimationClip, AnimationEvent and WrapMode: legacy clip playback timed from Time.time; nothing is posed.
+// A clip (a .anim file) is a data asset description; its events are described by the items of m_events:
+//   Attack
+//       UnityEngine.AnimationClip
+//           length = 1
+//           m_events[0].time = 0.3
+//           m_events[0].functionName = OnSkillEvent
 using System.Collections;
 using System.Collections.Generic;
 
@@ -18,6 +24,31 @@ namespace UnityEngine
     {
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
+        List<AnimationEvent> m_events = new List<AnimationEvent>();
+
+        // The events an animator sends to its object's scripts as its state plays past their times.
+        public AnimationEvent[] events
+        {
+            get { return m_events.ToArray(); }
+            set { m_events = new List<AnimationEvent>(value); }
+        }
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            m_events.Add(evt);
+        }
+    }
+
+    // A clip's event: the receiver takes the parameter of its own parameter's type (string, float, int,
+    // an object or the event itself).
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+        public string stringParameter { get; set; }
+        public float floatParameter { get; set; }
+        public int intParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
     }
 
     public sealed class AnimationState

@@ -812,13 +812,13 @@ public class ModesTests
         }
     }
 
-    // The game started and the player in the world, its main city loaded: the mode buildings'
-    // windows open over it.
+    // The game started and the player in the world, its main city shown with its main window:
+    // the mode buildings' windows open over it.
     static void InTheWorld()
     {
         GameRun.Start();
         GameRun.EnterWorld("tester");
-        GameRun.Frames(300, () => !Singleton<StageMgr>.Instance.IsLoading);
+        GameRun.Frames(600, () => GameRun.IsOpen("MainWin"));
         Answered();
     }
 
@@ -830,9 +830,13 @@ public class ModesTests
         GameRun.Frames(300, () => ((System.Collections.IDictionary)waiting.GetValue(LogicSession.Instance)).Count == 0);
     }
 
+    // A finger put down on the node and lifted at once.
     static void Tap(Transform _node)
     {
-        ExecuteEvents.Execute(_node.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+        PointerEventData finger = new PointerEventData(null);
+        ExecuteEvents.Execute(_node.gameObject, finger, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(_node.gameObject, finger, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(_node.gameObject, finger, ExecuteEvents.pointerClickHandler);
     }
 
     static string Label(string _window, string _path)
@@ -943,7 +947,7 @@ public class ModesTests
 
     // The duelist building opens the duelist's arena with the server's score, rank and title,
     // a star for each three points above the title's score. The title button lists the titles,
-    // those the highest score has not reached dimmed; the duelists' ranking lists the server's
+    // those the highest score has not reached dimmed; the rank button lists the server's
     // duelists by rank.
     [Fact]
     public void TheDuelistsRanksAndRewardsShow()
@@ -973,18 +977,150 @@ public class ModesTests
             Assert.False(GameRun.Find("DuelistRewardWin", titles + "3").gameObject.activeSelf);
             GameRun.Click("DuelistRewardWin", "Btn_Close");
 
-            RankBiz.OpenRankWin(RankType.duelist);
-            GameRun.Frames(120, () => GameRun.IsOpen("DuelistRankWin"));
-            Assert.True(GameRun.IsOpen("RankWin"));
-            Assert.Equal("3", Label("DuelistRankWin", "Go_MyRankInfo/Go_MyRank/Txt_RankNum"));
+            // The duelists' ranking: the server's duelists by rank with their scores.
+            GameRun.Click("DuelistMainWin", main + "Go_BtnList/Go_Rank/Btn_Rank");
+            GameRun.Frames(120, () => GameRun.IsOpen("GeneralRankWin"));
+            Assert.Equal("3", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
             string rows = "Go_RankList/Content/Go_Rank";
-            Assert.Equal("Bram", Label("DuelistRankWin", rows + "0/Go_GeneralRankGroup/Go_Group/Txt_Name"));
-            Assert.Equal("1200", Label("DuelistRankWin", rows + "1/Go_GeneralRankGroup/Go_Group/Txt_Score"));
-            Assert.Equal("3", Label("DuelistRankWin", rows + "2/Go_GeneralRankGroup/Go_Group/Txt_Rank"));
-            Assert.False(GameRun.Find("DuelistRankWin", rows + "3").gameObject.activeSelf);
+            Assert.Equal("Bram", Label("GeneralRankWin", rows + "0/Go_Group/Txt_Name"));
+            Assert.Equal("1200", Label("GeneralRankWin", rows + "1/Go_Group/Go_Layout/Txt_Score"));
+            Assert.Equal("Aria", Label("GeneralRankWin", rows + "2/Go_Group/Txt_Name"));
+            Assert.False(GameRun.Find("GeneralRankWin", rows + "3").gameObject.activeSelf);
         }
         finally
         {
+            GameRun.End();
+        }
+    }
+
+    // The adventure button takes the player to the chapter map, which shows the stars earned;
+    // the star rewards offer the chest the stars reach and claim it from the server, the next
+    // chest then asking for more. A stage building tapped opens the stage's entry with its
+    // stars and goals, and its start goes on to the team edit.
+    [Fact]
+    public void AChaptersStagesStarsAndStarRewardsShowAndAStageIsEntered()
+    {
+        InTheWorld();
+        try
+        {
+            // Chapter 1's island tapped on the world map.
+            ChapterBiz chapters = SingletonMonoBehaviour<WorldMapEnviroMgr>.Instance.mChapterBiz;
+            chapters.GetWorldMapChapter(1).OpenWroldMapChapter(1);
+            GameRun.Frames(300, () => GameRun.IsOpen("ChapterMapWin"));
+            Assert.True(GameRun.IsOpen("ChapterMapWin"));
+            // Chapter 1 is the newest: its two stages count three stars each.
+            Assert.Equal("6", Label("ChapterMapWin", "Btn_StarReward/Txt_Num"));
+
+            GameRun.Click("ChapterMapWin", "Btn_StarReward");
+            GameRun.Frames(60, () => GameRun.IsOpen("StageStarRewardWin"));
+            string chest = "Go_StageStarReward/Go_Reward/";
+            Assert.Equal("6/3", Label("StageStarRewardWin", chest + "Go_Star/Txt_Num"));
+            GameRun.Click("StageStarRewardWin", chest + "Btn_Receive");
+            GameRun.Frames(120, () => Label("StageStarRewardWin", chest + "Go_Star/Txt_Num") == "6/6");
+            Assert.Equal("6/6", Label("StageStarRewardWin", chest + "Go_Star/Txt_Num"));
+            GameRun.Click("StageStarRewardWin", "Go_StageStarReward/Btn_Back");
+            Assert.True(GameRun.IsOpen("ChapterMapWin"));
+
+            // The chapter's stages stand on its island with their stars.
+            GameObject building = GameObject.Find("Challenge_2");
+            Assert.True(building.transform.Find("Stars/Star_3").gameObject.activeSelf);
+            Tap(building.transform);
+            GameRun.Frames(60, () => GameRun.IsOpen("StageInfoWin"));
+            string info = "Go_StageInfo/Go_Stageinfo/";
+            Assert.Equal("The Second Gate", Label("StageInfoWin", info + "Img_title/Txt_stagename"));
+            Assert.True(GameRun.Find("StageInfoWin", info + "Img_Star3/Img_").gameObject.activeSelf);
+            Assert.Equal("Clear within 60 seconds", Label("StageInfoWin", info + "Go_Condition2/Txt_Condition"));
+            Assert.Equal(2, chapters.mChapterData.GetCurChallengeId().Value);
+
+            // Energy, level and unlock allow the stage: the windows close for the team edit.
+            GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
+            Assert.False(GameRun.IsOpen("StageInfoWin"));
+            Assert.False(GameRun.IsOpen("ChapterMapWin"));
+            Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("TipsMessageWin"));
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The arena building opens the arena with the server's opponents, the higher grade first
+    // and shown only by its grade, the player's rank and today's rank reward, and the fights
+    // left today; its rank button lists the arena's ranking.
+    [Fact]
+    public void TheArenaOpensWithItsOpponentsAndRankFromItsBuilding()
+    {
+        InTheWorld();
+        try
+        {
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.asyncArena);
+            GameRun.Frames(120, () => GameRun.IsOpen("AsyncArenaWin"));
+            Assert.True(GameRun.IsOpen("ArenaBgWin"));
+            Assert.True(GameRun.IsOpen("AsyncArenaWin"));
+            string player = "Go_Content/Go_PlayerInfo/";
+            Assert.Equal("12", Label("AsyncArenaWin", player + "Go_RankInfo/Go_Rank/Go_RankNum/Txt_PlayRankNum"));
+            Assert.Equal("40", Label("AsyncArenaWin", player + "Go_RankReward/Go_Reward_1/Txt_Num"));
+            string opponents = "Go_Content/Go_TargetInfo/OpponentInfoRect/Go_OpponentInfoRoot/Go_Target_Win_AsyncArena_";
+            // Cora is a grade above the player: her grade shows in place of her name and rank.
+            Assert.Equal("Silver", Label("AsyncArenaWin", opponents + "0/Txt_Name"));
+            Assert.False(GameRun.Find("AsyncArenaWin", opponents + "0/Go_Rank").gameObject.activeSelf);
+            Assert.Equal("Rank up first", Label("AsyncArenaWin", opponents + "0/Btn_Fight/Text_Fight"));
+            Assert.Equal("Dain", Label("AsyncArenaWin", opponents + "1/Txt_Name"));
+            Assert.Equal("5", Label("AsyncArenaWin", opponents + "2/Go_Rank/Txt_RankNum"));
+            Assert.Equal("Fight", Label("AsyncArenaWin", opponents + "2/Btn_Fight/Text_Fight"));
+            Assert.Equal(Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value.ToString(), Label("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Txt_LimitNum"));
+
+            // The rank button lists the arena's ranking from the server, the player's rank with it.
+            GameRun.Click("AsyncArenaWin", player + "Go_Function/Go_Rank/Btn_Rank");
+            GameRun.Frames(120, () => GameRun.IsOpen("GeneralRankWin"));
+            Assert.Equal("12", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            Assert.Equal("Bronze", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_Score/Txt_CurOwnNum"));
+            Assert.Equal("Cora", Label("GeneralRankWin", "Go_RankList/Content/Go_Rank0/Go_Group/Txt_Name"));
+            Assert.Equal("5", Label("GeneralRankWin", "Go_RankList/Content/Go_Rank1/Go_Group/Txt_Rank"));
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The rob building opens the rob window with the pyx whose shards the server says the
+    // player holds; its avoid-war button lists the shields with their hours and prices, and a
+    // shield used is answered with the seconds the player is protected, which the rob window
+    // then counts down.
+    [Fact]
+    public void AnAvoidWarShieldIsBoughtFromTheRobWindow()
+    {
+        InTheWorld();
+        RobBiz.avoidWarTime = 0;
+        try
+        {
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.rob);
+            GameRun.Frames(120, () => GameRun.IsOpen("RobWin"));
+            GameRun.Frames(2, () => false);
+            Assert.True(GameRun.IsOpen("RobWin"));
+            Assert.True(GameRun.Find("RobWin", "Go_Rob/Go_Shard/Go_Quality_2").gameObject.activeSelf);
+            Assert.False(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
+
+            GameRun.Click("RobWin", "Go_Rob/Btn_Warfree");
+            GameRun.Frames(60, () => GameRun.IsOpen("RobAvoidWarWin"));
+            string shield = "Go_RobWarFree/Go_WarFreeType/Go_Type1/";
+            Assert.Contains("Shield of Four Hours", Label("RobAvoidWarWin", shield + "Txt_Name"));
+            Assert.Equal("4", Label("RobAvoidWarWin", shield + "Txt_Time"));
+            Assert.Equal("30", Label("RobAvoidWarWin", shield + "Go_Price/Txt_Num"));
+
+            GameRun.Click("RobAvoidWarWin", shield + "Btn_Use");
+            GameRun.Frames(120, () => RobBiz.avoidWarTime > 0);
+            GameRun.Frames(2, () => false);
+            Assert.True(GameRun.Find("RobAvoidWarWin", "Go_RobWarFree/Go_TimeLeft").gameObject.activeSelf);
+            GameRun.Click("RobAvoidWarWin", "Btn_Close");
+            GameRun.Frames(2, () => false);
+            Assert.True(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
+            Assert.StartsWith("00:59:", Label("RobWin", "Go_Rob/Go_TimeLeft/Txt_Num"));
+        }
+        finally
+        {
+            RobBiz.avoidWarTime = 0;
             GameRun.End();
         }
     }
