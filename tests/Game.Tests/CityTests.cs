@@ -510,9 +510,10 @@ public class CityTests
     }
 
     // The locked administration hall is tapped: its unlock box asks team level 10, which the
-    // player has; unlocking it shows the unlocked card in its place under the mask. Tapped again it opens its view on the
-    // upgrade page, which asks 1000 gold for three seconds; upgrading it starts the countdown,
-    // the page shows the upgrading panel, and when the time is up the hall is at level 2.
+    // player has; unlocking it shows the unlocked card in its place under the mask. Tapped again
+    // it opens its view on the upgrade page, which asks 1000 gold for three seconds; upgrading it
+    // starts the countdown, the page shows the upgrading panel, and when the time is up the hall
+    // is at level 2.
     [Fact]
     public void ABuildingIsUnlockedAndUpgradedOnItsTimerThenAtOnceThroughTheConfirmBox()
     {
