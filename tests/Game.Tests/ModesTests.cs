@@ -713,7 +713,7 @@ public class ModesTests
             GameRun.Frames(120, () => GameRun.IsOpen("TrialsSelectionWin"));
             Assert.True(GameRun.IsOpen("TrialsSelectionWin"));
             string poison = "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2";
-            Assert.Equal("2/3", Label("TrialsSelectionWin", poison + "/Go_Times/Txt_Num"));
+            Assert.Equal("3/3", Label("TrialsSelectionWin", poison + "/Go_Times/Txt_Num"));
             Assert.True(GameRun.Find("TrialsSelectionWin", poison + "/Img_Redpoint").gameObject.activeSelf);
             Assert.False(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials0/Img_Redpoint").gameObject.activeSelf);
 
@@ -731,7 +731,7 @@ public class ModesTests
             Tap(GameRun.Find("TrialsInfoWin", list + "1"));
             Assert.True(GameRun.Find("TrialsInfoWin", "Go_TrialsInfo").gameObject.activeSelf);
             Assert.Equal("Poison Trial", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Title/Txt_Title"));
-            Assert.Equal("2", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
+            Assert.Equal("3", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
             Assert.Equal("6", Label("TrialsInfoWin", "Go_TrialsInfo/Go_ItemCost/Txt_CostNum"));
             Assert.Equal(302, Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>().GetCurTrialId());
         }
