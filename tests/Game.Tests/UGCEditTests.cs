@@ -266,6 +266,27 @@ public class UGCJobTests
             EndRaid();
         }
     }
+
+    // The float island's card tab opens the cards window on my cards: card 1 from the login, active at level 1.
+    [Fact]
+    public void MyCardsAreViewedInTheFloatIslandsCardsWindow()
+    {
+        GameRun.Start();
+        try
+        {
+            EnterCity();
+            Singleton<UIWindowController>.Instance.OpenWindow("UGCBuildingCardWin", new UGCBuildingCardBiz());
+            GameRun.Frames(60, () => GameRun.IsOpen("UGCBuildingCardWin"));
+            Assert.True(GameRun.IsOpen("UGCBuildingCardWin"));
+            Transform card = Assert.Single(GameRun.Find("UGCBuildingCardWin", "Go_info/Go_ScrollList/Go_Container/Go_CardList").Cast<Transform>(), _card => _card.gameObject.activeSelf);
+            Assert.EndsWith("1", card.Find("Go_CardItem/Img_Levelbase/Txt_Level").GetComponent<Text>().text);
+            Assert.False(card.Find("Go_CardItem/Img_IconMask").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
 
 // The won raid, in a process of its own: the game's window controller keeps the won raid's windows for a later
