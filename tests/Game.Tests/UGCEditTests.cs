@@ -287,6 +287,38 @@ public class UGCJobTests
             GameRun.End();
         }
     }
+
+    // The chest a won raid left, its countdown over when the login lists it, is tapped: the server opens it, its
+    // items are shown, and once that window is tapped away the cards window shows card 1's two shards, which my card
+    // has gained.
+    [Fact]
+    public void AChestsCardsAreReceivedAndShown()
+    {
+        GameRun.Start();
+        try
+        {
+            EnterCity();
+            UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
+            UGCChestControl chest = Assert.Single(model.GetUGCChestList());
+            Assert.Equal(UGCChestState.Opened, chest.state.Value);
+            int shards = model.GetBoUGCItem().GetCardById(1).GetFragmentNum();
+
+            chest.Send_GetReward();
+            GameRun.Frames(300, () => GameRun.IsOpen("AwardReceiveWin"));
+            Assert.Equal(shards + 2, model.GetBoUGCItem().GetCardById(1).GetFragmentNum());
+            Assert.Empty(model.GetUGCChestList());
+            GameRun.Frames(90, () => false);
+            GameRun.Click("AwardReceiveWin", "Btn_Bg");
+            GameRun.Frames(300, () => GameRun.IsOpen("UGCCardReceiveWin"));
+            Assert.True(GameRun.IsOpen("UGCCardReceiveWin"));
+            Transform card = Assert.Single(GameRun.Find("UGCCardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item").Cast<Transform>());
+            Assert.Equal("x2", card.Find("Go_Card/Txt_Num").GetComponent<Text>().text);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
 
 // The won raid, in a process of its own: the game's window controller keeps the won raid's windows for a later
