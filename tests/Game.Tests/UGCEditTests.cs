@@ -1,9 +1,4 @@
-extern alias gameserver;
-using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -78,16 +73,17 @@ public class UGCEditTests
 [Collection("PlayerLoop")]
 public class UGCJobTests
 {
-    // In the world, the opponent on the UGC map is tapped and robbed as the attack window's rob button does, hero 1
-    // is picked in the team edit and its start asks for the attack, sets the team and loads the raid's dungeon.
-    // Into the world, until the main city's stage has started (its UGC biz made) and its main window is open.
-    static void EnterCity()
+    // Into the world, until the main city's stage has started and made its UGC biz.
+    internal static void EnterCity()
     {
+        UGCBiz before = UGCBiz.Currunt;
         GameRun.EnterWorld("tester");
-        GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
-        Assert.NotNull(UGCBiz.Currunt);
+        GameRun.Frames(300, () => UGCBiz.Currunt != before && Singleton<StageMgr>.Instance.GameScene == GameStage.MainCity && !Singleton<StageMgr>.Instance.IsLoading);
+        Assert.NotSame(before, UGCBiz.Currunt);
     }
 
+    // In the world, the opponent on the UGC map is robbed as the attack window's rob button does, hero 1 is picked in
+    // the team edit and its start asks for the attack, sets the team and loads the raid's dungeon.
     internal static NewUGCBattleManager EnterRaid()
     {
         EnterCity();
@@ -119,6 +115,34 @@ public class UGCJobTests
         GameRun.End();
     }
 
+    [Fact]
+    public void AnOpponentsRaidIsEnteredAsTheAttackButtonDoesAndWon()
+    {
+        GameRun.Start();
+        try
+        {
+            NewUGCBattleManager battle = EnterRaid();
+            NewUGCDungeonStage stage = (NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage;
+            // the raid is fought on the opponent's map: my hero at my stronghold on row 0, their trap on row 3
+            Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, battle.battlePhase);
+            Assert.Equal(battle.attackStrongHold, Singleton<PlayerMgr>.Instance.GetMainHero().Position);
+            Assert.Single(battle.defendHq.Traps);
+            GameRun.Frames(30, () => false);
+            Assert.True(battle.fightCountDownTime.Value < 180f);
+
+            // the defending stronghold falls: the raid is won, the win reported and its window shown
+            battle.defendHq.Hurt(1000000);
+            GameRun.Frames(300, () => GameRun.IsOpen("UGCBattleWinWin"));
+            Assert.True(battle.IsAttackerWin);
+            Assert.True(stage.IsCompleted.Value);
+            Assert.True(GameRun.IsOpen("UGCBattleWinWin"));
+        }
+        finally
+        {
+            EndRaid();
+        }
+    }
+
     // The opponent's class 1 trap on row 3, column 3 stands at (14, 0, 14) and hits what comes within its skill's
     // 4 metres, not what stays outside.
     [Fact]
@@ -146,33 +170,6 @@ public class UGCJobTests
         finally
         {
             EndRaid();
-        }
-    }
-
-    // The main window's record button asks for the raids on my map and lists them in the records window.
-    [Fact]
-    public void TheRaidsOnMyMapAreListedInTheRecordsWindow()
-    {
-        GameRun.Start();
-        try
-        {
-            EnterCity();
-            GameRun.Click("MainWin", "Go_UGCFunction/Btn_UGCRecord");
-            GameRun.Frames(300, () => GameRun.IsOpen("ArenaRecordWin"));
-            Assert.True(GameRun.IsOpen("ArenaRecordWin"));
-            UgcFightRecords record = Assert.Single(Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetRecordsList());
-            Assert.Equal("Bran", record.attackername);
-
-            // one row: Bran, level 10, whose raid my map held off
-            Transform row = Assert.Single(GameRun.Find("ArenaRecordWin", "ScrollRect/Content").Cast<Transform>(), _row => _row.gameObject.activeSelf);
-            Assert.Equal("Bran", row.Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
-            Assert.Equal("10", row.Find("Go_OpponentInfo/Go_Lvl/Txt_Lvl").GetComponent<Text>().text);
-            Assert.True(row.Find("Go_Win").gameObject.activeSelf);
-            Assert.False(row.Find("Go_UGCRecord").gameObject.activeSelf);
-        }
-        finally
-        {
-            GameRun.End();
         }
     }
 
@@ -321,36 +318,36 @@ public class UGCJobTests
     }
 }
 
-// The won raid, in a process of its own: the game's window controller keeps the won raid's windows for a later
-// start in the same process.
+// The records, from the main window of a first login in its process: the main window opens once the login's guide
+// has run, which a later start in the same process does not run again.
 [Collection("PlayerLoop")]
-public class UGCRaidTests
+public class UGCRecordsTests
 {
+    // The main window's record button asks for the raids on my map and lists them in the records window.
     [Fact]
-    public void AnOpponentsRaidIsEnteredAsTheAttackButtonDoesAndWon()
+    public void TheRaidsOnMyMapAreListedInTheRecordsWindow()
     {
         GameRun.Start();
         try
         {
-            NewUGCBattleManager battle = UGCJobTests.EnterRaid();
-            NewUGCDungeonStage stage = (NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage;
-            // the raid is fought on the opponent's map: my hero at my stronghold on row 0, their trap on row 3
-            Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, battle.battlePhase);
-            Assert.Equal(battle.attackStrongHold, Singleton<PlayerMgr>.Instance.GetMainHero().Position);
-            Assert.Single(battle.defendHq.Traps);
-            GameRun.Frames(30, () => false);
-            Assert.True(battle.fightCountDownTime.Value < 180f);
+            UGCJobTests.EnterCity();
+            GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
+            GameRun.Click("MainWin", "Go_UGCFunction/Btn_UGCRecord");
+            GameRun.Frames(300, () => GameRun.IsOpen("ArenaRecordWin"));
+            Assert.True(GameRun.IsOpen("ArenaRecordWin"));
+            UgcFightRecords record = Assert.Single(Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetRecordsList());
+            Assert.Equal("Bran", record.attackername);
 
-            // the defending stronghold falls: the raid is won, the win reported and its window shown
-            battle.defendHq.Hurt(1000000);
-            GameRun.Frames(300, () => GameRun.IsOpen("UGCBattleWinWin"));
-            Assert.True(battle.IsAttackerWin);
-            Assert.True(stage.IsCompleted.Value);
-            Assert.True(GameRun.IsOpen("UGCBattleWinWin"));
+            // one row: Bran, level 10, whose raid my map held off
+            Transform row = Assert.Single(GameRun.Find("ArenaRecordWin", "ScrollRect/Content").Cast<Transform>(), _row => _row.gameObject.activeSelf);
+            Assert.Equal("Bran", row.Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("10", row.Find("Go_OpponentInfo/Go_Lvl/Txt_Lvl").GetComponent<Text>().text);
+            Assert.True(row.Find("Go_Win").gameObject.activeSelf);
+            Assert.False(row.Find("Go_UGCRecord").gameObject.activeSelf);
         }
         finally
         {
-            UGCJobTests.EndRaid();
+            GameRun.End();
         }
     }
 }
