@@ -174,8 +174,8 @@ public class UGCJobTests
     }
 
     // My castle's deploy window's view button opens my map 1 (float island level 1) in the UGC dungeon's view mode
-    // and its edit window; a trap is taken from the trap bar and set, moved, upgraded, my hero stationed, and the
-    // return button saves the layout to the server.
+    // and its edit window; a trap is taken from the trap bar and set and moved, my hero stationed on the barrack, the
+    // trap upgraded, and the return button saves the layout to the server.
     [Fact]
     public void MyMapIsEditedAndItsLayoutSavedOnReturn()
     {
@@ -209,8 +209,17 @@ public class UGCJobTests
             Assert.Equal(0, model.GetMyBattleMapInfo().GetAllBuildingDict()[26].id);
             Assert.Equal(101, model.GetMyBattleMapInfo().GetAllBuildingDict()[28].id);
 
-            // my hero 1 defends from the barrack on row 6; trap 1 is upgraded by the server
-            Assert.True(model.StationHero(51, 1, null));
+            // the barrack on row 6 tapped offers my heroes; hero 1 tapped defends from it
+            editMgr.GetBuildingByIndex(51).OnPointerClick(null);
+            GameRun.Frames(60, () => GameRun.IsOpen("NewUGCCandidateWin"));
+            Transform heroes = GameRun.Find("NewUGCCandidateWin", "Panel_HeroList/Hero_Container");
+            Assert.Equal(2, heroes.childCount);
+            heroes.GetChild(0).GetComponent<NewUGCCandidateHeroInfoCtrl>().OnPointerClick(null);
+            Assert.Equal(1, model.GetMyBattleMapInfo().GetAllBuildingDict()[51].stationHeroId);
+            GameRun.Frames(60, () => !GameRun.IsOpen("NewUGCCandidateWin"));
+            Assert.False(GameRun.IsOpen("NewUGCCandidateWin"));
+
+            // trap 1 is upgraded by the server, its cost paid
             UGCItemTrap item = model.GetBoUGCItem().GetTrapById(1);
             Assert.True(item.CanUpgrade());
             item.Upgrade();
