@@ -1,9 +1,4 @@
-extern alias gameserver;
-using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -78,16 +73,17 @@ public class UGCEditTests
 [Collection("PlayerLoop")]
 public class UGCJobTests
 {
-    // In the world, the opponent on the UGC map is tapped and robbed as the attack window's rob button does, hero 1
-    // is picked in the team edit and its start asks for the attack, sets the team and loads the raid's dungeon.
-    // Into the world, until the main city's stage has started (its UGC biz made) and its main window is open.
-    static void EnterCity()
+    // Into the world, until the main city's stage has started and made its UGC biz.
+    internal static void EnterCity()
     {
+        UGCBiz before = UGCBiz.Currunt;
         GameRun.EnterWorld("tester");
-        GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
-        Assert.NotNull(UGCBiz.Currunt);
+        GameRun.Frames(300, () => UGCBiz.Currunt != before && Singleton<StageMgr>.Instance.GameScene == GameStage.MainCity && !Singleton<StageMgr>.Instance.IsLoading);
+        Assert.NotSame(before, UGCBiz.Currunt);
     }
 
+    // In the world, the opponent on the UGC map is robbed as the attack window's rob button does, hero 1 is picked in
+    // the team edit and its start asks for the attack, sets the team and loads the raid's dungeon.
     internal static NewUGCBattleManager EnterRaid()
     {
         EnterCity();
@@ -117,6 +113,34 @@ public class UGCJobTests
     {
         Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
         GameRun.End();
+    }
+
+    [Fact]
+    public void AnOpponentsRaidIsEnteredAsTheAttackButtonDoesAndWon()
+    {
+        GameRun.Start();
+        try
+        {
+            NewUGCBattleManager battle = EnterRaid();
+            NewUGCDungeonStage stage = (NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage;
+            // the raid is fought on the opponent's map: my hero at my stronghold on row 0, their trap on row 3
+            Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, battle.battlePhase);
+            Assert.Equal(battle.attackStrongHold, Singleton<PlayerMgr>.Instance.GetMainHero().Position);
+            Assert.Single(battle.defendHq.Traps);
+            GameRun.Frames(30, () => false);
+            Assert.True(battle.fightCountDownTime.Value < 180f);
+
+            // the defending stronghold falls: the raid is won, the win reported and its window shown
+            battle.defendHq.Hurt(1000000);
+            GameRun.Frames(300, () => GameRun.IsOpen("UGCBattleWinWin"));
+            Assert.True(battle.IsAttackerWin);
+            Assert.True(stage.IsCompleted.Value);
+            Assert.True(GameRun.IsOpen("UGCBattleWinWin"));
+        }
+        finally
+        {
+            EndRaid();
+        }
     }
 
     // The opponent's class 1 trap on row 3, column 3 stands at (14, 0, 14) and hits what comes within its skill's
@@ -149,36 +173,9 @@ public class UGCJobTests
         }
     }
 
-    // The main window's record button asks for the raids on my map and lists them in the records window.
-    [Fact]
-    public void TheRaidsOnMyMapAreListedInTheRecordsWindow()
-    {
-        GameRun.Start();
-        try
-        {
-            EnterCity();
-            GameRun.Click("MainWin", "Go_UGCFunction/Btn_UGCRecord");
-            GameRun.Frames(300, () => GameRun.IsOpen("ArenaRecordWin"));
-            Assert.True(GameRun.IsOpen("ArenaRecordWin"));
-            UgcFightRecords record = Assert.Single(Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetRecordsList());
-            Assert.Equal("Bran", record.attackername);
-
-            // one row: Bran, level 10, whose raid my map held off
-            Transform row = Assert.Single(GameRun.Find("ArenaRecordWin", "ScrollRect/Content").Cast<Transform>(), _row => _row.gameObject.activeSelf);
-            Assert.Equal("Bran", row.Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
-            Assert.Equal("10", row.Find("Go_OpponentInfo/Go_Lvl/Txt_Lvl").GetComponent<Text>().text);
-            Assert.True(row.Find("Go_Win").gameObject.activeSelf);
-            Assert.False(row.Find("Go_UGCRecord").gameObject.activeSelf);
-        }
-        finally
-        {
-            GameRun.End();
-        }
-    }
-
     // My castle's deploy window's view button opens my map 1 (float island level 1) in the UGC dungeon's view mode
-    // and its edit window; a trap is taken from the trap bar and set, moved, upgraded, my hero stationed, and the
-    // return button saves the layout to the server.
+    // and its edit window; a trap is taken from the trap bar and set and moved, my hero stationed on the barrack, the
+    // trap upgraded, and the return button saves the layout to the server.
     [Fact]
     public void MyMapIsEditedAndItsLayoutSavedOnReturn()
     {
@@ -212,8 +209,17 @@ public class UGCJobTests
             Assert.Equal(0, model.GetMyBattleMapInfo().GetAllBuildingDict()[26].id);
             Assert.Equal(101, model.GetMyBattleMapInfo().GetAllBuildingDict()[28].id);
 
-            // my hero 1 defends from the barrack on row 6; trap 1 is upgraded by the server
-            Assert.True(model.StationHero(51, 1, null));
+            // the barrack on row 6 tapped offers my heroes; hero 1 tapped defends from it
+            editMgr.GetBuildingByIndex(51).OnPointerClick(null);
+            GameRun.Frames(60, () => GameRun.IsOpen("NewUGCCandidateWin"));
+            Transform heroes = GameRun.Find("NewUGCCandidateWin", "Panel_HeroList/Hero_Container");
+            Assert.Equal(2, heroes.childCount);
+            heroes.GetChild(0).GetComponent<NewUGCCandidateHeroInfoCtrl>().OnPointerClick(null);
+            Assert.Equal(1, model.GetMyBattleMapInfo().GetAllBuildingDict()[51].stationHeroId);
+            GameRun.Frames(60, () => !GameRun.IsOpen("NewUGCCandidateWin"));
+            Assert.False(GameRun.IsOpen("NewUGCCandidateWin"));
+
+            // trap 1 is upgraded by the server, its cost paid
             UGCItemTrap item = model.GetBoUGCItem().GetTrapById(1);
             Assert.True(item.CanUpgrade());
             item.Upgrade();
@@ -266,38 +272,91 @@ public class UGCJobTests
             EndRaid();
         }
     }
-}
 
-// The won raid, in a process of its own: the game's window controller keeps the won raid's windows for a later
-// start in the same process.
-[Collection("PlayerLoop")]
-public class UGCRaidTests
-{
+    // The float island's card tab opens the cards window on my cards: card 1 from the login, active at level 1.
     [Fact]
-    public void AnOpponentsRaidIsEnteredAsTheAttackButtonDoesAndWon()
+    public void MyCardsAreViewedInTheFloatIslandsCardsWindow()
     {
         GameRun.Start();
         try
         {
-            NewUGCBattleManager battle = UGCJobTests.EnterRaid();
-            NewUGCDungeonStage stage = (NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage;
-            // the raid is fought on the opponent's map: my hero at my stronghold on row 0, their trap on row 3
-            Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, battle.battlePhase);
-            Assert.Equal(battle.attackStrongHold, Singleton<PlayerMgr>.Instance.GetMainHero().Position);
-            Assert.Single(battle.defendHq.Traps);
-            GameRun.Frames(30, () => false);
-            Assert.True(battle.fightCountDownTime.Value < 180f);
-
-            // the defending stronghold falls: the raid is won, the win reported and its window shown
-            battle.defendHq.Hurt(1000000);
-            GameRun.Frames(300, () => GameRun.IsOpen("UGCBattleWinWin"));
-            Assert.True(battle.IsAttackerWin);
-            Assert.True(stage.IsCompleted.Value);
-            Assert.True(GameRun.IsOpen("UGCBattleWinWin"));
+            EnterCity();
+            Singleton<UIWindowController>.Instance.OpenWindow("UGCBuildingCardWin", new UGCBuildingCardBiz());
+            GameRun.Frames(60, () => GameRun.IsOpen("UGCBuildingCardWin"));
+            Assert.True(GameRun.IsOpen("UGCBuildingCardWin"));
+            Transform card = Assert.Single(GameRun.Find("UGCBuildingCardWin", "Go_info/Go_ScrollList/Go_Container/Go_CardList").Cast<Transform>(), _card => _card.gameObject.activeSelf);
+            Assert.EndsWith("1", card.Find("Go_CardItem/Img_Levelbase/Txt_Level").GetComponent<Text>().text);
+            Assert.False(card.Find("Go_CardItem/Img_IconMask").gameObject.activeSelf);
         }
         finally
         {
-            UGCJobTests.EndRaid();
+            GameRun.End();
+        }
+    }
+
+    // The chest a won raid left, its countdown over when the login lists it, is tapped: the server opens it, its
+    // items are shown, and once that window is tapped away the cards window shows card 1's two shards, which my card
+    // has gained.
+    [Fact]
+    public void AChestsCardsAreReceivedAndShown()
+    {
+        GameRun.Start();
+        try
+        {
+            EnterCity();
+            UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
+            UGCChestControl chest = Assert.Single(model.GetUGCChestList());
+            Assert.Equal(UGCChestState.Opened, chest.state.Value);
+            int shards = model.GetBoUGCItem().GetCardById(1).GetFragmentNum();
+
+            chest.Send_GetReward();
+            GameRun.Frames(300, () => GameRun.IsOpen("AwardReceiveWin"));
+            Assert.Equal(shards + 2, model.GetBoUGCItem().GetCardById(1).GetFragmentNum());
+            Assert.Empty(model.GetUGCChestList());
+            GameRun.Frames(90, () => false);
+            GameRun.Click("AwardReceiveWin", "Btn_Bg");
+            GameRun.Frames(300, () => GameRun.IsOpen("UGCCardReceiveWin"));
+            Assert.True(GameRun.IsOpen("UGCCardReceiveWin"));
+            Transform card = Assert.Single(GameRun.Find("UGCCardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item").Cast<Transform>());
+            Assert.Equal("x2", card.Find("Go_Card/Txt_Num").GetComponent<Text>().text);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+}
+
+// The records, from the main window of a first login in its process: the main window opens once the login's guide
+// has run, which a later start in the same process does not run again.
+[Collection("PlayerLoop")]
+public class UGCRecordsTests
+{
+    // The main window's record button asks for the raids on my map and lists them in the records window.
+    [Fact]
+    public void TheRaidsOnMyMapAreListedInTheRecordsWindow()
+    {
+        GameRun.Start();
+        try
+        {
+            UGCJobTests.EnterCity();
+            GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
+            GameRun.Click("MainWin", "Go_UGCFunction/Btn_UGCRecord");
+            GameRun.Frames(300, () => GameRun.IsOpen("ArenaRecordWin"));
+            Assert.True(GameRun.IsOpen("ArenaRecordWin"));
+            UgcFightRecords record = Assert.Single(Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetRecordsList());
+            Assert.Equal("Bran", record.attackername);
+
+            // one row: Bran, level 10, whose raid my map held off
+            Transform row = Assert.Single(GameRun.Find("ArenaRecordWin", "ScrollRect/Content").Cast<Transform>(), _row => _row.gameObject.activeSelf);
+            Assert.Equal("Bran", row.Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("10", row.Find("Go_OpponentInfo/Go_Lvl/Txt_Lvl").GetComponent<Text>().text);
+            Assert.True(row.Find("Go_Win").gameObject.activeSelf);
+            Assert.False(row.Find("Go_UGCRecord").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
         }
     }
 }
