@@ -668,13 +668,14 @@ public class ModesTests
         }
     }
 
-    // The game started and the player in the world, its main city shown with its main window:
+    // The game started and the player in the world, its main city loaded and shown (the first
+    // entry in a run flies the camera in and opens the main window; later ones skip the show):
     // the mode buildings' windows open over it.
     static void InTheWorld()
     {
         GameRun.Start();
         GameRun.EnterWorld("tester");
-        GameRun.Frames(600, () => GameRun.IsOpen("MainWin"));
+        GameRun.Frames(600, () => !Singleton<StageMgr>.Instance.IsLoading && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd);
         Answered();
     }
 
