@@ -510,4 +510,44 @@ public class SocialTests
             Assert.Empty(chat.GetCurList(1));
         });
     }
+
+    // From the start: the rank building opens the rankings on the power ranking; each tab brings
+    // its own ranking's rows and the player's place.
+    [Fact]
+    public void FromTheStartEachRankingOpensFromTheRankBuilding()
+    {
+        FromTheStart(() =>
+        {
+            // What tapping the rank building does.
+            new RankSubject().Execute(null);
+            Until(() => GameRun.IsOpen("GeneralRankWin"));
+            const string row = "Go_RankList/Content/Go_Rank0/Go_Group/";
+            Func<string, string> label = _path => GameRun.Find("GeneralRankWin", _path).GetComponent<UnityEngine.UI.Text>().text;
+            Assert.Equal("Bran", label(row + "Txt_Name"));
+            Assert.Equal("3000", label(row + "Go_Layout/Txt_Score"));
+            Assert.Equal("2", label("Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            Assert.Equal("Power", label("Go_Header/Go_GeneralHeader/Txt_GeneralHeaderText"));
+            Assert.False(GameRun.Find("GeneralRankWin", "Go_RankList/Content/Go_Rank2").gameObject.activeSelf);
+
+            string[][] tabs =
+            {
+                new[] { "Tog_customspass", "Cato", "30", "5" },
+                new[] { "Tog_climbingtower", "Bran", "12", "7" },
+                new[] { "Tog_peakednessrank", "Bram", "1500", "3" },
+                new[] { "Tog_bossinvaderank", "Eve", "52000", "Not ranked" },
+                new[] { "Tog_asypvprank", "Dara", null, "12" },
+            };
+            foreach (string[] tab in tabs)
+            {
+                GameRun.Find("GeneralRankWin", "Go_Toggle_Rank/Go_ScrollRect/Go_ToggleGroup/" + tab[0]).GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+                Until(() => label(row + "Txt_Name") == tab[1]);
+                Assert.Equal(tab[2] != null, GameRun.Find("GeneralRankWin", row + "Go_Layout/Txt_Score").gameObject.activeSelf);
+                if (tab[2] != null)
+                {
+                    Assert.Equal(tab[2], label(row + "Go_Layout/Txt_Score"));
+                }
+                Assert.Equal(tab[3], label("Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            }
+        });
+    }
 }
