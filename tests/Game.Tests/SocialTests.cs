@@ -535,7 +535,7 @@ public class SocialTests
                 new[] { "Tog_climbingtower", "Bran", "12", "7" },
                 new[] { "Tog_peakednessrank", "Bram", "1500", "3" },
                 new[] { "Tog_bossinvaderank", "Eve", "52000", "Not ranked" },
-                new[] { "Tog_asypvprank", "Dara", null, "12" },
+                new[] { "Tog_asypvprank", "Cora", null, "12" },
             };
             foreach (string[] tab in tabs)
             {
