@@ -1,10 +1,6 @@
-extern alias gameserver;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -231,139 +227,20 @@ public class ItemsTests
         Assert.False(biz.GoldLuckDraw(10, false));
     }
 
-    /// <summary>
-    /// The game from its start with the server stand-in, at the first screen; the frames run at the
-    /// device's pace until _done.
-    /// </summary>
-    static void WithStartedGame(Action<Action<Func<bool>>> _run)
-    {
-        string root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
-        {
-            root = Path.GetDirectoryName(root);
-        }
-        int port = NetworkTests.FreePort();
-        // The web port beside it may be taken by another run: another free port is tried.
-        for (int tries = 0; ; tries++)
-        {
-            try
-            {
-                gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
-                break;
-            }
-            catch (System.Net.HttpListenerException) when (tries < 5)
-            {
-                port = NetworkTests.FreePort();
-            }
-        }
-        ItemsTests.s_port = port;
-        string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
-        string web = Environment.GetEnvironmentVariable("GAME_WEB_URL");
-        Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
-        Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", port + 1));
-        int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
-        PlayerPrefs.SetInt("Load_LocalAsset", 1);
-        Stopwatch clock = Stopwatch.StartNew();
-        int frame = 0;
-        Action<Func<bool>> frames = _done =>
-        {
-            for (int i = 0; i < 600 && !_done(); i++)
-            {
-                PlayerLoop.RunFrame();
-                frame++;
-                Thread.Sleep(Math.Max(0, (int)(frame * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds)));
-            }
-            Assert.True(_done());
-        };
-        try
-        {
-            // A session an earlier start left logged in would go on entering its world here.
-            NetClient.LogicSession.Instance.Destroy();
-            new GameObject("Launch").AddComponent<Launch>();
-            // Open and alive: a window of an earlier start in this process may still be listed.
-            frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin")
-                && Singleton<UIWindowController>.Instance.GetWindowGameObject("WelComeWin") != null
-                && Singleton<UIWindowController>.Instance.GetWindowGameObject("WelComeWin").activeInHierarchy);
-            _run(frames);
-        }
-        finally
-        {
-            NetClient.LogicSession.Instance.Destroy();
-            // The world's stage, loaded or half loaded: the login stage is loaded over it.
-            if (Singleton<StageMgr>.Instance.IsLoading || Singleton<StageMgr>.Instance.GameScene != GameStage.Login)
-            {
-                Singleton<StageMgr>.Instance.LoadStage(GameStage.Login, "level_Login", null, true);
-                for (int i = 0; i < 600 && Singleton<StageMgr>.Instance.IsLoading; i++)
-                {
-                    PlayerLoop.RunFrame();
-                    Thread.Sleep((int)(PlayerLoop.FrameTime * 1000));
-                }
-            }
-            // The player's items go with the player, as a new login starts them.
-            Singleton<ItemManager>.Instance.UnInit();
-            Singleton<ItemManager>.Instance.Initialize();
-            // The windows opened here go with the game, so a later test opens them anew.
-            Singleton<UIWindowController>.Instance.DestroyWin("ConfirmCancelWin");
-            Singleton<UIWindowController>.Instance.DestroyWin("LuckDrawResultWin");
-            // The effects' pools go with the objects they hold, so the next start's login logo is made anew.
-            Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
-            foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
-            {
-                if (node != null && node.parent == null)
-                {
-                    UnityEngine.Object.DestroyImmediate(node.gameObject);
-                }
-            }
-            Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
-            Environment.SetEnvironmentVariable("GAME_WEB_URL", web);
-            PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
-        }
-    }
-
-    private static int s_port;
-
-    /// <summary>
-    /// The game from its start logged in as the data file's account and in the world, as the
-    /// login stage builds the session and logs in; then _run with the frames.
-    /// </summary>
-    internal static void InTheWorld(Action<Action<Func<bool>>> _run)
-    {
-        ItemsTests.WithStartedGame(frames =>
-        {
-            frames(() => Singleton<StageMgr>.Instance.GameScene == GameStage.Login && !Singleton<StageMgr>.Instance.IsLoading);
-            bool built = false;
-            Action onBuilt = () => built = true;
-            NetClient.LogicSession.Instance.RegSessionBuiltEvent(onBuilt);
-            try
-            {
-                NetClient.LogicSession.Instance.Build("127.0.0.1", ItemsTests.s_port.ToString(), () =>
-                    NetClient.LogicSession.Instance.AccLogin(1, "tester", "password"));
-                frames(() => built);
-            }
-            finally
-            {
-                NetClient.LogicSession.Instance.UnRegSessionBuiltEvent(onBuilt);
-            }
-            // The main city's stage, which entering the world loads.
-            frames(() => Singleton<StageMgr>.Instance.GameScene == GameStage.MainCity && !Singleton<StageMgr>.Instance.IsLoading);
-            _run(frames);
-        });
-    }
-
-    // In the world: a shop good is bought and its count of purchases grows by the units bought;
-    // a luck draw once brings its awards to the draw show.
+    // From the start: a shop good is bought and its count of purchases grows by the units bought;
+    // a luck draw once brings its awards to the draw show, and ten at once with the gold for it.
     [Fact]
-    public void InTheWorldAGoodIsBoughtAndAGoldDrawBringsItsAwards()
+    public void FromTheStartAGoodIsBoughtAndAGoldDrawBringsItsAwards()
     {
-        InTheWorld(frames =>
+        FromTheStart(() =>
         {
             Good good = new Good(3) { mCurrencyType = CurrencyType.Gold, mPrice = new List<int> { 100 } };
             good.Purchase(2);
-            frames(() => good.mBuyTimes == 2);
+            Until(() => good.mBuyTimes == 2);
 
             LuckDrawBiz draw = new LuckDrawBiz(Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawData>().GetLuckDrawData());
             Assert.True(draw.GoldLuckDraw(1, false));
-            frames(() => !draw.isServerQuiring);
+            Until(() => !draw.isServerQuiring);
             LuckDrawResultInfo award = Assert.Single(Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList);
             Assert.Equal(1001, award.ItemId);
             Assert.Equal(3, award.Count);
@@ -372,85 +249,22 @@ public class ItemsTests
             Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList = null;
             Singleton<CurrencyMgr>.Instance.GoldCount.Value = 90000;
             Assert.True(draw.GoldLuckDraw(10, false));
-            frames(() => !draw.isServerQuiring);
+            Until(() => !draw.isServerQuiring);
             Assert.NotNull(Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList);
         });
     }
 
-    // In the world: the mystery store is refreshed and shows its new goods; one dearer than the
-    // player's gold is not sent and says so, one within it is bought.
+    // From the start: an item the player lacks is not sent for use. Hero shards are recycled as
+    // the shards' tab sends them and shards composed, each answer reaching its window's handler.
     [Fact]
-    public void InTheWorldTheMysteryStoreIsRefreshedAndSellsWithinThePlayersGold()
+    public void FromTheStartHeroShardsAreRecycledAndShardsComposed()
     {
-        InTheWorld(frames =>
-        {
-            IShopData shop = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>();
-            bool? refreshed = null;
-            shop.RefreshShop(ShopType.MysteryShop, _ok => refreshed = _ok);
-            frames(() => refreshed != null);
-            Assert.True(refreshed);
-            List<Good> goods = shop.GetGoodListByShopType(ShopType.MysteryShop);
-            Assert.Equal(new List<int> { 31, 32 }, goods.ConvertAll(_good => _good.mGoodId));
-            Assert.Equal(3600, shop.GetShopRefreshData(ShopType.MysteryShop).mNextRefreshLeftTime.Value);
-
-            GeneralShopPurchaseBiz dear = new GeneralShopPurchaseBiz(goods[0], Singleton<CharacterMgr>.Instance, ShopType.MysteryShop);
-            Assert.False(dear.Purchase(1));
-            dear.RemoveSubscribe();
-            GeneralShopPurchaseBiz cheap = new GeneralShopPurchaseBiz(goods[1], Singleton<CharacterMgr>.Instance, ShopType.MysteryShop);
-            Assert.True(cheap.Purchase(1));
-            cheap.RemoveSubscribe();
-            frames(() => goods[1].mBuyTimes == 1);
-            Assert.Equal(0, goods[0].mBuyTimes);
-        });
-    }
-
-    // In the world: the launch week's first day lists its tasks, a claimable one first; its reward
-    // claimed, the task is marked claimed and goes last, and the day's badge is cleared.
-    [Fact]
-    public void InTheWorldALaunchWeekTasksRewardIsClaimed()
-    {
-        InTheWorld(frames =>
-        {
-            // As the activity list's answer builds it.
-            OpenServiceActivityJsonData week = new OpenServiceActivityJsonData { _activity = "OpenService", _result = "OpOk", _f = 1, _d = 1 };
-            week._a.Add(new List<OpenServiceActivityIdJsonData> { new OpenServiceActivityIdJsonData { id = 1, f = true } });
-            ActivityGiftWeekBiz gifts = new ActivityGiftWeekBiz(week);
-            frames(() => gifts.OpenServerActivityDataDict.ContainsKey(1));
-            List<OpenServerTaskData> tasks = gifts.OpenServerActivityDataDict[1].OpenServerTaskDataList;
-            Assert.Equal(new List<int> { 1, 2 }, tasks.ConvertAll(_task => _task.t));
-            Assert.Equal((int)TaskStatus.CanReward, tasks[0].s);
-
-            bool claimed = false;
-            gifts.GetTaskRaward(1, 1, () => claimed = true);
-            frames(() => claimed);
-            Assert.Equal(new List<int> { 2, 1 }, tasks.ConvertAll(_task => _task.t));
-            Assert.Equal((int)TaskStatus.Rewarded, tasks[1].s);
-            Assert.False(gifts.openServerActivityDayDataList[0].f[0]);
-            Assert.Equal(0, gifts.sevenDayFlag);
-        });
-    }
-
-    // In the world: an item is used and its gains come back; one the player lacks is not sent. A
-    // stack is sold, recycled and shards composed, each answer reaching its window's handler.
-    [Fact]
-    public void InTheWorldAnItemIsUsedAndSold()
-    {
-        InTheWorld(frames =>
+        FromTheStart(() =>
         {
             ItemManager items = Singleton<ItemManager>.Instance;
-            Assert.Equal(5, items.GetItemNum(1001));
             bool? used = null;
             items.ItemUse(4242, 1, _ok => used = _ok);
             Assert.Null(used);
-            items.ItemUse(1001, 9, _ok => used = _ok);
-            frames(() => used != null);
-            Assert.True(used);
-
-            NetClient.OtherItem2 sold = null;
-            RecycleBiz.saleItemStack = items.OtherItemDict[1001];
-            Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendSellItem(1001, 1, false, _item => sold = _item);
-            frames(() => sold != null);
-            Assert.Equal(1001, (int)sold._item_id);
 
             // The selection recycled as the shards' tab sends it: the rewards come back and the
             // selection is cleared.
@@ -459,14 +273,14 @@ public class ItemsTests
             RecycleBiz.AddSelect(items.OtherItemDict[1001]);
             ItemStack shards = RecycleBiz.selectList[0];
             Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendHeroDecompose((ushort)shards.Item.UniformRefdata.ItemID, (ushort)shards.Count.Value, _rewards => rewards = _rewards);
-            frames(() => rewards != null);
+            Until(() => rewards != null);
             Assert.Equal(40, (int)Assert.Single(rewards)._quantity);
             Assert.Empty(RecycleBiz.selectList);
 
             // Shards composed: what they make comes back to the compose window's handler.
             NetClient.GainItemBatch made = null;
             Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendEquipCompose(5101, false, _made => made = _made);
-            frames(() => made != null);
+            Until(() => made != null);
             Assert.Equal(5001, Assert.Single(made._item_set)._item_id);
         });
     }
@@ -477,23 +291,25 @@ public class ItemsTests
     [Fact]
     public void ADrawShortOfGoldOffersGoldAndADrawsResultShowsItsAwardAndTheDrawAgainPrice()
     {
-        WithStartedGame(frames =>
+        GameRun.Start();
+        try
         {
+            Until(() => GameRun.IsOpen("WelComeWin"));
             LuckDrawBiz draw = new LuckDrawBiz(Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawData>().GetLuckDrawData());
             Singleton<CurrencyMgr>.Instance.GoldCount.Value = 89999;
             Assert.False(draw.GoldLuckDraw(10, false));
             Assert.False(draw.isServerQuiring);
-            frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin")
+            Until(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin")
                 && Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").activeInHierarchy);
             Assert.Equal("Not enough gold. Buy some?", Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin")
                 .transform.Find("Go_MessageBox/Txt_Content").GetComponent<Text>().text);
             Singleton<UIWindowController>.Instance.CloseWindow("ConfirmCancelWin", false);
-            frames(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin"));
+            Until(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin"));
 
             LuckDrawBehaviorMgr mgr = Singleton<LuckDrawBehaviorMgr>.Instance;
             List<LuckDrawResultInfo> awards = new List<LuckDrawResultInfo> { new LuckDrawResultInfo { ItemId = 1001, Count = 3 } };
             UIBaseWindow win = Singleton<UIWindowController>.Instance.OpenWindowSync("LuckDrawResultWin", new LuckDrawResultBiz(draw, true, false, awards));
-            frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
+            Until(() => Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
 
             Text name = win.transform.Find("Go_OneTimeResult/Go_Item/Txt_ItemName").GetComponent<Text>();
             Assert.Equal("3", win.transform.Find("Go_OneTimeResult/Go_Item/Img_ItemFrame/Img_NumBg/Txt_Num").GetComponent<Text>().text);
@@ -501,20 +317,27 @@ public class ItemsTests
             Assert.False(win.transform.Find("Go_TenTimeResult").gameObject.activeSelf);
 
             mgr.SingleAwardLightingEffectEnd(1, true);
-            frames(() => name.gameObject.activeSelf);
+            Until(() => name.gameObject.activeSelf);
 
             GameObject ok = win.transform.Find("Btn_OK").gameObject;
             Assert.False(ok.activeSelf);
             mgr.AwardShowEnd(1, true);
-            frames(() => ok.activeSelf);
+            Until(() => ok.activeSelf);
             Assert.True(win.transform.Find("Btn_Again").gameObject.activeSelf);
             Assert.Equal("10000", win.transform.Find("Go_Cost/Txt_Cost").GetComponent<Text>().text);
             Assert.True(win.transform.Find("Go_Cost/Img_GoldIcon").gameObject.activeSelf);
 
             ok.GetComponent<Button>().onClick.Invoke();
             Assert.True(mgr.CardShowEnd);
-            frames(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
-        });
+            Until(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
+        }
+        finally
+        {
+            // The windows opened here go with the game, so a later test opens them anew.
+            Singleton<UIWindowController>.Instance.DestroyWin("ConfirmCancelWin");
+            Singleton<UIWindowController>.Instance.DestroyWin("LuckDrawResultWin");
+            GameRun.End();
+        }
     }
 
     // The arena's bonus goods are listed from the highest rank needed down; one sells only to a

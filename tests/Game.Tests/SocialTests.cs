@@ -6,46 +6,46 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class SocialTests
 {
-    // In the world: the mailbox lists the server's mails, a mail read is marked read, and taking
+    // From the start: the mailbox lists the server's mails, a mail read is marked read, and taking
     // a mail's attachment deletes it.
     [Fact]
-    public void InTheWorldMailIsListedReadAndItsAttachmentTaken()
+    public void FromTheStartMailIsListedReadAndItsAttachmentTaken()
     {
-        ItemsTests.InTheWorld(frames =>
+        FromTheStart(() =>
         {
             MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
             mail.InitMailBoxData();
-            frames(() => mail.GetAllMailBoxData().Count == 2);
+            Until(() => mail.GetAllMailBoxData().Count == 2);
             MailData gift = mail.GetAllMailBoxData().Find(_mail => _mail.Mail_Id == 11);
             Assert.Equal(MailitemType.Award, gift.mailitemType);
             Assert.Equal(2, gift.MainItem[0].Quantity);
             Assert.False(gift.IsRead.Value);
 
             mail.ReadMail(11);
-            frames(() => gift.IsRead.Value);
+            Until(() => gift.IsRead.Value);
             mail.GetRewAward(11);
-            frames(() => mail.GetAllMailBoxData().Count == 1);
+            Until(() => mail.GetAllMailBoxData().Count == 1);
             Assert.Equal(12, mail.GetAllMailBoxData()[0].Mail_Id);
         });
     }
 
-    // In the world: the world channel read brings another player's message; one sent joins it.
+    // From the start: the world channel read brings another player's message; one sent joins it.
     [Fact]
-    public void InTheWorldAWorldMessageIsReceivedAndOneSent()
+    public void FromTheStartAWorldMessageIsReceivedAndOneSent()
     {
-        ItemsTests.InTheWorld(frames =>
+        FromTheStart(() =>
         {
             ChatModel chat = Singleton<PersistentMgr>.Instance.GetInterface<ChatModel>();
             bool read = false;
             chat.ChatReadWorldChannel(_ok => read = _ok);
-            frames(() => read);
+            Until(() => read);
             ChatData received = Assert.Single(chat.GetWorldChannel());
             Assert.Equal("Bran", received.PlayerName);
             Assert.False(received.IsSelf);
 
             bool sent = false;
             chat.ChatSendWorldChannel(new ChatData { ChatContent = "Hi Bran", IsSelf = true }, _ok => sent = _ok);
-            frames(() => sent);
+            Until(() => sent);
             Assert.Equal("Hi Bran", chat.GetWorldChannel()[1].ChatContent);
 
             // A private message to the conversation on screen lands in it once the server takes it.
@@ -54,7 +54,7 @@ public class SocialTests
             List<ChatData> shown = null;
             biz.PrivateContentChange += _list => shown = _list;
             chat.ChatSendPrivateChannel(new ChatData { ReceiveID = 2, ChatContent = "Psst", IsSelf = true });
-            frames(() => shown != null);
+            Until(() => shown != null);
             Assert.Equal("Psst", Assert.Single(shown).ChatContent);
         });
     }
@@ -91,44 +91,44 @@ public class SocialTests
         });
     }
 
-    // In the world: the recommended guilds are listed and one asked to join is marked as asked; a
+    // From the start: the recommended guilds are listed and one asked to join is marked as asked; a
     // guild is found by name.
     [Fact]
-    public void InTheWorldAGuildIsAskedToJoinAndFoundByName()
+    public void FromTheStartAGuildIsAskedToJoinAndFoundByName()
     {
-        ItemsTests.InTheWorld(frames =>
+        FromTheStart(() =>
         {
             GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
             bool listed = false;
             guild.GuildQueryRecommendList(0, _ok => listed = _ok);
-            frames(() => listed);
+            Until(() => listed);
             GuildSpecificInfo oaks = Assert.Single(guild.ApplyInfoList);
             Assert.Equal("Oaks", oaks.name);
             Assert.False(oaks.isCompleteApply);
 
             bool asked = false;
             guild.GuildRequestJoin(oaks.id, _ok => asked = _ok);
-            frames(() => asked);
+            Until(() => asked);
             Assert.True(guild.ApplyInfoList[0].isCompleteApply);
 
             // Found by name, it shows as already asked.
             bool found = false;
             guild.QueryGuildSearchByNameOrId("Oaks", _ok => found = _ok);
-            frames(() => found);
+            Until(() => found);
             Assert.True(Assert.Single(guild.SearchInfoList).isCompleteApply);
         });
     }
 
-    // In the world: the player's guild comes with its members, and a member kicked out leaves it.
+    // From the start: the player's guild comes with its members, and a member kicked out leaves it.
     [Fact]
-    public void InTheWorldTheGuildsMembersComeAndOneIsKickedOut()
+    public void FromTheStartTheGuildsMembersComeAndOneIsKickedOut()
     {
-        ItemsTests.InTheWorld(frames =>
+        FromTheStart(() =>
         {
             GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
             bool? queried = null;
             guild.RequestQueryGuildInfo(_ok => queried = _ok);
-            frames(() => queried != null);
+            Until(() => queried != null);
             Assert.True(queried);
             Assert.Equal("Oaks", Singleton<CharacterMgr>.Instance.GuildName.Value);
             Assert.Equal(GuildJob.VicePresident, guild.GetGuildMemberData(2).Job);
@@ -136,41 +136,41 @@ public class SocialTests
 
             bool? kicked = null;
             guild.RequestKickMember(3, _ok => kicked = _ok);
-            frames(() => kicked != null);
+            Until(() => kicked != null);
             Assert.True(kicked);
             Assert.Equal(0, guild.GetGuildMemberData(3).PlayerId);
             Assert.Equal(2, guild.GetGuildMemberData(2).PlayerId);
         });
     }
 
-    // In the world: taking every attachment at once deletes the mails the server names.
+    // From the start: taking every attachment at once deletes the mails the server names.
     [Fact]
-    public void InTheWorldEveryAttachmentIsTakenAtOnce()
+    public void FromTheStartEveryAttachmentIsTakenAtOnce()
     {
-        ItemsTests.InTheWorld(frames =>
+        FromTheStart(() =>
         {
             MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
             mail.InitMailBoxData();
-            frames(() => mail.GetAllMailBoxData().Count == 2);
+            Until(() => mail.GetAllMailBoxData().Count == 2);
             bool taken = false;
             mail.GetAllAward(_ok => taken = _ok);
-            frames(() => taken);
+            Until(() => taken);
             Assert.Equal(12, Assert.Single(mail.GetAllMailBoxData()).Mail_Id);
             Assert.Equal(1001, mail.GetGainItemBatch()._item_set[0]._item_id);
         });
     }
 
-    // In the world: a guild is created with the player as its president; the power rank list is
+    // From the start: a guild is created with the player as its president; the power rank list is
     // fetched with the player's own place.
     [Fact]
-    public void InTheWorldAGuildIsCreatedAndThePowerRankFetched()
+    public void FromTheStartAGuildIsCreatedAndThePowerRankFetched()
     {
-        ItemsTests.InTheWorld(frames =>
+        FromTheStart(() =>
         {
             GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
             bool? created = null;
             guild.RequestGuildCreate("Lanterns", 1, (_error, _ok) => created = _ok);
-            frames(() => created != null);
+            Until(() => created != null);
             Assert.True(created);
             Assert.Equal(7, Singleton<CharacterMgr>.Instance.GuildId.Value);
             Assert.Equal("Lanterns", Singleton<CharacterMgr>.Instance.GuildName.Value);
@@ -185,7 +185,7 @@ public class SocialTests
             {
                 guild.SetGuildNotice("Meet at dawn", null);
                 guild.SetJoinRequirement(10, 500, null);
-                frames(() => changes == 2);
+                Until(() => changes == 2);
             }
             finally
             {
@@ -199,7 +199,7 @@ public class SocialTests
             IGeneralRank rank = Singleton<PersistentMgr>.Instance.GetInterface<IGeneralRank>();
             bool fetched = false;
             rank.QueryPowerrank(_ok => fetched = _ok);
-            frames(() => fetched);
+            Until(() => fetched);
             Assert.Equal(new List<string> { "Bran", "Aria" }, rank.GetPowerrank().ConvertAll(_info => _info.name));
             Assert.Equal(2, rank.GetmyRank());
         });
