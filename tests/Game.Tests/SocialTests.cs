@@ -1,34 +1,12 @@
 using System;
 using System.Collections.Generic;
 using UniRx;
+using UnityEngine;
 using Xunit;
 
 [Collection("PlayerLoop")]
 public class SocialTests
 {
-    // From the start: the mailbox lists the server's mails, a mail read is marked read, and taking
-    // a mail's attachment deletes it.
-    [Fact]
-    public void FromTheStartMailIsListedReadAndItsAttachmentTaken()
-    {
-        FromTheStart(() =>
-        {
-            MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
-            mail.InitMailBoxData();
-            Until(() => mail.GetAllMailBoxData().Count == 2);
-            MailData gift = mail.GetAllMailBoxData().Find(_mail => _mail.Mail_Id == 11);
-            Assert.Equal(MailitemType.Award, gift.mailitemType);
-            Assert.Equal(2, gift.MainItem[0].Quantity);
-            Assert.False(gift.IsRead.Value);
-
-            mail.ReadMail(11);
-            Until(() => gift.IsRead.Value);
-            mail.GetRewAward(11);
-            Until(() => mail.GetAllMailBoxData().Count == 1);
-            Assert.Equal(12, mail.GetAllMailBoxData()[0].Mail_Id);
-        });
-    }
-
     // From the start: the world channel read brings another player's message; one sent joins it.
     [Fact]
     public void FromTheStartAWorldMessageIsReceivedAndOneSent()
@@ -140,23 +118,6 @@ public class SocialTests
             Assert.True(kicked);
             Assert.Equal(0, guild.GetGuildMemberData(3).PlayerId);
             Assert.Equal(2, guild.GetGuildMemberData(2).PlayerId);
-        });
-    }
-
-    // From the start: taking every attachment at once deletes the mails the server names.
-    [Fact]
-    public void FromTheStartEveryAttachmentIsTakenAtOnce()
-    {
-        FromTheStart(() =>
-        {
-            MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
-            mail.InitMailBoxData();
-            Until(() => mail.GetAllMailBoxData().Count == 2);
-            bool taken = false;
-            mail.GetAllAward(_ok => taken = _ok);
-            Until(() => taken);
-            Assert.Equal(12, Assert.Single(mail.GetAllMailBoxData()).Mail_Id);
-            Assert.Equal(1001, mail.GetGainItemBatch()._item_set[0]._item_id);
         });
     }
 
@@ -548,6 +509,73 @@ public class SocialTests
                 }
                 Assert.Equal(tab[3], label("Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
             }
+        });
+    }
+
+    static void Tap(Transform _target)
+    {
+        UnityEngine.EventSystems.ExecuteEvents.Execute(_target.gameObject, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+    }
+
+    static string Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    // The mailbox opened as tapping the mailbox building does, on the server's two mails.
+    static Transform OpenMailbox()
+    {
+        new MailBoxSubject().Execute(null);
+        Until(() => GameRun.IsOpen("MailBoxWin"));
+        Transform list = GameRun.Find("MailBoxWin", "Go_MailList/Go_List");
+        Assert.Equal(2, list.childCount);
+        Assert.Equal("Gift", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<UnityEngine.UI.Text>().text);
+        return list;
+    }
+
+    // From the start: the mailbox lists the mails; an unread one tapped is read and shows its
+    // content; one with an attachment shows it, and taking it deletes the mail.
+    [Fact]
+    public void FromTheStartAMailIsReadAndItsAttachmentTakenInTheMailbox()
+    {
+        FromTheStart(() =>
+        {
+            Transform list = OpenMailbox();
+            Transform hello = list.GetChild(1);
+            Assert.True(hello.Find("Go_Mail/Go_Item/Img_RedPoint").gameObject.activeSelf);
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent").gameObject.activeSelf);
+
+            Tap(hello);
+            Until(() => !hello.Find("Go_Mail/Go_Item/Img_RedPoint").gameObject.activeSelf);
+            Assert.Equal("Welcome.", Label("MailBoxWin", "Go_MailContent/Txt_Content"));
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent/Btn_Get").gameObject.activeSelf);
+
+            Tap(list.GetChild(0));
+            Assert.Equal("A book for the road.", Label("MailBoxWin", "Go_MailContent/Txt_Content"));
+            Assert.Equal("2", Label("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item0/Img_NumBase/Txt_ItemNum"));
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item1").gameObject.activeSelf);
+            GameRun.Click("MailBoxWin", "Go_MailContent/Btn_Get");
+            Until(() => !list.GetChild(1).gameObject.activeSelf);
+            Assert.Equal("Hello", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent").gameObject.activeSelf);
+            Until(() => GameRun.IsOpen("AwardReceiveWin"));
+        });
+    }
+
+    // From the start: the mailbox's take-all takes every attachment at once and deletes the mails
+    // the server names; with no attachment left the button goes.
+    [Fact]
+    public void FromTheStartEveryAttachmentIsTakenAtOnceInTheMailbox()
+    {
+        FromTheStart(() =>
+        {
+            Transform list = OpenMailbox();
+            GameRun.Click("MailBoxWin", "Btn_GetAll");
+            Until(() => !list.GetChild(1).gameObject.activeSelf);
+            Assert.Equal("Hello", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(GameRun.Find("MailBoxWin", "Btn_GetAll").gameObject.activeSelf);
+            MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
+            Assert.Equal(1001, mail.GetGainItemBatch()._item_set[0]._item_id);
         });
     }
 }
