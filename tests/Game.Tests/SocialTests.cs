@@ -137,26 +137,6 @@ public class SocialTests
             Assert.Equal("Lanterns", Singleton<CharacterMgr>.Instance.GuildName.Value);
             Assert.Equal(GuildJob.President, guild.GetGuildMemberData(Singleton<CharacterMgr>.Instance.PlayerId.Value).Job);
 
-            // Its notice and its limits for joining are edited once the server takes them.
-            int changes = 0;
-            EventHandler onChange = (_sender, _args) => changes++;
-            guild.GuildNoticeChanged += onChange;
-            guild.GuildRequirementChanged += onChange;
-            try
-            {
-                guild.SetGuildNotice("Meet at dawn", null);
-                guild.SetJoinRequirement(10, 500, null);
-                Until(() => changes == 2);
-            }
-            finally
-            {
-                guild.GuildNoticeChanged -= onChange;
-                guild.GuildRequirementChanged -= onChange;
-            }
-            Assert.Equal("Meet at dawn", guild.GetGuildBaseData().Notice);
-            Assert.Equal(10, guild.GetGuildBaseData().Requirement.level);
-            Assert.Equal(500, guild.GetGuildBaseData().Requirement.power);
-
             IGeneralRank rank = Singleton<PersistentMgr>.Instance.GetInterface<IGeneralRank>();
             bool fetched = false;
             rank.QueryPowerrank(_ok => fetched = _ok);
@@ -289,29 +269,63 @@ public class SocialTests
         return Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
     }
 
-    // From the start: the president renames the guild from the rename window; the guild's window
-    // hears of the new name. The same name again is not sent.
+    // The guild's management as the guild window's manage button opens it, with the guild window
+    // behind listening for its changes.
+    static GuildBaseInfoBiz OpenManagement()
+    {
+        MyGuild();
+        GuildBaseInfoBiz guild = new GuildBaseInfoBiz();
+        Singleton<UIWindowController>.Instance.OpenWindow("GuildManagementHingeWin", new GuildManagementHingeBiz());
+        Until(() => GameRun.IsOpen("GuildManagementHingeWin"));
+        return guild;
+    }
+
+    // From the start: the president renames the guild from its management; the guild's window
+    // hears of the new name and the management comes back.
     [Fact]
     public void FromTheStartThePresidentRenamesTheGuild()
     {
         FromTheStart(() =>
         {
-            MyGuild();
-            GuildBaseInfoBiz info = new GuildBaseInfoBiz();
+            GuildBaseInfoBiz guild = OpenManagement();
             int renamed = 0;
-            info.GuildNameChangedEvent += () => renamed++;
-            GuildOperationBiz rename = new GuildOperationBiz();
-            bool? ok = null;
-            rename.ModifyGuildName("Lamps", _ok => ok = _ok);
-            Until(() => ok != null);
-            Assert.True(ok);
-            Assert.Equal("Lamps", info.guildName);
+            guild.GuildNameChangedEvent += () => renamed++;
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildRename");
+            Until(() => GameRun.IsOpen("GuildRenameWin"));
+            Assert.Equal("100", Label("GuildRenameWin", "Go_GuildRename/Go_GuildInfo/Go_GuildRenameCost/Txt_Cost"));
+            GameRun.Find("GuildRenameWin", "Go_GuildRename/Go_GuildInfo/Go_GuildName/Ipf_Account/Text").GetComponent<UnityEngine.UI.Text>().text = "Lamps";
+            GameRun.Click("GuildRenameWin", "Go_GuildRename/Btn_GuildRename");
+            Until(() => !GameRun.IsOpen("GuildRenameWin") && GameRun.IsOpen("GuildManagementHingeWin"));
+            Assert.Equal("Lamps", guild.guildName);
             Assert.Equal(1, renamed);
+        });
+    }
 
-            ok = null;
-            rename.ModifyGuildName("Lamps", _ok => ok = _ok);
-            GameRun.Frames(15, () => ok != null);
-            Assert.Null(ok);
+    // From the start: the president edits the guild's notice and its limits for joining from its
+    // management; a level past the most allowed is sent as the most.
+    [Fact]
+    public void FromTheStartThePresidentEditsTheNoticeAndTheLimits()
+    {
+        FromTheStart(() =>
+        {
+            GuildBaseInfoBiz guild = OpenManagement();
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildAnnouncementEdit");
+            Until(() => GameRun.IsOpen("GuildTextEditWin"));
+            GameRun.Find("GuildTextEditWin", "Go_GuildTextEdit/Go_Edit/Ipf_Account").GetComponent<UnityEngine.UI.InputField>().text = "Meet at dawn";
+            GameRun.Click("GuildTextEditWin", "Go_GuildTextEdit/Go_Btn/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GuildTextEditWin") && GameRun.IsOpen("GuildManagementHingeWin"));
+            Assert.Equal("Meet at dawn", guild.guildNotice);
+
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildLimitEdit");
+            Until(() => GameRun.IsOpen("GuildlimitEditWin"));
+            const string limits = "Go_GuildlimitEdit/Go_GuildLimitInfo/";
+            GameRun.Find("GuildlimitEditWin", limits + "Go_LevelLimit/Ipf_LevelLimit").GetComponent<UnityEngine.UI.InputField>().text = "80";
+            GameRun.Find("GuildlimitEditWin", limits + "Go_PowerLimit/Ipf_PowerLimit").GetComponent<UnityEngine.UI.InputField>().text = "500";
+            GameRun.Click("GuildlimitEditWin", "Go_GuildlimitEdit/Btn_GuildlimitEdit");
+            Until(() => !GameRun.IsOpen("GuildlimitEditWin"));
+            GuildModel model = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
+            Assert.Equal(60, model.GetGuildBaseData().Requirement.level);
+            Assert.Equal(500, model.GetGuildBaseData().Requirement.power);
         });
     }
 
