@@ -344,34 +344,31 @@ public class SocialTests
         });
     }
 
-    // From the start: the president lists the requests to join, accepts one and refuses the other;
-    // with none left the requests' badge goes out.
+    // From the start: the guild's requests tab lists the players asking to join; the president
+    // passes one and refuses the other from their rows, and with none left the requests' badge
+    // goes out.
     [Fact]
-    public void FromTheStartJoinRequestsAreAcceptedAndRefused()
+    public void FromTheStartJoinRequestsArePassedAndRefused()
     {
         FromTheStart(() =>
         {
             GuildModel guild = MyGuild();
             GuildNavigationBiz navigation = new GuildNavigationBiz(GuildNavigationBiz.ViewType.ApplyInfo);
             Assert.True(navigation.CanViewJoinApplyInfo());
-            bool? listed = null;
-            navigation.RequestGuildApplyInfo(_ok => listed = _ok);
-            Until(() => listed != null);
-            GuildOperationBiz manage = new GuildOperationBiz();
-            List<JoinRequestInfo> requests = manage.GuildOperation.QueryJoinRequestList();
-            Assert.Equal(new List<string> { "Dara", "Eve" }, requests.ConvertAll(_request => _request.PlayerName));
+            // As the guild window's requests tab does once the requests have come.
+            navigation.RequestGuildApplyInfo(_ok => Singleton<UIWindowController>.Instance.OpenWindow("GuildJoinRequestManageWin", new GuildOperationBiz()));
+            Until(() => GameRun.IsOpen("GuildJoinRequestManageWin"));
+            const string rows = "Go_ApplyList/Go_ApplyList/Content/Go_Request";
+            Assert.Equal("Dara", Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
+            Assert.Equal("600", Label("GuildJoinRequestManageWin", rows + "1/Go_Group/Txt_Power"));
 
-            bool? accepted = null;
-            manage.PassJoinRequest(4, _ok => accepted = _ok);
-            Until(() => accepted != null);
-            Assert.True(accepted);
-            Assert.Equal(5, Assert.Single(manage.GuildOperation.QueryJoinRequestList()).PlayerInstId);
+            GameRun.Click("GuildJoinRequestManageWin", rows + "0/Go_Group/Go_Manage/Btn_Pass");
+            Until(() => !GameRun.Find("GuildJoinRequestManageWin", rows + "1").gameObject.activeSelf);
+            Assert.Equal("Eve", Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
 
-            bool? refused = null;
-            manage.RefuseJoinRequest(5, _ok => refused = _ok);
-            Until(() => refused != null);
-            Assert.True(refused);
-            Assert.Empty(manage.GuildOperation.QueryJoinRequestList());
+            GameRun.Click("GuildJoinRequestManageWin", rows + "0/Go_Group/Go_Manage/Btn_Refuse");
+            Until(() => !GameRun.Find("GuildJoinRequestManageWin", rows + "0").gameObject.activeSelf);
+            Assert.Empty(guild.QueryJoinRequestList());
             Assert.False(guild.joinRequest.Value);
         });
     }
