@@ -329,18 +329,20 @@ public class SocialTests
         });
     }
 
-    // From the start: the guild's log tab lists the server's log newest first.
+    // From the start: the guild's log tab shows the server's log newest first, each line saying
+    // who took which job.
     [Fact]
     public void FromTheStartTheGuildLogIsReadNewestFirst()
     {
         FromTheStart(() =>
         {
-            bool? read = null;
-            new GuildNavigationBiz(GuildNavigationBiz.ViewType.Log).RequestGuildLog(_ok => read = _ok);
-            Until(() => read != null);
-            List<ClientGuildLog> log = new GuildLogBiz().QueryGuildLogList();
-            Assert.Equal(new List<string> { "Dara", "Cato" }, log.ConvertAll(_log => _log.PlayerName));
-            Assert.Equal(2, log[0].LogType);
+            // As the guild window's log tab does once the log has come.
+            new GuildNavigationBiz(GuildNavigationBiz.ViewType.Log).RequestGuildLog(_ok => Singleton<UIWindowController>.Instance.OpenWindow("GuildLogWin", new GuildLogBiz()));
+            Until(() => GameRun.IsOpen("GuildLogWin"));
+            const string rows = "Go_LogList/Go_LogScrollRect/Content/Go_Log";
+            Assert.Equal("Dara is now a vice leader.", Label("GuildLogWin", rows + "0/Txt_Content"));
+            Assert.Equal("Cato is now the leader.", Label("GuildLogWin", rows + "1/Txt_Content"));
+            Assert.False(GameRun.Find("GuildLogWin", rows + "2").gameObject.activeSelf);
         });
     }
 
