@@ -228,7 +228,7 @@ public class ItemsTests
     }
 
     // From the start: a shop good is bought and its count of purchases grows by the units bought;
-    // a luck draw once brings its awards to the draw show, and ten at once with the gold for it.
+    // a luck draw once brings its awards to the draw show.
     [Fact]
     public void FromTheStartAGoodIsBoughtAndAGoldDrawBringsItsAwards()
     {
@@ -244,13 +244,6 @@ public class ItemsTests
             LuckDrawResultInfo award = Assert.Single(Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList);
             Assert.Equal(1001, award.ItemId);
             Assert.Equal(3, award.Count);
-
-            // Ten at once, with the gold for it.
-            Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList = null;
-            Singleton<CurrencyMgr>.Instance.GoldCount.Value = 90000;
-            Assert.True(draw.GoldLuckDraw(10, false));
-            Until(() => !draw.isServerQuiring);
-            Assert.NotNull(Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList);
         });
     }
 
@@ -599,6 +592,34 @@ public class ItemsTests
             List<Good> list = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>().GetGoodListByShopType(ShopType.MysteryShop);
             Until(() => list[1].mBuyTimes == 1);
             Assert.Equal(0, list[0].mBuyTimes);
+        });
+    }
+
+    // From the start: the draw window shows the gold draw's prices, the ten draw's red while the
+    // player's gold falls short; with the gold for it, ten are drawn from its button, the awards
+    // come to the draw show and the results window opens on them.
+    [Fact]
+    public void FromTheStartTenGoldDrawsAreMadeFromTheDrawWindow()
+    {
+        FromTheStart(() =>
+        {
+            // As the tavern building opens it once the camera is on it.
+            Singleton<UIWindowController>.Instance.OpenWindow("LuckDrawWin", new LuckDrawBiz(Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawData>().GetLuckDrawData()));
+            Until(() => GameRun.IsOpen("LuckDrawWin"));
+            Text ten = GameRun.Find("LuckDrawWin", "Go_NormalLuckDraw/Go_NormalCost_10/Txt_NormalCost_1").GetComponent<Text>();
+            Assert.Equal("90000", ten.text);
+            Assert.Equal(Constant.CatColorRed, ten.color);
+
+            Singleton<CurrencyMgr>.Instance.GoldCount.Value = 90000;
+            Assert.Equal(Constant.CatColorWhite, ten.color);
+            Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList = null;
+            GameRun.Click("LuckDrawWin", "Go_NormalLuckDraw/Btn_NormalLuckDraw_10");
+            Until(() => Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList != null);
+            Assert.Equal(1001, Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList[0].ItemId);
+            // The results window opens on the ten draw's results.
+            Until(() => GameRun.IsOpen("LuckDrawResultWin"));
+            Assert.True(GameRun.Find("LuckDrawResultWin", "Go_TenTimeResult").gameObject.activeSelf);
+            Assert.False(GameRun.Find("LuckDrawResultWin", "Go_OneTimeResult").gameObject.activeSelf);
         });
     }
 }
