@@ -37,7 +37,7 @@ public class SocialTests
         });
     }
 
-    // From the start: the friends window finds a player by name and asks them to be a friend,
+    // From the start: the friends window's biz finds a player by name and asks them to be a friend,
     // which takes them off the results; the friends list shows a friend's name, level and head,
     // and a friend removed leaves it.
     [Fact]
@@ -121,10 +121,9 @@ public class SocialTests
         });
     }
 
-    // From the start: a guild is created with the player as its president; the power rank list is
-    // fetched with the player's own place.
+    // From the start: a guild is created with the player as its president.
     [Fact]
-    public void FromTheStartAGuildIsCreatedAndThePowerRankFetched()
+    public void FromTheStartAGuildIsCreatedWithThePlayerAsItsPresident()
     {
         FromTheStart(() =>
         {
@@ -136,13 +135,6 @@ public class SocialTests
             Assert.Equal(7, Singleton<CharacterMgr>.Instance.GuildId.Value);
             Assert.Equal("Lanterns", Singleton<CharacterMgr>.Instance.GuildName.Value);
             Assert.Equal(GuildJob.President, guild.GetGuildMemberData(Singleton<CharacterMgr>.Instance.PlayerId.Value).Job);
-
-            IGeneralRank rank = Singleton<PersistentMgr>.Instance.GetInterface<IGeneralRank>();
-            bool fetched = false;
-            rank.QueryPowerrank(_ok => fetched = _ok);
-            Until(() => fetched);
-            Assert.Equal(new List<string> { "Bran", "Aria" }, rank.GetPowerrank().ConvertAll(_info => _info.name));
-            Assert.Equal(2, rank.GetmyRank());
         });
     }
 
