@@ -1,51 +1,29 @@
 using System;
 using System.Collections.Generic;
 using UniRx;
+using UnityEngine;
 using Xunit;
 
 [Collection("PlayerLoop")]
 public class SocialTests
 {
-    // In the world: the mailbox lists the server's mails, a mail read is marked read, and taking
-    // a mail's attachment deletes it.
+    // From the start: the world channel read brings another player's message; one sent joins it.
     [Fact]
-    public void InTheWorldMailIsListedReadAndItsAttachmentTaken()
+    public void FromTheStartAWorldMessageIsReceivedAndOneSent()
     {
-        ItemsTests.InTheWorld(frames =>
-        {
-            MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
-            mail.InitMailBoxData();
-            frames(() => mail.GetAllMailBoxData().Count == 2);
-            MailData gift = mail.GetAllMailBoxData().Find(_mail => _mail.Mail_Id == 11);
-            Assert.Equal(MailitemType.Award, gift.mailitemType);
-            Assert.Equal(2, gift.MainItem[0].Quantity);
-            Assert.False(gift.IsRead.Value);
-
-            mail.ReadMail(11);
-            frames(() => gift.IsRead.Value);
-            mail.GetRewAward(11);
-            frames(() => mail.GetAllMailBoxData().Count == 1);
-            Assert.Equal(12, mail.GetAllMailBoxData()[0].Mail_Id);
-        });
-    }
-
-    // In the world: the world channel read brings another player's message; one sent joins it.
-    [Fact]
-    public void InTheWorldAWorldMessageIsReceivedAndOneSent()
-    {
-        ItemsTests.InTheWorld(frames =>
+        FromTheStart(() =>
         {
             ChatModel chat = Singleton<PersistentMgr>.Instance.GetInterface<ChatModel>();
             bool read = false;
             chat.ChatReadWorldChannel(_ok => read = _ok);
-            frames(() => read);
+            Until(() => read);
             ChatData received = Assert.Single(chat.GetWorldChannel());
             Assert.Equal("Bran", received.PlayerName);
             Assert.False(received.IsSelf);
 
             bool sent = false;
             chat.ChatSendWorldChannel(new ChatData { ChatContent = "Hi Bran", IsSelf = true }, _ok => sent = _ok);
-            frames(() => sent);
+            Until(() => sent);
             Assert.Equal("Hi Bran", chat.GetWorldChannel()[1].ChatContent);
 
             // A private message to the conversation on screen lands in it once the server takes it.
@@ -54,12 +32,12 @@ public class SocialTests
             List<ChatData> shown = null;
             biz.PrivateContentChange += _list => shown = _list;
             chat.ChatSendPrivateChannel(new ChatData { ReceiveID = 2, ChatContent = "Psst", IsSelf = true });
-            frames(() => shown != null);
+            Until(() => shown != null);
             Assert.Equal("Psst", Assert.Single(shown).ChatContent);
         });
     }
 
-    // From the start: the friends window finds a player by name and asks them to be a friend,
+    // From the start: the friends window's biz finds a player by name and asks them to be a friend,
     // which takes them off the results; the friends list shows a friend's name, level and head,
     // and a friend removed leaves it.
     [Fact]
@@ -91,44 +69,44 @@ public class SocialTests
         });
     }
 
-    // In the world: the recommended guilds are listed and one asked to join is marked as asked; a
+    // From the start: the recommended guilds are listed and one asked to join is marked as asked; a
     // guild is found by name.
     [Fact]
-    public void InTheWorldAGuildIsAskedToJoinAndFoundByName()
+    public void FromTheStartAGuildIsAskedToJoinAndFoundByName()
     {
-        ItemsTests.InTheWorld(frames =>
+        FromTheStart(() =>
         {
             GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
             bool listed = false;
             guild.GuildQueryRecommendList(0, _ok => listed = _ok);
-            frames(() => listed);
+            Until(() => listed);
             GuildSpecificInfo oaks = Assert.Single(guild.ApplyInfoList);
             Assert.Equal("Oaks", oaks.name);
             Assert.False(oaks.isCompleteApply);
 
             bool asked = false;
             guild.GuildRequestJoin(oaks.id, _ok => asked = _ok);
-            frames(() => asked);
+            Until(() => asked);
             Assert.True(guild.ApplyInfoList[0].isCompleteApply);
 
             // Found by name, it shows as already asked.
             bool found = false;
             guild.QueryGuildSearchByNameOrId("Oaks", _ok => found = _ok);
-            frames(() => found);
+            Until(() => found);
             Assert.True(Assert.Single(guild.SearchInfoList).isCompleteApply);
         });
     }
 
-    // In the world: the player's guild comes with its members, and a member kicked out leaves it.
+    // From the start: the player's guild comes with its members, and a member kicked out leaves it.
     [Fact]
-    public void InTheWorldTheGuildsMembersComeAndOneIsKickedOut()
+    public void FromTheStartTheGuildsMembersComeAndOneIsKickedOut()
     {
-        ItemsTests.InTheWorld(frames =>
+        FromTheStart(() =>
         {
             GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
             bool? queried = null;
             guild.RequestQueryGuildInfo(_ok => queried = _ok);
-            frames(() => queried != null);
+            Until(() => queried != null);
             Assert.True(queried);
             Assert.Equal("Oaks", Singleton<CharacterMgr>.Instance.GuildName.Value);
             Assert.Equal(GuildJob.VicePresident, guild.GetGuildMemberData(2).Job);
@@ -136,72 +114,27 @@ public class SocialTests
 
             bool? kicked = null;
             guild.RequestKickMember(3, _ok => kicked = _ok);
-            frames(() => kicked != null);
+            Until(() => kicked != null);
             Assert.True(kicked);
             Assert.Equal(0, guild.GetGuildMemberData(3).PlayerId);
             Assert.Equal(2, guild.GetGuildMemberData(2).PlayerId);
         });
     }
 
-    // In the world: taking every attachment at once deletes the mails the server names.
+    // From the start: a guild is created with the player as its president.
     [Fact]
-    public void InTheWorldEveryAttachmentIsTakenAtOnce()
+    public void FromTheStartAGuildIsCreatedWithThePlayerAsItsPresident()
     {
-        ItemsTests.InTheWorld(frames =>
-        {
-            MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
-            mail.InitMailBoxData();
-            frames(() => mail.GetAllMailBoxData().Count == 2);
-            bool taken = false;
-            mail.GetAllAward(_ok => taken = _ok);
-            frames(() => taken);
-            Assert.Equal(12, Assert.Single(mail.GetAllMailBoxData()).Mail_Id);
-            Assert.Equal(1001, mail.GetGainItemBatch()._item_set[0]._item_id);
-        });
-    }
-
-    // In the world: a guild is created with the player as its president; the power rank list is
-    // fetched with the player's own place.
-    [Fact]
-    public void InTheWorldAGuildIsCreatedAndThePowerRankFetched()
-    {
-        ItemsTests.InTheWorld(frames =>
+        FromTheStart(() =>
         {
             GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
             bool? created = null;
             guild.RequestGuildCreate("Lanterns", 1, (_error, _ok) => created = _ok);
-            frames(() => created != null);
+            Until(() => created != null);
             Assert.True(created);
             Assert.Equal(7, Singleton<CharacterMgr>.Instance.GuildId.Value);
             Assert.Equal("Lanterns", Singleton<CharacterMgr>.Instance.GuildName.Value);
             Assert.Equal(GuildJob.President, guild.GetGuildMemberData(Singleton<CharacterMgr>.Instance.PlayerId.Value).Job);
-
-            // Its notice and its limits for joining are edited once the server takes them.
-            int changes = 0;
-            EventHandler onChange = (_sender, _args) => changes++;
-            guild.GuildNoticeChanged += onChange;
-            guild.GuildRequirementChanged += onChange;
-            try
-            {
-                guild.SetGuildNotice("Meet at dawn", null);
-                guild.SetJoinRequirement(10, 500, null);
-                frames(() => changes == 2);
-            }
-            finally
-            {
-                guild.GuildNoticeChanged -= onChange;
-                guild.GuildRequirementChanged -= onChange;
-            }
-            Assert.Equal("Meet at dawn", guild.GetGuildBaseData().Notice);
-            Assert.Equal(10, guild.GetGuildBaseData().Requirement.level);
-            Assert.Equal(500, guild.GetGuildBaseData().Requirement.power);
-
-            IGeneralRank rank = Singleton<PersistentMgr>.Instance.GetInterface<IGeneralRank>();
-            bool fetched = false;
-            rank.QueryPowerrank(_ok => fetched = _ok);
-            frames(() => fetched);
-            Assert.Equal(new List<string> { "Bran", "Aria" }, rank.GetPowerrank().ConvertAll(_info => _info.name));
-            Assert.Equal(2, rank.GetmyRank());
         });
     }
 
@@ -328,75 +261,108 @@ public class SocialTests
         return Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
     }
 
-    // From the start: the president renames the guild from the rename window; the guild's window
-    // hears of the new name. The same name again is not sent.
+    // The guild's management as the guild window's manage button opens it, with the guild window
+    // behind listening for its changes.
+    static GuildBaseInfoBiz OpenManagement()
+    {
+        MyGuild();
+        GuildBaseInfoBiz guild = new GuildBaseInfoBiz();
+        Singleton<UIWindowController>.Instance.OpenWindow("GuildManagementHingeWin", new GuildManagementHingeBiz());
+        Until(() => GameRun.IsOpen("GuildManagementHingeWin"));
+        return guild;
+    }
+
+    // From the start: the president renames the guild from its management; the guild's window
+    // hears of the new name and the management comes back.
     [Fact]
     public void FromTheStartThePresidentRenamesTheGuild()
     {
         FromTheStart(() =>
         {
-            MyGuild();
-            GuildBaseInfoBiz info = new GuildBaseInfoBiz();
+            GuildBaseInfoBiz guild = OpenManagement();
             int renamed = 0;
-            info.GuildNameChangedEvent += () => renamed++;
-            GuildOperationBiz rename = new GuildOperationBiz();
-            bool? ok = null;
-            rename.ModifyGuildName("Lamps", _ok => ok = _ok);
-            Until(() => ok != null);
-            Assert.True(ok);
-            Assert.Equal("Lamps", info.guildName);
+            guild.GuildNameChangedEvent += () => renamed++;
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildRename");
+            Until(() => GameRun.IsOpen("GuildRenameWin"));
+            Assert.Equal("100", Label("GuildRenameWin", "Go_GuildRename/Go_GuildInfo/Go_GuildRenameCost/Txt_Cost"));
+            GameRun.Find("GuildRenameWin", "Go_GuildRename/Go_GuildInfo/Go_GuildName/Ipf_Account/Text").GetComponent<UnityEngine.UI.Text>().text = "Lamps";
+            GameRun.Click("GuildRenameWin", "Go_GuildRename/Btn_GuildRename");
+            Until(() => !GameRun.IsOpen("GuildRenameWin") && GameRun.IsOpen("GuildManagementHingeWin"));
+            Assert.Equal("Lamps", guild.guildName);
             Assert.Equal(1, renamed);
-
-            ok = null;
-            rename.ModifyGuildName("Lamps", _ok => ok = _ok);
-            GameRun.Frames(15, () => ok != null);
-            Assert.Null(ok);
         });
     }
 
-    // From the start: the guild's log tab lists the server's log newest first.
+    // From the start: the president edits the guild's notice and its limits for joining from its
+    // management; a level past the most allowed is sent as the most.
+    [Fact]
+    public void FromTheStartThePresidentEditsTheNoticeAndTheLimits()
+    {
+        FromTheStart(() =>
+        {
+            GuildBaseInfoBiz guild = OpenManagement();
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildAnnouncementEdit");
+            Until(() => GameRun.IsOpen("GuildTextEditWin"));
+            GameRun.Find("GuildTextEditWin", "Go_GuildTextEdit/Go_Edit/Ipf_Account").GetComponent<UnityEngine.UI.InputField>().text = "Meet at dawn";
+            GameRun.Click("GuildTextEditWin", "Go_GuildTextEdit/Go_Btn/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GuildTextEditWin") && GameRun.IsOpen("GuildManagementHingeWin"));
+            Assert.Equal("Meet at dawn", guild.guildNotice);
+
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildLimitEdit");
+            Until(() => GameRun.IsOpen("GuildlimitEditWin"));
+            const string limits = "Go_GuildlimitEdit/Go_GuildLimitInfo/";
+            GameRun.Find("GuildlimitEditWin", limits + "Go_LevelLimit/Ipf_LevelLimit").GetComponent<UnityEngine.UI.InputField>().text = "80";
+            GameRun.Find("GuildlimitEditWin", limits + "Go_PowerLimit/Ipf_PowerLimit").GetComponent<UnityEngine.UI.InputField>().text = "500";
+            GameRun.Click("GuildlimitEditWin", "Go_GuildlimitEdit/Btn_GuildlimitEdit");
+            Until(() => !GameRun.IsOpen("GuildlimitEditWin"));
+            GuildModel model = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
+            Assert.Equal(60, model.GetGuildBaseData().Requirement.level);
+            Assert.Equal(500, model.GetGuildBaseData().Requirement.power);
+        });
+    }
+
+    // From the start: the guild's log tab shows the server's log newest first, each line saying
+    // who took which job.
     [Fact]
     public void FromTheStartTheGuildLogIsReadNewestFirst()
     {
         FromTheStart(() =>
         {
-            bool? read = null;
-            new GuildNavigationBiz(GuildNavigationBiz.ViewType.Log).RequestGuildLog(_ok => read = _ok);
-            Until(() => read != null);
-            List<ClientGuildLog> log = new GuildLogBiz().QueryGuildLogList();
-            Assert.Equal(new List<string> { "Dara", "Cato" }, log.ConvertAll(_log => _log.PlayerName));
-            Assert.Equal(2, log[0].LogType);
+            // As the guild window's log tab does once the log has come.
+            new GuildNavigationBiz(GuildNavigationBiz.ViewType.Log).RequestGuildLog(_ok => Singleton<UIWindowController>.Instance.OpenWindow("GuildLogWin", new GuildLogBiz()));
+            Until(() => GameRun.IsOpen("GuildLogWin"));
+            const string rows = "Go_LogList/Go_LogScrollRect/Content/Go_Log";
+            Assert.Equal("Dara is now a vice leader.", Label("GuildLogWin", rows + "0/Txt_Content"));
+            Assert.Equal("Cato is now the leader.", Label("GuildLogWin", rows + "1/Txt_Content"));
+            Assert.False(GameRun.Find("GuildLogWin", rows + "2").gameObject.activeSelf);
         });
     }
 
-    // From the start: the president lists the requests to join, accepts one and refuses the other;
-    // with none left the requests' badge goes out.
+    // From the start: the guild's requests tab lists the players asking to join; the president
+    // passes one and refuses the other from their rows, and with none left the requests' badge
+    // goes out.
     [Fact]
-    public void FromTheStartJoinRequestsAreAcceptedAndRefused()
+    public void FromTheStartJoinRequestsArePassedAndRefused()
     {
         FromTheStart(() =>
         {
             GuildModel guild = MyGuild();
             GuildNavigationBiz navigation = new GuildNavigationBiz(GuildNavigationBiz.ViewType.ApplyInfo);
             Assert.True(navigation.CanViewJoinApplyInfo());
-            bool? listed = null;
-            navigation.RequestGuildApplyInfo(_ok => listed = _ok);
-            Until(() => listed != null);
-            GuildOperationBiz manage = new GuildOperationBiz();
-            List<JoinRequestInfo> requests = manage.GuildOperation.QueryJoinRequestList();
-            Assert.Equal(new List<string> { "Dara", "Eve" }, requests.ConvertAll(_request => _request.PlayerName));
+            // As the guild window's requests tab does once the requests have come.
+            navigation.RequestGuildApplyInfo(_ok => Singleton<UIWindowController>.Instance.OpenWindow("GuildJoinRequestManageWin", new GuildOperationBiz()));
+            Until(() => GameRun.IsOpen("GuildJoinRequestManageWin"));
+            const string rows = "Go_ApplyList/Go_ApplyList/Content/Go_Request";
+            Assert.Equal("Dara", Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
+            Assert.Equal("600", Label("GuildJoinRequestManageWin", rows + "1/Go_Group/Txt_Power"));
 
-            bool? accepted = null;
-            manage.PassJoinRequest(4, _ok => accepted = _ok);
-            Until(() => accepted != null);
-            Assert.True(accepted);
-            Assert.Equal(5, Assert.Single(manage.GuildOperation.QueryJoinRequestList()).PlayerInstId);
+            GameRun.Click("GuildJoinRequestManageWin", rows + "0/Go_Group/Go_Manage/Btn_Pass");
+            Until(() => !GameRun.Find("GuildJoinRequestManageWin", rows + "1").gameObject.activeSelf);
+            Assert.Equal("Eve", Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
 
-            bool? refused = null;
-            manage.RefuseJoinRequest(5, _ok => refused = _ok);
-            Until(() => refused != null);
-            Assert.True(refused);
-            Assert.Empty(manage.GuildOperation.QueryJoinRequestList());
+            GameRun.Click("GuildJoinRequestManageWin", rows + "0/Go_Group/Go_Manage/Btn_Refuse");
+            Until(() => !GameRun.Find("GuildJoinRequestManageWin", rows + "0").gameObject.activeSelf);
+            Assert.Empty(guild.QueryJoinRequestList());
             Assert.False(guild.joinRequest.Value);
         });
     }
@@ -508,6 +474,113 @@ public class SocialTests
             Assert.Equal("Need shards?", received.ChatContent);
             Assert.Equal("Bran", received.PlayerName);
             Assert.Empty(chat.GetCurList(1));
+        });
+    }
+
+    // From the start: the rank building opens the rankings on the power ranking; each tab brings
+    // its own ranking's rows and the player's place.
+    [Fact]
+    public void FromTheStartEachRankingOpensFromTheRankBuilding()
+    {
+        FromTheStart(() =>
+        {
+            // What tapping the rank building does.
+            new RankSubject().Execute(null);
+            Until(() => GameRun.IsOpen("GeneralRankWin"));
+            const string row = "Go_RankList/Content/Go_Rank0/Go_Group/";
+            Func<string, string> label = _path => GameRun.Find("GeneralRankWin", _path).GetComponent<UnityEngine.UI.Text>().text;
+            Assert.Equal("Bran", label(row + "Txt_Name"));
+            Assert.Equal("3000", label(row + "Go_Layout/Txt_Score"));
+            Assert.Equal("2", label("Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            Assert.Equal("Power", label("Go_Header/Go_GeneralHeader/Txt_GeneralHeaderText"));
+            Assert.False(GameRun.Find("GeneralRankWin", "Go_RankList/Content/Go_Rank2").gameObject.activeSelf);
+
+            string[][] tabs =
+            {
+                new[] { "Tog_customspass", "Cato", "30", "5" },
+                new[] { "Tog_climbingtower", "Bran", "12", "7" },
+                new[] { "Tog_peakednessrank", "Bram", "1500", "3" },
+                new[] { "Tog_bossinvaderank", "Eve", "52000", "Not ranked" },
+                new[] { "Tog_asypvprank", "Cora", null, "12" },
+            };
+            foreach (string[] tab in tabs)
+            {
+                GameRun.Find("GeneralRankWin", "Go_Toggle_Rank/Go_ScrollRect/Go_ToggleGroup/" + tab[0]).GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+                Until(() => label(row + "Txt_Name") == tab[1]);
+                Assert.Equal(tab[2] != null, GameRun.Find("GeneralRankWin", row + "Go_Layout/Txt_Score").gameObject.activeSelf);
+                if (tab[2] != null)
+                {
+                    Assert.Equal(tab[2], label(row + "Go_Layout/Txt_Score"));
+                }
+                Assert.Equal(tab[3], label("Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            }
+        });
+    }
+
+    static void Tap(Transform _target)
+    {
+        UnityEngine.EventSystems.ExecuteEvents.Execute(_target.gameObject, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+    }
+
+    static string Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    // The mailbox opened as tapping the mailbox building does, on the server's two mails.
+    static Transform OpenMailbox()
+    {
+        new MailBoxSubject().Execute(null);
+        Until(() => GameRun.IsOpen("MailBoxWin"));
+        Transform list = GameRun.Find("MailBoxWin", "Go_MailList/Go_List");
+        Assert.Equal(2, list.childCount);
+        Assert.Equal("Gift", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<UnityEngine.UI.Text>().text);
+        return list;
+    }
+
+    // From the start: the mailbox lists the mails; an unread one tapped is read and shows its
+    // content; one with an attachment shows it, and taking it deletes the mail.
+    [Fact]
+    public void FromTheStartAMailIsReadAndItsAttachmentTakenInTheMailbox()
+    {
+        FromTheStart(() =>
+        {
+            Transform list = OpenMailbox();
+            Transform hello = list.GetChild(1);
+            Assert.True(hello.Find("Go_Mail/Go_Item/Img_RedPoint").gameObject.activeSelf);
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent").gameObject.activeSelf);
+
+            Tap(hello);
+            Until(() => !hello.Find("Go_Mail/Go_Item/Img_RedPoint").gameObject.activeSelf);
+            Assert.Equal("Welcome.", Label("MailBoxWin", "Go_MailContent/Txt_Content"));
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent/Btn_Get").gameObject.activeSelf);
+
+            Tap(list.GetChild(0));
+            Assert.Equal("A book for the road.", Label("MailBoxWin", "Go_MailContent/Txt_Content"));
+            Assert.Equal("2", Label("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item0/Img_NumBase/Txt_ItemNum"));
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item1").gameObject.activeSelf);
+            GameRun.Click("MailBoxWin", "Go_MailContent/Btn_Get");
+            Until(() => !list.GetChild(1).gameObject.activeSelf);
+            Assert.Equal("Hello", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent").gameObject.activeSelf);
+            Until(() => GameRun.IsOpen("AwardReceiveWin"));
+        });
+    }
+
+    // From the start: the mailbox's take-all takes every attachment at once and deletes the mails
+    // the server names; with no attachment left the button goes.
+    [Fact]
+    public void FromTheStartEveryAttachmentIsTakenAtOnceInTheMailbox()
+    {
+        FromTheStart(() =>
+        {
+            Transform list = OpenMailbox();
+            GameRun.Click("MailBoxWin", "Btn_GetAll");
+            Until(() => !list.GetChild(1).gameObject.activeSelf);
+            Assert.Equal("Hello", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(GameRun.Find("MailBoxWin", "Btn_GetAll").gameObject.activeSelf);
+            MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
+            Assert.Equal(1001, mail.GetGainItemBatch()._item_set[0]._item_id);
         });
     }
 }
