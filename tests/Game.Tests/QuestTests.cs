@@ -72,6 +72,18 @@ public class QuestTests
         }
     }
 
+    // The next point chest of the achievements is the one of fewest points above those already
+    // claimed; with every chest claimed there is none (int.MaxValue), so none can be claimed.
+    [Fact]
+    public void TheNextPointChestIsTheSmallestAboveThePointsClaimed()
+    {
+        LoadTables();
+        Assert.Equal(10, RefAchievementPointReward.GetNextAchievementPoint(0));
+        Assert.Equal(30, RefAchievementPointReward.GetNextAchievementPoint(10));
+        Assert.Equal(30, RefAchievementPointReward.GetNextAchievementPoint(20));
+        Assert.Equal(int.MaxValue, RefAchievementPointReward.GetNextAchievementPoint(30));
+    }
+
     // The guide's progress is a bit a step: after the first story the next guide is the first
     // stage guide not yet saved, each saved step moves it on, and the steps are kept by their bits
     // (step 9 is the second bit of the second byte).

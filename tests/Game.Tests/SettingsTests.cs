@@ -110,6 +110,10 @@ public class SettingsTests
             GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
             Assert.True(GameRun.IsOpen("AnnouncementWin"));
             Assert.False(GameRun.IsOpen("MainWin"));
+
+            GameRun.EnterWorld("tester");
+            OpenSettings();
+            Assert.Equal("Français", GameRun.Find("SystemSettingWin", Settings + "Go_Language/Btn_Language/Text").GetComponent<Text>().text);
         }
         finally
         {
