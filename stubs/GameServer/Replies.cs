@@ -38,6 +38,8 @@ namespace GameServer
         private Dictionary<string, string> d_roles = new Dictionary<string, string>();
         // 各账号存下的新手指引进度，登录时随玩家信息发回
         private Dictionary<string, JsonNode> d_guides = new Dictionary<string, JsonNode>();
+        // 各账号已展示过的成就，查询成就时发回
+        private Dictionary<string, string> d_shownAchievements = new Dictionary<string, string>();
         private Random r_names = new Random();
 
         public Replies(int _port, string _data)
@@ -75,7 +77,8 @@ namespace GameServer
         /// client back at this server, its login string naming the account (the one the sign-in
         /// named in _extra, else _acc_name); binding with it makes _account the connection's
         /// account. An account without a role gets an empty role list until it creates one. The guide
-        /// progress an account saves comes back with its player info.
+        /// progress an account saves comes back with its player info, the achievements it has shown
+        /// with its achievements.
         /// </summary>
         public byte[] Answer(OutCodes _request, byte[] _body, ref string _account, out InCodes _reply)
         {
@@ -137,6 +140,23 @@ namespace GameServer
                 lock (this.d_guides)
                 {
                     this.d_guides[_account] = request["_guide"].DeepClone();
+                }
+            }
+            else if (_request == OutCodes.TaskQueryStoreAchievementShow && _account != null)
+            {
+                lock (this.d_shownAchievements)
+                {
+                    this.d_shownAchievements[_account] = Replies.Field(request, "_show_info");
+                }
+            }
+            else if (_reply == InCodes.TaskQueryAchievementOk && _account != null)
+            {
+                lock (this.d_shownAchievements)
+                {
+                    if (this.d_shownAchievements.ContainsKey(_account))
+                    {
+                        reply["_show_info"] = this.d_shownAchievements[_account];
+                    }
                 }
             }
             else if (_reply == InCodes.GetServerTimeOk)

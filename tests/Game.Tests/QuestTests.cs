@@ -159,7 +159,7 @@ public class QuestTests
     // window's menu on the overview of points; the battle tab lists the gold-summon achievement
     // the login's count has completed, and its reward button claims it: the next achievement of
     // the line takes its row, and its points reach the first point chest, which is claimed from
-    // the overview.
+    // the overview. The server keeps the achievements shown, so the next login shows none again.
     [Fact]
     public void AchievementsShowByCategoryAndAreClaimedWithTheirPointChest()
     {
@@ -204,6 +204,14 @@ public class QuestTests
             Assert.Equal(30, model.nextAchievementPoint);
             Assert.False(GameRun.Find("AchievementWin", overview + "Btn_Reward").gameObject.activeSelf);
             Assert.True(GameRun.Find("AchievementWin", overview + "Btn_Go").gameObject.activeSelf);
+
+            Singleton<UIWindowController>.Instance.OpenWindow("SystemSettingWin");
+            GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
+            GameRun.Click("SystemSettingWin", "Go_TeamIconChange/Btn_Quit");
+            GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
+            GameRun.EnterWorld("tester");
+            model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
+            Assert.Empty(model.GetWaitForShowAchievementList());
         }
         finally
         {
