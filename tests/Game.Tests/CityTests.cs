@@ -1,9 +1,5 @@
-extern alias gameserver;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
 using NetClient;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -167,23 +163,6 @@ public class CityTests
         Assert.False(model.TryGetUpgradingBuilding(out upgrading));
     }
 
-    static void RunToEnd(System.Collections.IEnumerator _routine)
-    {
-        bool done = false;
-        CoDelegator.Coroutine(Then(_routine, () => done = true));
-        for (int i = 0; i < 300 && !done; i++)
-        {
-            PlayerLoop.RunFrame();
-        }
-        Assert.True(done);
-    }
-
-    static System.Collections.IEnumerator Then(System.Collections.IEnumerator _routine, Action _end)
-    {
-        yield return CoDelegator.Coroutine(_routine);
-        _end();
-    }
-
     // A tip rises into the tips window shortly after it is given, shows its text, and goes back
     // to the pool when its time is up.
     [Fact]
@@ -191,7 +170,7 @@ public class CityTests
     {
         WithWindows(controller =>
         {
-            RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+            GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
             try
             {
                 GameMessage.TipsMessage("The hall is upgraded");
@@ -287,7 +266,7 @@ public class CityTests
         DebugAsset.Load_LocalAsset = true;
         try
         {
-            RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
+            GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
             Singleton<CharacterMgr>.Instance.Init();
             Singleton<PersistentMgr>.Instance.Init();
             Singleton<CurrencyMgr>.Instance.Init();
@@ -395,27 +374,24 @@ public class CityTests
         return tip;
     }
 
-    // A tapped building runs its own answer: the tavern, not open yet, says so in a tip.
+    // A tapped building runs its own answer: the tavern, not open yet, says so in a tip over the
+    // city, and the main window stays.
     [Fact]
     public void ATappedTavernAnswersThatItIsComingSoon()
     {
-        WithCity(model => WithWindows(controller =>
+        GameRun.Start();
+        try
         {
-            RunToEnd(Singleton<RefDataMgr>.Instance.Init());
-            Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
-            try
-            {
-                BuildingBase tavern = new BuildingBase(model.GetBuildingData(BuildingType.Tavern));
-                tavern.OpenFunctionList();
-                Assert.True(controller.IsWindowOpened("TipsMessageWin"));
-                Assert.Equal("Coming soon", WaitForTip(controller).GetComponentInChildren<UnityEngine.UI.Text>().text);
-            }
-            finally
-            {
-                controller.CloseWindow("TipsMessageWin", false);
-                controller.DestroyWin("TipsMessageWin");
-            }
-        }));
+            InTheCity();
+            TapBuilding(BuildingType.Tavern);
+            Assert.True(GameRun.IsOpen("TipsMessageWin"));
+            Assert.Equal("Coming soon", WaitForTip(Singleton<UIWindowController>.Instance).GetComponentInChildren<Text>().text);
+            Assert.True(GameRun.IsOpen("MainWin"));
+        }
+        finally
+        {
+            LeaveTheCity();
+        }
     }
 
     // The login's building string sets each building's level, held to its table's top level, its
@@ -450,7 +426,7 @@ public class CityTests
     {
         WithCity(model => WithWindows(controller =>
         {
-            RunToEnd(Singleton<RefDataMgr>.Instance.Init());
+            GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
             Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
             try
             {
@@ -467,30 +443,6 @@ public class CityTests
         }));
     }
 
-    // Open and alive: a window of an earlier start in this process may still be listed.
-    static bool IsOpen(string _window)
-    {
-        GameObject window = Singleton<UIWindowController>.Instance.GetWindowGameObject(_window);
-        return Singleton<UIWindowController>.Instance.IsWindowOpened(_window) && window != null && window.activeInHierarchy;
-    }
-
-    static Transform FindIn(string _window, string _path)
-    {
-        return Singleton<UIWindowController>.Instance.GetWindowGameObject(_window).transform.Find(_path);
-    }
-
-    // The game's objects outlive scene loads: a start begins, and leaves, without any.
-    static void DestroyRoots()
-    {
-        foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
-        {
-            if (node != null && node.parent == null)
-            {
-                UnityEngine.Object.DestroyImmediate(node.gameObject);
-            }
-        }
-    }
-
     // The start as the host runs it, the notice confirmed, the account signed in and the game
     // started against the server stand-in: the main city's scene loads, its buildings stand on
     // the airship at the levels the server gave, and after the camera's show the main window
@@ -498,60 +450,15 @@ public class CityTests
     [Fact]
     public void LoggingInLandsInTheMainCityWithItsMainWindowAndBuildings()
     {
-        string root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
-        {
-            root = Path.GetDirectoryName(root);
-        }
-        int serverPort = NetworkTests.FreePort();
-        gameserver::GameServer.Server.Start(serverPort, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
-        string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
-        Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
-        Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", serverPort + 1));
-        int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
-        PlayerPrefs.SetInt("Load_LocalAsset", 1);
-        Stopwatch clock = Stopwatch.StartNew();
-        int frame = 0;
-        // Frames at the device's pace, so the server's answers come in the frames they would.
-        Action<int, Func<bool>> frames = (_count, _until) =>
-        {
-            for (int i = 0; i < _count && !_until(); i++)
-            {
-                PlayerLoop.RunFrame();
-                frame++;
-                Thread.Sleep(Math.Max(0, (int)(frame * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds)));
-            }
-        };
-        // A new start: the city's first entry of the process plays the airship show, and no
-        // session of an earlier start goes on entering its world.
-        MainStage.isFirstCreat = true;
-        LocalSave.SetString("RecentLoginServer", string.Empty);
-        LocalSave.SetBool("CopyRightReadMark", true);
+        GameRun.Start();
         try
         {
-            NetClient.LogicSession.Instance.Destroy();
-            DestroyRoots();
-            new GameObject("Launch").AddComponent<Launch>();
-            frames(600, () => IsOpen("AnnouncementWin"));
-            FindIn("AnnouncementWin", "Go_Announcement/Btn_Confirm").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            frames(60, () => IsOpen("ServerShowWin"));
-            FindIn("ServerShowWin", "Go_ChooseServer/Btn_ChooseServer").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            frames(60, () => IsOpen("ServerSelectedWin"));
-            FindIn("ServerSelectedWin", "Go_ServerSelected/Go_ScrollRect/Go_ServerList/Go_ServerSelected_0").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            frames(30, () => !IsOpen("ServerSelectedWin"));
-            FindIn("WelComeWin", "GO_StartGame/Btn_StartGame").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            AccountKit.SignIn("tester");
-            FindIn("WelComeWin", "GO_StartGame/Btn_StartGame").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-
-            frames(900, () => IsOpen("MainWin") && IsOpen("ResourceWin"));
-            MainStage stage = Assert.IsType<MainStage>(Singleton<StageMgr>.Instance.Stage);
+            MainStage stage = InTheCity();
             Assert.Equal(GameStage.MainCity, Singleton<StageMgr>.Instance.GameScene);
-            Assert.True(IsOpen("MainWin"));
-            Assert.Equal("Aria", FindIn("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.Equal("12", FindIn("MainWin", "Go_TeamInfo/Go_PlayerLevel/Txt_PlayerLevel").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.True(IsOpen("ResourceWin"));
-            Assert.Equal("25000", FindIn("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.False(IsOpen("WelComeWin"));
+            Assert.Equal("Aria", GameRun.Find("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName").GetComponent<Text>().text);
+            Assert.Equal("12", GameRun.Find("MainWin", "Go_TeamInfo/Go_PlayerLevel/Txt_PlayerLevel").GetComponent<Text>().text);
+            Assert.Equal("25000", GameRun.Find("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount").GetComponent<Text>().text);
+            Assert.False(GameRun.IsOpen("WelComeWin"));
 
             // The smelter the server built stands on the airship at its level, and so does the
             // float island; the administration hall, not built, is there locked.
@@ -564,21 +471,10 @@ public class CityTests
             Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.FloatIsland));
             Assert.Equal(1, stage.MainCityBiz.Wharf.buildingData.level.Value);
             Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.HeroHall));
-            Assert.True(stage.IsMainCityShowEnd);
         }
         finally
         {
-            // The session, the city's windows and the player's items go with the game, so a later
-            // start logs in anew.
-            NetClient.LogicSession.Instance.Destroy();
-            Singleton<UIWindowController>.Instance.DestroyWin("MainWin");
-            Singleton<UIWindowController>.Instance.DestroyWin("ResourceWin");
-            Singleton<ItemManager>.Instance.UnInit();
-            Singleton<ItemManager>.Instance.Initialize();
-            Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
-            DestroyRoots();
-            Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
-            PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
+            LeaveTheCity();
         }
     }
 
@@ -586,10 +482,23 @@ public class CityTests
     // shown.
     static MainStage InTheCity()
     {
+        // A new start: the city's first entry of the process plays the airship show.
+        MainStage.isFirstCreat = true;
         GameRun.EnterWorld("tester");
         GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && GameRun.IsOpen("ResourceWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd
             && SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy);
         return Assert.IsType<MainStage>(Singleton<StageMgr>.Instance.Stage);
+    }
+
+    // The run ends; the city's windows go with the game, so a later start opens its own.
+    static void LeaveTheCity()
+    {
+        foreach (string window in new[] { "MainWin", "ResourceWin", "TipsMessageWin", "BuildingUnlockWin", "BuildingUnlockSuccessWin", "BuildingViewWin",
+            "GeneralBuildingUpgradeWin", "CostConfirmCancelWin", "AwardReceiveWin", "FloatIslandViewWin", "FloatIslandUpgradeWin", "FloatIslandInfoWin" })
+        {
+            Singleton<UIWindowController>.Instance.DestroyWin(window);
+        }
+        GameRun.End();
     }
 
     // The player taps the building's name label in the city.
@@ -605,7 +514,7 @@ public class CityTests
     // upgrade page, which asks 1000 gold for three seconds; upgrading it starts the countdown,
     // the page shows the upgrading panel, and when the time is up the hall is at level 2.
     [Fact]
-    public void ABuildingIsUnlockedAndUpgradedAndItsTimerCompletes()
+    public void ABuildingIsUnlockedAndUpgradedOnItsTimerThenAtOnceThroughTheConfirmBox()
     {
         GameRun.Start();
         try
@@ -643,12 +552,30 @@ public class CityTests
             GameRun.Frames(300, () => hall.level.Value == 2);
             Assert.Equal(2, hall.level.Value);
             Assert.False(hall.isUpgrading.Value);
-            Assert.Contains("2", GameRun.Find("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
+            Assert.Equal("Lv.2", GameRun.Find("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
             Assert.False(GameRun.Find("GeneralBuildingUpgradeWin", "Go_info/Go_Upgrading").gameObject.activeSelf);
+
+            // Level 3 takes ten minutes: the fast button's confirm box asks 4 diamonds for them,
+            // and its ensure has the server finish the upgrade at once.
+            GameRun.Click("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_UpGrade");
+            GameRun.Frames(120, () => hall.isUpgrading.Value);
+            Assert.Equal(600, hall.upGradeTotalTime);
+            GameRun.Click("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_FlashUpGrade");
+            Assert.True(GameRun.IsOpen("CostConfirmCancelWin"));
+            Assert.Equal("Finish the Administration Hall upgrade now?", GameRun.Find("CostConfirmCancelWin", "Go_MessageBox/Txt_Content").GetComponent<Text>().text);
+            Assert.Equal("4", GameRun.Find("CostConfirmCancelWin", "Go_MessageBox/Go_CostList/Go_Cost_1/Txt_Num").GetComponent<Text>().text);
+            GameRun.Frames(1, () => false);
+            Press(GameRun.Find("CostConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure").gameObject);
+            Assert.False(GameRun.IsOpen("CostConfirmCancelWin"));
+            GameRun.Frames(120, () => hall.level.Value == 3);
+            Assert.Equal(3, hall.level.Value);
+            Assert.False(hall.isUpgrading.Value);
+            Assert.Equal("Lv.3", GameRun.Find("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
+            Assert.Equal("Administration Hall is now level 3.", WaitForTip(Singleton<UIWindowController>.Instance).GetComponentInChildren<Text>().text);
         }
         finally
         {
-            GameRun.End();
+            LeaveTheCity();
         }
     }
 
@@ -683,7 +610,77 @@ public class CityTests
         }
         finally
         {
-            GameRun.End();
+            LeaveTheCity();
+        }
+    }
+
+    // The float island is tapped: the camera goes to it and its view opens with its name and
+    // level in place of the main window; the return button takes the camera back and the main
+    // window and the resource bar open again.
+    [Fact]
+    public void ATappedBuildingOpensItsViewAndItsReturnBringsBackTheMainWindow()
+    {
+        GameRun.Start();
+        try
+        {
+            InTheCity();
+            TapBuilding(BuildingType.FloatIsland);
+            GameRun.Frames(30, () => GameRun.IsOpen("FloatIslandViewWin"));
+            Assert.True(GameRun.IsOpen("FloatIslandViewWin"));
+            Assert.Equal("Float Island", GameRun.Find("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingName").GetComponent<Text>().text);
+            Assert.Equal("Lv.1", GameRun.Find("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
+            Assert.False(GameRun.IsOpen("MainWin"));
+            Assert.False(GameRun.IsOpen("ResourceWin"));
+            Assert.False(BuildingController.IsAllBuildingAcceptInput);
+
+            GameRun.Click("FloatIslandViewWin", "Go_Return/Btn_Return");
+            Assert.False(GameRun.IsOpen("FloatIslandViewWin"));
+            GameRun.Frames(120, () => GameRun.IsOpen("MainWin") && GameRun.IsOpen("ResourceWin"));
+            Assert.True(GameRun.IsOpen("MainWin"));
+            Assert.True(GameRun.IsOpen("ResourceWin"));
+            Assert.True(BuildingController.IsAllBuildingAcceptInput);
+        }
+        finally
+        {
+            LeaveTheCity();
+        }
+    }
+
+    // In the float island's view the upgrade tab shows what level 2 brings (card cost limit 10
+    // rising by 5) and asks 500 gold; the upgrade runs its two seconds and the view then shows
+    // level 2, the top one, on its info page.
+    [Fact]
+    public void TheFloatIslandIsViewedAndUpgraded()
+    {
+        GameRun.Start();
+        try
+        {
+            MainStage stage = InTheCity();
+            BuildingData island = stage.MainCityBiz.Wharf.buildingData;
+            TapBuilding(BuildingType.FloatIsland);
+            GameRun.Frames(30, () => GameRun.IsOpen("FloatIslandViewWin"));
+            Toggle upgrade = GameRun.Find("FloatIslandViewWin", "Go_ToggleList/Toggle_1").GetComponent<Toggle>();
+            Assert.True(upgrade.gameObject.activeSelf);
+            Press(upgrade.gameObject);
+            Assert.True(GameRun.IsOpen("FloatIslandUpgradeWin"));
+            Assert.Equal("10", GameRun.Find("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_BaseNum").GetComponent<Text>().text);
+            Assert.Equal("+5", GameRun.Find("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_AddNum").GetComponent<Text>().text);
+            Assert.Equal("500", GameRun.Find("FloatIslandUpgradeWin", "Go_info/Go_UpGradeRequirement/Go_RequirementGrid/Go_Gold/Txt_Count").GetComponent<Text>().text);
+
+            GameRun.Click("FloatIslandUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_UpGrade");
+            GameRun.Frames(120, () => island.isUpgrading.Value);
+            Assert.True(island.isUpgrading.Value);
+            GameRun.Frames(300, () => island.level.Value == 2);
+            Assert.Equal(2, island.level.Value);
+            Assert.Equal("Lv.Max", GameRun.Find("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
+            Assert.False(upgrade.gameObject.activeSelf);
+            Assert.False(GameRun.IsOpen("FloatIslandUpgradeWin"));
+            Assert.True(GameRun.IsOpen("FloatIslandInfoWin"));
+            Assert.Equal("15", GameRun.Find("FloatIslandInfoWin", "Go_info/Go_InfoList/Go_Info0/Txt_Num").GetComponent<Text>().text);
+        }
+        finally
+        {
+            LeaveTheCity();
         }
     }
 }
