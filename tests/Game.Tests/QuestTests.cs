@@ -32,6 +32,19 @@ public class QuestTests
         GameRun.Start();
     }
 
+    // Logged out as the player does: the team's head opens the profile, its setting button the
+    // settings, whose log-out button goes back to the login.
+    static void LogOut()
+    {
+        GameRun.Frames(60, () => GameRun.IsOpen("MainWin"));
+        GameRun.Click("MainWin", "Go_TeamInfo/Btn_HeadIcon");
+        GameRun.Frames(60, () => GameRun.IsOpen("CharacterInfoWin"));
+        GameRun.Click("CharacterInfoWin", "Btn_Setting");
+        GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
+        GameRun.Click("SystemSettingWin", "Go_TeamIconChange/Btn_Quit");
+        GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
+    }
+
     // The login hands the quest model the player's counts and the guided quest; a quest's progress
     // is its content's count against its required number, and a team-level quest reads the team's
     // level instead.
@@ -205,10 +218,8 @@ public class QuestTests
             Assert.False(GameRun.Find("AchievementWin", overview + "Btn_Reward").gameObject.activeSelf);
             Assert.True(GameRun.Find("AchievementWin", overview + "Btn_Go").gameObject.activeSelf);
 
-            Singleton<UIWindowController>.Instance.OpenWindow("SystemSettingWin");
-            GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
-            GameRun.Click("SystemSettingWin", "Go_TeamIconChange/Btn_Quit");
-            GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
+            GameRun.Click("AchievementWin", "Btn_Back");
+            LogOut();
             GameRun.EnterWorld("tester");
             model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
             Assert.Empty(model.GetWaitForShowAchievementList());
@@ -287,10 +298,7 @@ public class QuestTests
             Assert.True(guide.IsGuideStepFinished(GuideType.level_6_3_3));
             Assert.Equal(GuideType.None, guide.NextFuncGuideStep);
 
-            Singleton<UIWindowController>.Instance.OpenWindow("SystemSettingWin");
-            GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
-            GameRun.Click("SystemSettingWin", "Go_TeamIconChange/Btn_Quit");
-            GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
+            LogOut();
             Assert.False(guide.IsGuideStepFinished(GuideType.FirstStory));
             GameRun.EnterWorld("tester");
             Assert.True(guide.IsGuideStepFinished(GuideType.level_1_1));

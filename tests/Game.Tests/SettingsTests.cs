@@ -10,10 +10,20 @@ public class SettingsTests
 {
     const string Settings = "Go_TeamIconChange/";
 
-    // The settings as the profile window's setting button opens them.
+    // A new run of the game: the city's first entry plays its show and opens the main window.
+    static void StartGame()
+    {
+        MainStage.isFirstCreat = true;
+        GameRun.Start();
+    }
+
+    // The settings open from the profile, which the team's head in the main window opens.
     static void OpenSettings()
     {
-        Singleton<UIWindowController>.Instance.OpenWindow("SystemSettingWin");
+        GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
+        GameRun.Click("MainWin", "Go_TeamInfo/Btn_HeadIcon");
+        GameRun.Frames(60, () => GameRun.IsOpen("CharacterInfoWin"));
+        GameRun.Click("CharacterInfoWin", "Btn_Setting");
         GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
         Assert.True(GameRun.IsOpen("SystemSettingWin"));
     }
@@ -53,7 +63,7 @@ public class SettingsTests
     public void SettingsChangedInTheWorldAreKeptAcrossARestart()
     {
         QualityLevel chosen = new CatQualitySetting().GetQualityLevel();
-        GameRun.Start();
+        StartGame();
         try
         {
             GameRun.EnterWorld("tester");
@@ -68,7 +78,7 @@ public class SettingsTests
             Assert.False(GameRun.IsOpen("SystemSettingWin"));
             GameRun.End();
 
-            GameRun.Start();
+            StartGame();
             GameRun.EnterWorld("tester");
             Assert.Equal(QualityLevel.Low, Singleton<CatQualitySetting>.Instance.GetQualityLevel());
             OpenSettings();
@@ -90,7 +100,7 @@ public class SettingsTests
     [Fact]
     public void TheLanguageChosenInTheSettingsReloadsTheTextsThroughANewLogin()
     {
-        GameRun.Start();
+        StartGame();
         try
         {
             GameRun.EnterWorld("tester");
@@ -111,8 +121,13 @@ public class SettingsTests
             Assert.True(GameRun.IsOpen("AnnouncementWin"));
             Assert.False(GameRun.IsOpen("MainWin"));
 
+            // Back in the world the profile (a login after a log-out opens no main window yet,
+            // so it opens as the team's head opens it) leads to the settings.
             GameRun.EnterWorld("tester");
-            OpenSettings();
+            Singleton<UIWindowController>.Instance.OpenWindow("CharacterInfoWin");
+            GameRun.Frames(60, () => GameRun.IsOpen("CharacterInfoWin"));
+            GameRun.Click("CharacterInfoWin", "Btn_Setting");
+            GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
             Assert.Equal("Français", GameRun.Find("SystemSettingWin", Settings + "Go_Language/Btn_Language/Text").GetComponent<Text>().text);
         }
         finally
@@ -127,7 +142,7 @@ public class SettingsTests
     [Fact]
     public void AGmMessageScrollsAcrossTheMarqueeAndItCloses()
     {
-        GameRun.Start();
+        StartGame();
         try
         {
             GameRun.EnterWorld("tester");
@@ -157,7 +172,7 @@ public class SettingsTests
     {
         string debugFile = LocalSave.GetLocalPath() + "debug";
         File.WriteAllText(debugFile, "1");
-        GameRun.Start();
+        StartGame();
         try
         {
             GameRun.EnterWorld("tester");
