@@ -32,6 +32,19 @@ public class QuestTests
         GameRun.Start();
     }
 
+    // Logged out as the player does: the team's head opens the profile, its setting button the
+    // settings, whose log-out button goes back to the login.
+    static void LogOut()
+    {
+        GameRun.Frames(60, () => GameRun.IsOpen("MainWin"));
+        GameRun.Click("MainWin", "Go_TeamInfo/Btn_HeadIcon");
+        GameRun.Frames(60, () => GameRun.IsOpen("CharacterInfoWin"));
+        GameRun.Click("CharacterInfoWin", "Btn_Setting");
+        GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
+        GameRun.Click("SystemSettingWin", "Go_TeamIconChange/Btn_Quit");
+        GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
+    }
+
     // The login hands the quest model the player's counts and the guided quest; a quest's progress
     // is its content's count against its required number, and a team-level quest reads the team's
     // level instead.
@@ -70,6 +83,18 @@ public class QuestTests
         {
             Singleton<CharacterMgr>.Instance.TeamLevel.Value = level;
         }
+    }
+
+    // The next point chest of the achievements is the one of fewest points above those already
+    // claimed; with every chest claimed there is none (int.MaxValue), so none can be claimed.
+    [Fact]
+    public void TheNextPointChestIsTheSmallestAboveThePointsClaimed()
+    {
+        LoadTables();
+        Assert.Equal(10, RefAchievementPointReward.GetNextAchievementPoint(0));
+        Assert.Equal(30, RefAchievementPointReward.GetNextAchievementPoint(10));
+        Assert.Equal(30, RefAchievementPointReward.GetNextAchievementPoint(20));
+        Assert.Equal(int.MaxValue, RefAchievementPointReward.GetNextAchievementPoint(30));
     }
 
     // The guide's progress is a bit a step: after the first story the next guide is the first
@@ -147,7 +172,7 @@ public class QuestTests
     // window's menu on the overview of points; the battle tab lists the gold-summon achievement
     // the login's count has completed, and its reward button claims it: the next achievement of
     // the line takes its row, and its points reach the first point chest, which is claimed from
-    // the overview.
+    // the overview. The server keeps the achievements shown, so the next login shows none again.
     [Fact]
     public void AchievementsShowByCategoryAndAreClaimedWithTheirPointChest()
     {
@@ -192,6 +217,12 @@ public class QuestTests
             Assert.Equal(30, model.nextAchievementPoint);
             Assert.False(GameRun.Find("AchievementWin", overview + "Btn_Reward").gameObject.activeSelf);
             Assert.True(GameRun.Find("AchievementWin", overview + "Btn_Go").gameObject.activeSelf);
+
+            GameRun.Click("AchievementWin", "Btn_Back");
+            LogOut();
+            GameRun.EnterWorld("tester");
+            model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
+            Assert.Empty(model.GetWaitForShowAchievementList());
         }
         finally
         {
@@ -267,10 +298,7 @@ public class QuestTests
             Assert.True(guide.IsGuideStepFinished(GuideType.level_6_3_3));
             Assert.Equal(GuideType.None, guide.NextFuncGuideStep);
 
-            Singleton<UIWindowController>.Instance.OpenWindow("SystemSettingWin");
-            GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
-            GameRun.Click("SystemSettingWin", "Go_TeamIconChange/Btn_Quit");
-            GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
+            LogOut();
             Assert.False(guide.IsGuideStepFinished(GuideType.FirstStory));
             GameRun.EnterWorld("tester");
             Assert.True(guide.IsGuideStepFinished(GuideType.level_1_1));
