@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -736,22 +737,25 @@ public class HeroesWorldTests
         });
     }
 
-    // The bag's pyx put in hero 1's first pyx slot adds its 30 attack; strengthened with the
-    // other pyx of the bag, as the strengthening window sends the materials chosen, it reaches
-    // level 1, whose coefficient adds half its attack, and the pyx eaten leaves the bag.
+    // Hero 1 takes the pyx hero 3 wears in its first pyx slot, which adds the pyx's 30 attack;
+    // strengthened with the pyx hero 3 took off, as the strengthening window sends the materials
+    // chosen, it reaches level 1, whose coefficient adds half its attack, and the pyx eaten leaves
+    // the bag.
     [Fact]
-    public void APyxIsSetAndStrengthenedWithAnotherPyx()
+    public void APyxIsTakenFromAnotherHeroAndStrengthenedWithAnotherPyx()
     {
         HeroesWorldTests.World(() =>
         {
-            HeroModule.BizHero.SetCurrentHero(1);
             ItemManager items = Singleton<ItemManager>.Instance;
+            HeroesWorldTests.TakeOff(9);
+            HeroModule.BizHero.SetCurrentHero(1);
             int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
             items.CurShowEquip.Value = null;
-            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[8];
+            items.SelectedCandidateEquip.Value = items.HeroEquipDict[8];
             items.DoReplaceEquip();
             GameRun.Frames(120, () => items.Pyx01Slot.Equip.Value != null);
             Assert.Equal(8, items.Pyx01Slot.Equip.Value.InstanceId);
+            Assert.Equal(1, items.Pyx01Slot.Equip.Value.ActorID);
             Assert.Equal(attack + 30, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
 
             items.CurShowEquip.Value = items.Pyx01Slot.Equip.Value;
@@ -779,27 +783,38 @@ public class HeroesWorldTests
         });
     }
 
-    // Two weapons of the bag smelted, as the combine window sends its selection: they leave the
-    // bag and the weapon the server gives comes in and is the one shown.
+    // Five pieces smelted in the smelter's combine window, the bag's weapon and the four hero 3
+    // took off: adding all fills its five slots and shows their quality's cost of 500; combining
+    // sends them, they leave the bag and the weapon the server gives comes in and shows as the
+    // result.
     [Fact]
-    public void TwoPiecesAreSmeltedIntoTheOneTheServerGives()
+    public void FivePiecesAreSmeltedIntoTheOneTheServerGivesInTheCombineWindow()
     {
         HeroesWorldTests.World(() =>
         {
             ItemManager items = Singleton<ItemManager>.Instance;
+            foreach (int piece in new[] { 10, 11, 13, 14 })
+            {
+                HeroesWorldTests.TakeOff(piece);
+            }
             CombineBiz combine = new CombineBiz();
-            combine.SelectAdd(items.EquipBackpackDict[10]);
-            combine.SelectAdd(items.EquipBackpackDict[11]);
-            Assert.True(combine.IsCostEnough());
-            bool? smelted = null;
-            combine.CompoundEquip(_ok => smelted = _ok);
-            GameRun.Frames(120, () => smelted != null);
-            Assert.True(smelted);
+            Singleton<UIWindowController>.Instance.OpenWindow("CombineWin", combine, null);
+            GameRun.Frames(30, () => GameRun.IsOpen("CombineWin"));
+            GameRun.Click("CombineWin", "Go_AddEquip/Go_EquipList/Btn_AddAll");
+            Assert.Equal(new[] { 7, 10, 11, 13, 14 }, combine.CurEquipList.ConvertAll(_piece => _piece.InstanceId).OrderBy(_id => _id));
+            Assert.Equal("500", HeroesWorldTests.Label("CombineWin", "Go_Combine/Go_ItemList/Go_Cost/Txt_Price"));
+
+            GameRun.Click("CombineWin", "Go_Combine/Btn_Compound");
+            GameRun.Frames(120, () => items.EquipBackpackDict.ContainsKey(12));
             Assert.Empty(combine.CurEquipList);
-            Assert.False(items.EquipBackpackDict.ContainsKey(10));
-            Assert.False(items.EquipBackpackDict.ContainsKey(11));
+            foreach (int piece in new[] { 7, 10, 11, 13, 14 })
+            {
+                Assert.False(items.EquipBackpackDict.ContainsKey(piece));
+            }
             Assert.Equal(2002, items.EquipBackpackDict[12].Item.UniformRefdata.ItemID);
-            Assert.Equal(2002, items.GetCompoundItemID().Item.UniformRefdata.ItemID);
+            Go_CombineItem result = GameRun.Find("CombineWin", "Go_Combine/Go_ItemList/Go_CombineResult").GetComponent<Go_CombineItem>();
+            GameRun.Frames(180, () => result.Euqip.Value != null);
+            Assert.Equal(2002, result.Euqip.Value.Item.UniformRefdata.ItemID);
         });
     }
 
@@ -835,6 +850,17 @@ public class HeroesWorldTests
             Assert.Equal(1, items.HeroEquipDict[7].StarLv.Value);
             Assert.Equal(attack + 10, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
         });
+    }
+
+    // _piece is taken off the hero wearing it, as the piece's take-off button does, into the bag.
+    static void TakeOff(int _piece)
+    {
+        ItemManager items = Singleton<ItemManager>.Instance;
+        HeroModule.BizHero.SetCurrentHero(items.HeroEquipDict[_piece].ActorID);
+        items.CurShowEquip.Value = items.HeroEquipDict[_piece];
+        items.DoUnfixEquip();
+        GameRun.Frames(120, () => items.EquipBackpackDict.ContainsKey(_piece));
+        Assert.True(items.EquipBackpackDict.ContainsKey(_piece));
     }
 
     static string Label(string _window, string _path)
