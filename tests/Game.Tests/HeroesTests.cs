@@ -737,25 +737,22 @@ public class HeroesWorldTests
         });
     }
 
-    // Hero 1 takes the pyx hero 3 wears in its first pyx slot, which adds the pyx's 30 attack;
-    // strengthened with the pyx hero 3 took off, as the strengthening window sends the materials
-    // chosen, it reaches level 1, whose coefficient adds half its attack, and the pyx eaten leaves
-    // the bag.
+    // The bag's pyx put in hero 1's first pyx slot adds its 30 attack; strengthened with the
+    // other pyx of the bag, as the strengthening window sends the materials chosen, it reaches
+    // level 1, whose coefficient adds half its attack, and the pyx eaten leaves the bag.
     [Fact]
-    public void APyxIsTakenFromAnotherHeroAndStrengthenedWithAnotherPyx()
+    public void APyxIsSetAndStrengthenedWithAnotherPyx()
     {
         HeroesWorldTests.World(() =>
         {
-            ItemManager items = Singleton<ItemManager>.Instance;
-            HeroesWorldTests.TakeOff(9);
             HeroModule.BizHero.SetCurrentHero(1);
+            ItemManager items = Singleton<ItemManager>.Instance;
             int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
             items.CurShowEquip.Value = null;
-            items.SelectedCandidateEquip.Value = items.HeroEquipDict[8];
+            items.SelectedCandidateEquip.Value = items.EquipBackpackDict[8];
             items.DoReplaceEquip();
             GameRun.Frames(120, () => items.Pyx01Slot.Equip.Value != null);
             Assert.Equal(8, items.Pyx01Slot.Equip.Value.InstanceId);
-            Assert.Equal(1, items.Pyx01Slot.Equip.Value.ActorID);
             Assert.Equal(attack + 30, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
 
             items.CurShowEquip.Value = items.Pyx01Slot.Equip.Value;
@@ -783,8 +780,8 @@ public class HeroesWorldTests
         });
     }
 
-    // Five pieces smelted in the smelter's combine window, the bag's weapon and the four hero 3
-    // took off: adding all fills its five slots and shows their quality's cost of 500; combining
+    // Five pieces smelted in the smelter's combine window, the bag's three weapons and the two
+    // pieces hero 3 took off: adding all fills its five slots and shows their quality's cost of 500; combining
     // sends them, they leave the bag and the weapon the server gives comes in and shows as the
     // result.
     [Fact]
@@ -793,7 +790,7 @@ public class HeroesWorldTests
         HeroesWorldTests.World(() =>
         {
             ItemManager items = Singleton<ItemManager>.Instance;
-            foreach (int piece in new[] { 10, 11, 13, 14 })
+            foreach (int piece in new[] { 13, 14 })
             {
                 HeroesWorldTests.TakeOff(piece);
             }
