@@ -707,6 +707,25 @@ public class HeroesWorldTests
         });
     }
 
+    // The main window's hero button opens the hero list on the heroes of the list: the player's
+    // heroes 1 and 3 show their levels, hero 4, not owned, its shards instead.
+    [Fact]
+    public void TheMainWindowsHeroButtonListsThePlayersHeroes()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
+            GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Hero");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroListWin"));
+            GameRun.Frames(5, () => false);
+            HeroListItem[] heroes = GameRun.Find("HeroListWin", "Panel_HeroList").GetComponentsInChildren<HeroListItem>();
+            Assert.Equal(3, heroes.Length);
+            Assert.Equal(new[] { "Lv.12", "Lv.10" }, heroes.Take(2).Select(_hero => _hero.transform.Find("Txt_Level").GetComponent<UnityEngine.UI.Text>().text));
+            Assert.False(heroes[2].transform.Find("Txt_Level").gameObject.activeSelf);
+            Assert.True(heroes[2].transform.Find("Go_Shard").gameObject.activeSelf);
+        });
+    }
+
     // Hero 3 starred up in the world: the five affinities hero 1 has with it go from level 1 to
     // level 2, each adding another tenth of hero 1's base magic defence of 50, and hero 1's
     // affinity window shows the new level's bonus.
