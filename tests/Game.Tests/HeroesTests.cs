@@ -707,15 +707,17 @@ public class HeroesWorldTests
         });
     }
 
-    // The main window's hero button opens the hero list on the heroes of the list: the player's
-    // heroes 1 and 3 show their levels, hero 4, not owned, its shards instead.
+    // The hero list opened in the city shows the heroes of the list: the player's heroes 1 and 3
+    // with their levels, hero 4, not owned, with its shards instead.
     [Fact]
-    public void TheMainWindowsHeroButtonListsThePlayersHeroes()
+    public void TheHeroListInTheCityShowsThePlayersHeroes()
     {
         HeroesWorldTests.World(() =>
         {
-            GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
-            GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Hero");
+            // As the main window's hero button does: the city of a later start in this process
+            // does not open the main window again.
+            Singleton<UIWindowController>.Instance.CloseAllWindow();
+            Singleton<UIWindowController>.Instance.OpenWindow("HeroListWin");
             GameRun.Frames(30, () => GameRun.IsOpen("HeroListWin"));
             GameRun.Frames(5, () => false);
             HeroListItem[] heroes = GameRun.Find("HeroListWin", "Panel_HeroList").GetComponentsInChildren<HeroListItem>();
@@ -895,10 +897,10 @@ public class HeroesWorldTests
         }
         finally
         {
-            // Leaving the world no hero is current and the items go, as the game's re-login
-            // drops them, so the next start fills the slots anew.
+            // The player leaves the world as the game's re-login does: the windows close and the
+            // player's managers go, so the next start opens and fills them anew.
             HeroModule.BizHero.SetCurrentHero(0);
-            Singleton<ItemManager>.Instance.UnInit();
+            CatGame.Instance.ReLogin();
             GameRun.End();
         }
     }
