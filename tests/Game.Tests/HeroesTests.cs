@@ -802,9 +802,9 @@ public class HeroesWorldTests
     }
 
     // Five pieces smelted in the smelter's combine window, the bag's three weapons and the two
-    // pieces hero 3 took off: adding all fills its five slots and shows their quality's cost of 500; combining
-    // sends them, they leave the bag and the weapon the server gives comes in and shows as the
-    // result.
+    // pieces hero 3 took off: adding all fills its five slots and shows their quality's cost of
+    // 500; combining sends them, they leave the bag and the weapon the server gives comes in and
+    // shows as the result.
     [Fact]
     public void FivePiecesAreSmeltedIntoTheOneTheServerGivesInTheCombineWindow()
     {
