@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -706,6 +707,27 @@ public class HeroesWorldTests
         });
     }
 
+    // The hero list opened in the city shows the heroes of the list: the player's heroes 1 and 3
+    // with their levels, hero 4, not owned, with its shards instead.
+    [Fact]
+    public void TheHeroListInTheCityShowsThePlayersHeroes()
+    {
+        HeroesWorldTests.World(() =>
+        {
+            // As the main window's hero button does: the city of a later start in this process
+            // does not open the main window again.
+            Singleton<UIWindowController>.Instance.CloseAllWindow();
+            Singleton<UIWindowController>.Instance.OpenWindow("HeroListWin");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroListWin"));
+            GameRun.Frames(5, () => false);
+            HeroListItem[] heroes = GameRun.Find("HeroListWin", "Panel_HeroList").GetComponentsInChildren<HeroListItem>();
+            Assert.Equal(3, heroes.Length);
+            Assert.Equal(new[] { "Lv.12", "Lv.10" }, heroes.Take(2).Select(_hero => _hero.transform.Find("Txt_Level").GetComponent<UnityEngine.UI.Text>().text));
+            Assert.False(heroes[2].transform.Find("Txt_Level").gameObject.activeSelf);
+            Assert.True(heroes[2].transform.Find("Go_Shard").gameObject.activeSelf);
+        });
+    }
+
     // Hero 3 starred up in the world: the five affinities hero 1 has with it go from level 1 to
     // level 2, each adding another tenth of hero 1's base magic defence of 50, and hero 1's
     // affinity window shows the new level's bonus.
@@ -779,27 +801,38 @@ public class HeroesWorldTests
         });
     }
 
-    // Two weapons of the bag smelted, as the combine window sends its selection: they leave the
-    // bag and the weapon the server gives comes in and is the one shown.
+    // Five pieces smelted in the smelter's combine window, the bag's three weapons and the two
+    // pieces hero 3 took off: adding all fills its five slots and shows their quality's cost of
+    // 500; combining sends them, they leave the bag and the weapon the server gives comes in and
+    // shows as the result.
     [Fact]
-    public void TwoPiecesAreSmeltedIntoTheOneTheServerGives()
+    public void FivePiecesAreSmeltedIntoTheOneTheServerGivesInTheCombineWindow()
     {
         HeroesWorldTests.World(() =>
         {
             ItemManager items = Singleton<ItemManager>.Instance;
+            foreach (int piece in new[] { 13, 14 })
+            {
+                HeroesWorldTests.TakeOff(piece);
+            }
             CombineBiz combine = new CombineBiz();
-            combine.SelectAdd(items.EquipBackpackDict[10]);
-            combine.SelectAdd(items.EquipBackpackDict[11]);
-            Assert.True(combine.IsCostEnough());
-            bool? smelted = null;
-            combine.CompoundEquip(_ok => smelted = _ok);
-            GameRun.Frames(120, () => smelted != null);
-            Assert.True(smelted);
+            Singleton<UIWindowController>.Instance.OpenWindow("CombineWin", combine, null);
+            GameRun.Frames(30, () => GameRun.IsOpen("CombineWin"));
+            GameRun.Click("CombineWin", "Go_AddEquip/Go_EquipList/Btn_AddAll");
+            Assert.Equal(new[] { 7, 10, 11, 13, 14 }, combine.CurEquipList.ConvertAll(_piece => _piece.InstanceId).OrderBy(_id => _id));
+            Assert.Equal("500", HeroesWorldTests.Label("CombineWin", "Go_Combine/Go_ItemList/Go_Cost/Txt_Price"));
+
+            GameRun.Click("CombineWin", "Go_Combine/Btn_Compound");
+            GameRun.Frames(120, () => items.EquipBackpackDict.ContainsKey(12));
             Assert.Empty(combine.CurEquipList);
-            Assert.False(items.EquipBackpackDict.ContainsKey(10));
-            Assert.False(items.EquipBackpackDict.ContainsKey(11));
+            foreach (int piece in new[] { 7, 10, 11, 13, 14 })
+            {
+                Assert.False(items.EquipBackpackDict.ContainsKey(piece));
+            }
             Assert.Equal(2002, items.EquipBackpackDict[12].Item.UniformRefdata.ItemID);
-            Assert.Equal(2002, items.GetCompoundItemID().Item.UniformRefdata.ItemID);
+            Go_CombineItem result = GameRun.Find("CombineWin", "Go_Combine/Go_ItemList/Go_CombineResult").GetComponent<Go_CombineItem>();
+            GameRun.Frames(180, () => result.Euqip.Value != null);
+            Assert.Equal(2002, result.Euqip.Value.Item.UniformRefdata.ItemID);
         });
     }
 
@@ -837,6 +870,17 @@ public class HeroesWorldTests
         });
     }
 
+    // _piece is taken off the hero wearing it, as the piece's take-off button does, into the bag.
+    static void TakeOff(int _piece)
+    {
+        ItemManager items = Singleton<ItemManager>.Instance;
+        HeroModule.BizHero.SetCurrentHero(items.HeroEquipDict[_piece].ActorID);
+        items.CurShowEquip.Value = items.HeroEquipDict[_piece];
+        items.DoUnfixEquip();
+        GameRun.Frames(120, () => items.EquipBackpackDict.ContainsKey(_piece));
+        Assert.True(items.EquipBackpackDict.ContainsKey(_piece));
+    }
+
     static string Label(string _window, string _path)
     {
         return GameRun.Find(_window, _path).GetComponent<UnityEngine.UI.Text>().text;
@@ -853,10 +897,10 @@ public class HeroesWorldTests
         }
         finally
         {
-            // Leaving the world no hero is current and the items go, as the game's re-login
-            // drops them, so the next start fills the slots anew.
+            // The player leaves the world as the game's re-login does: the windows close and the
+            // player's managers go, so the next start opens and fills them anew.
             HeroModule.BizHero.SetCurrentHero(0);
-            Singleton<ItemManager>.Instance.UnInit();
+            CatGame.Instance.ReLogin();
             GameRun.End();
         }
     }
