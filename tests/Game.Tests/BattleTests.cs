@@ -106,6 +106,31 @@ public class BattleTests
         Assert.Equal(400, target.Properties.Hp.Value);
     }
 
+    // An attack's clip starts its skill and, at its hit event, sweeps the caster's front: the enemy
+    // there takes the phase's damage once the event is reached, the one behind the caster none.
+    [Fact]
+    public void AnAttacksHitLandsAtItsClipsEventOnTheEnemyInFront()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo caster = Spawn(stage, 2, EFighterType.Attacker);
+        ActorInfo front = Spawn(stage, 2, EFighterType.Defencer);
+        ActorInfo behind = Spawn(stage, 2, EFighterType.Defencer);
+        caster.Actor.Position = new Vector3(20f, 0f, 20f);
+        front.Actor.Position = new Vector3(20f, 0f, 22f);
+        behind.Actor.Position = new Vector3(20f, 0f, 18f);
+        PlayerLoop.RunFrame();
+
+        Assert.True(caster.Actor.PushAct(ActionCmd.Attack(front.Actor, 0)));
+        PlayerLoop.RunFrame();
+        Assert.True(caster.Actor.IsAttacking);
+        Assert.Equal(500, front.Properties.Hp.Value);
+
+        // 500 hp - (100 attack - 80 defence / 2) * 100%
+        RunUntil(() => front.Properties.Hp.Value == 440, 30);
+        Assert.Equal(500, behind.Properties.Hp.Value);
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
+
     // A buff changes its property while it lasts and gives it back when it runs out.
     [Fact]
     public void ABuffRaisesAttackUntilItRunsOut()
