@@ -1,4 +1,10 @@
 // Stand-in for UnityEngine.Animation, AnimationState, AnimationClip, AnimationEvent and WrapMode: legacy clip playback timed from Time.time; nothing is posed.
+// A clip (a .anim file) is a data asset description; its events are described by the items of m_events:
+//   Attack
+//       UnityEngine.AnimationClip
+//           length = 1
+//           m_events[0].time = 0.3
+//           m_events[0].functionName = OnSkillEvent
 using System.Collections;
 using System.Collections.Generic;
 
@@ -18,15 +24,18 @@ namespace UnityEngine
     {
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
+        List<AnimationEvent> m_events = new List<AnimationEvent>();
+
         // The events an animator sends to its object's scripts as its state plays past their times.
-        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+        public AnimationEvent[] events
+        {
+            get { return m_events.ToArray(); }
+            set { m_events = new List<AnimationEvent>(value); }
+        }
 
         public void AddEvent(AnimationEvent evt)
         {
-            AnimationEvent[] more = new AnimationEvent[events.Length + 1];
-            events.CopyTo(more, 0);
-            more[events.Length] = evt;
-            events = more;
+            m_events.Add(evt);
         }
     }
 

@@ -5,7 +5,8 @@
 //           actionParameter = BaseLayerAction        the int parameter whose value picks the state
 //           parameters = SkillComplete, true         parameters and their start values (true / false, 1.5, 3)
 //           states = Idle_0, Idle, 1, 0, true; Attack_1001, AttackCombo, 0.8, 1001, false
-//             each state: name, tag, clip length, the action value that enters it from any state, loops
+//             each state: name, tag, clip length, the action value that enters it from any state, loops, and the name of
+//             its clip if not the state's (an override controller replaces clips by that name)
 //           events = Attack_1, 0, OnSkillStart, 101; Attack_1, 0.3, OnSkillEvent, 0
 //             the events of the clip each state plays: state, time in seconds, function, parameter
 // The first state is the default one; a state that does not loop goes back to it at its clip's end.
@@ -148,7 +149,8 @@ namespace UnityEngine
                 state.action = Get<int>(StringToHash(graph.actionParameter));
             }
             state.fullPathHash = name != null ? StringToHash(prefix + name) : hash;
-            AnimationClip clip = runtimeAnimatorController != null && name != null ? runtimeAnimatorController.FindClip(name) : null;
+            string clipName = described.HasValue && !string.IsNullOrEmpty(described.Value.clip) ? described.Value.clip : name;
+            AnimationClip clip = runtimeAnimatorController != null && clipName != null ? runtimeAnimatorController.FindClip(clipName) : null;
             if (clip != null && clip.length > 0f)
                 state.length = clip.length;
             state.clip = clip;
@@ -318,6 +320,7 @@ namespace UnityEngine
         public float length;
         public int action;
         public bool loop;
+        public string clip;
     }
 
     public struct AnimatorEventDescription
