@@ -360,8 +360,8 @@ public class BattleTests
     // starts it with hero 1 and the server lets the fight begin; the dungeon loads with its battle
     // window, whose auto battle button hands the hero to its AI. The hero enters the stage's
     // trigger, the mob spawns, and the two fight with their normal attacks, whose clips start the
-    // skills and land their hits, until the mob falls; the result goes to the server and the
-    // settlement window shows the three stars won and the gold.
+    // skills and land their hits (damage, and the hero's buff), until the mob falls; the result
+    // goes to the server and the settlement window shows the three stars won and the gold.
     [Fact]
     public void AStageIsEnteredFromTheWorldAndFoughtToItsSettlement()
     {
@@ -384,6 +384,12 @@ public class BattleTests
             Assert.True(Singleton<AutoFightMgr>.Instance.IsAutoFire);
             GameRun.Frames(60, () => stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1);
             ActorInfo mob = stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer)[0];
+            // Each of the hero's hits that leaves the mob standing raises its attack a while (its
+            // phase's caster buff).
+            int attack = hero.Properties.PhysAtk;
+            GameRun.Frames(300, () => hero.Properties.PhysAtk > attack);
+            Assert.True(mob.Properties.Hp.Value < mob.Properties.MaxHp.Value);
+            Assert.True(hero.Properties.PhysAtk > attack);
             GameRun.Frames(900, () => GameRun.IsOpen("BattleSettlementWin"));
 
             Assert.True(mob.IsDead());
