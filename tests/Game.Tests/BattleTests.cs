@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -356,12 +357,14 @@ public class BattleTests
         Assert.True(stage.starRatingIsFinish1 && stage.starRatingIsFinish2 && stage.starRatingIsFinish3);
         UnityEngine.Object.DestroyImmediate(stage.gameObject);
     }
+
     // From the start: in the world the player opens stage 1's challenge (what its building does),
     // starts it with hero 1 and the server lets the fight begin; the dungeon loads with its battle
-    // window, whose auto battle button hands the hero to its AI. The hero enters the stage's
-    // trigger, the mob spawns, and the two fight with their normal attacks, whose clips start the
-    // skills and land their hits (damage, and the hero's buff), until the mob falls; the result
-    // goes to the server and the settlement window shows the three stars won and the gold.
+    // window. A skill button casts the hero's skill, then the auto battle button hands the hero to
+    // its AI: the hero enters the stage's trigger, the mob spawns, and the two fight with their
+    // normal attacks, whose clips start the skills and land their hits (damage, and the hero's
+    // buff), until the mob falls; the result goes to the server and the settlement window shows
+    // the three stars won and the gold.
     [Fact]
     public void AStageIsEnteredFromTheWorldAndFoughtToItsSettlement()
     {
@@ -379,6 +382,20 @@ public class BattleTests
             SinglePlayerDungeonStage stage = (SinglePlayerDungeonStage)Singleton<StageMgr>.Instance.Stage;
             Assert.True(GameRun.IsOpen("BattleWin"));
             ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
+
+            // Once the hero's entrance is over and the skill is ready, the first skill button casts
+            // the hero's first moba skill, which its clip starts and completes; the skill then
+            // cools down again.
+            ActorMobaSkillInfo moba = hero.SkillMgr.GetMobaSkillInfo(111);
+            CooldownButton skill = GameRun.Find("BattleWin", "Go_HeroSkill/Btn_Skill01").GetComponent<CooldownButton>();
+            GameRun.Frames(60, () => hero.Actor.IsInvincible());
+            GameRun.Frames(300, () => !hero.Actor.IsInvincible() && moba.CheckMobaSkillCanUse(Time.time) && skill.interactable);
+            ExecuteEvents.Execute(skill.gameObject, new PointerEventData(null), ExecuteEvents.pointerDownHandler);
+            GameRun.Frames(10, () => Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
+            Assert.True(Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
+            GameRun.Frames(60, () => !Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
+            Assert.False(Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
+            Assert.False(moba.CheckMobaSkillCanUse(Time.time));
 
             GameRun.Click("BattleWin", "Btn_AutoBattle");
             Assert.True(Singleton<AutoFightMgr>.Instance.IsAutoFire);
