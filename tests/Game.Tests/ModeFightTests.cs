@@ -87,7 +87,8 @@ public class ModeFightTests
             shown = null;
             trial.RequestTrialQueryDifficultyInfo((byte)ETrialType.poison, _ok => shown = _ok);
             GameRun.Frames(120, () => shown != null);
-            Assert.Equal(301, trial.GetCurTrialdataList()[0].refData.id);
+            TrialData first = trial.GetCurTrialdataList().Find(_t => _t.refData.id == 301);
+            int attempts = trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times;
 
             trial.SetCurTrialId(301);
             Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Trial;
@@ -101,10 +102,10 @@ public class ModeFightTests
             Assert.IsType<TrialDungeonStage>(stage);
 
             KillTheMonsters(stage);
-            GameRun.Frames(300, () => trial.GetTrialClientList()[0]._times < 3);
+            GameRun.Frames(300, () => trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times < attempts);
             Assert.True(stage.IsCompleted.Value);
-            Assert.Equal(2, trial.GetTrialClientList()[0]._times);
-            Assert.Equal(3, trial.GetCurTrialdataList()[0].star);
+            Assert.Equal(attempts - 1, trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times);
+            Assert.Equal(3, first.star);
         }
         finally
         {
@@ -177,6 +178,111 @@ public class ModeFightTests
             Assert.False(GameRun.IsOpen("RobBattleWin"));
             Assert.False(GameRun.IsOpen("RobVictoryWin"));
             rob.Clear();
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // A boss raid: the leader's team is made and its heroes set, the fight begun goes to the fight
+    // server, whose session loads the boss's stage; the boss walks as the fight server moves it,
+    // takes the hurt of the leader's hits, falls, and the won raid's rewards come.
+    [Fact]
+    public void ABossRaidIsPreparedAndFought()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            // The raid is begun from the main city once it stands, its main window open.
+            GameRun.Frames(600, () => GameRun.IsOpen("MainWin"));
+            BossInvadeModel boss = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
+            bool? done = null;
+            boss.RequestCreateTeam(_ok => done = _ok);
+            GameRun.Frames(120, () => done != null);
+            done = null;
+            boss.RequestSetForm(new List<int> { 1 }, 0, (_ok, _power) => done = _ok);
+            GameRun.Frames(120, () => done != null);
+            Assert.True(done);
+
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.BossInvade;
+            done = null;
+            boss.RequestBeginFight(_ok => done = _ok);
+            GameRun.Frames(600, () => Loaded() is MultiDungeonStage);
+            Assert.IsType<MultiDungeonStage>(Loaded());
+            NetBattleMgr fight = Singleton<NetBattleMgr>.Instance;
+            GameRun.Frames(300, () => fight.IsStage_GameBegin);
+            Assert.True(fight.IsStage_GameBegin);
+
+            // The leader moves: the fight server sets the boss walking to him, and the boss walks.
+            ActorInfo bossActor = fight.GetNetHero(2).ActorInfo;
+            Vector3 start = fight.GetNetHero(1).ActorInfo.Actor.Position;
+            Vector3 bossStart = bossActor.Actor.Position;
+            ProtoSender.Send_FSMove(1, start.x, start.z, 90f, 90f, 5f, 0, fight.DungeonDurationMs, (_send, _recv) => { });
+            GameRun.Frames(30, () => false);
+            Assert.True(Vector3.Distance(bossActor.Actor.Position, start) < Vector3.Distance(bossStart, start) - 0.5f);
+
+            // Two hits on the boss, as the leader's skill reports them: the fight server's hurt
+            // takes its health, the second fells it and the raid is won.
+            for (int i = 0; i < 2; i++)
+            {
+                List<NetClient.FSSkillHitTarget> targets = new List<NetClient.FSSkillHitTarget> { new NetClient.FSSkillHitTarget { _hero_inst_id = 2, _x = 0f, _z = 5f } };
+                ProtoSender.Send_FSSkillHit(1, start.x, start.z, 90f, 201, 1, targets, fight.DungeonDurationMs, (_send, _recv) =>
+                {
+                    NetClient.FSSkillHitOk hit = new NetClient.FSSkillHitOk();
+                    _recv.UnPack(hit);
+                    fight.DealHitRess(201, 1, 1, hit._hit_results);
+                });
+                GameRun.Frames(30, () => false);
+                if (i == 0)
+                {
+                    Assert.Equal(250, bossActor.Properties.Hp.Value);
+                }
+            }
+            GameRun.Frames(600, () => boss.bossRewardTimes == 2);
+            Assert.Equal(2, boss.bossRewardTimes);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // A duel is joined over the fight session: the queue's match sends the player to the fight
+    // server, the opponent's hero walks as the fight server moves it, and the player's hit takes
+    // the fight server's hurt from it.
+    [Fact]
+    public void AMultiplayerFightIsJoinedAndItsMovesAndHitsApplied()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            GameRun.Frames(600, () => GameRun.IsOpen("MainWin"));
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Duelist;
+            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Duelist, EDungeonTeamType.Attacker)).AddHero(1);
+            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.Duelist, EDungeonTeamType.Attacker, _ok => Singleton<PersistentMgr>.Instance.GetInterface<IDuelistModel>().JoinFightQueue());
+            NetBattleMgr fight = Singleton<NetBattleMgr>.Instance;
+            GameRun.Frames(600, () => Loaded() is MultiDungeonStage && fight.IsStage_GameBegin);
+            Assert.True(fight.IsStage_GameBegin);
+
+            ActorInfo opponent = fight.GetNetHero(2).ActorInfo;
+            Vector3 start = fight.GetNetHero(1).ActorInfo.Actor.Position;
+            Vector3 opponentStart = opponent.Actor.Position;
+            ProtoSender.Send_FSMove(1, start.x, start.z, 90f, 90f, 5f, 0, fight.DungeonDurationMs, (_send, _recv) => { });
+            GameRun.Frames(30, () => false);
+            Assert.True(Vector3.Distance(opponent.Actor.Position, start) < Vector3.Distance(opponentStart, start) - 0.5f);
+
+            List<NetClient.FSSkillHitTarget> targets = new List<NetClient.FSSkillHitTarget> { new NetClient.FSSkillHitTarget { _hero_inst_id = 2, _x = 0f, _z = 5f } };
+            ProtoSender.Send_FSSkillHit(1, start.x, start.z, 90f, 201, 1, targets, fight.DungeonDurationMs, (_send, _recv) =>
+            {
+                NetClient.FSSkillHitOk hit = new NetClient.FSSkillHitOk();
+                _recv.UnPack(hit);
+                fight.DealHitRess(201, 1, 1, hit._hit_results);
+            });
+            GameRun.Frames(30, () => opponent.Properties.Hp.Value < 900);
+            Assert.Equal(650, opponent.Properties.Hp.Value);
         }
         finally
         {

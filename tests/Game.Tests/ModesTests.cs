@@ -1025,10 +1025,10 @@ public class ModesTests
     }
 
     // In the world the player opens a boss raid team as its leader, the server lists the players
-    // who can be invited and one is invited, as the team's buttons ask; the rankings window's boss
-    // tab lists the raid's ranking by damage from the server.
+    // who can be invited and one is invited, as the team's buttons ask (the raid's ranking is the
+    // rankings window's boss tab, which SocialTests opens).
     [Fact]
-    public void ABossRaidTeamIsCreatedAndInvitedToAndItsRankShows()
+    public void ABossRaidTeamIsCreatedAndInvitedTo()
     {
         InTheWorld();
         try
@@ -1049,19 +1049,6 @@ public class ModesTests
             boss.RequestInviteJoin(invitees[1].PlayerId, _ok => invited = _ok);
             GameRun.Frames(120, () => invited != null);
             Assert.True(invited);
-
-            // The rankings window, opened from the arena's rank button, switched to the boss tab.
-            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.asyncArena);
-            GameRun.Frames(120, () => GameRun.IsOpen("AsyncArenaWin"));
-            GameRun.Click("AsyncArenaWin", "Go_Content/Go_PlayerInfo/Go_Function/Go_Rank/Btn_Rank");
-            GameRun.Frames(120, () => GameRun.IsOpen("GeneralRankWin"));
-            GameRun.Find("GeneralRankWin", "Go_Toggle_Rank/Go_ScrollRect/Go_ToggleGroup/Tog_bossinvaderank").GetComponent<Toggle>().isOn = true;
-            string rows = "Go_RankList/Content/Go_Rank";
-            GameRun.Frames(120, () => Label("GeneralRankWin", rows + "0/Go_Group/Go_Layout/Txt_Score") == "9100");
-            Assert.Equal("Cora", Label("GeneralRankWin", rows + "0/Go_Group/Txt_Name"));
-            Assert.Equal("9100", Label("GeneralRankWin", rows + "0/Go_Group/Go_Layout/Txt_Score"));
-            Assert.Equal("2", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
-            Assert.Equal("5200", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_Score/Txt_CurOwnNum"));
         }
         finally
         {
