@@ -22,29 +22,33 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
-        List<AnimationEvent> m_events = new List<AnimationEvent>();
-
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
+        List<AnimationEvent> m_events = new List<AnimationEvent>();
 
-        // The clip's events by time: an animator playing the clip sends each to its object as the state's time passes it.
+        // The events an animator sends to its object's scripts as its state plays past their times.
         public AnimationEvent[] events
         {
             get { return m_events.ToArray(); }
             set { m_events = new List<AnimationEvent>(value); }
         }
 
-        public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
+        public void AddEvent(AnimationEvent evt)
+        {
+            m_events.Add(evt);
+        }
     }
 
-    // A call of a method of the animated object's behaviours at a time of a clip, with its one parameter.
+    // A clip's event: the receiver takes the parameter of its own parameter's type (string, float, int,
+    // an object or the event itself).
     public sealed class AnimationEvent
     {
-        public float time;
-        public string functionName;
-        public string stringParameter;
-        public float floatParameter;
-        public int intParameter;
+        public string functionName { get; set; }
+        public float time { get; set; }
+        public string stringParameter { get; set; }
+        public float floatParameter { get; set; }
+        public int intParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
     }
 
     public sealed class AnimationState

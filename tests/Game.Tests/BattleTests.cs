@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -104,6 +105,31 @@ public class BattleTests
 
         // 500 hp - ((100 attack - 80 defence / 2) * 150% + 10)
         Assert.Equal(400, target.Properties.Hp.Value);
+    }
+
+    // An attack's clip starts its skill and, at its hit event, sweeps the caster's front: the enemy
+    // there takes the phase's damage once the event is reached, the one behind the caster none.
+    [Fact]
+    public void AnAttacksHitLandsAtItsClipsEventOnTheEnemyInFront()
+    {
+        SinglePlayerDungeonStage stage = EnterDungeon();
+        ActorInfo caster = Spawn(stage, 2, EFighterType.Attacker);
+        ActorInfo front = Spawn(stage, 2, EFighterType.Defencer);
+        ActorInfo behind = Spawn(stage, 2, EFighterType.Defencer);
+        caster.Actor.Position = new Vector3(20f, 0f, 20f);
+        front.Actor.Position = new Vector3(20f, 0f, 22f);
+        behind.Actor.Position = new Vector3(20f, 0f, 18f);
+        PlayerLoop.RunFrame();
+
+        Assert.True(caster.Actor.PushAct(ActionCmd.Attack(front.Actor, 0)));
+        PlayerLoop.RunFrame();
+        Assert.True(caster.Actor.IsAttacking);
+        Assert.Equal(500, front.Properties.Hp.Value);
+
+        // 500 hp - (100 attack - 80 defence / 2) * 100%
+        RunUntil(() => front.Properties.Hp.Value == 440, 30);
+        Assert.Equal(500, behind.Properties.Hp.Value);
+        UnityEngine.Object.DestroyImmediate(stage.gameObject);
     }
 
     // A buff changes its property while it lasts and gives it back when it runs out.
@@ -330,5 +356,71 @@ public class BattleTests
         Assert.True(stage.IsCompleted.Value);
         Assert.True(stage.starRatingIsFinish1 && stage.starRatingIsFinish2 && stage.starRatingIsFinish3);
         UnityEngine.Object.DestroyImmediate(stage.gameObject);
+    }
+
+    // From the start: in the world the player opens stage 1's challenge (what its building does),
+    // starts it with hero 1 and the server lets the fight begin; the dungeon loads with its battle
+    // window. A skill button casts the hero's skill, then the auto battle button hands the hero to
+    // its AI: the hero enters the stage's trigger, the mob spawns, and the two fight with their
+    // normal attacks, whose clips start the skills and land their hits (damage, and the hero's
+    // buff), until the mob falls; the result goes to the server and the settlement window shows
+    // the three stars won and the gold.
+    [Fact]
+    public void AStageIsEnteredFromTheWorldAndFoughtToItsSettlement()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            Singleton<StageInfoMgr>.Instance.Init(1);
+            Assert.True(Singleton<StageInfoMgr>.Instance.IsCanEnterStage());
+            BattleTeamBiz team = Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker));
+            team.AddHero(1);
+            // The team window's start: the team is saved, then the fight is asked for.
+            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker, _ok => Singleton<StageInfoMgr>.Instance.SenPassFight(Singleton<StageInfoMgr>.Instance.StageID, team.HeroList));
+            GameRun.Frames(600, () => Singleton<StageMgr>.Instance.Stage is SinglePlayerDungeonStage && !Singleton<StageMgr>.Instance.IsLoading);
+            SinglePlayerDungeonStage stage = (SinglePlayerDungeonStage)Singleton<StageMgr>.Instance.Stage;
+            Assert.True(GameRun.IsOpen("BattleWin"));
+            ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
+
+            // Once the hero's entrance is over and the skill is ready, the first skill button casts
+            // the hero's first moba skill, which its clip starts and completes; the skill then
+            // cools down again.
+            ActorMobaSkillInfo moba = hero.SkillMgr.GetMobaSkillInfo(111);
+            CooldownButton skill = GameRun.Find("BattleWin", "Go_HeroSkill/Btn_Skill01").GetComponent<CooldownButton>();
+            GameRun.Frames(60, () => hero.Actor.IsInvincible());
+            GameRun.Frames(300, () => !hero.Actor.IsInvincible() && moba.CheckMobaSkillCanUse(Time.time) && skill.interactable);
+            ExecuteEvents.Execute(skill.gameObject, new PointerEventData(null), ExecuteEvents.pointerDownHandler);
+            GameRun.Frames(10, () => Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
+            Assert.True(Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
+            GameRun.Frames(60, () => !Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
+            Assert.False(Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
+            Assert.False(moba.CheckMobaSkillCanUse(Time.time));
+
+            GameRun.Click("BattleWin", "Btn_AutoBattle");
+            Assert.True(Singleton<AutoFightMgr>.Instance.IsAutoFire);
+            GameRun.Frames(60, () => stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1);
+            ActorInfo mob = stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer)[0];
+            // Each of the hero's hits that leaves the mob standing raises its attack a while (its
+            // phase's caster buff).
+            int attack = hero.Properties.PhysAtk;
+            GameRun.Frames(300, () => hero.Properties.PhysAtk > attack);
+            Assert.True(mob.Properties.Hp.Value < mob.Properties.MaxHp.Value);
+            Assert.True(hero.Properties.PhysAtk > attack);
+            GameRun.Frames(900, () => GameRun.IsOpen("BattleSettlementWin"));
+
+            Assert.True(mob.IsDead());
+            // The mob's hits landed too.
+            Assert.True(hero.Properties.Hp.Value < hero.Properties.MaxHp.Value);
+            Assert.True(GameRun.IsOpen("BattleSettlementWin"));
+            Assert.False(GameRun.IsOpen("BattleWin"));
+            Assert.True(GameRun.Find("BattleSettlementWin", "Img_Bg/Go_Vic/Img_Star3/Img_Star3").gameObject.activeSelf);
+            Assert.True(GameRun.Find("BattleSettlementWin", "Img_Bg/Go_Tips/Go_tip3/Img_star/Img_star_light").gameObject.activeSelf);
+            Assert.Equal("+150", GameRun.Find("BattleSettlementWin", "Img_Bg/Img_Info/Txt_GLOD").GetComponent<UnityEngine.UI.Text>().text);
+        }
+        finally
+        {
+            GameRun.End();
+        }
     }
 }

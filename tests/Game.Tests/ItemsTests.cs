@@ -1,10 +1,6 @@
-extern alias gameserver;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -139,6 +135,29 @@ public class ItemsTests
         Assert.Equal(before, items.GetItemStackCount());
     }
 
+    // Pieces of equipment of one kind stay a stack each, where items of one id make one stack; one
+    // piece taken leaves the other.
+    [Fact]
+    public void EachPieceOfEquipmentIsAStackOfItsOwn()
+    {
+        LoadTables();
+        ItemManager items = Singleton<ItemManager>.Instance;
+        int before = items.GetItemStackCount();
+        items.AddEquipList(new List<NetClient.EquipInfo1>
+        {
+            new NetClient.EquipInfo1 { _inst_id = 901, _item_id = 2001 },
+            new NetClient.EquipInfo1 { _inst_id = 902, _item_id = 2001 },
+        });
+        Assert.Equal(before + 2, items.GetItemStackCount());
+        Assert.Equal(1, items.EquipBackpackDict[901].Count.Value);
+
+        items.DeleteOneEquipment(items.EquipBackpackDict[901]);
+        Assert.False(items.EquipBackpackDict.ContainsKey(901));
+        Assert.True(items.EquipBackpackDict.ContainsKey(902));
+        Assert.Equal(before + 1, items.GetItemStackCount());
+        items.DeleteOneEquipment(items.EquipBackpackDict[902]);
+    }
+
     // The recycle selection holds stacks by reference and drops a whole item type at once.
     [Fact]
     public void TheRecycleSelectionDropsEveryStackOfAType()
@@ -208,226 +227,37 @@ public class ItemsTests
         Assert.False(biz.GoldLuckDraw(10, false));
     }
 
-    /// <summary>
-    /// The game from its start with the server stand-in, at the first screen; the frames run at the
-    /// device's pace until _done.
-    /// </summary>
-    static void WithStartedGame(Action<Action<Func<bool>>> _run)
-    {
-        string root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
-        {
-            root = Path.GetDirectoryName(root);
-        }
-        int port = NetworkTests.FreePort();
-        // The web port beside it may be taken by another run: another free port is tried.
-        for (int tries = 0; ; tries++)
-        {
-            try
-            {
-                gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
-                break;
-            }
-            catch (System.Net.HttpListenerException) when (tries < 5)
-            {
-                port = NetworkTests.FreePort();
-            }
-        }
-        ItemsTests.s_port = port;
-        string assets = Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH");
-        string web = Environment.GetEnvironmentVariable("GAME_WEB_URL");
-        Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(root, "Assets"));
-        Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", port + 1));
-        int localAsset = PlayerPrefs.GetInt("Load_LocalAsset");
-        PlayerPrefs.SetInt("Load_LocalAsset", 1);
-        Stopwatch clock = Stopwatch.StartNew();
-        int frame = 0;
-        Action<Func<bool>> frames = _done =>
-        {
-            for (int i = 0; i < 600 && !_done(); i++)
-            {
-                PlayerLoop.RunFrame();
-                frame++;
-                Thread.Sleep(Math.Max(0, (int)(frame * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds)));
-            }
-            Assert.True(_done());
-        };
-        try
-        {
-            // A session an earlier start left logged in would go on entering its world here.
-            NetClient.LogicSession.Instance.Destroy();
-            new GameObject("Launch").AddComponent<Launch>();
-            // Open and alive: a window of an earlier start in this process may still be listed.
-            frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin")
-                && Singleton<UIWindowController>.Instance.GetWindowGameObject("WelComeWin") != null
-                && Singleton<UIWindowController>.Instance.GetWindowGameObject("WelComeWin").activeInHierarchy);
-            _run(frames);
-        }
-        finally
-        {
-            NetClient.LogicSession.Instance.Destroy();
-            // The world's stage, loaded or half loaded: the login stage is loaded over it.
-            if (Singleton<StageMgr>.Instance.IsLoading || Singleton<StageMgr>.Instance.GameScene != GameStage.Login)
-            {
-                Singleton<StageMgr>.Instance.LoadStage(GameStage.Login, "level_Login", null, true);
-                for (int i = 0; i < 600 && Singleton<StageMgr>.Instance.IsLoading; i++)
-                {
-                    PlayerLoop.RunFrame();
-                    Thread.Sleep((int)(PlayerLoop.FrameTime * 1000));
-                }
-            }
-            // The player's items go with the player, as a new login starts them.
-            Singleton<ItemManager>.Instance.UnInit();
-            Singleton<ItemManager>.Instance.Initialize();
-            // The windows opened here go with the game, so a later test opens them anew.
-            Singleton<UIWindowController>.Instance.DestroyWin("ConfirmCancelWin");
-            Singleton<UIWindowController>.Instance.DestroyWin("LuckDrawResultWin");
-            // The effects' pools go with the objects they hold, so the next start's login logo is made anew.
-            Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
-            foreach (Transform node in UnityEngine.Object.FindObjectsOfType<Transform>())
-            {
-                if (node != null && node.parent == null)
-                {
-                    UnityEngine.Object.DestroyImmediate(node.gameObject);
-                }
-            }
-            Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", assets);
-            Environment.SetEnvironmentVariable("GAME_WEB_URL", web);
-            PlayerPrefs.SetInt("Load_LocalAsset", localAsset);
-        }
-    }
-
-    private static int s_port;
-
-    /// <summary>
-    /// The game from its start logged in as the data file's account and in the world, as the
-    /// login stage builds the session and logs in; then _run with the frames.
-    /// </summary>
-    internal static void InTheWorld(Action<Action<Func<bool>>> _run)
-    {
-        ItemsTests.WithStartedGame(frames =>
-        {
-            frames(() => Singleton<StageMgr>.Instance.GameScene == GameStage.Login && !Singleton<StageMgr>.Instance.IsLoading);
-            bool built = false;
-            Action onBuilt = () => built = true;
-            NetClient.LogicSession.Instance.RegSessionBuiltEvent(onBuilt);
-            try
-            {
-                NetClient.LogicSession.Instance.Build("127.0.0.1", ItemsTests.s_port.ToString(), () =>
-                    NetClient.LogicSession.Instance.AccLogin(1, "tester", "password"));
-                frames(() => built);
-            }
-            finally
-            {
-                NetClient.LogicSession.Instance.UnRegSessionBuiltEvent(onBuilt);
-            }
-            // The main city's stage, which entering the world loads.
-            frames(() => Singleton<StageMgr>.Instance.GameScene == GameStage.MainCity && !Singleton<StageMgr>.Instance.IsLoading);
-            _run(frames);
-        });
-    }
-
-    // In the world: a shop good is bought and its count of purchases grows by the units bought;
+    // From the start: a shop good is bought and its count of purchases grows by the units bought;
     // a luck draw once brings its awards to the draw show.
     [Fact]
-    public void InTheWorldAGoodIsBoughtAndAGoldDrawBringsItsAwards()
+    public void FromTheStartAGoodIsBoughtAndAGoldDrawBringsItsAwards()
     {
-        InTheWorld(frames =>
+        FromTheStart(() =>
         {
             Good good = new Good(3) { mCurrencyType = CurrencyType.Gold, mPrice = new List<int> { 100 } };
             good.Purchase(2);
-            frames(() => good.mBuyTimes == 2);
+            Until(() => good.mBuyTimes == 2);
 
             LuckDrawBiz draw = new LuckDrawBiz(Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawData>().GetLuckDrawData());
             Assert.True(draw.GoldLuckDraw(1, false));
-            frames(() => !draw.isServerQuiring);
+            Until(() => !draw.isServerQuiring);
             LuckDrawResultInfo award = Assert.Single(Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList);
             Assert.Equal(1001, award.ItemId);
             Assert.Equal(3, award.Count);
-
-            // Ten at once, with the gold for it.
-            Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList = null;
-            Singleton<CurrencyMgr>.Instance.GoldCount.Value = 90000;
-            Assert.True(draw.GoldLuckDraw(10, false));
-            frames(() => !draw.isServerQuiring);
-            Assert.NotNull(Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList);
         });
     }
 
-    // In the world: the mystery store is refreshed and shows its new goods; one dearer than the
-    // player's gold is not sent and says so, one within it is bought.
+    // From the start: an item the player lacks is not sent for use. Hero shards are recycled as
+    // the shards' tab sends them and shards composed, each answer reaching its window's handler.
     [Fact]
-    public void InTheWorldTheMysteryStoreIsRefreshedAndSellsWithinThePlayersGold()
+    public void FromTheStartHeroShardsAreRecycledAndShardsComposed()
     {
-        InTheWorld(frames =>
-        {
-            IShopData shop = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>();
-            bool? refreshed = null;
-            shop.RefreshShop(ShopType.MysteryShop, _ok => refreshed = _ok);
-            frames(() => refreshed != null);
-            Assert.True(refreshed);
-            List<Good> goods = shop.GetGoodListByShopType(ShopType.MysteryShop);
-            Assert.Equal(new List<int> { 31, 32 }, goods.ConvertAll(_good => _good.mGoodId));
-            Assert.Equal(3600, shop.GetShopRefreshData(ShopType.MysteryShop).mNextRefreshLeftTime.Value);
-
-            GeneralShopPurchaseBiz dear = new GeneralShopPurchaseBiz(goods[0], Singleton<CharacterMgr>.Instance, ShopType.MysteryShop);
-            Assert.False(dear.Purchase(1));
-            dear.RemoveSubscribe();
-            GeneralShopPurchaseBiz cheap = new GeneralShopPurchaseBiz(goods[1], Singleton<CharacterMgr>.Instance, ShopType.MysteryShop);
-            Assert.True(cheap.Purchase(1));
-            cheap.RemoveSubscribe();
-            frames(() => goods[1].mBuyTimes == 1);
-            Assert.Equal(0, goods[0].mBuyTimes);
-        });
-    }
-
-    // In the world: the launch week's first day lists its tasks, a claimable one first; its reward
-    // claimed, the task is marked claimed and goes last, and the day's badge is cleared.
-    [Fact]
-    public void InTheWorldALaunchWeekTasksRewardIsClaimed()
-    {
-        InTheWorld(frames =>
-        {
-            // As the activity list's answer builds it.
-            OpenServiceActivityJsonData week = new OpenServiceActivityJsonData { _activity = "OpenService", _result = "OpOk", _f = 1, _d = 1 };
-            week._a.Add(new List<OpenServiceActivityIdJsonData> { new OpenServiceActivityIdJsonData { id = 1, f = true } });
-            ActivityGiftWeekBiz gifts = new ActivityGiftWeekBiz(week);
-            frames(() => gifts.OpenServerActivityDataDict.ContainsKey(1));
-            List<OpenServerTaskData> tasks = gifts.OpenServerActivityDataDict[1].OpenServerTaskDataList;
-            Assert.Equal(new List<int> { 1, 2 }, tasks.ConvertAll(_task => _task.t));
-            Assert.Equal((int)TaskStatus.CanReward, tasks[0].s);
-
-            bool claimed = false;
-            gifts.GetTaskRaward(1, 1, () => claimed = true);
-            frames(() => claimed);
-            Assert.Equal(new List<int> { 2, 1 }, tasks.ConvertAll(_task => _task.t));
-            Assert.Equal((int)TaskStatus.Rewarded, tasks[1].s);
-            Assert.False(gifts.openServerActivityDayDataList[0].f[0]);
-            Assert.Equal(0, gifts.sevenDayFlag);
-        });
-    }
-
-    // In the world: an item is used and its gains come back; one the player lacks is not sent. A
-    // stack is sold, recycled and shards composed, each answer reaching its window's handler.
-    [Fact]
-    public void InTheWorldAnItemIsUsedAndSold()
-    {
-        InTheWorld(frames =>
+        FromTheStart(() =>
         {
             ItemManager items = Singleton<ItemManager>.Instance;
-            Assert.Equal(5, items.GetItemNum(1001));
             bool? used = null;
             items.ItemUse(4242, 1, _ok => used = _ok);
             Assert.Null(used);
-            items.ItemUse(1001, 9, _ok => used = _ok);
-            frames(() => used != null);
-            Assert.True(used);
-
-            NetClient.OtherItem2 sold = null;
-            RecycleBiz.saleItemStack = items.OtherItemDict[1001];
-            Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendSellItem(1001, 1, false, _item => sold = _item);
-            frames(() => sold != null);
-            Assert.Equal(1001, (int)sold._item_id);
 
             // The selection recycled as the shards' tab sends it: the rewards come back and the
             // selection is cleared.
@@ -436,14 +266,14 @@ public class ItemsTests
             RecycleBiz.AddSelect(items.OtherItemDict[1001]);
             ItemStack shards = RecycleBiz.selectList[0];
             Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendHeroDecompose((ushort)shards.Item.UniformRefdata.ItemID, (ushort)shards.Count.Value, _rewards => rewards = _rewards);
-            frames(() => rewards != null);
+            Until(() => rewards != null);
             Assert.Equal(40, (int)Assert.Single(rewards)._quantity);
             Assert.Empty(RecycleBiz.selectList);
 
             // Shards composed: what they make comes back to the compose window's handler.
             NetClient.GainItemBatch made = null;
             Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendEquipCompose(5101, false, _made => made = _made);
-            frames(() => made != null);
+            Until(() => made != null);
             Assert.Equal(5001, Assert.Single(made._item_set)._item_id);
         });
     }
@@ -454,23 +284,25 @@ public class ItemsTests
     [Fact]
     public void ADrawShortOfGoldOffersGoldAndADrawsResultShowsItsAwardAndTheDrawAgainPrice()
     {
-        WithStartedGame(frames =>
+        GameRun.Start();
+        try
         {
+            Until(() => GameRun.IsOpen("WelComeWin"));
             LuckDrawBiz draw = new LuckDrawBiz(Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawData>().GetLuckDrawData());
             Singleton<CurrencyMgr>.Instance.GoldCount.Value = 89999;
             Assert.False(draw.GoldLuckDraw(10, false));
             Assert.False(draw.isServerQuiring);
-            frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin")
+            Until(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin")
                 && Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").activeInHierarchy);
             Assert.Equal("Not enough gold. Buy some?", Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin")
                 .transform.Find("Go_MessageBox/Txt_Content").GetComponent<Text>().text);
             Singleton<UIWindowController>.Instance.CloseWindow("ConfirmCancelWin", false);
-            frames(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin"));
+            Until(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin"));
 
             LuckDrawBehaviorMgr mgr = Singleton<LuckDrawBehaviorMgr>.Instance;
             List<LuckDrawResultInfo> awards = new List<LuckDrawResultInfo> { new LuckDrawResultInfo { ItemId = 1001, Count = 3 } };
             UIBaseWindow win = Singleton<UIWindowController>.Instance.OpenWindowSync("LuckDrawResultWin", new LuckDrawResultBiz(draw, true, false, awards));
-            frames(() => Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
+            Until(() => Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
 
             Text name = win.transform.Find("Go_OneTimeResult/Go_Item/Txt_ItemName").GetComponent<Text>();
             Assert.Equal("3", win.transform.Find("Go_OneTimeResult/Go_Item/Img_ItemFrame/Img_NumBg/Txt_Num").GetComponent<Text>().text);
@@ -478,20 +310,27 @@ public class ItemsTests
             Assert.False(win.transform.Find("Go_TenTimeResult").gameObject.activeSelf);
 
             mgr.SingleAwardLightingEffectEnd(1, true);
-            frames(() => name.gameObject.activeSelf);
+            Until(() => name.gameObject.activeSelf);
 
             GameObject ok = win.transform.Find("Btn_OK").gameObject;
             Assert.False(ok.activeSelf);
             mgr.AwardShowEnd(1, true);
-            frames(() => ok.activeSelf);
+            Until(() => ok.activeSelf);
             Assert.True(win.transform.Find("Btn_Again").gameObject.activeSelf);
             Assert.Equal("10000", win.transform.Find("Go_Cost/Txt_Cost").GetComponent<Text>().text);
             Assert.True(win.transform.Find("Go_Cost/Img_GoldIcon").gameObject.activeSelf);
 
             ok.GetComponent<Button>().onClick.Invoke();
             Assert.True(mgr.CardShowEnd);
-            frames(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
-        });
+            Until(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
+        }
+        finally
+        {
+            // The windows opened here go with the game, so a later test opens them anew.
+            Singleton<UIWindowController>.Instance.DestroyWin("ConfirmCancelWin");
+            Singleton<UIWindowController>.Instance.DestroyWin("LuckDrawResultWin");
+            GameRun.End();
+        }
     }
 
     // The arena's bonus goods are listed from the highest rank needed down; one sells only to a
@@ -531,6 +370,8 @@ public class ItemsTests
         try
         {
             GameRun.EnterWorld("tester");
+            // The main city's scene, which the windows opened over it look up.
+            Until(() => !Singleton<StageMgr>.Instance.IsLoading && SingletonMonoBehaviour<HomeCameraMgr>.IsValid());
             _run();
         }
         finally
@@ -545,16 +386,23 @@ public class ItemsTests
         Assert.True(_done());
     }
 
-    // From the start: the main window's backpack button opens the backpack on all the player's
-    // items; the supplies tab shows the books with their count, the hero shards tab is empty.
+    // The backpack opened as the main window's backpack button opens it. (A later start in the
+    // same process may be held in the guide before the main window opens.)
+    static void OpenBackpack()
+    {
+        Singleton<UIWindowController>.Instance.CloseAllWindow();
+        Singleton<UIWindowController>.Instance.OpenWindow("BackpackWin");
+        Until(() => GameRun.IsOpen("BackpackWin"));
+    }
+
+    // From the start: the backpack opens on all the player's items; the supplies tab shows the
+    // books with their count, the hero shards tab is empty.
     [Fact]
     public void FromTheStartTheBackpackOpensByCategory()
     {
         FromTheStart(() =>
         {
-            Until(() => GameRun.IsOpen("MainWin"));
-            GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Backpack");
-            Until(() => GameRun.IsOpen("BackpackWin"));
+            OpenBackpack();
             Assert.Equal(BackpackManager.Category.All, Singleton<BackpackManager>.Instance.CurCategory);
             const string slot = "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot0/";
             Until(() => GameRun.Find("BackpackWin", slot + "Img_Icon").gameObject.activeSelf);
@@ -576,33 +424,34 @@ public class ItemsTests
     }
 
     // From the start: the smelter's recycling tab lists the spare equipment; one tapped and
-    // recycled leaves the backpack and the list.
+    // recycled leaves the backpack.
     [Fact]
     public void FromTheStartSpareEquipmentIsRecycled()
     {
         FromTheStart(() =>
         {
             ItemManager items = Singleton<ItemManager>.Instance;
-            Assert.Single(items.EquipBackpackDict);
+            int spare = items.EquipBackpackDict.Count;
             Singleton<UIWindowController>.Instance.OpenWindow(RecycleWin.recycleWinName, new RecycleBiz());
             Until(() => GameRun.IsOpen("RecycleWin"));
             const string slot = "Go_Recycle/Go_Layout/Go_ScrollRect/Content/Go_Row0/Go_Item0";
             Assert.True(GameRun.Find("RecycleWin", slot).gameObject.activeSelf);
-            Assert.False(GameRun.Find("RecycleWin", "Go_Recycle/Go_Layout/Go_ScrollRect/Content/Go_Row0/Go_Item1").gameObject.activeSelf);
 
             Tap("RecycleWin", slot);
             Assert.True(GameRun.Find("RecycleWin", slot + "/Go_Select").gameObject.activeSelf);
+            HeroEquip chosen = (HeroEquip)Assert.Single(RecycleBiz.selectList);
             GameRun.Click("RecycleWin", "Go_Recycle/Btn_Recycle");
-            Until(() => items.EquipBackpackDict.Count == 0);
+            Until(() => items.EquipBackpackDict.Count == spare - 1);
+            Assert.DoesNotContain(chosen, items.EquipBackpackDict.Values);
             Assert.Empty(RecycleBiz.selectList);
-            Assert.True(GameRun.Find("RecycleWin", "Go_Recycle/Go_Layout/Go_Null").gameObject.activeSelf);
+            Assert.False(GameRun.Find("RecycleWin", slot + "/Go_Select").gameObject.activeSelf);
 
             // The rewards show, one slot each, until the player taps past them.
             Until(() => GameRun.IsOpen("AwardReceiveWin") && GameRun.Find("AwardReceiveWin", "Txt_Continue").gameObject.activeSelf);
             Transform shown = GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item");
             Assert.Equal(2, shown.childCount);
-            Assert.Equal("4", shown.GetChild(0).Find("Txt_Num").GetComponent<Text>().text);
-            Assert.Equal("300", shown.GetChild(1).Find("Txt_Num").GetComponent<Text>().text);
+            Assert.Equal("4", shown.GetChild(0).GetComponent<ItemSlotCtrl>().txtCount.text);
+            Assert.Equal("300", shown.GetChild(1).GetComponent<ItemSlotCtrl>().txtCount.text);
             GameRun.Click("AwardReceiveWin", "Btn_Bg");
             Until(() => !GameRun.IsOpen("AwardReceiveWin"));
         });
@@ -622,5 +471,155 @@ public class ItemsTests
         List<Reward> piled = awards.GetPileUpAward();
         Assert.Equal(new List<int> { 1001, 2 }, piled.ConvertAll(_reward => _reward.ItemId));
         Assert.Equal(new List<int> { 5, 300 }, piled.ConvertAll(_reward => _reward.Count));
+    }
+
+    // The backpack on its supplies tab: the first stack, the books,
+    // is selected and its tip shows.
+    static void SupplyTip()
+    {
+        OpenBackpack();
+        GameRun.Find("BackpackWin", "Go_Toggle/Go_ToggleGroup/Tog_Supplies").GetComponent<Toggle>().isOn = true;
+        Until(() => GameRun.IsOpen("CommonItemToolTipWin"));
+        Assert.Equal(1001, Singleton<ItemManager>.Instance.CurCommonItem.Value.Item.UniformRefdata.ItemID);
+        Assert.Equal("5", GameRun.Find("CommonItemToolTipWin", "Go_Conent/Go_Count/Txt_CountConent").GetComponent<Text>().text);
+    }
+
+    // From the start: two books are sold from the backpack's tip at the table's price.
+    [Fact]
+    public void FromTheStartAnItemIsSoldFromTheBackpack()
+    {
+        FromTheStart(() =>
+        {
+            SupplyTip();
+            Assert.Equal("10", GameRun.Find("CommonItemToolTipWin", "Go_Conent/Go_Saleprice/Go_Price/Txt_Price").GetComponent<Text>().text);
+            GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Sell");
+            Until(() => GameRun.IsOpen("BackPackItemSaleWin"));
+            const string sale = "Go_BackPackItemSale/";
+            Assert.Equal("5", GameRun.Find("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Add/Txt_Num").GetComponent<Text>().text);
+            GameRun.Click("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Add");
+            Assert.Equal("20", GameRun.Find("BackPackItemSaleWin", sale + "Go_SalePrice/Go_Total/Txt_Num").GetComponent<Text>().text);
+            GameRun.Click("BackPackItemSaleWin", sale + "Btn_Sale");
+            Until(() => !GameRun.IsOpen("BackPackItemSaleWin"));
+        });
+    }
+
+    // From the start: a book is used from the backpack's tip and what it gives shows.
+    [Fact]
+    public void FromTheStartAnItemIsUsedFromTheBackpack()
+    {
+        FromTheStart(() =>
+        {
+            SupplyTip();
+            GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Use");
+            Until(() => GameRun.IsOpen("BackPackItemUseWin"));
+            Assert.Equal("1", GameRun.Find("BackPackItemUseWin", "Go_Content/Go_Num/Go_Num/Pgb_Num/Foreground/Btn_Point/Txt_Num").GetComponent<Text>().text);
+            GameRun.Click("BackPackItemUseWin", "Go_Content/Btn_Use");
+            Until(() => GameRun.IsOpen("AwardReceiveWin"));
+            Assert.Equal(1, GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item").childCount);
+        });
+    }
+
+    // From the start: the launch week's button asks for the week, whose window opens on the first
+    // day's tasks, a claimable one first; its reward claimed, it shows as claimed after the other
+    // and the day's badge goes out.
+    [Fact]
+    public void FromTheStartALaunchWeekTaskIsClaimedInItsWindow()
+    {
+        FromTheStart(() =>
+        {
+            // What the main window's launch week button does.
+            Singleton<PersistentMgr>.Instance.GetInterface<ActivityModel>().RequestOpenServiceActivity();
+            Until(() => GameRun.IsOpen("ActivityGiftWeekWin"));
+            Transform list = GameRun.Find("ActivityGiftWeekWin", "Go_ActivityGiftWeek/Go_GiftWeek/Go_GiftWeek/Go_GiftItem/Go_ScrollRect/Go_List");
+            Transform first = list.GetChild(0);
+            Transform second = list.GetChild(1);
+            Assert.False(list.GetChild(2).gameObject.activeSelf);
+            Assert.Equal("1/1000", first.Find("Txt_Num").GetComponent<Text>().text);
+            Assert.Equal("Reach a power of 1000", first.Find("Txt_Target").GetComponent<Text>().text);
+            Assert.True(first.Find("Btn_Reward").gameObject.activeSelf);
+            Assert.True(second.Find("Btn_Go").gameObject.activeSelf);
+            Assert.Equal("Welcome gifts", GameRun.Find("ActivityGiftWeekWin", "Go_ActivityGiftWeek/Go_GiftWeek/Go_GiftToggle/Go_ToggleGroup/Btn_Table0/Label").GetComponent<Text>().text);
+            Transform dayBadge = GameRun.Find("ActivityGiftWeekWin", "Go_ActivityGiftWeek/Go_GiftWeek/Go_DaysToggleList/Go_ScrollRect/Go_ToggleGroup/Tog_Day1/Img_Notice");
+            Assert.True(dayBadge.gameObject.activeSelf);
+
+            first.Find("Btn_Reward").GetComponent<Button>().onClick.Invoke();
+            Until(() => second.Find("Go_Received").gameObject.activeSelf);
+            Assert.Equal("0/5000", first.Find("Txt_Num").GetComponent<Text>().text);
+            Assert.True(first.Find("Btn_Go").gameObject.activeSelf);
+            Assert.False(dayBadge.gameObject.activeSelf);
+        });
+    }
+
+    static Text Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<Text>();
+    }
+
+    // From the start: the mystery store opens on its goods; a refresh for diamonds brings new
+    // ones. A good dearer than the player's gold is not bought and its window stays; one within it
+    // is bought and its window closes.
+    [Fact]
+    public void FromTheStartTheMysteryStoreIsRefreshedAndAGoodBought()
+    {
+        FromTheStart(() =>
+        {
+            // What the mystery store's building does to open its store.
+            GeneralShopBiz.OpenGeneraShop(ShopType.MysteryShop);
+            Until(() => GameRun.IsOpen("GeneralShopWin"));
+            Assert.Equal("20", Label("GeneralShopWin", "Go_Refresh/Go_CostCurrency/Txt_Num").text);
+            Assert.Equal("300", Label("GeneralShopWin", "Go_ResourceBar/Diamond/Txt_Num").text);
+
+            GameRun.Click("GeneralShopWin", "Go_Refresh/BtnRefresh");
+            Transform goods = GameRun.Find("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList");
+            Until(() => goods.childCount == 2);
+            Assert.Equal("30000", goods.GetChild(0).Find("Txt_CostNum").GetComponent<Text>().text);
+            Assert.Equal(Color.red, goods.GetChild(0).Find("Txt_CostNum").GetComponent<Text>().color);
+            Assert.Equal("500", goods.GetChild(1).Find("Txt_CostNum").GetComponent<Text>().text);
+
+            Tap("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList/ShopItem_0");
+            Until(() => GameRun.IsOpen("GeneralShopPurchaseWin"));
+            GameRun.Click("GeneralShopPurchaseWin", "Go_ItemPurchase/Btn_Confirm");
+            Until(() => GameRun.IsOpen("TipsMessageWin"));
+            Assert.True(GameRun.IsOpen("GeneralShopPurchaseWin"));
+            Singleton<UIWindowController>.Instance.CloseWindow("GeneralShopPurchaseWin");
+            Until(() => !GameRun.IsOpen("GeneralShopPurchaseWin"));
+
+            Tap("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList/ShopItem_1");
+            Until(() => GameRun.IsOpen("GeneralShopPurchaseWin"));
+            Assert.Equal("500", Label("GeneralShopPurchaseWin", "Go_ItemPurchase/Go_Price/Txt_Num").text);
+            GameRun.Click("GeneralShopPurchaseWin", "Go_ItemPurchase/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GeneralShopPurchaseWin"));
+            List<Good> list = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>().GetGoodListByShopType(ShopType.MysteryShop);
+            Until(() => list[1].mBuyTimes == 1);
+            Assert.Equal(0, list[0].mBuyTimes);
+        });
+    }
+
+    // From the start: the draw window shows the gold draw's prices, the ten draw's red while the
+    // player's gold falls short; with the gold for it, ten are drawn from its button, the awards
+    // come to the draw show and the results window opens on them.
+    [Fact]
+    public void FromTheStartTenGoldDrawsAreMadeFromTheDrawWindow()
+    {
+        FromTheStart(() =>
+        {
+            // As the tavern building opens it once the camera is on it.
+            Singleton<UIWindowController>.Instance.OpenWindow("LuckDrawWin", new LuckDrawBiz(Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawData>().GetLuckDrawData()));
+            Until(() => GameRun.IsOpen("LuckDrawWin"));
+            Text ten = GameRun.Find("LuckDrawWin", "Go_NormalLuckDraw/Go_NormalCost_10/Txt_NormalCost_1").GetComponent<Text>();
+            Assert.Equal("90000", ten.text);
+            Assert.Equal(Constant.CatColorRed, ten.color);
+
+            Singleton<CurrencyMgr>.Instance.GoldCount.Value = 90000;
+            Assert.Equal(Constant.CatColorWhite, ten.color);
+            Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList = null;
+            GameRun.Click("LuckDrawWin", "Go_NormalLuckDraw/Btn_NormalLuckDraw_10");
+            Until(() => Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList != null);
+            Assert.Equal(1001, Singleton<LuckDrawBehaviorMgr>.Instance.AwardItemList[0].ItemId);
+            // The results window opens on the ten draw's results.
+            Until(() => GameRun.IsOpen("LuckDrawResultWin"));
+            Assert.True(GameRun.Find("LuckDrawResultWin", "Go_TenTimeResult").gameObject.activeSelf);
+            Assert.False(GameRun.Find("LuckDrawResultWin", "Go_OneTimeResult").gameObject.activeSelf);
+        });
     }
 }

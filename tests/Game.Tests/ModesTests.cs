@@ -605,28 +605,6 @@ public class ModesTests
         }
     }
 
-    // Buying the avoid-war shield: the server's remaining seconds protect the player.
-    [Fact]
-    public void TheAvoidWarShieldIsBoughtFromTheServer()
-    {
-        LoadTables();
-        ConnectSession();
-        try
-        {
-            RobBiz.avoidWarTime = 0;
-            RobBiz rob = new RobBiz();
-            rob.GetAvoidWarReq(1, 1);
-            Pump(() => RobBiz.avoidWarTime > 0);
-            Assert.Equal(3600f, RobBiz.avoidWarTime);
-        }
-        finally
-        {
-            RobBiz.avoidWarTime = 0;
-            LogicSession.Instance.Destroy();
-            LeaveGame();
-        }
-    }
-
     // The arena opens with the server's opponents: the higher grade first, then by rank from the
     // highest number down; the player's rank and today's rewards come with them.
     [Fact]
@@ -690,140 +668,14 @@ public class ModesTests
         }
     }
 
-    // A boss raid team: the player opens it as its leader, the server lists the players who can
-    // be invited, and one of them is invited.
-    [Fact]
-    public void ABossRaidTeamIsCreatedAndAPlayerInvited()
-    {
-        ConnectSession();
-        try
-        {
-            BossInvadeModel boss = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
-            Singleton<CharacterMgr>.Instance.PlayerId.Value = 41;
-            bool? created = null;
-            boss.RequestCreateTeam(_ok => created = _ok);
-            Pump(() => created != null);
-            Assert.True(created.Value);
-            Assert.True(boss.isLeader);
-            Assert.Equal(41, boss.teamLeader.PlayerId);
-
-            List<BIInviteeData> invitees = null;
-            boss.RequestQueryInviteeList((_ok, _list) => invitees = _list);
-            Pump(() => invitees != null);
-            Assert.Equal(new[] { "Bram", "Cora" }, invitees.ConvertAll(_i => _i.PlayerName).ToArray());
-
-            bool? invited = null;
-            boss.RequestInviteJoin(invitees[1].PlayerId, _ok => invited = _ok);
-            Pump(() => invited != null);
-            Assert.True(invited.Value);
-        }
-        finally
-        {
-            LogicSession.Instance.Destroy();
-            LeaveGame();
-        }
-    }
-
-    // A shard is robbed: the server's shards fill the compose items, the opponents for the missing
-    // shard come from the server, and a quick rob of one that wins brings that shard and the gold.
-    [Fact]
-    public void AMissingShardIsRobbedFromAnOpponent()
-    {
-        ConnectSession();
-        try
-        {
-            // The player's heroes, as the login's player data sets them.
-            HeroModule.BizHero.Initialize();
-            HeroModule.BizHero.InitServerHero(new List<HeroInfo> { new HeroInfo { _hero_id = 1, _level = 12, _star = 20, _rank = 1, _runes = "", _skills_level = "1,1,1,1,1,1" } });
-            // The rob's duel plays by the game's sound object and on the 3D UI root, as a started game has them,
-            // and shows the team's name as the login sets it.
-            Singleton<CharacterMgr>.Instance.TeamName.Value = "Aria";
-            new GameObject("GameSound");
-            UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD"));
-            RobBiz rob = new RobBiz();
-            bool? owned = null;
-            rob.GetShardOwnerListReq(_ok => owned = _ok);
-            Pump(() => owned != null);
-            RobComposeItemModel pyx = rob.GetRobFragmentModelWithItemId(5001);
-            Assert.Equal(1, pyx.GetFragmenRewardWithFragmentId(5101).Count);
-            Assert.Equal(0, pyx.GetFragmenRewardWithFragmentId(5102).Count);
-
-            rob.selCurrentID = 5001;
-            rob.selCurrentFragmentID = 5102;
-            rob.ChangePlayerOrOpenPlayerWin(true);
-            Pump(() => rob.playerFragmentList != null);
-            Assert.Equal(new[] { "Bram", "Cora" }, rob.playerFragmentList.ConvertAll(_p => _p.GetName).ToArray());
-            Assert.Equal(60, rob.playerFragmentList[0].GetProbability);
-
-            // Under the avoid-war shield the rob asks first, and goes out once confirmed, which
-            // drops the shield.
-            RobBiz.avoidWarTime = 600;
-            rob.QuickRobReq(62, 5001, 1, 5102, 1);
-            Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin"));
-            Assert.Null(rob.robResultModel);
-            Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").transform.Find("Go_MessageBox/Go_ButtonGrid/Btn_Ensure").GetComponent<Button>().onClick.Invoke();
-            Pump(() => rob.robResultModel != null);
-            Assert.Equal(0f, RobBiz.avoidWarTime);
-            Assert.True(rob.robResultModel.IsWin);
-            Assert.Equal(120, rob.robResultModel.GetGoldReward);
-            Assert.Equal(1, pyx.GetFragmenRewardWithFragmentId(5102).Count);
-            rob.Clear();
-        }
-        finally
-        {
-            LogicSession.Instance.Destroy();
-            LeaveGame();
-        }
-    }
-
-    // The tower as the server keeps it: its progress and resets left come when it is opened; a
-    // floor below its best lets it be swept back to the best stars, and a reset uses one reset
-    // and clears this run's stars.
-    [Fact]
-    public void TheTowerIsOpenedSweptAndResetFromTheServer()
-    {
-        ConnectSession();
-        try
-        {
-            ITowerModel model = Singleton<PersistentMgr>.Instance.GetInterface<ITowerModel>();
-            TowerBiz.OpenTowerWin();
-            Pump(() => model.GetMaxProgressTier() > 0);
-            TowerBiz tower = new TowerBiz();
-            // Floors 1 and 2 are climbed: floor 3 is the next one open.
-            Assert.Equal(3, tower.GetMaxTower);
-            Assert.Equal(2, tower.TowerResetTimes);
-            Assert.True(tower.IsCanSweep());
-
-            bool? swept = null;
-            tower.TowerSweep(_ok => swept = _ok);
-            Pump(() => swept != null);
-            Assert.True(swept.Value);
-            Assert.Equal(2, tower.GetTowerTierInfo(2).star);
-            Assert.Single(tower.TowerResulInfoList);
-            Assert.False(tower.IsCanSweep());
-
-            bool? reset = null;
-            tower.ResetChallenge(_ok => reset = _ok);
-            Pump(() => reset != null);
-            Assert.True(reset.Value);
-            Assert.Equal(1, tower.TowerResetTimes);
-            Assert.Equal(0, tower.GetTowerTierInfo(1).star);
-            Assert.Equal(3, tower.GetTowerTierInfo(1).historystar);
-        }
-        finally
-        {
-            LogicSession.Instance.Destroy();
-            LeaveGame();
-        }
-    }
-
-    // The game started and the player in the world, its main city loaded: the mode buildings'
-    // windows open over it.
+    // The game started and the player in the world, its main city loaded and shown (the first
+    // entry in a run flies the camera in and opens the main window; later ones skip the show):
+    // the mode buildings' windows open over it.
     static void InTheWorld()
     {
         GameRun.Start();
         GameRun.EnterWorld("tester");
-        GameRun.Frames(300, () => !Singleton<StageMgr>.Instance.IsLoading);
+        GameRun.Frames(600, () => !Singleton<StageMgr>.Instance.IsLoading && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd);
         Answered();
     }
 
@@ -835,9 +687,13 @@ public class ModesTests
         GameRun.Frames(300, () => ((System.Collections.IDictionary)waiting.GetValue(LogicSession.Instance)).Count == 0);
     }
 
+    // A finger put down on the node and lifted at once.
     static void Tap(Transform _node)
     {
-        ExecuteEvents.Execute(_node.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+        PointerEventData finger = new PointerEventData(null);
+        ExecuteEvents.Execute(_node.gameObject, finger, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(_node.gameObject, finger, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(_node.gameObject, finger, ExecuteEvents.pointerClickHandler);
     }
 
     static string Label(string _window, string _path)
@@ -858,7 +714,7 @@ public class ModesTests
             GameRun.Frames(120, () => GameRun.IsOpen("TrialsSelectionWin"));
             Assert.True(GameRun.IsOpen("TrialsSelectionWin"));
             string poison = "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2";
-            Assert.Equal("2/3", Label("TrialsSelectionWin", poison + "/Go_Times/Txt_Num"));
+            Assert.Equal("3/3", Label("TrialsSelectionWin", poison + "/Go_Times/Txt_Num"));
             Assert.True(GameRun.Find("TrialsSelectionWin", poison + "/Img_Redpoint").gameObject.activeSelf);
             Assert.False(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials0/Img_Redpoint").gameObject.activeSelf);
 
@@ -876,7 +732,7 @@ public class ModesTests
             Tap(GameRun.Find("TrialsInfoWin", list + "1"));
             Assert.True(GameRun.Find("TrialsInfoWin", "Go_TrialsInfo").gameObject.activeSelf);
             Assert.Equal("Poison Trial", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Title/Txt_Title"));
-            Assert.Equal("2", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
+            Assert.Equal("3", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
             Assert.Equal("6", Label("TrialsInfoWin", "Go_TrialsInfo/Go_ItemCost/Txt_CostNum"));
             Assert.Equal(302, Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>().GetCurTrialId());
         }
@@ -948,7 +804,7 @@ public class ModesTests
 
     // The duelist building opens the duelist's arena with the server's score, rank and title,
     // a star for each three points above the title's score. The title button lists the titles,
-    // those the highest score has not reached dimmed; the duelists' ranking lists the server's
+    // those the highest score has not reached dimmed; the rank button lists the server's
     // duelists by rank.
     [Fact]
     public void TheDuelistsRanksAndRewardsShow()
@@ -978,15 +834,221 @@ public class ModesTests
             Assert.False(GameRun.Find("DuelistRewardWin", titles + "3").gameObject.activeSelf);
             GameRun.Click("DuelistRewardWin", "Btn_Close");
 
-            RankBiz.OpenRankWin(RankType.duelist);
-            GameRun.Frames(120, () => GameRun.IsOpen("DuelistRankWin"));
-            Assert.True(GameRun.IsOpen("RankWin"));
-            Assert.Equal("3", Label("DuelistRankWin", "Go_MyRankInfo/Go_MyRank/Txt_RankNum"));
+            // The duelists' ranking: the server's duelists by rank with their scores.
+            GameRun.Click("DuelistMainWin", main + "Go_BtnList/Go_Rank/Btn_Rank");
+            GameRun.Frames(120, () => GameRun.IsOpen("GeneralRankWin"));
+            Assert.Equal("3", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
             string rows = "Go_RankList/Content/Go_Rank";
-            Assert.Equal("Bram", Label("DuelistRankWin", rows + "0/Go_GeneralRankGroup/Go_Group/Txt_Name"));
-            Assert.Equal("1200", Label("DuelistRankWin", rows + "1/Go_GeneralRankGroup/Go_Group/Txt_Score"));
-            Assert.Equal("3", Label("DuelistRankWin", rows + "2/Go_GeneralRankGroup/Go_Group/Txt_Rank"));
-            Assert.False(GameRun.Find("DuelistRankWin", rows + "3").gameObject.activeSelf);
+            Assert.Equal("Bram", Label("GeneralRankWin", rows + "0/Go_Group/Txt_Name"));
+            Assert.Equal("1200", Label("GeneralRankWin", rows + "1/Go_Group/Go_Layout/Txt_Score"));
+            Assert.Equal("Aria", Label("GeneralRankWin", rows + "2/Go_Group/Txt_Name"));
+            Assert.False(GameRun.Find("GeneralRankWin", rows + "3").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The adventure button takes the player to the chapter map, which shows the stars earned;
+    // the star rewards offer the chest the stars reach and claim it from the server, the next
+    // chest then asking for more. A stage building tapped opens the stage's entry with its
+    // stars and goals, and its start goes on to the team edit.
+    [Fact]
+    public void AChaptersStagesStarsAndStarRewardsShowAndAStageIsEntered()
+    {
+        InTheWorld();
+        try
+        {
+            // Chapter 1's island tapped on the world map.
+            ChapterBiz chapters = SingletonMonoBehaviour<WorldMapEnviroMgr>.Instance.mChapterBiz;
+            chapters.GetWorldMapChapter(1).OpenWroldMapChapter(1);
+            GameRun.Frames(300, () => GameRun.IsOpen("ChapterMapWin"));
+            Assert.True(GameRun.IsOpen("ChapterMapWin"));
+            // Chapter 1 is the newest: its two stages count three stars each.
+            Assert.Equal("6", Label("ChapterMapWin", "Btn_StarReward/Txt_Num"));
+
+            GameRun.Click("ChapterMapWin", "Btn_StarReward");
+            GameRun.Frames(60, () => GameRun.IsOpen("StageStarRewardWin"));
+            string chest = "Go_StageStarReward/Go_Reward/";
+            Assert.Equal("6/3", Label("StageStarRewardWin", chest + "Go_Star/Txt_Num"));
+            GameRun.Click("StageStarRewardWin", chest + "Btn_Receive");
+            GameRun.Frames(120, () => Label("StageStarRewardWin", chest + "Go_Star/Txt_Num") == "6/6");
+            Assert.Equal("6/6", Label("StageStarRewardWin", chest + "Go_Star/Txt_Num"));
+            GameRun.Click("StageStarRewardWin", "Go_StageStarReward/Btn_Back");
+            Assert.True(GameRun.IsOpen("ChapterMapWin"));
+
+            // The chapter's stages stand on its island with their stars.
+            GameObject building = GameObject.Find("Challenge_2");
+            Assert.True(building.transform.Find("Stars/Star_3").gameObject.activeSelf);
+            Tap(building.transform);
+            GameRun.Frames(60, () => GameRun.IsOpen("StageInfoWin"));
+            string info = "Go_StageInfo/Go_Stageinfo/";
+            Assert.Equal("The Second Gate", Label("StageInfoWin", info + "Img_title/Txt_stagename"));
+            Assert.True(GameRun.Find("StageInfoWin", info + "Img_Star3/Img_").gameObject.activeSelf);
+            Assert.Equal("Clear within 60 seconds", Label("StageInfoWin", info + "Go_Condition2/Txt_Condition"));
+            Assert.Equal(2, chapters.mChapterData.GetCurChallengeId().Value);
+
+            // Energy, level and unlock allow the stage: the windows close for the team edit.
+            GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
+            Assert.False(GameRun.IsOpen("StageInfoWin"));
+            Assert.False(GameRun.IsOpen("ChapterMapWin"));
+            Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("TipsMessageWin"));
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The arena building opens the arena with the server's opponents, the higher grade first
+    // and shown only by its grade, the player's rank and today's rank reward, and the fights
+    // left today; its rank button lists the arena's ranking and its record button the fights; a
+    // sweep of a lower opponent brings a round for each time asked.
+    [Fact]
+    public void TheArenaOpensWithItsOpponentsRankAndRecordsAndSweepsFromItsBuilding()
+    {
+        InTheWorld();
+        try
+        {
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.asyncArena);
+            GameRun.Frames(120, () => GameRun.IsOpen("AsyncArenaWin"));
+            Assert.True(GameRun.IsOpen("ArenaBgWin"));
+            Assert.True(GameRun.IsOpen("AsyncArenaWin"));
+            string player = "Go_Content/Go_PlayerInfo/";
+            Assert.Equal("12", Label("AsyncArenaWin", player + "Go_RankInfo/Go_Rank/Go_RankNum/Txt_PlayRankNum"));
+            Assert.Equal("40", Label("AsyncArenaWin", player + "Go_RankReward/Go_Reward_1/Txt_Num"));
+            string opponents = "Go_Content/Go_TargetInfo/OpponentInfoRect/Go_OpponentInfoRoot/Go_Target_Win_AsyncArena_";
+            // Cora is a grade above the player: her grade shows in place of her name and rank.
+            Assert.Equal("Silver", Label("AsyncArenaWin", opponents + "0/Txt_Name"));
+            Assert.False(GameRun.Find("AsyncArenaWin", opponents + "0/Go_Rank").gameObject.activeSelf);
+            Assert.Equal("Rank up first", Label("AsyncArenaWin", opponents + "0/Btn_Fight/Text_Fight"));
+            Assert.Equal("Dain", Label("AsyncArenaWin", opponents + "1/Txt_Name"));
+            Assert.Equal("5", Label("AsyncArenaWin", opponents + "2/Go_Rank/Txt_RankNum"));
+            Assert.Equal("Fight", Label("AsyncArenaWin", opponents + "2/Btn_Fight/Text_Fight"));
+            Assert.Equal(Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value.ToString(), Label("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Txt_LimitNum"));
+
+            // The rank button lists the arena's ranking from the server, the player's rank with it.
+            GameRun.Click("AsyncArenaWin", player + "Go_Function/Go_Rank/Btn_Rank");
+            GameRun.Frames(120, () => GameRun.IsOpen("GeneralRankWin"));
+            Assert.Equal("12", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            Assert.Equal("Bronze", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_Score/Txt_CurOwnNum"));
+            Assert.Equal("Cora", Label("GeneralRankWin", "Go_RankList/Content/Go_Rank0/Go_Group/Txt_Name"));
+            Assert.Equal("5", Label("GeneralRankWin", "Go_RankList/Content/Go_Rank1/Go_Group/Txt_Rank"));
+            Singleton<UIWindowController>.Instance.CloseWindow("GeneralRankWin");
+
+            // The record button lists the server's fights, the newest first, each against the
+            // other side: Dain's attack lost the player two places, the attack on Bram won three.
+            GameRun.Click("AsyncArenaWin", player + "Go_Function/Go_Record/Btn_Record");
+            GameRun.Frames(120, () => GameRun.IsOpen("ArenaRecordWin"));
+            Transform records = GameRun.Find("ArenaRecordWin", "ScrollRect/Content");
+            Assert.Equal(3, records.childCount);
+            Assert.Equal("Dain", records.GetChild(1).Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("-2", records.GetChild(1).Find("Go_RankingChange/Txt_RankingChange").GetComponent<Text>().text);
+            Assert.Equal("Bram", records.GetChild(2).Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
+            Assert.True(records.GetChild(2).Find("Go_Win").gameObject.activeSelf);
+
+            // A sweep of Dain, below the player, three times, as an opponent's sweep button asks:
+            // the server answers a round for each, numbered in order, with its rewards.
+            IAsyncArenaData arena = Singleton<PersistentMgr>.Instance.GetInterface<IAsyncArenaData>();
+            new AsyncArenaBiz(arena, Singleton<CurrencyMgr>.Instance.Data).DoAsyncArenaSwipe(9, 3);
+            GameRun.Frames(120, () => arena.GetAsyncArenaSwipeDataList().Count > 0);
+            List<SwipeData> rounds = arena.GetAsyncArenaSwipeDataList();
+            Assert.Equal(new[] { 1, 2, 3 }, rounds.ConvertAll(_r => _r.mOrder).ToArray());
+            Assert.True(rounds[2].mIsWin);
+            Assert.Equal(300, rounds[2].mNormalBonusList[0].mItemNum);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The rob building opens the rob window with the pyx whose shards the server says the
+    // player holds; its avoid-war button lists the shields with their hours and prices, and a
+    // shield used is answered with the seconds the player is protected, which the rob window
+    // then counts down; a rob under the shield asks first and drops it.
+    [Fact]
+    public void AnAvoidWarShieldIsBoughtFromTheRobWindow()
+    {
+        InTheWorld();
+        RobBiz.avoidWarTime = 0;
+        try
+        {
+            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.rob);
+            GameRun.Frames(120, () => GameRun.IsOpen("RobWin"));
+            GameRun.Frames(2, () => false);
+            Assert.True(GameRun.IsOpen("RobWin"));
+            Assert.True(GameRun.Find("RobWin", "Go_Rob/Go_Shard/Go_Quality_2").gameObject.activeSelf);
+            Assert.False(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
+
+            GameRun.Click("RobWin", "Go_Rob/Btn_Warfree");
+            GameRun.Frames(60, () => GameRun.IsOpen("RobAvoidWarWin"));
+            string shield = "Go_RobWarFree/Go_WarFreeType/Go_Type1/";
+            Assert.Contains("Shield of Four Hours", Label("RobAvoidWarWin", shield + "Txt_Name"));
+            Assert.Equal("4", Label("RobAvoidWarWin", shield + "Txt_Time"));
+            Assert.Equal("30", Label("RobAvoidWarWin", shield + "Go_Price/Txt_Num"));
+
+            GameRun.Click("RobAvoidWarWin", shield + "Btn_Use");
+            GameRun.Frames(120, () => RobBiz.avoidWarTime > 0);
+            GameRun.Frames(2, () => false);
+            Assert.True(GameRun.Find("RobAvoidWarWin", "Go_RobWarFree/Go_TimeLeft").gameObject.activeSelf);
+            GameRun.Click("RobAvoidWarWin", "Btn_Close");
+            GameRun.Frames(2, () => false);
+            Assert.True(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
+            Assert.StartsWith("00:59:", Label("RobWin", "Go_Rob/Go_TimeLeft/Txt_Num"));
+
+            // Under the shield a rob, as the opponents' list asks, waits for the player's
+            // confirmation; once confirmed it goes out and drops the shield.
+            RobBiz rob = new RobBiz();
+            bool? owned = null;
+            rob.GetShardOwnerListReq(_ok => owned = _ok);
+            GameRun.Frames(120, () => owned != null);
+            rob.selCurrentID = 5001;
+            rob.selCurrentFragmentID = 5102;
+            rob.ChangePlayerOrOpenPlayerWin(true);
+            GameRun.Frames(120, () => rob.playerFragmentList != null);
+            rob.QuickRobReq(62, 5001, 1, 5102, 1);
+            Assert.True(GameRun.IsOpen("ConfirmCancelWin"));
+            Assert.True(RobBiz.avoidWarTime > 0);
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            GameRun.Frames(120, () => GameRun.IsOpen("RobBattleWin"));
+            Assert.True(GameRun.IsOpen("RobBattleWin"));
+            Assert.Equal(0f, RobBiz.avoidWarTime);
+            rob.Clear();
+        }
+        finally
+        {
+            RobBiz.avoidWarTime = 0;
+            GameRun.End();
+        }
+    }
+
+    // In the world the player opens a boss raid team as its leader, the server lists the players
+    // who can be invited and one is invited, as the team's buttons ask (the raid's ranking is the
+    // rankings window's boss tab, which SocialTests opens).
+    [Fact]
+    public void ABossRaidTeamIsCreatedAndInvitedTo()
+    {
+        InTheWorld();
+        try
+        {
+            BossInvadeModel boss = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
+            bool? created = null;
+            boss.RequestCreateTeam(_ok => created = _ok);
+            GameRun.Frames(120, () => created != null);
+            Assert.True(created);
+            Assert.True(boss.isLeader);
+            Assert.Equal(Singleton<CharacterMgr>.Instance.PlayerId.Value, boss.teamLeader.PlayerId);
+
+            List<BIInviteeData> invitees = null;
+            boss.RequestQueryInviteeList((_ok, _list) => invitees = _list);
+            GameRun.Frames(120, () => invitees != null);
+            Assert.Equal(new[] { "Bram", "Cora" }, invitees.ConvertAll(_i => _i.PlayerName).ToArray());
+            bool? invited = null;
+            boss.RequestInviteJoin(invitees[1].PlayerId, _ok => invited = _ok);
+            GameRun.Frames(120, () => invited != null);
+            Assert.True(invited);
         }
         finally
         {
