@@ -38,9 +38,17 @@ namespace GameServer
         private Dictionary<string, string> d_roles = new Dictionary<string, string>();
         // 各账号存下的新手指引进度，登录时随玩家信息发回
         private Dictionary<string, JsonNode> d_guides = new Dictionary<string, JsonNode>();
+        // 各账号已展示过的成就，查询成就时发回
+        private Dictionary<string, string> d_shownAchievements = new Dictionary<string, string>();
         private Random r_names = new Random();
         // 建筑等级：数据文件的建筑信息给出，解锁为1级，开始升级即记为下一级（升级完成后的等级）
         private Dictionary<int, int> d_buildings = new Dictionary<int, int>();
+        // 战斗服：战斗中各英雄（实例id）的血量与阵营，准备好时由其进场数据给出
+        private Dictionary<int, int> d_fightHp = new Dictionary<int, int>();
+        private Dictionary<int, int> d_fightCamp = new Dictionary<int, int>();
+        private Dictionary<int, JsonObject> d_fightPos = new Dictionary<int, JsonObject>();
+        // 正在打的战斗：数据文件 fights 中开始它的请求那一项
+        private JsonNode j_fight;
 
         public Replies(int _port, string _data)
         {
@@ -84,13 +92,17 @@ namespace GameServer
         /// client back at this server, its login string naming the account (the one the sign-in
         /// named in _extra, else _acc_name); binding with it makes _account the connection's
         /// account. An account without a role gets an empty role list until it creates one. The guide
-        /// progress an account saves comes back with its player info. A building's unlock and
-        /// upgrades are counted from the data file's levels, and finishing an upgrade at once
-        /// answers the level it reaches.
+        /// progress an account saves comes back with its player info, the achievements it has shown
+        /// with its achievements. A building's unlock and upgrades are counted from the data file's
+        /// levels, and finishing an upgrade at once answers the level it reaches.
         /// </summary>
         public byte[] Answer(OutCodes _request, byte[] _body, ref string _account, out InCodes _reply)
         {
             _reply = Replies.ReplyCode(_request);
+            if (_request == OutCodes.GetFightResult && this.j_fight != null)
+            {
+                _reply = Enum.Parse<InCodes>(this.j_fight["result"].GetValue<string>());
+            }
             JsonNode own = this.j_data["replies"] != null ? this.j_data["replies"][_reply.ToString()] : null;
             JsonObject reply = (own ?? this.j_data["player"]).DeepClone().AsObject();
             JsonNode request = _body.Length > 0 ? JsonNode.Parse(_body) : null;
@@ -150,6 +162,23 @@ namespace GameServer
                     this.d_guides[_account] = request["_guide"].DeepClone();
                 }
             }
+            else if (_request == OutCodes.TaskQueryStoreAchievementShow && _account != null)
+            {
+                lock (this.d_shownAchievements)
+                {
+                    this.d_shownAchievements[_account] = Replies.Field(request, "_show_info");
+                }
+            }
+            else if (_reply == InCodes.TaskQueryAchievementOk && _account != null)
+            {
+                lock (this.d_shownAchievements)
+                {
+                    if (this.d_shownAchievements.ContainsKey(_account))
+                    {
+                        reply["_show_info"] = this.d_shownAchievements[_account];
+                    }
+                }
+            }
             else if (_reply == InCodes.CustomPassResult2Ok && request != null)
             {
                 // 通关结算：星级是客户端报来的
@@ -177,6 +206,30 @@ namespace GameServer
                     }
                 }
             }
+            else if (_reply == InCodes.ArenaSweepMatchOk && request != null)
+            {
+                // 扫荡：请求几次答几场，每场是数据文件的那一场
+                JsonArray rounds = new JsonArray();
+                for (int i = 0; i < int.Parse(request["_times"].ToString()); i++)
+                {
+                    rounds.Add(reply["_round"].DeepClone());
+                }
+                reply.Remove("_round");
+                reply["_result"] = rounds;
+            }
+            else if (_reply == InCodes.FSBindClient2Ok && this.j_fight != null)
+            {
+                reply = this.j_fight["bind"].DeepClone().AsObject();
+            }
+            else if (_reply == InCodes.FSSetReady2Ok && this.j_fight != null)
+            {
+                reply = this.j_fight["ready"].DeepClone().AsObject();
+                this.Ready(reply);
+            }
+            else if (_reply == InCodes.FSSkillHitOk)
+            {
+                reply["_hit_results"] = this.Hit(request);
+            }
             else if (_reply == InCodes.GetServerTimeOk)
             {
                 DateTime now = DateTime.Now;
@@ -188,6 +241,111 @@ namespace GameServer
                 reply["_second"] = now.Second;
             }
             return Encoding.UTF8.GetBytes(reply.ToJsonString());
+        }
+
+        /// <summary>
+        /// The notifies a request answered with _reply brings about: the start of a fight of the
+        /// data file's fights (a boss raid, a duel) sends the player to the fight server, which is
+        /// this server too, with that fight's binding, ready heroes and result; in the fight a player's move
+        /// sets the fight's own heroes walking to him, and once a hit fells the last of them the
+        /// fight is won.
+        /// </summary>
+        public List<KeyValuePair<InCodes, byte[]>> Notifies(OutCodes _request, byte[] _body, InCodes _reply)
+        {
+            List<KeyValuePair<InCodes, byte[]>> notifies = new List<KeyValuePair<InCodes, byte[]>>();
+            JsonNode request = _body.Length > 0 ? JsonNode.Parse(_body) : null;
+            if (_request == OutCodes.FSMove)
+            {
+                // 战斗服的怪追着移动的玩家走
+                foreach (KeyValuePair<int, int> camp in this.d_fightCamp.Where(_c => _c.Value != 1 && this.d_fightHp[_c.Key] > 0))
+                {
+                    JsonObject along = new JsonObject
+                    {
+                        ["_hero_inst_id"] = camp.Key,
+                        ["_poss"] = new JsonArray(this.d_fightPos[camp.Key].DeepClone(), new JsonObject { ["_x"] = request["_x"].DeepClone(), ["_z"] = request["_z"].DeepClone() }),
+                        ["_speed"] = 2,
+                        ["_stop_r"] = 1,
+                    };
+                    notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.FSMoveAlongNotify, Encoding.UTF8.GetBytes(along.ToJsonString())));
+                    this.d_fightPos[camp.Key] = along["_poss"][1].DeepClone().AsObject();
+                }
+            }
+            else if (_request == OutCodes.FSSkillHit && this.d_fightHp.Count > 0 && !this.d_fightCamp.Any(_c => _c.Value != 1 && this.d_fightHp[_c.Key] > 0))
+            {
+                // 敌方全倒，战斗胜利
+                this.d_fightHp.Clear();
+                notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.FSFinishFightNotify, Encoding.UTF8.GetBytes(new JsonObject { ["_win"] = true }.ToJsonString())));
+            }
+            if (this.j_data["fights"][_request.ToString()] != null && _reply == InCodes.OpOk)
+            {
+                this.j_fight = this.j_data["fights"][_request.ToString()];
+                JsonObject field = new JsonObject
+                {
+                    ["_fight_id"] = 1,
+                    ["_fight_server_addr"] = "127.0.0.1",
+                    ["_fight_server_port"] = this.i_port,
+                    ["_player_id"] = 1,
+                    ["_token"] = "fight",
+                };
+                notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.EnterBattleFieldNotify, Encoding.UTF8.GetBytes(field.ToJsonString())));
+            }
+            return notifies;
+        }
+
+        /// <summary>
+        /// The fight begins with the heroes the ready reply gives, theirs and the fight's own, where
+        /// they stand.
+        /// </summary>
+        private void Ready(JsonObject _reply)
+        {
+            this.d_fightHp.Clear();
+            this.d_fightCamp.Clear();
+            this.d_fightPos.Clear();
+            foreach (JsonNode stop in _reply["_stop_states"].AsArray())
+            {
+                this.d_fightPos[stop["_hero_inst_id"].GetValue<int>()] = new JsonObject { ["_x"] = stop["_x"].DeepClone(), ["_z"] = stop["_z"].DeepClone() };
+            }
+            List<JsonNode> heroes = new List<JsonNode>();
+            heroes.AddRange(_reply["_my_infos"]["_heros"].AsArray());
+            foreach (JsonNode other in _reply["_other_player_infos"].AsArray())
+            {
+                heroes.AddRange(other["_heros"].AsArray());
+            }
+            heroes.AddRange(_reply["_npc_heros"].AsArray());
+            foreach (JsonNode hero in heroes)
+            {
+                this.d_fightHp[hero["_hero_inst_id"].GetValue<int>()] = hero["_hp"].GetValue<int>();
+                this.d_fightCamp[hero["_hero_inst_id"].GetValue<int>()] = hero["_camp"].GetValue<int>();
+            }
+        }
+
+        /// <summary>
+        /// A skill's hit takes the data file's fight hurt from each living target it names; a
+        /// target brought to 0 falls.
+        /// </summary>
+        private JsonArray Hit(JsonNode _request)
+        {
+            JsonArray results = new JsonArray();
+            int hurt = this.j_data["fight"]["hurt"].GetValue<int>();
+            foreach (JsonNode target in _request["_targets"].AsArray())
+            {
+                int id = target["_hero_inst_id"].GetValue<int>();
+                int hp;
+                if (!this.d_fightHp.TryGetValue(id, out hp) || hp <= 0)
+                {
+                    continue;
+                }
+                this.d_fightHp[id] = Math.Max(0, hp - hurt);
+                results.Add(new JsonObject
+                {
+                    ["_target_hero_inst_id"] = id,
+                    ["_hurt"] = hp - this.d_fightHp[id],
+                    ["_hit_x"] = target["_x"].DeepClone(),
+                    ["_hit_z"] = target["_z"].DeepClone(),
+                    ["_dead_flag"] = this.d_fightHp[id] == 0 ? 1 : 0,
+                });
+            }
+            return results;
         }
 
         private static string Field(JsonNode _request, string _name)
