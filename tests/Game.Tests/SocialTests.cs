@@ -97,30 +97,6 @@ public class SocialTests
         });
     }
 
-    // From the start: the player's guild comes with its members, and a member kicked out leaves it.
-    [Fact]
-    public void FromTheStartTheGuildsMembersComeAndOneIsKickedOut()
-    {
-        FromTheStart(() =>
-        {
-            GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
-            bool? queried = null;
-            guild.RequestQueryGuildInfo(_ok => queried = _ok);
-            Until(() => queried != null);
-            Assert.True(queried);
-            Assert.Equal("Oaks", Singleton<CharacterMgr>.Instance.GuildName.Value);
-            Assert.Equal(GuildJob.VicePresident, guild.GetGuildMemberData(2).Job);
-            Assert.Equal("Cato", guild.GetGuildMemberData(3).PlayerName);
-
-            bool? kicked = null;
-            guild.RequestKickMember(3, _ok => kicked = _ok);
-            Until(() => kicked != null);
-            Assert.True(kicked);
-            Assert.Equal(0, guild.GetGuildMemberData(3).PlayerId);
-            Assert.Equal(2, guild.GetGuildMemberData(2).PlayerId);
-        });
-    }
-
     // From the start: a guild is created with the player as its president.
     [Fact]
     public void FromTheStartAGuildIsCreatedWithThePlayerAsItsPresident()
@@ -237,6 +213,8 @@ public class SocialTests
         try
         {
             GameRun.EnterWorld("tester");
+            // The main city's scene, which the windows opened over it look up.
+            Until(() => !Singleton<StageMgr>.Instance.IsLoading && SingletonMonoBehaviour<HomeCameraMgr>.IsValid());
             _run();
         }
         finally
@@ -582,5 +560,72 @@ public class SocialTests
             MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
             Assert.Equal(1001, mail.GetGainItemBatch()._item_set[0]._item_id);
         });
+    }
+
+    // The row of the guild window's member list that shows _name.
+    static Transform MemberRow(string _name)
+    {
+        Transform rows = GameRun.Find("GuildBaseInfoWin", "Go_MemberList/Go_MemberList/Content");
+        for (int i = 0; i < rows.childCount; i++)
+        {
+            Transform row = rows.GetChild(i);
+            if (row.gameObject.activeSelf && row.Find("Go_Group/Txt_Name").GetComponent<UnityEngine.UI.Text>().text == _name)
+            {
+                return row;
+            }
+        }
+        return null;
+    }
+
+    // From the start: the guild window lists the guild and its members; the president makes a
+    // member elite and then puts them out from the member's menu, each confirmed in the box.
+    [Fact]
+    public void FromTheStartThePresidentManagesAMemberFromTheGuildWindow()
+    {
+        FromTheStart(() =>
+        {
+            GuildModel guild = MyGuild();
+            GuildBaseInfoBiz members = new GuildBaseInfoBiz();
+            Singleton<UIWindowController>.Instance.OpenWindow("GuildBaseInfoWin", members);
+            Until(() => GameRun.IsOpen("GuildBaseInfoWin"));
+            Assert.Equal("Oaks", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
+            Assert.Equal("3/20", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_LevelLimit"));
+            Assert.Equal("Member", MemberRow("Cato").Find("Go_Group/Txt_Job").GetComponent<UnityEngine.UI.Text>().text);
+
+            const string menu = "Go_PlayerMenu/Go_OperationMenu/";
+            GameRun.Click("GuildBaseInfoWin", GetPath(MemberRow("Cato")) + "/Go_Group/Go_TeamIcon/Btn_Operation");
+            Assert.True(GameRun.Find("GuildBaseInfoWin", "Go_PlayerMenu").gameObject.activeSelf);
+            Assert.True(GameRun.Find("GuildBaseInfoWin", menu + "Btn_SetElite").gameObject.activeSelf);
+            Assert.False(GameRun.Find("GuildBaseInfoWin", menu + "Btn_Normal").gameObject.activeSelf);
+            GameRun.Click("GuildBaseInfoWin", menu + "Btn_SetElite");
+            Confirm();
+            Assert.Equal("Make this member Elite?", Label("ConfirmCancelWin", "Go_MessageBox/Txt_Content"));
+            Assert.Equal("Confirm", Label("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure/Txt_ButtonTitle"));
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            Until(() => guild.GetGuildMemberData(3).Job == GuildJob.Elite);
+            Until(() => !GameRun.Find("GuildBaseInfoWin", "Go_PlayerMenu").gameObject.activeSelf);
+
+            GameRun.Click("GuildBaseInfoWin", GetPath(MemberRow("Cato")) + "/Go_Group/Go_TeamIcon/Btn_Operation");
+            GameRun.Click("GuildBaseInfoWin", menu + "Btn_KickOut");
+            Confirm();
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            Until(() => MemberRow("Cato") == null);
+            Assert.NotNull(MemberRow("Bran"));
+            Assert.Equal(0, guild.GetGuildMemberData(3).PlayerId);
+        });
+    }
+
+    // The confirm box open and taking presses; its confirm button, the node Btn_Ensure, shows
+    // the confirm text.
+    static void Confirm()
+    {
+        Until(() => GameRun.IsOpen("ConfirmCancelWin")
+            && Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").GetComponent<UIBaseWindow>().windowState == UIBaseWindow.WindowState.Opened);
+    }
+
+    // A row's path under the guild window.
+    static string GetPath(Transform _row)
+    {
+        return "Go_MemberList/Go_MemberList/Content/" + _row.name;
     }
 }
