@@ -364,7 +364,7 @@ public class ItemsTests
     }
 
     // The game from its start through the login into the world, then _run.
-    static void FromTheStart(Action _run)
+    internal static void FromTheStart(Action _run)
     {
         GameRun.Start();
         try
@@ -380,7 +380,7 @@ public class ItemsTests
         }
     }
 
-    static void Until(Func<bool> _done)
+    internal static void Until(Func<bool> _done)
     {
         GameRun.Frames(300, _done);
         Assert.True(_done());

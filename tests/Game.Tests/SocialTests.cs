@@ -206,27 +206,14 @@ public class SocialTests
         Assert.Equal(2, biz.CurMail.Value.Mail_Id);
     }
 
-    // The game from its start through the login into the world, then _run.
     static void FromTheStart(Action _run)
     {
-        GameRun.Start();
-        try
-        {
-            GameRun.EnterWorld("tester");
-            // The main city's scene, which the windows opened over it look up.
-            Until(() => !Singleton<StageMgr>.Instance.IsLoading && SingletonMonoBehaviour<HomeCameraMgr>.IsValid());
-            _run();
-        }
-        finally
-        {
-            GameRun.End();
-        }
+        ItemsTests.FromTheStart(_run);
     }
 
     static void Until(Func<bool> _done)
     {
-        GameRun.Frames(300, _done);
-        Assert.True(_done());
+        ItemsTests.Until(_done);
     }
 
     // The player's guild as its window asks for it: the player is its president.
