@@ -32,7 +32,6 @@ public class BattleWinMgr
         MsgSender.UnregisterMsg(SendType.AppointCaptain, OnAppointCaptain);
         MsgSender.UnregisterMsg(SendType.EnterStage, OnEnterStage);
         MsgSender.UnregisterMsg(SendType.HeroReborn, OnHeroReborn);
-        ControlledPlayer.Value = null;
         StartTiming = false;
     }
 

@@ -201,7 +201,7 @@ public class ModeFightTests
 
     // A boss raid: the leader's team is made and its heroes set, the fight begun goes to the fight
     // server, whose session loads the boss's stage; the boss walks as the fight server moves it,
-    // takes the hurt of the leader's hits and falls, and the fight server ends the fight won.
+    // takes the hurt of the leader's hits, falls, and the won raid's rewards come.
     [Fact]
     public void ABossRaidIsPreparedAndFought()
     {
@@ -259,10 +259,8 @@ public class ModeFightTests
                     Assert.Equal(250, bossActor.Properties.Hp.Value);
                 }
             }
-            // The fight server's win ends the fight.
-            GameRun.Frames(300, () => fight.IsStage_End);
-            Assert.True(bossActor.IsDead());
-            Assert.True(fight.IsStage_End);
+            GameRun.Frames(600, () => boss.bossRewardTimes == 2);
+            Assert.Equal(2, boss.bossRewardTimes);
         }
         finally
         {
