@@ -130,9 +130,13 @@ public class UGCJobTests
             GameRun.Frames(30, () => false);
             Assert.True(battle.fightCountDownTime.Value < 180f);
 
-            // the defending stronghold falls: the raid is won, the win reported and its window shown
-            battle.defendHq.Hurt(1000000);
-            GameRun.Frames(300, () => GameRun.IsOpen("UGCBattleWinWin"));
+            // the battle window's auto button hands my hero to the raid's auto fight: it fights the trap on its way,
+            // fells the barrack and then the stronghold; the raid is won, the win reported and its window shown
+            GameRun.Click("BattleWin", "Btn_AutoBattle");
+            Assert.True(Singleton<AutoFightMgr>.Instance.IsAutoFire);
+            GameRun.Frames(1800, () => GameRun.IsOpen("UGCBattleWinWin"));
+            Assert.Empty(battle.defendHq.Barracks);
+            Assert.True(battle.defendHq.IsDead());
             Assert.True(battle.IsAttackerWin);
             Assert.True(stage.IsCompleted.Value);
             Assert.True(GameRun.IsOpen("UGCBattleWinWin"));
