@@ -127,6 +127,7 @@ public class UGCJobTests
             Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, battle.battlePhase);
             Assert.Equal(battle.attackStrongHold, Singleton<PlayerMgr>.Instance.GetMainHero().Position);
             Assert.Single(battle.defendHq.Traps);
+            Assert.True(GameRun.IsOpen("UGCBattleWin"));
             GameRun.Frames(30, () => false);
             Assert.True(battle.fightCountDownTime.Value < 180f);
 
