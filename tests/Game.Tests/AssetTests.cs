@@ -97,36 +97,20 @@ public class AssetTests
     public void TheStartDownloadsAndUnpacksTheBundlesTheServerHasNewer()
     {
         GameRun.Start();
-        string web = ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL;
-        ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = System.Environment.GetEnvironmentVariable("GAME_WEB_URL") + "Source/index";
-        bool downloadAsset = DebugAsset.Use_DownloadAsset;
-        string assetUrl = DebugAsset.Asset_Url;
-        DebugAsset.Load_LocalAsset = false;
-        DebugAsset.Use_DownloadAsset = true;
-        RefAssetVersionMgr versions = Singleton<RefAssetVersionMgr>.Instance;
-        versions.instalAssetVersions.Clear();
-        versions.instalAssetVersions["ui/uitip.7z"] = Installed("ui/uitip.7z", 1, 1);
-        versions.instalAssetVersions["ui/login.unity3d"] = Installed("ui/login.unity3d", 3, 2);
-        LocalSave.SaveFile(LocalSave.GetLocalPath() + "ui/login.unity3d", new byte[0]);
-        Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
-        string bundle = LocalSave.GetLocalPath() + "ui/uitip_ver2.unity3d";
-        LocalSave.DeleteFile(bundle);
         try
         {
-            GameRun.Frames(600, () => Singleton<LocalAssetMgr>.Instance.Inited);
-            Assert.True(File.Exists(bundle));
-            GameObject tipWin = AssetBundle.CreateFromFile(bundle).Load("TipWin", typeof(GameObject)) as GameObject;
-            Assert.Equal("Downloaded", tipWin.transform.Find("Txt_Tip").GetComponent<Text>().text);
+            AssetTests.ReadingBundles(System.Environment.GetEnvironmentVariable("GAME_WEB_URL") + "Source/index", () =>
+            {
+                string bundle = LocalSave.GetLocalPath() + "ui/uitip_ver2.unity3d";
+                LocalSave.DeleteFile(bundle);
+                GameRun.Frames(600, () => Singleton<LocalAssetMgr>.Instance.Inited);
+                Assert.True(File.Exists(bundle));
+                GameObject tipWin = AssetBundle.CreateFromFile(bundle).Load("TipWin", typeof(GameObject)) as GameObject;
+                Assert.Equal("Downloaded", tipWin.transform.Find("Txt_Tip").GetComponent<Text>().text);
+            });
         }
         finally
         {
-            ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = web;
-            DebugAsset.Use_DownloadAsset = downloadAsset;
-            DebugAsset.Asset_Url = assetUrl;
-            versions.instalAssetVersions.Clear();
-            Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
-            // The game's own assets are described under Assets/, not built into bundles.
-            DebugAsset.Load_LocalAsset = true;
             GameRun.End();
         }
     }
@@ -176,19 +160,7 @@ public class AssetTests
     {
         int port = NetworkTests.FreePort();
         gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
-        string web = ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL;
-        ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = string.Format("http://127.0.0.1:{0}/Source/index", port + 1);
-        bool localAsset = DebugAsset.Load_LocalAsset;
-        bool downloadAsset = DebugAsset.Use_DownloadAsset;
-        string assetUrl = DebugAsset.Asset_Url;
-        DebugAsset.Load_LocalAsset = false;
-        DebugAsset.Use_DownloadAsset = true;
-        RefAssetVersionMgr versions = Singleton<RefAssetVersionMgr>.Instance;
-        versions.instalAssetVersions.Clear();
-        versions.instalAssetVersions["ui/uitip.7z"] = Installed("ui/uitip.7z", 1, 1);
-        versions.instalAssetVersions["ui/login.unity3d"] = Installed("ui/login.unity3d", 3, 2);
-        Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
-        try
+        AssetTests.ReadingBundles(string.Format("http://127.0.0.1:{0}/Source/index", port + 1), () =>
         {
             Singleton<AssetVersionMgr>.Instance.RequestAssetVersion();
             for (int i = 0; i < 300 && !AssetVersionMgr.sIsProcessOK; i++)
@@ -198,6 +170,29 @@ public class AssetTests
             }
             Assert.True(AssetVersionMgr.sIsDownloadOK && AssetVersionMgr.sIsProcessOK);
             _checks(port);
+        });
+    }
+
+    // _run with assets read from bundles, the version request going to _versionUrl, and the tip
+    // window's bundle installed at version 1 and the login's (present) at 3; the settings come back after.
+    static void ReadingBundles(string _versionUrl, System.Action _run)
+    {
+        string web = ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL;
+        ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = _versionUrl;
+        bool localAsset = DebugAsset.Load_LocalAsset;
+        bool downloadAsset = DebugAsset.Use_DownloadAsset;
+        string assetUrl = DebugAsset.Asset_Url;
+        DebugAsset.Load_LocalAsset = false;
+        DebugAsset.Use_DownloadAsset = true;
+        RefAssetVersionMgr versions = Singleton<RefAssetVersionMgr>.Instance;
+        versions.instalAssetVersions.Clear();
+        versions.instalAssetVersions["ui/uitip.7z"] = Installed("ui/uitip.7z", 1, 1);
+        versions.instalAssetVersions["ui/login.unity3d"] = Installed("ui/login.unity3d", 3, 2);
+        LocalSave.SaveFile(LocalSave.GetLocalPath() + "ui/login.unity3d", new byte[0]);
+        Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
+        try
+        {
+            _run();
         }
         finally
         {

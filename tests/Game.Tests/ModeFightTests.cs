@@ -170,14 +170,7 @@ public class ModeFightTests
         try
         {
             GameRun.EnterWorld("tester");
-            RobBiz rob = new RobBiz();
-            bool? owned = null;
-            rob.GetShardOwnerListReq(_ok => owned = _ok);
-            GameRun.Frames(120, () => owned != null);
-            rob.selCurrentID = 5001;
-            rob.selCurrentFragmentID = 5102;
-            rob.ChangePlayerOrOpenPlayerWin(true);
-            GameRun.Frames(120, () => rob.playerFragmentList != null);
+            RobBiz rob = ModesTests.ShardChosenToRob();
 
             rob.QuickRobReq(62, 5001, 1, 5102, 1);
             GameRun.Frames(120, () => GameRun.IsOpen("RobBattleWin"));

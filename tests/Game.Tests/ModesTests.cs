@@ -671,6 +671,21 @@ public class ModesTests
     // The game started and the player in the world, its main city loaded and shown (the first
     // entry in a run flies the camera in and opens the main window; later ones skip the show):
     // the mode buildings' windows open over it.
+    // The rob as the shard window leaves it: the player's shards from the server, shard 5102 of
+    // piece 5001 chosen and the opponents who hold it listed.
+    internal static RobBiz ShardChosenToRob()
+    {
+        RobBiz rob = new RobBiz();
+        bool? owned = null;
+        rob.GetShardOwnerListReq(_ok => owned = _ok);
+        GameRun.Frames(120, () => owned != null);
+        rob.selCurrentID = 5001;
+        rob.selCurrentFragmentID = 5102;
+        rob.ChangePlayerOrOpenPlayerWin(true);
+        GameRun.Frames(120, () => rob.playerFragmentList != null);
+        return rob;
+    }
+
     static void InTheWorld()
     {
         GameRun.Start();
@@ -1000,14 +1015,7 @@ public class ModesTests
 
             // Under the shield a rob, as the opponents' list asks, waits for the player's
             // confirmation; once confirmed it goes out and drops the shield.
-            RobBiz rob = new RobBiz();
-            bool? owned = null;
-            rob.GetShardOwnerListReq(_ok => owned = _ok);
-            GameRun.Frames(120, () => owned != null);
-            rob.selCurrentID = 5001;
-            rob.selCurrentFragmentID = 5102;
-            rob.ChangePlayerOrOpenPlayerWin(true);
-            GameRun.Frames(120, () => rob.playerFragmentList != null);
+            RobBiz rob = ModesTests.ShardChosenToRob();
             rob.QuickRobReq(62, 5001, 1, 5102, 1);
             Assert.True(GameRun.IsOpen("ConfirmCancelWin"));
             Assert.True(RobBiz.avoidWarTime > 0);
