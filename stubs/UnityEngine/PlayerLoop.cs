@@ -45,6 +45,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.Advance(FrameTime);
+            Input.NextFrame();
             LoadScenes();
 
             foreach (MonoBehaviour behaviour in s_behaviours.ToArray())

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using SQLite4Unity3d;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -89,7 +90,17 @@ static class GameRun
 
     public static void Click(string _window, string _path)
     {
-        Find(_window, _path).GetComponent<Button>().onClick.Invoke();
+        Tap(Find(_window, _path).gameObject);
+    }
+
+    // A finger put down on the object and lifted at once, through the event system: an inactive or
+    // greyed-out control takes no press.
+    public static void Tap(GameObject _target)
+    {
+        PointerEventData finger = new PointerEventData(EventSystem.current);
+        ExecuteEvents.Execute(_target, finger, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(_target, finger, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(_target, finger, ExecuteEvents.pointerClickHandler);
     }
 
     /// <summary>

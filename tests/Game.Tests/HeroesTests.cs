@@ -129,9 +129,9 @@ public class HeroesTests
 
             GameObject detail = window.transform.Find("Go_SkillInfo").gameObject;
             Assert.False(detail.activeSelf);
-            moba1.Find("Btn_Click").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            GameRun.Tap(moba1.Find("Btn_Click").gameObject);
             Assert.True(detail.activeSelf);
-            moba1.Find("Btn_Click").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            GameRun.Tap(moba1.Find("Btn_Click").gameObject);
             Assert.False(detail.activeSelf);
         }
         finally
@@ -180,7 +180,7 @@ public class HeroesTests
             Assert.True(other.Find("Go_Shard").gameObject.activeSelf);
 
             HeroModule.BizHero.SetCurrentHero(2);
-            owned.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            GameRun.Tap(owned.gameObject);
             Assert.Equal(1, HeroModule.BizHero.GetCurrentHero());
         }
         finally
@@ -357,10 +357,10 @@ public class HeroesTests
             Assert.False(relic1.Find("Go_EquipBtnList").gameObject.activeSelf);
             Assert.False(slots.Find("Go_HallowsSlot_2/Go_EquipSlot/Btn_Add").gameObject.activeSelf);
 
-            weapon.Find("Go_EquipSlot/Img_BG").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            GameRun.Tap(weapon.Find("Go_EquipSlot/Img_BG").gameObject);
             Assert.True(weapon.Find("Go_EquipBtnList").gameObject.activeSelf);
             Assert.Equal(2001, Singleton<ItemManager>.Instance.CurShowEquip.Value.refEquipData.ItemID);
-            weapon.Find("Go_EquipSlot/Img_BG").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            GameRun.Tap(weapon.Find("Go_EquipSlot/Img_BG").gameObject);
             Assert.False(weapon.Find("Go_EquipBtnList").gameObject.activeSelf);
         }
         finally

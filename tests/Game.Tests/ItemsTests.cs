@@ -320,7 +320,7 @@ public class ItemsTests
             Assert.Equal("10000", win.transform.Find("Go_Cost/Txt_Cost").GetComponent<Text>().text);
             Assert.True(win.transform.Find("Go_Cost/Img_GoldIcon").gameObject.activeSelf);
 
-            ok.GetComponent<Button>().onClick.Invoke();
+            GameRun.Tap(ok.gameObject);
             Assert.True(mgr.CardShowEnd);
             Until(() => !Singleton<UIWindowController>.Instance.IsWindowOpened("LuckDrawResultWin"));
         }
@@ -542,7 +542,7 @@ public class ItemsTests
             Transform dayBadge = GameRun.Find("ActivityGiftWeekWin", "Go_ActivityGiftWeek/Go_GiftWeek/Go_DaysToggleList/Go_ScrollRect/Go_ToggleGroup/Tog_Day1/Img_Notice");
             Assert.True(dayBadge.gameObject.activeSelf);
 
-            first.Find("Btn_Reward").GetComponent<Button>().onClick.Invoke();
+            GameRun.Tap(first.Find("Btn_Reward").gameObject);
             Until(() => second.Find("Go_Received").gameObject.activeSelf);
             Assert.Equal("0/5000", first.Find("Txt_Num").GetComponent<Text>().text);
             Assert.True(first.Find("Btn_Go").gameObject.activeSelf);

@@ -653,12 +653,12 @@ public class ModesTests
             Button fight = row.transform.Find("Btn_Fight").GetComponent<Button>();
 
             Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value = 0;
-            fight.onClick.Invoke();
+            GameRun.Tap(fight.gameObject);
             Assert.Equal(0, arena.GetGetChallengerRank());
 
             arena.BuyChallenge(1);
             Pump(() => Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value == 1);
-            fight.onClick.Invoke();
+            GameRun.Tap(fight.gameObject);
             Assert.Equal(5, arena.GetGetChallengerRank());
         }
         finally
