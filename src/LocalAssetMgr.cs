@@ -47,6 +47,7 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
     public const string local_path = "Assets/ExternalResources/";
     public const string local_refdata = "Assets/ExternalResources/refdata/";
     public const string local_language = "Assets/ExternalResources/refdata/Language/";
+    public const string local_lua = "Assets/ExternalResources/lua/";
     public const string local_ui = "Assets/ExternalResources/ui/";
     public const string local_loading_config = "Assets/ExternalResources/ui/Loading/Config/";
     public const string local_loading_material = "Assets/ExternalResources/ui/Loading/Materials/";
@@ -213,6 +214,11 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
         if (!LuaName.EndsWith(".lua"))
         {
             LuaName = LuaName + ".lua";
+        }
+        // The scripts are kept as "<name>.lua.bytes", the files the bundle's assets are built from.
+        if (DebugAsset.Load_LocalAsset)
+        {
+            return Resources.LoadAssetAtPath(local_lua + LuaName + ".bytes", typeof(TextAsset)) as TextAsset;
         }
 
         return Singleton<AssetBundleMgr>.Instance.LoadAsset<TextAsset>(ab_lua, LuaName, true);

@@ -2,8 +2,8 @@ using LuaInterface;
 
 namespace LuaFramework {
     /// <summary>
-    /// Holds the game's Lua state: the wrapped classes are registered when it is made, and the
-    /// scripts' Main runs at start when they define one.
+    /// Holds the game's Lua state: the wrapped classes are registered when it is made; at start
+    /// Main.lua is run (it requires the game's modules) and then its Main.
     /// </summary>
     public class LuaManager : Base {
         private LuaState lua;
@@ -13,11 +13,13 @@ namespace LuaFramework {
         }
 
         void Awake() {
+            new LuaLoader();
             lua = new LuaState();
             BaseWrap.Register(lua);
         }
 
         public void InitStart() {
+            lua.DoFile("Main.lua");
             CallFunction("Main");
         }
 

@@ -20,6 +20,7 @@ namespace LuaInterface
         internal readonly int m_errorMarkerRef;
         private readonly int m_wrapRef;
         private readonly List<KeraLua.LuaFunction> m_functions = new List<KeraLua.LuaFunction>();
+        private readonly KeraLua.LuaFunction m_searcher;
         private readonly Dictionary<Type, int> m_classRefs = new Dictionary<Type, int>();
         private readonly List<object> m_objects = new List<object>();
         private readonly Dictionary<object, int> m_objectIds = new Dictionary<object, int>(ReferenceEqualityComparer.Instance);
@@ -31,6 +32,47 @@ namespace LuaInterface
             Run(WrapperChunk, "tolua", 2);
             m_wrapRef = m_lua.Ref(LuaRegistry.Index);
             m_errorMarkerRef = m_lua.Ref(LuaRegistry.Index);
+            // require finds a module through LuaFileUtils, in place of Lua's own search of package.path.
+            m_searcher = Searcher;
+            m_lua.GetGlobal("package");
+            m_lua.GetField(-1, "searchers");
+            m_lua.PushCFunction(m_searcher);
+            m_lua.RawSetInteger(-2, 2);
+            m_lua.Pop(2);
+        }
+
+        // A searcher returns the module's chunk, or a message saying why there is none.
+        private static int Searcher(IntPtr L)
+        {
+            Lua lua = Lua.FromIntPtr(L);
+            string name = lua.ToString(1, false);
+            byte[] buffer = null;
+            try
+            {
+                buffer = LuaFileUtils.Instance.ReadFile(name);
+            }
+            catch (Exception e)
+            {
+                lua.PushString("\n\t" + e.Message);
+                return 1;
+            }
+            if (buffer == null)
+            {
+                lua.PushString("\n\tno file '" + name + "'");
+                return 1;
+            }
+            lua.LoadBuffer(buffer, "@" + name);
+            return 1;
+        }
+
+        public void DoFile(string fileName)
+        {
+            byte[] buffer = LuaFileUtils.Instance.ReadFile(fileName);
+            if (buffer == null)
+            {
+                throw new LuaException("cannot open " + fileName);
+            }
+            Run(new System.Text.UTF8Encoding(false).GetString(buffer), "@" + fileName, 0);
         }
 
         internal static LuaState Get(IntPtr L)
