@@ -289,6 +289,8 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
         Singleton<UIWindowController>.Instance.CloseAllWindow();
         UnInitManagers();
         InitManagers();
+        // The next login's first city entry plays its show and opens the main window again.
+        MainStage.isFirstCreat = true;
         EnterLoginStage();
     }
 

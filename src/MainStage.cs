@@ -25,7 +25,7 @@ public class MainStage : Stage
     public bool IsOberveBuilding { get; set; }
 
     /// <summary>
-    /// Static, so it stays false after the first city entry for the rest of the process.
+    /// Static: false after the first city entry of a login, until CatGame.ReLogin.
     /// </summary>
     public static bool isFirstCreat = true; 
 
@@ -277,8 +277,8 @@ public class MainStage : Stage
             AmbientSoundEvent = FMODUnity.RuntimeManager.CreateInstance("snapshot:/ambience_off");
         }
 
-        // isFirstCreat is static, so only the first city entry in a process plays an intro. Later
-        // entries mark the show as ended at once.
+        // Only the first city entry of a login plays an intro. Later entries (back from a dungeon)
+        // mark the show as ended at once.
         if (isFirstCreat)//第一次登录主城 才会执行
         {
             Singleton<GameGuideManager>.Instance.FirstToCity();

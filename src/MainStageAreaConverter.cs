@@ -67,8 +67,8 @@ public class MainStageAreaConverter
     /// </summary>
     public void InitAreaState()
     {
-        // The loading screen calls this; the area depends on the stage the game came from. From
-        // Login nothing is set, so the area kept from before is used.
+        // The loading screen calls this; the area depends on the stage the game came from. A login
+        // enters at the airship.
         GameStage lastStage = Singleton<StageMgr>.Instance.GetLastStage();
         switch (lastStage)
         {
@@ -567,5 +567,6 @@ public class MainStageAreaConverter
 
     private void EnterMainStageFromLogin()
     {
+        CurrentMainStageArea = MainStageAreaType.AirShip;
     }
 }

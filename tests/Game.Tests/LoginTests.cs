@@ -79,4 +79,35 @@ public class LoginTests
             GameRun.End();
         }
     }
+
+    // Logged out from the settings, which the profile opens, and logged in again in the same run:
+    // the city is entered with its main window, as at the first login.
+    [Fact]
+    public void ALogOutFromTheSettingsAndASecondLoginShowTheMainWindow()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterWorld("tester");
+            GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
+            Assert.True(GameRun.IsOpen("MainWin"));
+
+            GameRun.Click("MainWin", "Go_TeamInfo/Btn_HeadIcon");
+            GameRun.Frames(60, () => GameRun.IsOpen("CharacterInfoWin"));
+            GameRun.Click("CharacterInfoWin", "Btn_Setting");
+            GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
+            GameRun.Click("SystemSettingWin", "Go_TeamIconChange/Btn_Quit");
+            GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
+            Assert.False(GameRun.IsOpen("MainWin"));
+
+            GameRun.EnterWorld("tester");
+            GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
+            Assert.True(GameRun.IsOpen("MainWin"));
+            Assert.True(GameRun.IsOpen("ResourceWin"));
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
