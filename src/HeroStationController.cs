@@ -55,6 +55,8 @@ public class HeroStationController : MonoBehaviour, IPointerClickHandler
         {
             return;
         }
+        // 候选英雄按本源属性排序后列出
+        biz.SortStationCandidate();
         Singleton<UIWindowController>.Instance.OpenWindow("StationCandidateListWin", biz);
     }
 }

@@ -3,7 +3,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// 剧情对话窗口：按顺序播放剧情对话，角色在左侧或右侧的对话框说话，点击播放下一句，播完或跳过后关闭
+/// 剧情对话窗口：按顺序播放剧情对话，角色在左侧或右侧的对话框说话，点击播放下一句，播完或跳过后关闭；
+/// 章节地图上的关卡剧情关闭后回到章节地图
 /// </summary>
 public class StoryModeWin : UIBaseWindow, IPointerClickHandler
 {
@@ -72,5 +73,11 @@ public class StoryModeWin : UIBaseWindow, IPointerClickHandler
     private void Close()
     {
         Singleton<UIWindowController>.Instance.CloseWindow("StoryModeWin", true);
+        // 关卡剧情播完回到章节地图
+        if (Singleton<StageMgr>.Instance.Stage is MainStage && MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.ChapterMap)
+        {
+            Singleton<UIWindowController>.Instance.OpenWindow("ChapterMapWin");
+            Singleton<UIWindowController>.Instance.OpenWindow("MainWin");
+        }
     }
 }

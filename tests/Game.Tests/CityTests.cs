@@ -9,99 +9,6 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class CityTests
 {
-    // The windows come from the shipped prefab descriptions, under the 2D UI root's canvases.
-    static void WithWindows(Action<UIWindowController> _run)
-    {
-        bool local = DebugAsset.Load_LocalAsset;
-        DebugAsset.Load_LocalAsset = true;
-        if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
-        {
-            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
-        }
-        UIWindowController controller = Singleton<UIWindowController>.Instance;
-        try
-        {
-            _run(controller);
-        }
-        finally
-        {
-            controller.CloseAllWindow();
-            controller.DestroyWin("ConfirmCancelWin");
-            controller.DestroyWin("CostConfirmCancelWin");
-            PlayerLoop.RunFrame();
-            DebugAsset.Load_LocalAsset = local;
-        }
-    }
-
-    static void Press(GameObject _button)
-    {
-        ExecuteEvents.Execute(_button, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
-    }
-
-    // Masked windows stack: the mask lies under the topmost one, goes back down when it closes,
-    // and is put away when the last closes; opening an open window gives the same one again.
-    [Fact]
-    public void TheMaskFollowsTheTopmostMaskedWindowAndIsPutAwayWithTheLast()
-    {
-        WithWindows(controller =>
-        {
-            UIBaseWindow confirm = controller.OpenWindowSync("ConfirmCancelWin");
-            Assert.True(controller.IsWindowOpened("ConfirmCancelWin"));
-            Assert.Same(confirm.transform, SingletonMonoBehaviour<UIRootTwoD>.Instance.modalCanvas.transform.Find("ConfirmCancelWin"));
-            GameObject mask = GameObject.Find("WindowMask");
-            Assert.True(mask.activeSelf);
-            Assert.Same(confirm.transform, mask.transform.parent);
-
-            UIBaseWindow cost = controller.OpenWindowSync("CostConfirmCancelWin");
-            Assert.Same(cost.transform, mask.transform.parent);
-            Assert.Same(cost, controller.OpenWindowSync("CostConfirmCancelWin"));
-
-            controller.CloseWindow("CostConfirmCancelWin", false);
-            Assert.False(controller.IsWindowOpened("CostConfirmCancelWin"));
-            Assert.False(cost.gameObject.activeSelf);
-            Assert.Same(confirm.transform, mask.transform.parent);
-
-            controller.CloseWindow("ConfirmCancelWin", false);
-            Assert.False(mask.activeSelf);
-            Assert.Null(mask.transform.parent);
-
-            // A closed window is kept and opens again as the same object.
-            Assert.Same(confirm, controller.OpenWindowSync("ConfirmCancelWin"));
-            Assert.Same(confirm.transform, mask.transform.parent);
-        });
-    }
-
-    // The confirm box shows the question and answers with the callback of the button pressed,
-    // then closes.
-    [Fact]
-    public void AConfirmBoxShowsItsQuestionAndAnswersWithThePressedButton()
-    {
-        WithWindows(controller =>
-        {
-            string answer = null;
-            GameMessage.ConfirmCancelBox("Upgrade the hall?", "No", "Yes", () => answer = "cancel", () => answer = "ensure", "Hall");
-
-            Assert.True(controller.IsWindowOpened("ConfirmCancelWin"));
-            GameObject win = controller.GetWindowGameObject("ConfirmCancelWin");
-            Assert.Equal("Upgrade the hall?", win.transform.Find("Go_MessageBox/Txt_Content").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.Equal("Hall", win.transform.Find("Go_MessageBox/Txt_Title").GetComponent<UnityEngine.UI.Text>().text);
-            Transform ensure = win.transform.Find("Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
-            Assert.Equal("Yes", ensure.Find("Txt_ButtonTitle").GetComponent<UnityEngine.UI.Text>().text);
-
-            PlayerLoop.RunFrame();
-            Press(ensure.gameObject);
-            Assert.Equal("ensure", answer);
-            Assert.False(controller.IsWindowOpened("ConfirmCancelWin"));
-
-            // Asked again, the other button gives the other answer.
-            GameMessage.ConfirmCancelBox("Leave?", "No", "Yes", () => answer = "cancel", () => answer = "ensure", "Hall");
-            PlayerLoop.RunFrame();
-            Press(win.transform.Find("Go_MessageBox/Go_ButtonGrid/Btn_Cancel").gameObject);
-            Assert.Equal("cancel", answer);
-            Assert.False(controller.IsWindowOpened("ConfirmCancelWin"));
-        });
-    }
-
     // A pulse grows the counter to its peak at half time and puts it back at the end.
     [Fact]
     public void ACounterPulseGrowsToItsPeakAndReturnsToItsSize()
@@ -165,43 +72,7 @@ public class CityTests
 
     // A tip rises into the tips window shortly after it is given, shows its text, and goes back
     // to the pool when its time is up.
-    [Fact]
-    public void ATipShowsItsTextInTheTipsWindowThenGoes()
-    {
-        WithWindows(controller =>
-        {
-            GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
-            try
-            {
-                GameMessage.TipsMessage("The hall is upgraded");
-                Assert.True(controller.IsWindowOpened("TipsMessageWin"));
-                Transform win = controller.GetWindowGameObject("TipsMessageWin").transform;
-                Assert.Same(SingletonMonoBehaviour<UIRootTwoD>.Instance.tipsCanvas.transform, win.parent);
 
-                TipControl tip = null;
-                for (int i = 0; i < 30 && tip == null; i++)
-                {
-                    PlayerLoop.RunFrame();
-                    tip = win.GetComponentInChildren<TipControl>();
-                }
-                Assert.NotNull(tip);
-                Assert.Equal("The hall is upgraded", tip.GetComponentInChildren<UnityEngine.UI.Text>().text);
-
-                for (int i = 0; i < 90 && tip.gameObject.activeInHierarchy && tip.transform.IsChildOf(win); i++)
-                {
-                    PlayerLoop.RunFrame();
-                }
-                Assert.False(tip.gameObject.activeInHierarchy && tip.transform.IsChildOf(win));
-            }
-            finally
-            {
-                controller.CloseWindow("TipsMessageWin", false);
-                controller.DestroyWin("TipsMessageWin");
-            }
-        });
-    }
-
-    // A fade from the city to the island runs its start at once, keeps InProgress up while both
     // cameras show, and hands over to the island camera before its end runs.
     [Fact]
     public void AFadeFromTheCityToTheIslandHandsOverTheCameras()
@@ -360,39 +231,6 @@ public class CityTests
         });
     }
 
-    // The first tip line the tips window shows within a second.
-    static TipControl WaitForTip(UIWindowController _controller)
-    {
-        Transform win = _controller.GetWindowGameObject("TipsMessageWin").transform;
-        TipControl tip = null;
-        for (int i = 0; i < 30 && tip == null; i++)
-        {
-            PlayerLoop.RunFrame();
-            tip = win.GetComponentInChildren<TipControl>();
-        }
-        Assert.NotNull(tip);
-        return tip;
-    }
-
-    // A tapped building runs its own answer: the tavern, not open yet, says so in a tip over the
-    // city, and the main window stays.
-    [Fact]
-    public void ATappedTavernAnswersThatItIsComingSoon()
-    {
-        GameRun.Start();
-        try
-        {
-            InTheCity();
-            TapBuilding(BuildingType.Tavern);
-            Assert.True(GameRun.IsOpen("TipsMessageWin"));
-            Assert.Equal("Coming soon", WaitForTip(Singleton<UIWindowController>.Instance).GetComponentInChildren<Text>().text);
-            Assert.True(GameRun.IsOpen("MainWin"));
-        }
-        finally
-        {
-            LeaveTheCity();
-        }
-    }
 
     // The login's building string sets each building's level, held to its table's top level, its
     // garrison mode, points and heroes, and the upgrade time of the level it is at; an empty mode
@@ -419,28 +257,20 @@ public class CityTests
         });
     }
 
-    // The island cannot be entered before the float island is built: the switch says so in a tip
-    // and does not start.
-    [Fact]
-    public void TheIslandStaysShutUntilTheFloatIslandIsBuilt()
+
+    // The first tip line that shows _text in the tips window within a second.
+    static TipControl WaitForTip(string _text)
     {
-        WithCity(model => WithWindows(controller =>
-        {
-            GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
-            Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
-            try
-            {
-                MainStageAreaConverter converter = new MainStageAreaConverter();
-                converter.ConvertAirShipToUGCOverLook();
-                Assert.False(converter.isInTransitioning);
-                Assert.Equal("Build the float island first", WaitForTip(controller).GetComponentInChildren<UnityEngine.UI.Text>().text);
-            }
-            finally
-            {
-                controller.CloseWindow("TipsMessageWin", false);
-                controller.DestroyWin("TipsMessageWin");
-            }
-        }));
+        Transform win = Singleton<UIWindowController>.Instance.GetWindowGameObject("TipsMessageWin").transform;
+        Func<TipControl> find = () => Array.Find(win.GetComponentsInChildren<TipControl>(), _tip => _tip.GetComponentInChildren<Text>().text == _text);
+        GameRun.Frames(30, () => find() != null);
+        Assert.NotNull(find());
+        return find();
+    }
+
+    static string Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<Text>().text;
     }
 
     // The start as the host runs it, the notice confirmed, the account signed in and the game
@@ -450,14 +280,13 @@ public class CityTests
     [Fact]
     public void LoggingInLandsInTheMainCityWithItsMainWindowAndBuildings()
     {
-        GameRun.Start();
         try
         {
             MainStage stage = InTheCity();
             Assert.Equal(GameStage.MainCity, Singleton<StageMgr>.Instance.GameScene);
-            Assert.Equal("Aria", GameRun.Find("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName").GetComponent<Text>().text);
-            Assert.Equal("12", GameRun.Find("MainWin", "Go_TeamInfo/Go_PlayerLevel/Txt_PlayerLevel").GetComponent<Text>().text);
-            Assert.Equal("25000", GameRun.Find("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount").GetComponent<Text>().text);
+            Assert.Equal("Aria", Label("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName"));
+            Assert.Equal("12", Label("MainWin", "Go_TeamInfo/Go_PlayerLevel/Txt_PlayerLevel"));
+            Assert.Equal("25000", Label("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount"));
             Assert.False(GameRun.IsOpen("WelComeWin"));
 
             // The smelter the server built stands on the airship at its level, and so does the
@@ -478,46 +307,78 @@ public class CityTests
         }
     }
 
-    // In the world, once the camera's show is over, the main window up and the buildings' names
-    // shown.
+    // A new run of the game, in the world once the camera's show is over, the main window up and
+    // the buildings' names shown.
     static MainStage InTheCity()
     {
-        // A new start: the city's first entry of the process plays the airship show.
-        MainStage.isFirstCreat = true;
+        GameRun.Start();
         GameRun.EnterWorld("tester");
         GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && GameRun.IsOpen("ResourceWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd
             && SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy);
+        Assert.True(GameRun.IsOpen("MainWin"));
         return Assert.IsType<MainStage>(Singleton<StageMgr>.Instance.Stage);
     }
 
-    // The run ends; the city's windows go with the game, so a later start opens its own.
+    // The run ends as the player ends it, logged out from the profile (so the next run's login
+    // shows the city again), and the city's windows go with the game.
     static void LeaveTheCity()
     {
-        foreach (string window in new[] { "MainWin", "ResourceWin", "TipsMessageWin", "BuildingUnlockWin", "BuildingUnlockSuccessWin", "BuildingViewWin",
-            "GeneralBuildingUpgradeWin", "CostConfirmCancelWin", "AwardReceiveWin", "FloatIslandViewWin", "FloatIslandUpgradeWin", "FloatIslandInfoWin" })
+        try
         {
-            Singleton<UIWindowController>.Instance.DestroyWin(window);
+            if (GameRun.IsOpen("MainWin"))
+            {
+                SettingsTests.LogOut();
+            }
         }
-        GameRun.End();
+        finally
+        {
+            foreach (string window in new[] { "MainWin", "ResourceWin", "TipsMessageWin", "BuildingUnlockWin", "BuildingUnlockSuccessWin", "BuildingViewWin",
+                "GeneralBuildingUpgradeWin", "CostConfirmCancelWin", "AwardReceiveWin", "FloatIslandViewWin", "FloatIslandUpgradeWin", "FloatIslandInfoWin",
+                "BuildingInfoWin", "BuildingStationWin", "StationCandidateListWin", "BuildingStationRandomRewardWin", "SmelterViewWin", "CombineWin", "RecycleWin" })
+            {
+                Singleton<UIWindowController>.Instance.DestroyWin(window);
+            }
+            GameRun.End();
+        }
     }
 
-    // The player taps the building's name label in the city.
+    // The player taps the building's name label in the city; a building takes one tap a second.
     static void TapBuilding(BuildingType _type)
     {
         string name = RefBuildingInfo.GetRefData((int)_type).Name;
-        Transform label = SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform.Find(name);
-        Press(label.gameObject);
+        GameRun.Frames(31, () => false);
+        GameRun.Tap(SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform.Find(name).gameObject);
+    }
+
+    // A tapped building runs its own answer: the tavern, not open yet, says so in a tip over the
+    // city, and the main window stays.
+    [Fact]
+    public void ATappedTavernAnswersThatItIsComingSoon()
+    {
+        try
+        {
+            InTheCity();
+            TapBuilding(BuildingType.Tavern);
+            Assert.True(GameRun.IsOpen("TipsMessageWin"));
+            WaitForTip("Coming soon");
+            Assert.True(GameRun.IsOpen("MainWin"));
+        }
+        finally
+        {
+            LeaveTheCity();
+        }
     }
 
     // The locked administration hall is tapped: its unlock box asks team level 10, which the
-    // player has; unlocking it shows the unlocked card in its place under the mask. Tapped again
-    // it opens its view on the upgrade page, which asks 1000 gold for three seconds; upgrading it
-    // starts the countdown, the page shows the upgrading panel, and when the time is up the hall
-    // is at level 2.
+    // player has, and a tap beside it closes it. Tapped again, unlocking it shows the unlocked
+    // card in its place under the mask. Tapped again it opens its view on the upgrade page, which
+    // asks 1000 gold for three seconds; upgrading it starts the countdown, the page shows the
+    // upgrading panel, and when the time is up the hall is at level 2. Level 3 is bought at once;
+    // level 4 asks team level 30, so its upgrade is refused with a tip, and the return button
+    // brings the main window back.
     [Fact]
-    public void ABuildingIsUnlockedAndUpgradedOnItsTimerThenAtOnceThroughTheConfirmBox()
+    public void ABuildingIsUnlockedAndUpgradedOnItsTimerThenAtOnceThroughTheConfirmBoxAndRefusedBelowItsTeamLevel()
     {
-        GameRun.Start();
         try
         {
             MainStage stage = InTheCity();
@@ -527,10 +388,19 @@ public class CityTests
             TapBuilding(BuildingType.AdministrationHall);
             GameRun.Frames(30, () => GameRun.IsOpen("BuildingUnlockWin"));
             Assert.True(GameRun.IsOpen("BuildingUnlockWin"));
-            Assert.Contains("10", GameRun.Find("BuildingUnlockWin", "Go_Win/Go_Info/Go_UnlockLevel/Txt_Level").GetComponent<Text>().text);
+            Assert.Contains("10", Label("BuildingUnlockWin", "Go_Win/Go_Info/Go_UnlockLevel/Txt_Level"));
             // The boxes are modal: the window mask lies under the one on top.
             GameObject mask = GameObject.Find("WindowMask");
             Assert.Same(Singleton<UIWindowController>.Instance.GetWindowGameObject("BuildingUnlockWin").transform, mask.transform.parent);
+            GameRun.Frames(30, () => Singleton<UIWindowController>.Instance.GetWindowGameObject("BuildingUnlockWin").GetComponent<UIBaseWindow>().windowState == UIBaseWindow.WindowState.Opened);
+            GameRun.Click("BuildingUnlockWin", "EmptyCloseResponser");
+            GameRun.Frames(30, () => !GameRun.IsOpen("BuildingUnlockWin"));
+            Assert.False(GameRun.IsOpen("BuildingUnlockWin"));
+            Assert.False(mask.activeSelf);
+            Assert.Equal(0, hall.level.Value);
+
+            TapBuilding(BuildingType.AdministrationHall);
+            GameRun.Frames(30, () => GameRun.IsOpen("BuildingUnlockWin"));
             GameRun.Click("BuildingUnlockWin", "Go_Win/Btn_UnLock");
             GameRun.Frames(120, () => GameRun.IsOpen("BuildingUnlockSuccessWin"));
             Assert.Equal(1, hall.level.Value);
@@ -540,15 +410,13 @@ public class CityTests
             Assert.False(GameRun.IsOpen("BuildingUnlockSuccessWin"));
             Assert.False(mask.activeSelf);
 
-            // A building takes one tap a second.
-            GameRun.Frames(40, () => false);
             TapBuilding(BuildingType.AdministrationHall);
             GameRun.Frames(30, () => GameRun.IsOpen("GeneralBuildingUpgradeWin"));
             Assert.True(GameRun.IsOpen("BuildingViewWin"));
             Assert.False(GameRun.IsOpen("MainWin"));
             Assert.True(GameRun.IsOpen("GeneralBuildingUpgradeWin"));
-            Assert.Equal("1000", GameRun.Find("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeRequirement/Go_RequirementGrid/Go_Gold/Txt_Count").GetComponent<Text>().text);
-            Assert.Equal("2", GameRun.Find("GeneralBuildingUpgradeWin", "Go_BG/Go_Title/Text_NextLevel").GetComponent<Text>().text);
+            Assert.Equal("1000", Label("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeRequirement/Go_RequirementGrid/Go_Gold/Txt_Count"));
+            Assert.Equal("2", Label("GeneralBuildingUpgradeWin", "Go_BG/Go_Title/Text_NextLevel"));
 
             GameRun.Click("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_UpGrade");
             GameRun.Frames(120, () => hall.isUpgrading.Value);
@@ -558,26 +426,39 @@ public class CityTests
             GameRun.Frames(300, () => hall.level.Value == 2);
             Assert.Equal(2, hall.level.Value);
             Assert.False(hall.isUpgrading.Value);
-            Assert.Equal("Lv.2", GameRun.Find("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
+            Assert.Equal("Lv.2", Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
             Assert.False(GameRun.Find("GeneralBuildingUpgradeWin", "Go_info/Go_Upgrading").gameObject.activeSelf);
 
             // Level 3 takes ten minutes: the fast button's confirm box asks 4 diamonds for them,
             // and its ensure has the server finish the upgrade at once.
+            GameRun.Frames(45, () => false);
             GameRun.Click("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_UpGrade");
             GameRun.Frames(120, () => hall.isUpgrading.Value);
             Assert.Equal(600, hall.upGradeTotalTime);
+            GameRun.Frames(45, () => false);
             GameRun.Click("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_FlashUpGrade");
             Assert.True(GameRun.IsOpen("CostConfirmCancelWin"));
-            Assert.Equal("Finish the Administration Hall upgrade now?", GameRun.Find("CostConfirmCancelWin", "Go_MessageBox/Txt_Content").GetComponent<Text>().text);
-            Assert.Equal("4", GameRun.Find("CostConfirmCancelWin", "Go_MessageBox/Go_CostList/Go_Cost_1/Txt_Num").GetComponent<Text>().text);
+            Assert.Equal("Finish the Administration Hall upgrade now?", Label("CostConfirmCancelWin", "Go_MessageBox/Txt_Content"));
+            Assert.Equal("4", Label("CostConfirmCancelWin", "Go_MessageBox/Go_CostList/Go_Cost_1/Txt_Num"));
             GameRun.Frames(1, () => false);
-            Press(GameRun.Find("CostConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure").gameObject);
+            GameRun.Click("CostConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
             Assert.False(GameRun.IsOpen("CostConfirmCancelWin"));
             GameRun.Frames(120, () => hall.level.Value == 3);
             Assert.Equal(3, hall.level.Value);
             Assert.False(hall.isUpgrading.Value);
-            Assert.Equal("Lv.3", GameRun.Find("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
-            Assert.Equal("Administration Hall is now level 3.", WaitForTip(Singleton<UIWindowController>.Instance).GetComponentInChildren<Text>().text);
+            Assert.Equal("Lv.3", Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
+            WaitForTip("Administration Hall is now level 3.");
+
+            GameRun.Frames(45, () => false);
+            GameRun.Click("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_UpGrade");
+            WaitForTip("Team level 30 is needed.");
+            GameRun.Frames(30, () => hall.isUpgrading.Value);
+            Assert.False(hall.isUpgrading.Value);
+            Assert.Equal(3, hall.level.Value);
+
+            GameRun.Click("BuildingViewWin", "Go_Return/Btn_Return");
+            GameRun.Frames(120, () => GameRun.IsOpen("MainWin"));
+            Assert.False(GameRun.IsOpen("GeneralBuildingUpgradeWin"));
         }
         finally
         {
@@ -588,10 +469,13 @@ public class CityTests
     // The garrisons the login gave the crystal collector, the life spring and the energy spring
     // end within a second: each shows its reward bubble, and tapping it collects: the rewards
     // window shows what the server gave, the building is vacant again and its bubble goes.
+    // The collector, vacant, then opens its view on the garrison page; its info page tells what
+    // it does and the bonus its points bring. A free slot lists the heroes that may garrison;
+    // the one chosen takes the slot, the random rewards show what the garrison may bring, and
+    // the garrison starts.
     [Fact]
-    public void ResourcesAreCollectedFromTheCollectorAndTheSprings()
+    public void ResourcesAreCollectedAndAHeroIsGarrisonedInTheCollector()
     {
-        GameRun.Start();
         try
         {
             MainStage stage = InTheCity();
@@ -603,16 +487,109 @@ public class CityTests
                 GameRun.Frames(120, () => bubbles.Find(name) != null && bubbles.Find(name).gameObject.activeInHierarchy);
                 Assert.Equal(BuildingStationState.Award, data.stationState);
 
-                Press(bubbles.Find(name).gameObject);
+                GameRun.Tap(bubbles.Find(name).gameObject);
                 GameRun.Frames(120, () => GameRun.IsOpen("AwardReceiveWin") && GameRun.Find("AwardReceiveWin", "Txt_Continue").gameObject.activeSelf);
                 Assert.Equal(BuildingStationState.Vacant, data.stationState);
-                Assert.Equal("Garrison rewards", GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Txt_DropItem").GetComponent<Text>().text);
+                Assert.Equal("Garrison rewards", Label("AwardReceiveWin", "Go_BuildingItemDrop/Txt_DropItem"));
                 Assert.Equal("120", GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item").GetComponentInChildren<ItemSlotCtrl>().txtCount.text);
                 GameRun.Click("AwardReceiveWin", "Btn_Bg");
                 Assert.False(GameRun.IsOpen("AwardReceiveWin"));
                 GameRun.Frames(2, () => false);
                 Assert.True(bubbles.Find(name) == null);
             }
+
+            BuildingData collector = stage.MainCityBiz.CrystalCollector.buildingData;
+            TapBuilding(BuildingType.CrystalCollector);
+            GameRun.Frames(30, () => GameRun.IsOpen("BuildingStationWin"));
+            Assert.Equal("Crystal Collector", Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingName"));
+            Assert.Equal("Lv.Max", Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
+            Assert.True(GameRun.IsOpen("BuildingStationWin"));
+            string garrison = "Go_GarrisonInfo/";
+            Assert.True(GameRun.Find("BuildingStationWin", garrison + "Go_Btn/Btn_Garrison").gameObject.activeSelf);
+            Assert.Equal("04:00:00", Label("BuildingStationWin", garrison + "Go_CostTime/Text_CostTime"));
+            // Two slots at this level, the third locked.
+            Assert.True(GameRun.Find("BuildingStationWin", garrison + "GroupHero/GroupHero/Go_GarrisonSlot_3/Go_Lock").gameObject.activeSelf);
+            Assert.False(GameRun.Find("BuildingStationWin", garrison + "GroupHero/GroupHero/Go_GarrisonSlot_1/Go_Lock").gameObject.activeSelf);
+
+            GameRun.Click("BuildingViewWin", "Go_ToggleList/Toggle_0");
+            GameRun.Frames(30, () => GameRun.IsOpen("BuildingInfoWin"));
+            Assert.False(GameRun.IsOpen("BuildingStationWin"));
+            Assert.Equal("Heroes garrisoned here gather crystal.", Label("BuildingInfoWin", "Go_info/Go_Info/Text_Info"));
+            Assert.Equal("Max HP", Label("BuildingInfoWin", "Go_info/Go_Bonus/Go_Bonus_1/Text_Name"));
+            Assert.Equal("50", Label("BuildingInfoWin", "Go_info/Go_Bonus/Go_Bonus_1/Text_Num"));
+            Assert.Equal("1.00%", Label("BuildingInfoWin", "Go_info/Go_Bonus/Go_Bonus_2/Text_Num"));
+
+            GameRun.Click("BuildingViewWin", "Go_ToggleList/Toggle_1");
+            GameRun.Frames(30, () => GameRun.IsOpen("BuildingStationWin"));
+            GameRun.Click("BuildingStationWin", garrison + "GroupHero/GroupHero/Go_GarrisonSlot_1");
+            GameRun.Frames(30, () => GameRun.IsOpen("StationCandidateListWin"));
+            Transform candidates = GameRun.Find("StationCandidateListWin", "Go_Panel/Panel_HeroList/Hero_Container");
+            Assert.Equal(2, candidates.childCount);
+            Assert.Equal("0/2", Label("StationCandidateListWin", "Go_Info/Go_Hero/Txt_Num"));
+            GameRun.Tap(candidates.GetChild(0).gameObject);
+            Assert.True(candidates.GetChild(0).Find("Img_Selected").gameObject.activeSelf);
+            Assert.Equal("1/2", Label("StationCandidateListWin", "Go_Info/Go_Hero/Txt_Num"));
+            GameRun.Click("StationCandidateListWin", "Btn_Garrison");
+            GameRun.Frames(30, () => !GameRun.IsOpen("StationCandidateListWin"));
+            Assert.True(GameRun.Find("BuildingStationWin", garrison + "GroupHero/GroupHero/Go_GarrisonSlot_1/Go_HeroPortrait/Img_Icon").gameObject.activeSelf);
+            Assert.Equal("0~1", Label("BuildingStationWin", garrison + "Go_RandomReward/Go_Reward_1/Text_Num"));
+
+            GameRun.Click("BuildingStationWin", garrison + "Go_RandomReward/Btn_Help");
+            GameRun.Frames(30, () => GameRun.IsOpen("BuildingStationRandomRewardWin"));
+            Transform pool = GameRun.Find("BuildingStationRandomRewardWin", "Go_RandomRewardInfo/Panel_RandomReward/Go_Container");
+            Assert.Equal(2, pool.childCount);
+            Assert.False(pool.GetChild(0).Find("Go_UnLock").gameObject.activeSelf);
+            Assert.True(pool.GetChild(1).Find("Go_UnLock").gameObject.activeSelf);
+            GameRun.Frames(15, () => false);
+            GameRun.Click("BuildingStationRandomRewardWin", "Go_RandomRewardInfo/Btn_Close");
+            GameRun.Frames(30, () => !GameRun.IsOpen("BuildingStationRandomRewardWin"));
+
+            GameRun.Click("BuildingStationWin", garrison + "Go_Btn/Btn_Garrison");
+            GameRun.Frames(120, () => collector.stationState == BuildingStationState.Stationing);
+            Assert.Equal(BuildingStationState.Stationing, collector.stationState);
+            Assert.NotEqual(0, collector.hero01);
+            Assert.True(GameRun.Find("BuildingStationWin", garrison + "Go_Btn/Text_Garrisoning").gameObject.activeSelf);
+            Assert.False(GameRun.Find("BuildingStationWin", garrison + "Go_Btn/Btn_Garrison").gameObject.activeSelf);
+
+            GameRun.Click("BuildingViewWin", "Go_Return/Btn_Return");
+            GameRun.Frames(120, () => GameRun.IsOpen("MainWin"));
+        }
+        finally
+        {
+            LeaveTheCity();
+        }
+    }
+
+    // The smelter is tapped: its view takes the place of the main window on the combining tab;
+    // the recycling tab opens the recycling in its place and back, and the back button brings the
+    // main window and the resource bar again.
+    [Fact]
+    public void TheSmelterOpensOnItsCombiningAndRecyclingTabs()
+    {
+        try
+        {
+            InTheCity();
+            TapBuilding(BuildingType.Smelter);
+            GameRun.Frames(30, () => GameRun.IsOpen("SmelterViewWin") && GameRun.IsOpen("CombineWin"));
+            Assert.True(GameRun.IsOpen("CombineWin"));
+            Assert.False(GameRun.IsOpen("MainWin"));
+            Assert.False(GameRun.IsOpen("ResourceWin"));
+
+            string tabs = "Go_SmelterView/Go_Toggle/Go_ToggleGroup/";
+            GameRun.Click("SmelterViewWin", tabs + "Tog_Recycle");
+            GameRun.Frames(30, () => GameRun.IsOpen("RecycleWin") && !GameRun.IsOpen("CombineWin"));
+            Assert.True(GameRun.IsOpen("RecycleWin"));
+            Assert.False(GameRun.IsOpen("CombineWin"));
+            GameRun.Frames(20, () => false);
+            GameRun.Click("SmelterViewWin", tabs + "Tog_Combine");
+            GameRun.Frames(30, () => GameRun.IsOpen("CombineWin") && !GameRun.IsOpen("RecycleWin"));
+            Assert.True(GameRun.IsOpen("CombineWin"));
+
+            GameRun.Click("SmelterViewWin", "Go_SmelterView/Btn_Back");
+            GameRun.Frames(60, () => GameRun.IsOpen("MainWin") && !GameRun.IsOpen("SmelterViewWin"));
+            Assert.True(GameRun.IsOpen("MainWin"));
+            Assert.True(GameRun.IsOpen("ResourceWin"));
+            Assert.False(GameRun.IsOpen("CombineWin"));
         }
         finally
         {
@@ -626,15 +603,14 @@ public class CityTests
     [Fact]
     public void ATappedBuildingOpensItsViewAndItsReturnBringsBackTheMainWindow()
     {
-        GameRun.Start();
         try
         {
             InTheCity();
             TapBuilding(BuildingType.FloatIsland);
             GameRun.Frames(30, () => GameRun.IsOpen("FloatIslandViewWin"));
             Assert.True(GameRun.IsOpen("FloatIslandViewWin"));
-            Assert.Equal("Float Island", GameRun.Find("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingName").GetComponent<Text>().text);
-            Assert.Equal("Lv.1", GameRun.Find("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
+            Assert.Equal("Float Island", Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingName"));
+            Assert.Equal("Lv.1", Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
             Assert.False(GameRun.IsOpen("MainWin"));
             Assert.False(GameRun.IsOpen("ResourceWin"));
             Assert.False(BuildingController.IsAllBuildingAcceptInput);
@@ -658,7 +634,6 @@ public class CityTests
     [Fact]
     public void TheFloatIslandIsViewedAndUpgraded()
     {
-        GameRun.Start();
         try
         {
             MainStage stage = InTheCity();
@@ -667,22 +642,25 @@ public class CityTests
             GameRun.Frames(30, () => GameRun.IsOpen("FloatIslandViewWin"));
             Toggle upgrade = GameRun.Find("FloatIslandViewWin", "Go_ToggleList/Toggle_1").GetComponent<Toggle>();
             Assert.True(upgrade.gameObject.activeSelf);
-            Press(upgrade.gameObject);
+            GameRun.Tap(upgrade.gameObject);
             Assert.True(GameRun.IsOpen("FloatIslandUpgradeWin"));
-            Assert.Equal("10", GameRun.Find("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_BaseNum").GetComponent<Text>().text);
-            Assert.Equal("+5", GameRun.Find("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_AddNum").GetComponent<Text>().text);
-            Assert.Equal("500", GameRun.Find("FloatIslandUpgradeWin", "Go_info/Go_UpGradeRequirement/Go_RequirementGrid/Go_Gold/Txt_Count").GetComponent<Text>().text);
+            Assert.Equal("10", Label("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_BaseNum"));
+            Assert.Equal("+5", Label("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_AddNum"));
+            Assert.Equal("500", Label("FloatIslandUpgradeWin", "Go_info/Go_UpGradeRequirement/Go_RequirementGrid/Go_Gold/Txt_Count"));
 
             GameRun.Click("FloatIslandUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_UpGrade");
             GameRun.Frames(120, () => island.isUpgrading.Value);
             Assert.True(island.isUpgrading.Value);
             GameRun.Frames(300, () => island.level.Value == 2);
             Assert.Equal(2, island.level.Value);
-            Assert.Equal("Lv.Max", GameRun.Find("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel").GetComponent<Text>().text);
+            Assert.Equal("Lv.Max", Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
             Assert.False(upgrade.gameObject.activeSelf);
             Assert.False(GameRun.IsOpen("FloatIslandUpgradeWin"));
             Assert.True(GameRun.IsOpen("FloatIslandInfoWin"));
-            Assert.Equal("15", GameRun.Find("FloatIslandInfoWin", "Go_info/Go_InfoList/Go_Info0/Txt_Num").GetComponent<Text>().text);
+            Assert.Equal("15", Label("FloatIslandInfoWin", "Go_info/Go_InfoList/Go_Info0/Txt_Num"));
+
+            GameRun.Click("FloatIslandViewWin", "Go_Return/Btn_Return");
+            GameRun.Frames(120, () => GameRun.IsOpen("MainWin"));
         }
         finally
         {

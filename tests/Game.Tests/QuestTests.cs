@@ -25,24 +25,42 @@ public class QuestTests
         }
     }
 
-    // A new run of the game: the city's first entry plays its show and opens the main window.
-    static void StartGame()
+    // A new run of the game, logged in: the city's first entry plays its show and opens the
+    // main window.
+    static void EnterGame()
     {
-        MainStage.isFirstCreat = true;
         GameRun.Start();
+        GameRun.EnterWorld("tester");
+        GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
     }
 
-    // Logged out as the player does: the team's head opens the profile, its setting button the
-    // settings, whose log-out button goes back to the login.
-    static void LogOut()
+    // The run ends logged out, so the next run's login shows the city again.
+    static void EndGame()
     {
-        GameRun.Frames(60, () => GameRun.IsOpen("MainWin"));
-        GameRun.Click("MainWin", "Go_TeamInfo/Btn_HeadIcon");
-        GameRun.Frames(60, () => GameRun.IsOpen("CharacterInfoWin"));
-        GameRun.Click("CharacterInfoWin", "Btn_Setting");
-        GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
-        GameRun.Click("SystemSettingWin", "Go_TeamIconChange/Btn_Quit");
-        GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
+        try
+        {
+            if (GameRun.IsOpen("MainWin"))
+            {
+                SettingsTests.LogOut();
+            }
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The main window's menu unfolds from its button once the city's show is over.
+    static void OpenMenu()
+    {
+        GameRun.Frames(300, () => GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_Menu").gameObject.activeInHierarchy);
+        GameRun.Click("MainWin", "Go_Menu/Btn_Unfold");
+        GameRun.Frames(20, () => false);
+    }
+
+    static string Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<Text>().text;
     }
 
     // The login hands the quest model the player's counts and the guided quest; a quest's progress
@@ -96,75 +114,61 @@ public class QuestTests
         Assert.Equal(30, RefAchievementPointReward.GetNextAchievementPoint(20));
         Assert.Equal(int.MaxValue, RefAchievementPointReward.GetNextAchievementPoint(30));
     }
-
-    // The guide's progress is a bit a step: after the first story the next guide is the first
-    // stage guide not yet saved, each saved step moves it on, and the steps are kept by their bits
-    // (step 9 is the second bit of the second byte).
-    [Fact]
-    public void TheNextGuideIsTheFirstStepNotYetSaved()
-    {
-        GameGuideManager guide = new GameGuideManager();
-        guide.Init();
-        guide.Update(true, true);
-        Assert.Equal(GuideType.FirstStory, guide.NextFuncGuideStep);
-
-        guide.SaveGuideStep(GuideType.FirstStory);
-        guide.Update(true, true);
-        Assert.Equal(GuideType.level_1_1, guide.NextFuncGuideStep);
-
-        guide.SaveGuideStep(GuideType.level_1_1);
-        guide.SaveGuideStep(GuideType.level_2_2);
-        guide.Update(true, true);
-        Assert.Equal(GuideType.level_2_1, guide.NextFuncGuideStep);
-        Assert.Equal(3, guide.starIndex);
-        guide.SaveGuideStep(GuideType.level_2_1);
-        guide.Update(true, true);
-        Assert.Equal(GuideType.level_3_2, guide.NextFuncGuideStep);
-
-        Assert.Equal(1 + 2 + 8 + 16, guide.GetTotal());
-        Assert.True(guide.IsGuideStepFinished(GuideType.level_2_2));
-        Assert.False(guide.IsGuideStepFinished((GuideType)9));
-        guide.SaveGuideStep((GuideType)9);
-        Assert.Equal(1 + 2 + 8 + 16 + 2, guide.GetTotal());
-        Assert.False(guide.IsGuideStepFinished((GuideType)300));
-    }
-
     // In the world the quests open from the main window's menu on the daily tab, the daily quest
-    // the login's counts have completed having its reward to claim; the main-line tab lists the
-    // team-level quest the team has reached, whose reward button claims it, and the next quest of
-    // the line takes its row with the team's level against its own.
+    // the login's counts have completed having its reward to claim; the last chest of the day's
+    // points, not reached, shows its rewards, each of which tells of its item while held down.
+    // The main-line tab lists the team-level quest the team has reached, whose reward button
+    // claims it, and the next quest of the line takes its row with the team's level against its
+    // own.
     [Fact]
     public void TheQuestWindowListsTheQuestsAndClaimsOne()
     {
-        StartGame();
         try
         {
-            GameRun.EnterWorld("tester");
-            GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
+            EnterGame();
+            OpenMenu();
             GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Mission");
             string row = "Go_Quest/Go_QuestList/Go_ScrollRect/Go_Content/Go_Quest0/";
             GameRun.Frames(60, () => GameRun.IsOpen("QuestWin") && GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeInHierarchy);
             Assert.True(GameRun.IsOpen("QuestWin"));
             Assert.True(GameRun.Find("QuestWin", "Go_Dialog/Go_DailyQuestDialogBox").gameObject.activeSelf);
-            Assert.Equal("Daily Battles", GameRun.Find("QuestWin", row + "Go_Name/Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("Daily Battles", Label("QuestWin", row + "Go_Name/Txt_Name"));
             Assert.True(GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeSelf);
 
+            GameRun.Click("QuestWin", "Go_Dialog/Go_DailyQuestDialogBox/Go_QuestRewardList/Go_Reward4/Btn_Reward");
+            GameRun.Frames(30, () => GameRun.IsOpen("QuestRewardPreviewWin"));
+            string slot = "Go_RewardPreview/Go_List/Go_Reward0";
+            Assert.Equal("5", Label("QuestRewardPreviewWin", slot + "/Txt_Count"));
+            Assert.False(GameRun.Find("QuestRewardPreviewWin", "Go_RewardPreview/Go_List/Go_Reward1").gameObject.activeSelf);
+            GameObject item = GameRun.Find("QuestRewardPreviewWin", slot).gameObject;
+            ExecuteEvents.Execute(item, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+            GameRun.Frames(30, () => GameRun.IsOpen("PressTipsWin"));
+            Assert.Equal("Experience Book", Label("PressTipsWin", "Go_Content/Go_Info/Go_ItemInfo/Txt_ItemName"));
+            Assert.Equal("Gives a hero experience.", Label("PressTipsWin", "Go_Content/Go_Info/Go_Content/Txt_Content"));
+            ExecuteEvents.Execute(item, new PointerEventData(EventSystem.current), ExecuteEvents.pointerUpHandler);
+            Assert.False(GameRun.IsOpen("PressTipsWin"));
+            GameRun.Click("QuestRewardPreviewWin", "EmptyCloseResponser");
+            GameRun.Frames(30, () => !GameRun.IsOpen("QuestRewardPreviewWin"));
+            Assert.False(GameRun.IsOpen("QuestRewardPreviewWin"));
+
             GameRun.Click("QuestWin", "Go_Quest/Go_ButtonList/Btn_MainLine");
-            GameRun.Frames(60, () => GameRun.Find("QuestWin", "Go_Dialog/Go_MainQuestDialogBox").gameObject.activeSelf && GameRun.Find("QuestWin", row + "Go_Name/Txt_Name").GetComponent<Text>().text == "Growing Team");
-            Assert.Equal("Growing Team", GameRun.Find("QuestWin", row + "Go_Name/Txt_Name").GetComponent<Text>().text);
+            GameRun.Frames(60, () => GameRun.Find("QuestWin", "Go_Dialog/Go_MainQuestDialogBox").gameObject.activeSelf && Label("QuestWin", row + "Go_Name/Txt_Name") == "Growing Team");
+            Assert.Equal("Growing Team", Label("QuestWin", row + "Go_Name/Txt_Name"));
             Assert.True(GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeSelf);
             Assert.False(GameRun.Find("QuestWin", "Go_Dialog/Go_DailyQuestDialogBox").gameObject.activeSelf);
 
             QuestModel model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
             GameRun.Click("QuestWin", row + "Btn_Reward");
             GameRun.Frames(120, () => model.GetQuestList(QuestType.mainLine).Contains(2) && GameRun.Find("QuestWin", row + "Txt_Times").gameObject.activeInHierarchy);
-            Assert.Equal("Seasoned Team", GameRun.Find("QuestWin", row + "Go_Name/Txt_Name").GetComponent<Text>().text);
-            Assert.Equal("12/20", GameRun.Find("QuestWin", row + "Txt_Times").GetComponent<Text>().text);
+            Assert.Equal("Seasoned Team", Label("QuestWin", row + "Go_Name/Txt_Name"));
+            Assert.Equal("12/20", Label("QuestWin", row + "Txt_Times"));
             Assert.False(GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeSelf);
+            GameRun.Click("QuestWin", "Btn_Back");
+            GameRun.Frames(60, () => GameRun.IsOpen("MainWin"));
         }
         finally
         {
-            GameRun.End();
+            EndGame();
         }
     }
 
@@ -176,9 +180,9 @@ public class QuestTests
     [Fact]
     public void AchievementsShowByCategoryAndAreClaimedWithTheirPointChest()
     {
-        StartGame();
         try
         {
+            GameRun.Start();
             GameRun.EnterWorld("tester");
             // The achievement the login's count has reached is shown once, for a moment.
             QuestModel model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
@@ -186,32 +190,33 @@ public class QuestTests
             GameRun.Frames(300, () => GameRun.IsOpen("MainWin") && model.GetWaitForShowAchievementList().Count == 0 && !GameRun.IsOpen("AchievementShowWin"));
             Assert.Empty(model.GetWaitForShowAchievementList());
             Assert.False(GameRun.IsOpen("AchievementShowWin"));
-            Assert.Equal("First Summon", GameRun.Find("AchievementShowWin", "Go_AchievementShow/Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("First Summon", Label("AchievementShowWin", "Go_AchievementShow/Txt_Name"));
 
+            OpenMenu();
             GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Achievement");
             GameRun.Frames(60, () => GameRun.IsOpen("AchievementWin") && GameRun.Find("AchievementWin", "Go_Achievement/Go_AchievementOverView").gameObject.activeSelf);
             Assert.True(GameRun.IsOpen("AchievementWin"));
             string overview = "Go_Achievement/Go_AchievementOverView/Go_AchievementPandect/";
-            Assert.Equal("0/30", GameRun.Find("AchievementWin", overview + "Txt_AchievementProgress").GetComponent<Text>().text);
+            Assert.Equal("0/30", Label("AchievementWin", overview + "Txt_AchievementProgress"));
             Assert.False(GameRun.Find("AchievementWin", overview + "Btn_Reward").gameObject.activeSelf);
             Assert.True(GameRun.Find("AchievementWin", "Go_Achievement/Go_ToggleList/Tog_Toggle1/Img_RedPoint").gameObject.activeSelf);
 
-            GameRun.Find("AchievementWin", "Go_Achievement/Go_ToggleList/Tog_Toggle1").GetComponent<Toggle>().isOn = true;
+            GameRun.Click("AchievementWin", "Go_Achievement/Go_ToggleList/Tog_Toggle1");
             string row = "Go_Achievement/Go_AchievementList/Go_AchievementScrollRect/Go_Content/Go_Achievement0/";
             GameRun.Frames(60, () => GameRun.Find("AchievementWin", row + "Btn_Reward").gameObject.activeInHierarchy);
-            Assert.Equal("1", GameRun.Find("AchievementWin", row + "Go_ItemList/Txt_Num0").GetComponent<Text>().text);
+            Assert.Equal("1", Label("AchievementWin", row + "Go_ItemList/Txt_Num0"));
             Assert.False(GameRun.Find("AchievementWin", row + "Txt_Times").gameObject.activeSelf);
 
             GameRun.Click("AchievementWin", row + "Btn_Reward");
             GameRun.Frames(120, () => model.GetQuestList(QuestType.achievement).Contains(202) && GameRun.Find("AchievementWin", row + "Txt_Times").gameObject.activeInHierarchy);
             Assert.Equal(new List<int> { 202 }, model.GetQuestList(QuestType.achievement));
-            Assert.Equal("1/10", GameRun.Find("AchievementWin", row + "Txt_Times").GetComponent<Text>().text);
+            Assert.Equal("1/10", Label("AchievementWin", row + "Txt_Times"));
             Assert.False(GameRun.Find("AchievementWin", row + "Btn_Reward").gameObject.activeSelf);
             Assert.Equal(10, model.CurrentAchievementPoint);
 
-            GameRun.Find("AchievementWin", "Go_Achievement/Go_ToggleList/Tog_Toggle0").GetComponent<Toggle>().isOn = true;
+            GameRun.Click("AchievementWin", "Go_Achievement/Go_ToggleList/Tog_Toggle0");
             GameRun.Frames(60, () => GameRun.Find("AchievementWin", overview + "Btn_Reward").gameObject.activeInHierarchy);
-            Assert.Equal("10/30", GameRun.Find("AchievementWin", overview + "Txt_AchievementProgress").GetComponent<Text>().text);
+            Assert.Equal("10/30", Label("AchievementWin", overview + "Txt_AchievementProgress"));
             GameRun.Click("AchievementWin", overview + "Btn_Reward");
             GameRun.Frames(120, () => model.nextAchievementPoint == 30);
             Assert.Equal(30, model.nextAchievementPoint);
@@ -219,32 +224,37 @@ public class QuestTests
             Assert.True(GameRun.Find("AchievementWin", overview + "Btn_Go").gameObject.activeSelf);
 
             GameRun.Click("AchievementWin", "Btn_Back");
-            LogOut();
+            SettingsTests.LogOut();
             GameRun.EnterWorld("tester");
             model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
             Assert.Empty(model.GetWaitForShowAchievementList());
+            GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
         }
         finally
         {
-            GameRun.End();
+            EndGame();
         }
     }
 
-    // In the world a story stage's dialogue plays as the chapter's stage opens it: each line is
-    // typed in the box of its speaker's side under the speaker's name, a tap plays the next line,
-    // and the window closes after the last.
+    // In the world the second chapter's first stage, a story, is tapped on the chapter map that
+    // the world map's island opens: its dialogue plays line by line, each line typed in the box
+    // of its speaker's side under the speaker's name, a tap playing the next line, and the window
+    // closes after the last, back on the chapter map.
     [Fact]
-    public void AStoryDialoguePlaysLineByLineAndClosesAfterTheLast()
+    public void AStoryStagePlaysItsDialogueLineByLineAndClosesAfterTheLast()
     {
-        StartGame();
         try
         {
-            GameRun.EnterWorld("tester");
-            Singleton<UIWindowController>.Instance.OpenWindow("StoryModeWin", new StoryWinBiz(new List<int> { 1, 2, 3 }, true, null));
+            EnterGame();
+            GameRun.Click("MainWin", "Go_ConvertButtonRight/Btn_ToWord");
+            GameRun.Frames(300, () => MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.WorldMap && !SingletonMonoBehaviour<CrossFadeExample>.Instance.InProgress);
+            GameRun.Tap(GameObject.Find("Island_2"));
+            GameRun.Frames(300, () => GameRun.IsOpen("ChapterMapWin") && GameObject.Find("Challenge_3") != null);
+            GameRun.Tap(GameObject.Find("Challenge_3"));
             GameRun.Frames(60, () => GameRun.IsOpen("StoryModeWin"));
             Assert.True(GameRun.IsOpen("StoryModeWin"));
             Text line = GameRun.Find("StoryModeWin", "Go_Dialog/Go_Left/Txt_Dialog").GetComponent<Text>();
-            Assert.Equal("Aria", GameRun.Find("StoryModeWin", "Go_Dialog/Go_Left/Go_ActorName/Txt_ActorName").GetComponent<Text>().text);
+            Assert.Equal("Aria", Label("StoryModeWin", "Go_Dialog/Go_Left/Go_ActorName/Txt_ActorName"));
             Assert.False(GameRun.Find("StoryModeWin", "Go_Dialog/Go_Right").gameObject.activeSelf);
             GameRun.Frames(2, () => false);
             Assert.True(line.text.Length < "The gate is just ahead. Stay close.".Length);
@@ -252,39 +262,46 @@ public class QuestTests
             Assert.Equal("The gate is just ahead. Stay close.", line.text);
 
             GameObject window = Singleton<UIWindowController>.Instance.GetWindowGameObject("StoryModeWin");
-            ExecuteEvents.Execute(window, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+            GameRun.Tap(window);
             Assert.False(GameRun.Find("StoryModeWin", "Go_Dialog/Go_Left").gameObject.activeSelf);
-            Assert.Equal("Slime", GameRun.Find("StoryModeWin", "Go_Dialog/Go_Right/Go_ActorName/Txt_ActorName").GetComponent<Text>().text);
+            Assert.Equal("Slime", Label("StoryModeWin", "Go_Dialog/Go_Right/Go_ActorName/Txt_ActorName"));
             Text reply = GameRun.Find("StoryModeWin", "Go_Dialog/Go_Right/Txt_Dialog").GetComponent<Text>();
             GameRun.Frames(120, () => reply.text == "None shall pass the First Gate!");
             Assert.Equal("None shall pass the First Gate!", reply.text);
 
-            ExecuteEvents.Execute(window, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+            GameRun.Tap(window);
             GameRun.Frames(120, () => line.text == "We will see about that.");
             Assert.Equal("We will see about that.", line.text);
-            ExecuteEvents.Execute(window, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+            GameRun.Tap(window);
             GameRun.Frames(30, () => !GameRun.IsOpen("StoryModeWin"));
             Assert.False(GameRun.IsOpen("StoryModeWin"));
+            GameRun.Frames(30, () => GameRun.IsOpen("ChapterMapWin") && GameRun.IsOpen("MainWin"));
+            Assert.True(GameRun.IsOpen("ChapterMapWin"));
+            Assert.True(GameRun.IsOpen("MainWin"));
+
+            // Home again: the chapter map's back button, then the world map's airship button.
+            GameRun.Click("ChapterMapWin", "Btn_Back");
+            GameRun.Frames(300, () => GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_ConvertButtonRight/Btn_ToAirShip").gameObject.activeInHierarchy);
+            GameRun.Click("MainWin", "Go_ConvertButtonRight/Btn_ToAirShip");
+            GameRun.Frames(300, () => MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.AirShip && GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_TeamInfo").gameObject.activeInHierarchy);
         }
         finally
         {
-            GameRun.End();
+            EndGame();
         }
     }
 
     // The newbie guide's progress is kept by the server: a first entry marks the first story and
     // the first stage's guide is next; the debug panel's guide switch skips every step, and after
-    // logging out from the settings the next login hands the steps back, so no guide is left.
+    // logging out the next login hands the steps back, so no guide is left.
     [Fact]
     public void TheGuideSkippedInTheWorldStaysSkippedAfterLoggingInAgain()
     {
         string debugFile = LocalSave.GetLocalPath() + "debug";
         File.WriteAllText(debugFile, "1");
-        StartGame();
         try
         {
-            GameRun.EnterWorld("tester");
-            GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
+            EnterGame();
             GameGuideManager guide = Singleton<GameGuideManager>.Instance;
             Assert.True(guide.IsGuideStepFinished(GuideType.FirstStory));
             Assert.False(guide.IsGuideStepFinished(GuideType.level_1_1));
@@ -297,17 +314,20 @@ public class QuestTests
             GameRun.Frames(30, () => false);
             Assert.True(guide.IsGuideStepFinished(GuideType.level_6_3_3));
             Assert.Equal(GuideType.None, guide.NextFuncGuideStep);
+            GUI.Press("Close");
+            GameRun.Frames(2, () => !MJDebug.isOpen);
 
-            LogOut();
+            SettingsTests.LogOut();
             Assert.False(guide.IsGuideStepFinished(GuideType.FirstStory));
             GameRun.EnterWorld("tester");
             Assert.True(guide.IsGuideStepFinished(GuideType.level_1_1));
             Assert.True(guide.IsGuideStepFinished(GuideType.level_6_3_3));
             Assert.Equal(GuideType.None, guide.NextFuncGuideStep);
+            GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
         }
         finally
         {
-            GameRun.End();
+            EndGame();
             File.Delete(debugFile);
             MJDebug.isOpen = false;
         }

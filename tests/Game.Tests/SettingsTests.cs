@@ -10,22 +10,58 @@ public class SettingsTests
 {
     const string Settings = "Go_TeamIconChange/";
 
-    // A new run of the game: the city's first entry plays its show and opens the main window.
-    static void StartGame()
+    // A new run of the game, logged in: the city's first entry plays its show and opens the
+    // main window.
+    static void EnterGame()
     {
-        MainStage.isFirstCreat = true;
         GameRun.Start();
+        GameRun.EnterWorld("tester");
+        GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
     }
 
-    // The settings open from the profile, which the team's head in the main window opens.
-    static void OpenSettings()
+    // The profile opens from the team's head in the main window.
+    static void OpenProfile()
     {
         GameRun.Frames(300, () => GameRun.IsOpen("MainWin"));
         GameRun.Click("MainWin", "Go_TeamInfo/Btn_HeadIcon");
         GameRun.Frames(60, () => GameRun.IsOpen("CharacterInfoWin"));
+        Assert.True(GameRun.IsOpen("CharacterInfoWin"));
+    }
+
+    // The settings open from the profile.
+    static void OpenSettings()
+    {
+        OpenProfile();
         GameRun.Click("CharacterInfoWin", "Btn_Setting");
         GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
         Assert.True(GameRun.IsOpen("SystemSettingWin"));
+    }
+
+    // Logged out as the player does: the profile's log-out button asks in a box, whose confirm
+    // goes back to the login.
+    internal static void LogOut()
+    {
+        OpenProfile();
+        GameRun.Click("CharacterInfoWin", "Btn_Quit");
+        GameRun.Frames(30, () => GameRun.IsOpen("ConfirmCancelWin"));
+        GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+        GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
+    }
+
+    // The run ends logged out, so the next run's login shows the city again.
+    static void EndGame()
+    {
+        try
+        {
+            if (GameRun.IsOpen("MainWin"))
+            {
+                LogOut();
+            }
+        }
+        finally
+        {
+            GameRun.End();
+        }
     }
 
     // The quality chosen in the settings is saved, and the next start of the game reads it back
@@ -63,10 +99,9 @@ public class SettingsTests
     public void SettingsChangedInTheWorldAreKeptAcrossARestart()
     {
         QualityLevel chosen = new CatQualitySetting().GetQualityLevel();
-        StartGame();
         try
         {
-            GameRun.EnterWorld("tester");
+            EnterGame();
             OpenSettings();
             Assert.True(GameRun.Find("SystemSettingWin", Settings + "Go_Quality/Go_ToggleGroup/Tog_Quality2/Checkmark").gameObject.activeSelf);
             GameRun.Click("SystemSettingWin", Settings + "Go_Quality/Go_ToggleGroup/Tog_Quality0");
@@ -76,19 +111,20 @@ public class SettingsTests
             GameRun.Click("SystemSettingWin", Settings + "Btn_Close");
             GameRun.Frames(30, () => !GameRun.IsOpen("SystemSettingWin"));
             Assert.False(GameRun.IsOpen("SystemSettingWin"));
-            GameRun.End();
+            EndGame();
 
-            StartGame();
-            GameRun.EnterWorld("tester");
+            EnterGame();
             Assert.Equal(QualityLevel.Low, Singleton<CatQualitySetting>.Instance.GetQualityLevel());
             OpenSettings();
             Assert.True(GameRun.Find("SystemSettingWin", Settings + "Go_Quality/Go_ToggleGroup/Tog_Quality0/Checkmark").gameObject.activeSelf);
             Assert.False(GameRun.Find("SystemSettingWin", Settings + "Go_Quality/Go_ToggleGroup/Tog_Quality2/Checkmark").gameObject.activeSelf);
             Assert.Equal(0.25f, GameRun.Find("SystemSettingWin", Settings + "Go_BtnGroup/Go_Music/Pgb_Volime").GetComponent<Slider>().value);
+            GameRun.Click("SystemSettingWin", Settings + "Btn_Close");
+            GameRun.Click("CharacterInfoWin", "Btn_Close");
         }
         finally
         {
-            GameRun.End();
+            EndGame();
             Singleton<CatQualitySetting>.Instance.SetQualityLevel(chosen);
             LocalSave.SetFloat("Music_Volumn", 1f);
         }
@@ -100,10 +136,9 @@ public class SettingsTests
     [Fact]
     public void TheLanguageChosenInTheSettingsReloadsTheTextsThroughANewLogin()
     {
-        StartGame();
         try
         {
-            GameRun.EnterWorld("tester");
+            EnterGame();
             OpenSettings();
             Assert.Equal("English", GameRun.Find("SystemSettingWin", Settings + "Go_Language/Btn_Language/Text").GetComponent<Text>().text);
             GameRun.Click("SystemSettingWin", Settings + "Go_Language/Btn_Language");
@@ -113,7 +148,7 @@ public class SettingsTests
             Transform french = list.GetChild(1);
             Assert.Equal("Français", french.Find("Txt_Language").GetComponent<Text>().text);
 
-            ExecuteEvents.Execute(french.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+            GameRun.Tap(french.gameObject);
             Assert.Equal("FR", LanguageSelectedWin.currentLanguageType);
             Assert.Equal("Confirmer", GameMessage.GetLang("Confirm"));
             Assert.Equal("Bientôt disponible", GameMessage.GetLang("CoomingSoon"));
@@ -121,18 +156,16 @@ public class SettingsTests
             Assert.True(GameRun.IsOpen("AnnouncementWin"));
             Assert.False(GameRun.IsOpen("MainWin"));
 
-            // Back in the world the profile (a login after a log-out opens no main window yet,
-            // so it opens as the team's head opens it) leads to the settings.
+            // Back in the world the profile leads to the settings.
             GameRun.EnterWorld("tester");
-            Singleton<UIWindowController>.Instance.OpenWindow("CharacterInfoWin");
-            GameRun.Frames(60, () => GameRun.IsOpen("CharacterInfoWin"));
-            GameRun.Click("CharacterInfoWin", "Btn_Setting");
-            GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
+            OpenSettings();
             Assert.Equal("Français", GameRun.Find("SystemSettingWin", Settings + "Go_Language/Btn_Language/Text").GetComponent<Text>().text);
+            GameRun.Click("SystemSettingWin", Settings + "Btn_Close");
+            GameRun.Click("CharacterInfoWin", "Btn_Close");
         }
         finally
         {
-            GameRun.End();
+            EndGame();
             LanguageSelectedWin.currentLanguageType = string.Empty;
         }
     }
@@ -142,10 +175,9 @@ public class SettingsTests
     [Fact]
     public void AGmMessageScrollsAcrossTheMarqueeAndItCloses()
     {
-        StartGame();
         try
         {
-            GameRun.EnterWorld("tester");
+            EnterGame();
             Assert.False(GameRun.IsOpen("MarqueeWin"));
             gameserver::GameServer.Server.Notify(gameserver::NetClient.InCodes.GmScrollerMessageNotify, "{\"_message_content\":\"{\\\"en\\\":\\\"The server restarts at noon.\\\",\\\"fr\\\":\\\"Le serveur redémarre à midi.\\\"}\"}");
             GameRun.Frames(60, () => GameRun.IsOpen("MarqueeWin"));
@@ -161,7 +193,7 @@ public class SettingsTests
         }
         finally
         {
-            GameRun.End();
+            EndGame();
         }
     }
 
@@ -172,10 +204,9 @@ public class SettingsTests
     {
         string debugFile = LocalSave.GetLocalPath() + "debug";
         File.WriteAllText(debugFile, "1");
-        StartGame();
         try
         {
-            GameRun.EnterWorld("tester");
+            EnterGame();
             Assert.True(Object.FindObjectOfType<MJDebug>().gameObject.activeSelf);
             Assert.False(MJDebug.isOpen);
             GUI.Press("Debug");
@@ -195,13 +226,95 @@ public class SettingsTests
             Assert.False(DebugWindow.isOpen);
             Assert.True(MJDebug.isOpen);
             DebugWindow.Force_HD = hd;
+            GUI.Press("Close");
+            GameRun.Frames(2, () => !MJDebug.isOpen);
         }
         finally
         {
-            GameRun.End();
+            EndGame();
             File.Delete(debugFile);
             MJDebug.isOpen = false;
             DebugWindow.isOpen = false;
+        }
+    }
+
+    // The profile's rename panel refuses an empty name with a tip, and takes a new one: the
+    // server agrees, and the profile and the main window show the new name.
+    [Fact]
+    public void TheTeamIsRenamedFromTheProfileAndAnEmptyNameIsRefused()
+    {
+        try
+        {
+            EnterGame();
+            OpenProfile();
+            Assert.Equal("Aria", GameRun.Find("CharacterInfoWin", "Go_CharacterInfo/Go_Name/Txt_Name").GetComponent<Text>().text);
+            GameRun.Click("CharacterInfoWin", "Go_BtnList/Btn_ChangeName");
+            Assert.True(GameRun.Find("CharacterInfoWin", "Go_Rename").gameObject.activeSelf);
+            // The first rename is free.
+            Assert.True(GameRun.Find("CharacterInfoWin", "Go_Rename/Go_Rename/Txt_Tips").gameObject.activeSelf);
+
+            GameRun.Click("CharacterInfoWin", "Go_Rename/Go_Rename/Btn_Confirm");
+            Assert.Equal("A name has at least 2 characters.", WaitForTip());
+            Assert.True(GameRun.Find("CharacterInfoWin", "Go_Rename").gameObject.activeSelf);
+
+            GameRun.Find("CharacterInfoWin", "Go_Rename/Go_Rename/Ipf_Account").GetComponent<InputField>().text = "Brook";
+            GameRun.Click("CharacterInfoWin", "Go_Rename/Go_Rename/Btn_Confirm");
+            Assert.False(GameRun.Find("CharacterInfoWin", "Go_Rename").gameObject.activeSelf);
+            Text name = GameRun.Find("CharacterInfoWin", "Go_CharacterInfo/Go_Name/Txt_Name").GetComponent<Text>();
+            GameRun.Frames(120, () => name.text == "Brook");
+            Assert.Equal("Brook", name.text);
+            Assert.Equal("Brook", GameRun.Find("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName").GetComponent<Text>().text);
+            GameRun.Click("CharacterInfoWin", "Btn_Close");
+        }
+        finally
+        {
+            EndGame();
+        }
+    }
+
+    // The newest tip line of the tips window within a second.
+    static string WaitForTip()
+    {
+        Transform win = Singleton<UIWindowController>.Instance.GetWindowGameObject("TipsMessageWin").transform;
+        GameRun.Frames(30, () => win.GetComponentInChildren<TipControl>() != null);
+        TipControl[] tips = win.GetComponentsInChildren<TipControl>();
+        Assert.NotEmpty(tips);
+        return tips[tips.Length - 1].GetComponentInChildren<Text>().text;
+    }
+
+    // The profile's log-out button asks in a box: its cancel keeps the player in the world, its
+    // confirm goes back to the login, and the next login shows the city's main window again.
+    [Fact]
+    public void TheProfileLogsOutThroughItsBoxAndTheNextLoginShowsTheCity()
+    {
+        try
+        {
+            EnterGame();
+            OpenProfile();
+            GameRun.Click("CharacterInfoWin", "Btn_Quit");
+            GameRun.Frames(30, () => GameRun.IsOpen("ConfirmCancelWin"));
+            string box = "Go_MessageBox/";
+            Assert.Equal("Log out of this account?", GameRun.Find("ConfirmCancelWin", box + "Txt_Content").GetComponent<Text>().text);
+            Assert.Equal("Confirm", GameRun.Find("ConfirmCancelWin", box + "Go_ButtonGrid/Btn_Ensure/Txt_ButtonTitle").GetComponent<Text>().text);
+            GameRun.Click("ConfirmCancelWin", box + "Go_ButtonGrid/Btn_Cancel");
+            Assert.False(GameRun.IsOpen("ConfirmCancelWin"));
+            GameRun.Frames(30, () => false);
+            Assert.True(GameRun.IsOpen("CharacterInfoWin"));
+            Assert.Equal(GameStage.MainCity, Singleton<StageMgr>.Instance.GameScene);
+
+            GameRun.Click("CharacterInfoWin", "Btn_Close");
+            LogOut();
+            Assert.True(GameRun.IsOpen("AnnouncementWin"));
+            Assert.False(GameRun.IsOpen("MainWin"));
+            Assert.Equal(GameStage.Login, Singleton<StageMgr>.Instance.GameScene);
+
+            GameRun.EnterWorld("tester");
+            GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
+            Assert.True(GameRun.IsOpen("MainWin"));
+        }
+        finally
+        {
+            EndGame();
         }
     }
 }
