@@ -132,6 +132,8 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
         }
         if (!DebugAsset.Load_LocalAsset)
         {
+            // The unpacking screen shows while the assets are checked, downloaded and unpacked.
+            Singleton<UIWindowController>.Instance.OpenWindowFromLoading("UncompressWin", null, true);
             Singleton<AssetVersionMgr>.Instance.RequestAssetVersion();
             while (!AssetVersionMgr.sIsProcessOK)
             {
@@ -148,6 +150,7 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
                 }
                 download.ProcessFinish(priority);
             }
+            Singleton<UIWindowController>.Instance.CloseWindow("UncompressWin");
         }
         Singleton<CatQualitySetting>.Instance.Init();
         yield return StartCoroutine(Singleton<LocalAssetMgr>.Instance.Init());

@@ -220,6 +220,8 @@ public class GameGuideManager : Singleton<GameGuideManager>
         {
             steps = null;
         }
+        // The next login works its pending guide out again from its own steps.
+        nextFuncGuideStep = GuideType.None;
     }
 
     //指引发包回应

@@ -1,4 +1,4 @@
-// Stand-in for the publisher's account kit on the Java side: the activity's sign-in calls open its sign-in form; the account typed into it is signed in, and the kit answers through UnitySendMessage.
+// Stand-in for the publisher's account kit on the Java side: the activity's sign-in calls open its sign-in form; the account typed into it is signed in, and the kit answers through UnitySendMessage. It lists its user center's pages to the game with each sign-in, and opens the one the game asks for.
 using System;
 using System.Text;
 
@@ -11,8 +11,15 @@ namespace UnityEngine
         // SDKCALLBACK_LOGIN and the separator of the kit's messages.
         const string LoginAnswer = "2;_;_;";
 
+        // SDKCALLBACK_USERCENTER_LIST, and the user center's pages.
+        const string UserCenterAnswer = "6;_;_;";
+        static readonly string[] s_userCenter = { "Account", "Support" };
+
         /// <summary>Whether the kit's sign-in form is open and waits for an account.</summary>
         public static bool formOpen { get; private set; }
+
+        /// <summary>The user center's page the kit shows, -1 for none.</summary>
+        public static int pageOpen { get; private set; } = -1;
 
         /// <summary>
         /// The player types _account into the open form and signs in: an empty account is refused
@@ -30,6 +37,8 @@ namespace UnityEngine
         // "2;_;_;guest"); without one, and for processSDKReLogin, the kit opens its form.
         internal static void Call(string _method, object[] _args)
         {
+            if (_method == "processSDKUserCenterForIndex")
+                pageOpen = (int)_args[0];
             if (_method != "processSDKLogin" && _method != "processSDKReLogin")
                 return;
             string given = _method == "processSDKLogin" && _args.Length > 0 ? _args[0] as string : null;
@@ -42,6 +51,14 @@ namespace UnityEngine
             formOpen = true;
         }
 
+        // The activity's answers: the number of the user center's pages.
+        internal static ReturnType Ask<ReturnType>(string _method)
+        {
+            if (_method == "getSDKUserCenterAmount")
+                return (ReturnType)(object)s_userCenter.Length;
+            return default(ReturnType);
+        }
+
         static void Answer(string _account)
         {
             bool ok = !string.IsNullOrEmpty(_account);
@@ -50,7 +67,11 @@ namespace UnityEngine
                 ok ? 1000 : 1001, ok ? string.Empty : "empty account", id, ok ? "token" + id : string.Empty, Escape(_account ?? string.Empty));
             GameObject receiver = GameObject.Find(Receiver);
             if (receiver != null)
+            {
                 receiver.SendMessage("onSDKCallBack", LoginAnswer + json);
+                if (ok)
+                    receiver.SendMessage("onSDKCallBack", UserCenterAnswer + string.Join(";_;_;", s_userCenter));
+            }
         }
 
         static uint Fnv(string _text)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass: there is no Java side here, so calls reach nothing and return defaults, except the current activity's sign-in calls, which reach the account kit (AccountKit.cs).
+// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass: there is no Java side here, so calls reach nothing and return defaults, except the current activity's sign-in and user center calls, which reach the account kit (AccountKit.cs).
 using System;
 
 namespace UnityEngine
@@ -20,6 +20,8 @@ namespace UnityEngine
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
+            if (m_className == "currentActivity")
+                return AccountKit.Ask<ReturnType>(methodName);
             return default(ReturnType);
         }
 

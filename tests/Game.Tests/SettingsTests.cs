@@ -317,4 +317,106 @@ public class SettingsTests
             EndGame();
         }
     }
+
+    // At the login the back key asks in the network's box whether to quit; its cancel keeps the
+    // game at the login.
+    [Fact]
+    public void TheBackKeyAtTheLoginAsksWhetherToQuit()
+    {
+        try
+        {
+            GameRun.Start();
+            GameRun.Frames(600, () => GameRun.IsOpen("AnnouncementWin"));
+            Input.PressKey(KeyCode.Escape);
+            GameRun.Frames(30, () => GameRun.IsOpen("NetConfirmCancelWin"));
+            Assert.True(GameRun.IsOpen("NetConfirmCancelWin"));
+            string box = "Go_MessageBox/";
+            Assert.Equal("Quit the game?", GameRun.Find("NetConfirmCancelWin", box + "Txt_Content").GetComponent<Text>().text);
+            Assert.Equal("Notice", GameRun.Find("NetConfirmCancelWin", box + "Txt_Title").GetComponent<Text>().text);
+            Assert.Equal("Cancel", GameRun.Find("NetConfirmCancelWin", box + "Go_ButtonGrid/Btn_Cancel/Txt_ButtonTitle").GetComponent<Text>().text);
+            GameRun.Click("NetConfirmCancelWin", box + "Go_ButtonGrid/Btn_Cancel");
+            Assert.False(GameRun.IsOpen("NetConfirmCancelWin"));
+            Assert.True(GameRun.IsOpen("AnnouncementWin"));
+            Assert.Equal(GameStage.Login, Singleton<StageMgr>.Instance.GameScene);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The main window's user center lists the account kit's services, and the one tapped opens
+    // in the kit; a tap beside the list closes it.
+    [Fact]
+    public void TheUserCenterListsTheAccountKitsServicesAndOpensTheOneTapped()
+    {
+        try
+        {
+            EnterGame();
+            GameRun.Frames(60, () => GameRun.Find("MainWin", "Go_UserCenter/Btn_UserCenter").gameObject.activeInHierarchy);
+            GameRun.Click("MainWin", "Go_UserCenter/Btn_UserCenter");
+            GameRun.Frames(30, () => GameRun.IsOpen("UserCenterWin"));
+            Transform services = GameRun.Find("UserCenterWin", "Go_ServiceList/Go_ScrollRect/Go_List");
+            Assert.Equal(2, services.childCount);
+            Assert.Equal("Account", services.GetChild(0).GetComponentInChildren<Text>().text);
+            Assert.Equal("Support", services.GetChild(1).GetComponentInChildren<Text>().text);
+            GameRun.Tap(services.GetChild(1).gameObject);
+            Assert.Equal(1, AccountKit.pageOpen);
+
+            GameRun.Frames(15, () => false);
+            GameRun.Click("UserCenterWin", "EmptyCloseResponser");
+            GameRun.Frames(30, () => !GameRun.IsOpen("UserCenterWin"));
+            Assert.False(GameRun.IsOpen("UserCenterWin"));
+        }
+        finally
+        {
+            EndGame();
+        }
+    }
+
+    // Started with its assets read from bundles (the install holding the tip window's at version
+    // 1 and the login's at 3), the game shows the unpacking screen while it asks the server for
+    // the asset versions and downloads and unpacks the newer tip window; the screen shows the
+    // server's resource version and closes once the bundles are unpacked.
+    [Fact]
+    public void TheUnpackingScreenShowsWhileTheStartDownloadsTheAssets()
+    {
+        string web = ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL;
+        bool download = DebugAsset.Use_DownloadAsset;
+        RefAssetVersionMgr versions = Singleton<RefAssetVersionMgr>.Instance;
+        GameRun.Start();
+        try
+        {
+            ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = System.Environment.GetEnvironmentVariable("GAME_WEB_URL") + "Source/index";
+            DebugAsset.Load_LocalAsset = false;
+            DebugAsset.Use_DownloadAsset = true;
+            versions.instalAssetVersions.Clear();
+            foreach (RefAssetVersion installed in new[] { new RefAssetVersion { Path = "ui/uitip.7z", Version = 1, Priority = 1 }, new RefAssetVersion { Path = "ui/login.unity3d", Version = 3, Priority = 2 } })
+            {
+                installed.SetLoadUrl(LocalSave.GetLocalPath() + installed.Path);
+                versions.instalAssetVersions[installed.Path] = installed;
+            }
+            LocalSave.SaveFile(LocalSave.GetLocalPath() + "ui/login.unity3d", new byte[0]);
+            LocalSave.DeleteFile(LocalSave.GetLocalPath() + "ui/uitip_ver2.unity3d");
+            Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
+
+            GameRun.Frames(300, () => GameRun.IsOpen("UncompressWin"));
+            Assert.True(GameRun.IsOpen("UncompressWin"));
+            Text resourceVersion = GameRun.Find("UncompressWin", "Go_ResourceLoad/Go_Version1/Txt_Num").GetComponent<Text>();
+            GameRun.Frames(300, () => resourceVersion.text == "2");
+            Assert.Equal("2", resourceVersion.text);
+            GameRun.Frames(600, () => !GameRun.IsOpen("UncompressWin"));
+            Assert.False(GameRun.IsOpen("UncompressWin"));
+            Assert.True(File.Exists(LocalSave.GetLocalPath() + "ui/uitip_ver2.unity3d"));
+        }
+        finally
+        {
+            ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = web;
+            DebugAsset.Load_LocalAsset = true;
+            DebugAsset.Use_DownloadAsset = download;
+            versions.instalAssetVersions.Clear();
+            Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
+            GameRun.End();
+        }
+    }
 }
