@@ -51,11 +51,20 @@ namespace GameServer
         private JsonNode j_fight;
         // 爬塔开打的层
         private int i_towerFloor;
+        // 玩家本次运行的货币与道具
+        private Account a_account;
 
-        public Replies(int _port, string _data)
+        public Replies(int _port, string _data, string _tables)
         {
             this.i_port = _port;
             this.j_data = JsonNode.Parse(_data).AsObject();
+            this.a_account = new Account(this.j_data, _tables, _building =>
+            {
+                lock (this.d_buildings)
+                {
+                    return this.d_buildings.GetValueOrDefault((int)_building);
+                }
+            });
             foreach (JsonNode account in this.j_data["accounts"].AsArray())
             {
                 this.d_roles[account.GetValue<string>()] = this.j_data["player"]["_name"].GetValue<string>();
@@ -96,18 +105,31 @@ namespace GameServer
         /// account. An account without a role gets an empty role list until it creates one. The guide
         /// progress an account saves comes back with its player info, the achievements it has shown
         /// with its achievements. A building's unlock and upgrades are counted from the data file's
-        /// levels, and finishing an upgrade at once answers the level it reaches.
+        /// levels, and finishing an upgrade at once answers the level it reaches. A request the
+        /// player can't pay for is refused (OpNg); else its cost is taken, its reply's gains are
+        /// added to the player's account and the notifies of the changes go in _changes. A lost
+        /// stage is acknowledged (OpOk) without rewards.
         /// </summary>
-        public byte[] Answer(OutCodes _request, byte[] _body, ref string _account, out InCodes _reply)
+        public byte[] Answer(OutCodes _request, byte[] _body, ref string _account, out InCodes _reply, List<KeyValuePair<InCodes, byte[]>> _changes)
         {
             _reply = Replies.ReplyCode(_request);
             if (_request == OutCodes.GetFightResult && this.j_fight != null)
             {
                 _reply = Enum.Parse<InCodes>(this.j_fight["result"].GetValue<string>());
             }
+            JsonNode request = _body.Length > 0 ? JsonNode.Parse(_body) : null;
+            if (_request == OutCodes.CustomPassResult2 && request != null && !request["_win"].GetValue<bool>())
+            {
+                _reply = InCodes.OpOk;
+            }
+            List<long[]> cost = this.a_account.Cost(_request.ToString(), request);
+            if (cost == null)
+            {
+                _reply = InCodes.OpNg;
+                return Encoding.UTF8.GetBytes("{}");
+            }
             JsonNode own = this.j_data["replies"] != null ? this.j_data["replies"][_reply.ToString()] : null;
             JsonObject reply = (own ?? this.j_data["player"]).DeepClone().AsObject();
-            JsonNode request = _body.Length > 0 ? JsonNode.Parse(_body) : null;
             string role;
             lock (this.d_roles)
             {
@@ -251,6 +273,7 @@ namespace GameServer
                 reply["_minute"] = now.Minute;
                 reply["_second"] = now.Second;
             }
+            _changes.AddRange(this.a_account.Settle(_request.ToString(), request, cost, _reply, own != null ? reply : null));
             return Encoding.UTF8.GetBytes(reply.ToJsonString());
         }
 

@@ -16,13 +16,14 @@ namespace GameServer
 
         /// <summary>
         /// Listens on 127.0.0.1: the game's packets on _port, its web requests on _port + 1. The
-        /// answers come from the player in _dataFile; the asset files under cdn/ of the web port
+        /// answers come from the player in _dataFile and the game's tables beside it
+        /// (CatConfigData.txt); the asset files under cdn/ of the web port
         /// come from the cdn folder beside it, the same for every platform. The listeners run on
         /// background threads.
         /// </summary>
         public static void Start(int _port, string _dataFile)
         {
-            Replies replies = new Replies(_port, File.ReadAllText(_dataFile));
+            Replies replies = new Replies(_port, File.ReadAllText(_dataFile), Path.Combine(Path.GetDirectoryName(Path.GetFullPath(_dataFile)), "CatConfigData.txt"));
             TcpListener listener = new TcpListener(IPAddress.Loopback, _port);
             listener.Start();
             HttpListener web = new HttpListener();
@@ -90,10 +91,17 @@ namespace GameServer
                             continue;
                         }
                         InCodes code;
-                        byte[] reply = _replies.Answer((OutCodes)fields[1], body, ref account, out code);
+                        System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<InCodes, byte[]>> changes = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<InCodes, byte[]>>();
+                        byte[] reply = _replies.Answer((OutCodes)fields[1], body, ref account, out code, changes);
                         byte[] packet = Server.Pack((uint)code, fields[3], header1[1] >> 2, reply, 3);
                         lock (stream)
                         {
+                            // 账目的变化先于答复到达
+                            foreach (var change in changes)
+                            {
+                                byte[] notify = Server.Pack((uint)change.Key, 0, header1[1] >> 2, change.Value, 1);
+                                stream.Write(notify, 0, notify.Length);
+                            }
                             stream.Write(packet, 0, packet.Length);
                             foreach (var notify in _replies.Notifies((OutCodes)fields[1], body, code))
                             {

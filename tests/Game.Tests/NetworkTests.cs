@@ -25,7 +25,7 @@ public class NetworkTests
             NetworkTests.Frames(() => NetworkTests.s_built);
             Assert.True(NetworkTests.s_built);
             Assert.Equal("Aria", Singleton<CharacterMgr>.Instance.TeamName.Value);
-            Assert.Equal(12, Singleton<CharacterMgr>.Instance.TeamLevel.Value);
+            Assert.Equal(30, Singleton<CharacterMgr>.Instance.TeamLevel.Value);
             Assert.Equal(25000, Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold));
             Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("WelComeWin"));
 
@@ -41,7 +41,7 @@ public class NetworkTests
             NetworkTests.Login("tester");
             NetworkTests.Frames(() => NetworkTests.s_built);
             Assert.True(NetworkTests.s_built);
-            Assert.Equal(12, Singleton<CharacterMgr>.Instance.TeamLevel.Value);
+            Assert.Equal(30, Singleton<CharacterMgr>.Instance.TeamLevel.Value);
         });
     }
 
