@@ -285,7 +285,7 @@ public class CityTests
             MainStage stage = InTheCity();
             Assert.Equal(GameStage.MainCity, Singleton<StageMgr>.Instance.GameScene);
             Assert.Equal("Aria", Label("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName"));
-            Assert.Equal("12", Label("MainWin", "Go_TeamInfo/Go_PlayerLevel/Txt_PlayerLevel"));
+            Assert.Equal("30", Label("MainWin", "Go_TeamInfo/Go_PlayerLevel/Txt_PlayerLevel"));
             Assert.Equal("25000", Label("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount"));
             Assert.False(GameRun.IsOpen("WelComeWin"));
 
@@ -374,7 +374,7 @@ public class CityTests
     // card in its place under the mask. Tapped again it opens its view on the upgrade page, which
     // asks 1000 gold for three seconds; upgrading it starts the countdown, the page shows the
     // upgrading panel, and when the time is up the hall is at level 2. Level 3 is bought at once;
-    // level 4 asks team level 30, so its upgrade is refused with a tip, and the return button
+    // level 4 asks team level 40, so its upgrade is refused with a tip, and the return button
     // brings the main window back.
     [Fact]
     public void ABuildingIsUnlockedAndUpgradedOnItsTimerThenAtOnceThroughTheConfirmBoxAndRefusedBelowItsTeamLevel()
@@ -451,7 +451,7 @@ public class CityTests
 
             GameRun.Frames(45, () => false);
             GameRun.Click("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_UpGrade");
-            WaitForTip("Team level 30 is needed.");
+            WaitForTip("Needs team level 40.");
             GameRun.Frames(30, () => hall.isUpgrading.Value);
             Assert.False(hall.isUpgrading.Value);
             Assert.Equal(3, hall.level.Value);
@@ -506,7 +506,7 @@ public class CityTests
             Assert.True(GameRun.IsOpen("BuildingStationWin"));
             string garrison = "Go_GarrisonInfo/";
             Assert.True(GameRun.Find("BuildingStationWin", garrison + "Go_Btn/Btn_Garrison").gameObject.activeSelf);
-            Assert.Equal("04:00:00", Label("BuildingStationWin", garrison + "Go_CostTime/Text_CostTime"));
+            Assert.Equal("01:00:00", Label("BuildingStationWin", garrison + "Go_CostTime/Text_CostTime"));
             // Two slots at this level, the third locked.
             Assert.True(GameRun.Find("BuildingStationWin", garrison + "GroupHero/GroupHero/Go_GarrisonSlot_3/Go_Lock").gameObject.activeSelf);
             Assert.False(GameRun.Find("BuildingStationWin", garrison + "GroupHero/GroupHero/Go_GarrisonSlot_1/Go_Lock").gameObject.activeSelf);

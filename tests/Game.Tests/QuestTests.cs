@@ -118,8 +118,7 @@ public class QuestTests
     // the login's counts have completed having its reward to claim; the last chest of the day's
     // points, not reached, shows its rewards, each of which tells of its item while held down.
     // The main-line tab lists the team-level quest the team has reached, whose reward button
-    // claims it, and the next quest of the line takes its row with the team's level against its
-    // own.
+    // claims it, and the next quest of the line, which the team has reached too, takes its row.
     [Fact]
     public void TheQuestWindowListsTheQuestsAndClaimsOne()
     {
@@ -159,10 +158,9 @@ public class QuestTests
 
             QuestModel model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
             GameRun.Click("QuestWin", row + "Btn_Reward");
-            GameRun.Frames(120, () => model.GetQuestList(QuestType.mainLine).Contains(2) && GameRun.Find("QuestWin", row + "Txt_Times").gameObject.activeInHierarchy);
+            GameRun.Frames(120, () => model.GetQuestList(QuestType.mainLine).Contains(2) && Label("QuestWin", row + "Go_Name/Txt_Name") == "Seasoned Team");
             Assert.Equal("Seasoned Team", Label("QuestWin", row + "Go_Name/Txt_Name"));
-            Assert.Equal("12/20", Label("QuestWin", row + "Txt_Times"));
-            Assert.False(GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeSelf);
+            Assert.True(GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeSelf);
             GameRun.Click("QuestWin", "Btn_Back");
             GameRun.Frames(60, () => GameRun.IsOpen("MainWin"));
         }
