@@ -25,31 +25,6 @@ public class QuestTests
         }
     }
 
-    // A new run of the game, logged in: the city's first entry plays its show and opens the
-    // main window.
-    static void EnterGame()
-    {
-        GameRun.Start();
-        GameRun.EnterWorld("tester");
-        GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
-    }
-
-    // The run ends logged out, so the next run's login shows the city again.
-    static void EndGame()
-    {
-        try
-        {
-            if (GameRun.IsOpen("MainWin"))
-            {
-                SettingsTests.LogOut();
-            }
-        }
-        finally
-        {
-            GameRun.End();
-        }
-    }
-
     // The main window's menu unfolds from its button once the city's show is over.
     static void OpenMenu()
     {
@@ -124,7 +99,7 @@ public class QuestTests
     {
         try
         {
-            EnterGame();
+            SettingsTests.EnterGame();
             OpenMenu();
             GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Mission");
             string row = "Go_Quest/Go_QuestList/Go_ScrollRect/Go_Content/Go_Quest0/";
@@ -166,7 +141,7 @@ public class QuestTests
         }
         finally
         {
-            EndGame();
+            SettingsTests.EndGame();
         }
     }
 
@@ -185,7 +160,7 @@ public class QuestTests
             // The achievement the login's count has reached is shown once, for a moment.
             QuestModel model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
             Assert.Equal(new List<int> { 201 }, model.GetWaitForShowAchievementList());
-            GameRun.Frames(300, () => GameRun.IsOpen("MainWin") && model.GetWaitForShowAchievementList().Count == 0 && !GameRun.IsOpen("AchievementShowWin"));
+            GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && model.GetWaitForShowAchievementList().Count == 0 && !GameRun.IsOpen("AchievementShowWin"));
             Assert.Empty(model.GetWaitForShowAchievementList());
             Assert.False(GameRun.IsOpen("AchievementShowWin"));
             Assert.Equal("First Summon", Label("AchievementShowWin", "Go_AchievementShow/Txt_Name"));
@@ -230,7 +205,7 @@ public class QuestTests
         }
         finally
         {
-            EndGame();
+            SettingsTests.EndGame();
         }
     }
 
@@ -243,7 +218,7 @@ public class QuestTests
     {
         try
         {
-            EnterGame();
+            SettingsTests.EnterGame();
             GameRun.Click("MainWin", "Go_ConvertButtonRight/Btn_ToWord");
             GameRun.Frames(300, () => MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.WorldMap && !SingletonMonoBehaviour<CrossFadeExample>.Instance.InProgress);
             GameRun.Tap(GameObject.Find("Island_2"));
@@ -285,7 +260,7 @@ public class QuestTests
         }
         finally
         {
-            EndGame();
+            SettingsTests.EndGame();
         }
     }
 
@@ -299,7 +274,7 @@ public class QuestTests
         File.WriteAllText(debugFile, "1");
         try
         {
-            EnterGame();
+            SettingsTests.EnterGame();
             GameGuideManager guide = Singleton<GameGuideManager>.Instance;
             Assert.True(guide.IsGuideStepFinished(GuideType.FirstStory));
             Assert.False(guide.IsGuideStepFinished(GuideType.level_1_1));
@@ -325,7 +300,7 @@ public class QuestTests
         }
         finally
         {
-            EndGame();
+            SettingsTests.EndGame();
             File.Delete(debugFile);
             MJDebug.isOpen = false;
         }

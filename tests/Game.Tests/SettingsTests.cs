@@ -12,7 +12,7 @@ public class SettingsTests
 
     // A new run of the game, logged in: the city's first entry plays its show and opens the
     // main window.
-    static void EnterGame()
+    internal static void EnterGame()
     {
         GameRun.Start();
         GameRun.EnterWorld("tester");
@@ -49,7 +49,7 @@ public class SettingsTests
     }
 
     // The run ends logged out, so the next run's login shows the city again.
-    static void EndGame()
+    internal static void EndGame()
     {
         try
         {
