@@ -42,6 +42,9 @@ public class NoviceStage : DungeonStage
 
     protected sealed override IEnumerator DoLogicLoad(OnProgress onProgress)
     {
+        // The account has no role yet, so no heroes came from the server: the stage's heroes are
+        // the configured ones at their first level.
+        HeroModule.BizHero.Initialize();
         yield return StartCoroutine(DoDungeonLoad(onProgress));
         yield return StartCoroutine(base.DoLogicLoad(onProgress));
         PreLoadSceneDoor();

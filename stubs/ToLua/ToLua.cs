@@ -69,6 +69,28 @@ namespace LuaInterface
             Lua.FromIntPtr(luaState).PushString(str);
         }
 
+        public static void tolua_pushint64(IntPtr luaState, long n)
+        {
+            Lua.FromIntPtr(luaState).PushInteger(n);
+        }
+
+        // The argument as a number, or an error when it is none.
+        public static double luaL_checknumber(IntPtr luaState, int stackPos)
+        {
+            Lua lua = Lua.FromIntPtr(luaState);
+            if (!lua.IsNumber(stackPos))
+                throw new LuaException(string.Format("bad argument #{0} (number expected, got {1})", stackPos, lua.TypeName(stackPos)));
+            return lua.ToNumber(stackPos);
+        }
+
+        public static bool luaL_checkboolean(IntPtr luaState, int stackPos)
+        {
+            Lua lua = Lua.FromIntPtr(luaState);
+            if (!lua.IsBoolean(stackPos))
+                throw new LuaException(string.Format("bad argument #{0} (boolean expected, got {1})", stackPos, lua.TypeName(stackPos)));
+            return lua.ToBoolean(stackPos);
+        }
+
         public static void lua_pushnil(IntPtr luaState)
         {
             Lua.FromIntPtr(luaState).PushNil();

@@ -1,0 +1,135 @@
+using System;
+using LuaInterface;
+
+public class UtilGameWrap
+{
+	public static void Register(LuaState L)
+	{
+		L.BeginClass(typeof(LuaFramework.UtilGame), typeof(System.Object));
+		L.RegFunction("CreatMainActor", CreatMainActor);
+		L.RegFunction("OpenBattleWinAndJoy", OpenBattleWinAndJoy);
+		L.RegFunction("SetDoNextInMobDeath", SetDoNextInMobDeath);
+		L.RegFunction("CreateTeamMob1", CreateTeamMob1);
+		L.RegFunction("CreateTeamMob2", CreateTeamMob2);
+		L.RegFunction("DoVictory", DoVictory);
+		L.RegFunction("OpenCreateNameWindow", OpenCreateNameWindow);
+		L.EndClass();
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int CreatMainActor(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 7);
+			int arg0 = (int)LuaDLL.luaL_checknumber(L, 1);
+			float arg1 = (float)LuaDLL.luaL_checknumber(L, 2);
+			float arg2 = (float)LuaDLL.luaL_checknumber(L, 3);
+			float arg3 = (float)LuaDLL.luaL_checknumber(L, 4);
+			float arg4 = (float)LuaDLL.luaL_checknumber(L, 5);
+			float arg5 = (float)LuaDLL.luaL_checknumber(L, 6);
+			float arg6 = (float)LuaDLL.luaL_checknumber(L, 7);
+			long o = LuaFramework.UtilGame.CreatMainActor(arg0, arg1, arg2, arg3, arg4, arg5, arg6);
+			LuaDLL.tolua_pushint64(L, o);
+			return 1;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int OpenBattleWinAndJoy(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 0);
+			LuaFramework.UtilGame.OpenBattleWinAndJoy();
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int SetDoNextInMobDeath(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 1);
+			bool arg0 = LuaDLL.luaL_checkboolean(L, 1);
+			LuaFramework.UtilGame.SetDoNextInMobDeath(arg0);
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int CreateTeamMob1(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 0);
+			LuaFramework.UtilGame.CreateTeamMob1();
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int CreateTeamMob2(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 0);
+			LuaFramework.UtilGame.CreateTeamMob2();
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int DoVictory(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 3);
+			float arg0 = (float)LuaDLL.luaL_checknumber(L, 1);
+			float arg1 = (float)LuaDLL.luaL_checknumber(L, 2);
+			float arg2 = (float)LuaDLL.luaL_checknumber(L, 3);
+			LuaFramework.UtilGame.DoVictory(arg0, arg1, arg2);
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int OpenCreateNameWindow(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 0);
+			LuaFramework.UtilGame.OpenCreateNameWindow();
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+}
