@@ -51,6 +51,8 @@ public class NoviceStage : DungeonStage
         onProgress(90);
         MsgSender.SendMsg(SendType.DungeonLoadFinished);
         UtilGame.SendNoviceStageStepToPHP(UtilGame.GetPHPURL() + "/Guide/index", 10011);
+        // A long hold in the screen's upper right offers to skip the stage, as in the city.
+        gameObject.AddComponent<SkipGuide>();
         // The script takes over from here.
         Util.CallMethod(LuaModule, "Start");
     }

@@ -123,9 +123,10 @@ public static class UGUITool
 
     public static void OpenEventSystem()
     {
-        if (EventSystem.current != null)
+        // A disabled event system is no longer EventSystem.current: the UI root's is turned back on.
+        if (SingletonMonoBehaviour<UIRootTwoD>.IsValid())
         {
-            EventSystem.current.enabled = true;
+            SingletonMonoBehaviour<UIRootTwoD>.Instance.OpenEventSystem();
         }
     }
 

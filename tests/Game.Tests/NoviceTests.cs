@@ -1,0 +1,79 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// One start of the game a class: the game's Lua framework starts once a run.
+[Collection("PlayerLoop")]
+public class NoviceTests
+{
+    // A new account logs in through the login's windows: it has no role, so the game loads the
+    // novice stage, whose script opens the battle window.
+    internal static NoviceStage LoginNewAccount()
+    {
+        GameRun.Frames(600, () => GameRun.IsOpen("AnnouncementWin"));
+        GameRun.Click("AnnouncementWin", "Go_Announcement/Btn_Confirm");
+        GameRun.Frames(60, () => GameRun.IsOpen("ServerShowWin"));
+        GameRun.Click("WelComeWin", "GO_StartGame/Btn_StartGame");
+        AccountKit.SignIn("newcomer" + NetworkTests.FreePort());
+        GameRun.Click("WelComeWin", "GO_StartGame/Btn_StartGame");
+        GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is NoviceStage && !Singleton<StageMgr>.Instance.IsLoading && GameRun.IsOpen("BattleWin"));
+        Assert.True(GameRun.IsOpen("BattleWin"));
+        return Assert.IsType<NoviceStage>(Singleton<StageMgr>.Instance.Stage);
+    }
+
+    // The name typed is sent: the role is made and the world entered under that name.
+    internal static void ConfirmName(InputField _name)
+    {
+        string name = _name.text;
+        GameRun.Click("NewbieGuideNameWin", "Go_NameChild/Btn_Cancel");
+        GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is MainStage && !Singleton<StageMgr>.Instance.IsLoading);
+        Assert.IsType<MainStage>(Singleton<StageMgr>.Instance.Stage);
+        Assert.Equal(name, Singleton<CharacterMgr>.Instance.TeamName.Value);
+        Assert.False(GameRun.IsOpen("NewbieGuideNameWin"));
+    }
+
+    // The new account plays the stage with the attack button: two waves of mobs fall, the stage is
+    // won and the naming opens with a random name. The player taps a hero of the three to pick it,
+    // an empty name is refused with its tip, the dice gives another random name and the role is
+    // made with it.
+    [Fact]
+    public void ANewAccountPlaysTheNoviceStagePicksItsHeroAndNamesItsRole()
+    {
+        GameRun.Start();
+        try
+        {
+            NoviceStage stage = LoginNewAccount();
+            for (int i = 0; i < 200 && !GameRun.IsOpen("NewbieGuideNameWin"); i++)
+            {
+                GameRun.Click("BattleWin", "Go_HeroSkill/Btn_CommonAttack");
+                GameRun.Frames(10, () => GameRun.IsOpen("NewbieGuideNameWin"));
+            }
+            Assert.True(GameRun.IsOpen("NewbieGuideNameWin"));
+            Assert.True(stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).TrueForAll(_mob => _mob.IsDead()));
+            InputField name = GameRun.Find("NewbieGuideNameWin", "Go_NameChild/Ipf_Account").GetComponent<InputField>();
+            GameRun.Frames(60, () => name.text != string.Empty);
+            Assert.NotEqual(string.Empty, name.text);
+
+            GameRun.Tap(GameObject.Find("SelectHero/Race_120"));
+            Assert.Equal(120, stage.GetSelectHeroId());
+
+            name.text = string.Empty;
+            GameRun.Click("NewbieGuideNameWin", "Go_NameChild/Btn_Cancel");
+            Transform tips = Singleton<UIWindowController>.Instance.GetWindowGameObject("TipsMessageWin").transform;
+            GameRun.Frames(30, () => tips.GetComponentInChildren<TipControl>() != null);
+            Assert.Equal("A name has at least 2 characters.", tips.GetComponentInChildren<TipControl>().GetComponentInChildren<Text>().text);
+            GameRun.Frames(30, () => false);
+            Assert.True(GameRun.IsOpen("NewbieGuideNameWin"));
+            Assert.IsType<NoviceStage>(Singleton<StageMgr>.Instance.Stage);
+
+            GameRun.Click("NewbieGuideNameWin", "Go_NameChild/Btn_Random");
+            GameRun.Frames(60, () => name.text != string.Empty);
+            Assert.NotEqual(string.Empty, name.text);
+            ConfirmName(name);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+}
