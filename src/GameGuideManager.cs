@@ -205,12 +205,16 @@ public class GameGuideManager : Singleton<GameGuideManager>
 
     public void Init()
     {
-        if (steps == null)
-        {
-            // 32 bytes hold 256 flag bits; step ids of 256 or more would index past the end in
-            // SaveGuideStep.
-            steps = new byte[32];
-        }
+        // A login starts with no guide running or pending, whatever the last one left; its steps
+        // come from the server. 32 bytes hold 256 flag bits; step ids of 256 or more would index
+        // past the end in SaveGuideStep.
+        steps = new byte[32];
+        inGuiding = false;
+        curGuideStep = GuideType.None;
+        nextFuncGuideStep = GuideType.None;
+        guideAllOver = false;
+        curLevelGuidOver = false;
+        cacheTeamLevel = 0;
     }
 
     //卸载指引
@@ -822,9 +826,9 @@ public class GameGuideManager : Singleton<GameGuideManager>
         }
 
         MainWin mainWin = UIWindowController.Instance.GetWindow<MainWin>("MainWin");
-        // Guides open only in the main city, except UGC guides 102, 103 and 105, which may also
-        // open in the UGC overlook.
-        if (MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.MainCity
+        // Guides open only in the main city (the airship), except UGC guides 102, 103 and 105,
+        // which may also open in the UGC overlook.
+        if (MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.AirShip
             || (nextFuncGuideStep == GuideType.UGCguide102
             || nextFuncGuideStep == GuideType.UGCguide103
             || nextFuncGuideStep == GuideType.UGCguide105)

@@ -13,6 +13,7 @@ public class UtilGameWrap
 		L.RegFunction("CreateTeamMob2", CreateTeamMob2);
 		L.RegFunction("DoVictory", DoVictory);
 		L.RegFunction("OpenCreateNameWindow", OpenCreateNameWindow);
+		L.RegFunction("GetLang", GetLang);
 		L.EndClass();
 	}
 
@@ -126,6 +127,23 @@ public class UtilGameWrap
 			ToLua.CheckArgsCount(L, 0);
 			LuaFramework.UtilGame.OpenCreateNameWindow();
 			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int GetLang(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 1);
+			string arg0 = ToLua.CheckString(L, 1);
+			string o = LuaFramework.UtilGame.GetLang(arg0);
+			LuaDLL.lua_pushstring(L, o);
+			return 1;
 		}
 		catch(Exception e)
 		{

@@ -14,20 +14,12 @@ namespace LuaFramework {
         }
 
         /// <summary>
-        /// 框架初始命令准备
-        /// </summary>
-        protected override void InitFramework() {
-            base.InitFramework();
-            // START_UP must be registered here before StartUp sends it.
-            RegisterCommand(NotiConst.START_UP, typeof(StartUpCommand));
-        }
-
-        /// <summary>
         /// 启动框架
         /// </summary>
         public void StartUp() {
-            // Unregisters START_UP right after sending it, so later sends find no command
-            // registered by this class.
+            // Each start of the game starts the framework (a host may start the game again in one
+            // process): START_UP is registered for this send only, so other sends find no command.
+            RegisterCommand(NotiConst.START_UP, typeof(StartUpCommand));
             SendMessageCommand(NotiConst.START_UP);
             RemoveMultiCommand(NotiConst.START_UP);
         }

@@ -3,7 +3,7 @@ using LuaInterface;
 namespace LuaFramework {
     /// <summary>
     /// Holds the game's Lua state: the wrapped classes are registered when it is made; at start
-    /// Main.lua is run (it requires the game's modules) and then its Main.
+    /// Main.lua is run and then its Main.
     /// </summary>
     public class LuaManager : Base {
         private LuaState lua;
@@ -17,10 +17,17 @@ namespace LuaFramework {
             lua = new LuaState();
             BaseWrap.Register(lua);
             UtilGameWrap.Register(lua);
+            UIWindowControllerWrap.Register(lua);
+            GameGuideManagerWrap.Register(lua);
+            NoviceGuideBizWrap.Register(lua);
         }
 
         public void InitStart() {
-            lua.DoFile("Main.lua");
+            // Main.lua requires the game's modules; a build without its Lua scripts runs none.
+            byte[] main = LuaFileUtils.Instance.ReadFile("Main.lua");
+            if (main != null) {
+                lua.DoString(System.Text.Encoding.UTF8.GetString(main), "@Main.lua");
+            }
             CallFunction("Main");
         }
 

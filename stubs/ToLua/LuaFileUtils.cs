@@ -1,4 +1,4 @@
-// Stand-in for tolua's LuaFileUtils: what a Lua state's DoFile and require read a script through; the game sets its own loader as the instance.
+// Stand-in for tolua's LuaFileUtils: what a Lua state's require reads a script through; the game sets its own loader as the instance.
 using System.IO;
 
 namespace LuaInterface

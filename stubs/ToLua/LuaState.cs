@@ -12,13 +12,28 @@ namespace LuaInterface
         private const string WrapperChunk =
             "local marker = {} " +
             "local function check(first, ...) if rawequal(first, marker) then error((...), 2) end return first, ... end " +
-            "return marker, function(f) return function(...) return check(f(...)) end end";
+            "local function props(class, name, get) " +
+            "  local gets = rawget(class, '.get') " +
+            "  if not gets then " +
+            "    gets = {} rawset(class, '.get', gets) " +
+            "    local base = getmetatable(class) " +
+            "    local function find(self, key) " +
+            "      local v = rawget(class, key) if v ~= nil then return v end " +
+            "      if gets[key] then return gets[key](self) end " +
+            "      if base then local i = base.__index if type(i) == 'function' then return i(self, key) end return i[key] end " +
+            "    end " +
+            "    rawset(class, '__index', find) setmetatable(class, {__index = find}) " +
+            "  end " +
+            "  gets[name] = get " +
+            "end " +
+            "return marker, function(f) return function(...) return check(f(...)) end end, props";
 
         private static readonly Dictionary<IntPtr, LuaState> s_states = new Dictionary<IntPtr, LuaState>();
 
         internal readonly Lua m_lua;
         internal readonly int m_errorMarkerRef;
         private readonly int m_wrapRef;
+        private readonly int m_propRef;
         private readonly List<KeraLua.LuaFunction> m_functions = new List<KeraLua.LuaFunction>();
         private readonly KeraLua.LuaFunction m_searcher;
         private readonly Dictionary<Type, int> m_classRefs = new Dictionary<Type, int>();
@@ -29,7 +44,8 @@ namespace LuaInterface
         {
             m_lua = new Lua();
             s_states[m_lua.Handle] = this;
-            Run(WrapperChunk, "tolua", 2);
+            Run(WrapperChunk, "tolua", 3);
+            m_propRef = m_lua.Ref(LuaRegistry.Index);
             m_wrapRef = m_lua.Ref(LuaRegistry.Index);
             m_errorMarkerRef = m_lua.Ref(LuaRegistry.Index);
             // require finds a module through LuaFileUtils, in place of Lua's own search of package.path.
@@ -63,16 +79,6 @@ namespace LuaInterface
             }
             lua.LoadBuffer(buffer, "@" + name);
             return 1;
-        }
-
-        public void DoFile(string fileName)
-        {
-            byte[] buffer = LuaFileUtils.Instance.ReadFile(fileName);
-            if (buffer == null)
-            {
-                throw new LuaException("cannot open " + fileName);
-            }
-            Run(new System.Text.UTF8Encoding(false).GetString(buffer), "@" + fileName, 0);
         }
 
         internal static LuaState Get(IntPtr L)
@@ -141,6 +147,20 @@ namespace LuaInterface
             m_lua.PushCFunction(func);
             m_lua.Call(1, 1);
             m_lua.SetField(-2, name);
+        }
+
+        // A property: reading it from the class table (a static one) or from one of its objects calls
+        // the getter with what it is read from; properties are read-only here.
+        public void RegVar(string name, KeraLua.LuaFunction get, KeraLua.LuaFunction set)
+        {
+            m_functions.Add(get);
+            m_lua.RawGetInteger(LuaRegistry.Index, m_propRef);
+            m_lua.PushCopy(-2);
+            m_lua.PushString(name);
+            m_lua.RawGetInteger(LuaRegistry.Index, m_wrapRef);
+            m_lua.PushCFunction(get);
+            m_lua.Call(1, 1);
+            m_lua.Call(3, 0);
         }
 
         public void EndClass()

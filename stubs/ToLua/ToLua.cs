@@ -15,6 +15,14 @@ namespace LuaInterface
             }
         }
 
+        public static string CheckString(IntPtr L, int stackPos)
+        {
+            Lua lua = Lua.FromIntPtr(L);
+            if (lua.Type(stackPos) != LuaType.String)
+                throw new LuaException(string.Format("bad argument #{0} (string expected, got {1})", stackPos, lua.TypeName(stackPos)));
+            return lua.ToString(stackPos, false);
+        }
+
         // Numbers come back as double, as tolua gives them to code that asks for an object.
         public static object ToObject(IntPtr L, int stackPos)
         {

@@ -80,6 +80,18 @@ public class LoginTests
         }
     }
 
+    // The player logs out from the settings, which the team's head in the main window opens
+    // through the profile: the login's notice is back.
+    internal static void LogOut()
+    {
+        GameRun.Click("MainWin", "Go_TeamInfo/Btn_HeadIcon");
+        GameRun.Frames(60, () => GameRun.IsOpen("CharacterInfoWin"));
+        GameRun.Click("CharacterInfoWin", "Btn_Setting");
+        GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
+        GameRun.Click("SystemSettingWin", "Go_TeamIconChange/Btn_Quit");
+        GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
+    }
+
     // Logged out from the settings, which the profile opens, and logged in again in the same run:
     // the city is entered with its main window, as at the first login.
     [Fact]
@@ -92,12 +104,7 @@ public class LoginTests
             GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
             Assert.True(GameRun.IsOpen("MainWin"));
 
-            GameRun.Click("MainWin", "Go_TeamInfo/Btn_HeadIcon");
-            GameRun.Frames(60, () => GameRun.IsOpen("CharacterInfoWin"));
-            GameRun.Click("CharacterInfoWin", "Btn_Setting");
-            GameRun.Frames(60, () => GameRun.IsOpen("SystemSettingWin"));
-            GameRun.Click("SystemSettingWin", "Go_TeamIconChange/Btn_Quit");
-            GameRun.Frames(300, () => GameRun.IsOpen("AnnouncementWin"));
+            LogOut();
             Assert.False(GameRun.IsOpen("MainWin"));
 
             GameRun.EnterWorld("tester");

@@ -2,13 +2,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One start of the game a class: the game's Lua framework starts once a run.
 [Collection("PlayerLoop")]
 public class NoviceTests
 {
     // A new account logs in through the login's windows: it has no role, so the game loads the
     // novice stage, whose script opens the battle window.
-    internal static NoviceStage LoginNewAccount()
+    static NoviceStage LoginNewAccount()
     {
         GameRun.Frames(600, () => GameRun.IsOpen("AnnouncementWin"));
         GameRun.Click("AnnouncementWin", "Go_Announcement/Btn_Confirm");
@@ -22,7 +21,7 @@ public class NoviceTests
     }
 
     // The name typed is sent: the role is made and the world entered under that name.
-    internal static void ConfirmName(InputField _name)
+    static void ConfirmName(InputField _name)
     {
         string name = _name.text;
         GameRun.Click("NewbieGuideNameWin", "Go_NameChild/Btn_Cancel");
@@ -70,6 +69,41 @@ public class NoviceTests
             GameRun.Frames(60, () => name.text != string.Empty);
             Assert.NotEqual(string.Empty, name.text);
             ConfirmName(name);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // A finger held in the screen's upper right quarter for the skip's time opens the box that
+    // offers to skip the guides; its confirm leaves the stage for the naming, where the role is made
+    // with the name the player types, and the guides are saved as done.
+    [Fact]
+    public void AHoldInTheUpperRightSkipsTheNoviceStageToTheNaming()
+    {
+        GameRun.Start();
+        try
+        {
+            LoginNewAccount();
+            Input.PutDown(0, new Vector2(Screen.width * 0.75f, Screen.height * 0.75f));
+            GameRun.Frames(900, () => NewGuideSkipConfirmBox.opening);
+            Input.Lift(0);
+            Assert.True(NewGuideSkipConfirmBox.opening);
+            Assert.False(GameRun.IsOpen("NewbieGuideNameWin"));
+            NewGuideSkipConfirmBox box = UnityEngine.Object.FindObjectOfType<NewGuideSkipConfirmBox>();
+            Assert.Equal("Skip all the guides?", box.transform.Find("Go_MessageBox/Txt_Content").GetComponent<Text>().text);
+
+            GameRun.Tap(box.transform.Find("Go_MessageBox/Go_ButtonGrid/Btn_Ensure").gameObject);
+            GameRun.Frames(60, () => GameRun.IsOpen("NewbieGuideNameWin") && !NewGuideSkipConfirmBox.opening);
+            Assert.True(GameRun.IsOpen("NewbieGuideNameWin"));
+            Assert.False(GameRun.IsOpen("BattleWin"));
+            Assert.False(NewGuideSkipConfirmBox.opening);
+            InputField name = GameRun.Find("NewbieGuideNameWin", "Go_NameChild/Ipf_Account").GetComponent<InputField>();
+            GameRun.Frames(60, () => name.text != string.Empty);
+            name.text = "Wren";
+            ConfirmName(name);
+            Assert.True(Singleton<GameGuideManager>.Instance.IsGuideStepFinished(GuideType.FirstStory));
         }
         finally
         {
