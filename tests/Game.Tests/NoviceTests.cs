@@ -31,10 +31,25 @@ public class NoviceTests
         Assert.False(GameRun.IsOpen("NewbieGuideNameWin"));
     }
 
+    // The name typed is refused: the newest tip says why, and the naming stays in the stage.
+    static string RefusedName()
+    {
+        GameObject tips = Singleton<UIWindowController>.Instance.GetWindowGameObject("TipsMessageWin");
+        int before = tips == null ? 0 : tips.GetComponentsInChildren<TipControl>().Length;
+        GameRun.Click("NewbieGuideNameWin", "Go_NameChild/Btn_Cancel");
+        tips = Singleton<UIWindowController>.Instance.GetWindowGameObject("TipsMessageWin");
+        GameRun.Frames(30, () => tips.GetComponentsInChildren<TipControl>().Length > before);
+        TipControl[] shown = tips.GetComponentsInChildren<TipControl>();
+        GameRun.Frames(30, () => false);
+        Assert.True(GameRun.IsOpen("NewbieGuideNameWin"));
+        Assert.IsType<NoviceStage>(Singleton<StageMgr>.Instance.Stage);
+        return shown[shown.Length - 1].GetComponentInChildren<Text>().text;
+    }
+
     // The new account plays the stage with the attack button: two waves of mobs fall, the stage is
     // won and the naming opens with a random name. The player taps a hero of the three to pick it,
-    // an empty name is refused with its tip, the dice gives another random name and the role is
-    // made with it.
+    // an empty and a too long name are refused with their tips, the dice gives another random name
+    // and the role is made with it.
     [Fact]
     public void ANewAccountPlaysTheNoviceStagePicksItsHeroAndNamesItsRole()
     {
@@ -57,17 +72,13 @@ public class NoviceTests
             Assert.Equal(120, stage.GetSelectHeroId());
 
             name.text = string.Empty;
-            GameRun.Click("NewbieGuideNameWin", "Go_NameChild/Btn_Cancel");
-            Transform tips = Singleton<UIWindowController>.Instance.GetWindowGameObject("TipsMessageWin").transform;
-            GameRun.Frames(30, () => tips.GetComponentInChildren<TipControl>() != null);
-            Assert.Equal("A name has at least 2 characters.", tips.GetComponentInChildren<TipControl>().GetComponentInChildren<Text>().text);
-            GameRun.Frames(30, () => false);
-            Assert.True(GameRun.IsOpen("NewbieGuideNameWin"));
-            Assert.IsType<NoviceStage>(Singleton<StageMgr>.Instance.Stage);
+            Assert.Equal("A name has at least 2 characters.", RefusedName());
+            name.text = "Bartholomew Oakenshield";
+            Assert.Equal("A name has at most 12 characters.", RefusedName());
 
             GameRun.Click("NewbieGuideNameWin", "Go_NameChild/Btn_Random");
-            GameRun.Frames(60, () => name.text != string.Empty);
-            Assert.NotEqual(string.Empty, name.text);
+            GameRun.Frames(60, () => name.text != "Bartholomew Oakenshield");
+            Assert.InRange(name.text.Length, 2, 12);
             ConfirmName(name);
         }
         finally
