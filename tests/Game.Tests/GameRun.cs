@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
-using SQLite4Unity3d;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -111,7 +110,6 @@ static class GameRun
     public static void EnterWorld(string _account)
     {
         Frames(600, () => IsOpen("AnnouncementWin"));
-        IslandRank(true);
         Click("AnnouncementWin", "Go_Announcement/Btn_Confirm");
         Frames(60, () => IsOpen("ServerShowWin"));
         Click("WelComeWin", "GO_StartGame/Btn_StartGame");
@@ -119,23 +117,6 @@ static class GameRun
         Click("WelComeWin", "GO_StartGame/Btn_StartGame");
         QuestModel quests = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
         Frames(600, () => quests.GetQuestList(QuestType.achievement).Count > 0);
-    }
-
-    // The player's float island is at level 0, whose rank row the UGC tests give themselves: it is
-    // a temp row on the game's own connection while the player is in the world, and the rank
-    // table's cached rows go with it.
-    static void IslandRank(bool _add)
-    {
-        SQLiteConnection db = Singleton<CatConfigDataMgr>.Instance.DS.Connection;
-        db.Execute("drop table if exists temp.\"RefFloatIslandRank\"");
-        if (_add)
-        {
-            db.Execute("create temp table \"RefFloatIslandRank\" as select * from main.\"RefFloatIslandRank\"");
-            db.Execute("insert or replace into temp.\"RefFloatIslandRank\" (\"Id\", \"TrapUnLockList\", \"CardUnLockList\", \"GlobalSkillUnLockList\", \"CampHp\") values (12000, '', '', '', 1000)");
-        }
-        Type table = typeof(CatConfigDataBase<RefFloatIslandRank>);
-        table.GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        ((System.Collections.IDictionary)table.GetField("cacheIndexList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
     }
 
     // A load left running by an earlier test (the main city's scene is not described yet, so a
@@ -152,10 +133,6 @@ static class GameRun
     // The game's objects outlive scene loads: they go, so later tests run without the game.
     public static void End()
     {
-        if (Singleton<CatConfigDataMgr>.Instance.DS != null && Singleton<CatConfigDataMgr>.Instance.DS.Connection != null)
-        {
-            IslandRank(false);
-        }
         Frames(300, () => !Singleton<StageMgr>.Instance.IsLoading);
         FreshStageMgr();
         // As a run of the game ends: the session to the server closes and the pooled effects go.
