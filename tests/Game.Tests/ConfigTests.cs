@@ -57,6 +57,35 @@ public class ConfigTests
         Assert.DoesNotContain("Exception:", log.ToString());
     }
 
+    // A player who switched to French starts the next run with the French tables alone: they hold
+    // a text for every key the English ones do, so no tip is left empty and no formatted one fails.
+    [Fact]
+    public void AFrenchStartHasATextForEveryKeyOfTheEnglishOne()
+    {
+        string chosen = LocalSave.GetString("currentLanguageType");
+        Dictionary<string, string> texts = Singleton<RefDataMgr>.Instance.language;
+        try
+        {
+            WithLocalAssets(() =>
+            {
+                LanguageSelectedWin.currentLanguageType = "EN";
+                texts.Clear();
+                Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+                List<string> english = new List<string>(texts.Keys);
+                LanguageSelectedWin.currentLanguageType = "FR";
+                texts.Clear();
+                Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+                Assert.Equal("Annuler", texts["Cancel"]);
+                Assert.Empty(english.FindAll(_key => !texts.ContainsKey(_key)));
+            });
+        }
+        finally
+        {
+            LocalSave.SetString("currentLanguageType", chosen);
+            texts.Clear();
+        }
+    }
+
     [Fact]
     public void ATextLineBecomesARowKeyedByItsFirstField()
     {

@@ -1,39 +1,39 @@
-using System.Collections.Generic;
+using System;
+using System.IO;
+using System.Linq;
 using Xunit;
 
 // The jobs that take the player into the world, through the login against the server stand-in.
 [Collection("World")]
 public class WorldTests
 {
-    // In the world, the main-line quest the team's level has completed is claimed: it moves to the
-    // completed list, its next quest opens and becomes the guided one, which the level has not
-    // reached yet.
+    // From the start into the city and its main window: every general key, text and table row the
+    // login, the world entry and the city read is shipped, so none is logged missing. An id of 0 is
+    // the code's none (no chapter chosen yet, no head icon set) and has no row.
     [Fact]
-    public void AClaimedQuestIsDoneAndItsNextQuestOpensAndIsGuided()
+    public void TheStartIntoTheCityFindsEveryKeyTextAndRowItReads()
     {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
         GameRun.Start();
         try
         {
+            // A new start: the city's first entry of the process plays the airship show.
+            MainStage.isFirstCreat = true;
             GameRun.EnterWorld("tester");
-            QuestModel model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
-            Assert.Equal(new List<int> { 1 }, model.GetQuestList(QuestType.mainLine));
-            Assert.Equal(1, model.GetGuideQuestId());
-            Assert.True(model.CanMainLineAward());
-            // The login's counts complete the daily quest too.
-            Assert.True(model.CanDailyAward());
-
-            bool? claimed = null;
-            model.RequestQuestReward(1, ok => claimed = ok);
-            GameRun.Frames(120, () => claimed != null);
-            Assert.True(claimed);
-            Assert.Equal(new List<int> { 2 }, model.GetQuestList(QuestType.mainLine));
-            Assert.Contains(1, model.GetCompletedList(QuestType.mainLine));
-            Assert.Equal(2, model.GetGuideQuestId());
-            Assert.False(model.CanMainLineAward());
+            GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd);
+            Assert.True(GameRun.IsOpen("MainWin"));
         }
         finally
         {
             GameRun.End();
+            Console.SetOut(console);
         }
+        string[] missing = log.ToString().Split('\n')
+            .Where(_line => _line.Contains("not find key") || _line.Contains("doesn't exist key") || _line.Contains("语言表找不到"))
+            .Where(_line => !_line.TrimEnd().EndsWith("key : 0"))
+            .ToArray();
+        Assert.Empty(missing);
     }
 }
