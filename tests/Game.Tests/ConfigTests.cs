@@ -59,16 +59,18 @@ public class ConfigTests
 
     // A player who switched to French starts the next run with the French tables alone: they hold
     // a text for every key the English ones do, so no tip is left empty and no formatted one fails.
+    // The choice is kept on a device of its own, so no other run reads it.
     [Fact]
     public void AFrenchStartHasATextForEveryKeyOfTheEnglishOne()
     {
-        string chosen = LocalSave.GetString("currentLanguageType");
+        string persistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_PATH");
+        string device = Path.Combine(Path.GetTempPath(), "FrenchDevice" + Environment.ProcessId);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", device);
         Dictionary<string, string> texts = Singleton<RefDataMgr>.Instance.language;
         try
         {
             WithLocalAssets(() =>
             {
-                LanguageSelectedWin.currentLanguageType = "EN";
                 texts.Clear();
                 Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
                 List<string> english = new List<string>(texts.Keys);
@@ -81,7 +83,8 @@ public class ConfigTests
         }
         finally
         {
-            LocalSave.SetString("currentLanguageType", chosen);
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", persistent);
+            Directory.Delete(device, true);
             texts.Clear();
         }
     }
