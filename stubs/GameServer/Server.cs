@@ -13,17 +13,20 @@ namespace GameServer
     {
         // 已绑定账号的连接：服务器主动推送（如 GM 的滚动公告）发给它们
         private static readonly System.Collections.Generic.List<NetworkStream> s_players = new System.Collections.Generic.List<NetworkStream>();
+        // 最近一次启动的服务器：再次启动即重新开始，之前启动的端口也由它应答
+        private static Replies s_replies;
 
         /// <summary>
         /// Listens on 127.0.0.1: the game's packets on _port, its web requests on _port + 1. The
         /// answers come from the player in _dataFile and the game's tables beside it
         /// (CatConfigData.txt); the asset files under cdn/ of the web port
         /// come from the cdn folder beside it, the same for every platform. The listeners run on
-        /// background threads.
+        /// background threads. Started again in the same process, the stand-in starts afresh: the
+        /// ports of earlier starts answer from the new one's player too.
         /// </summary>
         public static void Start(int _port, string _dataFile)
         {
-            Replies replies = new Replies(_port, File.ReadAllText(_dataFile), Path.Combine(Path.GetDirectoryName(Path.GetFullPath(_dataFile)), "CatConfigData.txt"));
+            Server.s_replies = new Replies(_port, File.ReadAllText(_dataFile), Path.Combine(Path.GetDirectoryName(Path.GetFullPath(_dataFile)), "CatConfigData.txt"));
             TcpListener listener = new TcpListener(IPAddress.Loopback, _port);
             listener.Start();
             HttpListener web = new HttpListener();
@@ -34,7 +37,7 @@ namespace GameServer
                 while (true)
                 {
                     TcpClient client = listener.AcceptTcpClient();
-                    Server.Run(() => Server.Talk(client, replies));
+                    Server.Run(() => Server.Talk(client, Server.s_replies));
                 }
             });
             Server.Run(() =>
@@ -42,7 +45,7 @@ namespace GameServer
                 while (true)
                 {
                     HttpListenerContext context = web.GetContext();
-                    Server.Run(() => Server.Answer(context, replies, Path.Combine(Path.GetDirectoryName(Path.GetFullPath(_dataFile)), "cdn")));
+                    Server.Run(() => Server.Answer(context, Server.s_replies, Path.Combine(Path.GetDirectoryName(Path.GetFullPath(_dataFile)), "cdn")));
                 }
             });
         }
