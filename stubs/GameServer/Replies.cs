@@ -68,7 +68,10 @@ namespace GameServer
             foreach (JsonNode account in this.j_data["accounts"].AsArray())
             {
                 this.d_roles[account.GetValue<string>()] = this.j_data["player"]["_name"].GetValue<string>();
+                this.d_guides[account.GetValue<string>()] = this.j_data["player"]["_guide"] ?? new JsonArray();
             }
+            // 玩家的指引进度归数据文件的账号，新角色从头开始
+            this.j_data["player"].AsObject().Remove("_guide");
             // 格式：1.10,1,...;24,1,...（点号后为各建筑，每组的前两项为ID和等级）
             string buildings = this.j_data["player"]["_bldgs_info"].GetValue<string>();
             foreach (string one in buildings.Substring(buildings.IndexOf('.') + 1).Split(';', StringSplitOptions.RemoveEmptyEntries))
@@ -103,7 +106,8 @@ namespace GameServer
         /// client back at this server, its login string naming the account (the one the sign-in
         /// named in _extra, else _acc_name); binding with it makes _account the connection's
         /// account. An account without a role gets an empty role list until it creates one. The guide
-        /// progress an account saves comes back with its player info, the achievements it has shown
+        /// progress an account saves comes back with its player info (the data file's accounts start
+        /// with the player's, new roles with none), the achievements it has shown
         /// with its achievements. A building's unlock and upgrades are counted from the data file's
         /// levels, and finishing an upgrade at once answers the level it reaches. A request the
         /// player can't pay for is refused (OpNg); else its cost is taken, its reply's gains are

@@ -16,7 +16,7 @@ public class ServerAccountTests
         GameRun.Start();
         try
         {
-            ServerAccountTests.InTheCity();
+            DeviceTests.InTheCity();
             ServerAccountTests.TapBuilding(BuildingType.MysteryStore);
             Until(() => GameRun.IsOpen("BuildingUnlockWin"));
             GameRun.Click("BuildingUnlockWin", "Go_Win/Btn_UnLock");
@@ -52,15 +52,6 @@ public class ServerAccountTests
     {
         GameRun.Frames(600, _done);
         Assert.True(_done());
-    }
-
-    // Logged in, in the main city once the camera's show is over and the buildings' names show.
-    static void InTheCity()
-    {
-        MainStage.isFirstCreat = true;
-        GameRun.EnterWorld("tester");
-        Until(() => GameRun.IsOpen("MainWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd
-            && SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy);
     }
 
     // The player taps the building's name label in the city.
