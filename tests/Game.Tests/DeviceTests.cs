@@ -57,6 +57,57 @@ public class DeviceTests
         }
     }
 
+    // In the first stage, entered from the world map through its team edit, a finger put down on
+    // the stick's half of the screen and slid up and right walks the hero away from the camera
+    // while it stays down; lifted, the hero stops.
+    [Fact]
+    public void TheStickWalksTheHeroInAStage()
+    {
+        GameRun.Start();
+        try
+        {
+            DeviceTests.InTheCity();
+            GameRun.Click("MainWin", "Go_ConvertButtonRight/Btn_ToWord");
+            DeviceTests.Until(() => !SingletonMonoBehaviour<CrossFadeExample>.Instance.InProgress && GameObject.Find("Island_1") != null);
+            GameRun.Tap(GameObject.Find("Island_1"));
+            DeviceTests.Until(() => GameRun.IsOpen("ChapterMapWin") && GameObject.Find("Challenge_1") != null);
+            GameRun.Tap(GameObject.Find("Challenge_1"));
+            DeviceTests.Until(() => GameRun.IsOpen("StageInfoWin"));
+            GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
+            DeviceTests.Until(() => GameRun.IsOpen("TeamEditWin") && GameRun.Find("TeamEditWin", "Go_List/Go_ScrollList/Go_HeroList").childCount > 0);
+            GameRun.Tap(GameRun.Find("TeamEditWin", "Go_List/Go_ScrollList/Go_HeroList").GetChild(0).gameObject);
+            GameRun.Click("TeamEditWin", "Btn_Start");
+            if (GameRun.IsOpen("ConfirmCancelWin"))
+            {
+                GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            }
+            DeviceTests.Until(() => Singleton<StageMgr>.Instance.Stage is SinglePlayerDungeonStage && !Singleton<StageMgr>.Instance.IsLoading
+                && ((SinglePlayerDungeonStage)Singleton<StageMgr>.Instance.Stage)._JoyStick.enabled);
+            Actor hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData.Actor;
+            DeviceTests.Until(() => !hero.IsInvincible());
+            Vector3 start = hero.Position;
+            Vector3 away = OrbitFollowCameraCtrl.Instance.cam.transform.forward;
+
+            Input.PutDown(1, new Vector2(200, 200));
+            GameRun.Frames(2, () => false);
+            Input.Move(1, new Vector2(300, 300));
+            GameRun.Frames(30, () => false);
+            Vector3 walked = hero.Position - start;
+            Assert.True(walked.magnitude > 1f);
+            Assert.True(Vector3.Dot(new Vector3(walked.x, 0, walked.z), new Vector3(away.x, 0, away.z)) > 0);
+
+            Input.Lift(1);
+            GameRun.Frames(10, () => false);
+            Vector3 stopped = hero.Position;
+            GameRun.Frames(15, () => false);
+            Assert.True(Vector3.Distance(stopped, hero.Position) < 0.01f);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
     static void Until(Func<bool> _done)
     {
         GameRun.Frames(600, _done);
