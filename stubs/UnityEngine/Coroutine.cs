@@ -68,7 +68,7 @@ namespace UnityEngine
     {
         internal bool m_isDone;
 
-        public bool isDone
+        public virtual bool isDone
         {
             get { return m_isDone; }
         }
@@ -84,13 +84,20 @@ namespace UnityEngine
         }
     }
 
+    // As on a device, a bundle's asynchronous load is done from the next frame on.
     public class AssetBundleRequest : AsyncOperation
     {
         internal Object m_asset;
+        internal int m_frame = Time.frameCount;
 
         public Object asset
         {
             get { return m_asset; }
+        }
+
+        public override bool isDone
+        {
+            get { return m_isDone && Time.frameCount > m_frame; }
         }
     }
 }
