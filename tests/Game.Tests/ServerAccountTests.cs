@@ -8,8 +8,9 @@ using Xunit;
 public class ServerAccountTests
 {
     // From the start, in the main city: the mystery store, unlocked from its building, opens on
-    // no goods; a refresh brings them, and a good bought for 500 gold takes that gold from the
-    // player, as the store's resource bar shows.
+    // no goods; a refresh takes its 20 diamonds and brings them, and a good bought for 500 gold
+    // takes that gold from the player, as the city's resource bar shows, and after logging in
+    // again too.
     [Fact]
     public void AGoodBoughtInTheMysteryStoreTakesItsGold()
     {
@@ -41,6 +42,19 @@ public class ServerAccountTests
             GameRun.Click("GeneralShopPurchaseWin", "Go_ItemPurchase/Btn_Confirm");
             Until(() => gold.text == "24500");
             Assert.Equal("24500", gold.text);
+
+            // The server keeps the player's gold for the run: logged out from the settings and in
+            // again, the player has what is left.
+            GameRun.Click("GeneralShopWin", "Go_Return/Btn_Return");
+            Until(() => GameRun.IsOpen("MainWin"));
+            GameRun.Click("MainWin", "Go_TeamInfo/Btn_HeadIcon");
+            Until(() => GameRun.IsOpen("CharacterInfoWin"));
+            GameRun.Click("CharacterInfoWin", "Btn_Setting");
+            Until(() => GameRun.IsOpen("SystemSettingWin"));
+            GameRun.Click("SystemSettingWin", "Go_TeamIconChange/Btn_Quit");
+            DeviceTests.InTheCity();
+            Until(() => GameRun.IsOpen("ResourceWin"));
+            Assert.Equal("24500", GameRun.Find("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount").GetComponent<Text>().text);
         }
         finally
         {
