@@ -84,8 +84,9 @@ namespace GameServer
         /// Takes _cost and hands out the reply's gains: the goods bought, or the rows of the rule's
         /// "gain" SQL, become the reply's item (an item reply) or its first batch's items; then every
         /// item batch of the reply (and an item reply itself, and its _reward / _rewards lists) is
-        /// added, new equipment getting instances and new heroes joining. The notifies of the
-        /// currencies and items that changed are returned.
+        /// added, new equipment getting instances and new heroes joining. A reply that is no
+        /// entry of its own (null: the player's fields answer it) hands out nothing. The notifies
+        /// of the currencies and items that changed are returned.
         /// </summary>
         public List<KeyValuePair<InCodes, byte[]>> Settle(string _request, JsonNode _body, List<long[]> _cost, InCodes _reply, JsonObject _answer)
         {
@@ -95,6 +96,10 @@ namespace GameServer
                 foreach (long[] row in _cost)
                 {
                     this.Add(row[0], -row[1], row[2], changed);
+                }
+                if (_answer == null)
+                {
+                    return this.Notifies(changed);
                 }
                 JsonObject goods = _body != null && _body["_goods_id"] != null ? this.Goods(_body["_goods_id"].GetValue<long>()) : null;
                 List<long[]> gains = goods != null
@@ -136,7 +141,7 @@ namespace GameServer
                         JsonArray heroes = this.j_player["_hero_set"].AsArray();
                         if (!heroes.Any(_h => _h["_hero_id"].GetValue<int>() == hero["_hero_id"].GetValue<int>()))
                         {
-                            heroes.Add(new JsonObject { ["_hero_id"] = hero["_hero_id"].DeepClone(), ["_level"] = hero["_level"].DeepClone(), ["_star"] = hero["_star"].DeepClone(), ["_exp"] = hero["_exp"].DeepClone(), ["_rank"] = 1, ["_breach_lv"] = 0, ["_runes"] = "", ["_skills_level"] = "1,1,1,1,1,1" });
+                            heroes.Add(new JsonObject { ["_hero_id"] = hero["_hero_id"].DeepClone(), ["_level"] = hero["_level"]?.DeepClone(), ["_star"] = hero["_star"]?.DeepClone(), ["_exp"] = hero["_exp"]?.DeepClone(), ["_rank"] = 1, ["_breach_lv"] = 0, ["_runes"] = "", ["_skills_level"] = "1,1,1,1,1,1" });
                         }
                     }
                 }
