@@ -59,8 +59,9 @@ namespace GameServer
 
         /// <summary>
         /// Reads packets until the client leaves and answers each request with one response of the
-        /// same sid and destination, followed by the notifies the request brings about. Notifies
-        /// from the client need no answer.
+        /// same sid and destination, after the notifies of the player's currencies and items it
+        /// changed and before the other notifies it brings about. Notifies from the client need no
+        /// answer.
         /// </summary>
         private static void Talk(TcpClient _client, Replies _replies)
         {
@@ -99,7 +100,6 @@ namespace GameServer
                         byte[] packet = Server.Pack((uint)code, fields[3], header1[1] >> 2, reply, 3);
                         lock (stream)
                         {
-                            // 账目的变化先于答复到达
                             foreach (var change in changes)
                             {
                                 byte[] notify = Server.Pack((uint)change.Key, 0, header1[1] >> 2, change.Value, 1);
