@@ -66,7 +66,7 @@ namespace UnityEngine
             {
                 string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_PATH");
                 if (string.IsNullOrEmpty(path))
-                    path = Path.Combine(Path.GetTempPath(), "UnityPersistentData");
+                    path = Path.Combine(AppContext.BaseDirectory, "PersistentData");
                 Directory.CreateDirectory(path);
                 return path;
             }
