@@ -22,9 +22,8 @@ public static class UGUITool
     #region 查找与添加
 
     /// <summary>
-    /// The component T on the child at _path ("A/B/C") below _parent. Only active objects count:
-    /// a path through a deactivated object gives null, as does a missing one; use Transform.Find
-    /// for hidden objects. The control itself may be hidden (a button's mask it shows later).
+    /// The component T on the child at _path ("A/B/C") below _parent, shown or hidden (a slot
+    /// looks its controls up again under a panel it hid itself); a missing path gives null.
     /// </summary>
     public static T GetChildControl<T>(this GameObject _parent, string _path) where T : Component
     {
@@ -38,13 +37,6 @@ public static class UGUITool
         {
             CatDebugger.LogWarning(string.Format("GetChildControl: {0} 下找不到 {1}", _parent.name, _path));
             return null;
-        }
-        for (Transform node = child.parent; node != _parent.transform; node = node.parent)
-        {
-            if (!node.gameObject.activeSelf)
-            {
-                return null;
-            }
         }
         return child.GetComponent<T>();
     }
