@@ -144,7 +144,7 @@ namespace UnityEngine
                 state.loop = described.Value.loop;
                 state.length = described.Value.length > 0f ? described.Value.length : 1f;
             }
-            else if (graph != null)
+            else if (graph != null && graph.actionParameter != null)
             {
                 state.action = Get<int>(StringToHash(graph.actionParameter));
             }

@@ -83,6 +83,43 @@ public class HeroesTests
         });
     }
 
+    // Hero 3, its 20 shards enough for its second star, opens on its attributes: the star-up
+    // panel's upgrade takes it to star 2, whose success window shows, and hero 1's affinity with
+    // it rises to level 2 in hero 1's affinity window. Hero 1, 5 shards short of its next phase,
+    // is refused.
+    [Fact]
+    public void AHeroIsStarredUpWithItsShardsAndTheLinkedHerosAffinityRises()
+    {
+        HeroesTests.World(() =>
+        {
+            HeroesTests.OpenHero(1);
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroAttributeWin"));
+            string list = "Go_HeroAttribute/Go_ScrollList/Go_List/";
+            Assert.Equal("20/20", HeroesTests.Label("HeroAttributeWin", list + "Go_StarUP/Go_Cost/Txt_Num"));
+            GameRun.Click("HeroAttributeWin", list + "Go_StarUP/Btn_StarUp");
+            GameRun.Click("HeroAttributeWin", list + "Go_HeroUpgrade/Btn_Upgrade");
+            GameRun.Frames(150, () => GameRun.IsOpen("HeroUpgradeSuccessWin"));
+            Assert.True(GameRun.IsOpen("HeroUpgradeSuccessWin"));
+            Assert.Equal(2, HeroModule.BizHero.GetBoHeroStructInList(3).starLevel);
+            GameRun.Click("HeroUpgradeSuccessWin", "");
+            Assert.False(GameRun.IsOpen("HeroUpgradeSuccessWin"));
+
+            GameRun.Click("HeroInfoWin", "Go_HeroInfo/Btn_Arrow_0");
+            Assert.Equal(1, HeroModule.BizHero.GetCurrentHero());
+            Assert.Equal("5/20", HeroesTests.Label("HeroAttributeWin", list + "Go_StarUP/Go_Cost/Txt_Num"));
+            GameRun.Click("HeroAttributeWin", list + "Go_HeroUpgrade/Btn_Upgrade");
+            GameRun.Frames(30, () => false);
+            Assert.Equal(0, HeroModule.BizHero.GetBoHeroStructInList(1).phase);
+
+            GameRun.Click("HeroAttributeWin", list + "Go_Fate");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroAffinityWin"));
+            string details = "Go_HeroSkill/Go_AffinityDetails/";
+            Assert.Equal("Brothers in arms", HeroesTests.Label("HeroAffinityWin", "Go_HeroSkill/Go_AffinityList/Go_Scroll/Go_Grid/Go_AffinityGroup_For_HeroAffinity0/Txt_AffinitylName"));
+            Assert.Equal("Magic defence +20%", HeroesTests.Label("HeroAffinityWin", details + "Go_BaseValue/Txt_Details"));
+            Assert.Equal("Magic defence +30%", HeroesTests.Label("HeroAffinityWin", details + "Go_NextValue/Txt_Details"));
+        });
+    }
+
     // A finger put on _target for a few frames and lifted, as a short press is.
     static void Press(GameObject _target)
     {
