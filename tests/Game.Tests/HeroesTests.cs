@@ -21,7 +21,7 @@ public class HeroesTests
             HeroListItem[] heroes = HeroesTests.HeroList();
             Assert.Equal(3, heroes.Length);
             GameRun.Tap(heroes[2].gameObject);
-            Assert.True(HeroesTests.TipShown("Not enough shards."));
+            Assert.True(HeroesTests.TipShown("Not enough hero shards."));
             Assert.False(GameRun.IsOpen("HeroInfoWin"));
 
             GameRun.Tap(heroes[0].gameObject);
@@ -40,7 +40,7 @@ public class HeroesTests
     }
 
     // Hero 1's attributes: a short press on its exp book 101 uses one, and the level the server
-    // grants shows; book 103, held by none, can be bought only from team level 20; book 102 opens
+    // grants shows; book 104, held by none, can be bought only from team level 40; book 102 opens
     // its purchase, where two cost 100 diamonds and are bought; the detail button lists the
     // hero's attributes.
     [Fact]
@@ -52,17 +52,17 @@ public class HeroesTests
             GameRun.Click("HeroInfoWin", "Go_ToggleList/Tog_HeroAttribute");
             GameRun.Frames(60, () => GameRun.IsOpen("HeroAttributeWin"));
             string list = "Go_HeroAttribute/Go_ScrollList/Go_List/";
-            Assert.Equal("12/20", HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv"));
+            Assert.Equal("12/30", HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv"));
             GameRun.Click("HeroAttributeWin", list + "Go_LevelUP/Btn_LevelUp");
             string books = list + "Go_AttributeTip/Go_ItemList/Go_Item_";
             Assert.Equal("3", HeroesTests.Label("HeroAttributeWin", books + "0/Txt_Num"));
 
             HeroesTests.Press(GameRun.Find("HeroAttributeWin", books + "0").gameObject);
-            GameRun.Frames(120, () => HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv") == "13/20");
-            Assert.Equal("13/20", HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv"));
+            GameRun.Frames(120, () => HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv") == "13/30");
+            Assert.Equal("13/30", HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv"));
 
-            HeroesTests.Press(GameRun.Find("HeroAttributeWin", books + "2").gameObject);
-            Assert.True(HeroesTests.TipShown("This book can be bought from team level 20."));
+            HeroesTests.Press(GameRun.Find("HeroAttributeWin", books + "3").gameObject);
+            Assert.True(HeroesTests.TipShown("Buying this book needs team level 40."));
             Assert.False(GameRun.IsOpen("HeroAttributeExpbookPurchaseWin"));
 
             HeroesTests.Press(GameRun.Find("HeroAttributeWin", books + "1").gameObject);
@@ -74,7 +74,7 @@ public class HeroesTests
             GameRun.Click("HeroAttributeExpbookPurchaseWin", buy + "Btn_Sale");
             GameRun.Frames(120, () => !GameRun.IsOpen("HeroAttributeExpbookPurchaseWin"));
             Assert.False(GameRun.IsOpen("HeroAttributeExpbookPurchaseWin"));
-            Assert.True(HeroesTests.TipShown("Purchase succeeded."));
+            Assert.True(HeroesTests.TipShown("Bought."));
 
             GameRun.Click("HeroAttributeWin", list + "Go_BaseAttribute/Go_Btn/Btn_Detail");
             GameRun.Frames(30, () => GameRun.IsOpen("AttributeDetailWin"));
