@@ -120,6 +120,40 @@ public class HeroesTests
         });
     }
 
+    // Hero 1's breakthrough from its page: the break window asks 100 gold, a break stone and 5
+    // shards, which the player holds; the break the server grants shows its success window and the
+    // page names the hero at break 1. Hero 3, at level 10 below the break's 11, is refused.
+    [Fact]
+    public void AHeroBreaksThroughInItsBreakWindowAndOneBelowItsLevelIsRefused()
+    {
+        HeroesTests.World(() =>
+        {
+            HeroesTests.OpenHero(0);
+            GameRun.Click("HeroInfoWin", "Go_HeroInfo/Go_BtnList/Btn_HeroBreak");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroBreakWin"));
+            string operate = "Go_HeroBreak/Go_Operate/";
+            Assert.Equal("100", HeroesTests.Label("HeroBreakWin", operate + "Go_Cost/Txt_Num"));
+            Assert.Equal("2/1", HeroesTests.Label("HeroBreakWin", operate + "Go_ItemList/Go_Item0/Txt_Num"));
+            Assert.Equal("5/5", HeroesTests.Label("HeroBreakWin", operate + "Go_ItemList/Go_Item1/Txt_Num"));
+            GameRun.Click("HeroBreakWin", operate + "Btn_Break");
+            GameRun.Frames(120, () => GameRun.IsOpen("HeroUpgradeSuccessWin"));
+            Assert.True(GameRun.IsOpen("HeroUpgradeSuccessWin"));
+            Assert.Equal("+1", HeroesTests.Label("HeroUpgradeSuccessWin", "Go_HeroIcon/Go_HeroNow/Go_HeroName/Txt_HeroLevel"));
+            Assert.Equal(" +1", HeroesTests.Label("HeroInfoWin", "Go_HeroInfo/Go_BaseInfo/Text_RankLevel"));
+            GameRun.Click("HeroUpgradeSuccessWin", "");
+            GameRun.Click("HeroBreakWin", "Go_HeroBreak/Btn_Close");
+            Assert.False(GameRun.IsOpen("HeroBreakWin"));
+
+            GameRun.Click("HeroInfoWin", "Go_HeroInfo/Btn_Arrow_1");
+            Assert.Equal(3, HeroModule.BizHero.GetCurrentHero());
+            GameRun.Click("HeroInfoWin", "Go_HeroInfo/Go_BtnList/Btn_HeroBreak");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroBreakWin"));
+            GameRun.Click("HeroBreakWin", operate + "Btn_Break");
+            Assert.True(HeroesTests.TipShown("The hero's level is too low."));
+            Assert.Equal(0, HeroModule.BizHero.GetHeroBreakLevel(3));
+        });
+    }
+
     // A finger put on _target for a few frames and lifted, as a short press is.
     static void Press(GameObject _target)
     {
