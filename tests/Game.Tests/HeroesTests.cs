@@ -154,6 +154,35 @@ public class HeroesTests
         });
     }
 
+    // Hero 1's training from its page: a normal training takes the train stone held and the roll
+    // the server gives shows beside each attribute; kept, the attributes' bars take it. The
+    // advanced training, two stones, is refused.
+    [Fact]
+    public void AHeroIsTrainedAndItsRollKeptInItsTrainingWindow()
+    {
+        HeroesTests.World(() =>
+        {
+            HeroesTests.OpenHero(0);
+            GameRun.Click("HeroInfoWin", "Go_HeroInfo/Go_BtnList/Btn_HeroTrain");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroTrainWin"));
+            string train = "Go_HeroTrain/";
+            Assert.Equal("1", HeroesTests.Label("HeroTrainWin", train + "Go_Operate/Go_Cost/Txt_Num"));
+            Assert.Equal("0/1000", HeroesTests.Label("HeroTrainWin", train + "Go_Attribute/Go_Attribute1/Pgb_Attribute/Txt_Exp"));
+            GameRun.Click("HeroTrainWin", train + "Go_Operate/Btn_Train");
+            GameRun.Frames(120, () => GameRun.Find("HeroTrainWin", train + "Go_Operate/Btn_Change").gameObject.activeSelf);
+            Assert.Equal("+10", HeroesTests.Label("HeroTrainWin", train + "Go_Attribute/Go_Attribute1/Txt_ValueChange"));
+            GameRun.Click("HeroTrainWin", train + "Go_Operate/Btn_Change");
+            GameRun.Frames(120, () => HeroesTests.Label("HeroTrainWin", train + "Go_Attribute/Go_Attribute1/Pgb_Attribute/Txt_Exp") == "10/1000");
+            Assert.Equal("10/1000", HeroesTests.Label("HeroTrainWin", train + "Go_Attribute/Go_Attribute1/Pgb_Attribute/Txt_Exp"));
+
+            GameRun.Click("HeroTrainWin", train + "Go_TrainList/Go_Advanced/Tog_Advanced");
+            GameRun.Click("HeroTrainWin", train + "Go_Operate/Btn_Train");
+            Assert.True(HeroesTests.TipShown("Not enough Train Stone."));
+            GameRun.Click("HeroTrainWin", "Btn_Close");
+            Assert.False(GameRun.IsOpen("HeroTrainWin"));
+        });
+    }
+
     // A finger put on _target for a few frames and lifted, as a short press is.
     static void Press(GameObject _target)
     {
