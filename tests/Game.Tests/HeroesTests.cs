@@ -183,6 +183,30 @@ public class HeroesTests
         });
     }
 
+    // Hero 1's skills from its page's skill tab: its first moba skill, open at hero level 5, costs
+    // 150 gold for level 2 and goes up; its second, opening at 15, is locked and its upgrade takes
+    // no press.
+    [Fact]
+    public void AHerosSkillIsTrainedOnItsSkillTabAndALockedOneIsNot()
+    {
+        HeroesTests.World(() =>
+        {
+            HeroesTests.OpenHero(0);
+            GameRun.Click("HeroInfoWin", "Go_ToggleList/Tog_SkillTrain");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroSkillTrainWin"));
+            string skills = "Go_SkillTrain/Go_BasicSkill/";
+            Assert.Equal("1", HeroesTests.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level"));
+            Assert.Equal("150", HeroesTests.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillInfo/Go_Cost/Go_ItemCost0/Txt_Num"));
+            Assert.True(GameRun.Find("HeroSkillTrainWin", skills + "Go_MobaSkill2/Go_SkillIcon/Go_Lock").gameObject.activeSelf);
+
+            HeroesTests.Press(GameRun.Find("HeroSkillTrainWin", skills + "Go_MobaSkill2/Btn_Upgrade").gameObject);
+            HeroesTests.Press(GameRun.Find("HeroSkillTrainWin", skills + "Go_MobaSkill1/Btn_Upgrade").gameObject);
+            GameRun.Frames(120, () => HeroesTests.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level") == "2");
+            Assert.Equal("2", HeroesTests.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level"));
+            Assert.Equal(1, HeroModule.BizHero.GetHeroSkillTrainData(1).mobaLevel02);
+        });
+    }
+
     // A finger put on _target for a few frames and lifted, as a short press is.
     static void Press(GameObject _target)
     {
