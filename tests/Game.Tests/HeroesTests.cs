@@ -207,6 +207,50 @@ public class HeroesTests
         });
     }
 
+    // Hero 1's runes from its page's rune tab: its first slot takes rune 3001, two held, whose
+    // window inlays it; its second takes 3002, none held, whose window composes it from two 3001
+    // and 100 gold; its third is locked and refused with a tip. The rank preview shows the next
+    // rank's runes.
+    [Fact]
+    public void ARuneIsComposedAndInlaidOnAHerosRuneTabAndALockedSlotIsRefused()
+    {
+        HeroesTests.World(() =>
+        {
+            HeroesTests.OpenHero(0);
+            GameRun.Click("HeroInfoWin", "Go_ToggleList/Tog_Hero");
+            GameRun.Frames(30, () => GameRun.IsOpen("RunePromoteWin"));
+            string slots = "Go_RunePromote/Go_Rune/Go_RuneSlots/";
+            GameRun.Click("RunePromoteWin", slots + "Btn_Rune1_Slot");
+            GameRun.Frames(30, () => GameRun.IsOpen("RuneOperationWin"));
+            Assert.Equal("Ember Rune", HeroesTests.Label("RuneOperationWin", "Img_RuneInfo/Txt_RuneName"));
+            GameRun.Click("RuneOperationWin", "Img_RuneInfo/Btn_Confirm");
+            Assert.True(GameRun.Find("RuneOperationWin", "Img_Right_Bg").gameObject.activeSelf);
+            Assert.Equal("100", HeroesTests.Label("RuneOperationWin", "Img_Right_Bg/Img_Compose/Txt_Cost_Label/Txt_CostValue"));
+            GameRun.Click("RuneOperationWin", "Img_Right_Bg/Btn_Compose");
+            Assert.True(HeroesTests.TipShown("<color=#00f6ffff>Ember Rune</color> is composed."));
+
+            GameRun.Click("RuneOperationWin", "EmptyCloseResponser");
+            GameRun.Frames(30, () => !GameRun.IsOpen("RuneOperationWin"));
+            GameRun.Click("RunePromoteWin", slots + "Btn_Rune0_Slot");
+            GameRun.Frames(30, () => GameRun.IsOpen("RuneOperationWin"));
+            Assert.Equal("Owned: 2", HeroesTests.Label("RuneOperationWin", "Img_RuneInfo/Txt_Num"));
+            GameRun.Click("RuneOperationWin", "Img_RuneInfo/Btn_Confirm");
+            GameRun.Frames(120, () => HeroModule.BizRune.GetRuneIdAtSlot(1, 0) != 0);
+            Assert.Equal(3001, HeroModule.BizRune.GetRuneIdAtSlot(1, 0));
+            GameRun.Frames(30, () => !GameRun.IsOpen("RuneOperationWin"));
+            Assert.False(GameRun.IsOpen("RuneOperationWin"));
+
+            GameRun.Click("RunePromoteWin", slots + "Btn_Rune2_Slot");
+            Assert.True(HeroesTests.TipShown("This rune slot is not unlocked yet."));
+            Assert.False(GameRun.IsOpen("RuneOperationWin"));
+
+            GameRun.Click("RunePromoteWin", "Go_RunePromote/Go_Rune/Btn_RuneRankInfo");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroUpgradePreviewWin"));
+            Assert.True(GameRun.Find("HeroUpgradePreviewWin", "Go_Preview/Go_After/Go_RuneAfter_1/Go_RuneView/Img_Rune").gameObject.activeSelf);
+            Assert.True(GameRun.Find("HeroUpgradePreviewWin", "Go_Preview/Go_After/Go_RuneAfter_2/Go_RuneView/Img_Lock").gameObject.activeSelf);
+        });
+    }
+
     // A finger put on _target for a few frames and lifted, as a short press is.
     static void Press(GameObject _target)
     {
