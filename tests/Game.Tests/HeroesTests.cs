@@ -251,6 +251,51 @@ public class HeroesTests
         });
     }
 
+    // Hero 1's unique weapon from its page's tab: its next level asks 500 gold and a break stone,
+    // the advance the server grants shows the rise in its success window, and the preview shows
+    // the weapon on the hero. Hero 3, below the level its weapon asks, is refused.
+    [Fact]
+    public void AHerosUniqueWeaponAdvancesOnItsTabAndOneBelowItsLevelIsRefused()
+    {
+        HeroesTests.World(() =>
+        {
+            HeroesTests.OpenHero(0);
+            GameRun.Click("HeroInfoWin", "Go_ToggleList/Tog_UniqueEquip");
+            GameRun.Frames(30, () => GameRun.IsOpen("UniqueEquipTrainWin"));
+            string train = "Go_UniqueEquipTrain/";
+            Assert.Equal("Aria's Blade", HeroesTests.Label("UniqueEquipTrainWin", train + "Go_EquipInfo/Go_EquipName/Txt_EquipName"));
+            Assert.Equal("500", HeroesTests.Label("UniqueEquipTrainWin", train + "Go_Operate/Go_Gold/Txt_GoldNum"));
+            GameRun.Click("UniqueEquipTrainWin", train + "Go_Operate/Btn_Advance");
+            GameRun.Frames(150, () => GameRun.IsOpen("UniqueEquipUpgradeSuccessWin"));
+            Assert.True(GameRun.IsOpen("UniqueEquipUpgradeSuccessWin"));
+            Assert.Equal("Physical Attack+15", HeroesTests.Label("UniqueEquipUpgradeSuccessWin", "Go_UpgradeSuccess/Go_AttributeBonus/Txt_Attribute"));
+            Assert.Equal(1, HeroModule.BizHero.GetUniqueWeapon());
+            // A tap closes it once its effects have played.
+            GameRun.Frames(90, () =>
+            {
+                GameRun.Click("UniqueEquipUpgradeSuccessWin", "");
+                return !GameRun.IsOpen("UniqueEquipUpgradeSuccessWin");
+            });
+            Assert.False(GameRun.IsOpen("UniqueEquipUpgradeSuccessWin"));
+
+            GameRun.Click("UniqueEquipTrainWin", train + "Go_EquipInfo/Btn_Preview");
+            GameRun.Frames(30, () => GameRun.IsOpen("UniqueEquipShowWin"));
+            Assert.False(GameRun.IsOpen("HeroInfoWin"));
+            GameRun.Click("UniqueEquipShowWin", "Go_UniqueEquipShow/Btn_Back");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroInfoWin"));
+            Assert.False(GameRun.IsOpen("UniqueEquipShowWin"));
+
+            // Hero 3's page opens on its star-up, its shards being enough.
+            GameRun.Click("HeroInfoWin", "Go_HeroInfo/Btn_Arrow_1");
+            Assert.Equal(3, HeroModule.BizHero.GetCurrentHero());
+            GameRun.Click("HeroInfoWin", "Go_ToggleList/Tog_UniqueEquip");
+            GameRun.Frames(30, () => GameRun.IsOpen("UniqueEquipTrainWin"));
+            GameRun.Click("UniqueEquipTrainWin", train + "Go_Operate/Btn_Advance");
+            Assert.True(HeroesTests.TipShown("Not enough hero shards."));
+            Assert.Equal(0, HeroModule.BizHero.GetUniqueWeapon());
+        });
+    }
+
     // A finger put on _target for a few frames and lifted, as a short press is.
     static void Press(GameObject _target)
     {
