@@ -296,6 +296,91 @@ public class HeroesTests
         });
     }
 
+    // Hero 1's equipment from its page's equipment tab: the empty weapon slot lists the bag's
+    // weapons and replacing puts one on, adding its 20 attack; the worn weapon's tip takes it off
+    // again. The second pyx slot, with no pyx of its kind in the bag, is refused with a tip.
+    [Fact]
+    public void AWeaponIsPutOnFromTheBagAndTakenOffInItsTip()
+    {
+        HeroesTests.World(() =>
+        {
+            HeroesTests.OpenEquipment();
+            ItemManager items = Singleton<ItemManager>.Instance;
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+            string weapon = "Img_Mask/Go_EquipSlots/Go_EquipSlot_1/";
+            GameRun.Click("HeroEquipWin", weapon + "Go_EquipSlot/Img_BG");
+            GameRun.Frames(30, () => GameRun.IsOpen("CandidateEquipWin"));
+            GameRun.Click("CandidateEquipWin", "Go_Info/Go_PropertyAndButton/Go_FunctionalButton/Btn_Replace");
+            GameRun.Frames(120, () => items.WeaponSlot.Equip.Value != null);
+            Assert.Equal(2001, items.WeaponSlot.Equip.Value.Item.UniformRefdata.ItemID);
+            Assert.Equal(attack + 20, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+
+            GameRun.Click("HeroEquipWin", weapon + "Go_EquipSlot/Img_BG");
+            GameRun.Click("HeroEquipWin", weapon + "Go_EquipBtnList/Btn_Info");
+            GameRun.Frames(30, () => GameRun.IsOpen("HeroEquipToolTipWin"));
+            Assert.Equal("+20", HeroesTests.Label("HeroEquipToolTipWin", "Go_Main/Go_PropertyAndButton/Go_Property/Go_Property0/Txt_Value"));
+            GameRun.Click("HeroEquipToolTipWin", "Go_Main/Go_PropertyAndButton/Go_FunctionalButton/Btn_Demount");
+            GameRun.Frames(120, () => items.WeaponSlot.Equip.Value == null);
+            Assert.Null(items.WeaponSlot.Equip.Value);
+            Assert.Equal(attack, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+
+            GameRun.Click("HeroEquipWin", "Img_Mask/Go_EquipSlots/Go_HallowsSlot_2/Go_EquipSlot/Img_BG");
+            Assert.True(HeroesTests.TipShown("No equipment."));
+        });
+    }
+
+    // Hero 1's worn weapon made stronger from its slot's buttons: strengthened for 100 gold, starred
+    // up with a star stone put in the star-up window (refused at no chance before one is put in),
+    // and refined with a break stone.
+    [Fact]
+    public void AWornWeaponIsStrengthenedStarredUpAndRefinedFromItsSlot()
+    {
+        HeroesTests.World(() =>
+        {
+            HeroesTests.OpenEquipment();
+            ItemManager items = Singleton<ItemManager>.Instance;
+            string weapon = "Img_Mask/Go_EquipSlots/Go_EquipSlot_1/";
+            GameRun.Click("HeroEquipWin", weapon + "Go_EquipSlot/Img_BG");
+            GameRun.Frames(30, () => GameRun.IsOpen("CandidateEquipWin"));
+            GameRun.Click("CandidateEquipWin", "Go_Info/Go_PropertyAndButton/Go_FunctionalButton/Btn_Replace");
+            GameRun.Frames(120, () => items.WeaponSlot.Equip.Value != null);
+            HeroEquip worn = items.WeaponSlot.Equip.Value;
+
+            GameRun.Click("HeroEquipWin", weapon + "Go_EquipSlot/Img_BG");
+            GameRun.Click("HeroEquipWin", weapon + "Go_EquipBtnList/Btn_UpGrade");
+            GameRun.Frames(30, () => GameRun.IsOpen("EquipStrengthenWin"));
+            Assert.Equal("/100", HeroesTests.Label("EquipStrengthenWin", "Go_Strengthen/Go_cost/Txt_Nextcost"));
+            GameRun.Click("EquipStrengthenWin", "Go_Strengthen/Btn_strengthen");
+            GameRun.Frames(120, () => worn.EnchantLvl.Value == 1);
+            Assert.Equal(1, worn.EnchantLvl.Value);
+
+            GameRun.Click("HeroEquipWin", weapon + "Go_EquipBtnList/Btn_Forging");
+            GameRun.Frames(30, () => GameRun.IsOpen("EquipUpgradeWin"));
+            GameRun.Click("EquipUpgradeWin", "Go_EquipRefine/Btn_Upgrade");
+            Assert.True(HeroesTests.TipShown("The success rate is zero."));
+            GameRun.Click("EquipUpgradeWin", "Go_EquipRefine/Go_Gens/Go_Gen1");
+            Assert.Equal("50 %", HeroesTests.Label("EquipUpgradeWin", "Go_EquipRefine/Go_Successrate/Txt_Successrate"));
+            GameRun.Click("EquipUpgradeWin", "Go_EquipRefine/Btn_Upgrade");
+            GameRun.Frames(120, () => worn.StarLv.Value == 1);
+            Assert.Equal(1, worn.StarLv.Value);
+
+            GameRun.Click("HeroEquipWin", weapon + "Go_EquipBtnList/Btn_Refine");
+            GameRun.Frames(30, () => GameRun.IsOpen("EquipRefineWin"));
+            Assert.Equal("+10", HeroesTests.Label("EquipRefineWin", "Go_EquipRefine/Go_attribute/Go_Attribute_After/Txt_num_2"));
+            GameRun.Click("EquipRefineWin", "Go_EquipRefine/Btn_Refine");
+            GameRun.Frames(120, () => worn.RefineLv.Value == 1);
+            Assert.Equal(1, worn.RefineLv.Value);
+        });
+    }
+
+    // Hero 1's page open on its equipment tab.
+    static void OpenEquipment()
+    {
+        HeroesTests.OpenHero(0);
+        GameRun.Click("HeroInfoWin", "Go_ToggleList/Tog_Equip");
+        GameRun.Frames(30, () => GameRun.IsOpen("HeroEquipWin"));
+    }
+
     // A finger put on _target for a few frames and lifted, as a short press is.
     static void Press(GameObject _target)
     {
