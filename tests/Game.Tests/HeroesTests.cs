@@ -373,6 +373,45 @@ public class HeroesTests
         });
     }
 
+    // Hero 1's first pyx slot takes the bag's pyx 8 and its 30 attack; its strengthening, refused
+    // before a material is chosen, eats pyx 9 chosen in the materials window and reaches level 1.
+    [Fact]
+    public void APyxIsSetAndStrengthenedWithAnotherChosenInItsMaterials()
+    {
+        HeroesTests.World(() =>
+        {
+            HeroesTests.OpenEquipment();
+            ItemManager items = Singleton<ItemManager>.Instance;
+            int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
+            string pyx = "Img_Mask/Go_EquipSlots/Go_HallowsSlot_1/";
+            GameRun.Click("HeroEquipWin", pyx + "Go_EquipSlot/Img_BG");
+            GameRun.Frames(30, () => GameRun.IsOpen("CandidateEquipWin"));
+            GameRun.Click("CandidateEquipWin", "Go_Info/Go_PropertyAndButton/Go_FunctionalButton/Btn_Replace");
+            GameRun.Frames(120, () => items.Pyx01Slot.Equip.Value != null);
+            Assert.Equal(8, items.Pyx01Slot.Equip.Value.InstanceId);
+            Assert.Equal(attack + 30, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+
+            GameRun.Click("HeroEquipWin", pyx + "Go_EquipSlot/Img_BG");
+            GameRun.Click("HeroEquipWin", pyx + "Go_EquipBtnList/Btn_Strength");
+            GameRun.Frames(30, () => GameRun.IsOpen("SoulCraftStrengthWin"));
+            string strength = "Go_Win/Go_Strength/";
+            GameRun.Click("SoulCraftStrengthWin", strength + "Btn_Strength");
+            Assert.True(HeroesTests.TipShown("Choose materials first."));
+
+            GameRun.Click("SoulCraftStrengthWin", strength + "Go_ItemList/Go_ItemIcon1/Btn_ItemIcon1");
+            GameRun.Frames(30, () => GameRun.IsOpen("SoulCraftStrengthMaterialsWin"));
+            string slot = "Go_Win/Go_ScrollRect/Go_Content/Go_Slot0/Go_EquipSlot/";
+            GameRun.Click("SoulCraftStrengthMaterialsWin", slot + "Img_BG");
+            Assert.True(GameRun.Find("SoulCraftStrengthMaterialsWin", slot + "Img_BG_Selected").gameObject.activeSelf);
+            GameRun.Click("SoulCraftStrengthMaterialsWin", "Go_Win/Btn_Confirm");
+            Assert.False(GameRun.IsOpen("SoulCraftStrengthMaterialsWin"));
+            GameRun.Click("SoulCraftStrengthWin", strength + "Btn_Strength");
+            GameRun.Frames(120, () => items.HeroEquipDict[8].EnchantLvl.Value == 1);
+            Assert.Equal(1, items.HeroEquipDict[8].EnchantLvl.Value);
+            Assert.Equal(attack + 45, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
     // Hero 1's page open on its equipment tab.
     static void OpenEquipment()
     {
