@@ -412,6 +412,34 @@ public class HeroesTests
         });
     }
 
+    // The team's icon changed from the profile that the main window's head opens: the icon window
+    // lists the heads of the list's heroes, hero 4's masked as it is not owned; a tap on hero 3's
+    // head makes it the team's icon once the server agrees, a tap on hero 4's asks for nothing.
+    [Fact]
+    public void TheTeamIconIsChangedToAnOwnedHerosHeadFromTheProfile()
+    {
+        HeroesTests.World(() =>
+        {
+            GameRun.Click("MainWin", "Go_TeamInfo/Btn_HeadIcon");
+            GameRun.Frames(60, () => GameRun.IsOpen("CharacterInfoWin"));
+            GameRun.Click("CharacterInfoWin", "Go_BtnList/Btn_HeadPortraitChange");
+            GameRun.Frames(30, () => GameRun.IsOpen("TeamIconChangeWin"));
+            Transform row = GameRun.Find("TeamIconChangeWin", "Go_TeamIconChange/Go_ScrollRect/Content/Go_TeamIconGroup0");
+            Transform owned = row.GetChild(1);
+            Transform other = row.GetChild(2);
+            Assert.False(owned.Find("Img_Mask").gameObject.activeSelf);
+            Assert.True(other.Find("Img_Mask").gameObject.activeSelf);
+
+            int icon = Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value;
+            GameRun.Tap(other.gameObject);
+            GameRun.Frames(30, () => false);
+            Assert.Equal(icon, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
+            GameRun.Tap(owned.gameObject);
+            GameRun.Frames(120, () => Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value == 3);
+            Assert.Equal(3, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
+        });
+    }
+
     // Hero 1's page open on its equipment tab.
     static void OpenEquipment()
     {
