@@ -440,6 +440,32 @@ public class HeroesTests
         });
     }
 
+    // Ten sword shards, a piece's worth, list first on the backpack's equipment tab; their tip's
+    // combine button opens the combining, which asks 100 gold and makes the piece the server gives.
+    [Fact]
+    public void APieceIsCombinedFromItsShardsFromTheBackpacksTip()
+    {
+        HeroesTests.World(() =>
+        {
+            GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Backpack");
+            GameRun.Frames(60, () => GameRun.IsOpen("BackpackWin"));
+            GameRun.Click("BackpackWin", "Go_Toggle/Go_ToggleGroup/Tog_Items");
+            GameRun.Frames(10, () => false);
+            GameRun.Click("BackpackWin", "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot0");
+            GameRun.Frames(30, () => GameRun.IsOpen("CommonItemToolTipWin"));
+            GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Compound");
+            GameRun.Frames(30, () => GameRun.IsOpen("BackPackEquipCompoundWin"));
+            string compound = "Go_EquipCompound/";
+            Assert.Equal("Sword Shard", HeroesTests.Label("BackPackEquipCompoundWin", compound + "Go_Shard/Txt_Name"));
+            Assert.Equal("<color=yellow>Needs 10 shards</color>", HeroesTests.Label("BackPackEquipCompoundWin", compound + "Go_Arrow/Go_Tip/Txt_Tip"));
+            Assert.Equal("<color=white>100</color>", HeroesTests.Label("BackPackEquipCompoundWin", compound + "Go_Cost/Txt_Num"));
+            GameRun.Click("BackPackEquipCompoundWin", compound + "Btn_Compound");
+            Assert.True(HeroesTests.TipShown("Composed!"));
+            GameRun.Frames(90, () => !GameRun.IsOpen("BackPackEquipCompoundWin"));
+            Assert.False(GameRun.IsOpen("BackPackEquipCompoundWin"));
+        });
+    }
+
     // Hero 1's page open on its equipment tab.
     static void OpenEquipment()
     {
