@@ -298,7 +298,7 @@ public class HeroesTests
 
     // Hero 1's equipment from its page's equipment tab: the empty weapon slot lists the bag's
     // weapons and replacing puts one on, adding its 20 attack; the worn weapon's tip takes it off
-    // again. The second pyx slot, with no pyx of its kind in the bag, is refused with a tip.
+    // again. The armour slot, with no armour in the bag, is refused with a tip.
     [Fact]
     public void AWeaponIsPutOnFromTheBagAndTakenOffInItsTip()
     {
@@ -324,7 +324,7 @@ public class HeroesTests
             Assert.Null(items.WeaponSlot.Equip.Value);
             Assert.Equal(attack, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
 
-            GameRun.Click("HeroEquipWin", "Img_Mask/Go_EquipSlots/Go_HallowsSlot_2/Go_EquipSlot/Img_BG");
+            GameRun.Click("HeroEquipWin", "Img_Mask/Go_EquipSlots/Go_EquipSlot_2/Go_EquipSlot/Img_BG");
             Assert.True(HeroesTests.TipShown("No equipment."));
         });
     }
@@ -370,6 +370,10 @@ public class HeroesTests
             GameRun.Click("EquipRefineWin", "Go_EquipRefine/Btn_Refine");
             GameRun.Frames(120, () => worn.RefineLv.Value == 1);
             Assert.Equal(1, worn.RefineLv.Value);
+
+            GameRun.Click("HeroEquipWin", weapon + "Go_EquipBtnList/Btn_Glyphs");
+            Assert.True(HeroesTests.TipShown("This glyph slot is locked."));
+            Assert.False(GameRun.IsOpen("EquipGlyphsWin"));
         });
     }
 
@@ -409,6 +413,41 @@ public class HeroesTests
             GameRun.Frames(120, () => items.HeroEquipDict[8].EnchantLvl.Value == 1);
             Assert.Equal(1, items.HeroEquipDict[8].EnchantLvl.Value);
             Assert.Equal(attack + 45, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
+        });
+    }
+
+    // Hero 1's second pyx slot takes the bag's purple pyx; its breakthrough window asks the break
+    // stone held and the break the server grants takes it to +1; the next break, two stones, is
+    // refused.
+    [Fact]
+    public void APurplePyxBreaksThroughInItsBreakWindow()
+    {
+        HeroesTests.World(() =>
+        {
+            HeroesTests.OpenEquipment();
+            ItemManager items = Singleton<ItemManager>.Instance;
+            string pyx = "Img_Mask/Go_EquipSlots/Go_HallowsSlot_2/";
+            GameRun.Click("HeroEquipWin", pyx + "Go_EquipSlot/Img_BG");
+            GameRun.Frames(30, () => GameRun.IsOpen("CandidateEquipWin"));
+            GameRun.Click("CandidateEquipWin", "Go_Info/Go_PropertyAndButton/Go_FunctionalButton/Btn_Replace");
+            GameRun.Frames(120, () => items.Pyx02Slot.Equip.Value != null);
+            HeroEquip worn = items.Pyx02Slot.Equip.Value;
+            Assert.Equal(5004, worn.Item.UniformRefdata.ItemID);
+
+            GameRun.Click("HeroEquipWin", pyx + "Go_EquipSlot/Img_BG");
+            GameRun.Click("HeroEquipWin", pyx + "Go_EquipBtnList/Btn_Break");
+            GameRun.Frames(30, () => GameRun.IsOpen("SoulCraftBreakWin"));
+            string stone = "Go_Win/Go_Break/Go_ItemList/Go_ItemIcon1/Btn_ItemIcon1/Go_NumLayout/";
+            Assert.Equal("1", HeroesTests.Label("SoulCraftBreakWin", stone + "Text_Num"));
+            Assert.Equal("1", HeroesTests.Label("SoulCraftBreakWin", stone + "Text_TotalNum"));
+            GameRun.Click("SoulCraftBreakWin", "Go_Win/Go_Break/Btn_Break");
+            GameRun.Frames(120, () => worn.PyxBreakLv.Value == 1);
+            Assert.Equal(1, worn.PyxBreakLv.Value);
+
+            GameRun.Frames(60, () => HeroesTests.Label("SoulCraftBreakWin", stone + "Text_TotalNum") == "2");
+            GameRun.Click("SoulCraftBreakWin", "Go_Win/Go_Break/Btn_Break");
+            GameRun.Frames(30, () => false);
+            Assert.Equal(1, worn.PyxBreakLv.Value);
         });
     }
 
