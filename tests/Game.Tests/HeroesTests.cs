@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -308,10 +309,7 @@ public class HeroesTests
             ItemManager items = Singleton<ItemManager>.Instance;
             int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
             string weapon = "Img_Mask/Go_EquipSlots/Go_EquipSlot_1/";
-            GameRun.Click("HeroEquipWin", weapon + "Go_EquipSlot/Img_BG");
-            GameRun.Frames(30, () => GameRun.IsOpen("CandidateEquipWin"));
-            GameRun.Click("CandidateEquipWin", "Go_Info/Go_PropertyAndButton/Go_FunctionalButton/Btn_Replace");
-            GameRun.Frames(120, () => items.WeaponSlot.Equip.Value != null);
+            HeroesTests.PutOn(weapon, items.WeaponSlot);
             Assert.Equal(2001, items.WeaponSlot.Equip.Value.Item.UniformRefdata.ItemID);
             Assert.Equal(attack + 20, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
 
@@ -340,10 +338,7 @@ public class HeroesTests
             HeroesTests.OpenEquipment();
             ItemManager items = Singleton<ItemManager>.Instance;
             string weapon = "Img_Mask/Go_EquipSlots/Go_EquipSlot_1/";
-            GameRun.Click("HeroEquipWin", weapon + "Go_EquipSlot/Img_BG");
-            GameRun.Frames(30, () => GameRun.IsOpen("CandidateEquipWin"));
-            GameRun.Click("CandidateEquipWin", "Go_Info/Go_PropertyAndButton/Go_FunctionalButton/Btn_Replace");
-            GameRun.Frames(120, () => items.WeaponSlot.Equip.Value != null);
+            HeroesTests.PutOn(weapon, items.WeaponSlot);
             HeroEquip worn = items.WeaponSlot.Equip.Value;
 
             GameRun.Click("HeroEquipWin", weapon + "Go_EquipSlot/Img_BG");
@@ -388,10 +383,7 @@ public class HeroesTests
             ItemManager items = Singleton<ItemManager>.Instance;
             int attack = HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk);
             string pyx = "Img_Mask/Go_EquipSlots/Go_HallowsSlot_1/";
-            GameRun.Click("HeroEquipWin", pyx + "Go_EquipSlot/Img_BG");
-            GameRun.Frames(30, () => GameRun.IsOpen("CandidateEquipWin"));
-            GameRun.Click("CandidateEquipWin", "Go_Info/Go_PropertyAndButton/Go_FunctionalButton/Btn_Replace");
-            GameRun.Frames(120, () => items.Pyx01Slot.Equip.Value != null);
+            HeroesTests.PutOn(pyx, items.Pyx01Slot);
             Assert.Equal(8, items.Pyx01Slot.Equip.Value.InstanceId);
             Assert.Equal(attack + 30, HeroModule.BizHero.GetProperty(1, ActorPropertyType.PhysAtk));
 
@@ -427,10 +419,7 @@ public class HeroesTests
             HeroesTests.OpenEquipment();
             ItemManager items = Singleton<ItemManager>.Instance;
             string pyx = "Img_Mask/Go_EquipSlots/Go_HallowsSlot_2/";
-            GameRun.Click("HeroEquipWin", pyx + "Go_EquipSlot/Img_BG");
-            GameRun.Frames(30, () => GameRun.IsOpen("CandidateEquipWin"));
-            GameRun.Click("CandidateEquipWin", "Go_Info/Go_PropertyAndButton/Go_FunctionalButton/Btn_Replace");
-            GameRun.Frames(120, () => items.Pyx02Slot.Equip.Value != null);
+            HeroesTests.PutOn(pyx, items.Pyx02Slot);
             HeroEquip worn = items.Pyx02Slot.Equip.Value;
             Assert.Equal(5004, worn.Item.UniformRefdata.ItemID);
 
@@ -505,6 +494,16 @@ public class HeroesTests
         });
     }
 
+    // The empty slot _slot of the equipment window tapped: its candidates listed, the one chosen
+    // is put on.
+    static void PutOn(string _slot, HeroEquipSlot _equipSlot)
+    {
+        GameRun.Click("HeroEquipWin", _slot + "Go_EquipSlot/Img_BG");
+        GameRun.Frames(30, () => GameRun.IsOpen("CandidateEquipWin"));
+        GameRun.Click("CandidateEquipWin", "Go_Info/Go_PropertyAndButton/Go_FunctionalButton/Btn_Replace");
+        GameRun.Frames(120, () => _equipSlot.Equip.Value != null);
+    }
+
     // Hero 1's page open on its equipment tab.
     static void OpenEquipment()
     {
@@ -516,10 +515,10 @@ public class HeroesTests
     // A finger put on _target for a few frames and lifted, as a short press is.
     static void Press(GameObject _target)
     {
-        UnityEngine.EventSystems.PointerEventData finger = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(_target, finger, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+        PointerEventData finger = new PointerEventData(EventSystem.current);
+        ExecuteEvents.Execute(_target, finger, ExecuteEvents.pointerDownHandler);
         GameRun.Frames(3, () => false);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(_target, finger, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(_target, finger, ExecuteEvents.pointerUpHandler);
     }
 
     // The main window's hero button opens the list of the player's heroes.
