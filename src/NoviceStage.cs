@@ -42,12 +42,17 @@ public class NoviceStage : DungeonStage
 
     protected sealed override IEnumerator DoLogicLoad(OnProgress onProgress)
     {
+        // The account has no role yet, so no heroes came from the server: the stage's heroes are
+        // the configured ones at their first level.
+        HeroModule.BizHero.Initialize();
         yield return StartCoroutine(DoDungeonLoad(onProgress));
         yield return StartCoroutine(base.DoLogicLoad(onProgress));
         PreLoadSceneDoor();
         onProgress(90);
         MsgSender.SendMsg(SendType.DungeonLoadFinished);
         UtilGame.SendNoviceStageStepToPHP(UtilGame.GetPHPURL() + "/Guide/index", 10011);
+        // A long hold in the screen's upper right offers to skip the stage, as in the city.
+        gameObject.AddComponent<SkipGuide>();
         // The script takes over from here.
         Util.CallMethod(LuaModule, "Start");
     }
