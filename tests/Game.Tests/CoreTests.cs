@@ -40,9 +40,9 @@ public class CoreTests
         next.Unload();
     }
 
-    // Windows bind their controls by path; a control under a hidden object is not found.
+    // Windows bind their controls by path, shown or hidden; a missing path gives none.
     [Fact]
-    public void GetChildControlFindsOnlyControlsOnAnActivePath()
+    public void GetChildControlFindsControlsByPathUnderHiddenObjectsToo()
     {
         GameObject win = new GameObject("Win_Test");
         GameObject main = new GameObject("Go_Main");
@@ -56,7 +56,7 @@ public class CoreTests
 
         Assert.Same(login, UGUITool.GetChildControl<Button>(win, "Go_Main/Btn_Login"));
         Assert.Null(UGUITool.GetChildControl<Button>(win, "Go_Main/Btn_Missing"));
-        Assert.Null(UGUITool.GetChildControl<Text>(win, "Go_Hidden/Txt_Tip"));
+        Assert.NotNull(UGUITool.GetChildControl<Text>(win, "Go_Hidden/Txt_Tip"));
         win.SetActive(false);
         Assert.Same(login, win.GetChildControl<Button>("Go_Main/Btn_Login"));
         UnityEngine.Object.Destroy(win);
