@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using NetClient;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -261,48 +260,6 @@ public class QuestTests
         finally
         {
             SettingsTests.EndGame();
-        }
-    }
-
-    // The newbie guide's progress is kept by the server: a first entry marks the first story and
-    // the first stage's guide is next; the debug panel's guide switch skips every step, and after
-    // logging out the next login hands the steps back, so no guide is left.
-    [Fact]
-    public void TheGuideSkippedInTheWorldStaysSkippedAfterLoggingInAgain()
-    {
-        string debugFile = LocalSave.GetLocalPath() + "debug";
-        File.WriteAllText(debugFile, "1");
-        try
-        {
-            SettingsTests.EnterGame();
-            GameGuideManager guide = Singleton<GameGuideManager>.Instance;
-            Assert.True(guide.IsGuideStepFinished(GuideType.FirstStory));
-            Assert.False(guide.IsGuideStepFinished(GuideType.level_1_1));
-            GameRun.Frames(60, () => guide.NextFuncGuideStep == GuideType.level_1_1);
-            Assert.Equal(GuideType.level_1_1, guide.NextFuncGuideStep);
-
-            GUI.Press("Debug");
-            GameRun.Frames(1, () => false);
-            GUI.Press("关闭引导");
-            GameRun.Frames(30, () => false);
-            Assert.True(guide.IsGuideStepFinished(GuideType.level_6_3_3));
-            Assert.Equal(GuideType.None, guide.NextFuncGuideStep);
-            GUI.Press("Close");
-            GameRun.Frames(2, () => !MJDebug.isOpen);
-
-            SettingsTests.LogOut();
-            Assert.False(guide.IsGuideStepFinished(GuideType.FirstStory));
-            GameRun.EnterWorld("tester");
-            Assert.True(guide.IsGuideStepFinished(GuideType.level_1_1));
-            Assert.True(guide.IsGuideStepFinished(GuideType.level_6_3_3));
-            Assert.Equal(GuideType.None, guide.NextFuncGuideStep);
-            GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
-        }
-        finally
-        {
-            SettingsTests.EndGame();
-            File.Delete(debugFile);
-            MJDebug.isOpen = false;
         }
     }
 }

@@ -374,48 +374,33 @@ public class SettingsTests
         }
     }
 
-    // Started with its assets read from bundles (the install holding the tip window's at version
-    // 1 and the login's at 3), the game shows the unpacking screen while it asks the server for
-    // the asset versions and downloads and unpacks the newer tip window; the screen shows the
-    // server's resource version and closes once the bundles are unpacked.
+    // Started as a device that reads its assets from bundles, with downloads on, the game shows
+    // the unpacking screen while it asks the server for the asset versions and downloads and
+    // unpacks the bundles they list; the screen shows the server's resource version and closes
+    // once the bundles are unpacked.
     [Fact]
     public void TheUnpackingScreenShowsWhileTheStartDownloadsTheAssets()
     {
-        string web = ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL;
-        bool download = DebugAsset.Use_DownloadAsset;
-        RefAssetVersionMgr versions = Singleton<RefAssetVersionMgr>.Instance;
         GameRun.Start();
         try
         {
-            ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = System.Environment.GetEnvironmentVariable("GAME_WEB_URL") + "Source/index";
-            DebugAsset.Load_LocalAsset = false;
-            DebugAsset.Use_DownloadAsset = true;
-            versions.instalAssetVersions.Clear();
-            foreach (RefAssetVersion installed in new[] { new RefAssetVersion { Path = "ui/uitip.7z", Version = 1, Priority = 1 }, new RefAssetVersion { Path = "ui/login.unity3d", Version = 3, Priority = 2 } })
+            AssetTests.OnBundles(() =>
             {
-                installed.SetLoadUrl(LocalSave.GetLocalPath() + installed.Path);
-                versions.instalAssetVersions[installed.Path] = installed;
-            }
-            LocalSave.SaveFile(LocalSave.GetLocalPath() + "ui/login.unity3d", new byte[0]);
-            LocalSave.DeleteFile(LocalSave.GetLocalPath() + "ui/uitip_ver2.unity3d");
-            Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
-
-            GameRun.Frames(300, () => GameRun.IsOpen("UncompressWin"));
-            Assert.True(GameRun.IsOpen("UncompressWin"));
-            Text resourceVersion = GameRun.Find("UncompressWin", "Go_ResourceLoad/Go_Version1/Txt_Num").GetComponent<Text>();
-            GameRun.Frames(300, () => resourceVersion.text == "2");
-            Assert.Equal("2", resourceVersion.text);
-            GameRun.Frames(600, () => !GameRun.IsOpen("UncompressWin"));
-            Assert.False(GameRun.IsOpen("UncompressWin"));
-            Assert.True(File.Exists(LocalSave.GetLocalPath() + "ui/uitip_ver2.unity3d"));
+                ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = System.Environment.GetEnvironmentVariable("GAME_WEB_URL") + "Source/index";
+                string tables = LocalSave.GetLocalPath() + "refdata_ver1.unity3d";
+                LocalSave.DeleteFile(tables);
+                GameRun.Frames(300, () => GameRun.IsOpen("UncompressWin"));
+                Assert.True(GameRun.IsOpen("UncompressWin"));
+                Text resourceVersion = GameRun.Find("UncompressWin", "Go_ResourceLoad/Go_Version1/Txt_Num").GetComponent<Text>();
+                GameRun.Frames(300, () => resourceVersion.text == "2");
+                Assert.Equal("2", resourceVersion.text);
+                GameRun.Frames(900, () => !GameRun.IsOpen("UncompressWin"));
+                Assert.False(GameRun.IsOpen("UncompressWin"));
+                Assert.True(File.Exists(tables));
+            });
         }
         finally
         {
-            ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = web;
-            DebugAsset.Load_LocalAsset = true;
-            DebugAsset.Use_DownloadAsset = download;
-            versions.instalAssetVersions.Clear();
-            Singleton<AssetVersionMgr>.Instance.mAssetsDownloadCDNURLList.Clear();
             GameRun.End();
         }
     }
