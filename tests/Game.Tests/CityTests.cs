@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using NetClient;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 

@@ -1,7 +1,6 @@
 extern alias gameserver;
 using System.IO;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
