@@ -60,7 +60,7 @@ public class LuckDrawEffectFlyCtrl : MonoBehaviour
                     // Once time runs out, the stage switches while this frame still lerps to the
                     // clamped end point, so the effect lands exactly on target before the
                     // callback.
-                    if(timer > Duration)
+                    if(timer >= Duration)
                     {
                         stage = Stage.StageEnd;
                     }
