@@ -34,7 +34,7 @@ public class LuckDrawResultItem : MonoBehaviour
         IsHeroActived = _isHeroActived;
         RefIcon.SetSprite(imgIcon, _icon);
         SetFrame(_frameType, (int)_quality);
-        txtName.text = _name;
+        txtName.text = GameMessage.GetLang(_name);
         txtName.gameObject.SetActive(false);
         txtNum.text = _count.ToString();
     }
@@ -56,7 +56,7 @@ public class LuckDrawResultItem : MonoBehaviour
         RefUniformItem shard = RefUniformItem.GetRefdata(card.CardShardID);
         RefIcon.SetSprite(imgIcon, shard.Icon);
         SetFrame((ItemFrameType)shard.FrameType, shard.Quality);
-        txtName.text = shard.Name;
+        txtName.text = GameMessage.GetLang(shard.Name);
         txtNum.text = card.CardShardCount.ToString();
     }
 

@@ -241,6 +241,11 @@ namespace GameServer
             {
                 reply["_hit_results"] = this.Hit(request);
             }
+            else if (_reply == InCodes.QueryShopInfoOk && request != null && request["_shop_id"].GetValue<int>() == 4)
+            {
+                // 便捷购买商店（4号）的货架即玩家数据的货架
+                reply["_racks"] = this.j_data["player"]["_racks"].DeepClone();
+            }
             else if (_reply == InCodes.GetServerTimeOk)
             {
                 DateTime now = DateTime.Now;

@@ -399,4 +399,103 @@ public class ItemsTests
             Until(() => !GameRun.IsOpen("AwardReceiveWin"));
         });
     }
+
+    // A locked building tapped, unlocked in its box and tapped again a second later, as a building
+    // takes one tap a second.
+    static void UnlockAndTap(BuildingType _type)
+    {
+        TapBuilding(_type);
+        Until(() => GameRun.IsOpen("BuildingUnlockWin"));
+        GameRun.Click("BuildingUnlockWin", "Go_Win/Btn_UnLock");
+        Until(() => GameRun.IsOpen("BuildingUnlockSuccessWin"));
+        GameRun.Click("BuildingUnlockSuccessWin", "Txt_txt");
+        GameRun.Frames(40, () => false);
+        TapBuilding(_type);
+    }
+
+    // From the start: the hero hall unlocked opens its draws. Ten gold draws, dearer than the
+    // player's gold, are refused with the offer to buy gold, whose window buys once of its ten. One
+    // gold draw brings its award to the results window, which names it once it lands and then
+    // offers to draw again or confirm; confirming closes it.
+    [Fact]
+    public void FromTheStartAGoldDrawIsMadeInTheHeroHall()
+    {
+        FromTheStart(() =>
+        {
+            UnlockAndTap(BuildingType.HeroHall);
+            Until(() => GameRun.IsOpen("LuckDrawWin"));
+            Text ten = GameRun.Find("LuckDrawWin", "Go_NormalLuckDraw/Go_NormalCost_10/Txt_NormalCost_1").GetComponent<Text>();
+            Assert.Equal("90000", ten.text);
+            Assert.Equal(Constant.CatColorRed, ten.color);
+
+            GameRun.Click("LuckDrawWin", "Go_NormalLuckDraw/Btn_NormalLuckDraw_10");
+            Until(() => GameRun.IsOpen("ConfirmCancelWin"));
+            Assert.Equal("Not enough gold. Buy some?", Label("ConfirmCancelWin", "Go_MessageBox/Txt_Content"));
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            Until(() => GameRun.IsOpen("ResourcePurchaseWin"));
+            Assert.Equal("Gold", Label("ResourcePurchaseWin", "Go_Purchase/Go_Purchase/Txt_Num"));
+            Assert.Equal("10", Label("ResourcePurchaseWin", "Go_Purchase/Go_Limit/Txt_Num"));
+            Assert.Equal("20", Label("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Go_Item/Txt_Num"));
+            GameRun.Click("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Btn_Purchase");
+            Until(() => Label("ResourcePurchaseWin", "Go_Purchase/Go_Limit/Txt_Num") == "9");
+            GameRun.Click("ResourcePurchaseWin", "EmptyCloseResponser");
+            Until(() => !GameRun.IsOpen("ResourcePurchaseWin"));
+
+            GameRun.Click("LuckDrawWin", "Go_NormalLuckDraw/Go_NormalLuckDraw_1/Btn_NormalLuckDraw_1");
+            Until(() => GameRun.IsOpen("LuckDrawResultWin"));
+            Assert.False(GameRun.Find("LuckDrawResultWin", "Go_TenTimeResult").gameObject.activeSelf);
+            const string award = "Go_OneTimeResult/Go_Item/";
+            Assert.Equal("3", Label("LuckDrawResultWin", award + "Img_ItemFrame/Img_NumBg/Txt_Num"));
+            GameObject ok = GameRun.Find("LuckDrawResultWin", "Btn_OK").gameObject;
+            Assert.False(ok.activeSelf);
+            Until(() => GameRun.Find("LuckDrawResultWin", award + "Txt_ItemName").gameObject.activeSelf);
+            Assert.Equal("Experience Book", Label("LuckDrawResultWin", award + "Txt_ItemName"));
+            Until(() => ok.activeSelf);
+            Assert.True(GameRun.Find("LuckDrawResultWin", "Btn_Again").gameObject.activeSelf);
+            Assert.Equal("10000", Label("LuckDrawResultWin", "Go_Cost/Txt_Cost"));
+
+            GameRun.Tap(ok);
+            Until(() => !GameRun.IsOpen("LuckDrawResultWin"));
+            Assert.True(GameRun.IsOpen("LuckDrawWin"));
+        });
+    }
+
+    // From the start: the mystery store unlocked opens on its goods; a refresh for diamonds brings
+    // new ones. A good dearer than the player's gold is not bought and its window stays until a tap
+    // beside it; one within it is bought and its window closes.
+    [Fact]
+    public void FromTheStartTheMysteryStoreIsRefreshedAndAGoodBought()
+    {
+        FromTheStart(() =>
+        {
+            UnlockAndTap(BuildingType.MysteryStore);
+            Until(() => GameRun.IsOpen("GeneralShopWin"));
+            Assert.Equal("20", Label("GeneralShopWin", "Go_Refresh/Go_CostCurrency/Txt_Num"));
+            Assert.Equal("300", Label("GeneralShopWin", "Go_ResourceBar/Diamond/Txt_Num"));
+
+            GameRun.Click("GeneralShopWin", "Go_Refresh/BtnRefresh");
+            Transform goods = GameRun.Find("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList");
+            Until(() => goods.childCount == 2);
+            Assert.Equal("30000", goods.GetChild(0).Find("Txt_CostNum").GetComponent<Text>().text);
+            Assert.Equal(Color.red, goods.GetChild(0).Find("Txt_CostNum").GetComponent<Text>().color);
+            Assert.Equal("500", goods.GetChild(1).Find("Txt_CostNum").GetComponent<Text>().text);
+
+            GameRun.Tap(goods.GetChild(0).gameObject);
+            Until(() => GameRun.IsOpen("GeneralShopPurchaseWin"));
+            GameRun.Click("GeneralShopPurchaseWin", "Go_ItemPurchase/Btn_Confirm");
+            Until(() => GameRun.IsOpen("TipsMessageWin"));
+            Assert.True(GameRun.IsOpen("GeneralShopPurchaseWin"));
+            GameRun.Click("GeneralShopPurchaseWin", "EmptyCloseResponser");
+            Until(() => !GameRun.IsOpen("GeneralShopPurchaseWin"));
+
+            GameRun.Tap(goods.GetChild(1).gameObject);
+            Until(() => GameRun.IsOpen("GeneralShopPurchaseWin"));
+            Assert.Equal("500", Label("GeneralShopPurchaseWin", "Go_ItemPurchase/Go_Price/Txt_Num"));
+            GameRun.Click("GeneralShopPurchaseWin", "Go_ItemPurchase/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GeneralShopPurchaseWin"));
+            List<Good> list = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>().GetGoodListByShopType(ShopType.MysteryShop);
+            Until(() => list[1].mBuyTimes == 1);
+            Assert.Equal(0, list[0].mBuyTimes);
+        });
+    }
 }
