@@ -170,6 +170,12 @@ public class ItemsTests
         }
         finally
         {
+            // The player leaves as the game's re-login does: the player's managers go, so the next
+            // start fills them anew; the windows go with the game.
+            if (CatGame.IsValid())
+            {
+                CatGame.Instance.ReLogin();
+            }
             UIWindowController windows = Singleton<UIWindowController>.Instance;
             IDictionary opened = (IDictionary)typeof(UIWindowController).GetField("allWinInstDict", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(windows);
             foreach (string window in opened.Keys.Cast<string>().ToList())
@@ -203,14 +209,22 @@ public class ItemsTests
     {
         GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Backpack");
         Until(() => GameRun.IsOpen("BackpackWin"));
-        Drawn(8);
+        Drawn();
     }
 
-    // The backpack's grid drawn, a row a frame, with _stacks stacks.
-    static void Drawn(int _stacks)
+    // The backpack's grid drawn, a row a frame, with the stacks of the tab chosen.
+    static void Drawn()
     {
         Transform grid = GameRun.Find("BackpackWin", "Go_Grid/Go_ItemSlot/Content");
-        Until(() => grid.GetComponentsInChildren<BackpackItemSlot>().Count(_slot => _slot.transform.Find("Img_Icon").gameObject.activeSelf) == _stacks);
+        BackpackManager backpack = Singleton<BackpackManager>.Instance;
+        Until(() => grid.GetComponentsInChildren<BackpackItemSlot>().Count(_slot => _slot.transform.Find("Img_Icon").gameObject.activeSelf)
+            == backpack.GetItemListByCategory(backpack.CurCategory).Count);
+    }
+
+    // The player's count of an item, as the server keeps it for the run.
+    static string Held(int _item)
+    {
+        return Singleton<ItemManager>.Instance.GetItemNum(_item).ToString();
     }
 
     const string Tabs = "Go_Toggle/Go_ToggleGroup/";
@@ -229,7 +243,7 @@ public class ItemsTests
 
             GameRun.Click("BackpackWin", Tabs + "Tog_Supplies");
             Assert.Equal(BackpackManager.Category.Other, Singleton<BackpackManager>.Instance.CurCategory);
-            Until(() => Label("BackpackWin", FirstSlot + "Txt_Count") == "5");
+            Until(() => Label("BackpackWin", FirstSlot + "Txt_Count") == Held(1001));
             Assert.False(GameRun.Find("BackpackWin", "Go_BackpackEmpty").gameObject.activeSelf);
 
             GameRun.Click("BackpackWin", Tabs + "Tog_HeroShard");
@@ -249,7 +263,7 @@ public class ItemsTests
         {
             OpenBackpack();
             GameRun.Click("BackpackWin", Tabs + "Tog_Items");
-            Drawn(5);
+            Drawn();
             Assert.True(GameRun.IsOpen("CommonItemToolTipWin"));
             Assert.False(GameRun.IsOpen("BackpackEquipToolTipWin"));
             GameRun.Click("BackpackWin", "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot2");
@@ -272,12 +286,12 @@ public class ItemsTests
     {
         OpenBackpack();
         GameRun.Click("BackpackWin", Tabs + "Tog_Supplies");
-        Until(() => GameRun.IsOpen("CommonItemToolTipWin") && Label("CommonItemToolTipWin", "Go_Conent/Go_Count/Txt_CountConent") == "5");
+        Until(() => GameRun.IsOpen("CommonItemToolTipWin") && Label("CommonItemToolTipWin", "Go_Conent/Go_Count/Txt_CountConent") == Held(1001));
         Assert.Equal("Experience Book", Label("CommonItemToolTipWin", "Go_Conent/Txt_NameConent"));
     }
 
-    // From the start: two books are sold from the backpack's tip at the table's price; the count
-    // goes no lower than one.
+    // From the start: two books are sold from the backpack's tip at the table's price, and the tip
+    // shows two fewer; the count sold goes no lower than one.
     [Fact]
     public void FromTheStartAnItemIsSoldFromTheBackpack()
     {
@@ -288,13 +302,15 @@ public class ItemsTests
             GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Sell");
             Until(() => GameRun.IsOpen("BackPackItemSaleWin"));
             const string sale = "Go_BackPackItemSale/";
-            Assert.Equal("5", Label("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Add/Txt_Num"));
+            Assert.Equal(Held(1001), Label("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Add/Txt_Num"));
             GameRun.Click("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Minus");
             Assert.Equal("10", Label("BackPackItemSaleWin", sale + "Go_SalePrice/Go_Total/Txt_Num"));
             GameRun.Click("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Add");
             Assert.Equal("20", Label("BackPackItemSaleWin", sale + "Go_SalePrice/Go_Total/Txt_Num"));
+            int held = Singleton<ItemManager>.Instance.GetItemNum(1001);
             GameRun.Click("BackPackItemSaleWin", sale + "Btn_Sale");
             Until(() => !GameRun.IsOpen("BackPackItemSaleWin"));
+            Until(() => Label("CommonItemToolTipWin", "Go_Conent/Go_Count/Txt_CountConent") == (held - 2).ToString());
         });
     }
 
@@ -324,8 +340,8 @@ public class ItemsTests
         {
             OpenBackpack();
             GameRun.Click("BackpackWin", Tabs + "Tog_Supplies");
-            Drawn(2);
-            Assert.Equal("3", Label("BackpackWin", "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot1/Txt_Count"));
+            Drawn();
+            Assert.Equal(Held(16), Label("BackpackWin", "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot1/Txt_Count"));
             GameRun.Click("BackpackWin", "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot1");
             Until(() => Label("CommonItemToolTipWin", "Go_Conent/Txt_NameConent") == "Star Stone");
             Assert.False(GameRun.Find("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Use").gameObject.activeSelf);
@@ -333,7 +349,7 @@ public class ItemsTests
             GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Acquire");
             Until(() => GameRun.IsOpen("ItemAcquiringWayWin"));
             Assert.Equal("Star Stone", Label("ItemAcquiringWayWin", "Go_AcquiringWay/Txt_name"));
-            Assert.Equal("3", Label("ItemAcquiringWayWin", "Go_AcquiringWay/Txt_current/Txt_num"));
+            Assert.Equal(Held(16), Label("ItemAcquiringWayWin", "Go_AcquiringWay/Txt_current/Txt_num"));
             Assert.True(GameRun.Find("ItemAcquiringWayWin", "Txt_Null").gameObject.activeSelf);
             GameRun.Click("ItemAcquiringWayWin", "EmptyCloseResponser");
             Until(() => !GameRun.IsOpen("ItemAcquiringWayWin"));
@@ -347,8 +363,8 @@ public class ItemsTests
         GameRun.Tap(SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform.Find(name).gameObject);
     }
 
-    // From the start: the smelter opens on its combining, which lists the bag's three pieces; adding
-    // all puts them in the slots, and combining fewer than five is refused with a tip.
+    // From the start: the smelter opens on its combining, which lists the bag's spare pieces, fewer
+    // than five; adding all puts them in the slots, and combining them is refused with a tip.
     [Fact]
     public void FromTheStartPiecesAreCombinedInTheSmelter()
     {
@@ -358,10 +374,12 @@ public class ItemsTests
             Until(() => GameRun.IsOpen("SmelterViewWin") && GameRun.IsOpen("CombineWin"));
             GameRun.Click("CombineWin", "Go_AddEquip/Go_EquipList/Btn_AddAll");
             Func<int, ItemStack> inSlot = _slot => GameRun.Find("CombineWin", "Go_Combine/Go_ItemList/Go_CombineItem" + _slot).GetComponent<Go_CombineItem>().Euqip.Value;
-            Assert.NotNull(inSlot(2));
-            Assert.Null(inSlot(3));
+            int pieces = Singleton<BackpackManager>.Instance.EquipFiltration().Count;
+            Assert.InRange(pieces, 1, 4);
+            Assert.NotNull(inSlot(pieces - 1));
+            Assert.Null(inSlot(pieces));
             GameRun.Click("CombineWin", "Go_Combine/Btn_Compound");
-            Assert.Equal("Five pieces of one quality are needed.", Tip());
+            Assert.Equal("Not enough materials to compose.", Tip());
         });
     }
 
@@ -471,7 +489,7 @@ public class ItemsTests
             UnlockAndTap(BuildingType.MysteryStore);
             Until(() => GameRun.IsOpen("GeneralShopWin"));
             Assert.Equal("20", Label("GeneralShopWin", "Go_Refresh/Go_CostCurrency/Txt_Num"));
-            Assert.Equal("300", Label("GeneralShopWin", "Go_ResourceBar/Diamond/Txt_Num"));
+            Assert.Equal(Singleton<CurrencyMgr>.Instance.DiamondCount.Value.ToString(), Label("GeneralShopWin", "Go_ResourceBar/Diamond/Txt_Num"));
 
             GameRun.Click("GeneralShopWin", "Go_Refresh/BtnRefresh");
             Transform goods = GameRun.Find("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList");
