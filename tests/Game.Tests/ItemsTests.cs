@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -514,6 +515,29 @@ public class ItemsTests
             List<Good> list = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>().GetGoodListByShopType(ShopType.MysteryShop);
             Until(() => list[1].mBuyTimes == 1);
             Assert.Equal(0, list[0].mBuyTimes);
+        });
+    }
+
+    // From the start: a tap on the main window's energy icon shows nothing, but held it shows the
+    // energy's recovery beside the finger, its interval and the energy good's purchases today, until
+    // the finger lifts.
+    [Fact]
+    public void FromTheStartTheEnergysRecoveryShowsWhileItsIconIsHeld()
+    {
+        FromTheStart(() =>
+        {
+            GameObject energy = GameRun.Find("MainWin", "Go_TeamInfo/Go_Energy/Img_Energy").gameObject;
+            GameRun.Tap(energy);
+            GameRun.Frames(30, () => GameRun.IsOpen("ItemRecoverTipsWin"));
+            Assert.False(GameRun.IsOpen("ItemRecoverTipsWin"));
+
+            PointerEventData finger = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(energy, finger, ExecuteEvents.pointerDownHandler);
+            Until(() => GameRun.IsOpen("ItemRecoverTipsWin"));
+            Assert.Equal("5min", Label("ItemRecoverTipsWin", "Go_Content/Go_Interval/Txt_Time"));
+            Assert.Equal("Bought today: 0/5", Label("ItemRecoverTipsWin", "Go_Content/Go_Limit/Txt_Limit"));
+            ExecuteEvents.Execute(energy, finger, ExecuteEvents.pointerUpHandler);
+            Until(() => !GameRun.IsOpen("ItemRecoverTipsWin"));
         });
     }
 }
