@@ -16,6 +16,7 @@ namespace LuaFramework {
             new LuaLoader();
             lua = new LuaState();
             BaseWrap.Register(lua);
+            UtilGameWrap.Register(lua);
         }
 
         public void InitStart() {

@@ -37,6 +37,15 @@ namespace LuaInterface
             }
         }
 
+        // The argument as a string, or an error when it is none.
+        public static string CheckString(IntPtr L, int stackPos)
+        {
+            Lua lua = Lua.FromIntPtr(L);
+            if (lua.Type(stackPos) != LuaType.String)
+                throw new LuaException(string.Format("bad argument #{0} (string expected, got {1})", stackPos, lua.TypeName(stackPos)));
+            return lua.ToString(stackPos, false);
+        }
+
         public static void Push(IntPtr L, object obj)
         {
             Lua lua = Lua.FromIntPtr(L);

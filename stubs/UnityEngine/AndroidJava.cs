@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass: there is no Java side here, so calls reach nothing and return defaults, except the current activity's sign-in calls, which reach the account kit (AccountKit.cs).
+// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass: there is no Java side here, so calls reach nothing and return defaults, except the current activity's sign-in calls, which reach the account kit (AccountKit.cs), and its payments, which reach the store (Billing.cs).
 using System;
 
 namespace UnityEngine
@@ -15,7 +15,10 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             if (m_className == "currentActivity")
+            {
                 AccountKit.Call(methodName, args);
+                Billing.Call(methodName, args);
+            }
         }
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
