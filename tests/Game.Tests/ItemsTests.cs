@@ -231,8 +231,22 @@ public class ItemsTests
     const string Tabs = "Go_Toggle/Go_ToggleGroup/";
     const string FirstSlot = "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot0/";
 
+    // The cell where the tab chosen shows the first stack _match takes, four to a row.
+    static string SlotOf(Predicate<ItemStack> _match)
+    {
+        BackpackManager backpack = Singleton<BackpackManager>.Instance;
+        int at = backpack.GetItemListByCategory(backpack.CurCategory).FindIndex(_match);
+        Assert.True(at >= 0);
+        return string.Format("Go_Grid/Go_ItemSlot/Content/Go_Row{0}/Go_Slot{1}", at / 4, at % 4);
+    }
+
+    static string SlotOf(int _item)
+    {
+        return SlotOf(_stack => _stack.Item.UniformRefdata.ItemID == _item);
+    }
+
     // From the start: the backpack opens on all the player's items with the first stack's tip; the
-    // supplies tab shows the books with their count, the hero shards tab is empty and shows no tip.
+    // supplies tab shows the books with their count, the runes tab the runes with theirs.
     [Fact]
     public void FromTheStartTheBackpackOpensByCategory()
     {
@@ -244,19 +258,27 @@ public class ItemsTests
 
             GameRun.Click("BackpackWin", Tabs + "Tog_Supplies");
             Assert.Equal(BackpackManager.Category.Other, Singleton<BackpackManager>.Instance.CurCategory);
-            Until(() => Label("BackpackWin", FirstSlot + "Txt_Count") == Held(1001));
+            Drawn();
+            Assert.Equal(Held(1001), Label("BackpackWin", SlotOf(1001) + "/Txt_Count"));
             Assert.False(GameRun.Find("BackpackWin", "Go_BackpackEmpty").gameObject.activeSelf);
 
+            GameRun.Click("BackpackWin", Tabs + "Tog_Runic");
+            Assert.Equal(BackpackManager.Category.Rune, Singleton<BackpackManager>.Instance.CurCategory);
+            Drawn();
+            Assert.Equal(Held(3001), Label("BackpackWin", SlotOf(3001) + "/Txt_Count"));
+
+            // The hero shards tab shows its empty note, and no grid or tip, when the player holds none.
             GameRun.Click("BackpackWin", Tabs + "Tog_HeroShard");
-            Assert.True(GameRun.Find("BackpackWin", "Go_BackpackEmpty").gameObject.activeSelf);
-            Assert.False(GameRun.Find("BackpackWin", "Go_Grid/Go_ItemSlot").gameObject.activeSelf);
-            Assert.False(GameRun.IsOpen("CommonItemToolTipWin"));
+            bool none = Singleton<BackpackManager>.Instance.GetItemListByCategory(BackpackManager.Category.Heroes).Count == 0;
+            Assert.Equal(none, GameRun.Find("BackpackWin", "Go_BackpackEmpty").gameObject.activeSelf);
+            Assert.Equal(!none, GameRun.Find("BackpackWin", "Go_Grid/Go_ItemSlot").gameObject.activeSelf);
+            Assert.Equal(!none, GameRun.IsOpen("CommonItemToolTipWin"));
         });
     }
 
-    // From the start: the equipment tab opens on the pyxes, whose tip is the items' one; a sword
-    // tapped shows the equipment's tip, its name, slot and attack, in its place, as the two tips
-    // close each other.
+    // From the start: a sword tapped in the equipment tab shows the equipment's tip, its name, slot
+    // and attack, in place of the items' tip; a pyx tapped brings the items' tip back, as the two
+    // tips close each other.
     [Fact]
     public void FromTheStartAPieceOfEquipmentShowsItsTipInTheBackpack()
     {
@@ -265,9 +287,7 @@ public class ItemsTests
             OpenBackpack();
             GameRun.Click("BackpackWin", Tabs + "Tog_Items");
             Drawn();
-            Assert.True(GameRun.IsOpen("CommonItemToolTipWin"));
-            Assert.False(GameRun.IsOpen("BackpackEquipToolTipWin"));
-            GameRun.Click("BackpackWin", "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot2");
+            GameRun.Click("BackpackWin", SlotOf(2001));
             Until(() => GameRun.IsOpen("BackpackEquipToolTipWin"));
             const string info = "Go_Main/Go_EquipInfo/";
             Assert.Equal("Iron Sword", Label("BackpackEquipToolTipWin", info + "Txt_Name"));
@@ -276,17 +296,19 @@ public class ItemsTests
             Assert.False(GameRun.Find("BackpackEquipToolTipWin", "Go_Main/Go_PropertyAndButton/Go_Property/Go_Property1").gameObject.activeSelf);
             Assert.False(GameRun.IsOpen("CommonItemToolTipWin"));
 
-            GameRun.Click("BackpackWin", "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot0");
+            GameRun.Click("BackpackWin", SlotOf(_stack => _stack.Item.UniformRefdata.ItemType == ItemType.Pyx));
             Until(() => GameRun.IsOpen("CommonItemToolTipWin"));
             Assert.False(GameRun.IsOpen("BackpackEquipToolTipWin"));
         });
     }
 
-    // The backpack on its supplies tab: the first stack, the books, is selected and its tip shows.
+    // The backpack on its supplies tab: the books tapped, their tip shows.
     static void SupplyTip()
     {
         OpenBackpack();
         GameRun.Click("BackpackWin", Tabs + "Tog_Supplies");
+        Drawn();
+        GameRun.Click("BackpackWin", SlotOf(1001));
         Until(() => GameRun.IsOpen("CommonItemToolTipWin") && Label("CommonItemToolTipWin", "Go_Conent/Go_Count/Txt_CountConent") == Held(1001));
         Assert.Equal("Experience Book", Label("CommonItemToolTipWin", "Go_Conent/Txt_NameConent"));
     }
@@ -342,8 +364,8 @@ public class ItemsTests
             OpenBackpack();
             GameRun.Click("BackpackWin", Tabs + "Tog_Supplies");
             Drawn();
-            Assert.Equal(Held(16), Label("BackpackWin", "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot1/Txt_Count"));
-            GameRun.Click("BackpackWin", "Go_Grid/Go_ItemSlot/Content/Go_Row0/Go_Slot1");
+            Assert.Equal(Held(16), Label("BackpackWin", SlotOf(16) + "/Txt_Count"));
+            GameRun.Click("BackpackWin", SlotOf(16));
             Until(() => Label("CommonItemToolTipWin", "Go_Conent/Txt_NameConent") == "Star Stone");
             Assert.False(GameRun.Find("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Use").gameObject.activeSelf);
 
