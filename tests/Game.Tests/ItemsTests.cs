@@ -164,9 +164,8 @@ public class ItemsTests
         try
         {
             GameRun.EnterWorld("tester");
-            GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_Menu").gameObject.activeInHierarchy
-                && SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy);
-            Assert.True(GameRun.IsOpen("MainWin"));
+            GameRun.Frames(900, InTheCity);
+            Assert.True(InTheCity());
             _run();
         }
         finally
@@ -187,19 +186,26 @@ public class ItemsTests
         }
     }
 
+    // The city shown with the main window and its menu up and the buildings' names.
+    internal static bool InTheCity()
+    {
+        return GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_Menu").gameObject.activeInHierarchy
+            && SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy;
+    }
+
     internal static void Until(Func<bool> _done)
     {
         GameRun.Frames(300, _done);
         Assert.True(_done());
     }
 
-    static string Label(string _window, string _path)
+    internal static string Label(string _window, string _path)
     {
         return GameRun.Find(_window, _path).GetComponent<Text>().text;
     }
 
     // The text of the tip the game shows.
-    static string Tip()
+    internal static string Tip()
     {
         Until(() => GameRun.IsOpen("TipsMessageWin") && GameRun.Find("TipsMessageWin", "").GetComponentInChildren<TipControl>() != null);
         return GameRun.Find("TipsMessageWin", "").GetComponentInChildren<TipControl>().GetComponentInChildren<Text>().text;
@@ -213,13 +219,14 @@ public class ItemsTests
         Drawn();
     }
 
-    // The backpack's grid drawn, a row a frame, with the stacks of the tab chosen.
+    // The backpack's grid drawn, a row a frame, with the stacks of the tab chosen its rows hold.
     static void Drawn()
     {
         Transform grid = GameRun.Find("BackpackWin", "Go_Grid/Go_ItemSlot/Content");
         BackpackManager backpack = Singleton<BackpackManager>.Instance;
+        int cells = grid.GetComponentsInChildren<BackpackItemSlot>(true).Length;
         Until(() => grid.GetComponentsInChildren<BackpackItemSlot>().Count(_slot => _slot.transform.Find("Img_Icon").gameObject.activeSelf)
-            == backpack.GetItemListByCategory(backpack.CurCategory).Count);
+            == Math.Min(cells, backpack.GetItemListByCategory(backpack.CurCategory).Count));
     }
 
     // The player's count of an item, as the server keeps it for the run.
@@ -380,30 +387,10 @@ public class ItemsTests
     }
 
     // The player taps the building's name label in the city.
-    static void TapBuilding(BuildingType _type)
+    internal static void TapBuilding(BuildingType _type)
     {
         string name = RefBuildingInfo.GetRefData((int)_type).Name;
         GameRun.Tap(SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform.Find(name).gameObject);
-    }
-
-    // From the start: the smelter opens on its combining, which lists the bag's spare pieces, fewer
-    // than five; adding all puts them in the slots, and combining them is refused with a tip.
-    [Fact]
-    public void FromTheStartPiecesAreCombinedInTheSmelter()
-    {
-        FromTheStart(() =>
-        {
-            TapBuilding(BuildingType.Smelter);
-            Until(() => GameRun.IsOpen("SmelterViewWin") && GameRun.IsOpen("CombineWin"));
-            GameRun.Click("CombineWin", "Go_AddEquip/Go_EquipList/Btn_AddAll");
-            Func<int, ItemStack> inSlot = _slot => GameRun.Find("CombineWin", "Go_Combine/Go_ItemList/Go_CombineItem" + _slot).GetComponent<Go_CombineItem>().Euqip.Value;
-            int pieces = Singleton<BackpackManager>.Instance.EquipFiltration().Count;
-            Assert.InRange(pieces, 1, 4);
-            Assert.NotNull(inSlot(pieces - 1));
-            Assert.Null(inSlot(pieces));
-            GameRun.Click("CombineWin", "Go_Combine/Btn_Compound");
-            Assert.Equal("Not enough materials to compose.", Tip());
-        });
     }
 
     // From the start: the smelter's recycling tab lists the spare equipment; one tapped and
