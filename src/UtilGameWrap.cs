@@ -14,6 +14,8 @@ public class UtilGameWrap
 		L.RegFunction("DoVictory", DoVictory);
 		L.RegFunction("OpenCreateNameWindow", OpenCreateNameWindow);
 		L.RegFunction("GetLang", GetLang);
+		L.RegFunction("SetActivityFlashSalesData", SetActivityFlashSalesData);
+		L.RegFunction("SendProtocolToPhpServer", SendProtocolToPhpServer);
 		L.EndClass();
 	}
 
@@ -144,6 +146,39 @@ public class UtilGameWrap
 			string o = LuaFramework.UtilGame.GetLang(arg0);
 			LuaDLL.lua_pushstring(L, o);
 			return 1;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int SetActivityFlashSalesData(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 2);
+			string arg0 = ToLua.CheckString(L, 1);
+			string arg1 = ToLua.CheckString(L, 2);
+			LuaFramework.UtilGame.SetActivityFlashSalesData(arg0, arg1);
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int SendProtocolToPhpServer(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 1);
+			string arg0 = ToLua.CheckString(L, 1);
+			LuaFramework.UtilGame.SendProtocolToPhpServer(arg0);
+			return 0;
 		}
 		catch(Exception e)
 		{
