@@ -331,7 +331,7 @@ public class SettingsTests
             Assert.True(GameRun.IsOpen("NetConfirmCancelWin"));
             string box = "Go_MessageBox/";
             Assert.Equal("Quit the game?", GameRun.Find("NetConfirmCancelWin", box + "Txt_Content").GetComponent<Text>().text);
-            Assert.Equal("Notice", GameRun.Find("NetConfirmCancelWin", box + "Txt_Title").GetComponent<Text>().text);
+            Assert.Equal("Confirm", GameRun.Find("NetConfirmCancelWin", box + "Txt_Title").GetComponent<Text>().text);
             Assert.Equal("Cancel", GameRun.Find("NetConfirmCancelWin", box + "Go_ButtonGrid/Btn_Cancel/Txt_ButtonTitle").GetComponent<Text>().text);
             GameRun.Click("NetConfirmCancelWin", box + "Go_ButtonGrid/Btn_Cancel");
             Assert.False(GameRun.IsOpen("NetConfirmCancelWin"));
