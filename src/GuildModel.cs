@@ -1036,9 +1036,7 @@ public class GuildModel : IGuildData, IGuildCreat, IGuildApplyJoin, IGuildMutual
             case InCodes.OpOk:
                 //更新数据
                 guildBaseData.Name = newGuildName;
-                // Raised without a null check, so a listener must be subscribed before the reply
-                // arrives. The same holds for GuildIconChanged and GuildNoticeChanged.
-                GuildNameChanged(this, EventArgs.Empty);
+                GuildNameChanged?.Invoke(this, EventArgs.Empty);
                 isOk = true;
                 break;
 
@@ -1108,7 +1106,7 @@ public class GuildModel : IGuildData, IGuildCreat, IGuildApplyJoin, IGuildMutual
             case InCodes.OpOk:
                 //更新数据
                 guildBaseData.Icon = newIcon;
-                GuildIconChanged(this, EventArgs.Empty);
+                GuildIconChanged?.Invoke(this, EventArgs.Empty);
                 isOk = true;
                 break;
             
@@ -1163,7 +1161,7 @@ public class GuildModel : IGuildData, IGuildCreat, IGuildApplyJoin, IGuildMutual
             case InCodes.OpOk:
                 //更新数据
                 guildBaseData.Notice = newNotice;
-                GuildNoticeChanged(this, EventArgs.Empty);
+                GuildNoticeChanged?.Invoke(this, EventArgs.Empty);
                 setNoticeCallback?.Invoke(true);
                 break;
 

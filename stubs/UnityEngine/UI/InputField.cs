@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.InputField: an editable string kept within characterLimit; no keyboard.
+// Stand-in for UnityEngine.UI.InputField: an editable string kept within characterLimit and shown in its text component; no keyboard.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -11,6 +11,9 @@ namespace UnityEngine.UI
         private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public int characterLimit { get; set; }
+
+        // The text shown in the field: it shows what is typed.
+        public Text textComponent { get; set; }
 
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public OnChangeEvent onValueChange { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
@@ -26,6 +29,8 @@ namespace UnityEngine.UI
                 if (m_Text == next)
                     return;
                 m_Text = next;
+                if (textComponent != null)
+                    textComponent.text = m_Text;
                 m_OnValueChanged.Invoke(m_Text);
             }
         }
