@@ -120,4 +120,93 @@ public class SocialTests
             Assert.Equal("500", GameRun.Find("GuildlimitEditWin", limits + "Go_PowerLimit/Ipf_PowerLimit").GetComponent<InputField>().text);
         });
     }
+    // From the start: the hall's log tab shows the guild's log newest first, each line saying who
+    // took which job.
+    [Fact]
+    public void FromTheStartTheGuildLogIsReadNewestFirst()
+    {
+        InTheGuildHall(() =>
+        {
+            OpenTheGuild();
+            GameRun.Click("GuildNavigationWin", "Go_ButtonList/Button_1");
+            Until(() => GameRun.IsOpen("GuildLogWin"));
+            Assert.False(GameRun.IsOpen("GuildBaseInfoWin"));
+            const string rows = "Go_LogList/Go_LogScrollRect/Content/Go_Log";
+            Assert.Equal("Dara is now a vice leader.", Label("GuildLogWin", rows + "0/Txt_Content"));
+            Assert.Equal("Cato is now the leader.", Label("GuildLogWin", rows + "1/Txt_Content"));
+            Assert.False(GameRun.Find("GuildLogWin", rows + "2").gameObject.activeSelf);
+        });
+    }
+    // From the start: the hall's requests tab lists the players asking to join; the president
+    // passes one and refuses the other from their rows, and with none left the tab shows no badge.
+    [Fact]
+    public void FromTheStartJoinRequestsArePassedAndRefused()
+    {
+        InTheGuildHall(() =>
+        {
+            OpenTheGuild();
+            GameRun.Click("GuildNavigationWin", "Go_ButtonList/Button_2");
+            Until(() => GameRun.IsOpen("GuildJoinRequestManageWin"));
+            const string rows = "Go_ApplyList/Go_ApplyList/Content/Go_Request";
+            Assert.Equal("Dara", Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
+            Assert.Equal("600", Label("GuildJoinRequestManageWin", rows + "1/Go_Group/Txt_Power"));
+
+            GameRun.Click("GuildJoinRequestManageWin", rows + "0/Go_Group/Go_Manage/Btn_Pass");
+            Until(() => !GameRun.Find("GuildJoinRequestManageWin", rows + "1").gameObject.activeSelf);
+            Assert.Equal("Eve", Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
+
+            GameRun.Click("GuildJoinRequestManageWin", rows + "0/Go_Group/Go_Manage/Btn_Refuse");
+            Until(() => !GameRun.Find("GuildJoinRequestManageWin", rows + "0").gameObject.activeSelf);
+            Assert.False(GameRun.Find("GuildNavigationWin", "Go_ButtonList/Button_2/Img_RedPoint").gameObject.activeSelf);
+        });
+    }
+
+    // The row of the guild window's member list that shows _name.
+    static string MemberRow(string _name)
+    {
+        Transform rows = GameRun.Find("GuildBaseInfoWin", "Go_MemberList/Go_MemberList/Content");
+        for (int i = 0; i < rows.childCount; i++)
+        {
+            Transform row = rows.GetChild(i);
+            if (row.gameObject.activeSelf && row.Find("Go_Group/Txt_Name").GetComponent<Text>().text == _name)
+            {
+                return "Go_MemberList/Go_MemberList/Content/" + row.name + "/Go_Group/";
+            }
+        }
+        return null;
+    }
+
+    // A choice of the member's menu, confirmed in the box.
+    static void Confirmed(string _choice)
+    {
+        GameRun.Click("GuildBaseInfoWin", "Go_PlayerMenu/Go_OperationMenu/" + _choice);
+        Until(() => GameRun.IsOpen("ConfirmCancelWin")
+            && Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").GetComponent<UIBaseWindow>().windowState == UIBaseWindow.WindowState.Opened);
+        GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+    }
+
+    // From the start: the guild window lists the members with their jobs; the president makes a
+    // member elite from the member's menu, then hands the presidency to the vice leader and, a
+    // plain member now, may no longer manage.
+    [Fact]
+    public void FromTheStartThePresidentGivesMembersJobs()
+    {
+        InTheGuildHall(() =>
+        {
+            OpenTheGuild();
+            Assert.Equal("3/20", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_LevelLimit"));
+            Assert.Equal("Member", Label("GuildBaseInfoWin", MemberRow("Cato") + "Txt_Job"));
+            GameRun.Click("GuildBaseInfoWin", MemberRow("Cato") + "Go_TeamIcon/Btn_Operation");
+            Assert.False(GameRun.Find("GuildBaseInfoWin", "Go_PlayerMenu/Go_OperationMenu/Btn_Normal").gameObject.activeSelf);
+            Confirmed("Btn_SetElite");
+            Until(() => Label("GuildBaseInfoWin", MemberRow("Cato") + "Txt_Job") == "Elite");
+            Assert.False(GameRun.Find("GuildBaseInfoWin", "Go_PlayerMenu").gameObject.activeSelf);
+
+            GameRun.Click("GuildBaseInfoWin", MemberRow("Bran") + "Go_TeamIcon/Btn_Operation");
+            Confirmed("Btn_Demise");
+            Until(() => Label("GuildBaseInfoWin", MemberRow("Bran") + "Txt_Job") == "Leader");
+            Assert.Equal("Member", Label("GuildBaseInfoWin", MemberRow("Aria") + "Txt_Job"));
+            Assert.False(GameRun.Find("GuildBaseInfoWin", "Go_GuildInfo/Btn_Edit").gameObject.activeSelf);
+        });
+    }
 }
