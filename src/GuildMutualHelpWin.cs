@@ -296,7 +296,7 @@ public class GuildMutualHelpWin : UIBaseWindow, IEscapeClickHandler
         if (_isOk)
         {
             //请求成功 出提示
-            Singleton<UIWindowController>.Instance.OpenWindow("GuildMutualHelpResult", Biz);
+            Singleton<UIWindowController>.Instance.OpenWindow("GuildMutualHelpResultWin", Biz);
         }
     }
 

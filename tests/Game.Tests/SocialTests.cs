@@ -209,4 +209,46 @@ public class SocialTests
             Assert.False(GameRun.Find("GuildBaseInfoWin", "Go_GuildInfo/Btn_Edit").gameObject.activeSelf);
         });
     }
+    // From the start: the hall's help building opens the mutual help, and over it the shards the
+    // members gave to the player's own request: who gave how many and how far it has come. The
+    // player gives a shard to another member's request, asks the guild's help for a hero, whose
+    // cooldown then runs, and helps with a member's chest.
+    [Fact]
+    public void FromTheStartMutualHelpIsGivenAndAsked()
+    {
+        InTheGuildHall(() =>
+        {
+            GameRun.Click("GuildSceneWin", "Go_Navigation/Go_Mask/Grid/Btn_Function_02");
+            Until(() => GameRun.IsOpen("GuildMutualHelpResultWin"));
+            const string result = "Go_GuildMutualHelpResult/Go_Result/";
+            Assert.Equal("3/10", Label("GuildMutualHelpResultWin", result + "Go_Info/Go_Hero/Slider_Shard/Txt_HeroShard"));
+            Transform log = GameRun.Find("GuildMutualHelpResultWin", result + "Go_Log/Go_Content/Go_Content");
+            Assert.Equal("Bran", log.GetChild(0).Find("Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("X2", log.GetChild(0).Find("Txt_Static").GetComponent<Text>().text);
+            GameRun.Click("GuildMutualHelpResultWin", "Go_GuildMutualHelpResult/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GuildMutualHelpResultWin"));
+
+            const string bran = "Go_Content/Go_Hero/Go_HeroList/Content/Go_Help0/Go_Group/";
+            Assert.Equal("Bran", Label("GuildMutualHelpWin", bran + "Go_Player/Txt_OtherPlay"));
+            Assert.Equal("2/10", Label("GuildMutualHelpWin", bran + "Go_Get/Slider_Shard/Txt_Shard"));
+            GameRun.Click("GuildMutualHelpWin", bran + "Go_Have/Btn_Giving");
+            Until(() => Label("GuildMutualHelpWin", bran + "Go_Get/Slider_Shard/Txt_Shard") == "3/10");
+
+            Assert.False(GameRun.Find("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Go_Time").gameObject.activeSelf);
+            GameRun.Click("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Btn_NeedHelp_Hero");
+            Until(() => GameRun.IsOpen("GuildMutualHelpHeroSelectWin"));
+            GameRun.Click("GuildMutualHelpHeroSelectWin", "Go_Content/Go_Hero/Go_HeroList/Content/Go_Line0/Go_Group_0");
+            Until(() => !GameRun.IsOpen("GuildMutualHelpHeroSelectWin"));
+            Assert.True(GameRun.Find("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Go_Time").gameObject.activeSelf);
+            Assert.Equal("02:00:00", Label("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Go_Time/Txt_HeroTime"));
+
+            GameRun.Click("GuildMutualHelpWin", "Go_Content/Go_ToggleList/Toggle_Chests");
+            const string cato = "Go_Content/Go_Chest/Go_ChestList/Content/Go_Chest0/Go_Group/";
+            Until(() => GameRun.Find("GuildMutualHelpWin", "Go_Content/Go_Chest").gameObject.activeSelf);
+            Assert.Equal("Cato", Label("GuildMutualHelpWin", cato + "Go_Player/Txt_OtherPlay"));
+            Assert.Equal("1/3", Label("GuildMutualHelpWin", cato + "Go_Get/Slider_Shard/Txt_Shard"));
+            GameRun.Click("GuildMutualHelpWin", cato + "Go_Time/Btn_Giving");
+            Until(() => Label("GuildMutualHelpWin", cato + "Go_Get/Slider_Shard/Txt_Shard") == "2/3");
+        });
+    }
 }
