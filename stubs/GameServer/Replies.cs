@@ -51,6 +51,8 @@ namespace GameServer
         private JsonNode j_fight;
         // 爬塔开打的层
         private int i_towerFloor;
+        // 数据文件 guildless 中的账号不在公会里，创建公会后在它里面（为会长）：账号及其公会
+        private Dictionary<string, JsonObject> d_guilds = new Dictionary<string, JsonObject>();
 
         public Replies(int _port, string _data)
         {
@@ -59,6 +61,10 @@ namespace GameServer
             foreach (JsonNode account in this.j_data["accounts"].AsArray())
             {
                 this.d_roles[account.GetValue<string>()] = this.j_data["player"]["_name"].GetValue<string>();
+            }
+            foreach (JsonNode account in this.j_data["guildless"].AsArray())
+            {
+                this.d_guilds[account.GetValue<string>()] = null;
             }
             // 格式：1.10,1,...;24,1,...（点号后为各建筑，每组的前两项为ID和等级）
             string buildings = this.j_data["player"]["_bldgs_info"].GetValue<string>();
@@ -96,7 +102,9 @@ namespace GameServer
         /// account. An account without a role gets an empty role list until it creates one. The guide
         /// progress an account saves comes back with its player info, the achievements it has shown
         /// with its achievements. A building's unlock and upgrades are counted from the data file's
-        /// levels, and finishing an upgrade at once answers the level it reaches.
+        /// levels, and finishing an upgrade at once answers the level it reaches. An account the data
+        /// file lists as guildless is in no guild until it creates one, and then in that one, as its
+        /// leader.
         /// </summary>
         public byte[] Answer(OutCodes _request, byte[] _body, ref string _account, out InCodes _reply)
         {
@@ -240,6 +248,29 @@ namespace GameServer
             else if (_reply == InCodes.FSSkillHitOk)
             {
                 reply["_hit_results"] = this.Hit(request);
+            }
+            else if ((_reply == InCodes.GuildQueryMyGuildInfoOk || _reply == InCodes.GuildCreateOk) && _account != null && this.d_guilds.ContainsKey(_account))
+            {
+                lock (this.d_guilds)
+                {
+                    if (_reply == InCodes.GuildCreateOk)
+                    {
+                        JsonObject player = this.j_data["player"].AsObject();
+                        JsonObject self = new JsonObject { ["_player_id"] = player["_player_id"].DeepClone(), ["_name"] = role, ["_job"] = 1, ["_level"] = player["_level"].DeepClone(), ["_icon"] = 1, ["_power"] = 0, ["_logout_ts"] = 0 };
+                        this.d_guilds[_account] = new JsonObject { ["_guild_id"] = reply["_guild_id"].DeepClone(), ["_name"] = request["_name"].DeepClone(), ["_icon"] = request["_icon"].DeepClone(), ["_level"] = 1, ["_notice"] = string.Empty,
+                            ["_leader_name"] = string.Empty, ["_vice_leader_name"] = string.Empty, ["_elite_name"] = string.Empty, ["_normal_name"] = string.Empty, ["_members"] = new JsonArray(self) };
+                    }
+                    else if (this.d_guilds[_account] == null)
+                    {
+                        // 不在公会里
+                        _reply = InCodes.OpNg2;
+                        reply = new JsonObject { ["_err_code"] = 1 };
+                    }
+                    else
+                    {
+                        reply = this.d_guilds[_account].DeepClone().AsObject();
+                    }
+                }
             }
             else if (_reply == InCodes.GetServerTimeOk)
             {

@@ -251,4 +251,42 @@ public class SocialTests
             Until(() => Label("GuildMutualHelpWin", cato + "Go_Get/Slider_Shard/Txt_Shard") == "2/3");
         });
     }
+    // The tips window shows _text.
+    static bool Tipped(string _text)
+    {
+        GameObject tips = Singleton<UIWindowController>.Instance.GetWindowGameObject("TipsMessageWin");
+        return tips != null && Array.Exists(tips.GetComponentsInChildren<TipControl>(), _tip => _tip.GetComponentInChildren<Text>().text == _text);
+    }
+
+    // From the start: the guild button offers a player in no guild to create one; an empty name
+    // and one too long are refused with their tips, and a good one makes the guild, with the
+    // player as its leader, and takes the player to its hall.
+    [Fact]
+    public void FromTheStartAPlayerInNoGuildCreatesOne()
+    {
+        InTheCity("loner", () =>
+        {
+            Until(() => GameRun.Find("MainWin", "Go_Entrance/Btn_Guild").gameObject.activeInHierarchy);
+            GameRun.Click("MainWin", "Go_Entrance/Btn_Guild");
+            Until(() => GameRun.IsOpen("GuildNotJoinWin"));
+            GameRun.Click("GuildNotJoinWin", "Go_GuildNotJoin/Go_Btn/Btn_GuildCreate");
+            Until(() => GameRun.IsOpen("GuildCreateWin"));
+            Assert.False(GameRun.IsOpen("GuildNotJoinWin"));
+            GameRun.Click("GuildCreateWin", "Go_GuildCreate/Btn_GuildCreate");
+            Until(() => Tipped("Enter a guild name."));
+            Type("GuildCreateWin", "Go_GuildCreate/Go_GuildInfo/Go_GuildName/Ipf_Account", "Lanterns of the North");
+            GameRun.Click("GuildCreateWin", "Go_GuildCreate/Btn_GuildCreate");
+            Until(() => Tipped("A guild name has 2 to 12 letters."));
+            Assert.True(GameRun.IsOpen("GuildCreateWin"));
+
+            Type("GuildCreateWin", "Go_GuildCreate/Go_GuildInfo/Go_GuildName/Ipf_Account", "Lanterns");
+            GameRun.Click("GuildCreateWin", "Go_GuildCreate/Btn_GuildCreate");
+            Until(() => GameRun.IsOpen("GuildSceneWin") && !Singleton<StageMgr>.Instance.IsLoading && Singleton<PlayerMgr>.Instance.GetMainHero() != null);
+            GameRun.Frames(10, () => false);
+            OpenTheGuild();
+            Assert.Equal("Lanterns", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
+            Assert.Equal("1/20", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_LevelLimit"));
+            Assert.Equal("Leader", Label("GuildBaseInfoWin", MemberRow("Aria") + "Txt_Job"));
+        });
+    }
 }
