@@ -289,4 +289,38 @@ public class SocialTests
             Assert.Equal("Leader", Label("GuildBaseInfoWin", MemberRow("Aria") + "Txt_Job"));
         });
     }
+    // From the start: a player in no guild looks through the guilds to join; one opened shows its
+    // members, and asked to join from there it is marked as asked in the list, and so it is when
+    // found by its name.
+    [Fact]
+    public void FromTheStartAPlayerInNoGuildAsksToJoinOne()
+    {
+        InTheCity("loner", () =>
+        {
+            Until(() => GameRun.Find("MainWin", "Go_Entrance/Btn_Guild").gameObject.activeInHierarchy);
+            GameRun.Click("MainWin", "Go_Entrance/Btn_Guild");
+            Until(() => GameRun.IsOpen("GuildNotJoinWin"));
+            GameRun.Click("GuildNotJoinWin", "Go_GuildNotJoin/Go_Btn/Btn_GuildJoin");
+            Until(() => GameRun.IsOpen("GuildApplyListWin"));
+            const string oaks = "Go_RankList/Content/Go_Guild0";
+            Assert.Equal("Oaks", Label("GuildApplyListWin", oaks + "/Go_Group/Txt_Name"));
+            Assert.False(GameRun.Find("GuildApplyListWin", oaks + "/Go_Group/Img_Applyed").gameObject.activeSelf);
+            Assert.False(GameRun.Find("GuildApplyListWin", "Go_RankList/Content/Go_Guild1").gameObject.activeSelf);
+
+            GameRun.Click("GuildApplyListWin", oaks);
+            Until(() => GameRun.IsOpen("GuildInfoWin"));
+            Assert.Equal("5/30", Label("GuildInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_Number"));
+            GameRun.Click("GuildInfoWin", "Go_Btn/Btn_Apply");
+            Until(() => GameRun.Find("GuildInfoWin", "Go_Btn/Btn_Cancel").gameObject.activeSelf);
+            Assert.False(GameRun.Find("GuildInfoWin", "Go_Btn/Btn_Apply").gameObject.activeSelf);
+            GameRun.Click("GuildInfoWin", "Btn_Close");
+            Assert.True(GameRun.Find("GuildApplyListWin", oaks + "/Go_Group/Img_Applyed").gameObject.activeSelf);
+
+            Type("GuildApplyListWin", "Go_Search/Ipf_Account", "Oaks");
+            GameRun.Click("GuildApplyListWin", "Go_Search/Btn_Search");
+            GameRun.Frames(30, () => false);
+            Assert.Equal("Oaks", Label("GuildApplyListWin", oaks + "/Go_Group/Txt_Name"));
+            Assert.True(GameRun.Find("GuildApplyListWin", oaks + "/Go_Group/Img_Applyed").gameObject.activeSelf);
+        });
+    }
 }
