@@ -323,4 +323,33 @@ public class SocialTests
             Assert.True(GameRun.Find("GuildApplyListWin", oaks + "/Go_Group/Img_Applyed").gameObject.activeSelf);
         });
     }
+    // The player taps the building's name label in the city; a building still locked is
+    // unlocked first from its unlock box, and tapped again a second later.
+    static void TapBuilding(BuildingType _type)
+    {
+        Until(() => SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy);
+        if (Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>().GetBuildingData(_type).level.Value == 0)
+        {
+            GameRun.Tap(SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform.Find(RefBuildingInfo.GetRefData((int)_type).Name).gameObject);
+            Until(() => GameRun.IsOpen("BuildingUnlockWin"));
+            GameRun.Click("BuildingUnlockWin", "Go_Win/Btn_UnLock");
+            Until(() => GameRun.IsOpen("BuildingUnlockSuccessWin"));
+            GameRun.Click("BuildingUnlockSuccessWin", "Txt_txt");
+            GameRun.Frames(40, () => false);
+        }
+        GameRun.Tap(SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform.Find(RefBuildingInfo.GetRefData((int)_type).Name).gameObject);
+    }
+
+    // From the start: the guild hall in the city, once unlocked, takes the player to the guild's
+    // hall as the guild button does.
+    [Fact]
+    public void FromTheStartTheCitysGuildHallLeadsToTheGuild()
+    {
+        InTheCity("tester", () =>
+        {
+            TapBuilding(BuildingType.Union);
+            Until(() => GameRun.IsOpen("GuildSceneWin") && !Singleton<StageMgr>.Instance.IsLoading);
+            Assert.IsType<GuildStage>(Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage());
+        });
+    }
 }
