@@ -352,4 +352,43 @@ public class SocialTests
             Assert.IsType<GuildStage>(Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage());
         });
     }
+    // From the start: the president names the guild's jobs from its management, and the members'
+    // list shows the new names.
+    [Fact]
+    public void FromTheStartThePresidentRenamesTheJobs()
+    {
+        InTheGuildHall(() =>
+        {
+            OpenManagement();
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildJobRename");
+            Until(() => GameRun.IsOpen("GuildJobRenameWin"));
+            Assert.Equal("Member", GameRun.Find("GuildJobRenameWin", "Go_GuildJobRename/Go_JobList/Go_Normal/Ipf_Name").GetComponent<InputField>().text);
+            Type("GuildJobRenameWin", "Go_GuildJobRename/Go_JobList/Go_Normal/Ipf_Name", "Squire");
+            GameRun.Click("GuildJobRenameWin", "Go_GuildJobRename/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GuildJobRenameWin") && GameRun.IsOpen("GuildManagementHingeWin"));
+            Assert.Equal("Squire", Label("GuildBaseInfoWin", MemberRow("Cato") + "Txt_Job"));
+        });
+    }
+
+    // From the start: the president chooses another icon for the guild from its management, and
+    // the icons' window shows it chosen when opened again.
+    [Fact]
+    public void FromTheStartThePresidentChangesTheIcon()
+    {
+        InTheGuildHall(() =>
+        {
+            OpenManagement();
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildIconChange");
+            Until(() => GameRun.IsOpen("GuildIconChangeWin"));
+            const string icons = "Go_GuildIconChange/Go_IconList/";
+            Assert.True(GameRun.Find("GuildIconChangeWin", icons + "Btn_Icon2/Img_Selected").gameObject.activeSelf);
+            GameRun.Click("GuildIconChangeWin", icons + "Btn_Icon3");
+            GameRun.Click("GuildIconChangeWin", "Go_GuildIconChange/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GuildIconChangeWin") && GameRun.IsOpen("GuildManagementHingeWin"));
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildIconChange");
+            Until(() => GameRun.IsOpen("GuildIconChangeWin"));
+            Assert.True(GameRun.Find("GuildIconChangeWin", icons + "Btn_Icon3/Img_Selected").gameObject.activeSelf);
+            Assert.False(GameRun.Find("GuildIconChangeWin", icons + "Btn_Icon2/Img_Selected").gameObject.activeSelf);
+        });
+    }
 }
