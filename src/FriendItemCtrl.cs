@@ -176,11 +176,11 @@ public class FriendItemCtrl : MonoBehaviour
     /// </summary>
     private void SwitchControllerState(FriendFunctionType _type, bool _editing)
     {
-        goBtnChat.SetActive(_type == FriendFunctionType.Contacts && !_editing);
-        // The gain button appears only in the contacts view, outside edit mode, and only while
+        goBtnChat.SetActive(_type == FriendFunctionType.ViewFriend && !_editing);
+        // The gain button appears only in the friends view, outside edit mode, and only while
         // ReceiveFlag is set.
-        btnGainEnergy.gameObject.SetActive(_type == FriendFunctionType.Contacts && !_editing && friendData.ReceiveFlag);
-        btnDonateEnergy.gameObject.SetActive(_type == FriendFunctionType.Contacts && !_editing);
+        btnGainEnergy.gameObject.SetActive(_type == FriendFunctionType.ViewFriend && !_editing && friendData.ReceiveFlag);
+        btnDonateEnergy.gameObject.SetActive(_type == FriendFunctionType.ViewFriend && !_editing);
 
         // The donate button stays visible after a send, but greyed out while SendFlag is set.
         if (friendData.SendFlag)
@@ -194,9 +194,9 @@ public class FriendItemCtrl : MonoBehaviour
             imgEffDonateEnergy02.EndGray();
         }
 
-        // The avatar turns grey only for offline players in the contacts view; every other view
+        // The avatar turns grey only for offline players in the friends view; every other view
         // shows it in colour.
-        if (_type == FriendFunctionType.Contacts && friendData.LastOnlineTime != 0)
+        if (_type == FriendFunctionType.ViewFriend && friendData.LastOnlineTime != 0)
         {
             imgEffPlayer.BeginGray();
         }
@@ -205,7 +205,7 @@ public class FriendItemCtrl : MonoBehaviour
             imgEffPlayer.EndGray();
         }
 
-        goBtnEdit.SetActive(_type == FriendFunctionType.Contacts && _editing);
+        goBtnEdit.SetActive(_type == FriendFunctionType.ViewFriend && _editing);
         goBtnApply.SetActive(_type == FriendFunctionType.ViewApplication);
         mGoBtnBlackList.SetActive(_type == FriendFunctionType.ViewBlack);
         goBtnSearchAdd.SetActive(_type == FriendFunctionType.SearchFriend);

@@ -31,8 +31,9 @@ public class SocialTests
             // which the main window opens.
             MainStage.isFirstCreat = true;
             GameRun.EnterWorld(_account);
-            GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd);
-            Assert.True(GameRun.IsOpen("MainWin"));
+            GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd);
+            // The main window shows the city's buttons once the show is over.
+            Until(() => GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_Entrance/Btn_Guild").gameObject.activeInHierarchy);
             _run();
         }
         finally
@@ -46,7 +47,6 @@ public class SocialTests
     {
         InTheCity("tester", () =>
         {
-            Until(() => GameRun.Find("MainWin", "Go_Entrance/Btn_Guild").gameObject.activeInHierarchy);
             GameRun.Click("MainWin", "Go_Entrance/Btn_Guild");
             Until(() => GameRun.IsOpen("GuildSceneWin") && !Singleton<StageMgr>.Instance.IsLoading && Singleton<PlayerMgr>.Instance.GetMainHero() != null);
             // The hero stands a moment before the player taps.
@@ -180,9 +180,7 @@ public class SocialTests
     static void Confirmed(string _choice)
     {
         GameRun.Click("GuildBaseInfoWin", "Go_PlayerMenu/Go_OperationMenu/" + _choice);
-        Until(() => GameRun.IsOpen("ConfirmCancelWin")
-            && Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").GetComponent<UIBaseWindow>().windowState == UIBaseWindow.WindowState.Opened);
-        GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+        Confirm();
     }
 
     // From the start: the guild window lists the members with their jobs; the president makes a
@@ -266,7 +264,6 @@ public class SocialTests
     {
         InTheCity("loner", () =>
         {
-            Until(() => GameRun.Find("MainWin", "Go_Entrance/Btn_Guild").gameObject.activeInHierarchy);
             GameRun.Click("MainWin", "Go_Entrance/Btn_Guild");
             Until(() => GameRun.IsOpen("GuildNotJoinWin"));
             GameRun.Click("GuildNotJoinWin", "Go_GuildNotJoin/Go_Btn/Btn_GuildCreate");
@@ -297,7 +294,6 @@ public class SocialTests
     {
         InTheCity("loner", () =>
         {
-            Until(() => GameRun.Find("MainWin", "Go_Entrance/Btn_Guild").gameObject.activeInHierarchy);
             GameRun.Click("MainWin", "Go_Entrance/Btn_Guild");
             Until(() => GameRun.IsOpen("GuildNotJoinWin"));
             GameRun.Click("GuildNotJoinWin", "Go_GuildNotJoin/Go_Btn/Btn_GuildJoin");
@@ -389,6 +385,56 @@ public class SocialTests
             Until(() => GameRun.IsOpen("GuildIconChangeWin"));
             Assert.True(GameRun.Find("GuildIconChangeWin", icons + "Btn_Icon3/Img_Selected").gameObject.activeSelf);
             Assert.False(GameRun.Find("GuildIconChangeWin", icons + "Btn_Icon2/Img_Selected").gameObject.activeSelf);
+        });
+    }
+    // The confirm box open and its confirm button pressed.
+    static void Confirm()
+    {
+        Until(() => GameRun.IsOpen("ConfirmCancelWin")
+            && Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").GetComponent<UIBaseWindow>().windowState == UIBaseWindow.WindowState.Opened);
+        GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+    }
+
+    // From the start: the main window's friend button opens the friends. The player gifts a friend
+    // energy from the friend's row, which greys its button, and in edit removes the friend,
+    // confirmed in the box; the search tab finds a player by name and asks them to be a friend,
+    // which takes them off the results. Back leads to the main window.
+    [Fact]
+    public void FromTheStartAFriendIsGiftedRemovedAndAnotherAsked()
+    {
+        InTheCity("tester", () =>
+        {
+            GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Friend");
+            const string row = "Go_FriendItem/Go_FriendPanel/Go_FriendList/Content/Go_Friend0/";
+            Until(() => GameRun.IsOpen("FriendListWin") && GameRun.Find("FriendListWin", row).gameObject.activeInHierarchy);
+            Assert.False(GameRun.IsOpen("MainWin"));
+            Assert.Equal("Cato", Label("FriendListWin", row + "Go_PlayerName/Txt_Name"));
+            Assert.Equal("14", Label("FriendListWin", row + "Go_PlayerIcon/Txt_Level"));
+            Assert.Equal("1/50", Label("FriendListWin", "Go_Edit/Txt_TimeNum"));
+
+            Image donate = GameRun.Find("FriendListWin", row + "Go_BtnContact/Btn_Donate/Img_Btn").GetComponent<Image>();
+            Assert.Null(donate.material);
+            GameRun.Click("FriendListWin", row + "Go_BtnContact/Btn_Donate");
+            Until(() => donate.material != null);
+
+            GameRun.Click("FriendListWin", "Go_Edit/BtnEdit");
+            Assert.True(GameRun.Find("FriendListWin", row + "Go_BtnDelete").gameObject.activeSelf);
+            GameRun.Click("FriendListWin", row + "Go_BtnDelete/Btn_Delete");
+            Confirm();
+            Until(() => !GameRun.Find("FriendListWin", row).gameObject.activeInHierarchy);
+            Assert.True(GameRun.Find("FriendListWin", "Go_FriendItem/Go_Null").gameObject.activeSelf);
+
+            GameRun.Click("FriendListWin", "Go_ToggleList/Go_ScrollRect/Go_ToggleGroup/Toggle4");
+            Until(() => GameRun.Find("FriendListWin", "Go_FriendItem/Go_FriendPanel/Go_Search").gameObject.activeSelf);
+            Type("FriendListWin", "Go_FriendItem/Go_FriendPanel/Go_Search/Go_SearchPlayerName/Input_Field", "Bran");
+            GameRun.Click("FriendListWin", "Go_FriendItem/Go_FriendPanel/Go_Search/Go_SearchPlayerName/Btn_Search");
+            Until(() => GameRun.Find("FriendListWin", row).gameObject.activeInHierarchy && Label("FriendListWin", row + "Go_PlayerName/Txt_Name") == "Bran");
+            GameRun.Click("FriendListWin", row + "Go_BtnAdd/Btn_Add");
+            Until(() => !GameRun.Find("FriendListWin", row).gameObject.activeInHierarchy);
+
+            GameRun.Click("FriendListWin", "Go_Back/Btn_Back");
+            Until(() => GameRun.IsOpen("MainWin"));
+            Assert.False(GameRun.IsOpen("FriendListWin"));
         });
     }
 }
