@@ -437,4 +437,60 @@ public class SocialTests
             Assert.False(GameRun.IsOpen("FriendListWin"));
         });
     }
+    // The first line of the n-th message the chat shows, in its sender's bubble or the player's.
+    static string ChatLine(int _row, bool _own)
+    {
+        Transform line = GameRun.Find("WorldChatWin", string.Format("Go_ChatList/Content/Go_PlayerChat{0}/Go_PlayerChat_{1}_For_ChatWin/Img_ChatBg/Txt_Details0", _row, _own ? "R" : "L"));
+        return line.gameObject.activeInHierarchy ? line.GetComponentInChildren<Text>().text : null;
+    }
+
+    // From the start: the main window's chat button opens the world channel with another player's
+    // message; an empty message is refused with a tip, and one typed is sent and shows as the
+    // player's own.
+    [Fact]
+    public void FromTheStartAWorldMessageIsSentAndAnEmptyOneRefused()
+    {
+        InTheCity("tester", () =>
+        {
+            GameRun.Click("MainWin", "Btn_Chat");
+            Until(() => GameRun.IsOpen("WorldChatWin"));
+            Assert.Equal("Hello all", ChatLine(0, false));
+            Assert.Equal("Bran", Label("WorldChatWin", "Go_ChatList/Content/Go_PlayerChat0/Go_PlayerChat_L_For_ChatWin/Img_ChatBg/Go_Info/Go_PlayerInfo/Txt_PlayerName"));
+
+            GameRun.Click("WorldChatWin", "Go_Input/Btn_Send");
+            Until(() => Tipped("Type a message first."));
+            Assert.False(GameRun.Find("WorldChatWin", "Go_ChatList/Content/Go_PlayerChat1").gameObject.activeSelf);
+
+            Type("WorldChatWin", "Go_Input/Ipf_Content", "Hi Bran");
+            GameRun.Click("WorldChatWin", "Go_Input/Btn_Send");
+            Until(() => ChatLine(1, true) == "Hi Bran");
+            Assert.Equal("", GameRun.Find("WorldChatWin", "Go_Input/Ipf_Content").GetComponent<InputField>().text);
+        });
+    }
+
+    // From the start: a sender's head in the world channel opens their card, whose chat button
+    // turns to a private conversation with them among the recent contacts; a message sent there
+    // joins it.
+    [Fact]
+    public void FromTheStartAPrivateChatIsOpenedFromASendersCard()
+    {
+        InTheCity("tester", () =>
+        {
+            GameRun.Click("MainWin", "Btn_Chat");
+            Until(() => GameRun.IsOpen("WorldChatWin"));
+            GameRun.Click("WorldChatWin", "Go_ChatList/Content/Go_PlayerChat0/Go_PlayerChat_L_For_ChatWin/Go_PlayerIcon/Go_PlayerIcon/Img_PlayerIconFrame");
+            Until(() => GameRun.IsOpen("ChatPlayerInfoWin"));
+            GameRun.Click("ChatPlayerInfoWin", "Go_ChatPlayerInfo/Btn_Chat");
+            Until(() => !GameRun.IsOpen("ChatPlayerInfoWin") && ChatLine(0, false) == "Need shards?");
+            Assert.True(GameRun.Find("WorldChatWin", "Go_Channel/Tog_Private").GetComponent<Toggle>().isOn);
+            const string contacts = "Go_FriendList/Content/Go_ChatFriend";
+            Assert.Equal("Cato", Label("WorldChatWin", contacts + "0/Txt_PlayerName"));
+            Assert.Equal("Bran", Label("WorldChatWin", contacts + "1/Txt_PlayerName"));
+            Assert.True(GameRun.Find("WorldChatWin", contacts + "1/Img_CheckMark").gameObject.activeSelf);
+
+            Type("WorldChatWin", "Go_Input/Ipf_Content", "Yes please");
+            GameRun.Click("WorldChatWin", "Go_Input/Btn_Send");
+            Until(() => ChatLine(1, true) == "Yes please");
+        });
+    }
 }
