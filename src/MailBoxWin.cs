@@ -92,7 +92,15 @@ public class MailBoxWin : UIBaseWindow, IEscapeClickHandler
 
     private void BtnGetAll_OnClick()
     {
-        biz.GetAllAward(_ok => OnGetReware());
+        biz.GetAllAward(GetAllAwardCallBack);
+    }
+
+    // 一键领取后同样关闭内容、刷新列表，并展示领到的全部附件
+    private void GetAllAwardCallBack(bool _ok)
+    {
+        OnGetReware();
+        NetClient.GainItemBatch batch = biz.GetGainItemBatch();
+        Singleton<UIWindowController>.Instance.OpenWindow("AwardReceiveWin", new AwardReceiveBiz(batch._hero_set, batch._equip_set, batch._item_set, null));
     }
 
     private void OnOpenMail()

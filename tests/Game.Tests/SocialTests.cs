@@ -493,4 +493,98 @@ public class SocialTests
             Until(() => ChatLine(1, true) == "Yes please");
         });
     }
+    // The mailbox building tapped, unlocked first, opens the mailbox on the server's two mails.
+    static Transform OpenMailbox()
+    {
+        TapBuilding(BuildingType.Mail);
+        Until(() => GameRun.IsOpen("MailBoxWin"));
+        Transform list = GameRun.Find("MailBoxWin", "Go_MailList/Go_List");
+        Assert.Equal(2, list.childCount);
+        Assert.Equal("Gift", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<Text>().text);
+        return list;
+    }
+
+    // From the start: the mailbox lists the mails; an unread one tapped is read and shows its
+    // content; one with an attachment shows it, and taking it deletes the mail and brings the
+    // award.
+    [Fact]
+    public void FromTheStartAMailIsReadAndItsAttachmentTaken()
+    {
+        InTheCity("tester", () =>
+        {
+            Transform list = OpenMailbox();
+            Transform hello = list.GetChild(1);
+            Assert.True(hello.Find("Go_Mail/Go_Item/Img_RedPoint").gameObject.activeSelf);
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent").gameObject.activeSelf);
+
+            GameRun.Tap(hello.gameObject);
+            Until(() => !hello.Find("Go_Mail/Go_Item/Img_RedPoint").gameObject.activeSelf);
+            Assert.Equal("Welcome.", Label("MailBoxWin", "Go_MailContent/Txt_Content"));
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent/Btn_Get").gameObject.activeSelf);
+
+            GameRun.Tap(list.GetChild(0).gameObject);
+            Assert.Equal("A book for the road.", Label("MailBoxWin", "Go_MailContent/Txt_Content"));
+            Assert.Equal("2", Label("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item0/Img_NumBase/Txt_ItemNum"));
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item1").gameObject.activeSelf);
+            GameRun.Click("MailBoxWin", "Go_MailContent/Btn_Get");
+            Until(() => !list.GetChild(1).gameObject.activeSelf);
+            Assert.Equal("Hello", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<Text>().text);
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent").gameObject.activeSelf);
+            Until(() => GameRun.IsOpen("AwardReceiveWin"));
+        });
+    }
+
+    // From the start: the mailbox's take-all takes every attachment at once and deletes the mails
+    // the server names; with no attachment left the button goes.
+    [Fact]
+    public void FromTheStartEveryAttachmentIsTakenAtOnce()
+    {
+        InTheCity("tester", () =>
+        {
+            Transform list = OpenMailbox();
+            GameRun.Click("MailBoxWin", "Btn_GetAll");
+            Until(() => !list.GetChild(1).gameObject.activeSelf);
+            Assert.Equal("Hello", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<Text>().text);
+            Assert.False(GameRun.Find("MailBoxWin", "Btn_GetAll").gameObject.activeSelf);
+            Until(() => GameRun.IsOpen("AwardReceiveWin"));
+        });
+    }
+
+    // From the start: the rank building, unlocked first, opens the rankings on the power ranking;
+    // each tab brings its own ranking's rows and the player's place.
+    [Fact]
+    public void FromTheStartTheRankingTabsAreLookedThrough()
+    {
+        InTheCity("tester", () =>
+        {
+            TapBuilding(BuildingType.Rank);
+            Until(() => GameRun.IsOpen("GeneralRankWin"));
+            const string row = "Go_RankList/Content/Go_Rank0/Go_Group/";
+            Assert.Equal("Bran", Label("GeneralRankWin", row + "Txt_Name"));
+            Assert.Equal("3000", Label("GeneralRankWin", row + "Go_Layout/Txt_Score"));
+            Assert.Equal("2", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            Assert.Equal("Power", Label("GeneralRankWin", "Go_Header/Go_GeneralHeader/Txt_GeneralHeaderText"));
+            Assert.False(GameRun.Find("GeneralRankWin", "Go_RankList/Content/Go_Rank2").gameObject.activeSelf);
+
+            string[][] tabs =
+            {
+                new[] { "Tog_customspass", "Cato", "30", "5" },
+                new[] { "Tog_climbingtower", "Bran", "12", "7" },
+                new[] { "Tog_peakednessrank", "Bram", "1500", "3" },
+                new[] { "Tog_bossinvaderank", "Eve", "52000", "Not ranked" },
+                new[] { "Tog_asypvprank", "Cora", null, "12" },
+            };
+            foreach (string[] tab in tabs)
+            {
+                GameRun.Click("GeneralRankWin", "Go_Toggle_Rank/Go_ScrollRect/Go_ToggleGroup/" + tab[0]);
+                Until(() => Label("GeneralRankWin", row + "Txt_Name") == tab[1]);
+                Assert.Equal(tab[2] != null, GameRun.Find("GeneralRankWin", row + "Go_Layout/Txt_Score").gameObject.activeSelf);
+                if (tab[2] != null)
+                {
+                    Assert.Equal(tab[2], Label("GeneralRankWin", row + "Go_Layout/Txt_Score"));
+                }
+                Assert.Equal(tab[3], Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            }
+        });
+    }
 }
