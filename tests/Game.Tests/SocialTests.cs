@@ -292,7 +292,9 @@ public class SocialTests
     [Fact]
     public void FromTheStartAPlayerInNoGuildAsksToJoinOne()
     {
-        InTheCity("loner", () =>
+        // Another account in no guild than the one that creates a guild: the server of the
+        // process's first start answers every later one.
+        InTheCity("drifter", () =>
         {
             GameRun.Click("MainWin", "Go_Entrance/Btn_Guild");
             Until(() => GameRun.IsOpen("GuildNotJoinWin"));
