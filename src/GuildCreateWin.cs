@@ -54,7 +54,7 @@ public class GuildCreateWin : UIBaseWindow, IEscapeClickHandler
     }
 
     /// <summary>
-    /// 本地逻辑检查
+    /// The name is checked as a rename checks it, save the price.
     /// </summary>
     private bool LocalCheck(string _guildName)
     {
@@ -70,9 +70,7 @@ public class GuildCreateWin : UIBaseWindow, IEscapeClickHandler
             return false;
         }
 
-        // Both bounds are inclusive, as for a rename.
-        if (_guildName.Length > RefGeneral.GetIntValue("GuildNameMaxLength") ||
-            _guildName.Length < RefGeneral.GetIntValue("GuildNameMinLength"))
+        if (!GuildRenameWin.CheckGuildNameLength(_guildName))
         {
             GameMessage.TipsMessage(GameMessage.GetLang("GuildCreateFailure06"));
             return false;

@@ -133,7 +133,7 @@ public class GuildRenameWin : UIBaseWindow, IEscapeClickHandler
         return true;
     }
 
-    private bool CheckGuildNameLength(string _guildName)
+    public static bool CheckGuildNameLength(string _guildName)
     {
         int maxLength = RefGeneral.GetIntValue("GuildNameMaxLength");
         int minLength = RefGeneral.GetIntValue("GuildNameMinLength");

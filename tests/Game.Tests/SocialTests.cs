@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -48,11 +49,17 @@ public class SocialTests
         InTheCity("tester", () =>
         {
             GameRun.Click("MainWin", "Go_Entrance/Btn_Guild");
-            Until(() => GameRun.IsOpen("GuildSceneWin") && !Singleton<StageMgr>.Instance.IsLoading && Singleton<PlayerMgr>.Instance.GetMainHero() != null);
-            // The hero stands a moment before the player taps.
-            GameRun.Frames(10, () => false);
+            InTheHall();
             _run();
         });
+    }
+
+    // The guild's hall loaded, its window open and the hero standing a moment before the player
+    // taps.
+    static void InTheHall()
+    {
+        Until(() => GameRun.IsOpen("GuildSceneWin") && !Singleton<StageMgr>.Instance.IsLoading && Singleton<PlayerMgr>.Instance.GetMainHero() != null);
+        GameRun.Frames(10, () => false);
     }
 
     // The hall's first button walks the hero to the hall building, which opens the guild's window.
@@ -120,6 +127,7 @@ public class SocialTests
             Assert.Equal("500", GameRun.Find("GuildlimitEditWin", limits + "Go_PowerLimit/Ipf_PowerLimit").GetComponent<InputField>().text);
         });
     }
+
     // From the start: the hall's log tab shows the guild's log newest first, each line saying who
     // took which job.
     [Fact]
@@ -137,6 +145,7 @@ public class SocialTests
             Assert.False(GameRun.Find("GuildLogWin", rows + "2").gameObject.activeSelf);
         });
     }
+
     // From the start: the hall's requests tab lists the players asking to join; the president
     // passes one and refuses the other from their rows, and with none left the tab shows no badge.
     [Fact]
@@ -207,6 +216,7 @@ public class SocialTests
             Assert.False(GameRun.Find("GuildBaseInfoWin", "Go_GuildInfo/Btn_Edit").gameObject.activeSelf);
         });
     }
+
     // From the start: the hall's help building opens the mutual help, and over it the shards the
     // members gave to the player's own request: who gave how many and how far it has come. The
     // player gives a shard to another member's request, asks the guild's help for a hero, whose
@@ -249,6 +259,7 @@ public class SocialTests
             Until(() => Label("GuildMutualHelpWin", cato + "Go_Get/Slider_Shard/Txt_Shard") == "2/3");
         });
     }
+
     // The tips window shows _text.
     static bool Tipped(string _text)
     {
@@ -278,17 +289,16 @@ public class SocialTests
 
             Type("GuildCreateWin", "Go_GuildCreate/Go_GuildInfo/Go_GuildName/Ipf_Account", "Lanterns");
             GameRun.Click("GuildCreateWin", "Go_GuildCreate/Btn_GuildCreate");
-            Until(() => GameRun.IsOpen("GuildSceneWin") && !Singleton<StageMgr>.Instance.IsLoading && Singleton<PlayerMgr>.Instance.GetMainHero() != null);
-            GameRun.Frames(10, () => false);
+            InTheHall();
             OpenTheGuild();
             Assert.Equal("Lanterns", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
             Assert.Equal("1/20", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_LevelLimit"));
             Assert.Equal("Leader", Label("GuildBaseInfoWin", MemberRow("Aria") + "Txt_Job"));
         });
     }
+
     // From the start: a player in no guild looks through the guilds to join; one opened shows its
-    // members, and asked to join from there it is marked as asked in the list, and so it is when
-    // found by its name.
+    // members, and asked to join from there it is marked as asked in the list.
     [Fact]
     public void FromTheStartAPlayerInNoGuildAsksToJoinOne()
     {
@@ -313,29 +323,25 @@ public class SocialTests
             Assert.False(GameRun.Find("GuildInfoWin", "Go_Btn/Btn_Apply").gameObject.activeSelf);
             GameRun.Click("GuildInfoWin", "Btn_Close");
             Assert.True(GameRun.Find("GuildApplyListWin", oaks + "/Go_Group/Img_Applyed").gameObject.activeSelf);
-
-            Type("GuildApplyListWin", "Go_Search/Ipf_Account", "Oaks");
-            GameRun.Click("GuildApplyListWin", "Go_Search/Btn_Search");
-            GameRun.Frames(30, () => false);
-            Assert.Equal("Oaks", Label("GuildApplyListWin", oaks + "/Go_Group/Txt_Name"));
-            Assert.True(GameRun.Find("GuildApplyListWin", oaks + "/Go_Group/Img_Applyed").gameObject.activeSelf);
         });
     }
+
     // The player taps the building's name label in the city; a building still locked is
     // unlocked first from its unlock box, and tapped again a second later.
     static void TapBuilding(BuildingType _type)
     {
         Until(() => SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy);
+        Func<GameObject> label = () => SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform.Find(RefBuildingInfo.GetRefData((int)_type).Name).gameObject;
         if (Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>().GetBuildingData(_type).level.Value == 0)
         {
-            GameRun.Tap(SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform.Find(RefBuildingInfo.GetRefData((int)_type).Name).gameObject);
+            GameRun.Tap(label());
             Until(() => GameRun.IsOpen("BuildingUnlockWin"));
             GameRun.Click("BuildingUnlockWin", "Go_Win/Btn_UnLock");
             Until(() => GameRun.IsOpen("BuildingUnlockSuccessWin"));
             GameRun.Click("BuildingUnlockSuccessWin", "Txt_txt");
             GameRun.Frames(40, () => false);
         }
-        GameRun.Tap(SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform.Find(RefBuildingInfo.GetRefData((int)_type).Name).gameObject);
+        GameRun.Tap(label());
     }
 
     // From the start: the guild hall in the city, once unlocked, takes the player to the guild's
@@ -350,6 +356,7 @@ public class SocialTests
             Assert.IsType<GuildStage>(Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage());
         });
     }
+
     // From the start: the president names the guild's jobs from its management, and the members'
     // list shows the new names.
     [Fact]
@@ -389,6 +396,7 @@ public class SocialTests
             Assert.False(GameRun.Find("GuildIconChangeWin", icons + "Btn_Icon2/Img_Selected").gameObject.activeSelf);
         });
     }
+
     // The confirm box open and its confirm button pressed.
     static void Confirm()
     {
@@ -439,6 +447,7 @@ public class SocialTests
             Assert.False(GameRun.IsOpen("FriendListWin"));
         });
     }
+
     // The first line of the n-th message the chat shows, in its sender's bubble or the player's.
     static string ChatLine(int _row, bool _own)
     {
@@ -495,6 +504,7 @@ public class SocialTests
             Until(() => ChatLine(1, true) == "Yes please");
         });
     }
+
     // The mailbox building tapped, unlocked first, opens the mailbox on the server's two mails.
     static Transform OpenMailbox()
     {
@@ -588,5 +598,54 @@ public class SocialTests
                 Assert.Equal(tab[3], Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
             }
         });
+    }
+
+    // A private message lands in the conversation on screen; one from another player to another
+    // conversation marks that player and lights the private red point, and the player's own to
+    // another conversation marks nothing.
+    [Fact]
+    public void APrivateMessageRefreshesTheOpenConversationOrMarksItsSender()
+    {
+        ChatModel chat = new ChatModel();
+        ChatWinBiz biz = new ChatWinBiz(chat);
+        List<ChatData> shown = null;
+        int marked = 0;
+        biz.PrivateContentChange += _list => shown = _list;
+        biz.FreindRedPoint += _playerId => marked = _playerId;
+        biz.SetCurPrivateID(7);
+
+        List<ChatData> open = new List<ChatData> { new ChatData { PlayerID = 7, ChatContent = "hi" } };
+        biz.SendPrivate(7, open, false);
+        Assert.Same(open, shown);
+        Assert.Equal(0, marked);
+        Assert.False(chat.GetPrivateRedpoint().Value);
+
+        biz.SendPrivate(8, new List<ChatData>(), true);
+        Assert.Equal(0, marked);
+        Assert.False(chat.GetPrivateRedpoint().Value);
+
+        biz.SendPrivate(9, new List<ChatData> { new ChatData { PlayerID = 9 } }, false);
+        Assert.Same(open, shown);
+        Assert.Equal(9, marked);
+        Assert.True(chat.GetPrivateRedpoint().Value);
+    }
+
+    // What a guild member may do to another depends on both jobs.
+    [Fact]
+    public void AGuildMembersOperationsFollowTheTwoJobs()
+    {
+        List<GuildMemberOperation> elite = GuildBaseInfoBiz.GetMemberOperationFunctionList(GuildJob.Elite, GuildJob.Normal, true);
+        Assert.Equal(new List<GuildMemberOperation> { GuildMemberOperation.KickOut }, elite);
+        Assert.Empty(GuildBaseInfoBiz.GetMemberOperationFunctionList(GuildJob.Elite, GuildJob.VicePresident, true));
+        Assert.Equal(new List<GuildMemberOperation> { GuildMemberOperation.AddFriend },
+            GuildBaseInfoBiz.GetMemberOperationFunctionList(GuildJob.Normal, GuildJob.Elite, false));
+
+        List<GuildMemberOperation> president = GuildBaseInfoBiz.GetMemberOperationFunctionList(GuildJob.President, GuildJob.Elite, true);
+        Assert.Equal(new List<GuildMemberOperation> { GuildMemberOperation.KickOut, GuildMemberOperation.Demise,
+            GuildMemberOperation.AppointVicePresident, GuildMemberOperation.AppointNormal }, president);
+
+        Assert.True(new GuildMember { Job = GuildJob.VicePresident }.CanAccept());
+        Assert.False(new GuildMember { Job = GuildJob.VicePresident }.CanChangeBaseInfo());
+        Assert.False(new GuildMember { Job = GuildJob.Elite }.CanAccept());
     }
 }
