@@ -257,6 +257,12 @@ public class SocialTests
             Assert.Equal("1/3", Label("GuildMutualHelpWin", cato + "Go_Get/Slider_Shard/Txt_Shard"));
             GameRun.Click("GuildMutualHelpWin", cato + "Go_Time/Btn_Giving");
             Until(() => Label("GuildMutualHelpWin", cato + "Go_Get/Slider_Shard/Txt_Shard") == "2/3");
+
+            // The chests the player may ask help with are listed from the chest tab.
+            GameRun.Click("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Chest/Btn_NeedHelp_Hero");
+            Until(() => GameRun.IsOpen("GuildMutualHelpChestSelectWin"));
+            GameRun.Click("GuildMutualHelpChestSelectWin", "Btn_Back");
+            Until(() => !GameRun.IsOpen("GuildMutualHelpChestSelectWin"));
         });
     }
 
