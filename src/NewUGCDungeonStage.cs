@@ -67,6 +67,8 @@ public class NewUGCDungeonStage : DungeonStage
         if (Mode == StageMode.View)
         {
             MsgSender.SendMsg(SendType.DungeonLoadFinished);
+            // 镜头从第一个视点看地图
+            SingletonMonoBehaviour<UGCCloseUpCameraMgr>.Instance.ResetState();
             // 自己的基地进入编辑，别人的基地只能浏览
             UGCCastleEditMgr editMgr = Singleton<UGCCastleEditMgr>.Instance;
             string winName = editMgr.UgcCampAttr == UGCCampAttr.owner ? typeof(UGCPlayerEditWin).Name : typeof(UGCViewOpponentWin).Name;

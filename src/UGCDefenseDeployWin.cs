@@ -631,6 +631,9 @@ public class UGCDefenseDeployWin : UIBaseWindow, IEscapeClickHandler
         }
         private void BuildIcon(UGCBuildingMapInfo.UGCBuildingBase _base)
         {
+            // An empty slot (id 0) has no icon.
+            if (_base.id == 0)
+                return;
             IUGCMapInterface ugcMapInterface = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
             //小心这个前提~~~~我们是在编辑自己的地图
             BoUGCItem boUGCItem = ugcMapInterface.GetBoUGCItem(BoUGCItemType.ME);
@@ -644,7 +647,8 @@ public class UGCDefenseDeployWin : UIBaseWindow, IEscapeClickHandler
             }
             else
             {
-                UGCItemTrap trap = boUGCItem.GetTrapById(_base.id);
+                // A placed trap holds its row id (class * 100 + level), so 101 is trap 1.
+                UGCItemTrap trap = boUGCItem.GetTrapById(_base.id < 100 ? _base.id : _base.id / 100);
                 RefUGCTrap refData = trap.GetRefData();
                 iconname = refData.ThumbnailIcon;
             }
