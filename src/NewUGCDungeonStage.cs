@@ -10,20 +10,18 @@ using NetClient;
 public class NewUGCDungeonStage : DungeonStage
 {
     /// <summary>
-    /// 进入UGC场景的方式：浏览基地，或掠夺(与其他玩家对战)
+    /// 进入UGC场景的方式：浏览基地，掠夺(与其他玩家对战)，或换完队伍回到已在打的对战
     /// </summary>
     public enum StageMode
     {
         View,
-        Rob
+        Rob,
+        PlayerBattle
     }
 
-    /// <summary>
-    /// 玩家对战即掠夺其他玩家的基地
-    /// </summary>
     public static class EMode
     {
-        public const StageMode PlayerBattle = StageMode.Rob;
+        public const StageMode PlayerBattle = StageMode.PlayerBattle;
     }
 
     public static StageMode Mode = StageMode.View;

@@ -38,7 +38,8 @@ public class UGCEditCard : MonoBehaviour, IPointerClickHandler
         switch (_type)
         {
             case UGCCardInfoBiz.UGCCardType.MonsterCard:
-                return RefMosterCard.GetRefData(_cardId).cardIcon;
+                // 卡牌的配置按卡牌id和等级排，各等级同一图标
+                return RefMosterCard.GetRefData(CatMathUtil.UGCCardRefDataId(_cardId, 1)).cardIcon;
             case UGCCardInfoBiz.UGCCardType.GlobalSkill:
                 return RefUGCGlobalSkill.GetRefData(_cardId).Icon;
         }

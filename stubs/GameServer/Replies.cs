@@ -126,6 +126,11 @@ namespace GameServer
             {
                 _reply = InCodes.OpOk;
             }
+            if (_request == OutCodes.UgcQueryUpgradeTrap || _request == OutCodes.UgcQueryUpgradeMobCard)
+            {
+                // 陷阱、卡牌按当前等级收升级费
+                request["_level"] = this.UgcItem(_request, request)["_level"].DeepClone();
+            }
             List<long[]> cost = this.a_account.Cost(_request.ToString(), request);
             if (cost == null)
             {
@@ -233,6 +238,11 @@ namespace GameServer
                         reply["_level"] = level;
                     }
                 }
+            }
+            else if (_reply == InCodes.UgcQueryUpgradeTrapOk || _reply == InCodes.UgcQueryUpgradeMobCardOk)
+            {
+                JsonNode item = this.UgcItem(_request, request);
+                item["_level"] = item["_level"].GetValue<int>() + 1;
             }
             else if (_reply == InCodes.ArenaSweepMatchOk && request != null)
             {
@@ -401,6 +411,15 @@ namespace GameServer
                 });
             }
             return results;
+        }
+
+        /// <summary>
+        /// The player's trap (an upgrade of a trap) or card the request names by its _id.
+        /// </summary>
+        private JsonNode UgcItem(OutCodes _request, JsonNode _body)
+        {
+            string set = _request == OutCodes.UgcQueryUpgradeTrap ? "_unit_set" : "_mob_card_set";
+            return this.j_data["player"][set].AsArray().First(_item => _item["_id"].GetValue<int>() == _body["_id"].GetValue<int>());
         }
 
         private static string Field(JsonNode _request, string _name)
