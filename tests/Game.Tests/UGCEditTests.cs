@@ -78,6 +78,8 @@ public class UGCJobTests
     // the castles of the island's players stand there with their bubbles.
     internal static Transform EnterIsland()
     {
+        // A new start: the city's first entry of the process plays the airship show, which opens the main window.
+        MainStage.isFirstCreat = true;
         GameRun.EnterWorld("tester");
         GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_ConvertButtonLeft/Btn_ToUGC").gameObject.activeInHierarchy);
         GameRun.Click("MainWin", "Go_ConvertButtonLeft/Btn_ToUGC");
@@ -183,6 +185,125 @@ public class UGCJobTests
             Assert.False(GameRun.IsOpen("UGCPlayerEditWin"));
             Assert.True(GameRun.IsOpen("UGCResourceWin"));
             Assert.Equal(101, model.GetMyBattleMapInfo().GetAllBuildingDict()[28].id);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // Bran's castle opens its attack window, whose view button shows his map 1 in the UGC dungeon's view mode: his
+    // stronghold on row 7, his barrack and the trap he set; the return button takes me back to the island.
+    [Fact]
+    public void AnOpponentsMapIsViewedFromItsCastle()
+    {
+        GameRun.Start();
+        try
+        {
+            OpenBransCastle(EnterIsland());
+            GameRun.Click("UGCAttackDeployWin", "Go_UGCAttack/Go_MapPreview/Go_BtnList/Btn_Check");
+            GameRun.Frames(900, () => GameRun.IsOpen("UGCViewOpponentWin"));
+            Assert.True(GameRun.IsOpen("UGCViewOpponentWin"));
+            NewUGCBattleManager map = (NewUGCBattleManager)((NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage).BattleMgr;
+            Assert.Equal(NewUGCBattleManager.BattlePhase.Ready, map.battlePhase);
+            Assert.Equal(new Vector3(30, 0, 14), map.defendStrongHold);
+            Assert.Single(map.defendHq.Barracks);
+            Assert.Single(map.defendHq.Traps);
+            Assert.Equal(UGCCampAttr.enemy, Singleton<UGCCastleEditMgr>.Instance.UgcCampAttr);
+
+            GameRun.Click("UGCViewOpponentWin", "Go_Return/Btn_Return");
+            GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is MainStage && GameRun.IsOpen("UGCResourceWin"));
+            Assert.True(GameRun.IsOpen("UGCResourceWin"));
+            Assert.True(GameRun.IsOpen("MainWin"));
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // On the island Bran's castle's attack window's rob button warns that my front row has no card; going on anyway
+    // opens the team edit, where my heroes are picked and the start asks for the attack, sets the team and loads
+    // the raid on Bran's map.
+    internal static NewUGCBattleManager EnterRaid()
+    {
+        OpenBransCastle(EnterIsland());
+        GameRun.Click("UGCAttackDeployWin", "Go_UGCAttack/Go_MapPreview/Go_BtnList/Btn_Rob");
+        GameRun.Frames(60, () => GameRun.IsOpen("ConfirmCancelWin"));
+        Assert.Equal("The front row has no card. Go on anyway?", GameRun.Find("ConfirmCancelWin", "Go_MessageBox/Txt_Content").GetComponent<Text>().text);
+        GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+        GameRun.Frames(300, () => GameRun.IsOpen("TeamEditWin") && GameRun.Find("TeamEditWin", "Go_List/Go_ScrollList/Go_HeroList").childCount > 1);
+        // an earlier raid of this run left its team picked
+        if (Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.UGCMode, EDungeonTeamType.Attacker)).HeroList.Count == 0)
+        {
+            Transform heroes = GameRun.Find("TeamEditWin", "Go_List/Go_ScrollList/Go_HeroList");
+            GameRun.Tap(heroes.GetChild(0).gameObject);
+            GameRun.Tap(heroes.GetChild(1).gameObject);
+        }
+        GameRun.Click("TeamEditWin", "Btn_Start");
+        GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is NewUGCDungeonStage && !Singleton<StageMgr>.Instance.IsLoading && GameRun.IsOpen("UGCBattleWin"));
+        Assert.Equal(11, Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetUgcBattleInfoData().mSeedForAttackerCard);
+        return (NewUGCBattleManager)((NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage).BattleMgr;
+    }
+
+    // The raid is fought on Bran's map: my hero at my stronghold on row 0, his trap on row 3. The battle window's auto
+    // button hands my hero to the raid's auto fight: it fells the barrack and then the stronghold; the raid is won,
+    // its window shown, and its quit button takes me back to the island.
+    [Fact]
+    public void AnOpponentsCastleIsRobbedFromItsAttackWindowThroughTheTeamEdit()
+    {
+        GameRun.Start();
+        try
+        {
+            NewUGCBattleManager battle = EnterRaid();
+            NewUGCDungeonStage stage = (NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage;
+            Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, battle.battlePhase);
+            Assert.Equal(battle.attackStrongHold, Singleton<PlayerMgr>.Instance.GetMainHero().Position);
+            Assert.Single(battle.defendHq.Traps);
+
+            GameRun.Click("BattleWin", "Btn_AutoBattle");
+            Assert.True(Singleton<AutoFightMgr>.Instance.IsAutoFire);
+            GameRun.Frames(1800, () => GameRun.IsOpen("UGCBattleWinWin"));
+            Assert.Empty(battle.defendHq.Barracks);
+            Assert.True(battle.defendHq.IsDead());
+            Assert.True(battle.IsAttackerWin);
+            Assert.True(stage.IsCompleted.Value);
+            Assert.True(GameRun.IsOpen("UGCBattleWinWin"));
+
+            GameRun.Click("UGCBattleWinWin", "Btn_Quit");
+            GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is MainStage && GameRun.IsOpen("UGCResourceWin"));
+            Assert.True(GameRun.IsOpen("UGCResourceWin"));
+            Assert.Equal(MainStageAreaType.UGCOverLook, MainStageAreaConverter.CurrentMainStageArea);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // Bran's class 1 trap on row 3, column 3 stands at (14, 0, 14) and hits what comes within its skill's 4 metres,
+    // not what stays outside.
+    [Fact]
+    public void ATrapHitsOnlyAnAttackerWithinItsRange()
+    {
+        GameRun.Start();
+        try
+        {
+            NewUGCBattleManager battle = EnterRaid();
+            // the stronghold's own traps wake once its barrack on row 6 has fallen
+            NewUGCBuilding barrack = battle.defendHq.Barracks.Peek();
+            barrack.Hurt(int.MaxValue);
+            GameRun.Frames(60, () => battle.defendHq.Barracks.Count == 0);
+            Assert.Empty(battle.defendHq.Barracks);
+            Actor hero = Singleton<PlayerMgr>.Instance.GetMainHero();
+            int hp = hero.ActorData.Properties.Hp.Value;
+            hero.Position = new Vector3(14, 0, 9.5f);
+            GameRun.Frames(60, () => false);
+            Assert.Equal(hp, hero.ActorData.Properties.Hp.Value);
+
+            hero.Position = new Vector3(14, 0, 10.5f);
+            GameRun.Frames(60, () => hero.ActorData.Properties.Hp.Value < hp);
+            Assert.True(hero.ActorData.Properties.Hp.Value < hp);
         }
         finally
         {
