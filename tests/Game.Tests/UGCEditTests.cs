@@ -310,4 +310,82 @@ public class UGCJobTests
             GameRun.End();
         }
     }
+
+    // Into the world, where the float island tapped in the city opens its view.
+    static void OpenFloatIsland()
+    {
+        MainStage.isFirstCreat = true;
+        GameRun.EnterWorld("tester");
+        GameObject labels = SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer;
+        GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd && labels.activeInHierarchy);
+        GameRun.Tap(labels.transform.Find(RefBuildingInfo.GetRefData((int)BuildingType.FloatIsland).Name).gameObject);
+        GameRun.Frames(60, () => GameRun.IsOpen("FloatIslandViewWin"));
+    }
+
+    // The float island's trap tab lists my three traps; trap 1 tapped opens its upgrade, which asks 100 gold; the
+    // upgrade button has the server raise it to level 2 and take the gold.
+    [Fact]
+    public void ATrapIsUpgradedInTheFloatIslandsTrapTab()
+    {
+        GameRun.Start();
+        try
+        {
+            OpenFloatIsland();
+            GameRun.Tap(GameRun.Find("FloatIslandViewWin", "Go_ToggleList/Toggle_3").gameObject);
+            GameRun.Frames(30, () => GameRun.IsOpen("UGCBuildingTrapWin"));
+            Transform traps = GameRun.Find("UGCBuildingTrapWin", "Go_info/Go_ScrollList/Go_Container/Go_CardList");
+            Assert.Equal(3, traps.childCount);
+            GameRun.Tap(traps.GetChild(0).gameObject);
+            GameRun.Frames(30, () => GameRun.IsOpen("UGCUpgradeWin"));
+            Assert.Equal("Lv.1", GameRun.Find("UGCUpgradeWin", "Go_UGCUpgrade/Go_LayoutList/Go_ItemInfo/Go_Info/Txt_Level").GetComponent<Text>().text);
+            Assert.Equal("100", GameRun.Find("UGCUpgradeWin", "Go_UGCUpgrade/Go_Cost/Go_Coin0/Txt_CoinNum").GetComponent<Text>().text);
+
+            UGCItemTrap trap = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetBoUGCItem().GetTrapById(1);
+            GameRun.Click("UGCUpgradeWin", "Go_UGCUpgrade/Btn_Upgrade");
+            GameRun.Frames(300, () => trap.GetItemLevel() == 2 && Singleton<CurrencyMgr>.Instance.GoldCount.Value == 24900);
+            Assert.Equal(2, trap.GetItemLevel());
+            Assert.Equal(24900, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
+            GameRun.Frames(90, () => GameRun.Find("UGCUpgradeWin", "Go_UGCUpgrade/Go_LayoutList/Go_ItemInfo/Go_Info/Txt_Level").GetComponent<Text>().text == "Lv.2");
+            Assert.Equal("Lv.2", GameRun.Find("UGCUpgradeWin", "Go_UGCUpgrade/Go_LayoutList/Go_ItemInfo/Go_Info/Txt_Level").GetComponent<Text>().text);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // The float island's card tab lists card 1; tapped, its upgrade asks 100 diamonds and its one shard; the upgrade
+    // button has the server raise it to level 2. The card score's upgrade button shows what its next grade adds.
+    [Fact]
+    public void ACardIsUpgradedInTheFloatIslandsCardTab()
+    {
+        GameRun.Start();
+        try
+        {
+            OpenFloatIsland();
+            GameRun.Tap(GameRun.Find("FloatIslandViewWin", "Go_ToggleList/Toggle_2").gameObject);
+            GameRun.Frames(30, () => GameRun.IsOpen("UGCBuildingCardWin"));
+            Transform card = GameRun.Find("UGCBuildingCardWin", "Go_info/Go_ScrollList/Go_Container/Go_CardList").Cast<Transform>().First(_card => _card.gameObject.activeSelf);
+            Assert.Equal("1/1", card.Find("Go_CardItem/Pgb_Shard/Txt_Shard").GetComponent<Text>().text);
+            GameRun.Tap(card.gameObject);
+            GameRun.Frames(30, () => GameRun.IsOpen("UGCUpgradeWin"));
+            Assert.Equal("100", GameRun.Find("UGCUpgradeWin", "Go_UGCUpgrade/Go_Cost/Go_Coin0/Txt_CoinNum").GetComponent<Text>().text);
+
+            UGCItemCard item = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetBoUGCItem().GetCardById(1);
+            GameRun.Click("UGCUpgradeWin", "Go_UGCUpgrade/Btn_Upgrade");
+            GameRun.Frames(300, () => item.GetItemLevel() == 2 && Singleton<CurrencyMgr>.Instance.DiamondCount.Value == 200);
+            Assert.Equal(2, item.GetItemLevel());
+            Assert.Equal(0, item.GetFragmentNum());
+            Assert.Equal(200, Singleton<CurrencyMgr>.Instance.DiamondCount.Value);
+
+            GameRun.Click("UGCBuildingCardWin", "Go_info/Go_CardGrade/Btn_Up");
+            GameRun.Frames(30, () => GameRun.IsOpen("UGCTotalScoreUpgradeWin"));
+            Assert.Equal("Card score", GameRun.Find("UGCTotalScoreUpgradeWin", "Go_Bonus/Go_Title/Txt_Title").GetComponent<Text>().text);
+            Assert.Equal("1.0%", GameRun.Find("UGCTotalScoreUpgradeWin", "Go_Bonus/Go_BounsList/Go_Attribute0/Txt_Next").GetComponent<Text>().text);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
