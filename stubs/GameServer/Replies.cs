@@ -30,6 +30,7 @@ namespace GameServer
             { OutCodes.FriendApplyAdd, InCodes.FriendOpReturn },
             { OutCodes.FriendMangerAdd, InCodes.FriendOpReturn },
             { OutCodes.FriendDelete, InCodes.FriendOpReturn },
+            { OutCodes.GuildStartTBCD, InCodes.MsgRemainTm },
         };
 
         private int i_port;

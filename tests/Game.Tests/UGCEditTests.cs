@@ -84,7 +84,8 @@ public class UGCJobTests
         GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_ConvertButtonLeft/Btn_ToUGC").gameObject.activeInHierarchy);
         GameRun.Click("MainWin", "Go_ConvertButtonLeft/Btn_ToUGC");
         Transform bubbles = SingletonMonoBehaviour<UIRootTwoD>.Instance.ugcCastleBubbleContainer.transform;
-        GameRun.Frames(600, () => GameRun.IsOpen("UGCResourceWin") && GameRun.IsOpen("MainWin") && bubbles.Find("UGCCasteInfoBubbleEnemy") != null);
+        GameRun.Frames(600, () => GameRun.IsOpen("UGCResourceWin") && GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_UGCChest").gameObject.activeInHierarchy
+            && bubbles.Find("UGCCasteInfoBubbleEnemy") != null);
         Assert.Equal(MainStageAreaType.UGCOverLook, MainStageAreaConverter.CurrentMainStageArea);
         return bubbles;
     }
@@ -382,6 +383,77 @@ public class UGCJobTests
             GameRun.Frames(30, () => GameRun.IsOpen("UGCTotalScoreUpgradeWin"));
             Assert.Equal("Card score", GameRun.Find("UGCTotalScoreUpgradeWin", "Go_Bonus/Go_Title/Txt_Title").GetComponent<Text>().text);
             Assert.Equal("1.0%", GameRun.Find("UGCTotalScoreUpgradeWin", "Go_Bonus/Go_BounsList/Go_Attribute0/Txt_Next").GetComponent<Text>().text);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // On the island the main window's chest bar shows the chest a won raid left, its countdown over when the login
+    // listed it, and a closed one. The first tapped: the server opens it, its items are shown, and once that window
+    // is tapped away the cards window shows card 1's two shards, which my card has gained; its slot is empty now.
+    // The closed one tapped shows its window, whose unlock button starts its countdown.
+    [Fact]
+    public void AChestIsOpenedFromTheIslandsChestBar()
+    {
+        GameRun.Start();
+        try
+        {
+            EnterIsland();
+            UGCItemCard card = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetBoUGCItem().GetCardById(1);
+            Transform chests = GameRun.Find("MainWin", "Go_UGCChest");
+            Assert.True(chests.Find("Go_UGCChest0/Go_Open").gameObject.activeSelf);
+            Assert.True(chests.Find("Go_UGCChest1/Go_Unlock").gameObject.activeSelf);
+            Assert.False(chests.Find("Go_UGCChest1/Go_Open").gameObject.activeSelf);
+            Assert.True(chests.Find("Go_UGCChest2/Go_Null/Txt_Title").gameObject.activeSelf);
+
+            GameRun.Tap(chests.Find("Go_UGCChest0").gameObject);
+            GameRun.Frames(300, () => GameRun.IsOpen("AwardReceiveWin"));
+            Assert.Equal(3, card.GetFragmentNum());
+            GameRun.Frames(90, () => false);
+            GameRun.Click("AwardReceiveWin", "Btn_Bg");
+            GameRun.Frames(300, () => GameRun.IsOpen("UGCCardReceiveWin"));
+            Transform shards = Assert.Single(GameRun.Find("UGCCardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item").Cast<Transform>());
+            Assert.Equal("x2", shards.Find("Go_Card/Txt_Num").GetComponent<Text>().text);
+            Assert.True(chests.Find("Go_UGCChest0/Go_Null/Txt_Title").gameObject.activeSelf);
+            Assert.False(chests.Find("Go_UGCChest0/Go_Open").gameObject.activeSelf);
+
+            GameRun.Tap(chests.Find("Go_UGCChest1").gameObject);
+            GameRun.Frames(30, () => GameRun.IsOpen("UGCChestWin"));
+            Assert.Equal("Wooden chest", GameRun.Find("UGCChestWin", "Txt_Name").GetComponent<Text>().text);
+            GameRun.Click("UGCChestWin", "Btn_Unlock");
+            GameRun.Frames(300, () => !GameRun.IsOpen("UGCChestWin"));
+            Assert.True(chests.Find("Go_UGCChest1/Go_Opening").gameObject.activeSelf);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+}
+
+// The records of the raids on my map, from the island's main window.
+[Collection("PlayerLoop")]
+public class UGCRecordsTests
+{
+    // The main window's record button asks for the raids on my map and lists them in the records window: one row,
+    // Bran, level 10, whose raid my map held off.
+    [Fact]
+    public void TheRaidsOnMyMapAreListedInTheRecordsWindow()
+    {
+        GameRun.Start();
+        try
+        {
+            UGCJobTests.EnterIsland();
+            GameRun.Click("MainWin", "Go_UGCFunction/Btn_UGCRecord");
+            GameRun.Frames(300, () => GameRun.IsOpen("ArenaRecordWin"));
+            Assert.True(GameRun.IsOpen("ArenaRecordWin"));
+            Transform row = Assert.Single(GameRun.Find("ArenaRecordWin", "ScrollRect/Content").Cast<Transform>(), _row => _row.gameObject.activeSelf);
+            Assert.Equal("Bran", row.Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("10", row.Find("Go_OpponentInfo/Go_Lvl/Txt_Lvl").GetComponent<Text>().text);
+            Assert.True(row.Find("Go_Win").gameObject.activeSelf);
+            Assert.False(row.Find("Go_UGCRecord").gameObject.activeSelf);
         }
         finally
         {
