@@ -83,6 +83,7 @@ public class NewUGCDungeonStage : DungeonStage
         MsgSender.SendMsg(SendType.DungeonLoadFinished);
         BattleBegin();
         Singleton<UIWindowController>.Instance.OpenWindow(typeof(UGCBattleWin).Name, new UGCBattleBiz(battleMgr, battleMgr.MonsterCardManager, mapModel));
+        Singleton<UIWindowController>.Instance.OpenWindow(typeof(UGCBattleMiniMapWin).Name, new UGCBattleMiniMapBiz());
         battleMgr.StartFight();
     }
 

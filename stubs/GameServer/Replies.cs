@@ -240,6 +240,11 @@ namespace GameServer
                     }
                 }
             }
+            else if (_request == OutCodes.UgcSetDefenderForm && request != null)
+            {
+                // 存下的防守阵型随玩家信息发回
+                this.j_data["player"]["_ugc_defender_form"] = request["_defender_form"].DeepClone();
+            }
             else if (_reply == InCodes.UgcQueryUpgradeTrapOk || _reply == InCodes.UgcQueryUpgradeMobCardOk)
             {
                 JsonNode item = this.UgcItem(_request, request);

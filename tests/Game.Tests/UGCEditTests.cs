@@ -84,10 +84,16 @@ public class UGCJobTests
         GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_ConvertButtonLeft/Btn_ToUGC").gameObject.activeInHierarchy);
         GameRun.Click("MainWin", "Go_ConvertButtonLeft/Btn_ToUGC");
         Transform bubbles = SingletonMonoBehaviour<UIRootTwoD>.Instance.ugcCastleBubbleContainer.transform;
-        GameRun.Frames(600, () => GameRun.IsOpen("UGCResourceWin") && GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_UGCChest").gameObject.activeInHierarchy
-            && bubbles.Find("UGCCasteInfoBubbleEnemy") != null);
+        GameRun.Frames(600, () => IslandShown() && bubbles.Find("UGCCasteInfoBubbleEnemy") != null);
         Assert.Equal(MainStageAreaType.UGCOverLook, MainStageAreaConverter.CurrentMainStageArea);
         return bubbles;
+    }
+
+    // The main window and the resource bar show the island's buttons and bars.
+    static bool IslandShown()
+    {
+        return Singleton<StageMgr>.Instance.Stage is MainStage && GameRun.IsOpen("UGCResourceWin") && GameRun.IsOpen("MainWin")
+            && GameRun.Find("MainWin", "Go_UGCChest").gameObject.activeInHierarchy;
     }
 
     // Bran's castle tapped opens the window to attack it.
@@ -126,7 +132,8 @@ public class UGCJobTests
     // My castle's bubble opens its defence window, whose view button opens my map 1 and its edit window. A trap's info
     // button shows it; trap 1 dragged from the bar onto row 3, column 2 is set there and its cost counted, a second
     // one dragged onto that taken tile is refused; the one set is dragged on to row 3, column 4; the barrack tapped
-    // offers my heroes and hero 1 defends from it; the return button saves the layout and takes me back to the island.
+    // offers my heroes and hero 1 defends from it; the return button saves the layout and takes me back to the island,
+    // and a later login finds it.
     [Fact]
     public void MyMapIsEditedFromItsCastleAndItsLayoutSavedOnReturn()
     {
@@ -181,11 +188,18 @@ public class UGCJobTests
 
             Assert.True(model.IsDefFormDirty());
             GameRun.Click("UGCPlayerEditWin", "Go_Return/Btn_Return");
-            GameRun.Frames(900, () => !model.IsDefFormDirty() && Singleton<StageMgr>.Instance.Stage is MainStage && GameRun.IsOpen("UGCResourceWin"));
+            GameRun.Frames(900, () => !model.IsDefFormDirty() && IslandShown());
             Assert.False(model.IsDefFormDirty());
             Assert.False(GameRun.IsOpen("UGCPlayerEditWin"));
             Assert.True(GameRun.IsOpen("UGCResourceWin"));
+
+            // the server keeps the layout: back on the airship, logged out and in again, my map has it back
+            GameRun.Click("MainWin", "Go_ConvertButtonLeft/Btn_ToAirShip");
+            GameRun.Frames(600, () => GameRun.Find("MainWin", "Go_TeamInfo").gameObject.activeInHierarchy);
+            LoginTests.LogOut();
+            GameRun.EnterWorld("tester");
             Assert.Equal(101, model.GetMyBattleMapInfo().GetAllBuildingDict()[28].id);
+            Assert.Equal(1, model.GetMyBattleMapInfo().GetAllBuildingDict()[51].stationHeroId);
         }
         finally
         {
@@ -213,7 +227,7 @@ public class UGCJobTests
             Assert.Equal(UGCCampAttr.enemy, Singleton<UGCCastleEditMgr>.Instance.UgcCampAttr);
 
             GameRun.Click("UGCViewOpponentWin", "Go_Return/Btn_Return");
-            GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is MainStage && GameRun.IsOpen("UGCResourceWin"));
+            GameRun.Frames(900, () => IslandShown());
             Assert.True(GameRun.IsOpen("UGCResourceWin"));
             Assert.True(GameRun.IsOpen("MainWin"));
         }
@@ -247,9 +261,9 @@ public class UGCJobTests
         return (NewUGCBattleManager)((NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage).BattleMgr;
     }
 
-    // The raid is fought on Bran's map: my hero at my stronghold on row 0, his trap on row 3. The battle window's auto
-    // button hands my hero to the raid's auto fight: it fells the barrack and then the stronghold; the raid is won,
-    // its window shown, and its quit button takes me back to the island.
+    // The raid is fought on Bran's map, its minimap shown: my hero at my stronghold on row 0, his trap on row 3. The
+    // battle window's auto button hands my hero to the raid's auto fight: it fells the barrack and then the
+    // stronghold; the raid is won, its window shown, and its quit button takes me back to the island.
     [Fact]
     public void AnOpponentsCastleIsRobbedFromItsAttackWindowThroughTheTeamEdit()
     {
@@ -261,6 +275,7 @@ public class UGCJobTests
             Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, battle.battlePhase);
             Assert.Equal(battle.attackStrongHold, Singleton<PlayerMgr>.Instance.GetMainHero().Position);
             Assert.Single(battle.defendHq.Traps);
+            Assert.True(GameRun.IsOpen("UGCBattleMiniMapWin"));
 
             GameRun.Click("BattleWin", "Btn_AutoBattle");
             Assert.True(Singleton<AutoFightMgr>.Instance.IsAutoFire);
@@ -272,7 +287,7 @@ public class UGCJobTests
             Assert.True(GameRun.IsOpen("UGCBattleWinWin"));
 
             GameRun.Click("UGCBattleWinWin", "Btn_Quit");
-            GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is MainStage && GameRun.IsOpen("UGCResourceWin"));
+            GameRun.Frames(900, () => IslandShown());
             Assert.True(GameRun.IsOpen("UGCResourceWin"));
             Assert.Equal(MainStageAreaType.UGCOverLook, MainStageAreaConverter.CurrentMainStageArea);
         }
