@@ -186,8 +186,9 @@ public class UGCViewOpponentWin : UIBaseWindow, IEscapeClickHandler
                     {
                         Singleton<UIWindowController>.Instance.CloseWindow(GetType().Name);
                         // The dungeon type must be set to UGC mode before the team edit window
-                        // opens.
+                        // opens, and the map is loaded again for the raid.
                         Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.UGCMode;
+                        NewUGCDungeonStage.Mode = NewUGCDungeonStage.StageMode.Rob;
                         TeamEditBiz teamEditBiz = new TeamEditBiz(true, EDungeonType.UGCMode, EDungeonTeamType.Attacker, TeamEditType.UGCMode);
                         Singleton<UIWindowController>.Instance.OpenWindow("TeamEditWin", teamEditBiz);
                     }
@@ -198,6 +199,7 @@ public class UGCViewOpponentWin : UIBaseWindow, IEscapeClickHandler
         {
             Singleton<UIWindowController>.Instance.CloseWindow(GetType().Name);
             Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.UGCMode;
+            NewUGCDungeonStage.Mode = NewUGCDungeonStage.StageMode.Rob;
             TeamEditBiz biz = new TeamEditBiz(true, EDungeonType.UGCMode, EDungeonTeamType.Attacker, TeamEditType.UGCMode);
             Singleton<UIWindowController>.Instance.OpenWindow("TeamEditWin", biz);
         }

@@ -208,9 +208,9 @@ public class UGCJobTests
     }
 
     // Bran's castle opens its attack window, whose view button shows his map 1 in the UGC dungeon's view mode: his
-    // stronghold on row 7, his barrack and the trap he set; the return button takes me back to the island.
+    // stronghold on row 7, his barrack and the trap he set. The view's attack button leads into the raid.
     [Fact]
-    public void AnOpponentsMapIsViewedFromItsCastle()
+    public void AnOpponentsMapIsViewedFromItsCastleAndAttackedFromTheView()
     {
         GameRun.Start();
         try
@@ -226,10 +226,11 @@ public class UGCJobTests
             Assert.Single(map.defendHq.Traps);
             Assert.Equal(UGCCampAttr.enemy, Singleton<UGCCastleEditMgr>.Instance.UgcCampAttr);
 
-            GameRun.Click("UGCViewOpponentWin", "Go_Return/Btn_Return");
-            GameRun.Frames(900, () => IslandShown());
-            Assert.True(GameRun.IsOpen("UGCResourceWin"));
-            Assert.True(GameRun.IsOpen("MainWin"));
+            // its attack button warns of my empty front row and, gone on anyway, the team edit's start loads the raid
+            GameRun.Click("UGCViewOpponentWin", "Go_Win/Go_BtnList/Btn_Attack");
+            GameRun.Frames(60, () => GameRun.IsOpen("ConfirmCancelWin"));
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, StartRaid().battlePhase);
         }
         finally
         {
@@ -238,8 +239,7 @@ public class UGCJobTests
     }
 
     // On the island Bran's castle's attack window's rob button warns that my front row has no card; going on anyway
-    // opens the team edit, where my heroes are picked and the start asks for the attack, sets the team and loads
-    // the raid on Bran's map.
+    // opens the team edit.
     internal static NewUGCBattleManager EnterRaid()
     {
         OpenBransCastle(EnterIsland());
@@ -247,6 +247,12 @@ public class UGCJobTests
         GameRun.Frames(60, () => GameRun.IsOpen("ConfirmCancelWin"));
         Assert.Equal("The front row has no card. Go on anyway?", GameRun.Find("ConfirmCancelWin", "Go_MessageBox/Txt_Content").GetComponent<Text>().text);
         GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+        return StartRaid();
+    }
+
+    // In the team edit my heroes are picked and the start asks for the attack, sets the team and loads the raid.
+    static NewUGCBattleManager StartRaid()
+    {
         GameRun.Frames(300, () => GameRun.IsOpen("TeamEditWin") && GameRun.Find("TeamEditWin", "Go_List/Go_ScrollList/Go_HeroList").childCount > 1);
         // an earlier raid of this run left its team picked
         if (Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.UGCMode, EDungeonTeamType.Attacker)).HeroList.Count == 0)
