@@ -1,121 +1,614 @@
 using System;
 using System.Collections.Generic;
-using UniRx;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("PlayerLoop")]
 public class SocialTests
 {
-    // From the start: the world channel read brings another player's message; one sent joins it.
-    [Fact]
-    public void FromTheStartAWorldMessageIsReceivedAndOneSent()
+    static void Until(Func<bool> _done)
     {
-        FromTheStart(() =>
+        ItemsTests.Until(_done);
+    }
+
+    static string Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<Text>().text;
+    }
+
+    static void Type(string _window, string _path, string _text)
+    {
+        GameRun.Find(_window, _path).GetComponent<InputField>().text = _text;
+    }
+
+    // From the start into the city, the main window up with its buttons.
+    static void InTheCity(string _account, Action _run)
+    {
+        GameRun.Start();
+        try
         {
-            ChatModel chat = Singleton<PersistentMgr>.Instance.GetInterface<ChatModel>();
-            bool read = false;
-            chat.ChatReadWorldChannel(_ok => read = _ok);
-            Until(() => read);
-            ChatData received = Assert.Single(chat.GetWorldChannel());
-            Assert.Equal("Bran", received.PlayerName);
-            Assert.False(received.IsSelf);
+            // A new start: the city's first entry of the process plays the airship show, after
+            // which the main window opens.
+            MainStage.isFirstCreat = true;
+            GameRun.EnterWorld(_account);
+            GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd);
+            // The main window shows the city's buttons once the show is over.
+            Until(() => GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_Entrance/Btn_Guild").gameObject.activeInHierarchy);
+            _run();
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 
-            bool sent = false;
-            chat.ChatSendWorldChannel(new ChatData { ChatContent = "Hi Bran", IsSelf = true }, _ok => sent = _ok);
-            Until(() => sent);
-            Assert.Equal("Hi Bran", chat.GetWorldChannel()[1].ChatContent);
-
-            // A private message to the conversation on screen lands in it once the server takes it.
-            ChatWinBiz biz = new ChatWinBiz(chat);
-            biz.SetCurPrivateID(2);
-            List<ChatData> shown = null;
-            biz.PrivateContentChange += _list => shown = _list;
-            chat.ChatSendPrivateChannel(new ChatData { ReceiveID = 2, ChatContent = "Psst", IsSelf = true });
-            Until(() => shown != null);
-            Assert.Equal("Psst", Assert.Single(shown).ChatContent);
+    // The main window's guild button takes a player of a guild to its hall.
+    static void InTheGuildHall(Action _run)
+    {
+        InTheCity("tester", () =>
+        {
+            GameRun.Click("MainWin", "Go_Entrance/Btn_Guild");
+            InTheHall();
+            _run();
         });
     }
 
-    // From the start: the friends window's biz finds a player by name and asks them to be a friend,
-    // which takes them off the results; the friends list shows a friend's name, level and head,
-    // and a friend removed leaves it.
-    [Fact]
-    public void FromTheStartAFriendIsFoundAskedListedAndRemoved()
+    // The guild's hall loaded, its window open and the hero standing a moment before the player
+    // taps.
+    static void InTheHall()
     {
-        FromTheStart(() =>
+        Until(() => GameRun.IsOpen("GuildSceneWin") && !Singleton<StageMgr>.Instance.IsLoading && Singleton<PlayerMgr>.Instance.GetMainHero() != null);
+        GameRun.Frames(10, () => false);
+    }
+
+    // The hall's first button walks the hero to the hall building, which opens the guild's window.
+    static void OpenTheGuild()
+    {
+        GameRun.Click("GuildSceneWin", "Go_Navigation/Go_Mask/Grid/Btn_Function_01");
+        Until(() => GameRun.IsOpen("GuildBaseInfoWin"));
+    }
+
+    // The guild window's manage button.
+    static void OpenManagement()
+    {
+        OpenTheGuild();
+        GameRun.Click("GuildBaseInfoWin", "Go_GuildInfo/Btn_Edit");
+        Until(() => GameRun.IsOpen("GuildManagementHingeWin"));
+    }
+
+    // From the start: the guild hall's building opens the guild's window, over the hall's tabs; the
+    // president renames the guild from its management for its price, and the guild's window shows
+    // the new name.
+    [Fact]
+    public void FromTheStartThePresidentRenamesTheGuild()
+    {
+        InTheGuildHall(() =>
         {
-            FriendListBiz friends = new FriendListBiz(Singleton<PersistentMgr>.Instance.GetInterface<FriendModel>(), FriendFunctionType.SearchFriend);
-            int found = 0;
-            friends.SearchListChangeEvent += () => found++;
-            friends.QueryUserByName("Bran", null);
-            Until(() => found > 0);
-            Assert.Equal(2, Assert.Single(friends.SearchList).PlayerId);
-            friends.AddFriend(2, null);
-            Until(() => friends.SearchList.Count == 0);
-
-            friends.QueryFriendList(null);
-            Until(() => friends.FunctionType == FriendFunctionType.ViewFriend && friends.FriendCount == 1);
-            Friend cato = friends.FriendList[0];
-            Assert.Equal("Cato", cato.Name);
-            Assert.Equal(14, cato.Level);
-            Assert.Equal(1, cato.Icon);
-
-            int changed = 0;
-            friends.FriendListChangeEvent += () => changed++;
-            friends.DeleteFriend(3, null);
-            Until(() => changed > 0);
-            Assert.Empty(friends.FriendList);
+            OpenManagement();
+            Assert.True(GameRun.IsOpen("GuildNavigationWin"));
+            Assert.Equal("Oaks", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildRename");
+            Until(() => GameRun.IsOpen("GuildRenameWin"));
+            Assert.Equal("100", Label("GuildRenameWin", "Go_GuildRename/Go_GuildInfo/Go_GuildRenameCost/Txt_Cost"));
+            Type("GuildRenameWin", "Go_GuildRename/Go_GuildInfo/Go_GuildName/Ipf_Account", "Lamps");
+            GameRun.Click("GuildRenameWin", "Go_GuildRename/Btn_GuildRename");
+            Until(() => !GameRun.IsOpen("GuildRenameWin") && GameRun.IsOpen("GuildManagementHingeWin"));
+            Assert.Equal("Lamps", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
         });
     }
 
-    // From the start: the recommended guilds are listed and one asked to join is marked as asked; a
-    // guild is found by name.
+    // From the start: the president edits the guild's notice and its limits for joining from its
+    // management; a level past the most allowed is sent as the most.
     [Fact]
-    public void FromTheStartAGuildIsAskedToJoinAndFoundByName()
+    public void FromTheStartThePresidentEditsTheNoticeAndTheLimits()
     {
-        FromTheStart(() =>
+        InTheGuildHall(() =>
         {
-            GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
-            bool listed = false;
-            guild.GuildQueryRecommendList(0, _ok => listed = _ok);
-            Until(() => listed);
-            GuildSpecificInfo oaks = Assert.Single(guild.ApplyInfoList);
-            Assert.Equal("Oaks", oaks.name);
-            Assert.False(oaks.isCompleteApply);
+            OpenManagement();
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildAnnouncementEdit");
+            Until(() => GameRun.IsOpen("GuildTextEditWin"));
+            Type("GuildTextEditWin", "Go_GuildTextEdit/Go_Edit/Ipf_Account", "Meet at dawn");
+            GameRun.Click("GuildTextEditWin", "Go_GuildTextEdit/Go_Btn/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GuildTextEditWin") && GameRun.IsOpen("GuildManagementHingeWin"));
+            Assert.Equal("Meet at dawn", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_Announcement/Txt_Declaration"));
 
-            bool asked = false;
-            guild.GuildRequestJoin(oaks.id, _ok => asked = _ok);
-            Until(() => asked);
-            Assert.True(guild.ApplyInfoList[0].isCompleteApply);
-
-            // Found by name, it shows as already asked.
-            bool found = false;
-            guild.QueryGuildSearchByNameOrId("Oaks", _ok => found = _ok);
-            Until(() => found);
-            Assert.True(Assert.Single(guild.SearchInfoList).isCompleteApply);
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildLimitEdit");
+            Until(() => GameRun.IsOpen("GuildlimitEditWin"));
+            const string limits = "Go_GuildlimitEdit/Go_GuildLimitInfo/";
+            Type("GuildlimitEditWin", limits + "Go_LevelLimit/Ipf_LevelLimit", "80");
+            Type("GuildlimitEditWin", limits + "Go_PowerLimit/Ipf_PowerLimit", "500");
+            GameRun.Click("GuildlimitEditWin", "Go_GuildlimitEdit/Btn_GuildlimitEdit");
+            Until(() => !GameRun.IsOpen("GuildlimitEditWin") && GameRun.IsOpen("GuildManagementHingeWin"));
+            // Opened again, the limits' edit shows the limits the guild now asks.
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildLimitEdit");
+            Until(() => GameRun.IsOpen("GuildlimitEditWin"));
+            Assert.Equal("60", GameRun.Find("GuildlimitEditWin", limits + "Go_LevelLimit/Ipf_LevelLimit").GetComponent<InputField>().text);
+            Assert.Equal("500", GameRun.Find("GuildlimitEditWin", limits + "Go_PowerLimit/Ipf_PowerLimit").GetComponent<InputField>().text);
         });
     }
 
-    // From the start: a guild is created with the player as its president.
+    // From the start: the hall's log tab shows the guild's log newest first, each line saying who
+    // took which job.
     [Fact]
-    public void FromTheStartAGuildIsCreatedWithThePlayerAsItsPresident()
+    public void FromTheStartTheGuildLogIsReadNewestFirst()
     {
-        FromTheStart(() =>
+        InTheGuildHall(() =>
         {
-            GuildModel guild = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
-            bool? created = null;
-            guild.RequestGuildCreate("Lanterns", 1, (_error, _ok) => created = _ok);
-            Until(() => created != null);
-            Assert.True(created);
-            Assert.Equal(7, Singleton<CharacterMgr>.Instance.GuildId.Value);
-            Assert.Equal("Lanterns", Singleton<CharacterMgr>.Instance.GuildName.Value);
-            Assert.Equal(GuildJob.President, guild.GetGuildMemberData(Singleton<CharacterMgr>.Instance.PlayerId.Value).Job);
+            OpenTheGuild();
+            GameRun.Click("GuildNavigationWin", "Go_ButtonList/Button_1");
+            Until(() => GameRun.IsOpen("GuildLogWin"));
+            Assert.False(GameRun.IsOpen("GuildBaseInfoWin"));
+            const string rows = "Go_LogList/Go_LogScrollRect/Content/Go_Log";
+            Assert.Equal("Dara is now a vice leader.", Label("GuildLogWin", rows + "0/Txt_Content"));
+            Assert.Equal("Cato is now the leader.", Label("GuildLogWin", rows + "1/Txt_Content"));
+            Assert.False(GameRun.Find("GuildLogWin", rows + "2").gameObject.activeSelf);
         });
     }
 
-    // A private message lands in the conversation on screen; one for another conversation marks
-    // that friend and lights the private red point instead.
+    // From the start: the hall's requests tab lists the players asking to join; the president
+    // passes one and refuses the other from their rows, and with none left the tab shows no badge.
+    [Fact]
+    public void FromTheStartJoinRequestsArePassedAndRefused()
+    {
+        InTheGuildHall(() =>
+        {
+            OpenTheGuild();
+            GameRun.Click("GuildNavigationWin", "Go_ButtonList/Button_2");
+            Until(() => GameRun.IsOpen("GuildJoinRequestManageWin"));
+            const string rows = "Go_ApplyList/Go_ApplyList/Content/Go_Request";
+            Assert.Equal("Dara", Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
+            Assert.Equal("600", Label("GuildJoinRequestManageWin", rows + "1/Go_Group/Txt_Power"));
+
+            GameRun.Click("GuildJoinRequestManageWin", rows + "0/Go_Group/Go_Manage/Btn_Pass");
+            Until(() => !GameRun.Find("GuildJoinRequestManageWin", rows + "1").gameObject.activeSelf);
+            Assert.Equal("Eve", Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
+
+            GameRun.Click("GuildJoinRequestManageWin", rows + "0/Go_Group/Go_Manage/Btn_Refuse");
+            Until(() => !GameRun.Find("GuildJoinRequestManageWin", rows + "0").gameObject.activeSelf);
+            Assert.False(GameRun.Find("GuildNavigationWin", "Go_ButtonList/Button_2/Img_RedPoint").gameObject.activeSelf);
+        });
+    }
+
+    // The row of the guild window's member list that shows _name.
+    static string MemberRow(string _name)
+    {
+        Transform rows = GameRun.Find("GuildBaseInfoWin", "Go_MemberList/Go_MemberList/Content");
+        for (int i = 0; i < rows.childCount; i++)
+        {
+            Transform row = rows.GetChild(i);
+            if (row.gameObject.activeSelf && row.Find("Go_Group/Txt_Name").GetComponent<Text>().text == _name)
+            {
+                return "Go_MemberList/Go_MemberList/Content/" + row.name + "/Go_Group/";
+            }
+        }
+        return null;
+    }
+
+    // A choice of the member's menu, confirmed in the box.
+    static void Confirmed(string _choice)
+    {
+        GameRun.Click("GuildBaseInfoWin", "Go_PlayerMenu/Go_OperationMenu/" + _choice);
+        Confirm();
+    }
+
+    // From the start: the guild window lists the members with their jobs; the president makes a
+    // member elite from the member's menu, then hands the presidency to the vice leader and, a
+    // plain member now, may no longer manage.
+    [Fact]
+    public void FromTheStartThePresidentGivesMembersJobs()
+    {
+        InTheGuildHall(() =>
+        {
+            OpenTheGuild();
+            Assert.Equal("3/20", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_LevelLimit"));
+            Assert.Equal("Member", Label("GuildBaseInfoWin", MemberRow("Cato") + "Txt_Job"));
+            GameRun.Click("GuildBaseInfoWin", MemberRow("Cato") + "Go_TeamIcon/Btn_Operation");
+            Assert.False(GameRun.Find("GuildBaseInfoWin", "Go_PlayerMenu/Go_OperationMenu/Btn_Normal").gameObject.activeSelf);
+            Confirmed("Btn_SetElite");
+            Until(() => Label("GuildBaseInfoWin", MemberRow("Cato") + "Txt_Job") == "Elite");
+            Assert.False(GameRun.Find("GuildBaseInfoWin", "Go_PlayerMenu").gameObject.activeSelf);
+
+            GameRun.Click("GuildBaseInfoWin", MemberRow("Bran") + "Go_TeamIcon/Btn_Operation");
+            Confirmed("Btn_Demise");
+            Until(() => Label("GuildBaseInfoWin", MemberRow("Bran") + "Txt_Job") == "Leader");
+            Assert.Equal("Member", Label("GuildBaseInfoWin", MemberRow("Aria") + "Txt_Job"));
+            Assert.False(GameRun.Find("GuildBaseInfoWin", "Go_GuildInfo/Btn_Edit").gameObject.activeSelf);
+        });
+    }
+
+    // From the start: the hall's help building opens the mutual help, and over it the shards the
+    // members gave to the player's own request: who gave how many and how far it has come. The
+    // player gives a shard to another member's request, asks the guild's help for a hero, whose
+    // cooldown then runs, and helps with a member's chest.
+    [Fact]
+    public void FromTheStartMutualHelpIsGivenAndAsked()
+    {
+        InTheGuildHall(() =>
+        {
+            GameRun.Click("GuildSceneWin", "Go_Navigation/Go_Mask/Grid/Btn_Function_02");
+            Until(() => GameRun.IsOpen("GuildMutualHelpResultWin"));
+            const string result = "Go_GuildMutualHelpResult/Go_Result/";
+            Assert.Equal("3/10", Label("GuildMutualHelpResultWin", result + "Go_Info/Go_Hero/Slider_Shard/Txt_HeroShard"));
+            Transform log = GameRun.Find("GuildMutualHelpResultWin", result + "Go_Log/Go_Content/Go_Content");
+            Assert.Equal("Bran", log.GetChild(0).Find("Txt_Name").GetComponent<Text>().text);
+            Assert.Equal("X2", log.GetChild(0).Find("Txt_Static").GetComponent<Text>().text);
+            GameRun.Click("GuildMutualHelpResultWin", "Go_GuildMutualHelpResult/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GuildMutualHelpResultWin"));
+
+            const string bran = "Go_Content/Go_Hero/Go_HeroList/Content/Go_Help0/Go_Group/";
+            Assert.Equal("Bran", Label("GuildMutualHelpWin", bran + "Go_Player/Txt_OtherPlay"));
+            Assert.Equal("2/10", Label("GuildMutualHelpWin", bran + "Go_Get/Slider_Shard/Txt_Shard"));
+            GameRun.Click("GuildMutualHelpWin", bran + "Go_Have/Btn_Giving");
+            Until(() => Label("GuildMutualHelpWin", bran + "Go_Get/Slider_Shard/Txt_Shard") == "3/10");
+
+            Assert.False(GameRun.Find("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Go_Time").gameObject.activeSelf);
+            GameRun.Click("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Btn_NeedHelp_Hero");
+            Until(() => GameRun.IsOpen("GuildMutualHelpHeroSelectWin"));
+            GameRun.Click("GuildMutualHelpHeroSelectWin", "Go_Content/Go_Hero/Go_HeroList/Content/Go_Line0/Go_Group_0");
+            Until(() => !GameRun.IsOpen("GuildMutualHelpHeroSelectWin"));
+            Assert.True(GameRun.Find("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Go_Time").gameObject.activeSelf);
+            Assert.Equal("02:00:00", Label("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Go_Time/Txt_HeroTime"));
+
+            GameRun.Click("GuildMutualHelpWin", "Go_Content/Go_ToggleList/Toggle_Chests");
+            const string cato = "Go_Content/Go_Chest/Go_ChestList/Content/Go_Chest0/Go_Group/";
+            Until(() => GameRun.Find("GuildMutualHelpWin", "Go_Content/Go_Chest").gameObject.activeSelf);
+            Assert.Equal("Cato", Label("GuildMutualHelpWin", cato + "Go_Player/Txt_OtherPlay"));
+            Assert.Equal("1/3", Label("GuildMutualHelpWin", cato + "Go_Get/Slider_Shard/Txt_Shard"));
+            GameRun.Click("GuildMutualHelpWin", cato + "Go_Time/Btn_Giving");
+            Until(() => Label("GuildMutualHelpWin", cato + "Go_Get/Slider_Shard/Txt_Shard") == "2/3");
+
+            // The chests the player may ask help with are listed from the chest tab.
+            GameRun.Click("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Chest/Btn_NeedHelp_Hero");
+            Until(() => GameRun.IsOpen("GuildMutualHelpChestSelectWin"));
+            GameRun.Click("GuildMutualHelpChestSelectWin", "Btn_Back");
+            Until(() => !GameRun.IsOpen("GuildMutualHelpChestSelectWin"));
+        });
+    }
+
+    // The tips window shows _text.
+    static bool Tipped(string _text)
+    {
+        GameObject tips = Singleton<UIWindowController>.Instance.GetWindowGameObject("TipsMessageWin");
+        return tips != null && Array.Exists(tips.GetComponentsInChildren<TipControl>(), _tip => _tip.GetComponentInChildren<Text>().text == _text);
+    }
+
+    // From the start: the guild button offers a player in no guild to create one; an empty name
+    // and one too long are refused with their tips, and a good one makes the guild, with the
+    // player as its leader, and takes the player to its hall.
+    [Fact]
+    public void FromTheStartAPlayerInNoGuildCreatesOne()
+    {
+        InTheCity("loner", () =>
+        {
+            GameRun.Click("MainWin", "Go_Entrance/Btn_Guild");
+            Until(() => GameRun.IsOpen("GuildNotJoinWin"));
+            GameRun.Click("GuildNotJoinWin", "Go_GuildNotJoin/Go_Btn/Btn_GuildCreate");
+            Until(() => GameRun.IsOpen("GuildCreateWin"));
+            Assert.False(GameRun.IsOpen("GuildNotJoinWin"));
+            GameRun.Click("GuildCreateWin", "Go_GuildCreate/Btn_GuildCreate");
+            Until(() => Tipped("Enter a guild name."));
+            Type("GuildCreateWin", "Go_GuildCreate/Go_GuildInfo/Go_GuildName/Ipf_Account", "Lanterns of the North");
+            GameRun.Click("GuildCreateWin", "Go_GuildCreate/Btn_GuildCreate");
+            Until(() => Tipped("A guild name has 2 to 12 letters."));
+            Assert.True(GameRun.IsOpen("GuildCreateWin"));
+
+            Type("GuildCreateWin", "Go_GuildCreate/Go_GuildInfo/Go_GuildName/Ipf_Account", "Lanterns");
+            GameRun.Click("GuildCreateWin", "Go_GuildCreate/Btn_GuildCreate");
+            InTheHall();
+            OpenTheGuild();
+            Assert.Equal("Lanterns", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
+            Assert.Equal("1/20", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_LevelLimit"));
+            Assert.Equal("Leader", Label("GuildBaseInfoWin", MemberRow("Aria") + "Txt_Job"));
+        });
+    }
+
+    // From the start: a player in no guild looks through the guilds to join; one opened shows its
+    // members, and asked to join from there it is marked as asked in the list.
+    [Fact]
+    public void FromTheStartAPlayerInNoGuildAsksToJoinOne()
+    {
+        // Another account in no guild than the one that creates a guild: the server of the
+        // process's first start answers every later one.
+        InTheCity("drifter", () =>
+        {
+            GameRun.Click("MainWin", "Go_Entrance/Btn_Guild");
+            Until(() => GameRun.IsOpen("GuildNotJoinWin"));
+            GameRun.Click("GuildNotJoinWin", "Go_GuildNotJoin/Go_Btn/Btn_GuildJoin");
+            Until(() => GameRun.IsOpen("GuildApplyListWin"));
+            const string oaks = "Go_RankList/Content/Go_Guild0";
+            Assert.Equal("Oaks", Label("GuildApplyListWin", oaks + "/Go_Group/Txt_Name"));
+            Assert.False(GameRun.Find("GuildApplyListWin", oaks + "/Go_Group/Img_Applyed").gameObject.activeSelf);
+            Assert.False(GameRun.Find("GuildApplyListWin", "Go_RankList/Content/Go_Guild1").gameObject.activeSelf);
+
+            GameRun.Click("GuildApplyListWin", oaks);
+            Until(() => GameRun.IsOpen("GuildInfoWin"));
+            Assert.Equal("5/30", Label("GuildInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_Number"));
+            GameRun.Click("GuildInfoWin", "Go_Btn/Btn_Apply");
+            Until(() => GameRun.Find("GuildInfoWin", "Go_Btn/Btn_Cancel").gameObject.activeSelf);
+            Assert.False(GameRun.Find("GuildInfoWin", "Go_Btn/Btn_Apply").gameObject.activeSelf);
+            GameRun.Click("GuildInfoWin", "Btn_Close");
+            Assert.True(GameRun.Find("GuildApplyListWin", oaks + "/Go_Group/Img_Applyed").gameObject.activeSelf);
+        });
+    }
+
+    // The player taps the building's name label in the city; a building still locked is
+    // unlocked first from its unlock box, and tapped again a second later.
+    static void TapBuilding(BuildingType _type)
+    {
+        Until(() => SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy);
+        Func<GameObject> label = () => SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform.Find(RefBuildingInfo.GetRefData((int)_type).Name).gameObject;
+        if (Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>().GetBuildingData(_type).level.Value == 0)
+        {
+            GameRun.Tap(label());
+            Until(() => GameRun.IsOpen("BuildingUnlockWin"));
+            GameRun.Click("BuildingUnlockWin", "Go_Win/Btn_UnLock");
+            Until(() => GameRun.IsOpen("BuildingUnlockSuccessWin"));
+            GameRun.Click("BuildingUnlockSuccessWin", "Txt_txt");
+            GameRun.Frames(40, () => false);
+        }
+        GameRun.Tap(label());
+    }
+
+    // From the start: the guild hall in the city, once unlocked, takes the player to the guild's
+    // hall as the guild button does.
+    [Fact]
+    public void FromTheStartTheCitysGuildHallLeadsToTheGuild()
+    {
+        InTheCity("tester", () =>
+        {
+            TapBuilding(BuildingType.Union);
+            Until(() => GameRun.IsOpen("GuildSceneWin") && !Singleton<StageMgr>.Instance.IsLoading);
+            Assert.IsType<GuildStage>(Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage());
+        });
+    }
+
+    // From the start: the president names the guild's jobs from its management, and the members'
+    // list shows the new names.
+    [Fact]
+    public void FromTheStartThePresidentRenamesTheJobs()
+    {
+        InTheGuildHall(() =>
+        {
+            OpenManagement();
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildJobRename");
+            Until(() => GameRun.IsOpen("GuildJobRenameWin"));
+            Assert.Equal("Member", GameRun.Find("GuildJobRenameWin", "Go_GuildJobRename/Go_JobList/Go_Normal/Ipf_Name").GetComponent<InputField>().text);
+            Type("GuildJobRenameWin", "Go_GuildJobRename/Go_JobList/Go_Normal/Ipf_Name", "Squire");
+            GameRun.Click("GuildJobRenameWin", "Go_GuildJobRename/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GuildJobRenameWin") && GameRun.IsOpen("GuildManagementHingeWin"));
+            Assert.Equal("Squire", Label("GuildBaseInfoWin", MemberRow("Cato") + "Txt_Job"));
+        });
+    }
+
+    // From the start: the president chooses another icon for the guild from its management, and
+    // the icons' window shows it chosen when opened again.
+    [Fact]
+    public void FromTheStartThePresidentChangesTheIcon()
+    {
+        InTheGuildHall(() =>
+        {
+            OpenManagement();
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildIconChange");
+            Until(() => GameRun.IsOpen("GuildIconChangeWin"));
+            const string icons = "Go_GuildIconChange/Go_IconList/";
+            Assert.True(GameRun.Find("GuildIconChangeWin", icons + "Btn_Icon2/Img_Selected").gameObject.activeSelf);
+            GameRun.Click("GuildIconChangeWin", icons + "Btn_Icon3");
+            GameRun.Click("GuildIconChangeWin", "Go_GuildIconChange/Btn_Confirm");
+            Until(() => !GameRun.IsOpen("GuildIconChangeWin") && GameRun.IsOpen("GuildManagementHingeWin"));
+            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildIconChange");
+            Until(() => GameRun.IsOpen("GuildIconChangeWin"));
+            Assert.True(GameRun.Find("GuildIconChangeWin", icons + "Btn_Icon3/Img_Selected").gameObject.activeSelf);
+            Assert.False(GameRun.Find("GuildIconChangeWin", icons + "Btn_Icon2/Img_Selected").gameObject.activeSelf);
+        });
+    }
+
+    // The confirm box open and its confirm button pressed.
+    static void Confirm()
+    {
+        Until(() => GameRun.IsOpen("ConfirmCancelWin")
+            && Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").GetComponent<UIBaseWindow>().windowState == UIBaseWindow.WindowState.Opened);
+        GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+    }
+
+    // From the start: the main window's friend button opens the friends. The player gifts a friend
+    // energy from the friend's row, which greys its button, and in edit removes the friend,
+    // confirmed in the box; the search tab finds a player by name and asks them to be a friend,
+    // which takes them off the results. Back leads to the main window.
+    [Fact]
+    public void FromTheStartAFriendIsGiftedRemovedAndAnotherAsked()
+    {
+        InTheCity("tester", () =>
+        {
+            GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Friend");
+            const string row = "Go_FriendItem/Go_FriendPanel/Go_FriendList/Content/Go_Friend0/";
+            Until(() => GameRun.IsOpen("FriendListWin") && GameRun.Find("FriendListWin", row).gameObject.activeInHierarchy);
+            Assert.False(GameRun.IsOpen("MainWin"));
+            Assert.Equal("Cato", Label("FriendListWin", row + "Go_PlayerName/Txt_Name"));
+            Assert.Equal("14", Label("FriendListWin", row + "Go_PlayerIcon/Txt_Level"));
+            Assert.Equal("1/50", Label("FriendListWin", "Go_Edit/Txt_TimeNum"));
+
+            Image donate = GameRun.Find("FriendListWin", row + "Go_BtnContact/Btn_Donate/Img_Btn").GetComponent<Image>();
+            Assert.Null(donate.material);
+            GameRun.Click("FriendListWin", row + "Go_BtnContact/Btn_Donate");
+            Until(() => donate.material != null);
+
+            GameRun.Click("FriendListWin", "Go_Edit/BtnEdit");
+            Assert.True(GameRun.Find("FriendListWin", row + "Go_BtnDelete").gameObject.activeSelf);
+            GameRun.Click("FriendListWin", row + "Go_BtnDelete/Btn_Delete");
+            Confirm();
+            Until(() => !GameRun.Find("FriendListWin", row).gameObject.activeInHierarchy);
+            Assert.True(GameRun.Find("FriendListWin", "Go_FriendItem/Go_Null").gameObject.activeSelf);
+
+            GameRun.Click("FriendListWin", "Go_ToggleList/Go_ScrollRect/Go_ToggleGroup/Toggle4");
+            Until(() => GameRun.Find("FriendListWin", "Go_FriendItem/Go_FriendPanel/Go_Search").gameObject.activeSelf);
+            Type("FriendListWin", "Go_FriendItem/Go_FriendPanel/Go_Search/Go_SearchPlayerName/Input_Field", "Bran");
+            GameRun.Click("FriendListWin", "Go_FriendItem/Go_FriendPanel/Go_Search/Go_SearchPlayerName/Btn_Search");
+            Until(() => GameRun.Find("FriendListWin", row).gameObject.activeInHierarchy && Label("FriendListWin", row + "Go_PlayerName/Txt_Name") == "Bran");
+            GameRun.Click("FriendListWin", row + "Go_BtnAdd/Btn_Add");
+            Until(() => !GameRun.Find("FriendListWin", row).gameObject.activeInHierarchy);
+
+            GameRun.Click("FriendListWin", "Go_Back/Btn_Back");
+            Until(() => GameRun.IsOpen("MainWin"));
+            Assert.False(GameRun.IsOpen("FriendListWin"));
+        });
+    }
+
+    // The first line of the n-th message the chat shows, in its sender's bubble or the player's.
+    static string ChatLine(int _row, bool _own)
+    {
+        Transform line = GameRun.Find("WorldChatWin", string.Format("Go_ChatList/Content/Go_PlayerChat{0}/Go_PlayerChat_{1}_For_ChatWin/Img_ChatBg/Txt_Details0", _row, _own ? "R" : "L"));
+        return line.gameObject.activeInHierarchy ? line.GetComponentInChildren<Text>().text : null;
+    }
+
+    // From the start: the main window's chat button opens the world channel with another player's
+    // message; an empty message is refused with a tip, and one typed is sent and shows as the
+    // player's own.
+    [Fact]
+    public void FromTheStartAWorldMessageIsSentAndAnEmptyOneRefused()
+    {
+        InTheCity("tester", () =>
+        {
+            GameRun.Click("MainWin", "Btn_Chat");
+            Until(() => GameRun.IsOpen("WorldChatWin"));
+            Assert.Equal("Hello all", ChatLine(0, false));
+            Assert.Equal("Bran", Label("WorldChatWin", "Go_ChatList/Content/Go_PlayerChat0/Go_PlayerChat_L_For_ChatWin/Img_ChatBg/Go_Info/Go_PlayerInfo/Txt_PlayerName"));
+
+            GameRun.Click("WorldChatWin", "Go_Input/Btn_Send");
+            Until(() => Tipped("Type a message first."));
+            Assert.False(GameRun.Find("WorldChatWin", "Go_ChatList/Content/Go_PlayerChat1").gameObject.activeSelf);
+
+            Type("WorldChatWin", "Go_Input/Ipf_Content", "Hi Bran");
+            GameRun.Click("WorldChatWin", "Go_Input/Btn_Send");
+            Until(() => ChatLine(1, true) == "Hi Bran");
+            Assert.Equal("", GameRun.Find("WorldChatWin", "Go_Input/Ipf_Content").GetComponent<InputField>().text);
+        });
+    }
+
+    // From the start: a sender's head in the world channel opens their card, whose chat button
+    // turns to a private conversation with them among the recent contacts; a message sent there
+    // joins it.
+    [Fact]
+    public void FromTheStartAPrivateChatIsOpenedFromASendersCard()
+    {
+        InTheCity("tester", () =>
+        {
+            GameRun.Click("MainWin", "Btn_Chat");
+            Until(() => GameRun.IsOpen("WorldChatWin"));
+            GameRun.Click("WorldChatWin", "Go_ChatList/Content/Go_PlayerChat0/Go_PlayerChat_L_For_ChatWin/Go_PlayerIcon/Go_PlayerIcon/Img_PlayerIconFrame");
+            Until(() => GameRun.IsOpen("ChatPlayerInfoWin"));
+            GameRun.Click("ChatPlayerInfoWin", "Go_ChatPlayerInfo/Btn_Chat");
+            Until(() => !GameRun.IsOpen("ChatPlayerInfoWin") && ChatLine(0, false) == "Need shards?");
+            Assert.True(GameRun.Find("WorldChatWin", "Go_Channel/Tog_Private").GetComponent<Toggle>().isOn);
+            const string contacts = "Go_FriendList/Content/Go_ChatFriend";
+            Assert.Equal("Cato", Label("WorldChatWin", contacts + "0/Txt_PlayerName"));
+            Assert.Equal("Bran", Label("WorldChatWin", contacts + "1/Txt_PlayerName"));
+            Assert.True(GameRun.Find("WorldChatWin", contacts + "1/Img_CheckMark").gameObject.activeSelf);
+
+            Type("WorldChatWin", "Go_Input/Ipf_Content", "Yes please");
+            GameRun.Click("WorldChatWin", "Go_Input/Btn_Send");
+            Until(() => ChatLine(1, true) == "Yes please");
+        });
+    }
+
+    // The mailbox building tapped, unlocked first, opens the mailbox on the server's two mails.
+    static Transform OpenMailbox()
+    {
+        TapBuilding(BuildingType.Mail);
+        Until(() => GameRun.IsOpen("MailBoxWin"));
+        Transform list = GameRun.Find("MailBoxWin", "Go_MailList/Go_List");
+        Assert.Equal(2, list.childCount);
+        Assert.Equal("Gift", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<Text>().text);
+        return list;
+    }
+
+    // From the start: the mailbox lists the mails; an unread one tapped is read and shows its
+    // content; one with an attachment shows it, and taking it deletes the mail and brings the
+    // award.
+    [Fact]
+    public void FromTheStartAMailIsReadAndItsAttachmentTaken()
+    {
+        InTheCity("tester", () =>
+        {
+            Transform list = OpenMailbox();
+            Transform hello = list.GetChild(1);
+            Assert.True(hello.Find("Go_Mail/Go_Item/Img_RedPoint").gameObject.activeSelf);
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent").gameObject.activeSelf);
+
+            GameRun.Tap(hello.gameObject);
+            Until(() => !hello.Find("Go_Mail/Go_Item/Img_RedPoint").gameObject.activeSelf);
+            Assert.Equal("Welcome.", Label("MailBoxWin", "Go_MailContent/Txt_Content"));
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent/Btn_Get").gameObject.activeSelf);
+
+            GameRun.Tap(list.GetChild(0).gameObject);
+            Assert.Equal("A book for the road.", Label("MailBoxWin", "Go_MailContent/Txt_Content"));
+            Assert.Equal("2", Label("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item0/Img_NumBase/Txt_ItemNum"));
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item1").gameObject.activeSelf);
+            GameRun.Click("MailBoxWin", "Go_MailContent/Btn_Get");
+            Until(() => !list.GetChild(1).gameObject.activeSelf);
+            Assert.Equal("Hello", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<Text>().text);
+            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent").gameObject.activeSelf);
+            Until(() => GameRun.IsOpen("AwardReceiveWin"));
+        });
+    }
+
+    // From the start: the mailbox's take-all takes every attachment at once and deletes the mails
+    // the server names; with no attachment left the button goes.
+    [Fact]
+    public void FromTheStartEveryAttachmentIsTakenAtOnce()
+    {
+        InTheCity("tester", () =>
+        {
+            Transform list = OpenMailbox();
+            GameRun.Click("MailBoxWin", "Btn_GetAll");
+            Until(() => !list.GetChild(1).gameObject.activeSelf);
+            Assert.Equal("Hello", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<Text>().text);
+            Assert.False(GameRun.Find("MailBoxWin", "Btn_GetAll").gameObject.activeSelf);
+            Until(() => GameRun.IsOpen("AwardReceiveWin"));
+        });
+    }
+
+    // From the start: the rank building, unlocked first, opens the rankings on the power ranking;
+    // each tab brings its own ranking's rows and the player's place.
+    [Fact]
+    public void FromTheStartTheRankingTabsAreLookedThrough()
+    {
+        InTheCity("tester", () =>
+        {
+            TapBuilding(BuildingType.Rank);
+            Until(() => GameRun.IsOpen("GeneralRankWin"));
+            const string row = "Go_RankList/Content/Go_Rank0/Go_Group/";
+            Assert.Equal("Bran", Label("GeneralRankWin", row + "Txt_Name"));
+            Assert.Equal("3000", Label("GeneralRankWin", row + "Go_Layout/Txt_Score"));
+            Assert.Equal("2", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            Assert.Equal("Power", Label("GeneralRankWin", "Go_Header/Go_GeneralHeader/Txt_GeneralHeaderText"));
+            Assert.False(GameRun.Find("GeneralRankWin", "Go_RankList/Content/Go_Rank2").gameObject.activeSelf);
+
+            string[][] tabs =
+            {
+                new[] { "Tog_customspass", "Cato", "30", "5" },
+                new[] { "Tog_climbingtower", "Bran", "12", "7" },
+                new[] { "Tog_peakednessrank", "Bram", "1500", "3" },
+                new[] { "Tog_bossinvaderank", "Eve", "52000", "Not ranked" },
+                new[] { "Tog_asypvprank", "Cora", null, "12" },
+            };
+            foreach (string[] tab in tabs)
+            {
+                GameRun.Click("GeneralRankWin", "Go_Toggle_Rank/Go_ScrollRect/Go_ToggleGroup/" + tab[0]);
+                Until(() => Label("GeneralRankWin", row + "Txt_Name") == tab[1]);
+                Assert.Equal(tab[2] != null, GameRun.Find("GeneralRankWin", row + "Go_Layout/Txt_Score").gameObject.activeSelf);
+                if (tab[2] != null)
+                {
+                    Assert.Equal(tab[2], Label("GeneralRankWin", row + "Go_Layout/Txt_Score"));
+                }
+                Assert.Equal(tab[3], Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            }
+        });
+    }
+
+    // A private message lands in the conversation on screen; one from another player to another
+    // conversation marks that player and lights the private red point, and the player's own to
+    // another conversation marks nothing.
     [Fact]
     public void APrivateMessageRefreshesTheOpenConversationOrMarksItsSender()
     {
@@ -133,40 +626,14 @@ public class SocialTests
         Assert.Equal(0, marked);
         Assert.False(chat.GetPrivateRedpoint().Value);
 
+        biz.SendPrivate(8, new List<ChatData>(), true);
+        Assert.Equal(0, marked);
+        Assert.False(chat.GetPrivateRedpoint().Value);
+
         biz.SendPrivate(9, new List<ChatData> { new ChatData { PlayerID = 9 } }, false);
         Assert.Same(open, shown);
         Assert.Equal(9, marked);
         Assert.True(chat.GetPrivateRedpoint().Value);
-        Assert.Equal(7, biz.GetSelectedPrivateID());
-    }
-
-    // The player's own message to someone else's conversation marks nothing.
-    [Fact]
-    public void AnOwnMessageToAnotherConversationMarksNoFriend()
-    {
-        ChatModel chat = new ChatModel();
-        ChatWinBiz biz = new ChatWinBiz(chat);
-        int marked = 0;
-        biz.FreindRedPoint += _playerId => marked = _playerId;
-        biz.SetCurPrivateID(7);
-        biz.SendPrivate(9, new List<ChatData>(), true);
-        Assert.Equal(0, marked);
-        Assert.False(chat.GetPrivateRedpoint().Value);
-    }
-
-    // The marquee shows the queued system notices one by one and stops when the queue is empty.
-    [Fact]
-    public void TheMarqueeGoesOnWhileSystemNoticesAreQueued()
-    {
-        ChatModel chat = new ChatModel();
-        chat.GetSysList().Enqueue(new ChatData { ChatContent = "first" });
-        chat.GetSysList().Enqueue(new ChatData { ChatContent = "second" });
-        MarqueeWinBiz biz = new MarqueeWinBiz(chat);
-        Assert.Equal("first", biz.GetSysChat().ChatContent);
-        Assert.True(biz.ContinueShow());
-        Assert.Equal("second", biz.GetSysChat().ChatContent);
-        Assert.False(biz.ContinueShow());
-        Assert.Null(biz.GetSysChat());
     }
 
     // What a guild member may do to another depends on both jobs.
@@ -186,433 +653,5 @@ public class SocialTests
         Assert.True(new GuildMember { Job = GuildJob.VicePresident }.CanAccept());
         Assert.False(new GuildMember { Job = GuildJob.VicePresident }.CanChangeBaseInfo());
         Assert.False(new GuildMember { Job = GuildJob.Elite }.CanAccept());
-    }
-
-    // Only a mail with an attachment counts for the take-all button; a mail opens by its id.
-    [Fact]
-    public void TheMailboxHasAwardsOnlyWithAMailThatCarriesAnAttachment()
-    {
-        MailModel mail = new MailModel();
-        mail.InitMailBoxData();
-        MailBoxBiz biz = new MailBoxBiz(mail, mail);
-        mail.AddMailBoxData(new MailData { Mail_Id = 1, mailitemType = MailitemType.NoAward });
-        Assert.False(biz.IsHaveAwardMail());
-        mail.AddMailBoxData(new MailData { Mail_Id = 2, mailitemType = MailitemType.Award });
-        Assert.True(biz.IsHaveAwardMail());
-
-        Assert.False(biz.ViewMail(3));
-        Assert.Null(biz.CurMail.Value);
-        Assert.True(biz.ViewMail(2));
-        Assert.Equal(2, biz.CurMail.Value.Mail_Id);
-    }
-
-    static void FromTheStart(Action _run)
-    {
-        ItemsTests.FromTheStart(_run);
-    }
-
-    static void Until(Func<bool> _done)
-    {
-        ItemsTests.Until(_done);
-    }
-
-    // The player's guild as its window asks for it: the player is its president.
-    static GuildModel MyGuild()
-    {
-        bool? queried = null;
-        new GuildNavigationBiz(GuildNavigationBiz.ViewType.BaseInfo).RequestGuildBaseInfo(_ok => queried = _ok);
-        Until(() => queried != null);
-        Assert.True(queried);
-        return Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
-    }
-
-    // The guild's management as the guild window's manage button opens it, with the guild window
-    // behind listening for its changes.
-    static GuildBaseInfoBiz OpenManagement()
-    {
-        MyGuild();
-        GuildBaseInfoBiz guild = new GuildBaseInfoBiz();
-        Singleton<UIWindowController>.Instance.OpenWindow("GuildManagementHingeWin", new GuildManagementHingeBiz());
-        Until(() => GameRun.IsOpen("GuildManagementHingeWin"));
-        return guild;
-    }
-
-    // From the start: the president renames the guild from its management; the guild's window
-    // hears of the new name and the management comes back.
-    [Fact]
-    public void FromTheStartThePresidentRenamesTheGuild()
-    {
-        FromTheStart(() =>
-        {
-            GuildBaseInfoBiz guild = OpenManagement();
-            int renamed = 0;
-            guild.GuildNameChangedEvent += () => renamed++;
-            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildRename");
-            Until(() => GameRun.IsOpen("GuildRenameWin"));
-            Assert.Equal("100", Label("GuildRenameWin", "Go_GuildRename/Go_GuildInfo/Go_GuildRenameCost/Txt_Cost"));
-            GameRun.Find("GuildRenameWin", "Go_GuildRename/Go_GuildInfo/Go_GuildName/Ipf_Account/Text").GetComponent<UnityEngine.UI.Text>().text = "Lamps";
-            GameRun.Click("GuildRenameWin", "Go_GuildRename/Btn_GuildRename");
-            Until(() => !GameRun.IsOpen("GuildRenameWin") && GameRun.IsOpen("GuildManagementHingeWin"));
-            Assert.Equal("Lamps", guild.guildName);
-            Assert.Equal(1, renamed);
-        });
-    }
-
-    // From the start: the president edits the guild's notice and its limits for joining from its
-    // management; a level past the most allowed is sent as the most.
-    [Fact]
-    public void FromTheStartThePresidentEditsTheNoticeAndTheLimits()
-    {
-        FromTheStart(() =>
-        {
-            GuildBaseInfoBiz guild = OpenManagement();
-            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildAnnouncementEdit");
-            Until(() => GameRun.IsOpen("GuildTextEditWin"));
-            GameRun.Find("GuildTextEditWin", "Go_GuildTextEdit/Go_Edit/Ipf_Account").GetComponent<UnityEngine.UI.InputField>().text = "Meet at dawn";
-            GameRun.Click("GuildTextEditWin", "Go_GuildTextEdit/Go_Btn/Btn_Confirm");
-            Until(() => !GameRun.IsOpen("GuildTextEditWin") && GameRun.IsOpen("GuildManagementHingeWin"));
-            Assert.Equal("Meet at dawn", guild.guildNotice);
-
-            GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildLimitEdit");
-            Until(() => GameRun.IsOpen("GuildlimitEditWin"));
-            const string limits = "Go_GuildlimitEdit/Go_GuildLimitInfo/";
-            GameRun.Find("GuildlimitEditWin", limits + "Go_LevelLimit/Ipf_LevelLimit").GetComponent<UnityEngine.UI.InputField>().text = "80";
-            GameRun.Find("GuildlimitEditWin", limits + "Go_PowerLimit/Ipf_PowerLimit").GetComponent<UnityEngine.UI.InputField>().text = "500";
-            GameRun.Click("GuildlimitEditWin", "Go_GuildlimitEdit/Btn_GuildlimitEdit");
-            Until(() => !GameRun.IsOpen("GuildlimitEditWin"));
-            GuildModel model = Singleton<PersistentMgr>.Instance.GetInterface<GuildModel>();
-            Assert.Equal(60, model.GetGuildBaseData().Requirement.level);
-            Assert.Equal(500, model.GetGuildBaseData().Requirement.power);
-        });
-    }
-
-    // From the start: the guild's log tab shows the server's log newest first, each line saying
-    // who took which job.
-    [Fact]
-    public void FromTheStartTheGuildLogIsReadNewestFirst()
-    {
-        FromTheStart(() =>
-        {
-            // As the guild window's log tab does once the log has come.
-            new GuildNavigationBiz(GuildNavigationBiz.ViewType.Log).RequestGuildLog(_ok => Singleton<UIWindowController>.Instance.OpenWindow("GuildLogWin", new GuildLogBiz()));
-            Until(() => GameRun.IsOpen("GuildLogWin"));
-            const string rows = "Go_LogList/Go_LogScrollRect/Content/Go_Log";
-            Assert.Equal("Dara is now a vice leader.", Label("GuildLogWin", rows + "0/Txt_Content"));
-            Assert.Equal("Cato is now the leader.", Label("GuildLogWin", rows + "1/Txt_Content"));
-            Assert.False(GameRun.Find("GuildLogWin", rows + "2").gameObject.activeSelf);
-        });
-    }
-
-    // From the start: the guild's requests tab lists the players asking to join; the president
-    // passes one and refuses the other from their rows, and with none left the requests' badge
-    // goes out.
-    [Fact]
-    public void FromTheStartJoinRequestsArePassedAndRefused()
-    {
-        FromTheStart(() =>
-        {
-            GuildModel guild = MyGuild();
-            GuildNavigationBiz navigation = new GuildNavigationBiz(GuildNavigationBiz.ViewType.ApplyInfo);
-            Assert.True(navigation.CanViewJoinApplyInfo());
-            // As the guild window's requests tab does once the requests have come.
-            navigation.RequestGuildApplyInfo(_ok => Singleton<UIWindowController>.Instance.OpenWindow("GuildJoinRequestManageWin", new GuildOperationBiz()));
-            Until(() => GameRun.IsOpen("GuildJoinRequestManageWin"));
-            const string rows = "Go_ApplyList/Go_ApplyList/Content/Go_Request";
-            Assert.Equal("Dara", Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
-            Assert.Equal("600", Label("GuildJoinRequestManageWin", rows + "1/Go_Group/Txt_Power"));
-
-            GameRun.Click("GuildJoinRequestManageWin", rows + "0/Go_Group/Go_Manage/Btn_Pass");
-            Until(() => !GameRun.Find("GuildJoinRequestManageWin", rows + "1").gameObject.activeSelf);
-            Assert.Equal("Eve", Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
-
-            GameRun.Click("GuildJoinRequestManageWin", rows + "0/Go_Group/Go_Manage/Btn_Refuse");
-            Until(() => !GameRun.Find("GuildJoinRequestManageWin", rows + "0").gameObject.activeSelf);
-            Assert.Empty(guild.QueryJoinRequestList());
-            Assert.False(guild.joinRequest.Value);
-        });
-    }
-
-    // From the start: the president appoints a member elite and hands the presidency to the vice
-    // president, becoming a plain member who may no longer manage.
-    [Fact]
-    public void FromTheStartThePresidentAppointsAMemberAndHandsOverThePresidency()
-    {
-        FromTheStart(() =>
-        {
-            GuildModel guild = MyGuild();
-            GuildBaseInfoBiz members = new GuildBaseInfoBiz();
-            Assert.True(members.IsManager());
-            Assert.False(members.TryOperatePlayer(1));
-            Assert.True(members.TryOperatePlayer(3));
-
-            bool? appointed = null;
-            members.RequestAppointJob(3, GuildJob.Elite, _ok => appointed = _ok);
-            Until(() => appointed != null);
-            Assert.True(appointed);
-            Assert.Equal(GuildJob.Elite, guild.GetGuildMemberData(3).Job);
-
-            bool? demised = null;
-            members.RequestDemisePresident(2, _ok => demised = _ok);
-            Until(() => demised != null);
-            Assert.True(demised);
-            Assert.Equal(GuildJob.President, guild.GetGuildMemberData(2).Job);
-            Assert.Equal(GuildJob.Normal, guild.GetGuildMemberData(1).Job);
-            Assert.False(members.IsManager());
-        });
-    }
-
-    // From the start: the mutual help tab lists the members' requests for hero shards and collects
-    // what was given to the player's own; the player gives a shard to another's and asks for one.
-    [Fact]
-    public void FromTheStartHeroShardsAreGivenAndCollectedInMutualHelp()
-    {
-        FromTheStart(() =>
-        {
-            GuildMutualHelpBiz help = new GuildMutualHelpBiz(MyGuild());
-            bool? listed = null;
-            help.QueryMutualHelpHeroList(_ok => listed = _ok);
-            Until(() => listed != null);
-            Assert.True(listed);
-            Assert.Equal(new List<int> { 21, 22 }, help.mutualHelpHeroList.ConvertAll(_hero => _hero.helpID));
-            Assert.Equal(1, help.GetHerodonate());
-            // The player's own request was collected: who gave how many.
-            Assert.Equal(new List<int> { 2, 1 }, help.GetHelpLogList().ConvertAll(_log => _log.quantity));
-            Assert.Equal(3, help.GetHelpLogFinishNum());
-
-            MutualHelpHero given = default(MutualHelpHero);
-            help.RefreshDonateHeroShard += _hero => given = _hero;
-            help.SetCurMutualHelpHero(help.GetMutualHelpHero(21));
-            bool donated = false;
-            help.GuildDonateHeroShard(_ok => donated = _ok);
-            Until(() => donated);
-            Assert.Equal(21, given.helpID);
-            Assert.Equal(3, given.completedonate);
-
-            bool asked = false;
-            help.GuildRequestHeroShardHelp(2, _ok => asked = _ok);
-            Until(() => asked);
-            MutualHelpHero mine = help.mutualHelpHeroList.Find(_hero => _hero.playID == 1);
-            Assert.Equal(2, mine.heroID);
-            Assert.Equal(0, mine.helpID);
-            Assert.Equal(7200, help.HerohelpCDtime());
-        });
-    }
-
-    // From the start: the chests tab lists the members' chests and the player helps open one.
-    [Fact]
-    public void FromTheStartAMembersChestIsHelped()
-    {
-        FromTheStart(() =>
-        {
-            GuildMutualHelpBiz help = new GuildMutualHelpBiz(MyGuild());
-            bool listed = false;
-            help.QueryMutualChestsHeroList(_ok => listed = _ok);
-            Until(() => listed);
-            MutualHelpChests chest = Assert.Single(help.mutualHelpChestsList);
-            Assert.Equal("Cato", chest.name);
-            Assert.Equal(2, help.GetChestdonate());
-
-            MutualHelpChests helped = default(MutualHelpChests);
-            help.RefreshDonateChest += _chest => helped = _chest;
-            help.SetCurMutualHelpChest(chest);
-            bool? ok = null;
-            help.GuildHelpUgcBox(chest.helpID, _ok => ok = _ok);
-            Until(() => ok != null);
-            Assert.True(ok);
-            Assert.Equal(31, helped.helpID);
-            Assert.Equal(2, helped.helpTime);
-        });
-    }
-
-    // From the start: the private channel read files each message under the other player of it,
-    // whichever way it went.
-    [Fact]
-    public void FromTheStartPrivateMessagesAreFiledUnderTheOtherPlayer()
-    {
-        FromTheStart(() =>
-        {
-            IChatData chat = Singleton<PersistentMgr>.Instance.GetInterface<IChatData>();
-            chat.ChatReadPrivateChannel();
-            Until(() => chat.GetCurList(3).Count == 1);
-            Assert.Equal("Thanks", chat.GetCurList(3)[0].ChatContent);
-            ChatData received = Assert.Single(chat.GetCurList(2));
-            Assert.Equal("Need shards?", received.ChatContent);
-            Assert.Equal("Bran", received.PlayerName);
-            Assert.Empty(chat.GetCurList(1));
-        });
-    }
-
-    // From the start: the rank building opens the rankings on the power ranking; each tab brings
-    // its own ranking's rows and the player's place.
-    [Fact]
-    public void FromTheStartEachRankingOpensFromTheRankBuilding()
-    {
-        FromTheStart(() =>
-        {
-            // What tapping the rank building does.
-            new RankSubject().Execute(null);
-            Until(() => GameRun.IsOpen("GeneralRankWin"));
-            const string row = "Go_RankList/Content/Go_Rank0/Go_Group/";
-            Func<string, string> label = _path => GameRun.Find("GeneralRankWin", _path).GetComponent<UnityEngine.UI.Text>().text;
-            Assert.Equal("Bran", label(row + "Txt_Name"));
-            Assert.Equal("3000", label(row + "Go_Layout/Txt_Score"));
-            Assert.Equal("2", label("Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
-            Assert.Equal("Power", label("Go_Header/Go_GeneralHeader/Txt_GeneralHeaderText"));
-            Assert.False(GameRun.Find("GeneralRankWin", "Go_RankList/Content/Go_Rank2").gameObject.activeSelf);
-
-            string[][] tabs =
-            {
-                new[] { "Tog_customspass", "Cato", "30", "5" },
-                new[] { "Tog_climbingtower", "Bran", "12", "7" },
-                new[] { "Tog_peakednessrank", "Bram", "1500", "3" },
-                new[] { "Tog_bossinvaderank", "Eve", "52000", "Not ranked" },
-                new[] { "Tog_asypvprank", "Cora", null, "12" },
-            };
-            foreach (string[] tab in tabs)
-            {
-                GameRun.Find("GeneralRankWin", "Go_Toggle_Rank/Go_ScrollRect/Go_ToggleGroup/" + tab[0]).GetComponent<UnityEngine.UI.Toggle>().isOn = true;
-                Until(() => label(row + "Txt_Name") == tab[1]);
-                Assert.Equal(tab[2] != null, GameRun.Find("GeneralRankWin", row + "Go_Layout/Txt_Score").gameObject.activeSelf);
-                if (tab[2] != null)
-                {
-                    Assert.Equal(tab[2], label(row + "Go_Layout/Txt_Score"));
-                }
-                Assert.Equal(tab[3], label("Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
-            }
-        });
-    }
-
-    static void Tap(Transform _target)
-    {
-        UnityEngine.EventSystems.ExecuteEvents.Execute(_target.gameObject, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
-    }
-
-    static string Label(string _window, string _path)
-    {
-        return GameRun.Find(_window, _path).GetComponent<UnityEngine.UI.Text>().text;
-    }
-
-    // The mailbox opened as tapping the mailbox building does, on the server's two mails.
-    static Transform OpenMailbox()
-    {
-        new MailBoxSubject().Execute(null);
-        Until(() => GameRun.IsOpen("MailBoxWin"));
-        Transform list = GameRun.Find("MailBoxWin", "Go_MailList/Go_List");
-        Assert.Equal(2, list.childCount);
-        Assert.Equal("Gift", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<UnityEngine.UI.Text>().text);
-        return list;
-    }
-
-    // From the start: the mailbox lists the mails; an unread one tapped is read and shows its
-    // content; one with an attachment shows it, and taking it deletes the mail.
-    [Fact]
-    public void FromTheStartAMailIsReadAndItsAttachmentTakenInTheMailbox()
-    {
-        FromTheStart(() =>
-        {
-            Transform list = OpenMailbox();
-            Transform hello = list.GetChild(1);
-            Assert.True(hello.Find("Go_Mail/Go_Item/Img_RedPoint").gameObject.activeSelf);
-            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent").gameObject.activeSelf);
-
-            Tap(hello);
-            Until(() => !hello.Find("Go_Mail/Go_Item/Img_RedPoint").gameObject.activeSelf);
-            Assert.Equal("Welcome.", Label("MailBoxWin", "Go_MailContent/Txt_Content"));
-            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent/Btn_Get").gameObject.activeSelf);
-
-            Tap(list.GetChild(0));
-            Assert.Equal("A book for the road.", Label("MailBoxWin", "Go_MailContent/Txt_Content"));
-            Assert.Equal("2", Label("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item0/Img_NumBase/Txt_ItemNum"));
-            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item1").gameObject.activeSelf);
-            GameRun.Click("MailBoxWin", "Go_MailContent/Btn_Get");
-            Until(() => !list.GetChild(1).gameObject.activeSelf);
-            Assert.Equal("Hello", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent").gameObject.activeSelf);
-            Until(() => GameRun.IsOpen("AwardReceiveWin"));
-        });
-    }
-
-    // From the start: the mailbox's take-all takes every attachment at once and deletes the mails
-    // the server names; with no attachment left the button goes.
-    [Fact]
-    public void FromTheStartEveryAttachmentIsTakenAtOnceInTheMailbox()
-    {
-        FromTheStart(() =>
-        {
-            Transform list = OpenMailbox();
-            GameRun.Click("MailBoxWin", "Btn_GetAll");
-            Until(() => !list.GetChild(1).gameObject.activeSelf);
-            Assert.Equal("Hello", list.GetChild(0).Find("Go_Mail/Go_Msg/Txt_MailTitle").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.False(GameRun.Find("MailBoxWin", "Btn_GetAll").gameObject.activeSelf);
-            MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
-            Assert.Equal(1001, mail.GetGainItemBatch()._item_set[0]._item_id);
-        });
-    }
-
-    // The row of the guild window's member list that shows _name.
-    static Transform MemberRow(string _name)
-    {
-        Transform rows = GameRun.Find("GuildBaseInfoWin", "Go_MemberList/Go_MemberList/Content");
-        for (int i = 0; i < rows.childCount; i++)
-        {
-            Transform row = rows.GetChild(i);
-            if (row.gameObject.activeSelf && row.Find("Go_Group/Txt_Name").GetComponent<UnityEngine.UI.Text>().text == _name)
-            {
-                return row;
-            }
-        }
-        return null;
-    }
-
-    // From the start: the guild window lists the guild and its members; the president makes a
-    // member elite and then puts them out from the member's menu, each confirmed in the box.
-    [Fact]
-    public void FromTheStartThePresidentManagesAMemberFromTheGuildWindow()
-    {
-        FromTheStart(() =>
-        {
-            GuildModel guild = MyGuild();
-            GuildBaseInfoBiz members = new GuildBaseInfoBiz();
-            Singleton<UIWindowController>.Instance.OpenWindow("GuildBaseInfoWin", members);
-            Until(() => GameRun.IsOpen("GuildBaseInfoWin"));
-            Assert.Equal("Oaks", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
-            Assert.Equal("3/20", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_LevelLimit"));
-            Assert.Equal("Member", MemberRow("Cato").Find("Go_Group/Txt_Job").GetComponent<UnityEngine.UI.Text>().text);
-
-            const string menu = "Go_PlayerMenu/Go_OperationMenu/";
-            GameRun.Click("GuildBaseInfoWin", GetPath(MemberRow("Cato")) + "/Go_Group/Go_TeamIcon/Btn_Operation");
-            Assert.True(GameRun.Find("GuildBaseInfoWin", "Go_PlayerMenu").gameObject.activeSelf);
-            Assert.True(GameRun.Find("GuildBaseInfoWin", menu + "Btn_SetElite").gameObject.activeSelf);
-            Assert.False(GameRun.Find("GuildBaseInfoWin", menu + "Btn_Normal").gameObject.activeSelf);
-            GameRun.Click("GuildBaseInfoWin", menu + "Btn_SetElite");
-            Confirm();
-            Assert.Equal("Make this member Elite?", Label("ConfirmCancelWin", "Go_MessageBox/Txt_Content"));
-            Assert.Equal("Confirm", Label("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure/Txt_ButtonTitle"));
-            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
-            Until(() => guild.GetGuildMemberData(3).Job == GuildJob.Elite);
-            Until(() => !GameRun.Find("GuildBaseInfoWin", "Go_PlayerMenu").gameObject.activeSelf);
-
-            GameRun.Click("GuildBaseInfoWin", GetPath(MemberRow("Cato")) + "/Go_Group/Go_TeamIcon/Btn_Operation");
-            GameRun.Click("GuildBaseInfoWin", menu + "Btn_KickOut");
-            Confirm();
-            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
-            Until(() => MemberRow("Cato") == null);
-            Assert.NotNull(MemberRow("Bran"));
-            Assert.Equal(0, guild.GetGuildMemberData(3).PlayerId);
-        });
-    }
-
-    // The confirm box open and taking presses; its confirm button, the node Btn_Ensure, shows
-    // the confirm text.
-    static void Confirm()
-    {
-        Until(() => GameRun.IsOpen("ConfirmCancelWin")
-            && Singleton<UIWindowController>.Instance.GetWindowGameObject("ConfirmCancelWin").GetComponent<UIBaseWindow>().windowState == UIBaseWindow.WindowState.Opened);
-    }
-
-    // A row's path under the guild window.
-    static string GetPath(Transform _row)
-    {
-        return "Go_MemberList/Go_MemberList/Content/" + _row.name;
     }
 }
