@@ -161,7 +161,7 @@ public class UGCJobTests
             GameRun.Tap(trap1);
             GameRun.Click("UGCPlayerEditWin", "Go_Win/Go_Arrangement/Go_ScrollRect/Go_TrapItemList/" + trap1.name + "/Go_Info/Btn_Info");
             GameRun.Frames(30, () => GameRun.IsOpen("UGCTrapInfoWin"));
-            Assert.Equal("Lv.1", GameRun.Find("UGCTrapInfoWin", "Go_Info/Go_LayoutList/Go_ItemInfo/Go_Info/Txt_Level").GetComponent<Text>().text);
+            Assert.Equal("Spike Trap", GameRun.Find("UGCTrapInfoWin", "Go_Info/Go_LayoutList/Go_ItemInfo/Go_Info/Txt_Name").GetComponent<Text>().text);
             GameRun.Click("UGCTrapInfoWin", "EmptyCloseResponser");
             GameRun.Frames(30, () => !GameRun.IsOpen("UGCTrapInfoWin"));
             GameRun.Tap(trap1);
