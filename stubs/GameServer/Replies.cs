@@ -455,7 +455,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The player's trap (an upgrade of a trap) or card the request names by its _id.
+        /// The trap (for a trap's upgrade) or card of the player that the request names by its _id.
         /// </summary>
         private JsonNode UgcItem(OutCodes _request, JsonNode _body)
         {

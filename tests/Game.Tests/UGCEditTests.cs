@@ -125,6 +125,7 @@ public class UGCJobTests
         Input.Move(0, _to);
         GameRun.Frames(3, () => false);
         Input.Lift(0);
+        GameRun.Frames(1, () => false);
         ExecuteEvents.Execute(_pressed, new PointerEventData(EventSystem.current), ExecuteEvents.pointerUpHandler);
         GameRun.Frames(10, () => false);
     }
