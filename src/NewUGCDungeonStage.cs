@@ -10,20 +10,18 @@ using NetClient;
 public class NewUGCDungeonStage : DungeonStage
 {
     /// <summary>
-    /// 进入UGC场景的方式：浏览基地，或掠夺(与其他玩家对战)
+    /// 进入UGC场景的方式：浏览基地，掠夺(与其他玩家对战)，或换完队伍回到已在打的对战
     /// </summary>
     public enum StageMode
     {
         View,
-        Rob
+        Rob,
+        PlayerBattle
     }
 
-    /// <summary>
-    /// 玩家对战即掠夺其他玩家的基地
-    /// </summary>
     public static class EMode
     {
-        public const StageMode PlayerBattle = StageMode.Rob;
+        public const StageMode PlayerBattle = StageMode.PlayerBattle;
     }
 
     public static StageMode Mode = StageMode.View;
@@ -67,6 +65,8 @@ public class NewUGCDungeonStage : DungeonStage
         if (Mode == StageMode.View)
         {
             MsgSender.SendMsg(SendType.DungeonLoadFinished);
+            // 镜头从第一个视点看地图
+            SingletonMonoBehaviour<UGCCloseUpCameraMgr>.Instance.ResetState();
             // 自己的基地进入编辑，别人的基地只能浏览
             UGCCastleEditMgr editMgr = Singleton<UGCCastleEditMgr>.Instance;
             string winName = editMgr.UgcCampAttr == UGCCampAttr.owner ? typeof(UGCPlayerEditWin).Name : typeof(UGCViewOpponentWin).Name;
@@ -83,6 +83,7 @@ public class NewUGCDungeonStage : DungeonStage
         MsgSender.SendMsg(SendType.DungeonLoadFinished);
         BattleBegin();
         Singleton<UIWindowController>.Instance.OpenWindow(typeof(UGCBattleWin).Name, new UGCBattleBiz(battleMgr, battleMgr.MonsterCardManager, mapModel));
+        Singleton<UIWindowController>.Instance.OpenWindow(typeof(UGCBattleMiniMapWin).Name, new UGCBattleMiniMapBiz());
         battleMgr.StartFight();
     }
 
