@@ -74,8 +74,8 @@ public class DeviceTests
             GameRun.Tap(GameObject.Find("Challenge_1"));
             DeviceTests.Until(() => GameRun.IsOpen("StageInfoWin"));
             GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
-            DeviceTests.Until(() => GameRun.IsOpen("TeamEditWin") && GameRun.Find("TeamEditWin", "Go_List/Go_ScrollList/Go_HeroList").childCount > 0);
-            GameRun.Tap(GameRun.Find("TeamEditWin", "Go_List/Go_ScrollList/Go_HeroList").GetChild(0).gameObject);
+            // The team saved for stages already holds hero 1.
+            DeviceTests.Until(() => GameRun.IsOpen("TeamEditWin"));
             GameRun.Click("TeamEditWin", "Btn_Start");
             if (GameRun.IsOpen("ConfirmCancelWin"))
             {
@@ -117,7 +117,6 @@ public class DeviceTests
     // Logged in, in the main city once the camera's show is over and the buildings' names show.
     internal static void InTheCity()
     {
-        MainStage.isFirstCreat = true;
         GameRun.EnterWorld("tester");
         DeviceTests.Until(() => GameRun.IsOpen("MainWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd
             && SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy);

@@ -42,6 +42,9 @@ static class GameRun
         s_clock = Stopwatch.StartNew();
         s_frame = 0;
         FreshStageMgr();
+        // A new run of the game, as a new process: its first city entry plays the airship's show,
+        // which opens the main window.
+        MainStage.isFirstCreat = true;
         // Objects an earlier test left (a game of its own) go first, so this start is the only one.
         DestroyAll();
         new GameObject("Launch").AddComponent<Launch>();

@@ -4,8 +4,8 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class GuideTests
 {
-    // The stand-in's player has no guide saved: once the city's main window is up, its first guide
-    // opens over it and the building labels take no touch. The player's tap on the guide's step ends
+    // A new role, named after the novice stage, has no guide saved: once the city's main window is
+    // up, its first guide opens over it and the building labels take no touch. The player's tap on the guide's step ends
     // it: its step is saved and the city takes input again; logged out and in again, the server
     // hands the saved step back.
     [Fact]
@@ -14,7 +14,9 @@ public class GuideTests
         GameRun.Start();
         try
         {
-            GameRun.EnterWorld("tester");
+            string account = "newcomer" + NetworkTests.FreePort();
+            NoviceTests.LoginNewAccount(account);
+            NoviceTests.ConfirmName(NoviceTests.PlayToTheNaming());
             GameGuideManager guide = Singleton<GameGuideManager>.Instance;
             GameRun.Frames(900, () => GameRun.IsOpen("NewbieGuideWin"));
             Assert.True(GameRun.IsOpen("NewbieGuideWin"));
@@ -33,7 +35,7 @@ public class GuideTests
 
             LoginTests.LogOut();
             Assert.False(guide.IsGuideStepFinished(GuideType.level_1_1));
-            GameRun.EnterWorld("tester");
+            GameRun.EnterWorld(account);
             Assert.True(guide.IsGuideStepFinished(GuideType.level_1_1));
         }
         finally

@@ -556,7 +556,6 @@ public class HeroesTests
     // player leaves the world as the game's re-login does.
     static void World(Action _steps)
     {
-        MainStage.isFirstCreat = true;
         GameRun.Start();
         try
         {

@@ -158,8 +158,6 @@ public class ItemsTests
     // main window's menu is up; then _run, and the game ends with every window it opened.
     internal static void FromTheStart(Action _run)
     {
-        // A new start: the city's first entry of the process plays its show and opens the main window.
-        MainStage.isFirstCreat = true;
         GameRun.Start();
         try
         {

@@ -7,21 +7,37 @@ public class NoviceTests
 {
     // A new account logs in through the login's windows: it has no role, so the game loads the
     // novice stage, whose script opens the battle window.
-    static NoviceStage LoginNewAccount()
+    internal static NoviceStage LoginNewAccount(string _account)
     {
         GameRun.Frames(600, () => GameRun.IsOpen("AnnouncementWin"));
         GameRun.Click("AnnouncementWin", "Go_Announcement/Btn_Confirm");
         GameRun.Frames(60, () => GameRun.IsOpen("ServerShowWin"));
         GameRun.Click("WelComeWin", "GO_StartGame/Btn_StartGame");
-        AccountKit.SignIn("newcomer" + NetworkTests.FreePort());
+        AccountKit.SignIn(_account);
         GameRun.Click("WelComeWin", "GO_StartGame/Btn_StartGame");
         GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is NoviceStage && !Singleton<StageMgr>.Instance.IsLoading && GameRun.IsOpen("BattleWin"));
         Assert.True(GameRun.IsOpen("BattleWin"));
         return Assert.IsType<NoviceStage>(Singleton<StageMgr>.Instance.Stage);
     }
 
+    // The stage is played with the attack button: the mobs fall, the stage is won and the naming
+    // opens with a random name.
+    internal static InputField PlayToTheNaming()
+    {
+        for (int i = 0; i < 200 && !GameRun.IsOpen("NewbieGuideNameWin"); i++)
+        {
+            GameRun.Click("BattleWin", "Go_HeroSkill/Btn_CommonAttack");
+            GameRun.Frames(10, () => GameRun.IsOpen("NewbieGuideNameWin"));
+        }
+        Assert.True(GameRun.IsOpen("NewbieGuideNameWin"));
+        InputField name = GameRun.Find("NewbieGuideNameWin", "Go_NameChild/Ipf_Account").GetComponent<InputField>();
+        GameRun.Frames(60, () => name.text != string.Empty);
+        Assert.NotEqual(string.Empty, name.text);
+        return name;
+    }
+
     // The name typed is sent: the role is made and the world entered under that name.
-    static void ConfirmName(InputField _name)
+    internal static void ConfirmName(InputField _name)
     {
         string name = _name.text;
         GameRun.Click("NewbieGuideNameWin", "Go_NameChild/Btn_Cancel");
@@ -56,17 +72,9 @@ public class NoviceTests
         GameRun.Start();
         try
         {
-            NoviceStage stage = LoginNewAccount();
-            for (int i = 0; i < 200 && !GameRun.IsOpen("NewbieGuideNameWin"); i++)
-            {
-                GameRun.Click("BattleWin", "Go_HeroSkill/Btn_CommonAttack");
-                GameRun.Frames(10, () => GameRun.IsOpen("NewbieGuideNameWin"));
-            }
-            Assert.True(GameRun.IsOpen("NewbieGuideNameWin"));
+            NoviceStage stage = LoginNewAccount("newcomer" + NetworkTests.FreePort());
+            InputField name = PlayToTheNaming();
             Assert.True(stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).TrueForAll(_mob => _mob.IsDead()));
-            InputField name = GameRun.Find("NewbieGuideNameWin", "Go_NameChild/Ipf_Account").GetComponent<InputField>();
-            GameRun.Frames(60, () => name.text != string.Empty);
-            Assert.NotEqual(string.Empty, name.text);
 
             GameRun.Tap(GameObject.Find("SelectHero/Race_120"));
             Assert.Equal(120, stage.GetSelectHeroId());
@@ -96,7 +104,7 @@ public class NoviceTests
         GameRun.Start();
         try
         {
-            LoginNewAccount();
+            LoginNewAccount("newcomer" + NetworkTests.FreePort());
             Input.PutDown(0, new Vector2(Screen.width * 0.75f, Screen.height * 0.75f));
             GameRun.Frames(900, () => NewGuideSkipConfirmBox.opening);
             Input.Lift(0);

@@ -28,9 +28,6 @@ public class SocialTests
         GameRun.Start();
         try
         {
-            // A new start: the city's first entry of the process plays the airship show, after
-            // which the main window opens.
-            MainStage.isFirstCreat = true;
             GameRun.EnterWorld(_account);
             GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd);
             // The main window shows the city's buttons once the show is over.

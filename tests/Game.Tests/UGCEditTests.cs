@@ -78,8 +78,6 @@ public class UGCJobTests
     // the castles of the island's players stand there with their bubbles.
     internal static Transform EnterIsland()
     {
-        // A new start: the city's first entry of the process plays the airship show, which opens the main window.
-        MainStage.isFirstCreat = true;
         GameRun.EnterWorld("tester");
         GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_ConvertButtonLeft/Btn_ToUGC").gameObject.activeInHierarchy);
         GameRun.Click("MainWin", "Go_ConvertButtonLeft/Btn_ToUGC");
@@ -337,7 +335,6 @@ public class UGCJobTests
     // Into the world, where the float island tapped in the city opens its view.
     static void OpenFloatIsland()
     {
-        MainStage.isFirstCreat = true;
         GameRun.EnterWorld("tester");
         GameObject labels = SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer;
         GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd && labels.activeInHierarchy);

@@ -19,8 +19,6 @@ public class WorldTests
         GameRun.Start();
         try
         {
-            // A new start: the city's first entry of the process plays the airship show.
-            MainStage.isFirstCreat = true;
             GameRun.EnterWorld("tester");
             GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd);
             Assert.True(GameRun.IsOpen("MainWin"));
