@@ -99,11 +99,13 @@ public class WorldMapEnviroMgr : SingletonMonoBehaviour<WorldMapEnviroMgr>
         Shader.SetGlobalFloat("_Curvature", WorldCurvature);
 
         MsgSender.RegisterMsg(SendType.AreaChallengeNewPassAniEnd, OnAreaChallengeNewPass);
+        MsgSender.RegisterMsg(SendType.OnEnterAreaMap, OnEnterAreaMap);
     }
 
     void OnDestroy()
     {
         MsgSender.UnregisterMsg(SendType.AreaChallengeNewPassAniEnd, OnAreaChallengeNewPass);
+        MsgSender.UnregisterMsg(SendType.OnEnterAreaMap, OnEnterAreaMap);
     }
     void Update()
     {
@@ -675,6 +677,12 @@ public class WorldMapEnviroMgr : SingletonMonoBehaviour<WorldMapEnviroMgr>
     {
         Vector3 pos = (Vector3)objs[0];
         destMovePos = pos;
+    }
+
+    // The chapter's stages all stand: its pass states play from here.
+    void OnEnterAreaMap(params object[] objs)
+    {
+        mChapterBiz.GetWorldMapChapter((int)objs[0]).BuildChapter();
     }
     #endregion
 

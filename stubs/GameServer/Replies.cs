@@ -181,6 +181,11 @@ namespace GameServer
                     }
                 }
             }
+            else if (_reply == InCodes.CustomPassResult2Ok && request != null && !request["_win"].GetValue<bool>())
+            {
+                // 关卡失败：只确认收到
+                _reply = InCodes.OpOk;
+            }
             else if (_reply == InCodes.CustomPassResult2Ok && request != null)
             {
                 // 通关结算：星级是客户端报来的

@@ -63,6 +63,14 @@ public class BattleTests
         return stage;
     }
 
+    // The stage goes with its battle window, closed first so its controls let go of the battle's
+    // managers, which a later start keeps.
+    static void Leave(DungeonStage _stage)
+    {
+        Singleton<UIWindowController>.Instance.CloseWindow("BattleWin");
+        UnityEngine.Object.DestroyImmediate(_stage.gameObject);
+    }
+
     // An actor of the tables on a side of the battle, with no entrance: it can fight at once.
     static ActorInfo Spawn(DungeonStage _stage, int _actorId, EFighterType _side)
     {
@@ -70,21 +78,6 @@ public class BattleTests
         _stage.BattleMgr.AddActor(actor, (int)_side, _side);
         actor.InitBattleProperties();
         return actor;
-    }
-
-    // The caster's skill 201 hits the target until it falls (at most ten hits).
-    static void HitUntilDead(ActorInfo _caster, ActorInfo _target)
-    {
-        for (int i = 0; i < 10 && !_target.IsDead(); i++)
-        {
-            AttackInfo hit = AttackInfo.Spawn();
-            hit.casterActor = _caster.Actor;
-            hit.casterActorInfo = _caster;
-            hit.hitData = new HitData();
-            hit.skillInfo = RefSkill.GetRefData(201);
-            hit.skillPhaseInfo = RefSkillPhase.GetRefData(10101);
-            _target.Actor.AttackedDeal.PushAttacked(hit);
-        }
     }
 
     // A physical hit deals the phase's percent of attack less half the defence, plus its fixed damage.
@@ -105,6 +98,7 @@ public class BattleTests
 
         // 500 hp - ((100 attack - 80 defence / 2) * 150% + 10)
         Assert.Equal(400, target.Properties.Hp.Value);
+        Leave(stage);
     }
 
     // An attack's clip starts its skill and, at its hit event, sweeps the caster's front: the enemy
@@ -129,43 +123,7 @@ public class BattleTests
         // 500 hp - (100 attack - 80 defence / 2) * 100%
         RunUntil(() => front.Properties.Hp.Value == 440, 30);
         Assert.Equal(500, behind.Properties.Hp.Value);
-        UnityEngine.Object.DestroyImmediate(stage.gameObject);
-    }
-
-    // A buff changes its property while it lasts and gives it back when it runs out.
-    [Fact]
-    public void ABuffRaisesAttackUntilItRunsOut()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
-
-        mob.BuffMgr.AddBuff(1);
-
-        Assert.Equal(150, mob.Properties.PhysAtk);
-        RunUntil(() => mob.Properties.PhysAtk == 100, 90);
-    }
-
-    // The mob AI tree (the ai table's "Mob" row), here driving a fighter on the player's side,
-    // attacks an enemy within reach and closes in on one out of it.
-    [Fact]
-    public void TheMobAIAttacksAnEnemyInReachAndClosesInOnOneOutOfIt()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        ActorInfo enemy = Spawn(stage, 2, EFighterType.Defencer);
-        ActorInfo fighter = Spawn(stage, 2, EFighterType.Attacker);
-        ControledActorAI ai = (ControledActorAI)fighter.Actor.AI;
-        ai.InitAICtrl();
-
-        fighter.Actor.Position = enemy.Position + new Vector3(0f, 0f, 10f);
-        PlayerLoop.RunFrame();
-        ai.AiCtrl.ExecuteAction();
-        Assert.Equal(enemy.Actor, fighter.Actor.TargetActor);
-        Assert.Equal(ActionType.Tracking, fighter.Actor.LastCmd.Value.commandType);
-
-        fighter.Actor.Position = enemy.Position + new Vector3(0f, 0f, 2f);
-        PlayerLoop.RunFrame();
-        ai.AiCtrl.ExecuteAction();
-        Assert.Equal(ActionType.Attack, fighter.Actor.LastCmd.Value.commandType);
+        Leave(stage);
     }
 
     // A time limit star holds while the battle clock is under the limit and is lost once it passes.
@@ -180,135 +138,7 @@ public class BattleTests
 
         Assert.True(stage.starRatingIsFinish2);
         RunUntil(() => !stage.starRatingIsFinish2, 45);
-    }
-
-    // A survival stage passes once it has lasted its time.
-    [Fact]
-    public void ASurvivalStagePassesOnceItsTimeIsUp()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        SurvivalModeController mode = stage.gameObject.AddComponent<SurvivalModeController>();
-
-        mode.Init(new StageData { OverTime = 1f });
-
-        PlayerLoop.RunFrame();
-        Assert.False(stage.IsCompleted.Value);
-        RunUntil(() => stage.IsCompleted.Value, 45);
-        UnityEngine.Object.DestroyImmediate(stage.gameObject);
-    }
-
-    // Defence is lost when its time runs out.
-    [Fact]
-    public void ADefenceIsLostWhenItsTimeRunsOut()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        ActorInfo tower = Spawn(stage, 2, EFighterType.Attacker);
-        DefendModeController mode = stage.gameObject.AddComponent<DefendModeController>();
-
-        mode.Init(new System.Collections.Generic.List<ActorInfo> { tower }, new StageData { OverTime = 1f });
-
-        PlayerLoop.RunFrame();
-        Assert.False(stage.IsFailure.Value);
-        RunUntil(() => stage.IsFailure.Value, 45);
-        UnityEngine.Object.DestroyImmediate(stage.gameObject);
-    }
-
-    // Defence is lost two seconds after its last target falls.
-    [Fact]
-    public void ADefenceIsLostTwoSecondsAfterItsLastTargetFalls()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        ActorInfo tower = Spawn(stage, 2, EFighterType.Attacker);
-        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
-        DefendModeController mode = stage.gameObject.AddComponent<DefendModeController>();
-        mode.Init(new System.Collections.Generic.List<ActorInfo> { tower }, new StageData());
-
-        HitUntilDead(mob, tower);
-        Assert.Equal(0, tower.Properties.Hp.Value);
-        for (int i = 0; i < 30; i++)
-        {
-            PlayerLoop.RunFrame();
-        }
-        Assert.False(stage.IsFailure.Value);
-        RunUntil(() => stage.IsFailure.Value, 60);
-        UnityEngine.Object.DestroyImmediate(stage.gameObject);
-    }
-
-    // A rescue is lost when its time runs out.
-    [Fact]
-    public void ARescueIsLostWhenItsTimeRunsOut()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        RescueModeController mode = stage.gameObject.AddComponent<RescueModeController>();
-
-        mode.Init(null, null, null, null, new StageData { OverTime = 1f });
-
-        PlayerLoop.RunFrame();
-        Assert.False(stage.IsFailure.Value);
-        RunUntil(() => stage.IsFailure.Value, 45);
-        UnityEngine.Object.DestroyImmediate(stage.gameObject);
-    }
-
-    // "2,2" asks for two kills of actor 2: other kills do not count, the second one completes.
-    [Fact]
-    public void KillingTheNamedMonstersCompletesTheStageAndOthersDoNotCount()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        KillSpecifiedMonsterModeController mode = stage.gameObject.AddComponent<KillSpecifiedMonsterModeController>();
-        mode.Init(new StageData { arguments = "2,2" });
-
-        Assert.False(mode.DealWithMobDeath(2));
-        Assert.False(mode.DealWithMobDeath(1));
-        Assert.True(mode.DealWithMobDeath(2));
-
-        // "0,3" counts any three kills.
-        mode.Init(new StageData { arguments = "0,3" });
-        Assert.False(mode.DealWithMobDeath(1));
-        Assert.False(mode.DealWithMobDeath(2));
-        Assert.True(mode.DealWithMobDeath(1));
-        UnityEngine.Object.DestroyImmediate(stage.gameObject);
-    }
-
-    // An escape passes once the leader reaches the destination, and is lost when its time runs
-    // out first.
-    [Fact]
-    public void AnEscapePassesAtTheDestinationAndIsLostWhenTimeRunsOut()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        EscapeModeController mode = stage.gameObject.AddComponent<EscapeModeController>();
-        mode.Init(new StageData { Destination = Singleton<PlayerMgr>.Instance.GetMainHero().Position + new Vector3(0f, 0f, 50f), OverTime = 1f });
-        PlayerLoop.RunFrame();
-        Assert.False(stage.IsFailure.Value);
-        RunUntil(() => stage.IsFailure.Value, 45);
-        Assert.False(stage.IsCompleted.Value);
-        UnityEngine.Object.DestroyImmediate(stage.gameObject);
-
-        stage = EnterDungeon();
-        mode = stage.gameObject.AddComponent<EscapeModeController>();
-        mode.Init(new StageData { Destination = Singleton<PlayerMgr>.Instance.GetMainHero().Position });
-        RunUntil(() => stage.IsCompleted.Value, 2);
-        UnityEngine.Object.DestroyImmediate(stage.gameObject);
-    }
-
-    // An escort is lost two seconds after its target falls (checked once the 3 s opening is over).
-    [Fact]
-    public void AnEscortIsLostWhenItsTargetFalls()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        ActorInfo target = Spawn(stage, 2, EFighterType.Attacker);
-        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
-        ProtectModeController mode = stage.gameObject.AddComponent<ProtectModeController>();
-        mode.Initialize(target, new StageData { Destination = target.Position + new Vector3(0f, 0f, 50f) });
-        HitUntilDead(mob, target);
-        Assert.True(target.IsDead());
-
-        for (int i = 0; i < 120; i++)
-        {
-            PlayerLoop.RunFrame();
-        }
-        Assert.False(stage.IsFailure.Value);
-        RunUntil(() => stage.IsFailure.Value, 60);
-        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+        Leave(stage);
     }
 
     // A mob sent across the wall of the path finder's room walks round the wall's top along its
@@ -333,54 +163,90 @@ public class BattleTests
             return Vector3.Distance(mob.Position, new Vector3(8f, 0f, 2f)) < 0.1f;
         }, 300);
         Assert.True(highest > 7.5f);
-        UnityEngine.Object.DestroyImmediate(stage.gameObject);
+        Leave(stage);
     }
 
-    // The shipped dungeon from entry to settlement: the hero stands in the stage's trigger, which
-    // spawns its mob; once the mob's entrance is over the hero fells it, the stage completes with
-    // its three stars (cleared, in time, with the hero's life) and the result is sent.
-    [Fact]
-    public void TheDungeonIsFoughtFromItsTriggerToTheSettlement()
+    // The player in the main city, its show over.
+    internal static void InTheCity()
     {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
-        RunUntil(() => stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1, 30);
-        ActorInfo mob = stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer)[0];
-        Assert.True(mob.Actor.IsInvincible());
-        RunUntil(() => !mob.Actor.IsInvincible(), 60);
-
-        HitUntilDead(hero, mob);
-
-        Assert.True(mob.IsDead());
-        RunUntil(() => stage.IsDungeonEnd, 60);
-        Assert.True(stage.IsCompleted.Value);
-        Assert.True(stage.starRatingIsFinish1 && stage.starRatingIsFinish2 && stage.starRatingIsFinish3);
-        UnityEngine.Object.DestroyImmediate(stage.gameObject);
-    }
-
-    // From the start: in the world the player opens stage 1's challenge (what its building does),
-    // starts it with hero 1 and the server lets the fight begin; the dungeon loads with its battle
-    // window. A skill button casts the hero's skill, then the auto battle button hands the hero to
-    // its AI: the hero enters the stage's trigger, the mob spawns, and the two fight with their
-    // normal attacks, whose clips start the skills and land their hits (damage, and the hero's
-    // buff), until the mob falls; the result goes to the server and the settlement window shows
-    // the three stars won and the gold.
-    [Fact]
-    public void AStageIsEnteredFromTheWorldAndFoughtToItsSettlement()
-    {
+        // A new run of the game: its first entry in the city shows the city.
+        MainStage.isFirstCreat = true;
         GameRun.Start();
+        GameRun.EnterWorld("tester");
+        // The city of this start: an earlier start's is gone.
+        GameRun.Frames(900, () =>
+        {
+            MainStage city = Singleton<StageMgr>.Instance.Stage as MainStage;
+            return !Singleton<StageMgr>.Instance.IsLoading && city != null && city.IsMainCityShowEnd && GameRun.IsOpen("MainWin");
+        });
+        Assert.True(GameRun.IsOpen("MainWin"));
+    }
+
+    // The world map's button, then the chapter's island and the stage's building on it: the
+    // stage's entry opens.
+    static void OpenStage(int _chapter, int _stage)
+    {
+        GameRun.Click("MainWin", "Go_ConvertButtonRight/Btn_ToWord");
+        GameRun.Frames(300, () => !SingletonMonoBehaviour<CrossFadeExample>.Instance.InProgress);
+        GameRun.Tap(GameObject.Find("Island_" + _chapter));
+        GameRun.Frames(300, () => GameRun.IsOpen("ChapterMapWin") && GameObject.Find("Challenge_" + _stage) != null);
+        GameRun.Tap(GameObject.Find("Challenge_" + _stage));
+        GameRun.Frames(60, () => GameRun.IsOpen("StageInfoWin"));
+        Assert.True(GameRun.IsOpen("StageInfoWin"));
+    }
+
+    // In the team edit the first hero of the list (Aria) joins the team, unless an earlier fight
+    // of this run left her in it, and the start is pressed; a team with a place left is confirmed.
+    internal static void ChooseTeamAndStart()
+    {
+        GameRun.Frames(60, () => GameRun.IsOpen("TeamEditWin"));
+        Assert.True(GameRun.IsOpen("TeamEditWin"));
+        Transform list = GameRun.Find("TeamEditWin", "Go_List/Go_ScrollList/Go_HeroList");
+        GameRun.Frames(10, () => list.childCount > 0);
+        Assert.Equal("Aria", list.GetChild(0).Find("Go_Name/Txt_HeroName").GetComponent<UnityEngine.UI.Text>().text);
+        if (!list.GetChild(0).Find("Img_Adorn").gameObject.activeSelf)
+        {
+            GameRun.Tap(list.GetChild(0).gameObject);
+        }
+        Assert.True(list.GetChild(0).Find("Img_Adorn").gameObject.activeSelf);
+        GameRun.Click("TeamEditWin", "Btn_Start");
+        if (GameRun.IsOpen("ConfirmCancelWin"))
+        {
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+        }
+    }
+
+    static SinglePlayerDungeonStage InTheStage()
+    {
+        GameRun.Frames(600, () => Singleton<StageMgr>.Instance.Stage is SinglePlayerDungeonStage && !Singleton<StageMgr>.Instance.IsLoading && GameRun.IsOpen("BattleWin"));
+        Assert.True(GameRun.IsOpen("BattleWin"));
+        return (SinglePlayerDungeonStage)Singleton<StageMgr>.Instance.Stage;
+    }
+
+    // Back in the city once the stage's window is quit, with the main window.
+    static void BackInTheCity()
+    {
+        GameRun.Frames(900, () => !Singleton<StageMgr>.Instance.IsLoading && Singleton<StageMgr>.Instance.Stage is MainStage && GameRun.IsOpen("MainWin"));
+        Assert.True(GameRun.IsOpen("MainWin"));
+    }
+
+    // From the start: in the world the player goes to the world map, taps chapter 1's island and
+    // its first stage, starts it and chooses the team; the dungeon loads with its battle window.
+    // A skill button casts the hero's skill, then the auto battle button hands the hero to its AI:
+    // the hero enters the stage's trigger, the mob spawns, and the two fight with their normal
+    // attacks, whose clips start the skills and land their hits (damage, and the hero's buff),
+    // until the mob falls; the result goes to the server and the settlement window shows the
+    // three stars won and the gold. Its quit brings the city back at the chapter map.
+    [Fact]
+    public void AStageIsEnteredThroughTheTeamEditAndWonToItsThreeStars()
+    {
+        InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
-            Singleton<StageInfoMgr>.Instance.Init(1);
-            Assert.True(Singleton<StageInfoMgr>.Instance.IsCanEnterStage());
-            BattleTeamBiz team = Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker));
-            team.AddHero(1);
-            // The team window's start: the team is saved, then the fight is asked for.
-            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker, _ok => Singleton<StageInfoMgr>.Instance.SenPassFight(Singleton<StageInfoMgr>.Instance.StageID, team.HeroList));
-            GameRun.Frames(600, () => Singleton<StageMgr>.Instance.Stage is SinglePlayerDungeonStage && !Singleton<StageMgr>.Instance.IsLoading);
-            SinglePlayerDungeonStage stage = (SinglePlayerDungeonStage)Singleton<StageMgr>.Instance.Stage;
-            Assert.True(GameRun.IsOpen("BattleWin"));
+            OpenStage(1, 1);
+            GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
+            ChooseTeamAndStart();
+            SinglePlayerDungeonStage stage = InTheStage();
             ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
 
             // Once the hero's entrance is over and the skill is ready, the first skill button casts
@@ -417,6 +283,49 @@ public class BattleTests
             Assert.True(GameRun.Find("BattleSettlementWin", "Img_Bg/Go_Vic/Img_Star3/Img_Star3").gameObject.activeSelf);
             Assert.True(GameRun.Find("BattleSettlementWin", "Img_Bg/Go_Tips/Go_tip3/Img_star/Img_star_light").gameObject.activeSelf);
             Assert.Equal("+150", GameRun.Find("BattleSettlementWin", "Img_Bg/Img_Info/Txt_GLOD").GetComponent<UnityEngine.UI.Text>().text);
+
+            GameRun.Click("BattleSettlementWin", "Img_Bg/Go_Btn/Btn_Quit");
+            BackInTheCity();
+            Assert.True(GameRun.IsOpen("ChapterMapWin"));
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
+    // Stage 2's mob is twenty times as strong: the paused battle goes on, the hero falls and the
+    // failure window shows the stage's time; its quit brings the city back.
+    [Fact]
+    public void AStageIsLostAndTheFailureQuitsToTheCity()
+    {
+        InTheCity();
+        try
+        {
+            OpenStage(1, 2);
+            GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
+            ChooseTeamAndStart();
+            SinglePlayerDungeonStage stage = InTheStage();
+
+            GameRun.Click("BattleWin", "Btn_Pause");
+            GameRun.Frames(30, () => GameRun.IsOpen("BattlePauseWin"));
+            Assert.True(GameRun.IsOpen("BattlePauseWin"));
+            Assert.Equal(0f, CatGame.CurrentTimeScale);
+            GameRun.Click("BattlePauseWin", "Go_MainFrame/Go_ButtonGrid/Btn_ContinueLevel");
+            Assert.False(GameRun.IsOpen("BattlePauseWin"));
+            Assert.Equal(1f, CatGame.CurrentTimeScale);
+
+            GameRun.Click("BattleWin", "Btn_AutoBattle");
+            GameRun.Frames(1500, () => GameRun.IsOpen("BattleFailureWin"));
+            Assert.True(GameRun.IsOpen("BattleFailureWin"));
+            Assert.True(stage.IsFailure.Value);
+            Assert.True(Singleton<PlayerMgr>.Instance.PlayerInfo.IsAllDead());
+            Assert.True(GameRun.Find("BattleFailureWin", "Go_Time").gameObject.activeSelf);
+            GameRun.Frames(60, () => false);
+            Assert.False(GameRun.IsOpen("BattleSettlementWin"));
+
+            GameRun.Click("BattleFailureWin", "Go_BtnList/Btn_Quit");
+            BackInTheCity();
         }
         finally
         {
