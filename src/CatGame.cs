@@ -233,7 +233,6 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
     /// </summary>
     public void EnterMainStage(bool _forceLoad = false, Action<Action> _onLoadingWinPreClose = null)
     {
-        Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.None;
         Singleton<StageMgr>.Instance.LoadStage(GameStage.MainCity, MainCitySceneName, null, _forceLoad, _onLoadingWinPreClose);
     }
 

@@ -224,6 +224,11 @@ namespace GameServer
                 reply.Remove("_round");
                 reply["_result"] = rounds;
             }
+            else if (_reply == InCodes.ArenaFightResultWin3)
+            {
+                // 竞技场胜利：之后查询对手时报新的排名
+                this.j_data["replies"]["ArenaMatchListOk2"]["_rank"] = reply["_new_rank"].DeepClone();
+            }
             else if (_request == OutCodes.TowerBeginFight)
             {
                 this.i_towerFloor = request["_tower_id"].GetValue<int>();

@@ -184,7 +184,8 @@ namespace UnityEngine
                 Play(graph.states[0].name, 0, 0f);
                 return;
             }
-            int action = Get<int>(StringToHash(graph.actionParameter));
+            // A controller without an action parameter only plays the states it is told to.
+            int action = graph.actionParameter != null ? Get<int>(StringToHash(graph.actionParameter)) : state.action;
             if (action != state.action)
             {
                 foreach (AnimatorStateDescription next in graph.states)

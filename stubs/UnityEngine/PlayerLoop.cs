@@ -86,21 +86,23 @@ namespace UnityEngine
             }
         }
 
-        // The animators of scripts that take OnAnimatorMove step their graphs, then the scripts are told.
+        // The animators of the scripts' objects step their graphs (their clips' events reach the scripts), then
+        // the scripts that take OnAnimatorMove are told.
         static void UpdateAnimators()
         {
             HashSet<Animator> evaluated = new HashSet<Animator>();
             foreach (MonoBehaviour behaviour in s_behaviours.ToArray())
             {
-                MethodInfo onAnimatorMove = MessagesOf(behaviour).OnAnimatorMove;
-                if (onAnimatorMove == null || !behaviour.m_started || !behaviour.m_enableCalled || behaviour.m_destroyed)
+                if (!behaviour.m_started || !behaviour.m_enableCalled || behaviour.m_destroyed)
                     continue;
                 Animator animator = behaviour.GetComponent<Animator>();
                 if ((object)animator == null || !animator.enabled)
                     continue;
                 if (evaluated.Add(animator))
                     animator.Evaluate();
-                Call(behaviour, onAnimatorMove, null);
+                MethodInfo onAnimatorMove = MessagesOf(behaviour).OnAnimatorMove;
+                if (onAnimatorMove != null)
+                    Call(behaviour, onAnimatorMove, null);
             }
         }
 

@@ -169,8 +169,9 @@ public class BattleTests
     // The player in the main city, its show over.
     internal static void InTheCity()
     {
-        // A new run of the game: its first entry in the city shows the city.
+        // A new run of the game: its first entry in the city shows the city, from the airship.
         MainStage.isFirstCreat = true;
+        typeof(MainStageAreaConverter).GetProperty("currentMainStageArea", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, MainStageAreaType.AirShip);
         GameRun.Start();
         GameRun.EnterWorld("tester");
         // The city of this start: an earlier start's is gone.
@@ -180,6 +181,15 @@ public class BattleTests
             return !Singleton<StageMgr>.Instance.IsLoading && city != null && city.IsMainCityShowEnd && GameRun.IsOpen("MainWin");
         });
         Assert.True(GameRun.IsOpen("MainWin"));
+    }
+
+    // The main window's challenge entrance flies to the play modes' island, where the mode's
+    // building (arena, boss, trial, rob, tower, duelist) is tapped.
+    internal static void OpenPlayMode(string _building)
+    {
+        GameRun.Click("MainWin", "Go_Entrance/Btn_Challenge");
+        GameRun.Frames(300, () => GameRun.IsOpen("ChapterMapWin") && GameObject.Find(_building) != null);
+        GameRun.Tap(GameObject.Find(_building));
     }
 
     // The world map's button, then the chapter's island and the stage's building on it: the
@@ -196,8 +206,8 @@ public class BattleTests
     }
 
     // In the team edit the first hero of the list (Aria) joins the team, unless an earlier fight
-    // of this run left her in it, and the start is pressed; a team with a place left is confirmed.
-    internal static void ChooseTeamAndStart()
+    // of this run left her in it.
+    internal static void ChooseTeam()
     {
         GameRun.Frames(60, () => GameRun.IsOpen("TeamEditWin"));
         Assert.True(GameRun.IsOpen("TeamEditWin"));
@@ -209,6 +219,12 @@ public class BattleTests
             GameRun.Tap(list.GetChild(0).gameObject);
         }
         Assert.True(list.GetChild(0).Find("Img_Adorn").gameObject.activeSelf);
+    }
+
+    // ... and the start is pressed; a team with a place left is confirmed.
+    internal static void ChooseTeamAndStart()
+    {
+        ChooseTeam();
         GameRun.Click("TeamEditWin", "Btn_Start");
         if (GameRun.IsOpen("ConfirmCancelWin"))
         {

@@ -18,66 +18,41 @@ public class ModeFightTests
         return Singleton<StageMgr>.Instance.IsLoading ? null : Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage();
     }
 
-    // The main hero's skill 201 hits each monster on the map, a hit a frame, until all have fallen.
-    static void KillTheMonsters(DungeonStage _stage)
+    // The battle window's auto battle fights the mode's stage to its end.
+    static DungeonStage FightOnAuto<T>() where T : DungeonStage
     {
-        KillTheDefenders(_stage, EActorType.Mob);
+        GameRun.Frames(600, () => Loaded() is T && GameRun.IsOpen("BattleWin"));
+        DungeonStage stage = Loaded();
+        Assert.IsType<T>(stage);
+        GameRun.Click("BattleWin", "Btn_AutoBattle");
+        GameRun.Frames(1500, () => GameRun.IsOpen("BattleSettlementWin"));
+        Assert.True(GameRun.IsOpen("BattleSettlementWin"));
+        Assert.True(stage.IsCompleted.Value);
+        return stage;
     }
 
-    // ... or each actor of that type on the defending side.
-    static void KillTheDefenders(DungeonStage _stage, EActorType _type)
-    {
-        List<ActorInfo> actors = new List<ActorInfo>();
-        ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
-        GameRun.Frames(600, () =>
-        {
-            _stage.BattleMgr.GetAllActorList(actors);
-            List<ActorInfo> mobs = actors.FindAll(_a => _a.ActorType == _type && _a.FighterType == EFighterType.Defencer && !_a.IsDead());
-            foreach (ActorInfo mob in mobs)
-            {
-                AttackInfo hit = AttackInfo.Spawn();
-                hit.casterActor = hero.Actor;
-                hit.casterActorInfo = hero;
-                hit.hitData = new HitData();
-                hit.skillInfo = RefSkill.GetRefData(201);
-                hit.skillPhaseInfo = RefSkillPhase.GetRefData(10101);
-                mob.Actor.AttackedDeal.PushAttacked(hit);
-            }
-            return mobs.Count == 0 && actors.Count > 1;
-        });
-    }
-
-    // A tower floor: its fight is asked of the server, its tower stage loads with the tower's
-    // team, its wave is killed and the win's stars go to the server, which keeps them.
+    // The tower's building opens the tower at the server's progress; its challenge goes to the
+    // team edit, the floor's stage is fought on auto battle and its win's stars go to the server,
+    // which keeps them; the settlement's quit goes back to the tower, which shows them.
     [Fact]
-    public void ATowerFloorIsFoughtAndItsWinReportedToTheServer()
+    public void ATowerFloorIsChallengedFromTheTowerAndWon()
     {
-        GameRun.Start();
+        BattleTests.InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
+            BattleTests.OpenPlayMode("tower");
+            GameRun.Frames(120, () => GameRun.IsOpen("TowerWin"));
             ITowerModel tower = Singleton<PersistentMgr>.Instance.GetInterface<ITowerModel>();
-            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Tower;
-            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Tower, EDungeonTeamType.Attacker)).AddHero(1);
-            bool? saved = null;
-            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.Tower, EDungeonTeamType.Attacker, _ok => saved = _ok);
-            GameRun.Frames(120, () => saved != null);
-            Assert.True(saved);
-            tower.TowerBeginFight(3);
-            GameRun.Frames(600, () => Loaded() is TowerDungeonStage);
-            Assert.IsType<TowerDungeonStage>(Loaded());
-            DungeonStage stage = Loaded();
-            KillTheMonsters(stage);
-            GameRun.Frames(300, () => stage.IsCompleted.Value);
-            Assert.True(stage.IsCompleted.Value);
-            GameRun.Frames(300, () => false);
+            int floor = TowerBiz.CurrentTowerId;
+            GameRun.Click("TowerWin", "Go_Bable/Front/Go_LevelInfo/Btn_Challenge");
+            BattleTests.ChooseTeamAndStart();
+            FightOnAuto<TowerDungeonStage>();
 
-            // Opened again, the tower asks the server anew: the floor keeps the stars won.
-            bool? asked = null;
-            tower.RequestTowerInfo(_ok => asked = _ok);
-            GameRun.Frames(120, () => asked != null);
-            Assert.Equal(3, tower.GetTowerTierInfos()[3].star);
-            Assert.Equal(3, tower.GetTowerTierInfos()[3].historystar);
+            GameRun.Click("BattleSettlementWin", "Img_Bg/Go_Btn/Btn_Quit");
+            GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("TowerWin"));
+            Assert.True(GameRun.IsOpen("TowerWin"));
+            Assert.Equal(3, tower.GetTowerTierInfos()[floor].star);
+            Assert.Equal(3, tower.GetTowerTierInfos()[floor].historystar);
         }
         finally
         {
@@ -85,41 +60,32 @@ public class ModeFightTests
         }
     }
 
-    // A poison trial: its attempts and difficulties come from the server, its stage is fought to
-    // the last kill, and the win's stars are reported: the trial keeps them and one attempt less.
+    // The trials' building lists the trials; the poison trial's first difficulty is challenged
+    // through the team edit, its stage fought on auto battle, and the win's stars reported: the
+    // trial keeps them and one attempt less.
     [Fact]
-    public void ATrialIsFoughtAndItsStarsReportedToTheServer()
+    public void ATrialIsChallengedFromItsDifficultyAndWon()
     {
-        GameRun.Start();
+        BattleTests.InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
+            BattleTests.OpenPlayMode("trial");
+            GameRun.Frames(120, () => GameRun.IsOpen("TrialsSelectionWin"));
+            GameRun.Tap(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2").gameObject);
+            GameRun.Frames(120, () => GameRun.IsOpen("TrialsInfoWin"));
+            GameRun.Tap(GameRun.Find("TrialsInfoWin", "Go_DifficultyList/Go_ScrollRect/Go_List/Go_Difficulty0").gameObject);
             ITrialModel trial = Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>();
-            bool? shown = null;
-            trial.RequestTrialDailyActivity(_ok => shown = _ok);
-            GameRun.Frames(120, () => shown != null);
-            shown = null;
-            trial.RequestTrialQueryDifficultyInfo((byte)ETrialType.poison, _ok => shown = _ok);
-            GameRun.Frames(120, () => shown != null);
-            TrialData first = trial.GetCurTrialdataList().Find(_t => _t.refData.id == 301);
+            Assert.Equal(301, trial.GetCurTrialId());
             int attempts = trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times;
+            GameRun.Click("TrialsInfoWin", "Go_TrialsInfo/Btn_Challenge");
+            BattleTests.ChooseTeamAndStart();
+            FightOnAuto<TrialDungeonStage>();
 
-            trial.SetCurTrialId(301);
-            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Trial;
-            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Trial, EDungeonTeamType.Attacker)).AddHero(1);
-            bool? saved = null;
-            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.Trial, EDungeonTeamType.Attacker, _ok => saved = _ok);
-            GameRun.Frames(120, () => saved != null);
-            trial.RequestTrialBeginFight();
-            GameRun.Frames(600, () => Loaded() is TrialDungeonStage);
-            DungeonStage stage = Loaded();
-            Assert.IsType<TrialDungeonStage>(stage);
-
-            KillTheMonsters(stage);
-            GameRun.Frames(300, () => trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times < attempts);
-            Assert.True(stage.IsCompleted.Value);
             Assert.Equal(attempts - 1, trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times);
-            Assert.Equal(3, first.star);
+            Assert.Equal(3, trial.GetCurTrialdataList().Find(_t => _t.refData.id == 301).star);
+            GameRun.Click("BattleSettlementWin", "Img_Bg/Go_Btn/Btn_Quit");
+            GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("TrialsInfoWin"));
+            Assert.True(GameRun.IsOpen("TrialsInfoWin"));
         }
         finally
         {
@@ -127,32 +93,60 @@ public class ModeFightTests
         }
     }
 
-    // An arena opponent is challenged: the server matches the fight, the opponent's team stands
-    // in the arena stage and falls, and the win settled with the server gives the opponent's rank.
+    // The arena's building opens the arena. Its defence team is set in the team edit first; then
+    // Bram's fight button goes to the team edit, whose start has the server match the fight: the
+    // arena's stage loads with both teams, the count down comes and the teams fight on their own
+    // until Bram's falls. The won window counts the rank gained, its draw's chest is tapped shut
+    // and the fight's numbers show; its quit goes back to the arena at the rank won, where the new
+    // best rank's reward shows first.
     [Fact]
-    public void AnArenaFightIsWonAndTheNewRankSettledWithTheServer()
+    public void AnArenaOpponentIsFoughtFromTheArenaAndTheWinSettled()
     {
-        GameRun.Start();
+        BattleTests.InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
-            AsyncArenaModel arena = (AsyncArenaModel)Singleton<PersistentMgr>.Instance.GetInterface<IAsyncArenaData>();
-            AsyncArenaPvpBiz.RequestOpponentInfo();
-            GameRun.Frames(120, () => arena.GetOpponentList().Count > 0);
-            Assert.Equal(12, arena.GetMyRank());
-            OpponentInfo bram = arena.GetOpponentList().Find(_o => _o.name == "Bram");
-            Singleton<PersistentMgr>.Instance.GetInterface<IAsyncBattleHeroData>().SetChallengerRank(bram.rank, bram.TeamViewID, bram.Periodnumber);
+            BattleTests.OpenPlayMode("asyncArena");
+            GameRun.Frames(120, () => GameRun.IsOpen("AsyncArenaWin"));
+            GameRun.Click("AsyncArenaWin", "Go_Content/Go_DefenceTeam/Btn_Edit");
+            BattleTests.ChooseTeam();
+            GameRun.Click("TeamEditWin", "Btn_Save");
+            GameRun.Frames(120, () => GameRun.IsOpen("AsyncArenaWin") && !GameRun.IsOpen("TeamEditWin"));
+            Assert.True(GameRun.IsOpen("AsyncArenaWin"));
+            int fights = Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value;
+            Assert.True(fights > 0);
 
-            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.AsyncBattle, EDungeonTeamType.Attacker)).AddHero(1);
-            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.AsyncBattle, EDungeonTeamType.Attacker, _ok => Singleton<PersistentMgr>.Instance.GetInterface<IAsyncBattleHeroData>().RequestChallengerInformation());
-            GameRun.Frames(600, () => Loaded() is AsyncBattleDungeonStage);
+            GameRun.Click("AsyncArenaWin", "Go_Content/Go_TargetInfo/OpponentInfoRect/Go_OpponentInfoRoot/Go_Target_Win_AsyncArena_2/Btn_Fight");
+            BattleTests.ChooseTeamAndStart();
+            GameRun.Frames(600, () => Loaded() is AsyncBattleDungeonStage && GameRun.IsOpen("AsyncBattleWin"));
             AsyncBattleDungeonStage stage = (AsyncBattleDungeonStage)Loaded();
             Assert.Single(stage.DefencerTeam);
+            Assert.Equal("Bram", GameRun.Find("AsyncBattleWin", "Go_TeamInfo2/Go_PlayerName/Text_PlayerName").GetComponent<UnityEngine.UI.Text>().text);
+            // The stage's entry brings the count down up (the arena's runs out at once).
+            GameRun.Frames(300, () => Singleton<UIWindowController>.Instance.GetWindowGameObject("CountDownWin") != null);
+            Assert.NotNull(Singleton<UIWindowController>.Instance.GetWindowGameObject("CountDownWin"));
 
-            KillTheDefenders(stage, EActorType.Player);
-            GameRun.Frames(300, () => arena.GetMyRank() != 12);
+            GameRun.Frames(1800, () => GameRun.IsOpen("BattleDrawWin"));
             Assert.Equal(PVPCompleteType.AttackerWin, stage.CompleteType.Value);
-            Assert.Equal(5, arena.GetMyRank());
+            Assert.True(GameRun.IsOpen("AsyncArenaBattleWinWin"));
+            Assert.Equal("5", GameRun.Find("AsyncArenaBattleWinWin", "Go_RankUp/Go_CurrentRank/Txt_CurrentRankNum").GetComponent<UnityEngine.UI.Text>().text);
+            GameRun.Frames(300, () => GameRun.Find("AsyncArenaBattleWinWin", "Btn_Quit").gameObject.activeSelf);
+            GameRun.Tap(Singleton<UIWindowController>.Instance.GetWindowGameObject("BattleDrawWin"));
+            Assert.False(GameRun.IsOpen("BattleDrawWin"));
+            GameRun.Click("AsyncArenaBattleWinWin", "Btn_DataStatistics");
+            GameRun.Frames(30, () => GameRun.IsOpen("BattleDateInfoWin"));
+            Assert.True(GameRun.IsOpen("BattleDateInfoWin"));
+            GameRun.Click("BattleDateInfoWin", "Go_DateInfo/Btn_close");
+
+            GameRun.Click("AsyncArenaBattleWinWin", "Btn_Quit");
+            // Back at the arena, the new best rank's reward shows first.
+            GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("AsyncArenaWin") && GameRun.IsOpen("ArenaRecordRewardWin"));
+            Assert.True(GameRun.IsOpen("ArenaRecordRewardWin"));
+            Assert.Equal("12", GameRun.Find("ArenaRecordRewardWin", "Go_Rank/Txt_OldRank").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("5", GameRun.Find("ArenaRecordRewardWin", "Go_Rank/Txt_NewRank").GetComponent<UnityEngine.UI.Text>().text);
+            GameRun.Click("ArenaRecordRewardWin", "Btn_Confirm");
+            Assert.False(GameRun.IsOpen("ArenaRecordRewardWin"));
+            Assert.Equal("5", GameRun.Find("AsyncArenaWin", "Go_Content/Go_PlayerInfo/Go_RankInfo/Go_Rank/Go_RankNum/Txt_PlayRankNum").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(fights - 1, Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value);
         }
         finally
         {
