@@ -154,36 +154,72 @@ public class ModeFightTests
         }
     }
 
-    // A shard is robbed from the start: the duel is played, the winner's blow lands on the other,
-    // and at the end of its attack the won rob's window shows the gold the server gave; its button
-    // ends the rob.
+    // The rob's building opens the rob window. Its record button lists who came to rob the
+    // player. The pyx is chosen from the list, and its missing shard tapped lists the opponents
+    // who hold it: Cora's rob button plays the duel, whose won window shows the gold the server
+    // gave and ends the rob, the shard now held; Bram robbed on for the pyx's third shard runs
+    // round after round until the shard is taken.
     [Fact]
-    public void ARobDuelIsFoughtAndTheWonRobSettled()
+    public void AShardIsRobbedFromTheRobWindow()
     {
-        GameRun.Start();
+        BattleTests.InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
-            RobBiz rob = ModesTests.ShardChosenToRob();
+            BattleTests.OpenPlayMode("rob");
+            GameRun.Frames(120, () => GameRun.IsOpen("RobWin"));
+            GameRun.Click("RobWin", "Go_Rob/Btn_Record");
+            GameRun.Frames(120, () => GameRun.IsOpen("RobRecordWin"));
+            Assert.Equal("Dain", Label("RobRecordWin", "Go_RobRecord/Go_RecordList/Go_Record0/Txt_Name"));
+            Assert.True(GameRun.Find("RobRecordWin", "Go_RobRecord/Go_RecordList/Go_Record0/Img_Kept").gameObject.activeSelf);
+            Assert.False(GameRun.Find("RobRecordWin", "Go_RobRecord/Go_RecordList/Go_Record1").gameObject.activeSelf);
+            GameRun.Click("RobRecordWin", "Go_RobRecord/Btn_Close");
 
-            rob.QuickRobReq(62, 5001, 1, 5102, 1);
+            string pyx = "Go_Rob/Go_Shard/Go_Quality_2/";
+            GameRun.Tap(GameRun.Find("RobWin", "Go_Rob/Go_TreasureList/Go_Layout").GetChild(0).gameObject);
+            GameRun.Tap(GameRun.Find("RobWin", pyx + "Go_Shard_2").gameObject);
+            GameRun.Frames(120, () => GameRun.IsOpen("RobPlayerListWin"));
+            string players = "Go_RobPlayerList/Go_PlayerList/Go_Player";
+            Assert.Equal("Bram", Label("RobPlayerListWin", players + "0/Txt_Name"));
+            Assert.Equal("60%", Label("RobPlayerListWin", players + "0/Go_Probability/Txt_Num"));
+            Assert.Equal("Cora", Label("RobPlayerListWin", players + "1/Txt_Name"));
+            Assert.False(GameRun.Find("RobPlayerListWin", players + "2").gameObject.activeSelf);
+
+            GameRun.Click("RobPlayerListWin", players + "1/Btn_Rob");
             GameRun.Frames(120, () => GameRun.IsOpen("RobBattleWin"));
-            Assert.True(GameRun.IsOpen("RobBattleWin"));
-            Assert.Equal("Cora", GameRun.Find("RobBattleWin", "Go_RobBattle/Go_EnemyInfo/Go_Name/Txt_Name").GetComponent<UnityEngine.UI.Text>().text);
-            GameRun.Frames(120, () => GameRun.IsOpen("RobVictoryWin"));
-            Assert.True(GameRun.IsOpen("RobVictoryWin"));
-            Assert.Equal("120", GameRun.Find("RobVictoryWin", "Go_Gold/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.Equal(1, rob.GetRobFragmentModelWithItemId(5001).GetFragmenRewardWithFragmentId(5102).Count);
-
+            Assert.False(GameRun.IsOpen("RobPlayerListWin"));
+            Assert.Equal("Cora", Label("RobBattleWin", "Go_RobBattle/Go_EnemyInfo/Go_Name/Txt_Name"));
+            GameRun.Frames(300, () => GameRun.IsOpen("RobVictoryWin"));
+            Assert.Equal("120", Label("RobVictoryWin", "Go_Gold/Txt_Num"));
             GameRun.Click("RobVictoryWin", "Btn_Confirm");
             Assert.False(GameRun.IsOpen("RobBattleWin"));
             Assert.False(GameRun.IsOpen("RobVictoryWin"));
-            rob.Clear();
+
+            // The shard taken no longer asks for opponents; the pyx's third does.
+            GameRun.Tap(GameRun.Find("RobWin", pyx + "Go_Shard_2").gameObject);
+            GameRun.Frames(30, () => false);
+            Assert.False(GameRun.IsOpen("RobPlayerListWin"));
+            GameRun.Tap(GameRun.Find("RobWin", pyx + "Go_Shard_3").gameObject);
+            GameRun.Frames(120, () => GameRun.IsOpen("RobPlayerListWin"));
+            GameRun.Click("RobPlayerListWin", players + "0/Btn_RobRepeat");
+            GameRun.Frames(120, () => GameRun.IsOpen("RobingWin"));
+            Assert.False(GameRun.IsOpen("RobPlayerListWin"));
+            string rounds = "Go_RobRecord/Go_RecordList/Content/Go_Record";
+            GameRun.Frames(60, () => GameRun.Find("RobingWin", rounds + "1").gameObject.activeSelf);
+            Assert.Equal("100", Label("RobingWin", rounds + "0/Go_Gold/Txt_Num"));
+            Assert.Equal("2", Label("RobingWin", rounds + "1/Go_Round/Txt_Times"));
+            GameRun.Click("RobingWin", "Go_RobRecord/Go_ConfirmLayout/Btn_Confirm");
+            Assert.False(GameRun.IsOpen("RobingWin"));
+            Assert.True(GameRun.IsOpen("RobWin"));
         }
         finally
         {
             GameRun.End();
         }
+    }
+
+    static string Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<UnityEngine.UI.Text>().text;
     }
 
     // A boss raid: the leader's team is made and its heroes set, the fight begun goes to the fight
