@@ -134,7 +134,60 @@ public class AutoFightMgr : Singleton<AutoFightMgr>
         {
             UgcAutofight();
         }
+        else if (Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Online)
+        {
+            OnlineAutofight();
+        }
     }
+
+    #region 联网战斗
+
+    /// <summary>
+    /// Online the hero has no AI: it walks to the first living enemy, its moves going to the fight
+    /// server, and once that enemy is within its normal attack's reach it attacks, the fight
+    /// server deciding the attack and taking its hits.
+    /// </summary>
+    private void OnlineAutofight()
+    {
+        Actor actor = Singleton<PlayerMgr>.Instance.GetMainHero();
+        if (actor == null)
+        {
+            Closedfire();
+            return;
+        }
+        if (actor.IsAttacking || !actor.IsNormal)
+        {
+            return;
+        }
+        // Online the fight's heroes are kept by the fight manager, not in the stage's groups.
+        DungeonStage stage = Singleton<StageMgr>.Instance.Stage as DungeonStage;
+        stage.BattleMgr.GetAllActorList(actorInfoList);
+        ActorInfo enemy = null;
+        for (int i = 0; i < actorInfoList.Count && enemy == null; i++)
+        {
+            if (actorInfoList[i].GroupID != actor.ActorData.GroupID && actorInfoList[i].Actor != null && !actorInfoList[i].IsDead())
+            {
+                enemy = actorInfoList[i];
+            }
+        }
+        if (enemy == null)
+        {
+            return;
+        }
+        // A distance of 20000 reaches 2 units.
+        float reach = RefSkill.GetRefData(actor.ActorData.Refdata.normalAttack[0]).Distance_f * 0.0001f;
+        if (VectorUtil.GetSqrMagnitudeFromXZ(actor.Position, enemy.Position) <= reach * reach)
+        {
+            actor.DoCommonAttack();
+        }
+        else
+        {
+            actor.UsePathFinding = true;
+            actor.PushAct(ActionCmd.TrackingTarget(enemy.Actor.transform, 0.5f));
+        }
+    }
+
+    #endregion
 
     #region 守护模式
 

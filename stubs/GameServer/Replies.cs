@@ -320,6 +320,13 @@ namespace GameServer
                 this.d_fightHp.Clear();
                 notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.FSFinishFightNotify, Encoding.UTF8.GetBytes(new JsonObject { ["_win"] = true }.ToJsonString())));
             }
+            else if (_request == OutCodes.BossSummon && _reply == InCodes.OpOk)
+            {
+                // 召唤的魔王按它的进度等级来入侵，限时一小时
+                JsonNode progress = this.j_data["replies"]["BossQueryBossProgressOk"]["_progress_set"].AsArray().First(_p => _p["_boss_id"].GetValue<int>() == request["_boss_id"].GetValue<int>());
+                JsonObject trigger = new JsonObject { ["_boss_id"] = request["_boss_id"].DeepClone(), ["_level"] = progress["_boss_level"].DeepClone(), ["_seconds_left"] = 3600 };
+                notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.BossTriggerNotify, Encoding.UTF8.GetBytes(trigger.ToJsonString())));
+            }
             if (this.j_data["fights"][_request.ToString()] != null && _reply == InCodes.OpOk)
             {
                 this.j_fight = this.j_data["fights"][_request.ToString()];

@@ -222,68 +222,82 @@ public class ModeFightTests
         return GameRun.Find(_window, _path).GetComponent<UnityEngine.UI.Text>().text;
     }
 
-    // A boss raid: the leader's team is made and its heroes set, the fight begun goes to the fight
-    // server, whose session loads the boss's stage; the boss walks as the fight server moves it,
-    // takes the hurt of the leader's hits, falls, and the won raid's rewards come.
+    // The boss raid's building opens the raid's overview with the boss met, its lucky heroes and
+    // random rewards. The boss summoned, the box raises a team against it: the team's window
+    // shows the player as its leader, the team edit saves the raid's team, a player is invited.
+    // The raid is started on the fight server, whose boss walks to the hero that the battle
+    // window's auto battle sends to it; the hero's hits fell it, and the won raid's window shows
+    // the damage dealt and the fight's numbers; its quit brings the city back.
     [Fact]
-    public void ABossRaidIsPreparedAndFought()
+    public void ABossRaidIsSummonedAndFoughtOnAuto()
     {
         // The raid's notifies are taken by a processor the main window makes once a run: a new
         // run of the game makes its own, on its own session.
         typeof(Singleton<BossInvadeMsgProcessor>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-        GameRun.Start();
+        BattleTests.InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
-            // The raid is begun from the main city once it stands; its main window takes the
-            // raid's processor, as here.
-            GameRun.Frames(600, () => InTheCity());
-            Assert.NotNull(Singleton<BossInvadeMsgProcessor>.Instance);
-            BossInvadeModel boss = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
-            bool? done = null;
-            boss.RequestCreateTeam(_ok => done = _ok);
-            GameRun.Frames(120, () => done != null);
-            done = null;
-            boss.RequestSetForm(new List<int> { 1 }, 0, (_ok, _power) => done = _ok);
-            GameRun.Frames(120, () => done != null);
-            Assert.True(done);
+            BattleTests.OpenPlayMode("boss");
+            GameRun.Frames(120, () => GameRun.IsOpen("BossInvadeInfoWin"));
+            string info = "Go_BossAttackInfo/";
+            string boss = info + "Go_BossInfoList/Go_ScrollRect/Content/Go_BossAttackInfoItem0/Go_BossInfo/Txt_Name";
+            GameRun.Frames(30, () => Label("BossInvadeInfoWin", boss) != string.Empty);
+            Assert.Equal("Slime", Label("BossInvadeInfoWin", boss));
+            GameRun.Click("BossInvadeInfoWin", info + "Go_BtnList/Btn_LuckyHero");
+            GameRun.Frames(30, () => GameRun.IsOpen("BossInvadeLuckyHeroWin"));
+            Assert.Equal("Aria", Label("BossInvadeLuckyHeroWin", "Go_LuckyHero/Go_HeroList/Go_LuckyHero0/Txt_Name"));
+            Assert.Equal("1.5", Label("BossInvadeLuckyHeroWin", "Go_LuckyHero/Go_HeroList/Go_LuckyHero0/Txt_Ratio"));
+            GameRun.Click("BossInvadeLuckyHeroWin", "Go_LuckyHero/Btn_Close");
+            GameRun.Click("BossInvadeInfoWin", info + "Go_RewardList/Go_List/Btn_RandomReward");
+            GameRun.Frames(30, () => GameRun.IsOpen("BossRandomRewardWin"));
+            Transform rewards = GameRun.Find("BossRandomRewardWin", "Go_RandomRewardInfo/Panel_RandomReward/Go_Container");
+            Assert.Equal(2, rewards.childCount);
+            Assert.True(rewards.GetChild(1).Find("Txt_UnLock").gameObject.activeSelf);
+            GameRun.Click("BossRandomRewardWin", "Go_RandomRewardInfo/Btn_Close");
 
-            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.BossInvade;
-            done = null;
-            boss.RequestBeginFight(_ok => done = _ok);
-            GameRun.Frames(600, () => Loaded() is MultiDungeonStage);
-            Assert.IsType<MultiDungeonStage>(Loaded());
+            GameRun.Click("BossInvadeInfoWin", info + "Btn_Summon");
+            GameRun.Frames(120, () => GameRun.IsOpen("BossInvadeConfirmWin"));
+            GameRun.Click("BossInvadeConfirmWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            GameRun.Frames(120, () => GameRun.IsOpen("BossInvadePrepareWin"));
+            string leader = "Go_BossInvadePrepare/Go_TeamList/Go_TeamInfo0/Go_TeamEdit/";
+            Assert.Equal("Aria", Label("BossInvadePrepareWin", leader + "Go_PlayerName/Txt_Name"));
+            GameRun.Click("BossInvadePrepareWin", leader + "Go_BtnList/Btn_TeamEdit");
+            BattleTests.ChooseTeam();
+            GameRun.Click("TeamEditWin", "Btn_Save");
+            GameRun.Frames(120, () => GameRun.IsOpen("BossInvadePrepareWin") && !GameRun.IsOpen("TeamEditWin"));
+            Assert.True(GameRun.IsOpen("BossInvadePrepareWin"));
+
+            GameRun.Click("BossInvadePrepareWin", "Go_BossInvadePrepare/Go_TeamList/Go_TeamInfo1/Btn_Invite");
+            GameRun.Frames(120, () => GameRun.IsOpen("BossInvadeInviteWin"));
+            string invitee = "Go_Invite/Go_ScrollRect/Content/Go_Invitee1/";
+            GameRun.Frames(30, () => Label("BossInvadeInviteWin", invitee + "Go_PlayerInfo/Txt_Name") == "Cora");
+            Assert.Equal("Cora", Label("BossInvadeInviteWin", invitee + "Go_PlayerInfo/Txt_Name"));
+            GameRun.Click("BossInvadeInviteWin", invitee + "Btn_Invite");
+            GameRun.Frames(60, () => GameRun.Find("BossInvadeInviteWin", invitee + "Txt_Invited").gameObject.activeSelf);
+            Assert.True(GameRun.Find("BossInvadeInviteWin", invitee + "Txt_Invited").gameObject.activeSelf);
+            GameRun.Click("BossInvadeInviteWin", "Go_Invite/Btn_Close");
+
+            // No teammate has joined yet: the box asks whether to fight alone.
+            GameRun.Click("BossInvadePrepareWin", "Go_BossInvadePrepare/Btn_Start");
+            Assert.True(GameRun.IsOpen("ConfirmCancelWin"));
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
             NetBattleMgr fight = Singleton<NetBattleMgr>.Instance;
-            GameRun.Frames(300, () => fight.IsStage_GameBegin);
+            GameRun.Frames(600, () => Loaded() is MultiDungeonStage && fight.IsStage_GameBegin && GameRun.IsOpen("BattleWin"));
             Assert.True(fight.IsStage_GameBegin);
-
-            // The leader moves: the fight server sets the boss walking to him, and the boss walks.
             ActorInfo bossActor = fight.GetNetHero(2).ActorInfo;
-            Vector3 start = fight.GetNetHero(1).ActorInfo.Actor.Position;
-            Vector3 bossStart = bossActor.Actor.Position;
-            ProtoSender.Send_FSMove(1, start.x, start.z, 90f, 90f, 5f, 0, fight.DungeonDurationMs, (_send, _recv) => { });
-            GameRun.Frames(30, () => false);
-            Assert.True(Vector3.Distance(bossActor.Actor.Position, start) < Vector3.Distance(bossStart, start) - 0.5f);
+            GameRun.Click("BattleWin", "Btn_AutoBattle");
+            GameRun.Frames(900, () => GameRun.IsOpen("BossInvadeVictoryWin"));
+            Assert.True(bossActor.IsDead());
+            Assert.True(GameRun.IsOpen("BossInvadeVictoryWin"));
+            Assert.Equal("500", Label("BossInvadeVictoryWin", "Go_BossRaid/Go_KillInfo/Txt_Dmg"));
+            GameRun.Click("BossInvadeVictoryWin", "Btn_DataStatistics");
+            GameRun.Frames(30, () => GameRun.IsOpen("MultiPVEDataWin"));
+            Assert.True(GameRun.IsOpen("MultiPVEDataWin"));
+            GameRun.Click("MultiPVEDataWin", "Go_DateInfo/Btn_close");
 
-            // Two hits on the boss, as the leader's skill reports them: the fight server's hurt
-            // takes its health, the second fells it and the raid is won.
-            for (int i = 0; i < 2; i++)
-            {
-                List<NetClient.FSSkillHitTarget> targets = new List<NetClient.FSSkillHitTarget> { new NetClient.FSSkillHitTarget { _hero_inst_id = 2, _x = 0f, _z = 5f } };
-                ProtoSender.Send_FSSkillHit(1, start.x, start.z, 90f, 201, 1, targets, fight.DungeonDurationMs, (_send, _recv) =>
-                {
-                    NetClient.FSSkillHitOk hit = new NetClient.FSSkillHitOk();
-                    _recv.UnPack(hit);
-                    fight.DealHitRess(201, 1, 1, hit._hit_results);
-                });
-                GameRun.Frames(30, () => false);
-                if (i == 0)
-                {
-                    Assert.Equal(250, bossActor.Properties.Hp.Value);
-                }
-            }
-            GameRun.Frames(600, () => boss.bossRewardTimes == 2);
-            Assert.Equal(2, boss.bossRewardTimes);
+            GameRun.Click("BossInvadeVictoryWin", "Btn_Quit");
+            GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("MainWin"));
+            Assert.True(GameRun.IsOpen("MainWin"));
         }
         finally
         {
