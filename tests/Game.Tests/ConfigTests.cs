@@ -57,6 +57,38 @@ public class ConfigTests
         Assert.DoesNotContain("Exception:", log.ToString());
     }
 
+    // A player who switched to French starts the next run with the French tables alone: they hold
+    // a text for every key the English ones do, so no tip is left empty and no formatted one fails.
+    // The choice is kept on a device of its own, so no other run reads it.
+    [Fact]
+    public void AFrenchStartHasATextForEveryKeyOfTheEnglishOne()
+    {
+        string persistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_PATH");
+        string device = Path.Combine(Path.GetTempPath(), "FrenchDevice" + Environment.ProcessId);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", device);
+        Dictionary<string, string> texts = Singleton<RefDataMgr>.Instance.language;
+        try
+        {
+            WithLocalAssets(() =>
+            {
+                texts.Clear();
+                Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+                List<string> english = new List<string>(texts.Keys);
+                LanguageSelectedWin.currentLanguageType = "FR";
+                texts.Clear();
+                Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
+                Assert.Equal("Annuler", texts["Cancel"]);
+                Assert.Empty(english.FindAll(_key => !texts.ContainsKey(_key)));
+            });
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", persistent);
+            Directory.Delete(device, true);
+            texts.Clear();
+        }
+    }
+
     [Fact]
     public void ATextLineBecomesARowKeyedByItsFirstField()
     {
