@@ -223,7 +223,8 @@ public class ModeFightTests
     }
 
     // The boss raid's building opens the raid's overview with the boss met, its lucky heroes and
-    // random rewards. The boss summoned, the box raises a team against it: the team's window
+    // random rewards. The boss under way is left and another summoned; the box raises a team
+    // against it: the team's window
     // shows the player as its leader, the team edit saves the raid's team, a player is invited.
     // The raid is started on the fight server, whose boss walks to the hero that the battle
     // window's auto battle sends to it; the hero's hits fell it, and the won raid's window shows
@@ -255,6 +256,11 @@ public class ModeFightTests
             Assert.True(rewards.GetChild(1).Find("Txt_UnLock").gameObject.activeSelf);
             GameRun.Click("BossRandomRewardWin", "Go_RandomRewardInfo/Btn_Close");
 
+            // The player's boss under way is left, so another can be summoned.
+            Assert.True(GameRun.Find("BossInvadeInfoWin", info + "Go_BossBtn").gameObject.activeSelf);
+            GameRun.Click("BossInvadeInfoWin", info + "Go_BossBtn/Btn_Abandon");
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            GameRun.Frames(120, () => GameRun.Find("BossInvadeInfoWin", info + "Btn_Summon").gameObject.activeSelf);
             GameRun.Click("BossInvadeInfoWin", info + "Btn_Summon");
             GameRun.Frames(120, () => GameRun.IsOpen("BossInvadeConfirmWin"));
             GameRun.Click("BossInvadeConfirmWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
