@@ -232,9 +232,6 @@ public class ModeFightTests
     [Fact]
     public void ABossRaidIsSummonedAndFoughtOnAuto()
     {
-        // The raid's notifies are taken by a processor the main window makes once a run: a new
-        // run of the game makes its own, on its own session.
-        typeof(Singleton<BossInvadeMsgProcessor>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         BattleTests.InTheCity();
         try
         {
@@ -311,40 +308,57 @@ public class ModeFightTests
         }
     }
 
-    // A duel is joined over the fight session: the queue's match sends the player to the fight
-    // server, the opponent's hero walks as the fight server moves it, and the player's hit takes
-    // the fight server's hurt from it.
+    // The duelist's building opens the duelist's arena; its attack goes to the team edit, whose
+    // start queues the player for a duel. Matched, the fight server's duel loads with the duel's
+    // battle window, Bram standing across. A finger on the stick walks the hero to him, the fight
+    // server sending him to meet the hero, and the attack button's blows fell him; the won window
+    // counts the score gained and shows each side's damage, and its quit goes back to the
+    // duelist's arena.
     [Fact]
-    public void AMultiplayerFightIsJoinedAndItsMovesAndHitsApplied()
+    public void ADuelIsJoinedFromTheDuelistsArenaAndWon()
     {
-        GameRun.Start();
+        BattleTests.InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
-            GameRun.Frames(600, () => InTheCity());
-            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Duelist;
-            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Duelist, EDungeonTeamType.Attacker)).AddHero(1);
-            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.Duelist, EDungeonTeamType.Attacker, _ok => Singleton<PersistentMgr>.Instance.GetInterface<IDuelistModel>().JoinFightQueue());
+            BattleTests.OpenPlayMode("duelist");
+            GameRun.Frames(120, () => GameRun.IsOpen("DuelistMainWin"));
+            GameRun.Click("DuelistMainWin", "Go_DuelistMain/Btn_Attack");
+            BattleTests.ChooseTeamAndStart();
             NetBattleMgr fight = Singleton<NetBattleMgr>.Instance;
-            GameRun.Frames(600, () => Loaded() is MultiDungeonStage && fight.IsStage_GameBegin);
-            Assert.True(fight.IsStage_GameBegin);
+            GameRun.Frames(600, () => Loaded() is MultiDungeonStage && fight.IsStage_GameBegin && GameRun.IsOpen("DuelistBattleWin"));
+            Assert.True(GameRun.IsOpen("DuelistBattleWin"));
+            Assert.Equal("Bram", Label("DuelistBattleWin", "Go_TeamInfo2/Go_PlayerInfo/Text_PlayerName"));
+            ActorInfo hero = fight.GetNetHero(1).ActorInfo;
+            ActorInfo bram = fight.GetNetHero(2).ActorInfo;
+            GameRun.Frames(300, () => !hero.Actor.IsInvincible());
 
-            ActorInfo opponent = fight.GetNetHero(2).ActorInfo;
-            Vector3 start = fight.GetNetHero(1).ActorInfo.Actor.Position;
-            Vector3 opponentStart = opponent.Actor.Position;
-            ProtoSender.Send_FSMove(1, start.x, start.z, 90f, 90f, 5f, 0, fight.DungeonDurationMs, (_send, _recv) => { });
-            GameRun.Frames(30, () => false);
-            Assert.True(Vector3.Distance(opponent.Actor.Position, start) < Vector3.Distance(opponentStart, start) - 0.5f);
+            Input.PutDown(1, new Vector2(200, 200));
+            GameRun.Frames(2, () => false);
+            Input.Move(1, new Vector2(200, 300));
+            GameRun.Frames(90, () => Vector3.Distance(hero.Position, bram.Position) < 1.5f);
+            Input.Lift(1);
+            Assert.True(Vector3.Distance(hero.Position, bram.Position) < 2f);
 
-            List<NetClient.FSSkillHitTarget> targets = new List<NetClient.FSSkillHitTarget> { new NetClient.FSSkillHitTarget { _hero_inst_id = 2, _x = 0f, _z = 5f } };
-            ProtoSender.Send_FSSkillHit(1, start.x, start.z, 90f, 201, 1, targets, fight.DungeonDurationMs, (_send, _recv) =>
+            GameRun.Frames(900, () =>
             {
-                NetClient.FSSkillHitOk hit = new NetClient.FSSkillHitOk();
-                _recv.UnPack(hit);
-                fight.DealHitRess(201, 1, 1, hit._hit_results);
+                if (!bram.IsDead())
+                {
+                    GameRun.Click("DuelistBattleWin", "Go_HeroSkill/Btn_CommonAttack");
+                }
+                return GameRun.IsOpen("AsyncArenaBattleWinWin");
             });
-            GameRun.Frames(30, () => opponent.Properties.Hp.Value < 900);
-            Assert.Equal(650, opponent.Properties.Hp.Value);
+            Assert.True(bram.IsDead());
+            Assert.True(GameRun.IsOpen("AsyncArenaBattleWinWin"));
+            GameRun.Frames(600, () => GameRun.Find("AsyncArenaBattleWinWin", "Btn_Quit").gameObject.activeSelf);
+            Assert.Equal("1009", Label("AsyncArenaBattleWinWin", "Go_PeakBattleScoreUp/Go_Current/Txt_CurrentNum"));
+            GameRun.Click("AsyncArenaBattleWinWin", "Btn_DataStatistics");
+            GameRun.Frames(30, () => GameRun.IsOpen("BattleDateInfoWin"));
+            Assert.Equal("Bram", Label("BattleDateInfoWin", "Go_DateInfo/Txt_EnemyName"));
+            Assert.Equal("900", Label("BattleDateInfoWin", "Go_DateInfo/Go_PlayerHero/Go_PlayerHero1/Txt_damage"));
+            GameRun.Click("BattleDateInfoWin", "Go_DateInfo/Btn_close");
+            GameRun.Click("AsyncArenaBattleWinWin", "Btn_Quit");
+            GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("DuelistMainWin"));
+            Assert.True(GameRun.IsOpen("DuelistMainWin"));
         }
         finally
         {
