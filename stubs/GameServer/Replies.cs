@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
+using Microsoft.Data.Sqlite;
 using NetClient;
 
 namespace GameServer
@@ -53,12 +54,15 @@ namespace GameServer
         private int i_towerFloor;
         // 玩家本次运行的货币与道具
         private Account a_account;
+        // 游戏的表（数据库文件），队伍升级查它
+        private string s_tables;
         // 数据文件 guildless 中的账号不在公会里，创建公会后在它里面（为会长）：账号及其公会
         private Dictionary<string, JsonObject> d_guilds = new Dictionary<string, JsonObject>();
 
         public Replies(int _port, string _data, string _tables)
         {
             this.i_port = _port;
+            this.s_tables = _tables;
             this.j_data = JsonNode.Parse(_data).AsObject();
             this.a_account = new Account(this.j_data, _tables, _building =>
             {
@@ -323,7 +327,60 @@ namespace GameServer
                 reply["_second"] = now.Second;
             }
             _changes.AddRange(this.a_account.Settle(_request.ToString(), request, cost, _reply, own != null ? reply : null));
+            if (_reply == InCodes.CustomPassResult2Ok)
+            {
+                // 通关的队伍经验：先于答复通知，升级的话连同升级通知
+                _changes.AddRange(this.TeamExp(reply));
+            }
             return Encoding.UTF8.GetBytes(reply.ToJsonString());
+        }
+
+        /// <summary>
+        /// A won stage's team experience (item 4 of its bosses' reward, as the settlement shows it)
+        /// goes to the player's team: each level's experience (RefPlayerExp) filled raises the team a
+        /// level. The notifies: a level-up's (before the level's own, which the client compares
+        /// with), then the team's level and experience.
+        /// </summary>
+        private List<KeyValuePair<InCodes, byte[]>> TeamExp(JsonObject _reply)
+        {
+            List<KeyValuePair<InCodes, byte[]>> notifies = new List<KeyValuePair<InCodes, byte[]>>();
+            JsonArray items = _reply["_bosses_reward"]?["_item_set"] as JsonArray;
+            long gained = items == null ? 0 : items.Where(_i => _i["_item_id"].GetValue<int>() == 4).Sum(_i => _i["_quantity"].GetValue<long>());
+            if (gained <= 0)
+            {
+                return notifies;
+            }
+            JsonObject player = this.j_data["player"].AsObject();
+            int level = player["_level"].GetValue<int>();
+            long exp = player["_exp"].GetValue<long>() + gained;
+            bool up = false;
+            using (SqliteConnection tables = new SqliteConnection("Data Source=" + this.s_tables + ";Mode=ReadOnly"))
+            {
+                tables.Open();
+                while (true)
+                {
+                    SqliteCommand command = tables.CreateCommand();
+                    command.CommandText = "select PlayerExp from RefPlayerExp where Level = @level and exists (select 1 from RefPlayerExp where Level = @level + 1)";
+                    command.Parameters.AddWithValue("@level", level);
+                    object need = command.ExecuteScalar();
+                    if (need == null || exp < Convert.ToInt64(need))
+                    {
+                        break;
+                    }
+                    exp -= Convert.ToInt64(need);
+                    level++;
+                    up = true;
+                }
+            }
+            player["_level"] = level;
+            player["_exp"] = exp;
+            if (up)
+            {
+                JsonObject reward = new JsonObject { ["_hero_set"] = new JsonArray(), ["_equip_set"] = new JsonArray(), ["_item_set"] = new JsonArray() };
+                notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.UpdateTeamLevelUpRewardNotify, Encoding.UTF8.GetBytes(new JsonObject { ["_level"] = level, ["_reaward"] = reward }.ToJsonString())));
+            }
+            notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.UpdateTeamLevelNotify, Encoding.UTF8.GetBytes(new JsonObject { ["_level"] = level, ["_exp"] = exp }.ToJsonString())));
+            return notifies;
         }
 
         /// <summary>

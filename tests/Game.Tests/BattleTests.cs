@@ -273,6 +273,13 @@ public class BattleTests
         InTheCity();
         try
         {
+            // The main window shows the team's power, counting up to it.
+            Assert.True(GameRun.IsOpen("PowerChangeWin"));
+            Assert.True(GameRun.Find("PowerChangeWin", "Go_Power/Img_ArrowUp").gameObject.activeSelf);
+            string power = Singleton<CharacterMgr>.Instance.CombatPower.Value.ToString();
+            GameRun.Frames(90, () => GameRun.Find("PowerChangeWin", "Go_Power/Txt_Num").GetComponent<UnityEngine.UI.Text>().text == power);
+            Assert.Equal(power, GameRun.Find("PowerChangeWin", "Go_Power/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
+
             OpenStage(1, 1);
             GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
             ChooseTeamAndStart();
@@ -313,6 +320,35 @@ public class BattleTests
             Assert.True(GameRun.Find("BattleSettlementWin", "Img_Bg/Go_Vic/Img_Star3/Img_Star3").gameObject.activeSelf);
             Assert.True(GameRun.Find("BattleSettlementWin", "Img_Bg/Go_Tips/Go_tip3/Img_star/Img_star_light").gameObject.activeSelf);
             Assert.Equal("+150", GameRun.Find("BattleSettlementWin", "Img_Bg/Img_Info/Txt_GLOD").GetComponent<UnityEngine.UI.Text>().text);
+
+            // The stage's experience fills the team's level 30: the server raises it to 31, the
+            // level-up window shows the level before and after, and taps on the screen skip its
+            // show and close it; the settlement marks the level-up.
+            Assert.True(GameRun.IsOpen("TeamLevelUPWin"));
+            Assert.True(GameRun.Find("BattleSettlementWin", "Img_Bg/Img_Info/Img_LevelUP").gameObject.activeSelf);
+            string level = "Go_Win/Go_LevelUPInfo/Go_TeamLevelUpInfo0/";
+            Assert.Equal("30", GameRun.Find("TeamLevelUPWin", level + "Txt_Num_Old").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("31", GameRun.Find("TeamLevelUPWin", level + "Txt_Num_New").GetComponent<UnityEngine.UI.Text>().text);
+            GameRun.Frames(600, () =>
+            {
+                if (GameRun.IsOpen("TeamLevelUPWin"))
+                {
+                    GameRun.Click("TeamLevelUPWin", "Go_Win/Btn_Click");
+                }
+                return !GameRun.IsOpen("TeamLevelUPWin");
+            });
+            Assert.False(GameRun.IsOpen("TeamLevelUPWin"));
+            Assert.Equal(31, Singleton<CharacterMgr>.Instance.TeamLevel.Value);
+
+            // The numbers button shows the hero's damage, the whole of the team's.
+            GameRun.Click("BattleSettlementWin", "Img_Bg/Btn_DataStatistics");
+            GameRun.Frames(30, () => GameRun.IsOpen("PVEBattleDateInfoWin"));
+            string aria = "Go_DateInfo/Go_PlayerHero/Go_PlayerHero1/";
+            Assert.True(GameRun.Find("PVEBattleDateInfoWin", aria.TrimEnd('/')).gameObject.activeSelf);
+            Assert.True(int.Parse(GameRun.Find("PVEBattleDateInfoWin", aria + "Txt_damage").GetComponent<UnityEngine.UI.Text>().text) >= mob.Properties.MaxHp.Value);
+            Assert.Equal(1f, GameRun.Find("PVEBattleDateInfoWin", aria + "Pgb_CurExp").GetComponent<UnityEngine.UI.Slider>().value);
+            GameRun.Click("PVEBattleDateInfoWin", "Go_DateInfo/Btn_close");
+            Assert.False(GameRun.IsOpen("PVEBattleDateInfoWin"));
 
             GameRun.Click("BattleSettlementWin", "Img_Bg/Go_Btn/Btn_Quit");
             BackInTheCity();
