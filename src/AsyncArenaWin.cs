@@ -476,7 +476,8 @@ public class AsyncArenaWin : UIBaseWindow, IEscapeClickHandler
 
     private void BtnRuleDescription_OnClick()
     {
-        Singleton<UIWindowController>.Instance.OpenWindow("AsyncArenaRuleDescriptionWin"); ;
+        // The arena's rules are the general rules window's row 104.
+        GameMessage.OpenGeneralRuleWin(104);
     }
 
     private void BtnBack_OnClick()

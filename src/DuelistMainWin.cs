@@ -351,7 +351,8 @@ public class DuelistMainWin : UIBaseWindow, IEscapeClickHandler
     }
     public void OnBtn_Click_Rule()
     {
-        Singleton<UIWindowController>.Instance.OpenWindow("AsyncArenaRuleDescriptionWin");
+        // The duel's rules are the general rules window's row 105.
+        GameMessage.OpenGeneralRuleWin(105);
 
     }
     /// <summary>

@@ -206,14 +206,21 @@ public class BattleTests
         GameRun.Tap(GameObject.Find(_building));
     }
 
-    // The world map's button, then the chapter's island and the stage's building on it: the
-    // stage's entry opens.
-    static void OpenStage(int _chapter, int _stage)
+    // The world map's button, then the chapter's island: the chapter's map opens with its stages'
+    // buildings (_stage's among them).
+    internal static void OpenChapter(int _chapter, int _stage)
     {
         GameRun.Click("MainWin", "Go_ConvertButtonRight/Btn_ToWord");
         GameRun.Frames(300, () => !SingletonMonoBehaviour<CrossFadeExample>.Instance.InProgress);
         GameRun.Tap(GameObject.Find("Island_" + _chapter));
         GameRun.Frames(300, () => GameRun.IsOpen("ChapterMapWin") && GameObject.Find("Challenge_" + _stage) != null);
+        Assert.True(GameRun.IsOpen("ChapterMapWin"));
+    }
+
+    // ... and the stage's building on it: the stage's entry opens.
+    static void OpenStage(int _chapter, int _stage)
+    {
+        OpenChapter(_chapter, _stage);
         GameRun.Tap(GameObject.Find("Challenge_" + _stage));
         GameRun.Frames(60, () => GameRun.IsOpen("StageInfoWin"));
         Assert.True(GameRun.IsOpen("StageInfoWin"));

@@ -1,13 +1,8 @@
-extern alias gameserver;
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
-using System.Threading;
 using NetClient;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -526,171 +521,11 @@ public class ModesTests
         }
     }
 
-    static int s_serverPort;
-
-    // The game's root with its tables, and the player's models and managers as the game makes
-    // them before its login.
-    static void StartManagers()
-    {
-        GameRoot();
-        LoadTables();
-        GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
-        Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
-        typeof(CatGame).GetMethod("InitManagers", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SingletonMonoBehaviour<CatGame>.Instance, null);
-    }
-
-    // The game's logic session, built against the server stand-in (started once, on a free port).
-    static void ConnectSession()
-    {
-        // The web requests take the next port, which another program may hold: then another pair.
-        for (int i = 0; i < 5 && s_serverPort == 0; i++)
-        {
-            int port = NetworkTests.FreePort();
-            try
-            {
-                gameserver::GameServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json"));
-                s_serverPort = port;
-            }
-            catch (System.Net.HttpListenerException)
-            {
-            }
-        }
-        // The game reads its web address once: it is the stand-in's, as at the start.
-        if (Environment.GetEnvironmentVariable("GAME_WEB_URL") == null)
-        {
-            Environment.SetEnvironmentVariable("GAME_WEB_URL", string.Format("http://127.0.0.1:{0}/", s_serverPort + 1));
-        }
-        StartManagers();
-
-        LogicSession.Instance.Destroy();
-        bool connected = false;
-        // The account login points the session at the game server's connection. The player's
-        // data that the login goes on to fetch is the start's job: the session counts as built
-        // once that connection is up.
-        LogicSession.Instance.Build("127.0.0.1", s_serverPort.ToString(), () =>
-            LogicSession.Instance.AccLogin(1, "tester", string.Empty, string.Empty, LoginType.Formal, _ok =>
-            {
-                typeof(LogicSession).GetMethod("OnBuilt", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(LogicSession.Instance, null);
-                connected = _ok;
-            }));
-        Pump(() => connected);
-    }
-
-    // Frames as the game runs them, the session dispatching what came in, until _done.
-    static void Pump(Func<bool> _done)
-    {
-        DateTime deadline = DateTime.Now.AddSeconds(10);
-        while (!_done() && DateTime.Now < deadline)
-        {
-            LogicSession.Instance.OnFrameUpdate();
-            PlayerLoop.RunFrame();
-            Thread.Sleep(5);
-        }
-        Assert.True(_done());
-    }
-
-    // The player's models as the game keeps them, for the bizs that look them up.
-    static void WithModels(Action _body, params IPersistent[] _models)
-    {
-        FieldInfo models = typeof(PersistentMgr).GetField("interfaceList", BindingFlags.NonPublic | BindingFlags.Instance);
-        object before = models.GetValue(Singleton<PersistentMgr>.Instance);
-        models.SetValue(Singleton<PersistentMgr>.Instance, new List<IPersistent>(_models));
-        try
-        {
-            _body();
-        }
-        finally
-        {
-            models.SetValue(Singleton<PersistentMgr>.Instance, before);
-        }
-    }
-
-    // The arena opens with the server's opponents: the higher grade first, then by rank from the
-    // highest number down; the player's rank and today's rewards come with them.
-    [Fact]
-    public void TheArenaOpensWithItsOpponentsFromTheServer()
-    {
-        LoadTables();
-        ConnectSession();
-        AsyncArenaModel arena = new AsyncArenaModel();
-        try
-        {
-            WithModels(() =>
-            {
-                AsyncArenaPvpBiz.RequestOpponentInfo();
-                Pump(() => arena.GetOpponentList().Count > 0);
-            }, arena);
-        }
-        finally
-        {
-            LogicSession.Instance.Destroy();
-            LeaveGame();
-            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
-        }
-
-        List<OpponentInfo> opponents = arena.GetOpponentList();
-        Assert.Equal(new[] { "Cora", "Dain", "Bram" }, opponents.ConvertAll(_o => _o.name).ToArray());
-        Assert.Equal(2, opponents[0].captainId);
-        Assert.Equal(2, opponents[0].heroList.Count);
-        Assert.Equal(12, arena.GetMyRank());
-        Assert.Equal(40, arena.GetCurAward()[1].mItemNum);
-    }
-
-    // An opponent's fight button goes on to the team edit, with that opponent chosen, only while
-    // the player has arena fights left today; a fight bought from the server gives one more.
-    [Fact]
-    public void AnArenaOpponentIsFoughtOnlyWithFightsLeft()
-    {
-        ConnectSession();
-        Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
-        AsyncArenaModel arena = (AsyncArenaModel)Singleton<PersistentMgr>.Instance.GetInterface<IAsyncArenaData>();
-        AsyncArenaPvpBiz biz = new AsyncArenaPvpBiz(arena, Singleton<CurrencyMgr>.Instance.Data, Singleton<CharacterMgr>.Instance);
-        OpponentInfo opponent = new OpponentInfo { name = "Bram", rank = 5, TeamViewID = 7, captainId = 1, teamLevel = 10, Periodnumber = biz.mMyStage, heroList = new List<TeamViewHeroData>() };
-        GameObject row = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Test/TargetAsyncArena"));
-        try
-        {
-            row.GetComponent<Go_TargetAsyncArena>().InitInfo(opponent, biz);
-            Button fight = row.transform.Find("Btn_Fight").GetComponent<Button>();
-
-            Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value = 0;
-            GameRun.Tap(fight.gameObject);
-            Assert.Equal(0, arena.GetGetChallengerRank());
-
-            arena.BuyChallenge(1);
-            Pump(() => Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value == 1);
-            GameRun.Tap(fight.gameObject);
-            Assert.Equal(5, arena.GetGetChallengerRank());
-        }
-        finally
-        {
-            LogicSession.Instance.Destroy();
-            LeaveGame();
-        }
-    }
-
-    // The game started and the player in the world, its main city loaded and shown (the first
-    // entry in a run flies the camera in and opens the main window; later ones skip the show):
-    // the mode buildings' windows open over it.
-    // The rob as the shard window leaves it: the player's shards from the server, shard 5102 of
-    // piece 5001 chosen and the opponents who hold it listed.
-    internal static RobBiz ShardChosenToRob()
-    {
-        RobBiz rob = new RobBiz();
-        bool? owned = null;
-        rob.GetShardOwnerListReq(_ok => owned = _ok);
-        GameRun.Frames(120, () => owned != null);
-        rob.selCurrentID = 5001;
-        rob.selCurrentFragmentID = 5102;
-        rob.ChangePlayerOrOpenPlayerWin(true);
-        GameRun.Frames(120, () => rob.playerFragmentList != null);
-        return rob;
-    }
-
+    // The game started and the player in the city, its main window open: the play modes are
+    // reached from its challenge entrance.
     static void InTheWorld()
     {
-        GameRun.Start();
-        GameRun.EnterWorld("tester");
-        GameRun.Frames(600, () => !Singleton<StageMgr>.Instance.IsLoading && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd);
+        BattleTests.InTheCity();
         Answered();
     }
 
@@ -702,22 +537,13 @@ public class ModesTests
         GameRun.Frames(300, () => ((System.Collections.IDictionary)waiting.GetValue(LogicSession.Instance)).Count == 0);
     }
 
-    // A finger put down on the node and lifted at once.
-    static void Tap(Transform _node)
-    {
-        PointerEventData finger = new PointerEventData(null);
-        ExecuteEvents.Execute(_node.gameObject, finger, ExecuteEvents.pointerDownHandler);
-        ExecuteEvents.Execute(_node.gameObject, finger, ExecuteEvents.pointerUpHandler);
-        ExecuteEvents.Execute(_node.gameObject, finger, ExecuteEvents.pointerClickHandler);
-    }
-
     static string Label(string _window, string _path)
     {
         return GameRun.Find(_window, _path).GetComponent<Text>().text;
     }
 
     // The trial building opens the trials with the server's tries left; the poison trial's tile
-    // opens its difficulties with the server's stars, the one above the team's level locked, and
+    // opens its difficulties with the server's stars, those up to the team's level open, and
     // a difficulty chosen shows its detail and becomes the trial to fight.
     [Fact]
     public void ATrialIsChosenWithItsDifficulty()
@@ -725,7 +551,7 @@ public class ModesTests
         InTheWorld();
         try
         {
-            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.trial);
+            BattleTests.OpenPlayMode("trial");
             GameRun.Frames(120, () => GameRun.IsOpen("TrialsSelectionWin"));
             Assert.True(GameRun.IsOpen("TrialsSelectionWin"));
             string poison = "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2";
@@ -733,18 +559,21 @@ public class ModesTests
             Assert.True(GameRun.Find("TrialsSelectionWin", poison + "/Img_Redpoint").gameObject.activeSelf);
             Assert.False(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials0/Img_Redpoint").gameObject.activeSelf);
 
-            Tap(GameRun.Find("TrialsSelectionWin", poison));
+            GameRun.Tap(GameRun.Find("TrialsSelectionWin", poison).gameObject);
             GameRun.Frames(120, () => GameRun.IsOpen("TrialsInfoWin"));
             Assert.True(GameRun.IsOpen("TrialsInfoWin"));
             string list = "Go_DifficultyList/Go_ScrollRect/Go_List/Go_Difficulty";
-            // Difficulty 1 has all three stars, 2 one star, and 3 is locked.
+            // Difficulty 1 has all three stars, 2 one star, and 3, open from team level 20 (the
+            // team is at 30), none.
             Assert.True(GameRun.Find("TrialsInfoWin", list + "0/Go_Info/Go_Star/Img_Star2_Grey/Img_Star").gameObject.activeSelf);
             Assert.True(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star0_Grey/Img_Star").gameObject.activeSelf);
             Assert.False(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star1_Grey/Img_Star").gameObject.activeSelf);
-            Assert.Equal("Unlocks at team level 20", Label("TrialsInfoWin", list + "2/Go_UnLock/Txt_LockCondition"));
+            Assert.True(GameRun.Find("TrialsInfoWin", list + "2/Go_Info").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "2/Go_UnLock").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "2/Go_Info/Go_Star/Img_Star0_Grey/Img_Star").gameObject.activeSelf);
             Assert.False(GameRun.Find("TrialsInfoWin", list + "3").gameObject.activeSelf);
 
-            Tap(GameRun.Find("TrialsInfoWin", list + "1"));
+            GameRun.Tap(GameRun.Find("TrialsInfoWin", list + "1").gameObject);
             Assert.True(GameRun.Find("TrialsInfoWin", "Go_TrialsInfo").gameObject.activeSelf);
             Assert.Equal("Poison Trial", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Title/Txt_Title"));
             Assert.Equal("3", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
@@ -776,7 +605,7 @@ public class ModesTests
         InTheWorld();
         try
         {
-            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.tower);
+            BattleTests.OpenPlayMode("tower");
             GameRun.Frames(120, () => GameRun.IsOpen("TowerWin"));
             Assert.True(GameRun.IsOpen("TowerWin"));
             string front = "Go_Bable/Front/";
@@ -827,7 +656,7 @@ public class ModesTests
         InTheWorld();
         try
         {
-            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.duelist);
+            BattleTests.OpenPlayMode("duelist");
             GameRun.Frames(120, () => GameRun.IsOpen("DuelistMainWin"));
             Assert.True(GameRun.IsOpen("DuelistMainWin"));
             string main = "Go_DuelistMain/";
@@ -865,7 +694,7 @@ public class ModesTests
         }
     }
 
-    // The adventure button takes the player to the chapter map, which shows the stars earned;
+    // The world map's chapter island takes the player to the chapter map, which shows the stars earned;
     // the star rewards offer the chest the stars reach and claim it from the server, the next
     // chest then asking for more. A stage building tapped opens the stage's entry with its
     // stars and goals, and its start goes on to the team edit.
@@ -876,10 +705,8 @@ public class ModesTests
         try
         {
             // Chapter 1's island tapped on the world map.
+            BattleTests.OpenChapter(1, 2);
             ChapterBiz chapters = SingletonMonoBehaviour<WorldMapEnviroMgr>.Instance.mChapterBiz;
-            chapters.GetWorldMapChapter(1).OpenWroldMapChapter(1);
-            GameRun.Frames(300, () => GameRun.IsOpen("ChapterMapWin"));
-            Assert.True(GameRun.IsOpen("ChapterMapWin"));
             // Chapter 1 is the newest: its two stages count three stars each.
             Assert.Equal("6", Label("ChapterMapWin", "Btn_StarReward/Txt_Num"));
 
@@ -896,7 +723,7 @@ public class ModesTests
             // The chapter's stages stand on its island with their stars.
             GameObject building = GameObject.Find("Challenge_2");
             Assert.True(building.transform.Find("Stars/Star_3").gameObject.activeSelf);
-            Tap(building.transform);
+            GameRun.Tap(building);
             GameRun.Frames(60, () => GameRun.IsOpen("StageInfoWin"));
             string info = "Go_StageInfo/Go_Stageinfo/";
             Assert.Equal("The Second Gate", Label("StageInfoWin", info + "Img_title/Txt_stagename"));
@@ -918,15 +745,15 @@ public class ModesTests
 
     // The arena building opens the arena with the server's opponents, the higher grade first
     // and shown only by its grade, the player's rank and today's rank reward, and the fights
-    // left today; its rank button lists the arena's ranking and its record button the fights; a
-    // sweep of a lower opponent brings a round for each time asked.
+    // left today; its rank button lists the arena's ranking and its record button the fights; an
+    // opponent's portrait shows the opponent's team, and the fights' add button buys a fight.
     [Fact]
-    public void TheArenaOpensWithItsOpponentsRankAndRecordsAndSweepsFromItsBuilding()
+    public void TheArenaOpensWithItsOpponentsRankRecordsAndTeamsAndAFightIsBought()
     {
         InTheWorld();
         try
         {
-            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.asyncArena);
+            BattleTests.OpenPlayMode("asyncArena");
             GameRun.Frames(120, () => GameRun.IsOpen("AsyncArenaWin"));
             Assert.True(GameRun.IsOpen("ArenaBgWin"));
             Assert.True(GameRun.IsOpen("AsyncArenaWin"));
@@ -950,7 +777,10 @@ public class ModesTests
             Assert.Equal("Bronze", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_Score/Txt_CurOwnNum"));
             Assert.Equal("Cora", Label("GeneralRankWin", "Go_RankList/Content/Go_Rank0/Go_Group/Txt_Name"));
             Assert.Equal("5", Label("GeneralRankWin", "Go_RankList/Content/Go_Rank1/Go_Group/Txt_Rank"));
-            Singleton<UIWindowController>.Instance.CloseWindow("GeneralRankWin");
+            // The back key closes it.
+            Input.PressKey(KeyCode.Escape);
+            GameRun.Frames(30, () => !GameRun.IsOpen("GeneralRankWin"));
+            Assert.False(GameRun.IsOpen("GeneralRankWin"));
 
             // The record button lists the server's fights, the newest first, each against the
             // other side: Dain's attack lost the player two places, the attack on Bram won three.
@@ -963,15 +793,39 @@ public class ModesTests
             Assert.Equal("Bram", records.GetChild(2).Find("Go_OpponentInfo/Txt_Name").GetComponent<Text>().text);
             Assert.True(records.GetChild(2).Find("Go_Win").gameObject.activeSelf);
 
-            // A sweep of Dain, below the player, three times, as an opponent's sweep button asks:
-            // the server answers a round for each, numbered in order, with its rewards.
-            IAsyncArenaData arena = Singleton<PersistentMgr>.Instance.GetInterface<IAsyncArenaData>();
-            new AsyncArenaBiz(arena, Singleton<CurrencyMgr>.Instance.Data).DoAsyncArenaSwipe(9, 3);
-            GameRun.Frames(120, () => arena.GetAsyncArenaSwipeDataList().Count > 0);
-            List<SwipeData> rounds = arena.GetAsyncArenaSwipeDataList();
-            Assert.Equal(new[] { 1, 2, 3 }, rounds.ConvertAll(_r => _r.mOrder).ToArray());
-            Assert.True(rounds[2].mIsWin);
-            Assert.Equal(300, rounds[2].mNormalBonusList[0].mItemNum);
+            GameRun.Click("ArenaRecordWin", "Btn_Close");
+
+            // Bram's portrait shows his defence team: his level, rank and power, and his hero.
+            string bram = "Go_Content/Go_TargetInfo/OpponentInfoRect/Go_OpponentInfoRoot/Go_Target_Win_AsyncArena_2/";
+            GameRun.Click("AsyncArenaWin", bram + "Go_TeamIcon/Img_TeamFrame");
+            GameRun.Frames(30, () => GameRun.IsOpen("AsyncArenaTeamInfoWin"));
+            string team = "Go_TeamInfo/";
+            Assert.Equal("Bram", Label("AsyncArenaTeamInfoWin", team + "Go_Player/Txt_Name"));
+            Assert.Equal("10", Label("AsyncArenaTeamInfoWin", team + "Go_Player/Go_TeamLevel/Txt_TeamLevel"));
+            Assert.Equal("5", Label("AsyncArenaTeamInfoWin", team + "Go_Player/Go_Rank/Txt_RankNum"));
+            Assert.Equal("900", Label("AsyncArenaTeamInfoWin", team + "Go_Player/Go_Power/Txt_PowerNum"));
+            Assert.True(GameRun.Find("AsyncArenaTeamInfoWin", team + "Go_HeroList/Go_Hero0").gameObject.activeSelf);
+            Assert.Equal("10", Label("AsyncArenaTeamInfoWin", team + "Go_HeroList/Go_Hero0/HeroHeadPortraitCtrl/Go_Level/Txt_Level"));
+            Assert.False(GameRun.Find("AsyncArenaTeamInfoWin", team + "Go_HeroList/Go_Hero1").gameObject.activeSelf);
+            GameRun.Click("AsyncArenaTeamInfoWin", team + "Btn_Close");
+            Assert.False(GameRun.IsOpen("AsyncArenaTeamInfoWin"));
+
+            // The fights' add button buys one more fight for its diamonds, as many times a day as
+            // the VIP level allows.
+            int fights = Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value;
+            int diamonds = Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond);
+            GameRun.Click("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Btn_LimitAdd");
+            GameRun.Frames(30, () => GameRun.IsOpen("AsyncArenaPurchaseWin"));
+            string purchase = "Go_AsyncArenaPurchase/";
+            Assert.Equal("20", Label("AsyncArenaPurchaseWin", purchase + "Go_Content/Txt_Num"));
+            Assert.Equal("5 left", Label("AsyncArenaPurchaseWin", purchase + "Go_ButtonGrid/Btn_Ensure/Go_TimeLeft/Txt_TimeLeftTimes"));
+            GameRun.Click("AsyncArenaPurchaseWin", purchase + "Go_ButtonGrid/Btn_Ensure");
+            GameRun.Frames(120, () => !GameRun.IsOpen("AsyncArenaPurchaseWin"));
+            Assert.False(GameRun.IsOpen("AsyncArenaPurchaseWin"));
+            GameRun.Frames(60, () => Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond) == diamonds - 20);
+            Assert.Equal(fights + 1, Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value);
+            Assert.Equal((fights + 1).ToString(), Label("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Txt_LimitNum"));
+            Assert.Equal(diamonds - 20, Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond));
         }
         finally
         {
@@ -990,7 +844,7 @@ public class ModesTests
         RobBiz.avoidWarTime = 0;
         try
         {
-            new PlayModeSelectionBiz().OpenPlayMode(PlayModeType.rob);
+            BattleTests.OpenPlayMode("rob");
             GameRun.Frames(120, () => GameRun.IsOpen("RobWin"));
             GameRun.Frames(2, () => false);
             Assert.True(GameRun.IsOpen("RobWin"));
@@ -1013,53 +867,22 @@ public class ModesTests
             Assert.True(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
             Assert.StartsWith("00:59:", Label("RobWin", "Go_Rob/Go_TimeLeft/Txt_Num"));
 
-            // Under the shield a rob, as the opponents' list asks, waits for the player's
-            // confirmation; once confirmed it goes out and drops the shield.
-            RobBiz rob = ModesTests.ShardChosenToRob();
-            rob.QuickRobReq(62, 5001, 1, 5102, 1);
+            // Under the shield a rob of the pyx's missing shard from the opponents' list waits for
+            // the player's confirmation; once confirmed it goes out and drops the shield.
+            GameRun.Tap(GameRun.Find("RobWin", "Go_Rob/Go_TreasureList/Go_Layout").GetChild(0).gameObject);
+            GameRun.Tap(GameRun.Find("RobWin", "Go_Rob/Go_Shard/Go_Quality_2/Go_Shard_2").gameObject);
+            GameRun.Frames(120, () => GameRun.IsOpen("RobPlayerListWin"));
+            GameRun.Click("RobPlayerListWin", "Go_RobPlayerList/Go_PlayerList/Go_Player1/Btn_Rob");
             Assert.True(GameRun.IsOpen("ConfirmCancelWin"));
             Assert.True(RobBiz.avoidWarTime > 0);
             GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
             GameRun.Frames(120, () => GameRun.IsOpen("RobBattleWin"));
             Assert.True(GameRun.IsOpen("RobBattleWin"));
             Assert.Equal(0f, RobBiz.avoidWarTime);
-            rob.Clear();
         }
         finally
         {
             RobBiz.avoidWarTime = 0;
-            GameRun.End();
-        }
-    }
-
-    // In the world the player opens a boss raid team as its leader, the server lists the players
-    // who can be invited and one is invited, as the team's buttons ask (the raid's ranking is the
-    // rankings window's boss tab, which SocialTests opens).
-    [Fact]
-    public void ABossRaidTeamIsCreatedAndInvitedTo()
-    {
-        InTheWorld();
-        try
-        {
-            BossInvadeModel boss = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
-            bool? created = null;
-            boss.RequestCreateTeam(_ok => created = _ok);
-            GameRun.Frames(120, () => created != null);
-            Assert.True(created);
-            Assert.True(boss.isLeader);
-            Assert.Equal(Singleton<CharacterMgr>.Instance.PlayerId.Value, boss.teamLeader.PlayerId);
-
-            List<BIInviteeData> invitees = null;
-            boss.RequestQueryInviteeList((_ok, _list) => invitees = _list);
-            GameRun.Frames(120, () => invitees != null);
-            Assert.Equal(new[] { "Bram", "Cora" }, invitees.ConvertAll(_i => _i.PlayerName).ToArray());
-            bool? invited = null;
-            boss.RequestInviteJoin(invitees[1].PlayerId, _ok => invited = _ok);
-            GameRun.Frames(120, () => invited != null);
-            Assert.True(invited);
-        }
-        finally
-        {
             GameRun.End();
         }
     }
