@@ -261,6 +261,16 @@ namespace GameServer
                 reply.Remove("_round");
                 reply["_result"] = rounds;
             }
+            else if (_reply == InCodes.CustomPassSweepOk && request != null)
+            {
+                // 关卡扫荡：请求几次答几场，每场是数据文件的那一场
+                JsonArray rounds = new JsonArray();
+                for (int i = 0; i < request["_times"].GetValue<int>(); i++)
+                {
+                    rounds.Add(reply["_rewards"][0].DeepClone());
+                }
+                reply["_rewards"] = rounds;
+            }
             else if (_reply == InCodes.ArenaFightResultWin3)
             {
                 // 竞技场胜利：之后查询对手时报新的排名
@@ -327,25 +337,24 @@ namespace GameServer
                 reply["_second"] = now.Second;
             }
             _changes.AddRange(this.a_account.Settle(_request.ToString(), request, cost, _reply, own != null ? reply : null));
-            if (_reply == InCodes.CustomPassResult2Ok)
+            if (_reply == InCodes.CustomPassResult2Ok || _reply == InCodes.CustomPassSweepOk)
             {
-                // 通关的队伍经验：先于答复通知，升级的话连同升级通知
-                _changes.AddRange(this.TeamExp(reply));
+                // 通关、扫荡的队伍经验：先于答复通知，升级的话连同升级通知
+                _changes.AddRange(this.TeamExp(_reply == InCodes.CustomPassSweepOk ? reply["_rewards"].AsArray().Select(_r => _r["_item_set"]) : new[] { reply["_bosses_reward"]?["_item_set"] }));
             }
             return Encoding.UTF8.GetBytes(reply.ToJsonString());
         }
 
         /// <summary>
-        /// A won stage's team experience (item 4 of its bosses' reward, as the settlement shows it)
-        /// goes to the player's team: each level's experience (RefPlayerExp) filled raises the team a
-        /// level. The notifies: a level-up's (before the level's own, which the client compares
-        /// with), then the team's level and experience.
+        /// The team experience (item 4) of a won stage's bosses' reward, as the settlement shows it,
+        /// or of a sweep's runs, _itemSets, goes to the player's team: each level's experience
+        /// (RefPlayerExp) filled raises the team a level. The notifies: a level-up's (before the
+        /// level's own, which the client compares with), then the team's level and experience.
         /// </summary>
-        private List<KeyValuePair<InCodes, byte[]>> TeamExp(JsonObject _reply)
+        private List<KeyValuePair<InCodes, byte[]>> TeamExp(IEnumerable<JsonNode> _itemSets)
         {
             List<KeyValuePair<InCodes, byte[]>> notifies = new List<KeyValuePair<InCodes, byte[]>>();
-            JsonArray items = _reply["_bosses_reward"]?["_item_set"] as JsonArray;
-            long gained = items == null ? 0 : items.Where(_i => _i["_item_id"].GetValue<int>() == 4).Sum(_i => _i["_quantity"].GetValue<long>());
+            long gained = _itemSets.OfType<JsonArray>().SelectMany(_items => _items).Where(_i => _i["_item_id"].GetValue<int>() == 4).Sum(_i => _i["_quantity"].GetValue<long>());
             if (gained <= 0)
             {
                 return notifies;

@@ -273,7 +273,8 @@ public class BattleTests
     // the hero enters the stage's trigger, the mob spawns, and the two fight with their normal
     // attacks, whose clips start the skills and land their hits (damage, and the hero's buff),
     // until the mob falls; the result goes to the server and the settlement window shows the
-    // three stars won and the gold. Its quit brings the city back at the chapter map.
+    // three stars won and the gold, the team's level-up the experience brings and the hero's
+    // damage. Its quit brings the city back at the chapter map, where the stage is swept.
     [Fact]
     public void AStageIsEnteredThroughTheTeamEditAndWonToItsThreeStars()
     {
@@ -360,6 +361,28 @@ public class BattleTests
             GameRun.Click("BattleSettlementWin", "Img_Bg/Go_Btn/Btn_Quit");
             BackInTheCity();
             Assert.True(GameRun.IsOpen("ChapterMapWin"));
+
+            // The stage won to its three stars is swept from its entry: the run's row shows its
+            // experience, gold and items, and the gold comes to the player.
+            int gold = Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold);
+            GameRun.Tap(GameObject.Find("Challenge_1"));
+            GameRun.Frames(60, () => GameRun.IsOpen("StageInfoWin"));
+            GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Vanquish");
+            GameRun.Frames(120, () => GameRun.IsOpen("StageRushResultWin"));
+            Assert.True(GameRun.IsOpen("StageRushResultWin"));
+            GameRun.Tap(Singleton<UIWindowController>.Instance.GetWindowGameObject("StageRushResultWin"));
+            string run = "Go_StageRushResult/Go_RushResult/Go_ScrollList/Go_RushResultList/Go_Result0/";
+            GameRun.Frames(60, () => GameRun.Find("StageRushResultWin", run + "Go_RewardList/Go_List/Go_Reward0").gameObject.activeSelf);
+            Assert.Equal("Battle 1", GameRun.Find("StageRushResultWin", run + "Go_RushResult/Txt_Time").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("150", GameRun.Find("StageRushResultWin", run + "Go_RushResult/Go_List/Go_Coin/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("30", GameRun.Find("StageRushResultWin", run + "Go_RushResult/Go_List/Go_TeamExp/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("2", GameRun.Find("StageRushResultWin", run + "Go_RewardList/Go_List/Go_Reward0/Txt_ItemNum").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(GameRun.Find("StageRushResultWin", "Go_StageRushResult/Go_RushResult/Go_ScrollList/Go_RushResultList/Go_Result1").gameObject.activeSelf);
+            Assert.Equal(gold + 150, Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold));
+            GameRun.Frames(60, () => GameRun.Find("StageRushResultWin", "Go_StageRushResult/Btn_Confirm").gameObject.activeSelf);
+            Assert.Equal("Swept 1 times", GameRun.Find("StageRushResultWin", "Go_StageRushResult/Btn_Rush/Text").GetComponent<UnityEngine.UI.Text>().text);
+            GameRun.Click("StageRushResultWin", "Go_StageRushResult/Btn_Confirm");
+            Assert.False(GameRun.IsOpen("StageRushResultWin"));
         }
         finally
         {
