@@ -19,8 +19,9 @@ public class GameOverWin : UIBaseWindow
     {
         // Reset the battle mode before leaving, so level selection starts in multiplayer mode.
         GeneralDefine.battleMode = BattleMode.MultiPlayer;
-        // Close this window first, then open level selection.
+        // Close this window first, then go back to the level selection: the stage is quit, and
+        // the city comes back at the chapter map, where the stages are chosen.
         Singleton<UIWindowController>.Instance.CloseWindow("GameOverWin", true);
-        Singleton<UIWindowController>.Instance.OpenWindow("LevelSelectWin");
+        MsgSender.SendMsg(SendType.QuitStage);
     }
 }

@@ -118,13 +118,23 @@ public class PowerChangeWin : UIBaseWindow
                 time -= Time.deltaTime;
                 // The weight falls from 1 to 0, so the effect moves from the panel to the head
                 // icon.
-                moveEffect.transform.position = Vector3.Lerp(goHeadIcon.transform.position, Go_Power.transform.position, time);
+                // An effect the build lacks is not played; the count still waits out its flight.
+                if (moveEffect != null)
+                {
+                    moveEffect.transform.position = Vector3.Lerp(goHeadIcon.transform.position, Go_Power.transform.position, time);
+                }
                 yield return null;
             }
             GameObject headEffect = Singleton<SFXPlay>.Instance.PlayUIEffect(goHeadIcon, "E_TeamPower_3", 1f, true, winInfo.windowType, 0);
-            moveEffect.Destroy();
+            if (moveEffect != null)
+            {
+                moveEffect.Destroy();
+            }
             yield return new WaitForSeconds(1.5f);
-            headEffect.SetActive(false);
+            if (headEffect != null)
+            {
+                headEffect.SetActive(false);
+            }
         }
         else
         {

@@ -269,12 +269,12 @@ public class BattleTests
 
     // From the start: in the world the player goes to the world map, taps chapter 1's island and
     // its first stage, starts it and chooses the team; the dungeon loads with its battle window.
-    // A skill button casts the hero's skill, then the auto battle button hands the hero to its AI:
-    // the hero enters the stage's trigger, the mob spawns, and the two fight with their normal
-    // attacks, whose clips start the skills and land their hits (damage, and the hero's buff),
-    // until the mob falls; the result goes to the server and the settlement window shows the
-    // three stars won and the gold, the team's level-up the experience brings and the hero's
-    // damage. Its quit brings the city back at the chapter map, where the stage is swept.
+    // A skill button held shows the skill and let go casts it, then the stage's auto battle hands
+    // the hero to its AI: the hero enters the stage's trigger, the mob spawns, and the two fight
+    // with their normal attacks, whose clips start the skills and land their hits (damage, and the
+    // hero's buff), until the mob falls; the result goes to the server and the settlement window
+    // shows the three stars won and the gold, the team's level-up the experience brings and the
+    // hero's damage. Its quit brings the city back at the chapter map, where the stage is swept.
     [Fact]
     public void AStageIsEnteredThroughTheTeamEditAndWonToItsThreeStars()
     {
@@ -294,21 +294,31 @@ public class BattleTests
             SinglePlayerDungeonStage stage = InTheStage();
             ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
 
-            // Once the hero's entrance is over and the skill is ready, the first skill button casts
-            // the hero's first moba skill, which its clip starts and completes; the skill then
-            // cools down again.
+            // Once the hero's entrance is over and the skill is ready, the first skill button is
+            // held: the skill's box shows its name. Let go, the box goes and the button casts the
+            // hero's first moba skill, which its clip starts and completes; the skill then cools
+            // down again.
             ActorMobaSkillInfo moba = hero.SkillMgr.GetMobaSkillInfo(111);
             CooldownButton skill = GameRun.Find("BattleWin", "Go_HeroSkill/Btn_Skill01").GetComponent<CooldownButton>();
             GameRun.Frames(60, () => hero.Actor.IsInvincible());
             GameRun.Frames(300, () => !hero.Actor.IsInvincible() && moba.CheckMobaSkillCanUse(Time.time) && skill.interactable);
-            ExecuteEvents.Execute(skill.gameObject, new PointerEventData(null), ExecuteEvents.pointerDownHandler);
-            GameRun.Frames(10, () => Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
+            PointerEventData finger = new PointerEventData(null);
+            ExecuteEvents.Execute(skill.gameObject, finger, ExecuteEvents.pointerDownHandler);
+            GameRun.Frames(90, () => GameRun.IsOpen("BattleSkillInfoWin"));
+            Assert.Equal("First Skill", GameRun.Find("BattleSkillInfoWin", "Go_BattleSkillInfo/Go_Layout/Go_SkillName/Txt_SkillName").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
+            ExecuteEvents.Execute(skill.gameObject, finger, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.Execute(skill.gameObject, finger, ExecuteEvents.pointerClickHandler);
+            Assert.False(GameRun.IsOpen("BattleSkillInfoWin"));
+            GameRun.Frames(90, () => Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
             Assert.True(Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
             GameRun.Frames(60, () => !Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
             Assert.False(Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
             Assert.False(moba.CheckMobaSkillCanUse(Time.time));
 
-            GameRun.Click("BattleWin", "Btn_AutoBattle");
+            // The player has done the auto battle's guide: the stage goes on auto battle by itself
+            // a while after its start.
+            GameRun.Frames(90, () => Singleton<AutoFightMgr>.Instance.IsAutoFire);
             Assert.True(Singleton<AutoFightMgr>.Instance.IsAutoFire);
             GameRun.Frames(60, () => stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1);
             ActorInfo mob = stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer)[0];
