@@ -438,4 +438,40 @@ public class BattleTests
             GameRun.End();
         }
     }
+
+    // The player's card's power-up button lists the ways to grow stronger: the level-up tab the
+    // stages and the heroes' levels, the equipment tab the recommended equipment; the stages'
+    // go button takes the player to the newest chapter's map.
+    [Fact]
+    public void TheWaysToGrowStrongerLeadToTheStages()
+    {
+        InTheCity();
+        try
+        {
+            GameRun.Click("MainWin", "Go_TeamInfo/Btn_HeadIcon");
+            GameRun.Frames(60, () => GameRun.IsOpen("CharacterInfoWin"));
+            GameRun.Click("CharacterInfoWin", "Go_BtnList/Btn_PowerUp");
+            GameRun.Frames(60, () => GameRun.IsOpen("PowerUpWin"));
+            Assert.True(GameRun.IsOpen("PowerUpWin"));
+            string rows = "Go_PowerUp/Go_Layout/Go_ScrollRect/Go_List/Go_PowerUpItem";
+            Assert.Equal("Fight stages", GameRun.Find("PowerUpWin", rows + "0/Go_LevelUp/Txt_Name").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Level up heroes", GameRun.Find("PowerUpWin", rows + "1/Go_LevelUp/Txt_Name").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(GameRun.Find("PowerUpWin", rows + "2").gameObject.activeSelf);
+
+            GameRun.Click("PowerUpWin", "Go_PowerUp/Go_ToggleList/Tog_Toggle1");
+            Assert.True(GameRun.Find("PowerUpWin", "Go_PowerUp/Go_EquipLayout").gameObject.activeSelf);
+            string equips = "Go_PowerUp/Go_EquipLayout/Go_ScrollRect/Go_List/Go_PowerUpItem";
+            Assert.Equal("Iron Sword", GameRun.Find("PowerUpWin", equips + "0/Go_Equip/Txt_Name").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(GameRun.Find("PowerUpWin", equips + "1").gameObject.activeSelf);
+
+            GameRun.Click("PowerUpWin", "Go_PowerUp/Go_ToggleList/Tog_Toggle0");
+            GameRun.Click("PowerUpWin", rows + "0/Btn_Go");
+            GameRun.Frames(300, () => GameRun.IsOpen("ChapterMapWin"));
+            Assert.True(GameRun.IsOpen("ChapterMapWin"));
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
 }
