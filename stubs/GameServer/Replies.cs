@@ -31,6 +31,7 @@ namespace GameServer
             { OutCodes.FriendApplyAdd, InCodes.FriendOpReturn },
             { OutCodes.FriendMangerAdd, InCodes.FriendOpReturn },
             { OutCodes.FriendDelete, InCodes.FriendOpReturn },
+            { OutCodes.GuildStartTBCD, InCodes.MsgRemainTm },
         };
 
         private int i_port;
@@ -136,6 +137,11 @@ namespace GameServer
             if (_request == OutCodes.CustomPassResult2 && request != null && !request["_win"].GetValue<bool>())
             {
                 _reply = InCodes.OpOk;
+            }
+            if (_request == OutCodes.UgcQueryUpgradeTrap || _request == OutCodes.UgcQueryUpgradeMobCard)
+            {
+                // 陷阱、卡牌按当前等级收升级费
+                request["_level"] = this.UgcItem(_request, request)["_level"].DeepClone();
             }
             List<long[]> cost = this.a_account.Cost(_request.ToString(), request);
             if (cost == null)
@@ -249,6 +255,16 @@ namespace GameServer
                         reply["_level"] = level;
                     }
                 }
+            }
+            else if (_request == OutCodes.UgcSetDefenderForm && request != null)
+            {
+                // 存下的防守阵型随玩家信息发回
+                this.j_data["player"]["_ugc_defender_form"] = request["_defender_form"].DeepClone();
+            }
+            else if (_reply == InCodes.UgcQueryUpgradeTrapOk || _reply == InCodes.UgcQueryUpgradeMobCardOk)
+            {
+                JsonNode item = this.UgcItem(_request, request);
+                item["_level"] = item["_level"].GetValue<int>() + 1;
             }
             else if (_reply == InCodes.ArenaSweepMatchOk && request != null)
             {
@@ -519,6 +535,15 @@ namespace GameServer
                 });
             }
             return results;
+        }
+
+        /// <summary>
+        /// The trap (for a trap's upgrade) or card of the player that the request names by its _id.
+        /// </summary>
+        private JsonNode UgcItem(OutCodes _request, JsonNode _body)
+        {
+            string set = _request == OutCodes.UgcQueryUpgradeTrap ? "_unit_set" : "_mob_card_set";
+            return this.j_data["player"][set].AsArray().First(_item => _item["_id"].GetValue<int>() == _body["_id"].GetValue<int>());
         }
 
         private static string Field(JsonNode _request, string _name)
