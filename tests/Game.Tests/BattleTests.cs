@@ -80,29 +80,9 @@ public class BattleTests
         return actor;
     }
 
-    // A physical hit deals the phase's percent of attack less half the defence, plus its fixed damage.
-    [Fact]
-    public void AHitDealsItsPhaseDamageAfterHalfTheDefence()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        ActorInfo caster = Spawn(stage, 2, EFighterType.Attacker);
-        ActorInfo target = Spawn(stage, 2, EFighterType.Defencer);
-        AttackInfo hit = AttackInfo.Spawn();
-        hit.casterActor = caster.Actor;
-        hit.casterActorInfo = caster;
-        hit.hitData = new HitData();
-        hit.skillInfo = RefSkill.GetRefData(201);
-        hit.skillPhaseInfo = RefSkillPhase.GetRefData(10101);
-
-        target.Actor.AttackedDeal.PushAttacked(hit);
-
-        // 500 hp - ((100 attack - 80 defence / 2) * 150% + 10)
-        Assert.Equal(400, target.Properties.Hp.Value);
-        Leave(stage);
-    }
-
     // An attack's clip starts its skill and, at its hit event, sweeps the caster's front: the enemy
-    // there takes the phase's damage once the event is reached, the one behind the caster none.
+    // there takes the phase's damage (its percent of the attack less half the defence) once the
+    // event is reached, the one behind the caster none.
     [Fact]
     public void AnAttacksHitLandsAtItsClipsEventOnTheEnemyInFront()
     {
