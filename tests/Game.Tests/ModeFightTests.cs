@@ -222,8 +222,8 @@ public class ModeFightTests
         return GameRun.Find(_window, _path).GetComponent<UnityEngine.UI.Text>().text;
     }
 
-    // The boss raid's building opens the raid's overview with the boss met, its lucky heroes and
-    // random rewards. The boss under way is left and another summoned; the box raises a team
+    // The boss raid's building opens the raid's overview with the boss met, its rules, its lucky
+    // heroes and random rewards. The boss under way is left and another summoned; the box raises a team
     // against it: the team's window
     // shows the player as its leader, the team edit saves the raid's team, a player is invited.
     // The raid is started on the fight server, whose boss walks to the hero that the battle
@@ -241,6 +241,7 @@ public class ModeFightTests
             string boss = info + "Go_BossInfoList/Go_ScrollRect/Content/Go_BossAttackInfoItem0/Go_BossInfo/Txt_Name";
             GameRun.Frames(30, () => Label("BossInvadeInfoWin", boss) != string.Empty);
             Assert.Equal("Slime", Label("BossInvadeInfoWin", boss));
+            ModesTests.ReadRules("BossInvadeInfoWin", info + "Go_RewardList/Btn_Help", "A summoned boss invades for an hour; its summoner and the players invited fight it together.", 2);
             GameRun.Click("BossInvadeInfoWin", info + "Go_BtnList/Btn_LuckyHero");
             GameRun.Frames(30, () => GameRun.IsOpen("BossInvadeLuckyHeroWin"));
             Assert.Equal("Aria", Label("BossInvadeLuckyHeroWin", "Go_LuckyHero/Go_HeroList/Go_LuckyHero0/Txt_Name"));

@@ -537,6 +537,20 @@ public class ModesTests
         GameRun.Frames(300, () => ((System.Collections.IDictionary)waiting.GetValue(LogicSession.Instance)).Count == 0);
     }
 
+    // The rules button of a mode's window opens the general rules window at the mode's rules: its
+    // first line is _first, and its close button closes it.
+    internal static void ReadRules(string _window, string _button, string _first, int _lines)
+    {
+        GameRun.Click(_window, _button);
+        GameRun.Frames(30, () => GameRun.IsOpen("GeneralRuleDescriptionWin"));
+        string rules = "Go_RuleDescription/Go_RuleDescription/Go_ScrollRect/Go_Layout/Go_RuleList/Go_Rule";
+        Assert.Equal(_first, GameRun.Find("GeneralRuleDescriptionWin", rules + "1/Txt_Rule").GetComponent<Text>().text);
+        Assert.True(GameRun.Find("GeneralRuleDescriptionWin", rules + _lines).gameObject.activeSelf);
+        Assert.False(GameRun.Find("GeneralRuleDescriptionWin", rules + (_lines + 1)).gameObject.activeSelf);
+        GameRun.Click("GeneralRuleDescriptionWin", "Go_RuleDescription/Btn_Close");
+        Assert.False(GameRun.IsOpen("GeneralRuleDescriptionWin"));
+    }
+
     static string Label(string _window, string _path)
     {
         return GameRun.Find(_window, _path).GetComponent<Text>().text;
@@ -647,9 +661,9 @@ public class ModesTests
     }
 
     // The duelist building opens the duelist's arena with the server's score, rank and title,
-    // a star for each three points above the title's score. The title button lists the titles,
-    // those the highest score has not reached dimmed; the rank button lists the server's
-    // duelists by rank.
+    // a star for each three points above the title's score; the rules button shows the duel's
+    // rules. The title button lists the titles, those the highest score has not reached dimmed;
+    // the rank button lists the server's duelists by rank.
     [Fact]
     public void TheDuelistsRanksAndRewardsShow()
     {
@@ -665,6 +679,7 @@ public class ModesTests
             Assert.Equal("20", Label("DuelistMainWin", main + "Go_PlayerInfo/Go_DailyReward/Txt_Num"));
             Assert.True(GameRun.Find("DuelistMainWin", main + "Go_TitleAndStar/Go_Star/Img_Star1/Img_Star1").GetComponent<Image>().enabled);
             Assert.False(GameRun.Find("DuelistMainWin", main + "Go_TitleAndStar/Go_Star/Img_Star2/Img_Star2").GetComponent<Image>().enabled);
+            ReadRules("DuelistMainWin", main + "Btn_RuleDescription", "A duel matches you against a player of a similar score; a win raises your score, a loss lowers it.", 2);
 
             GameRun.Click("DuelistMainWin", main + "Go_TitleAndStar/Btn_Title");
             GameRun.Frames(60, () => GameRun.IsOpen("DuelistRewardWin"));
@@ -745,8 +760,9 @@ public class ModesTests
 
     // The arena building opens the arena with the server's opponents, the higher grade first
     // and shown only by its grade, the player's rank and today's rank reward, and the fights
-    // left today; its rank button lists the arena's ranking and its record button the fights; an
-    // opponent's portrait shows the opponent's team, and the fights' add button buys a fight.
+    // left today; its rules button shows its rules, its rank button lists the arena's ranking and
+    // its record button the fights; an opponent's portrait shows the opponent's team, and the
+    // fights' add button buys a fight.
     [Fact]
     public void TheArenaOpensWithItsOpponentsRankRecordsAndTeamsAndAFightIsBought()
     {
@@ -769,6 +785,7 @@ public class ModesTests
             Assert.Equal("5", Label("AsyncArenaWin", opponents + "2/Go_Rank/Txt_RankNum"));
             Assert.Equal("Fight", Label("AsyncArenaWin", opponents + "2/Btn_Fight/Text_Fight"));
             Assert.Equal(Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value.ToString(), Label("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Txt_LimitNum"));
+            ReadRules("AsyncArenaWin", "Btn_RuleDescription", "Fight an opponent ranked above you to take their rank when you win.", 3);
 
             // The rank button lists the arena's ranking from the server, the player's rank with it.
             GameRun.Click("AsyncArenaWin", player + "Go_Function/Go_Rank/Btn_Rank");
