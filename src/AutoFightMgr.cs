@@ -140,6 +140,21 @@ public class AutoFightMgr : Singleton<AutoFightMgr>
         }
     }
 
+    /// <summary>
+    /// The main hero when it is free to act (not attacking, in its normal state), else null;
+    /// without a main hero the auto battle ends.
+    /// </summary>
+    private Actor HeroFreeToAct()
+    {
+        Actor actor = Singleton<PlayerMgr>.Instance.GetMainHero();
+        if (actor == null)
+        {
+            Closedfire();
+            return null;
+        }
+        return actor.IsAttacking || !actor.IsNormal ? null : actor;
+    }
+
     #region 联网战斗
 
     /// <summary>
@@ -149,13 +164,8 @@ public class AutoFightMgr : Singleton<AutoFightMgr>
     /// </summary>
     private void OnlineAutofight()
     {
-        Actor actor = Singleton<PlayerMgr>.Instance.GetMainHero();
+        Actor actor = HeroFreeToAct();
         if (actor == null)
-        {
-            Closedfire();
-            return;
-        }
-        if (actor.IsAttacking || !actor.IsNormal)
         {
             return;
         }
@@ -200,13 +210,8 @@ public class AutoFightMgr : Singleton<AutoFightMgr>
     /// </summary>
     private void ProtectModeAutofight()
     {
-        Actor actor = Singleton<PlayerMgr>.Instance.GetMainHero();
+        Actor actor = HeroFreeToAct();
         if (actor == null)
-        {
-            Closedfire();
-            return;
-        }
-        if (actor.IsAttacking || !actor.IsNormal)
         {
             return;
         }
@@ -299,13 +304,8 @@ public class AutoFightMgr : Singleton<AutoFightMgr>
     /// </summary>
     private void UgcAutofight()
     {
-        Actor actor = Singleton<PlayerMgr>.Instance.GetMainHero();
+        Actor actor = HeroFreeToAct();
         if (actor == null)
-        {
-            Closedfire();
-            return;
-        }
-        if (actor.IsAttacking || !actor.IsNormal)
         {
             return;
         }
@@ -391,14 +391,8 @@ public class AutoFightMgr : Singleton<AutoFightMgr>
     /// </summary>
     private void NormalAutofight()
     {
-        Actor actor = Singleton<PlayerMgr>.Instance.GetMainHero();
-
+        Actor actor = HeroFreeToAct();
         if (actor == null)
-        {
-            Closedfire();
-            return;
-        }
-        if (actor.IsAttacking || !actor.IsNormal)
         {
             return;
         }
