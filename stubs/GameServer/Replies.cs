@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
+using Microsoft.Data.Sqlite;
 using NetClient;
 
 namespace GameServer
@@ -54,12 +55,15 @@ namespace GameServer
         private int i_towerFloor;
         // 玩家本次运行的货币与道具
         private Account a_account;
+        // 游戏的表（数据库文件），队伍升级查它
+        private string s_tables;
         // 数据文件 guildless 中的账号不在公会里，创建公会后在它里面（为会长）：账号及其公会
         private Dictionary<string, JsonObject> d_guilds = new Dictionary<string, JsonObject>();
 
         public Replies(int _port, string _data, string _tables)
         {
             this.i_port = _port;
+            this.s_tables = _tables;
             this.j_data = JsonNode.Parse(_data).AsObject();
             this.a_account = new Account(this.j_data, _tables, _building =>
             {
@@ -220,6 +224,11 @@ namespace GameServer
                     }
                 }
             }
+            else if (_reply == InCodes.CustomPassResult2Ok && request != null && !request["_win"].GetValue<bool>())
+            {
+                // 关卡失败：只确认收到
+                _reply = InCodes.OpOk;
+            }
             else if (_reply == InCodes.CustomPassResult2Ok && request != null)
             {
                 // 通关结算：星级是客户端报来的
@@ -267,6 +276,21 @@ namespace GameServer
                 }
                 reply.Remove("_round");
                 reply["_result"] = rounds;
+            }
+            else if (_reply == InCodes.CustomPassSweepOk && request != null)
+            {
+                // 关卡扫荡：请求几次答几场，每场是数据文件的那一场
+                JsonArray rounds = new JsonArray();
+                for (int i = 0; i < request["_times"].GetValue<int>(); i++)
+                {
+                    rounds.Add(reply["_rewards"][0].DeepClone());
+                }
+                reply["_rewards"] = rounds;
+            }
+            else if (_reply == InCodes.ArenaFightResultWin3)
+            {
+                // 竞技场胜利：之后查询对手时报新的排名
+                this.j_data["replies"]["ArenaMatchListOk2"]["_rank"] = reply["_new_rank"].DeepClone();
             }
             else if (_request == OutCodes.TowerBeginFight)
             {
@@ -329,7 +353,59 @@ namespace GameServer
                 reply["_second"] = now.Second;
             }
             _changes.AddRange(this.a_account.Settle(_request.ToString(), request, cost, _reply, own != null ? reply : null));
+            if (_reply == InCodes.CustomPassResult2Ok || _reply == InCodes.CustomPassSweepOk)
+            {
+                // 通关、扫荡的队伍经验：先于答复通知，升级的话连同升级通知
+                _changes.AddRange(this.TeamExp(_reply == InCodes.CustomPassSweepOk ? reply["_rewards"].AsArray().Select(_r => _r["_item_set"]) : new[] { reply["_bosses_reward"]?["_item_set"] }));
+            }
             return Encoding.UTF8.GetBytes(reply.ToJsonString());
+        }
+
+        /// <summary>
+        /// The team experience (item 4) of a won stage's bosses' reward, as the settlement shows it,
+        /// or of a sweep's runs, _itemSets, goes to the player's team: each level's experience
+        /// (RefPlayerExp) filled raises the team a level. The notifies: a level-up's (before the
+        /// level's own, which the client compares with), then the team's level and experience.
+        /// </summary>
+        private List<KeyValuePair<InCodes, byte[]>> TeamExp(IEnumerable<JsonNode> _itemSets)
+        {
+            List<KeyValuePair<InCodes, byte[]>> notifies = new List<KeyValuePair<InCodes, byte[]>>();
+            long gained = _itemSets.OfType<JsonArray>().SelectMany(_items => _items).Where(_i => _i["_item_id"].GetValue<int>() == 4).Sum(_i => _i["_quantity"].GetValue<long>());
+            if (gained <= 0)
+            {
+                return notifies;
+            }
+            JsonObject player = this.j_data["player"].AsObject();
+            int level = player["_level"].GetValue<int>();
+            long exp = player["_exp"].GetValue<long>() + gained;
+            bool up = false;
+            using (SqliteConnection tables = new SqliteConnection("Data Source=" + this.s_tables + ";Mode=ReadOnly"))
+            {
+                tables.Open();
+                while (true)
+                {
+                    SqliteCommand command = tables.CreateCommand();
+                    command.CommandText = "select PlayerExp from RefPlayerExp where Level = @level and exists (select 1 from RefPlayerExp where Level = @level + 1)";
+                    command.Parameters.AddWithValue("@level", level);
+                    object need = command.ExecuteScalar();
+                    if (need == null || exp < Convert.ToInt64(need))
+                    {
+                        break;
+                    }
+                    exp -= Convert.ToInt64(need);
+                    level++;
+                    up = true;
+                }
+            }
+            player["_level"] = level;
+            player["_exp"] = exp;
+            if (up)
+            {
+                JsonObject reward = new JsonObject { ["_hero_set"] = new JsonArray(), ["_equip_set"] = new JsonArray(), ["_item_set"] = new JsonArray() };
+                notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.UpdateTeamLevelUpRewardNotify, Encoding.UTF8.GetBytes(new JsonObject { ["_level"] = level, ["_reaward"] = reward }.ToJsonString())));
+            }
+            notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.UpdateTeamLevelNotify, Encoding.UTF8.GetBytes(new JsonObject { ["_level"] = level, ["_exp"] = exp }.ToJsonString())));
+            return notifies;
         }
 
         /// <summary>
@@ -364,6 +440,13 @@ namespace GameServer
                 // 敌方全倒，战斗胜利
                 this.d_fightHp.Clear();
                 notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.FSFinishFightNotify, Encoding.UTF8.GetBytes(new JsonObject { ["_win"] = true }.ToJsonString())));
+            }
+            else if (_request == OutCodes.BossSummon && _reply == InCodes.OpOk)
+            {
+                // 召唤的魔王按它的进度等级来入侵，限时一小时
+                JsonNode progress = this.j_data["replies"]["BossQueryBossProgressOk"]["_progress_set"].AsArray().First(_p => _p["_boss_id"].GetValue<int>() == request["_boss_id"].GetValue<int>());
+                JsonObject trigger = new JsonObject { ["_boss_id"] = request["_boss_id"].DeepClone(), ["_level"] = progress["_boss_level"].DeepClone(), ["_seconds_left"] = 3600 };
+                notifies.Add(new KeyValuePair<InCodes, byte[]>(InCodes.BossTriggerNotify, Encoding.UTF8.GetBytes(trigger.ToJsonString())));
             }
             if (this.j_data["fights"][_request.ToString()] != null && _reply == InCodes.OpOk)
             {

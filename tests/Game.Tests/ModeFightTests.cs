@@ -18,66 +18,41 @@ public class ModeFightTests
         return Singleton<StageMgr>.Instance.IsLoading ? null : Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage();
     }
 
-    // The main hero's skill 201 hits each monster on the map, a hit a frame, until all have fallen.
-    static void KillTheMonsters(DungeonStage _stage)
+    // The battle window's auto battle fights the mode's stage to its end.
+    static DungeonStage FightOnAuto<T>() where T : DungeonStage
     {
-        KillTheDefenders(_stage, EActorType.Mob);
+        GameRun.Frames(600, () => Loaded() is T && GameRun.IsOpen("BattleWin"));
+        DungeonStage stage = Loaded();
+        Assert.IsType<T>(stage);
+        GameRun.Click("BattleWin", "Btn_AutoBattle");
+        GameRun.Frames(1500, () => GameRun.IsOpen("BattleSettlementWin"));
+        Assert.True(GameRun.IsOpen("BattleSettlementWin"));
+        Assert.True(stage.IsCompleted.Value);
+        return stage;
     }
 
-    // ... or each actor of that type on the defending side.
-    static void KillTheDefenders(DungeonStage _stage, EActorType _type)
-    {
-        List<ActorInfo> actors = new List<ActorInfo>();
-        ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
-        GameRun.Frames(600, () =>
-        {
-            _stage.BattleMgr.GetAllActorList(actors);
-            List<ActorInfo> mobs = actors.FindAll(_a => _a.ActorType == _type && _a.FighterType == EFighterType.Defencer && !_a.IsDead());
-            foreach (ActorInfo mob in mobs)
-            {
-                AttackInfo hit = AttackInfo.Spawn();
-                hit.casterActor = hero.Actor;
-                hit.casterActorInfo = hero;
-                hit.hitData = new HitData();
-                hit.skillInfo = RefSkill.GetRefData(201);
-                hit.skillPhaseInfo = RefSkillPhase.GetRefData(10101);
-                mob.Actor.AttackedDeal.PushAttacked(hit);
-            }
-            return mobs.Count == 0 && actors.Count > 1;
-        });
-    }
-
-    // A tower floor: its fight is asked of the server, its tower stage loads with the tower's
-    // team, its wave is killed and the win's stars go to the server, which keeps them.
+    // The tower's building opens the tower at the server's progress; its challenge goes to the
+    // team edit, the floor's stage is fought on auto battle and its win's stars go to the server,
+    // which keeps them; the settlement's quit goes back to the tower, which shows them.
     [Fact]
-    public void ATowerFloorIsFoughtAndItsWinReportedToTheServer()
+    public void ATowerFloorIsChallengedFromTheTowerAndWon()
     {
-        GameRun.Start();
+        BattleTests.InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
+            BattleTests.OpenPlayMode("tower");
+            GameRun.Frames(120, () => GameRun.IsOpen("TowerWin"));
             ITowerModel tower = Singleton<PersistentMgr>.Instance.GetInterface<ITowerModel>();
-            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Tower;
-            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Tower, EDungeonTeamType.Attacker)).AddHero(1);
-            bool? saved = null;
-            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.Tower, EDungeonTeamType.Attacker, _ok => saved = _ok);
-            GameRun.Frames(120, () => saved != null);
-            Assert.True(saved);
-            tower.TowerBeginFight(3);
-            GameRun.Frames(600, () => Loaded() is TowerDungeonStage);
-            Assert.IsType<TowerDungeonStage>(Loaded());
-            DungeonStage stage = Loaded();
-            KillTheMonsters(stage);
-            GameRun.Frames(300, () => stage.IsCompleted.Value);
-            Assert.True(stage.IsCompleted.Value);
-            GameRun.Frames(300, () => false);
+            int floor = TowerBiz.CurrentTowerId;
+            GameRun.Click("TowerWin", "Go_Bable/Front/Go_LevelInfo/Btn_Challenge");
+            BattleTests.ChooseTeamAndStart();
+            FightOnAuto<TowerDungeonStage>();
 
-            // Opened again, the tower asks the server anew: the floor keeps the stars won.
-            bool? asked = null;
-            tower.RequestTowerInfo(_ok => asked = _ok);
-            GameRun.Frames(120, () => asked != null);
-            Assert.Equal(3, tower.GetTowerTierInfos()[3].star);
-            Assert.Equal(3, tower.GetTowerTierInfos()[3].historystar);
+            GameRun.Click("BattleSettlementWin", "Img_Bg/Go_Btn/Btn_Quit");
+            GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("TowerWin"));
+            Assert.True(GameRun.IsOpen("TowerWin"));
+            Assert.Equal(3, tower.GetTowerTierInfos()[floor].star);
+            Assert.Equal(3, tower.GetTowerTierInfos()[floor].historystar);
         }
         finally
         {
@@ -85,41 +60,32 @@ public class ModeFightTests
         }
     }
 
-    // A poison trial: its attempts and difficulties come from the server, its stage is fought to
-    // the last kill, and the win's stars are reported: the trial keeps them and one attempt less.
+    // The trials' building lists the trials; the poison trial's first difficulty is challenged
+    // through the team edit, its stage fought on auto battle, and the win's stars reported: the
+    // trial keeps them and one attempt less.
     [Fact]
-    public void ATrialIsFoughtAndItsStarsReportedToTheServer()
+    public void ATrialIsChallengedFromItsDifficultyAndWon()
     {
-        GameRun.Start();
+        BattleTests.InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
+            BattleTests.OpenPlayMode("trial");
+            GameRun.Frames(120, () => GameRun.IsOpen("TrialsSelectionWin"));
+            GameRun.Tap(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2").gameObject);
+            GameRun.Frames(120, () => GameRun.IsOpen("TrialsInfoWin"));
+            GameRun.Tap(GameRun.Find("TrialsInfoWin", "Go_DifficultyList/Go_ScrollRect/Go_List/Go_Difficulty0").gameObject);
             ITrialModel trial = Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>();
-            bool? shown = null;
-            trial.RequestTrialDailyActivity(_ok => shown = _ok);
-            GameRun.Frames(120, () => shown != null);
-            shown = null;
-            trial.RequestTrialQueryDifficultyInfo((byte)ETrialType.poison, _ok => shown = _ok);
-            GameRun.Frames(120, () => shown != null);
-            TrialData first = trial.GetCurTrialdataList().Find(_t => _t.refData.id == 301);
+            Assert.Equal(301, trial.GetCurTrialId());
             int attempts = trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times;
+            GameRun.Click("TrialsInfoWin", "Go_TrialsInfo/Btn_Challenge");
+            BattleTests.ChooseTeamAndStart();
+            FightOnAuto<TrialDungeonStage>();
 
-            trial.SetCurTrialId(301);
-            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Trial;
-            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Trial, EDungeonTeamType.Attacker)).AddHero(1);
-            bool? saved = null;
-            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.Trial, EDungeonTeamType.Attacker, _ok => saved = _ok);
-            GameRun.Frames(120, () => saved != null);
-            trial.RequestTrialBeginFight();
-            GameRun.Frames(600, () => Loaded() is TrialDungeonStage);
-            DungeonStage stage = Loaded();
-            Assert.IsType<TrialDungeonStage>(stage);
-
-            KillTheMonsters(stage);
-            GameRun.Frames(300, () => trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times < attempts);
-            Assert.True(stage.IsCompleted.Value);
             Assert.Equal(attempts - 1, trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times);
-            Assert.Equal(3, first.star);
+            Assert.Equal(3, trial.GetCurTrialdataList().Find(_t => _t.refData.id == 301).star);
+            GameRun.Click("BattleSettlementWin", "Img_Bg/Go_Btn/Btn_Quit");
+            GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("TrialsInfoWin"));
+            Assert.True(GameRun.IsOpen("TrialsInfoWin"));
         }
         finally
         {
@@ -127,32 +93,60 @@ public class ModeFightTests
         }
     }
 
-    // An arena opponent is challenged: the server matches the fight, the opponent's team stands
-    // in the arena stage and falls, and the win settled with the server gives the opponent's rank.
+    // The arena's building opens the arena. Its defence team is set in the team edit first; then
+    // Bram's fight button goes to the team edit, whose start has the server match the fight: the
+    // arena's stage loads with both teams, the count down comes and the teams fight on their own
+    // until Bram's falls. The won window counts the rank gained, its draw's chest is tapped shut
+    // and the fight's numbers show; its quit goes back to the arena at the rank won, where the new
+    // best rank's reward shows first.
     [Fact]
-    public void AnArenaFightIsWonAndTheNewRankSettledWithTheServer()
+    public void AnArenaOpponentIsFoughtFromTheArenaAndTheWinSettled()
     {
-        GameRun.Start();
+        BattleTests.InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
-            AsyncArenaModel arena = (AsyncArenaModel)Singleton<PersistentMgr>.Instance.GetInterface<IAsyncArenaData>();
-            AsyncArenaPvpBiz.RequestOpponentInfo();
-            GameRun.Frames(120, () => arena.GetOpponentList().Count > 0);
-            Assert.Equal(12, arena.GetMyRank());
-            OpponentInfo bram = arena.GetOpponentList().Find(_o => _o.name == "Bram");
-            Singleton<PersistentMgr>.Instance.GetInterface<IAsyncBattleHeroData>().SetChallengerRank(bram.rank, bram.TeamViewID, bram.Periodnumber);
+            BattleTests.OpenPlayMode("asyncArena");
+            GameRun.Frames(120, () => GameRun.IsOpen("AsyncArenaWin"));
+            GameRun.Click("AsyncArenaWin", "Go_Content/Go_DefenceTeam/Btn_Edit");
+            BattleTests.ChooseTeam();
+            GameRun.Click("TeamEditWin", "Btn_Save");
+            GameRun.Frames(120, () => GameRun.IsOpen("AsyncArenaWin") && !GameRun.IsOpen("TeamEditWin"));
+            Assert.True(GameRun.IsOpen("AsyncArenaWin"));
+            int fights = Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value;
+            Assert.True(fights > 0);
 
-            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.AsyncBattle, EDungeonTeamType.Attacker)).AddHero(1);
-            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.AsyncBattle, EDungeonTeamType.Attacker, _ok => Singleton<PersistentMgr>.Instance.GetInterface<IAsyncBattleHeroData>().RequestChallengerInformation());
-            GameRun.Frames(600, () => Loaded() is AsyncBattleDungeonStage);
+            GameRun.Click("AsyncArenaWin", "Go_Content/Go_TargetInfo/OpponentInfoRect/Go_OpponentInfoRoot/Go_Target_Win_AsyncArena_2/Btn_Fight");
+            BattleTests.ChooseTeamAndStart();
+            GameRun.Frames(600, () => Loaded() is AsyncBattleDungeonStage && GameRun.IsOpen("AsyncBattleWin"));
             AsyncBattleDungeonStage stage = (AsyncBattleDungeonStage)Loaded();
             Assert.Single(stage.DefencerTeam);
+            Assert.Equal("Bram", GameRun.Find("AsyncBattleWin", "Go_TeamInfo2/Go_PlayerName/Text_PlayerName").GetComponent<UnityEngine.UI.Text>().text);
+            // The stage's entry brings the count down up (the arena's runs out at once).
+            GameRun.Frames(300, () => Singleton<UIWindowController>.Instance.GetWindowGameObject("CountDownWin") != null);
+            Assert.NotNull(Singleton<UIWindowController>.Instance.GetWindowGameObject("CountDownWin"));
 
-            KillTheDefenders(stage, EActorType.Player);
-            GameRun.Frames(300, () => arena.GetMyRank() != 12);
+            GameRun.Frames(1800, () => GameRun.IsOpen("BattleDrawWin"));
             Assert.Equal(PVPCompleteType.AttackerWin, stage.CompleteType.Value);
-            Assert.Equal(5, arena.GetMyRank());
+            Assert.True(GameRun.IsOpen("AsyncArenaBattleWinWin"));
+            Assert.Equal("5", GameRun.Find("AsyncArenaBattleWinWin", "Go_RankUp/Go_CurrentRank/Txt_CurrentRankNum").GetComponent<UnityEngine.UI.Text>().text);
+            GameRun.Frames(300, () => GameRun.Find("AsyncArenaBattleWinWin", "Btn_Quit").gameObject.activeSelf);
+            GameRun.Tap(Singleton<UIWindowController>.Instance.GetWindowGameObject("BattleDrawWin"));
+            Assert.False(GameRun.IsOpen("BattleDrawWin"));
+            GameRun.Click("AsyncArenaBattleWinWin", "Btn_DataStatistics");
+            GameRun.Frames(30, () => GameRun.IsOpen("BattleDateInfoWin"));
+            Assert.True(GameRun.IsOpen("BattleDateInfoWin"));
+            GameRun.Click("BattleDateInfoWin", "Go_DateInfo/Btn_close");
+
+            GameRun.Click("AsyncArenaBattleWinWin", "Btn_Quit");
+            // Back at the arena, the new best rank's reward shows first.
+            GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("AsyncArenaWin") && GameRun.IsOpen("ArenaRecordRewardWin"));
+            Assert.True(GameRun.IsOpen("ArenaRecordRewardWin"));
+            Assert.Equal("12", GameRun.Find("ArenaRecordRewardWin", "Go_Rank/Txt_OldRank").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("5", GameRun.Find("ArenaRecordRewardWin", "Go_Rank/Txt_NewRank").GetComponent<UnityEngine.UI.Text>().text);
+            GameRun.Click("ArenaRecordRewardWin", "Btn_Confirm");
+            Assert.False(GameRun.IsOpen("ArenaRecordRewardWin"));
+            Assert.Equal("5", GameRun.Find("AsyncArenaWin", "Go_Content/Go_PlayerInfo/Go_RankInfo/Go_Rank/Go_RankNum/Txt_PlayRankNum").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(fights - 1, Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value);
         }
         finally
         {
@@ -160,31 +154,62 @@ public class ModeFightTests
         }
     }
 
-    // A shard is robbed from the start: the duel is played, the winner's blow lands on the other,
-    // and at the end of its attack the won rob's window shows the gold the server gave; its button
-    // ends the rob.
+    // The rob's building opens the rob window. Its record button lists who came to rob the
+    // player. The pyx is chosen from the list, and its missing shard tapped lists the opponents
+    // who hold it: Cora's rob button plays the duel, whose won window shows the gold the server
+    // gave and ends the rob, the shard now held; Bram robbed on for the pyx's third shard runs
+    // round after round until the shard is taken.
     [Fact]
-    public void ARobDuelIsFoughtAndTheWonRobSettled()
+    public void AShardIsRobbedFromTheRobWindow()
     {
-        GameRun.Start();
+        BattleTests.InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
-            RobBiz rob = ModesTests.ShardChosenToRob();
+            BattleTests.OpenPlayMode("rob");
+            GameRun.Frames(120, () => GameRun.IsOpen("RobWin"));
+            GameRun.Click("RobWin", "Go_Rob/Btn_Record");
+            GameRun.Frames(120, () => GameRun.IsOpen("RobRecordWin"));
+            Assert.Equal("Dain", Label("RobRecordWin", "Go_RobRecord/Go_RecordList/Go_Record0/Txt_Name"));
+            Assert.True(GameRun.Find("RobRecordWin", "Go_RobRecord/Go_RecordList/Go_Record0/Img_Kept").gameObject.activeSelf);
+            Assert.False(GameRun.Find("RobRecordWin", "Go_RobRecord/Go_RecordList/Go_Record1").gameObject.activeSelf);
+            GameRun.Click("RobRecordWin", "Go_RobRecord/Btn_Close");
 
-            rob.QuickRobReq(62, 5001, 1, 5102, 1);
+            string pyx = "Go_Rob/Go_Shard/Go_Quality_2/";
+            GameRun.Tap(GameRun.Find("RobWin", "Go_Rob/Go_TreasureList/Go_Layout").GetChild(0).gameObject);
+            GameRun.Tap(GameRun.Find("RobWin", pyx + "Go_Shard_2").gameObject);
+            GameRun.Frames(120, () => GameRun.IsOpen("RobPlayerListWin"));
+            string players = "Go_RobPlayerList/Go_PlayerList/Go_Player";
+            Assert.Equal("Bram", Label("RobPlayerListWin", players + "0/Txt_Name"));
+            Assert.Equal("60%", Label("RobPlayerListWin", players + "0/Go_Probability/Txt_Num"));
+            Assert.Equal("Cora", Label("RobPlayerListWin", players + "1/Txt_Name"));
+            Assert.False(GameRun.Find("RobPlayerListWin", players + "2").gameObject.activeSelf);
+
+            GameRun.Click("RobPlayerListWin", players + "1/Btn_Rob");
             GameRun.Frames(120, () => GameRun.IsOpen("RobBattleWin"));
-            Assert.True(GameRun.IsOpen("RobBattleWin"));
-            Assert.Equal("Cora", GameRun.Find("RobBattleWin", "Go_RobBattle/Go_EnemyInfo/Go_Name/Txt_Name").GetComponent<UnityEngine.UI.Text>().text);
-            GameRun.Frames(120, () => GameRun.IsOpen("RobVictoryWin"));
-            Assert.True(GameRun.IsOpen("RobVictoryWin"));
-            Assert.Equal("120", GameRun.Find("RobVictoryWin", "Go_Gold/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.Equal(1, rob.GetRobFragmentModelWithItemId(5001).GetFragmenRewardWithFragmentId(5102).Count);
-
+            Assert.False(GameRun.IsOpen("RobPlayerListWin"));
+            Assert.Equal("Cora", Label("RobBattleWin", "Go_RobBattle/Go_EnemyInfo/Go_Name/Txt_Name"));
+            GameRun.Frames(300, () => GameRun.IsOpen("RobVictoryWin"));
+            Assert.Equal("120", Label("RobVictoryWin", "Go_Gold/Txt_Num"));
             GameRun.Click("RobVictoryWin", "Btn_Confirm");
             Assert.False(GameRun.IsOpen("RobBattleWin"));
             Assert.False(GameRun.IsOpen("RobVictoryWin"));
-            rob.Clear();
+
+            // The shard taken no longer asks for opponents; the pyx's third does.
+            GameRun.Tap(GameRun.Find("RobWin", pyx + "Go_Shard_2").gameObject);
+            GameRun.Frames(30, () => false);
+            Assert.False(GameRun.IsOpen("RobPlayerListWin"));
+            GameRun.Tap(GameRun.Find("RobWin", pyx + "Go_Shard_3").gameObject);
+            GameRun.Frames(120, () => GameRun.IsOpen("RobPlayerListWin"));
+            GameRun.Click("RobPlayerListWin", players + "0/Btn_RobRepeat");
+            GameRun.Frames(120, () => GameRun.IsOpen("RobingWin"));
+            Assert.False(GameRun.IsOpen("RobPlayerListWin"));
+            string rounds = "Go_RobRecord/Go_RecordList/Content/Go_Record";
+            GameRun.Frames(60, () => GameRun.Find("RobingWin", rounds + "1").gameObject.activeSelf);
+            Assert.Equal("100", Label("RobingWin", rounds + "0/Go_Gold/Txt_Num"));
+            Assert.Equal("2", Label("RobingWin", rounds + "1/Go_Round/Txt_Times"));
+            GameRun.Click("RobingWin", "Go_RobRecord/Go_ConfirmLayout/Btn_Confirm");
+            Assert.False(GameRun.IsOpen("RobingWin"));
+            Assert.True(GameRun.IsOpen("RobWin"));
         }
         finally
         {
@@ -192,68 +217,91 @@ public class ModeFightTests
         }
     }
 
-    // A boss raid: the leader's team is made and its heroes set, the fight begun goes to the fight
-    // server, whose session loads the boss's stage; the boss walks as the fight server moves it,
-    // takes the hurt of the leader's hits, falls, and the won raid's rewards come.
-    [Fact]
-    public void ABossRaidIsPreparedAndFought()
+    static string Label(string _window, string _path)
     {
-        // The raid's notifies are taken by a processor the main window makes once a run: a new
-        // run of the game makes its own, on its own session.
-        typeof(Singleton<BossInvadeMsgProcessor>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-        GameRun.Start();
+        return GameRun.Find(_window, _path).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    // The boss raid's building opens the raid's overview with the boss met, its rules, its lucky
+    // heroes and random rewards. The boss under way is left and another summoned; the box raises a team
+    // against it: the team's window
+    // shows the player as its leader, the team edit saves the raid's team, a player is invited.
+    // The raid is started on the fight server, whose boss walks to the hero that the battle
+    // window's auto battle sends to it; the hero's hits fell it, and the won raid's window shows
+    // the damage dealt and the fight's numbers; its quit brings the city back.
+    [Fact]
+    public void ABossRaidIsSummonedAndFoughtOnAuto()
+    {
+        BattleTests.InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
-            // The raid is begun from the main city once it stands; its main window takes the
-            // raid's processor, as here.
-            GameRun.Frames(600, () => InTheCity());
-            Assert.NotNull(Singleton<BossInvadeMsgProcessor>.Instance);
-            BossInvadeModel boss = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
-            bool? done = null;
-            boss.RequestCreateTeam(_ok => done = _ok);
-            GameRun.Frames(120, () => done != null);
-            done = null;
-            boss.RequestSetForm(new List<int> { 1 }, 0, (_ok, _power) => done = _ok);
-            GameRun.Frames(120, () => done != null);
-            Assert.True(done);
+            BattleTests.OpenPlayMode("boss");
+            GameRun.Frames(120, () => GameRun.IsOpen("BossInvadeInfoWin"));
+            string info = "Go_BossAttackInfo/";
+            string boss = info + "Go_BossInfoList/Go_ScrollRect/Content/Go_BossAttackInfoItem0/Go_BossInfo/Txt_Name";
+            GameRun.Frames(30, () => Label("BossInvadeInfoWin", boss) != string.Empty);
+            Assert.Equal("Slime", Label("BossInvadeInfoWin", boss));
+            ModesTests.ReadRules("BossInvadeInfoWin", info + "Go_RewardList/Btn_Help", "A summoned boss invades for an hour; its summoner and the players invited fight it together.", 2);
+            GameRun.Click("BossInvadeInfoWin", info + "Go_BtnList/Btn_LuckyHero");
+            GameRun.Frames(30, () => GameRun.IsOpen("BossInvadeLuckyHeroWin"));
+            Assert.Equal("Aria", Label("BossInvadeLuckyHeroWin", "Go_LuckyHero/Go_HeroList/Go_LuckyHero0/Txt_Name"));
+            Assert.Equal("1.5", Label("BossInvadeLuckyHeroWin", "Go_LuckyHero/Go_HeroList/Go_LuckyHero0/Txt_Ratio"));
+            GameRun.Click("BossInvadeLuckyHeroWin", "Go_LuckyHero/Btn_Close");
+            GameRun.Click("BossInvadeInfoWin", info + "Go_RewardList/Go_List/Btn_RandomReward");
+            GameRun.Frames(30, () => GameRun.IsOpen("BossRandomRewardWin"));
+            Transform rewards = GameRun.Find("BossRandomRewardWin", "Go_RandomRewardInfo/Panel_RandomReward/Go_Container");
+            Assert.Equal(2, rewards.childCount);
+            Assert.True(rewards.GetChild(1).Find("Txt_UnLock").gameObject.activeSelf);
+            GameRun.Click("BossRandomRewardWin", "Go_RandomRewardInfo/Btn_Close");
 
-            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.BossInvade;
-            done = null;
-            boss.RequestBeginFight(_ok => done = _ok);
-            GameRun.Frames(600, () => Loaded() is MultiDungeonStage);
-            Assert.IsType<MultiDungeonStage>(Loaded());
+            // The player's boss under way is left, so another can be summoned.
+            Assert.True(GameRun.Find("BossInvadeInfoWin", info + "Go_BossBtn").gameObject.activeSelf);
+            GameRun.Click("BossInvadeInfoWin", info + "Go_BossBtn/Btn_Abandon");
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            GameRun.Frames(120, () => GameRun.Find("BossInvadeInfoWin", info + "Btn_Summon").gameObject.activeSelf);
+            GameRun.Click("BossInvadeInfoWin", info + "Btn_Summon");
+            GameRun.Frames(120, () => GameRun.IsOpen("BossInvadeConfirmWin"));
+            GameRun.Click("BossInvadeConfirmWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            GameRun.Frames(120, () => GameRun.IsOpen("BossInvadePrepareWin"));
+            string leader = "Go_BossInvadePrepare/Go_TeamList/Go_TeamInfo0/Go_TeamEdit/";
+            Assert.Equal("Aria", Label("BossInvadePrepareWin", leader + "Go_PlayerName/Txt_Name"));
+            GameRun.Click("BossInvadePrepareWin", leader + "Go_BtnList/Btn_TeamEdit");
+            BattleTests.ChooseTeam();
+            GameRun.Click("TeamEditWin", "Btn_Save");
+            GameRun.Frames(120, () => GameRun.IsOpen("BossInvadePrepareWin") && !GameRun.IsOpen("TeamEditWin"));
+            Assert.True(GameRun.IsOpen("BossInvadePrepareWin"));
+
+            GameRun.Click("BossInvadePrepareWin", "Go_BossInvadePrepare/Go_TeamList/Go_TeamInfo1/Btn_Invite");
+            GameRun.Frames(120, () => GameRun.IsOpen("BossInvadeInviteWin"));
+            string invitee = "Go_Invite/Go_ScrollRect/Content/Go_Invitee1/";
+            GameRun.Frames(30, () => Label("BossInvadeInviteWin", invitee + "Go_PlayerInfo/Txt_Name") == "Cora");
+            Assert.Equal("Cora", Label("BossInvadeInviteWin", invitee + "Go_PlayerInfo/Txt_Name"));
+            GameRun.Click("BossInvadeInviteWin", invitee + "Btn_Invite");
+            GameRun.Frames(60, () => GameRun.Find("BossInvadeInviteWin", invitee + "Txt_Invited").gameObject.activeSelf);
+            Assert.True(GameRun.Find("BossInvadeInviteWin", invitee + "Txt_Invited").gameObject.activeSelf);
+            GameRun.Click("BossInvadeInviteWin", "Go_Invite/Btn_Close");
+
+            // No teammate has joined yet: the box asks whether to fight alone.
+            GameRun.Click("BossInvadePrepareWin", "Go_BossInvadePrepare/Btn_Start");
+            Assert.True(GameRun.IsOpen("ConfirmCancelWin"));
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
             NetBattleMgr fight = Singleton<NetBattleMgr>.Instance;
-            GameRun.Frames(300, () => fight.IsStage_GameBegin);
+            GameRun.Frames(600, () => Loaded() is MultiDungeonStage && fight.IsStage_GameBegin && GameRun.IsOpen("BattleWin"));
             Assert.True(fight.IsStage_GameBegin);
-
-            // The leader moves: the fight server sets the boss walking to him, and the boss walks.
             ActorInfo bossActor = fight.GetNetHero(2).ActorInfo;
-            Vector3 start = fight.GetNetHero(1).ActorInfo.Actor.Position;
-            Vector3 bossStart = bossActor.Actor.Position;
-            ProtoSender.Send_FSMove(1, start.x, start.z, 90f, 90f, 5f, 0, fight.DungeonDurationMs, (_send, _recv) => { });
-            GameRun.Frames(30, () => false);
-            Assert.True(Vector3.Distance(bossActor.Actor.Position, start) < Vector3.Distance(bossStart, start) - 0.5f);
+            GameRun.Click("BattleWin", "Btn_AutoBattle");
+            GameRun.Frames(900, () => GameRun.IsOpen("BossInvadeVictoryWin"));
+            Assert.True(bossActor.IsDead());
+            Assert.True(GameRun.IsOpen("BossInvadeVictoryWin"));
+            Assert.Equal("500", Label("BossInvadeVictoryWin", "Go_BossRaid/Go_KillInfo/Txt_Dmg"));
+            GameRun.Click("BossInvadeVictoryWin", "Btn_DataStatistics");
+            GameRun.Frames(30, () => GameRun.IsOpen("MultiPVEDataWin"));
+            Assert.True(GameRun.IsOpen("MultiPVEDataWin"));
+            GameRun.Click("MultiPVEDataWin", "Go_DateInfo/Btn_close");
 
-            // Two hits on the boss, as the leader's skill reports them: the fight server's hurt
-            // takes its health, the second fells it and the raid is won.
-            for (int i = 0; i < 2; i++)
-            {
-                List<NetClient.FSSkillHitTarget> targets = new List<NetClient.FSSkillHitTarget> { new NetClient.FSSkillHitTarget { _hero_inst_id = 2, _x = 0f, _z = 5f } };
-                ProtoSender.Send_FSSkillHit(1, start.x, start.z, 90f, 201, 1, targets, fight.DungeonDurationMs, (_send, _recv) =>
-                {
-                    NetClient.FSSkillHitOk hit = new NetClient.FSSkillHitOk();
-                    _recv.UnPack(hit);
-                    fight.DealHitRess(201, 1, 1, hit._hit_results);
-                });
-                GameRun.Frames(30, () => false);
-                if (i == 0)
-                {
-                    Assert.Equal(250, bossActor.Properties.Hp.Value);
-                }
-            }
-            GameRun.Frames(600, () => boss.bossRewardTimes == 2);
-            Assert.Equal(2, boss.bossRewardTimes);
+            GameRun.Click("BossInvadeVictoryWin", "Btn_Quit");
+            GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("MainWin"));
+            Assert.True(GameRun.IsOpen("MainWin"));
         }
         finally
         {
@@ -261,40 +309,57 @@ public class ModeFightTests
         }
     }
 
-    // A duel is joined over the fight session: the queue's match sends the player to the fight
-    // server, the opponent's hero walks as the fight server moves it, and the player's hit takes
-    // the fight server's hurt from it.
+    // The duelist's building opens the duelist's arena; its attack goes to the team edit, whose
+    // start queues the player for a duel. Matched, the fight server's duel loads with the duel's
+    // battle window, Bram standing across. A finger on the stick walks the hero to him, the fight
+    // server sending him to meet the hero, and the attack button's blows fell him; the won window
+    // counts the score gained and shows each side's damage, and its quit goes back to the
+    // duelist's arena.
     [Fact]
-    public void AMultiplayerFightIsJoinedAndItsMovesAndHitsApplied()
+    public void ADuelIsJoinedFromTheDuelistsArenaAndWon()
     {
-        GameRun.Start();
+        BattleTests.InTheCity();
         try
         {
-            GameRun.EnterWorld("tester");
-            GameRun.Frames(600, () => InTheCity());
-            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Duelist;
-            Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Duelist, EDungeonTeamType.Attacker)).AddHero(1);
-            Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.Duelist, EDungeonTeamType.Attacker, _ok => Singleton<PersistentMgr>.Instance.GetInterface<IDuelistModel>().JoinFightQueue());
+            BattleTests.OpenPlayMode("duelist");
+            GameRun.Frames(120, () => GameRun.IsOpen("DuelistMainWin"));
+            GameRun.Click("DuelistMainWin", "Go_DuelistMain/Btn_Attack");
+            BattleTests.ChooseTeamAndStart();
             NetBattleMgr fight = Singleton<NetBattleMgr>.Instance;
-            GameRun.Frames(600, () => Loaded() is MultiDungeonStage && fight.IsStage_GameBegin);
-            Assert.True(fight.IsStage_GameBegin);
+            GameRun.Frames(600, () => Loaded() is MultiDungeonStage && fight.IsStage_GameBegin && GameRun.IsOpen("DuelistBattleWin"));
+            Assert.True(GameRun.IsOpen("DuelistBattleWin"));
+            Assert.Equal("Bram", Label("DuelistBattleWin", "Go_TeamInfo2/Go_PlayerInfo/Text_PlayerName"));
+            ActorInfo hero = fight.GetNetHero(1).ActorInfo;
+            ActorInfo bram = fight.GetNetHero(2).ActorInfo;
+            GameRun.Frames(300, () => !hero.Actor.IsInvincible());
 
-            ActorInfo opponent = fight.GetNetHero(2).ActorInfo;
-            Vector3 start = fight.GetNetHero(1).ActorInfo.Actor.Position;
-            Vector3 opponentStart = opponent.Actor.Position;
-            ProtoSender.Send_FSMove(1, start.x, start.z, 90f, 90f, 5f, 0, fight.DungeonDurationMs, (_send, _recv) => { });
-            GameRun.Frames(30, () => false);
-            Assert.True(Vector3.Distance(opponent.Actor.Position, start) < Vector3.Distance(opponentStart, start) - 0.5f);
+            Input.PutDown(1, new Vector2(200, 200));
+            GameRun.Frames(2, () => false);
+            Input.Move(1, new Vector2(200, 300));
+            GameRun.Frames(90, () => Vector3.Distance(hero.Position, bram.Position) < 1.5f);
+            Input.Lift(1);
+            Assert.True(Vector3.Distance(hero.Position, bram.Position) < 2f);
 
-            List<NetClient.FSSkillHitTarget> targets = new List<NetClient.FSSkillHitTarget> { new NetClient.FSSkillHitTarget { _hero_inst_id = 2, _x = 0f, _z = 5f } };
-            ProtoSender.Send_FSSkillHit(1, start.x, start.z, 90f, 201, 1, targets, fight.DungeonDurationMs, (_send, _recv) =>
+            GameRun.Frames(900, () =>
             {
-                NetClient.FSSkillHitOk hit = new NetClient.FSSkillHitOk();
-                _recv.UnPack(hit);
-                fight.DealHitRess(201, 1, 1, hit._hit_results);
+                if (!bram.IsDead())
+                {
+                    GameRun.Click("DuelistBattleWin", "Go_HeroSkill/Btn_CommonAttack");
+                }
+                return GameRun.IsOpen("AsyncArenaBattleWinWin");
             });
-            GameRun.Frames(30, () => opponent.Properties.Hp.Value < 900);
-            Assert.Equal(650, opponent.Properties.Hp.Value);
+            Assert.True(bram.IsDead());
+            Assert.True(GameRun.IsOpen("AsyncArenaBattleWinWin"));
+            GameRun.Frames(600, () => GameRun.Find("AsyncArenaBattleWinWin", "Btn_Quit").gameObject.activeSelf);
+            Assert.Equal("1009", Label("AsyncArenaBattleWinWin", "Go_PeakBattleScoreUp/Go_Current/Txt_CurrentNum"));
+            GameRun.Click("AsyncArenaBattleWinWin", "Btn_DataStatistics");
+            GameRun.Frames(30, () => GameRun.IsOpen("BattleDateInfoWin"));
+            Assert.Equal("Bram", Label("BattleDateInfoWin", "Go_DateInfo/Txt_EnemyName"));
+            Assert.Equal("900", Label("BattleDateInfoWin", "Go_DateInfo/Go_PlayerHero/Go_PlayerHero1/Txt_damage"));
+            GameRun.Click("BattleDateInfoWin", "Go_DateInfo/Btn_close");
+            GameRun.Click("AsyncArenaBattleWinWin", "Btn_Quit");
+            GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("DuelistMainWin"));
+            Assert.True(GameRun.IsOpen("DuelistMainWin"));
         }
         finally
         {
