@@ -61,20 +61,21 @@ public class ModesTests
     }
 
     // In a chapter the stages up to the first one without stars are open; the ones after it are not.
+    // A story stage (the second chapter's first) needs no stars and is stepped over.
     [Fact]
     public void TheFirstStageWithoutStarsIsTheLastOneOpen()
     {
         LoadTables();
-        ChapterModel chapters = Chapters(2, 3, 3, 2, 0);
+        ChapterModel chapters = Chapters(2, 3, 3, 0, 0);
         chapters.SetChapterPassChanllenge(2, NormalOrElite.Normal);
         Assert.True(chapters.CheckChallengeUnlock(3));
         Assert.True(chapters.CheckChallengeUnlock(4));
         Assert.Equal(4, chapters.GetChapterPassChanllengeId(2));
 
-        ChapterModel fresh = Chapters(2, 3, 3, 0, 0);
-        fresh.SetChapterPassChanllenge(2, NormalOrElite.Normal);
-        Assert.True(fresh.CheckChallengeUnlock(3));
-        Assert.False(fresh.CheckChallengeUnlock(4));
+        ChapterModel fresh = Chapters(1, 0, 0);
+        fresh.SetChapterPassChanllenge(1, NormalOrElite.Normal);
+        Assert.True(fresh.CheckChallengeUnlock(1));
+        Assert.False(fresh.CheckChallengeUnlock(2));
     }
 
     // A floor's stars of this run below its best let the tower be swept; the sweep flag follows.
