@@ -761,10 +761,10 @@ public class ModesTests
     // The arena building opens the arena with the server's opponents, the higher grade first
     // and shown only by its grade, the player's rank and today's rank reward, and the fights
     // left today; its rules button shows its rules, its rank button lists the arena's ranking and
-    // its record button the fights; an opponent's portrait shows the opponent's team, and the
-    // fights' add button buys a fight.
+    // its record button the fights; an opponent's portrait shows the opponent's team, the
+    // fights' add button buys a fight and the vigor's add button vigor.
     [Fact]
-    public void TheArenaOpensWithItsOpponentsRankRecordsAndTeamsAndAFightIsBought()
+    public void TheArenaOpensWithItsOpponentsRankRecordsAndTeamsAndAFightAndVigorAreBought()
     {
         InTheWorld();
         try
@@ -843,6 +843,20 @@ public class ModesTests
             Assert.Equal(fights + 1, Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value);
             Assert.Equal((fights + 1).ToString(), Label("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Txt_LimitNum"));
             Assert.Equal(diamonds - 20, Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond));
+
+            // The vigor's add button buys the convenient shop's vigor: its price, what it gives and
+            // the purchases made show, and the vigor and diamonds on top change as the server answers.
+            int vigor = Singleton<CurrencyMgr>.Instance.Vigor.Value;
+            GameRun.Click("AsyncArenaWin", "Go_Top/Go_Vigor/Img_Base");
+            GameRun.Frames(30, () => GameRun.IsOpen("PurchaseWin"));
+            Assert.Equal("Spend 20 diamonds for 10 vigor?", Label("PurchaseWin", "Go_Buy/Txt_Buy"));
+            Assert.Equal("0/5", Label("PurchaseWin", "Go_Buy/Go_Limit/Txt_Num"));
+            GameRun.Click("PurchaseWin", "Go_Buy/Btn_Confirm");
+            GameRun.Frames(120, () => !GameRun.IsOpen("PurchaseWin") && Singleton<CurrencyMgr>.Instance.Vigor.Value == vigor + 10);
+            Assert.False(GameRun.IsOpen("PurchaseWin"));
+            Assert.Equal((vigor + 10) + "/" + Singleton<CurrencyMgr>.Instance.VigorUpperLimit.Value, Label("AsyncArenaWin", "Go_Top/Go_Vigor/Txt_Num"));
+            GameRun.Frames(60, () => Label("AsyncArenaWin", "Go_Top/Go_Diamond/Txt_Num") == (diamonds - 40).ToString());
+            Assert.Equal((diamonds - 40).ToString(), Label("AsyncArenaWin", "Go_Top/Go_Diamond/Txt_Num"));
         }
         finally
         {
