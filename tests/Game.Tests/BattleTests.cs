@@ -149,23 +149,6 @@ public class BattleTests
     // The player in the main city, its show over.
     internal static void InTheCity()
     {
-        // A new run of the game: its first entry in the city shows the city, from the airship, and
-        // the boss raid's notifies are taken by a processor and an observer of its own; an earlier
-        // run's let go of the session as that run's end would.
-        MainStage.isFirstCreat = true;
-        typeof(MainStageAreaConverter).GetProperty("currentMainStageArea", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, MainStageAreaType.AirShip);
-        System.Reflection.FieldInfo processor = typeof(Singleton<BossInvadeMsgProcessor>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-        System.Reflection.FieldInfo observer = typeof(Singleton<BossInvadeObserver>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-        if (processor.GetValue(null) != null)
-        {
-            ((BossInvadeMsgProcessor)processor.GetValue(null)).UnRegEvent();
-            processor.SetValue(null, null);
-        }
-        if (observer.GetValue(null) != null)
-        {
-            ((BossInvadeObserver)observer.GetValue(null)).UnInit();
-            observer.SetValue(null, null);
-        }
         GameRun.Start();
         GameRun.EnterWorld("tester");
         // The city of this start: an earlier start's is gone.

@@ -43,8 +43,22 @@ static class GameRun
         s_frame = 0;
         FreshStageMgr();
         // A new run of the game, as a new process: its first city entry plays the airship's show,
-        // which opens the main window.
+        // from the airship, which opens the main window; the boss raid's notifies are taken by a
+        // processor and an observer of its own, an earlier run's letting go of the session.
         MainStage.isFirstCreat = true;
+        typeof(MainStageAreaConverter).GetProperty("currentMainStageArea", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MainStageAreaType.AirShip);
+        FieldInfo processor = typeof(Singleton<BossInvadeMsgProcessor>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+        FieldInfo observer = typeof(Singleton<BossInvadeObserver>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+        if (processor.GetValue(null) != null)
+        {
+            ((BossInvadeMsgProcessor)processor.GetValue(null)).UnRegEvent();
+            processor.SetValue(null, null);
+        }
+        if (observer.GetValue(null) != null)
+        {
+            ((BossInvadeObserver)observer.GetValue(null)).UnInit();
+            observer.SetValue(null, null);
+        }
         // Objects an earlier test left (a game of its own) go first, so this start is the only one.
         DestroyAll();
         new GameObject("Launch").AddComponent<Launch>();
