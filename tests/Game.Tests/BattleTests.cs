@@ -419,6 +419,41 @@ public class BattleTests
         }
     }
 
+    // Stage 4's three tries of the day are spent: its start opens the purchase of more, with the
+    // price and the purchases left; bought, the window closes, the tries show again and the
+    // diamonds are paid.
+    [Fact]
+    public void AStagesSpentTriesAreBoughtBackForDiamonds()
+    {
+        InTheCity();
+        try
+        {
+            int diamonds = Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond);
+            OpenStage(2, 4);
+            Assert.Equal("0 tries left today", GameRun.Find("StageInfoWin", "Go_StageInfo/Go_Start/Txt_FreeVanquish").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Buy more tries", GameRun.Find("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start/Text").GetComponent<UnityEngine.UI.Text>().text);
+            GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
+            GameRun.Frames(60, () => GameRun.IsOpen("GeneralResetTimesWin"));
+            Assert.True(GameRun.IsOpen("GeneralResetTimesWin"));
+            string buy = "Go_GeneralResetTimes/Go_ButtonGrid/Btn_Ensure";
+            Assert.Equal("20", GameRun.Find("GeneralResetTimesWin", "Go_GeneralResetTimes/Go_Content/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("3 left", GameRun.Find("GeneralResetTimesWin", buy + "/Go_TimeLeft/Txt_TimeLeftTimes").GetComponent<UnityEngine.UI.Text>().text);
+
+            GameRun.Click("GeneralResetTimesWin", buy);
+            Assert.False(GameRun.IsOpen("GeneralResetTimesWin"));
+            UnityEngine.UI.Text tries = GameRun.Find("StageInfoWin", "Go_StageInfo/Go_Start/Txt_FreeVanquish").GetComponent<UnityEngine.UI.Text>();
+            GameRun.Frames(120, () => tries.text == "3 tries left today");
+            Assert.Equal("3 tries left today", tries.text);
+            Assert.Equal("Start", GameRun.Find("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start/Text").GetComponent<UnityEngine.UI.Text>().text);
+            GameRun.Frames(60, () => Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond) == diamonds - 20);
+            Assert.Equal(diamonds - 20, Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond));
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
     // The player's card's power-up button lists the ways to grow stronger: the level-up tab the
     // stages and the heroes' levels, the equipment tab the recommended equipment; the stages'
     // go button takes the player to the newest chapter's map.
