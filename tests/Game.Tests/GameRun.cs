@@ -10,6 +10,9 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
+// The engine stand-in holds one scene in static state, as Unity's main thread does, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// What the host and the player do for a test: the game starts against a server stand-in of its
 /// own, frames run at the device's pace (so the web server's answers come in the frames they

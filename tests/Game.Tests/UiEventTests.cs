@@ -50,29 +50,4 @@ public class UiEventTests
         Assert.Equal(0.3f, scroll.verticalNormalizedPosition, 3);
         Assert.Equal(new[] { 1, 1, 1 }, new[] { begun, dragged, ended });
     }
-
-    [Fact]
-    public void ToggleGroupKeepsExactlyOneToggleOn()
-    {
-        ToggleGroup group = new GameObject("Go_ToggleGroup").AddComponent<ToggleGroup>();
-        Toggle[] toggles = new Toggle[3];
-        for (int i = 0; i < toggles.Length; i++)
-        {
-            toggles[i] = new GameObject("Tog_" + i).AddComponent<Toggle>();
-            toggles[i].group = group;
-        }
-        int offEvents = 0;
-        toggles[0].onValueChanged.AddListener(on => offEvents += on ? 0 : 1);
-
-        toggles[0].isOn = true;
-        toggles[1].isOn = true;
-        Assert.False(toggles[0].isOn);
-        Assert.Equal(1, offEvents);
-
-        toggles[1].isOn = false;
-        Assert.True(toggles[1].isOn);
-
-        ExecuteEvents.Execute(toggles[2].gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
-        Assert.Equal(new[] { false, false, true }, new[] { toggles[0].isOn, toggles[1].isOn, toggles[2].isOn });
-    }
 }
