@@ -150,14 +150,7 @@ public class BattleTests
     internal static void InTheCity()
     {
         GameRun.Start();
-        GameRun.EnterWorld("tester");
-        // The city of this start: an earlier start's is gone.
-        GameRun.Frames(900, () =>
-        {
-            MainStage city = Singleton<StageMgr>.Instance.Stage as MainStage;
-            return !Singleton<StageMgr>.Instance.IsLoading && city != null && city.IsMainCityShowEnd && GameRun.IsOpen("MainWin");
-        });
-        Assert.True(GameRun.IsOpen("MainWin"));
+        GameRun.EnterCity();
     }
 
     // The main window's challenge entrance flies to the play modes' island, where the mode's

@@ -311,10 +311,7 @@ public class CityTests
     static MainStage InTheCity()
     {
         GameRun.Start();
-        GameRun.EnterWorld("tester");
-        GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && GameRun.IsOpen("ResourceWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd
-            && SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy);
-        Assert.True(GameRun.IsOpen("MainWin"));
+        GameRun.EnterCity();
         return Assert.IsType<MainStage>(Singleton<StageMgr>.Instance.Stage);
     }
 

@@ -15,7 +15,7 @@ public class DeviceTests
         GameRun.Start();
         try
         {
-            DeviceTests.InTheCity();
+            GameRun.EnterCity();
             Transform pivot = SingletonMonoBehaviour<HomeCameraMgr>.Instance.transform.Find("CameraPivot");
             Vector3 start = pivot.localPosition;
             Quaternion turn = pivot.localRotation;
@@ -44,7 +44,7 @@ public class DeviceTests
         GameRun.Start();
         try
         {
-            DeviceTests.InTheCity();
+            GameRun.EnterCity();
             GameRun.Tap(SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform.Find(RefBuildingInfo.GetRefData((int)BuildingType.MysteryStore).Name).gameObject);
             DeviceTests.Until(() => GameRun.IsOpen("BuildingUnlockWin"));
             Input.PressKey(KeyCode.Escape);
@@ -66,7 +66,7 @@ public class DeviceTests
         GameRun.Start();
         try
         {
-            DeviceTests.InTheCity();
+            GameRun.EnterCity();
             GameRun.Click("MainWin", "Go_ConvertButtonRight/Btn_ToWord");
             DeviceTests.Until(() => !SingletonMonoBehaviour<CrossFadeExample>.Instance.InProgress && GameObject.Find("Island_1") != null);
             GameRun.Tap(GameObject.Find("Island_1"));
@@ -112,13 +112,5 @@ public class DeviceTests
     {
         GameRun.Frames(600, _done);
         Assert.True(_done());
-    }
-
-    // Logged in, in the main city once the camera's show is over and the buildings' names show.
-    internal static void InTheCity()
-    {
-        GameRun.EnterWorld("tester");
-        DeviceTests.Until(() => GameRun.IsOpen("MainWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd
-            && SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy);
     }
 }

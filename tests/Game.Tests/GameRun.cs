@@ -139,6 +139,20 @@ static class GameRun
         Frames(600, () => quests.GetQuestList(QuestType.achievement).Count > 0);
     }
 
+    /// <summary>
+    /// _account enters the world and the main city is shown: its show is over, the main window with
+    /// its menu, the resource bar and the buildings' names are up.
+    /// </summary>
+    public static void EnterCity(string _account = "tester")
+    {
+        EnterWorld(_account);
+        Func<bool> shown = () => !Singleton<StageMgr>.Instance.IsLoading && Singleton<StageMgr>.Instance.Stage is MainStage _city && _city.IsMainCityShowEnd
+            && IsOpen("MainWin") && Find("MainWin", "Go_Menu").gameObject.activeInHierarchy && IsOpen("ResourceWin")
+            && SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy;
+        Frames(900, shown);
+        Assert.True(shown());
+    }
+
     // A load left running by an earlier test (the main city's scene is not described yet, so a
     // load into it never ends) would hold the next one back: the start gets a stage manager of its
     // own, as a new run of the game would.

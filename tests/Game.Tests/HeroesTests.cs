@@ -559,9 +559,7 @@ public class HeroesTests
         GameRun.Start();
         try
         {
-            GameRun.EnterWorld("tester");
-            GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && Singleton<StageMgr>.Instance.Stage is MainStage _city && _city.IsMainCityShowEnd
-                && GameRun.Find("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Hero").gameObject.activeInHierarchy);
+            GameRun.EnterCity();
             _steps();
         }
         finally

@@ -161,9 +161,7 @@ public class ItemsTests
         GameRun.Start();
         try
         {
-            GameRun.EnterWorld("tester");
-            GameRun.Frames(900, InTheCity);
-            Assert.True(InTheCity());
+            GameRun.EnterCity();
             _run();
         }
         finally
@@ -486,9 +484,10 @@ public class ItemsTests
         });
     }
 
-    // From the start: the mystery store unlocked opens on its goods; a refresh for diamonds brings
-    // new ones. A good dearer than the player's gold is not bought and its window stays until a tap
-    // beside it; one within it is bought and its window closes.
+    // From the start: the mystery store unlocked opens on its goods; a refresh takes its 20 diamonds
+    // and brings new ones. A good dearer than the player's gold is not bought and its window stays
+    // until a tap beside it; one for 500 gold is bought, its window closes and the city's resource
+    // bar shows the gold the server has left, after logging in again too.
     [Fact]
     public void FromTheStartTheMysteryStoreIsRefreshedAndAGoodBought()
     {
@@ -496,12 +495,18 @@ public class ItemsTests
         {
             UnlockAndTap(BuildingType.MysteryStore);
             Until(() => GameRun.IsOpen("GeneralShopWin"));
+            Text gold = GameRun.Find("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount").GetComponent<Text>();
+            Text diamonds = GameRun.Find("GeneralShopWin", "Go_ResourceBar/Diamond/Txt_Num").GetComponent<Text>();
+            Assert.True(GameRun.IsOpen("ResourceWin"));
+            Assert.Equal("25000", gold.text);
+            Assert.Equal("300", diamonds.text);
             Assert.Equal("20", Label("GeneralShopWin", "Go_Refresh/Go_CostCurrency/Txt_Num"));
-            Assert.Equal(Singleton<CurrencyMgr>.Instance.DiamondCount.Value.ToString(), Label("GeneralShopWin", "Go_ResourceBar/Diamond/Txt_Num"));
+            Assert.Equal(Singleton<CurrencyMgr>.Instance.DiamondCount.Value.ToString(), diamonds.text);
 
             GameRun.Click("GeneralShopWin", "Go_Refresh/BtnRefresh");
             Transform goods = GameRun.Find("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList");
             Until(() => goods.childCount == 2);
+            Until(() => diamonds.text == "280");
             Assert.Equal("30000", goods.GetChild(0).Find("Txt_CostNum").GetComponent<Text>().text);
             Assert.Equal(Color.red, goods.GetChild(0).Find("Txt_CostNum").GetComponent<Text>().color);
             Assert.Equal("500", goods.GetChild(1).Find("Txt_CostNum").GetComponent<Text>().text);
@@ -522,6 +527,15 @@ public class ItemsTests
             List<Good> list = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>().GetGoodListByShopType(ShopType.MysteryShop);
             Until(() => list[1].mBuyTimes == 1);
             Assert.Equal(0, list[0].mBuyTimes);
+            Until(() => gold.text == "24500");
+
+            // The server keeps the player's gold for the run: logged out from the settings and in
+            // again, the player has what is left.
+            GameRun.Click("GeneralShopWin", "Go_Return/Btn_Return");
+            Until(() => GameRun.IsOpen("MainWin"));
+            LoginTests.LogOut();
+            GameRun.EnterCity();
+            Assert.Equal("24500", Label("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount"));
         });
     }
 

@@ -100,17 +100,12 @@ public class LoginTests
         GameRun.Start();
         try
         {
-            GameRun.EnterWorld("tester");
-            GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
-            Assert.True(GameRun.IsOpen("MainWin"));
+            GameRun.EnterCity();
 
             LogOut();
             Assert.False(GameRun.IsOpen("MainWin"));
 
-            GameRun.EnterWorld("tester");
-            GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
-            Assert.True(GameRun.IsOpen("MainWin"));
-            Assert.True(GameRun.IsOpen("ResourceWin"));
+            GameRun.EnterCity();
         }
         finally
         {

@@ -14,8 +14,7 @@ public class SettingsTests
     internal static void EnterGame()
     {
         GameRun.Start();
-        GameRun.EnterWorld("tester");
-        GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
+        GameRun.EnterCity();
     }
 
     // The profile opens from the team's head in the main window.
@@ -307,9 +306,7 @@ public class SettingsTests
             Assert.False(GameRun.IsOpen("MainWin"));
             Assert.Equal(GameStage.Login, Singleton<StageMgr>.Instance.GameScene);
 
-            GameRun.EnterWorld("tester");
-            GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
-            Assert.True(GameRun.IsOpen("MainWin"));
+            GameRun.EnterCity();
         }
         finally
         {

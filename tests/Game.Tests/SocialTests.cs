@@ -28,10 +28,9 @@ public class SocialTests
         GameRun.Start();
         try
         {
-            GameRun.EnterWorld(_account);
-            GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd);
+            GameRun.EnterCity(_account);
             // The main window shows the city's buttons once the show is over.
-            Until(() => GameRun.IsOpen("MainWin") && GameRun.Find("MainWin", "Go_Entrance/Btn_Guild").gameObject.activeInHierarchy);
+            Until(() => GameRun.Find("MainWin", "Go_Entrance/Btn_Guild").gameObject.activeInHierarchy);
             _run();
         }
         finally

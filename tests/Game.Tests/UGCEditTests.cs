@@ -335,9 +335,8 @@ public class UGCJobTests
     // Into the world, where the float island tapped in the city opens its view.
     static void OpenFloatIsland()
     {
-        GameRun.EnterWorld("tester");
+        GameRun.EnterCity();
         GameObject labels = SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer;
-        GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd && labels.activeInHierarchy);
         GameRun.Tap(labels.transform.Find(RefBuildingInfo.GetRefData((int)BuildingType.FloatIsland).Name).gameObject);
         GameRun.Frames(60, () => GameRun.IsOpen("FloatIslandViewWin"));
     }

@@ -19,9 +19,7 @@ public class WorldTests
         GameRun.Start();
         try
         {
-            GameRun.EnterWorld("tester");
-            GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && Singleton<StageMgr>.Instance.Stage is MainStage && ((MainStage)Singleton<StageMgr>.Instance.Stage).IsMainCityShowEnd);
-            Assert.True(GameRun.IsOpen("MainWin"));
+            GameRun.EnterCity();
         }
         finally
         {
