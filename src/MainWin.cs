@@ -1828,6 +1828,33 @@ public class MainWin : UIBaseWindow
             GameMessage.TipsMessage(message, 200f);
             return;
         }
-        GuildSubject.EnterGuild();
+        guildModel.RequestQueryGuildInfo(RequestQueryGuildInfoCallBack);
+    }
+
+    /// <summary>
+    /// On success, the guild stage is entered only when the guild id is positive. On failure, the
+    /// join-delay query decides whether the not-joined window opens.
+    /// </summary>
+    void RequestQueryGuildInfoCallBack(bool _isOK)
+    {
+        if (_isOK)
+        {
+            if (guildModel.GetGuildBaseData().Id > 0)
+            {
+                SingletonMonoBehaviour<CatGame>.Instance.EnterGuildStage();
+            }
+        }
+        else
+        {
+            guildModel.GuildQueryEnableJoinDelay(GuildQueryEnableJoinDelayCallBack);
+        }
+    }
+
+    void GuildQueryEnableJoinDelayCallBack(bool _isOK)
+    {
+        if (_isOK)
+        {
+            Singleton<UIWindowController>.Instance.OpenWindow("GuildNotJoinWin");
+        }
     }
 }

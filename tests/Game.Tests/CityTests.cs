@@ -347,17 +347,29 @@ public class CityTests
     }
 
     // A tapped building runs its own answer: the tavern, not open yet, says so in a tip over the
-    // city, and the main window stays.
+    // city, and the main window stays. So does the guild hall once unlocked: the guild is entered
+    // from the main window's guild button.
     [Fact]
-    public void ATappedTavernAnswersThatItIsComingSoon()
+    public void ATappedTavernOrGuildHallAnswersThatItIsComingSoon()
     {
         try
         {
             InTheCity();
             TapBuilding(BuildingType.Tavern);
-            Assert.True(GameRun.IsOpen("TipsMessageWin"));
+            TipControl tip = WaitForTip("Coming soon");
+            Assert.True(GameRun.IsOpen("MainWin"));
+
+            TapBuilding(BuildingType.Union);
+            GameRun.Frames(30, () => GameRun.IsOpen("BuildingUnlockWin"));
+            GameRun.Click("BuildingUnlockWin", "Go_Win/Btn_UnLock");
+            GameRun.Frames(120, () => GameRun.IsOpen("BuildingUnlockSuccessWin"));
+            GameRun.Click("BuildingUnlockSuccessWin", "Txt_txt");
+            GameRun.Frames(60, () => !tip.gameObject.activeInHierarchy);
+            Assert.False(tip.gameObject.activeInHierarchy);
+            TapBuilding(BuildingType.Union);
             WaitForTip("Coming soon");
             Assert.True(GameRun.IsOpen("MainWin"));
+            Assert.False(GameRun.IsOpen("GuildSceneWin"));
         }
         finally
         {

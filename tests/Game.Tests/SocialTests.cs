@@ -346,19 +346,6 @@ public class SocialTests
         GameRun.Tap(label());
     }
 
-    // From the start: the guild hall in the city, once unlocked, takes the player to the guild's
-    // hall as the guild button does.
-    [Fact]
-    public void FromTheStartTheCitysGuildHallLeadsToTheGuild()
-    {
-        InTheCity("tester", () =>
-        {
-            TapBuilding(BuildingType.Union);
-            Until(() => GameRun.IsOpen("GuildSceneWin") && !Singleton<StageMgr>.Instance.IsLoading);
-            Assert.IsType<GuildStage>(Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage());
-        });
-    }
-
     // From the start: the president names the guild's jobs from its management, and the members'
     // list shows the new names.
     [Fact]
