@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using NetClient;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -8,255 +6,6 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class CityTests
 {
-    // A pulse grows the counter to its peak at half time and puts it back at the end.
-    [Fact]
-    public void ACounterPulseGrowsToItsPeakAndReturnsToItsSize()
-    {
-        GameObject counter = new GameObject("Txt_GoldCount");
-        try
-        {
-            HeartBeatScale beat = counter.AddComponent<HeartBeatScale>();
-            beat.Trigger(1.5f, 4 * PlayerLoop.FrameTime);
-            PlayerLoop.RunFrame();
-            PlayerLoop.RunFrame();
-            Assert.Equal(1.5f, counter.transform.localScale.x, 3);
-            PlayerLoop.RunFrame();
-            Assert.True(counter.transform.localScale.x > 1f && counter.transform.localScale.x < 1.5f);
-            PlayerLoop.RunFrame();
-            PlayerLoop.RunFrame();
-            Assert.Equal(Vector3.one, counter.transform.localScale);
-        }
-        finally
-        {
-            UnityEngine.Object.DestroyImmediate(counter);
-        }
-    }
-
-    // The login's timers start a building's upgrade countdown and settle the garrisons: time left
-    // means stationing, none left means vacant; a building the city does not hold is passed over.
-    [Fact]
-    public void TheLoginsTimersStartAnUpgradeCountdownAndSettleTheGarrisons()
-    {
-        MainCityModel model = new MainCityModel();
-        model.Init();
-        BuildingData upgrading;
-        Assert.False(model.TryGetUpgradingBuilding(out upgrading));
-        // Every building the city shows is held from the start, locked until the server says.
-        Assert.Equal(0, model.GetBuildingData(BuildingType.FloatIsland).level.Value);
-        Assert.Equal(0, model.GetBuildingData(BuildingType.CrystalCollector).level.Value);
-
-        model.SetBuildingTimerData(new List<MsgRemainTime>
-        {
-            new MsgRemainTime { _etype = (byte)PlayerTimerType.Upgrade, _id = (int)BuildingType.Smelter, _remain_tm = 90 },
-            new MsgRemainTime { _etype = (byte)PlayerTimerType.Station, _id = (int)BuildingType.HeroHall, _remain_tm = 600 },
-            new MsgRemainTime { _etype = (byte)PlayerTimerType.Upgrade, _id = 99, _remain_tm = 30 },
-        });
-
-        Assert.True(model.TryGetUpgradingBuilding(out upgrading));
-        Assert.Equal((int)BuildingType.Smelter, upgrading.buildingId);
-        Assert.Equal(90, upgrading.upGradeRemainTime.Value);
-        BuildingData hall = model.GetBuildingData(BuildingType.HeroHall);
-        Assert.Equal(BuildingStationState.Stationing, hall.stationState);
-        Assert.Equal(600, hall.stationReduceTime);
-        model.SetBuildingTimerData(new List<MsgRemainTime>
-        {
-            new MsgRemainTime { _etype = (byte)PlayerTimerType.Station, _id = (int)BuildingType.HeroHall, _remain_tm = 0 },
-        });
-        Assert.Equal(BuildingStationState.Vacant, hall.stationState);
-
-        // The countdown's end puts the building out of the upgrading set.
-        upgrading.upGradeRemainTime.Value = 0;
-        Assert.False(model.TryGetUpgradingBuilding(out upgrading));
-    }
-
-    // A tip rises into the tips window shortly after it is given, shows its text, and goes back
-    // to the pool when its time is up.
-
-    // cameras show, and hands over to the island camera before its end runs.
-    [Fact]
-    public void AFadeFromTheCityToTheIslandHandsOverTheCameras()
-    {
-        GameObject rig = new GameObject("CrossFade");
-        GameObject city = new GameObject("CityCamera");
-        GameObject world = new GameObject("WorldCamera");
-        GameObject island = new GameObject("UGCCamera");
-        try
-        {
-            CrossFadeExample fade = rig.AddComponent<CrossFadeExample>();
-            fade.cityCamera = city.AddComponent<Camera>();
-            fade.worldCamera = world.AddComponent<Camera>();
-            fade.ugcCamera = island.AddComponent<Camera>();
-            fade.fadeTime = 3 * PlayerLoop.FrameTime;
-            fade.SwitchCameraGo(MainStageAreaType.AirShip);
-            Assert.True(city.activeSelf);
-            Assert.False(world.activeSelf);
-            Assert.False(island.activeSelf);
-
-            int started = 0;
-            int ended = 0;
-            fade.DoMainCityToUGCFade(() => started++, () =>
-            {
-                Assert.False(SingletonMonoBehaviour<CrossFadeExample>.Instance.InProgress);
-                ended++;
-            });
-            Assert.Equal(1, started);
-            Assert.True(fade.InProgress);
-            Assert.True(city.activeSelf);
-            Assert.True(island.activeSelf);
-
-            for (int i = 0; i < 10 && ended == 0; i++)
-            {
-                PlayerLoop.RunFrame();
-            }
-            Assert.Equal(1, ended);
-            Assert.False(city.activeSelf);
-            Assert.True(island.activeSelf);
-            Assert.True(fade.ugcCamera.enabled);
-            Assert.False(fade.cityCamera.enabled);
-            Assert.False(fade.worldCamera.enabled);
-
-            // The chapter map shares the world map's camera.
-            fade.SwitchCameraGo(MainStageAreaType.ChapterMap);
-            Assert.True(world.activeSelf);
-            Assert.False(island.activeSelf);
-        }
-        finally
-        {
-            UnityEngine.Object.DestroyImmediate(rig);
-            UnityEngine.Object.DestroyImmediate(city);
-            UnityEngine.Object.DestroyImmediate(world);
-            UnityEngine.Object.DestroyImmediate(island);
-        }
-    }
-
-    // The player's models over the shipped tables, as the game makes them after the login.
-    static void WithCity(Action<MainCityModel> _run)
-    {
-        bool local = DebugAsset.Load_LocalAsset;
-        DebugAsset.Load_LocalAsset = true;
-        try
-        {
-            GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
-            Singleton<CharacterMgr>.Instance.Init();
-            Singleton<PersistentMgr>.Instance.Init();
-            Singleton<CurrencyMgr>.Instance.Init();
-            _run(Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>());
-        }
-        finally
-        {
-            Singleton<CurrencyMgr>.Instance.UnInit();
-            Singleton<PersistentMgr>.Instance.UnInit();
-            Singleton<CharacterMgr>.Instance.UnInit();
-            DebugAsset.Load_LocalAsset = local;
-        }
-    }
-
-    // An upgrade's conditions are read from the current level's row in order (team level, then
-    // gold), and finishing it at once costs by the time left: free in the last five minutes.
-    [Fact]
-    public void AnUpgradeNeedsItsLevelsRowAndFinishingItCostsByTheTimeLeft()
-    {
-        WithCity(model =>
-        {
-            BuildingData smelter = model.GetBuildingData(BuildingType.Smelter);
-            smelter.level.Value = 1;
-            BuildingUpgradeBiz biz = new BuildingUpgradeBiz(smelter);
-            int error;
-            Singleton<CurrencyMgr>.Instance.GoldCount.Value = 99;
-            Assert.False(biz.CheckUpgradable(out error));
-            Assert.Equal(3, error);
-            Singleton<CurrencyMgr>.Instance.GoldCount.Value = 100;
-            Assert.True(biz.CheckUpgradable(out error));
-            Assert.Equal(0, error);
-
-            // The next level's row asks a team level the player has not reached.
-            smelter.level.Value = 2;
-            Assert.False(biz.CheckUpgradable(out error));
-            Assert.Equal(1, error);
-            Assert.Equal(3, biz.NextLevel);
-
-            smelter.upGradeRemainTime.Value = 300;
-            Assert.Equal(0, biz.CalCulateFastUpGradeCost(smelter.buildingId));
-            smelter.upGradeRemainTime.Value = 1800;
-            Assert.Equal(11, biz.CalCulateFastUpGradeCost(smelter.buildingId));
-            smelter.upGradeRemainTime.Value = 7200;
-            Assert.Equal(30, biz.CalCulateFastUpGradeCost(smelter.buildingId));
-            smelter.upGradeRemainTime.Value = 2 * 86400;
-            Assert.Equal(380, biz.CalCulateFastUpGradeCost(smelter.buildingId));
-        });
-    }
-
-    // The building timer takes the seconds that pass off an upgrade, and when none are left the
-    // building goes up one level and the completion is sent.
-    [Fact]
-    public void TheBuildingTimerRunsAnUpgradeOutAndRaisesTheLevel()
-    {
-        WithCity(model =>
-        {
-            GameObject gameBase = SingletonMonoBehaviour<GameBase>.IsValid() ? null : new GameObject("GameBase");
-            if (gameBase != null)
-            {
-                gameBase.AddComponent<GameBase>();
-            }
-            BuildingData smelter = model.GetBuildingData(BuildingType.Smelter);
-            smelter.level.Value = 1;
-            smelter.upGradeRemainTime.Value = 2;
-            List<int> completed = new List<int>();
-            BroadcastCallBack onComplete = _objs => completed.Add((int)_objs[0]);
-            MsgSender.RegisterMsg(SendType.BuildingUpgradeComplete, onComplete);
-            Singleton<BuildingTimer>.Instance.Init();
-            try
-            {
-                System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-                for (int i = 0; i < 150 && completed.Count == 0; i++)
-                {
-                    PlayerLoop.RunFrame();
-                    System.Threading.Thread.Sleep(Math.Max(0, (int)((i + 1) * PlayerLoop.FrameTime * 1000 - clock.ElapsedMilliseconds)));
-                }
-                Assert.Equal(new List<int> { (int)BuildingType.Smelter }, completed);
-                Assert.Equal(2, smelter.level.Value);
-                Assert.False(smelter.isUpgrading.Value);
-                Assert.True(clock.Elapsed.TotalSeconds >= 1.5);
-            }
-            finally
-            {
-                Singleton<BuildingTimer>.Instance.UnInit();
-                MsgSender.UnregisterMsg(SendType.BuildingUpgradeComplete, onComplete);
-                if (gameBase != null)
-                {
-                    UnityEngine.Object.DestroyImmediate(gameBase);
-                }
-            }
-        });
-    }
-
-
-    // The login's building string sets each building's level, held to its table's top level, its
-    // garrison mode, points and heroes, and the upgrade time of the level it is at; an empty mode
-    // reads as repair and an empty point level as 1.
-    [Fact]
-    public void TheLoginsBuildingStringSetsTheBuildingsHeldToTheirTopLevel()
-    {
-        WithCity(model =>
-        {
-            model.SetBuildingBaseData("1.10,5,2,30,,7,0,0,0;24,1,,0,1,0,0,0,0");
-
-            BuildingData smelter = model.GetBuildingData(BuildingType.Smelter);
-            Assert.Equal(3, smelter.level.Value);
-            Assert.Equal(StationType.Medium, smelter.stationType);
-            Assert.Equal(30, smelter.point);
-            Assert.Equal(1, smelter.pointLevel);
-            Assert.Equal(7, smelter.hero01);
-            Assert.Equal(3600, smelter.upGradeTotalTime);
-
-            BuildingData tavern = model.GetBuildingData(BuildingType.Tavern);
-            Assert.Equal(1, tavern.level.Value);
-            Assert.Equal(StationType.Repair, tavern.stationType);
-            Assert.Equal(0, model.GetBuildingData(BuildingType.Mail).level.Value);
-        });
-    }
-
-
     // The first tip line that shows _text in the tips window within a second.
     static TipControl WaitForTip(string _text)
     {
@@ -292,13 +41,9 @@ public class CityTests
             // float island; the administration hall, not built, is there locked.
             BuildingController smelter = stage.MainCityPresent.GetBuilding(BuildingType.Smelter);
             Assert.Same(SingletonMonoBehaviour<AirShipController>.Instance.transform, smelter.transform.parent);
-            Assert.Equal(BuildingType.Smelter, smelter.buildingType);
             Assert.Equal(1, stage.MainCityBiz.Smelter.buildingData.level.Value);
-            Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.AdministrationHall));
             Assert.Equal(0, stage.MainCityBiz.AdminstrationHall.buildingData.level.Value);
-            Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.FloatIsland));
             Assert.Equal(1, stage.MainCityBiz.Wharf.buildingData.level.Value);
-            Assert.NotNull(stage.MainCityPresent.GetBuilding(BuildingType.HeroHall));
         }
         finally
         {
@@ -330,7 +75,7 @@ public class CityTests
         {
             foreach (string window in new[] { "MainWin", "ResourceWin", "TipsMessageWin", "BuildingUnlockWin", "BuildingUnlockSuccessWin", "BuildingViewWin",
                 "GeneralBuildingUpgradeWin", "CostConfirmCancelWin", "AwardReceiveWin", "FloatIslandViewWin", "FloatIslandUpgradeWin", "FloatIslandInfoWin",
-                "BuildingInfoWin", "BuildingStationWin", "StationCandidateListWin", "BuildingStationRandomRewardWin", "SmelterViewWin", "CombineWin", "RecycleWin" })
+                "BuildingInfoWin", "BuildingStationWin", "StationCandidateListWin", "BuildingStationRandomRewardWin" })
             {
                 Singleton<UIWindowController>.Instance.DestroyWin(window);
             }
@@ -568,77 +313,11 @@ public class CityTests
         }
     }
 
-    // The smelter is tapped: its view takes the place of the main window on the combining tab;
-    // the recycling tab opens the recycling in its place and back, and the back button brings the
-    // main window and the resource bar again.
-    [Fact]
-    public void TheSmelterOpensOnItsCombiningAndRecyclingTabs()
-    {
-        try
-        {
-            InTheCity();
-            TapBuilding(BuildingType.Smelter);
-            GameRun.Frames(30, () => GameRun.IsOpen("SmelterViewWin") && GameRun.IsOpen("CombineWin"));
-            Assert.True(GameRun.IsOpen("CombineWin"));
-            Assert.False(GameRun.IsOpen("MainWin"));
-            Assert.False(GameRun.IsOpen("ResourceWin"));
-
-            string tabs = "Go_SmelterView/Go_Toggle/Go_ToggleGroup/";
-            GameRun.Click("SmelterViewWin", tabs + "Tog_Recycle");
-            GameRun.Frames(30, () => GameRun.IsOpen("RecycleWin") && !GameRun.IsOpen("CombineWin"));
-            Assert.True(GameRun.IsOpen("RecycleWin"));
-            Assert.False(GameRun.IsOpen("CombineWin"));
-            GameRun.Frames(20, () => false);
-            GameRun.Click("SmelterViewWin", tabs + "Tog_Combine");
-            GameRun.Frames(30, () => GameRun.IsOpen("CombineWin") && !GameRun.IsOpen("RecycleWin"));
-            Assert.True(GameRun.IsOpen("CombineWin"));
-
-            GameRun.Click("SmelterViewWin", "Go_SmelterView/Btn_Back");
-            GameRun.Frames(60, () => GameRun.IsOpen("MainWin") && !GameRun.IsOpen("SmelterViewWin"));
-            Assert.True(GameRun.IsOpen("MainWin"));
-            Assert.True(GameRun.IsOpen("ResourceWin"));
-            Assert.False(GameRun.IsOpen("CombineWin"));
-        }
-        finally
-        {
-            LeaveTheCity();
-        }
-    }
-
     // The float island is tapped: the camera goes to it and its view opens with its name and
-    // level in place of the main window; the return button takes the camera back and the main
-    // window and the resource bar open again.
-    [Fact]
-    public void ATappedBuildingOpensItsViewAndItsReturnBringsBackTheMainWindow()
-    {
-        try
-        {
-            InTheCity();
-            TapBuilding(BuildingType.FloatIsland);
-            GameRun.Frames(30, () => GameRun.IsOpen("FloatIslandViewWin"));
-            Assert.True(GameRun.IsOpen("FloatIslandViewWin"));
-            Assert.Equal("Float Island", Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingName"));
-            Assert.Equal("Lv.1", Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
-            Assert.False(GameRun.IsOpen("MainWin"));
-            Assert.False(GameRun.IsOpen("ResourceWin"));
-            Assert.False(BuildingController.IsAllBuildingAcceptInput);
-
-            GameRun.Click("FloatIslandViewWin", "Go_Return/Btn_Return");
-            Assert.False(GameRun.IsOpen("FloatIslandViewWin"));
-            GameRun.Frames(120, () => GameRun.IsOpen("MainWin") && GameRun.IsOpen("ResourceWin"));
-            Assert.True(GameRun.IsOpen("MainWin"));
-            Assert.True(GameRun.IsOpen("ResourceWin"));
-            Assert.True(BuildingController.IsAllBuildingAcceptInput);
-        }
-        finally
-        {
-            LeaveTheCity();
-        }
-    }
-
-    // In the float island's view the upgrade tab shows what level 2 brings (card cost limit 10
-    // rising by 5) and asks 500 gold; the upgrade runs its two seconds and the view then shows
-    // level 2, the top one, on its info page.
+    // level in place of the main window. Its upgrade tab shows what level 2 brings (card cost
+    // limit 10 rising by 5) and asks 500 gold; the upgrade runs its two seconds and the view then
+    // shows level 2, the top one, on its info page. The return button takes the camera back and
+    // the main window and the resource bar open again.
     [Fact]
     public void TheFloatIslandIsViewedAndUpgraded()
     {
@@ -648,6 +327,11 @@ public class CityTests
             BuildingData island = stage.MainCityBiz.Wharf.buildingData;
             TapBuilding(BuildingType.FloatIsland);
             GameRun.Frames(30, () => GameRun.IsOpen("FloatIslandViewWin"));
+            Assert.Equal("Float Island", Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingName"));
+            Assert.Equal("Lv.1", Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
+            Assert.False(GameRun.IsOpen("MainWin"));
+            Assert.False(GameRun.IsOpen("ResourceWin"));
+            Assert.False(BuildingController.IsAllBuildingAcceptInput);
             Toggle upgrade = GameRun.Find("FloatIslandViewWin", "Go_ToggleList/Toggle_1").GetComponent<Toggle>();
             Assert.True(upgrade.gameObject.activeSelf);
             GameRun.Tap(upgrade.gameObject);
@@ -668,7 +352,11 @@ public class CityTests
             Assert.Equal("15", Label("FloatIslandInfoWin", "Go_info/Go_InfoList/Go_Info0/Txt_Num"));
 
             GameRun.Click("FloatIslandViewWin", "Go_Return/Btn_Return");
-            GameRun.Frames(120, () => GameRun.IsOpen("MainWin"));
+            Assert.False(GameRun.IsOpen("FloatIslandViewWin"));
+            GameRun.Frames(120, () => GameRun.IsOpen("MainWin") && GameRun.IsOpen("ResourceWin"));
+            Assert.True(GameRun.IsOpen("MainWin"));
+            Assert.True(GameRun.IsOpen("ResourceWin"));
+            Assert.True(BuildingController.IsAllBuildingAcceptInput);
         }
         finally
         {

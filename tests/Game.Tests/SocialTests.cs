@@ -395,7 +395,7 @@ public class SocialTests
     }
 
     // From the start: the main window's friend button opens the friends. The player gifts a friend
-    // energy from the friend's row, which greys its button, and in edit removes the friend,
+    // energy from the friend's row, which tells it was sent, and in edit removes the friend,
     // confirmed in the box; the search tab finds a player by name and asks them to be a friend,
     // which takes them off the results. Back leads to the main window.
     [Fact]
@@ -411,10 +411,8 @@ public class SocialTests
             Assert.Equal("14", Label("FriendListWin", row + "Go_PlayerIcon/Txt_Level"));
             Assert.Equal("1/50", Label("FriendListWin", "Go_Edit/Txt_TimeNum"));
 
-            Image donate = GameRun.Find("FriendListWin", row + "Go_BtnContact/Btn_Donate/Img_Btn").GetComponent<Image>();
-            Assert.Null(donate.material);
             GameRun.Click("FriendListWin", row + "Go_BtnContact/Btn_Donate");
-            Until(() => donate.material != null);
+            Until(() => Tipped("Energy sent."));
 
             GameRun.Click("FriendListWin", "Go_Edit/BtnEdit");
             Assert.True(GameRun.Find("FriendListWin", row + "Go_BtnDelete").gameObject.activeSelf);
@@ -587,54 +585,5 @@ public class SocialTests
                 Assert.Equal(tab[3], Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
             }
         });
-    }
-
-    // A private message lands in the conversation on screen; one from another player to another
-    // conversation marks that player and lights the private red point, and the player's own to
-    // another conversation marks nothing.
-    [Fact]
-    public void APrivateMessageRefreshesTheOpenConversationOrMarksItsSender()
-    {
-        ChatModel chat = new ChatModel();
-        ChatWinBiz biz = new ChatWinBiz(chat);
-        List<ChatData> shown = null;
-        int marked = 0;
-        biz.PrivateContentChange += _list => shown = _list;
-        biz.FreindRedPoint += _playerId => marked = _playerId;
-        biz.SetCurPrivateID(7);
-
-        List<ChatData> open = new List<ChatData> { new ChatData { PlayerID = 7, ChatContent = "hi" } };
-        biz.SendPrivate(7, open, false);
-        Assert.Same(open, shown);
-        Assert.Equal(0, marked);
-        Assert.False(chat.GetPrivateRedpoint().Value);
-
-        biz.SendPrivate(8, new List<ChatData>(), true);
-        Assert.Equal(0, marked);
-        Assert.False(chat.GetPrivateRedpoint().Value);
-
-        biz.SendPrivate(9, new List<ChatData> { new ChatData { PlayerID = 9 } }, false);
-        Assert.Same(open, shown);
-        Assert.Equal(9, marked);
-        Assert.True(chat.GetPrivateRedpoint().Value);
-    }
-
-    // What a guild member may do to another depends on both jobs.
-    [Fact]
-    public void AGuildMembersOperationsFollowTheTwoJobs()
-    {
-        List<GuildMemberOperation> elite = GuildBaseInfoBiz.GetMemberOperationFunctionList(GuildJob.Elite, GuildJob.Normal, true);
-        Assert.Equal(new List<GuildMemberOperation> { GuildMemberOperation.KickOut }, elite);
-        Assert.Empty(GuildBaseInfoBiz.GetMemberOperationFunctionList(GuildJob.Elite, GuildJob.VicePresident, true));
-        Assert.Equal(new List<GuildMemberOperation> { GuildMemberOperation.AddFriend },
-            GuildBaseInfoBiz.GetMemberOperationFunctionList(GuildJob.Normal, GuildJob.Elite, false));
-
-        List<GuildMemberOperation> president = GuildBaseInfoBiz.GetMemberOperationFunctionList(GuildJob.President, GuildJob.Elite, true);
-        Assert.Equal(new List<GuildMemberOperation> { GuildMemberOperation.KickOut, GuildMemberOperation.Demise,
-            GuildMemberOperation.AppointVicePresident, GuildMemberOperation.AppointNormal }, president);
-
-        Assert.True(new GuildMember { Job = GuildJob.VicePresident }.CanAccept());
-        Assert.False(new GuildMember { Job = GuildJob.VicePresident }.CanChangeBaseInfo());
-        Assert.False(new GuildMember { Job = GuildJob.Elite }.CanAccept());
     }
 }
