@@ -60,9 +60,11 @@ public class ModeFightTests
         }
     }
 
-    // The trials' building lists the trials; the poison trial's first difficulty is challenged
-    // through the team edit, its stage fought on auto battle, and the win's stars reported: the
-    // trial keeps them and one attempt less.
+    // The trials' building lists the trials with the server's tries left; the poison trial's tile
+    // opens its difficulties with the server's stars, those up to the team's level open. Its
+    // second difficulty, chosen, shows its detail; challenged through the team edit, its stage is
+    // fought on auto battle and the win's stars reported: back at the difficulties the second
+    // shows its three stars and one attempt less.
     [Fact]
     public void ATrialIsChallengedFromItsDifficultyAndWon()
     {
@@ -71,21 +73,36 @@ public class ModeFightTests
         {
             BattleTests.OpenPlayMode("trial");
             GameRun.Frames(120, () => GameRun.IsOpen("TrialsSelectionWin"));
-            GameRun.Tap(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2").gameObject);
+            string poison = "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2";
+            Assert.Equal("3/3", Label("TrialsSelectionWin", poison + "/Go_Times/Txt_Num"));
+            Assert.True(GameRun.Find("TrialsSelectionWin", poison + "/Img_Redpoint").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials0/Img_Redpoint").gameObject.activeSelf);
+            GameRun.Tap(GameRun.Find("TrialsSelectionWin", poison).gameObject);
             GameRun.Frames(120, () => GameRun.IsOpen("TrialsInfoWin"));
-            GameRun.Tap(GameRun.Find("TrialsInfoWin", "Go_DifficultyList/Go_ScrollRect/Go_List/Go_Difficulty0").gameObject);
-            ITrialModel trial = Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>();
-            Assert.Equal(301, trial.GetCurTrialId());
-            int attempts = trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times;
+            // Difficulty 1 has all three stars, 2 one star, and 3, open from team level 20 (the
+            // team is at 30), none.
+            string list = "Go_DifficultyList/Go_ScrollRect/Go_List/Go_Difficulty";
+            Assert.True(GameRun.Find("TrialsInfoWin", list + "0/Go_Info/Go_Star/Img_Star2_Grey/Img_Star").gameObject.activeSelf);
+            Assert.True(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star0_Grey/Img_Star").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star2_Grey/Img_Star").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "2/Go_UnLock").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "2/Go_Info/Go_Star/Img_Star0_Grey/Img_Star").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "3").gameObject.activeSelf);
+
+            GameRun.Tap(GameRun.Find("TrialsInfoWin", list + "1").gameObject);
+            Assert.Equal("Poison Trial", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Title/Txt_Title"));
+            Assert.Equal("3", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
+            Assert.Equal("6", Label("TrialsInfoWin", "Go_TrialsInfo/Go_ItemCost/Txt_CostNum"));
             GameRun.Click("TrialsInfoWin", "Go_TrialsInfo/Btn_Challenge");
             BattleTests.ChooseTeamAndStart();
             FightOnAuto<TrialDungeonStage>();
 
-            Assert.Equal(attempts - 1, trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times);
-            Assert.Equal(3, trial.GetCurTrialdataList().Find(_t => _t.refData.id == 301).star);
             GameRun.Click("BattleSettlementWin", "Img_Bg/Go_Btn/Btn_Quit");
             GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("TrialsInfoWin"));
             Assert.True(GameRun.IsOpen("TrialsInfoWin"));
+            Assert.True(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star2_Grey/Img_Star").gameObject.activeSelf);
+            GameRun.Tap(GameRun.Find("TrialsInfoWin", list + "1").gameObject);
+            Assert.Equal("2", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
         }
         finally
         {

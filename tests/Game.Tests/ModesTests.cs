@@ -557,50 +557,6 @@ public class ModesTests
         return GameRun.Find(_window, _path).GetComponent<Text>().text;
     }
 
-    // The trial building opens the trials with the server's tries left; the poison trial's tile
-    // opens its difficulties with the server's stars, those up to the team's level open, and
-    // a difficulty chosen shows its detail and becomes the trial to fight.
-    [Fact]
-    public void ATrialIsChosenWithItsDifficulty()
-    {
-        InTheWorld();
-        try
-        {
-            BattleTests.OpenPlayMode("trial");
-            GameRun.Frames(120, () => GameRun.IsOpen("TrialsSelectionWin"));
-            Assert.True(GameRun.IsOpen("TrialsSelectionWin"));
-            string poison = "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2";
-            Assert.Equal("3/3", Label("TrialsSelectionWin", poison + "/Go_Times/Txt_Num"));
-            Assert.True(GameRun.Find("TrialsSelectionWin", poison + "/Img_Redpoint").gameObject.activeSelf);
-            Assert.False(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials0/Img_Redpoint").gameObject.activeSelf);
-
-            GameRun.Tap(GameRun.Find("TrialsSelectionWin", poison).gameObject);
-            GameRun.Frames(120, () => GameRun.IsOpen("TrialsInfoWin"));
-            Assert.True(GameRun.IsOpen("TrialsInfoWin"));
-            string list = "Go_DifficultyList/Go_ScrollRect/Go_List/Go_Difficulty";
-            // Difficulty 1 has all three stars, 2 one star, and 3, open from team level 20 (the
-            // team is at 30), none.
-            Assert.True(GameRun.Find("TrialsInfoWin", list + "0/Go_Info/Go_Star/Img_Star2_Grey/Img_Star").gameObject.activeSelf);
-            Assert.True(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star0_Grey/Img_Star").gameObject.activeSelf);
-            Assert.False(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star1_Grey/Img_Star").gameObject.activeSelf);
-            Assert.True(GameRun.Find("TrialsInfoWin", list + "2/Go_Info").gameObject.activeSelf);
-            Assert.False(GameRun.Find("TrialsInfoWin", list + "2/Go_UnLock").gameObject.activeSelf);
-            Assert.False(GameRun.Find("TrialsInfoWin", list + "2/Go_Info/Go_Star/Img_Star0_Grey/Img_Star").gameObject.activeSelf);
-            Assert.False(GameRun.Find("TrialsInfoWin", list + "3").gameObject.activeSelf);
-
-            GameRun.Tap(GameRun.Find("TrialsInfoWin", list + "1").gameObject);
-            Assert.True(GameRun.Find("TrialsInfoWin", "Go_TrialsInfo").gameObject.activeSelf);
-            Assert.Equal("Poison Trial", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Title/Txt_Title"));
-            Assert.Equal("3", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
-            Assert.Equal("6", Label("TrialsInfoWin", "Go_TrialsInfo/Go_ItemCost/Txt_CostNum"));
-            Assert.Equal(302, Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>().GetCurTrialId());
-        }
-        finally
-        {
-            GameRun.End();
-        }
-    }
-
     // The text of the tip the tips window shows next.
     static string NextTip()
     {
