@@ -138,9 +138,9 @@ public class ModeFightTests
             AsyncBattleDungeonStage stage = (AsyncBattleDungeonStage)Loaded();
             Assert.Single(stage.DefencerTeam);
             Assert.Equal("Bram", GameRun.Find("AsyncBattleWin", "Go_TeamInfo2/Go_PlayerName/Text_PlayerName").GetComponent<UnityEngine.UI.Text>().text);
-            // The stage's entry brings the count down up (the arena's runs out at once).
-            GameRun.Frames(300, () => Singleton<UIWindowController>.Instance.GetWindowGameObject("CountDownWin") != null);
-            Assert.NotNull(Singleton<UIWindowController>.Instance.GetWindowGameObject("CountDownWin"));
+            // The stage's entry brings the count down up at five (the arena's runs out at once).
+            GameRun.Frames(300, () => GameRun.IsOpen("CountDownWin"));
+            Assert.Equal("5", Label("CountDownWin", "Txt_CountDownNumber"));
 
             GameRun.Frames(1800, () => GameRun.IsOpen("BattleDrawWin"));
             Assert.Equal(PVPCompleteType.AttackerWin, stage.CompleteType.Value);
@@ -164,6 +164,16 @@ public class ModeFightTests
             Assert.False(GameRun.IsOpen("ArenaRecordRewardWin"));
             Assert.Equal("5", GameRun.Find("AsyncArenaWin", "Go_Content/Go_PlayerInfo/Go_RankInfo/Go_Rank/Go_RankNum/Txt_PlayRankNum").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal(fights - 1, Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value);
+
+            // The win's wait before the next fight counts down; its clear button asks five
+            // diamonds for each minute begun, and the confirmed clear ends the wait.
+            string wait = "Go_Content/Go_Limit/Go_TimeLeft";
+            Assert.True(GameRun.Find("AsyncArenaWin", wait).gameObject.activeSelf);
+            GameRun.Click("AsyncArenaWin", wait + "/Btn_Clear");
+            Assert.Equal("Reset the waiting time for 50 diamonds?", Label("ConfirmCancelWin", "Go_MessageBox/Txt_Content"));
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            GameRun.Frames(120, () => !GameRun.Find("AsyncArenaWin", wait).gameObject.activeSelf);
+            Assert.False(GameRun.Find("AsyncArenaWin", wait).gameObject.activeSelf);
         }
         finally
         {
@@ -172,10 +182,13 @@ public class ModeFightTests
     }
 
     // The rob's building opens the rob window. Its record button lists who came to rob the
-    // player. The pyx is chosen from the list, and its missing shard tapped lists the opponents
-    // who hold it: Cora's rob button plays the duel, whose won window shows the gold the server
-    // gave and ends the rob, the shard now held; Bram robbed on for the pyx's third shard runs
-    // round after round until the shard is taken.
+    // player; its avoid-war button lists the shields with their hours and prices, and a shield
+    // used is answered with the seconds the player is protected, which the rob window then counts
+    // down. The pyx is chosen from the list, and its missing shard tapped lists the opponents who
+    // hold it, a robot at the compose item's NPC chance and a player at the player chance: Cora's
+    // rob button, under the shield, asks first; confirmed, the duel plays, its won window shows
+    // the gold the server gave and ends the rob, the shard now held and the shield dropped; Bram
+    // robbed on for the pyx's third shard runs round after round until the shard is taken.
     [Fact]
     public void AShardIsRobbedFromTheRobWindow()
     {
@@ -191,6 +204,21 @@ public class ModeFightTests
             Assert.False(GameRun.Find("RobRecordWin", "Go_RobRecord/Go_RecordList/Go_Record1").gameObject.activeSelf);
             GameRun.Click("RobRecordWin", "Go_RobRecord/Btn_Close");
 
+            Assert.False(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
+            GameRun.Click("RobWin", "Go_Rob/Btn_Warfree");
+            GameRun.Frames(60, () => GameRun.IsOpen("RobAvoidWarWin"));
+            string shield = "Go_RobWarFree/Go_WarFreeType/Go_Type1/";
+            Assert.Contains("Shield of Four Hours", Label("RobAvoidWarWin", shield + "Txt_Name"));
+            Assert.Equal("4", Label("RobAvoidWarWin", shield + "Txt_Time"));
+            Assert.Equal("30", Label("RobAvoidWarWin", shield + "Go_Price/Txt_Num"));
+            GameRun.Click("RobAvoidWarWin", shield + "Btn_Use");
+            GameRun.Frames(120, () => GameRun.Find("RobAvoidWarWin", "Go_RobWarFree/Go_TimeLeft").gameObject.activeSelf);
+            Assert.True(GameRun.Find("RobAvoidWarWin", "Go_RobWarFree/Go_TimeLeft").gameObject.activeSelf);
+            GameRun.Click("RobAvoidWarWin", "Btn_Close");
+            GameRun.Frames(2, () => false);
+            Assert.True(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
+            Assert.StartsWith("00:59:", Label("RobWin", "Go_Rob/Go_TimeLeft/Txt_Num"));
+
             string pyx = "Go_Rob/Go_Shard/Go_Quality_2/";
             GameRun.Tap(GameRun.Find("RobWin", "Go_Rob/Go_TreasureList/Go_Layout").GetChild(0).gameObject);
             GameRun.Tap(GameRun.Find("RobWin", pyx + "Go_Shard_2").gameObject);
@@ -199,9 +227,12 @@ public class ModeFightTests
             Assert.Equal("Bram", Label("RobPlayerListWin", players + "0/Txt_Name"));
             Assert.Equal("60%", Label("RobPlayerListWin", players + "0/Go_Probability/Txt_Num"));
             Assert.Equal("Cora", Label("RobPlayerListWin", players + "1/Txt_Name"));
+            Assert.Equal("20%", Label("RobPlayerListWin", players + "1/Go_Probability/Txt_Num"));
             Assert.False(GameRun.Find("RobPlayerListWin", players + "2").gameObject.activeSelf);
 
             GameRun.Click("RobPlayerListWin", players + "1/Btn_Rob");
+            Assert.True(GameRun.IsOpen("ConfirmCancelWin"));
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
             GameRun.Frames(120, () => GameRun.IsOpen("RobBattleWin"));
             Assert.False(GameRun.IsOpen("RobPlayerListWin"));
             Assert.Equal("Cora", Label("RobBattleWin", "Go_RobBattle/Go_EnemyInfo/Go_Name/Txt_Name"));
@@ -210,6 +241,8 @@ public class ModeFightTests
             GameRun.Click("RobVictoryWin", "Btn_Confirm");
             Assert.False(GameRun.IsOpen("RobBattleWin"));
             Assert.False(GameRun.IsOpen("RobVictoryWin"));
+            GameRun.Frames(2, () => false);
+            Assert.False(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
 
             // The shard taken no longer asks for opponents; the pyx's third does.
             GameRun.Tap(GameRun.Find("RobWin", pyx + "Go_Shard_2").gameObject);
