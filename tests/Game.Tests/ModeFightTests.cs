@@ -60,9 +60,11 @@ public class ModeFightTests
         }
     }
 
-    // The trials' building lists the trials; the poison trial's first difficulty is challenged
-    // through the team edit, its stage fought on auto battle, and the win's stars reported: the
-    // trial keeps them and one attempt less.
+    // The trials' building lists the trials with the server's tries left; the poison trial's tile
+    // opens its difficulties with the server's stars, those up to the team's level open. Its
+    // second difficulty, chosen, shows its detail; challenged through the team edit, its stage is
+    // fought on auto battle and the win's stars reported: back at the difficulties the second
+    // shows its three stars and one attempt less.
     [Fact]
     public void ATrialIsChallengedFromItsDifficultyAndWon()
     {
@@ -71,21 +73,36 @@ public class ModeFightTests
         {
             BattleTests.OpenPlayMode("trial");
             GameRun.Frames(120, () => GameRun.IsOpen("TrialsSelectionWin"));
-            GameRun.Tap(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2").gameObject);
+            string poison = "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2";
+            Assert.Equal("3/3", Label("TrialsSelectionWin", poison + "/Go_Times/Txt_Num"));
+            Assert.True(GameRun.Find("TrialsSelectionWin", poison + "/Img_Redpoint").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials0/Img_Redpoint").gameObject.activeSelf);
+            GameRun.Tap(GameRun.Find("TrialsSelectionWin", poison).gameObject);
             GameRun.Frames(120, () => GameRun.IsOpen("TrialsInfoWin"));
-            GameRun.Tap(GameRun.Find("TrialsInfoWin", "Go_DifficultyList/Go_ScrollRect/Go_List/Go_Difficulty0").gameObject);
-            ITrialModel trial = Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>();
-            Assert.Equal(301, trial.GetCurTrialId());
-            int attempts = trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times;
+            // Difficulty 1 has all three stars, 2 one star, and 3, open from team level 20 (the
+            // team is at 30), none.
+            string list = "Go_DifficultyList/Go_ScrollRect/Go_List/Go_Difficulty";
+            Assert.True(GameRun.Find("TrialsInfoWin", list + "0/Go_Info/Go_Star/Img_Star2_Grey/Img_Star").gameObject.activeSelf);
+            Assert.True(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star0_Grey/Img_Star").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star2_Grey/Img_Star").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "2/Go_UnLock").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "2/Go_Info/Go_Star/Img_Star0_Grey/Img_Star").gameObject.activeSelf);
+            Assert.False(GameRun.Find("TrialsInfoWin", list + "3").gameObject.activeSelf);
+
+            GameRun.Tap(GameRun.Find("TrialsInfoWin", list + "1").gameObject);
+            Assert.Equal("Poison Trial", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Title/Txt_Title"));
+            Assert.Equal("3", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
+            Assert.Equal("6", Label("TrialsInfoWin", "Go_TrialsInfo/Go_ItemCost/Txt_CostNum"));
             GameRun.Click("TrialsInfoWin", "Go_TrialsInfo/Btn_Challenge");
             BattleTests.ChooseTeamAndStart();
             FightOnAuto<TrialDungeonStage>();
 
-            Assert.Equal(attempts - 1, trial.GetTrialClientList().Find(_t => _t._type == (byte)ETrialType.poison)._times);
-            Assert.Equal(3, trial.GetCurTrialdataList().Find(_t => _t.refData.id == 301).star);
             GameRun.Click("BattleSettlementWin", "Img_Bg/Go_Btn/Btn_Quit");
             GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("TrialsInfoWin"));
             Assert.True(GameRun.IsOpen("TrialsInfoWin"));
+            Assert.True(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star2_Grey/Img_Star").gameObject.activeSelf);
+            GameRun.Tap(GameRun.Find("TrialsInfoWin", list + "1").gameObject);
+            Assert.Equal("2", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
         }
         finally
         {
@@ -121,9 +138,9 @@ public class ModeFightTests
             AsyncBattleDungeonStage stage = (AsyncBattleDungeonStage)Loaded();
             Assert.Single(stage.DefencerTeam);
             Assert.Equal("Bram", GameRun.Find("AsyncBattleWin", "Go_TeamInfo2/Go_PlayerName/Text_PlayerName").GetComponent<UnityEngine.UI.Text>().text);
-            // The stage's entry brings the count down up (the arena's runs out at once).
-            GameRun.Frames(300, () => Singleton<UIWindowController>.Instance.GetWindowGameObject("CountDownWin") != null);
-            Assert.NotNull(Singleton<UIWindowController>.Instance.GetWindowGameObject("CountDownWin"));
+            // The stage's entry brings the count down up at five (the arena's runs out at once).
+            GameRun.Frames(300, () => GameRun.IsOpen("CountDownWin"));
+            Assert.Equal("5", Label("CountDownWin", "Txt_CountDownNumber"));
 
             GameRun.Frames(1800, () => GameRun.IsOpen("BattleDrawWin"));
             Assert.Equal(PVPCompleteType.AttackerWin, stage.CompleteType.Value);
@@ -147,6 +164,16 @@ public class ModeFightTests
             Assert.False(GameRun.IsOpen("ArenaRecordRewardWin"));
             Assert.Equal("5", GameRun.Find("AsyncArenaWin", "Go_Content/Go_PlayerInfo/Go_RankInfo/Go_Rank/Go_RankNum/Txt_PlayRankNum").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal(fights - 1, Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value);
+
+            // The win's wait before the next fight counts down; its clear button asks five
+            // diamonds for each minute begun, and the confirmed clear ends the wait.
+            string wait = "Go_Content/Go_Limit/Go_TimeLeft";
+            Assert.True(GameRun.Find("AsyncArenaWin", wait).gameObject.activeSelf);
+            GameRun.Click("AsyncArenaWin", wait + "/Btn_Clear");
+            Assert.Equal("Reset the waiting time for 50 diamonds?", Label("ConfirmCancelWin", "Go_MessageBox/Txt_Content"));
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+            GameRun.Frames(120, () => !GameRun.Find("AsyncArenaWin", wait).gameObject.activeSelf);
+            Assert.False(GameRun.Find("AsyncArenaWin", wait).gameObject.activeSelf);
         }
         finally
         {
@@ -155,10 +182,13 @@ public class ModeFightTests
     }
 
     // The rob's building opens the rob window. Its record button lists who came to rob the
-    // player. The pyx is chosen from the list, and its missing shard tapped lists the opponents
-    // who hold it: Cora's rob button plays the duel, whose won window shows the gold the server
-    // gave and ends the rob, the shard now held; Bram robbed on for the pyx's third shard runs
-    // round after round until the shard is taken.
+    // player; its avoid-war button lists the shields with their hours and prices, and a shield
+    // used is answered with the seconds the player is protected, which the rob window then counts
+    // down. The pyx is chosen from the list, and its missing shard tapped lists the opponents who
+    // hold it, a robot at the compose item's NPC chance and a player at the player chance: Cora's
+    // rob button, under the shield, asks first; confirmed, the duel plays, its won window shows
+    // the gold the server gave and ends the rob, the shard now held and the shield dropped; Bram
+    // robbed on for the pyx's third shard runs round after round until the shard is taken.
     [Fact]
     public void AShardIsRobbedFromTheRobWindow()
     {
@@ -174,6 +204,21 @@ public class ModeFightTests
             Assert.False(GameRun.Find("RobRecordWin", "Go_RobRecord/Go_RecordList/Go_Record1").gameObject.activeSelf);
             GameRun.Click("RobRecordWin", "Go_RobRecord/Btn_Close");
 
+            Assert.False(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
+            GameRun.Click("RobWin", "Go_Rob/Btn_Warfree");
+            GameRun.Frames(60, () => GameRun.IsOpen("RobAvoidWarWin"));
+            string shield = "Go_RobWarFree/Go_WarFreeType/Go_Type1/";
+            Assert.Contains("Shield of Four Hours", Label("RobAvoidWarWin", shield + "Txt_Name"));
+            Assert.Equal("4", Label("RobAvoidWarWin", shield + "Txt_Time"));
+            Assert.Equal("30", Label("RobAvoidWarWin", shield + "Go_Price/Txt_Num"));
+            GameRun.Click("RobAvoidWarWin", shield + "Btn_Use");
+            GameRun.Frames(120, () => GameRun.Find("RobAvoidWarWin", "Go_RobWarFree/Go_TimeLeft").gameObject.activeSelf);
+            Assert.True(GameRun.Find("RobAvoidWarWin", "Go_RobWarFree/Go_TimeLeft").gameObject.activeSelf);
+            GameRun.Click("RobAvoidWarWin", "Btn_Close");
+            GameRun.Frames(2, () => false);
+            Assert.True(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
+            Assert.StartsWith("00:59:", Label("RobWin", "Go_Rob/Go_TimeLeft/Txt_Num"));
+
             string pyx = "Go_Rob/Go_Shard/Go_Quality_2/";
             GameRun.Tap(GameRun.Find("RobWin", "Go_Rob/Go_TreasureList/Go_Layout").GetChild(0).gameObject);
             GameRun.Tap(GameRun.Find("RobWin", pyx + "Go_Shard_2").gameObject);
@@ -182,9 +227,12 @@ public class ModeFightTests
             Assert.Equal("Bram", Label("RobPlayerListWin", players + "0/Txt_Name"));
             Assert.Equal("60%", Label("RobPlayerListWin", players + "0/Go_Probability/Txt_Num"));
             Assert.Equal("Cora", Label("RobPlayerListWin", players + "1/Txt_Name"));
+            Assert.Equal("20%", Label("RobPlayerListWin", players + "1/Go_Probability/Txt_Num"));
             Assert.False(GameRun.Find("RobPlayerListWin", players + "2").gameObject.activeSelf);
 
             GameRun.Click("RobPlayerListWin", players + "1/Btn_Rob");
+            Assert.True(GameRun.IsOpen("ConfirmCancelWin"));
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
             GameRun.Frames(120, () => GameRun.IsOpen("RobBattleWin"));
             Assert.False(GameRun.IsOpen("RobPlayerListWin"));
             Assert.Equal("Cora", Label("RobBattleWin", "Go_RobBattle/Go_EnemyInfo/Go_Name/Txt_Name"));
@@ -193,6 +241,8 @@ public class ModeFightTests
             GameRun.Click("RobVictoryWin", "Btn_Confirm");
             Assert.False(GameRun.IsOpen("RobBattleWin"));
             Assert.False(GameRun.IsOpen("RobVictoryWin"));
+            GameRun.Frames(2, () => false);
+            Assert.False(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
 
             // The shard taken no longer asks for opponents; the pyx's third does.
             GameRun.Tap(GameRun.Find("RobWin", pyx + "Go_Shard_2").gameObject);
