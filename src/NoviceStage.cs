@@ -623,9 +623,13 @@ public class NoviceStage : DungeonStage
         return selectHeroId;
     }
 
+    /// <summary>
+    /// A pick, from the role window or a tap in the scene: the camera glides to the hero.
+    /// </summary>
     public void SetSelectHeroId(int _heroId)
     {
         selectHeroId = _heroId;
+        GetNoviceStageCameraMgr().LookHero(_heroId);
         MsgSender.SendMsg(SendType.NoviceStageSelectHero, _heroId);
     }
 

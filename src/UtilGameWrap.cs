@@ -12,7 +12,13 @@ public class UtilGameWrap
 		L.RegFunction("CreateTeamMob1", CreateTeamMob1);
 		L.RegFunction("CreateTeamMob2", CreateTeamMob2);
 		L.RegFunction("DoVictory", DoVictory);
-		L.RegFunction("OpenCreateNameWindow", OpenCreateNameWindow);
+		L.RegFunction("DoNextWaitForTime", DoNextWaitForTime);
+		L.RegFunction("StartJoyGuild", StartJoyGuild);
+		L.RegFunction("StopJoyGuild", StopJoyGuild);
+		L.RegFunction("StartCommonAttackGuild", StartCommonAttackGuild);
+		L.RegFunction("ActiveSkillButton", ActiveSkillButton);
+		L.RegFunction("ShowGuidanceArrow", ShowGuidanceArrow);
+		L.RegFunction("HideGuidanceArrow", HideGuidanceArrow);
 		L.RegFunction("GetLang", GetLang);
 		L.RegFunction("SetActivityFlashSalesData", SetActivityFlashSalesData);
 		L.RegFunction("SendProtocolToPhpServer", SendProtocolToPhpServer);
@@ -122,12 +128,105 @@ public class UtilGameWrap
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
-	static int OpenCreateNameWindow(IntPtr L)
+	static int DoNextWaitForTime(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 1);
+			float arg0 = (float)LuaDLL.luaL_checknumber(L, 1);
+			LuaFramework.UtilGame.DoNextWaitForTime(arg0);
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int StartJoyGuild(IntPtr L)
 	{
 		try
 		{
 			ToLua.CheckArgsCount(L, 0);
-			LuaFramework.UtilGame.OpenCreateNameWindow();
+			LuaFramework.UtilGame.StartJoyGuild();
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int StopJoyGuild(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 0);
+			LuaFramework.UtilGame.StopJoyGuild();
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int StartCommonAttackGuild(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 0);
+			LuaFramework.UtilGame.StartCommonAttackGuild();
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int ActiveSkillButton(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 1);
+			string arg0 = ToLua.CheckString(L, 1);
+			LuaFramework.UtilGame.ActiveSkillButton(arg0);
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int ShowGuidanceArrow(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 1);
+			int arg0 = (int)LuaDLL.luaL_checknumber(L, 1);
+			LuaFramework.UtilGame.ShowGuidanceArrow(arg0);
+			return 0;
+		}
+		catch(Exception e)
+		{
+			return LuaDLL.toluaL_exception(L, e);
+		}
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	static int HideGuidanceArrow(IntPtr L)
+	{
+		try
+		{
+			ToLua.CheckArgsCount(L, 0);
+			LuaFramework.UtilGame.HideGuidanceArrow();
 			return 0;
 		}
 		catch(Exception e)

@@ -20,6 +20,12 @@ namespace LuaFramework {
             UIWindowControllerWrap.Register(lua);
             GameGuideManagerWrap.Register(lua);
             NoviceGuideBizWrap.Register(lua);
+            DungeonMgrWrap.Register(lua);
+            DungeonStageWrap.Register(lua);
+            BaseBattleManagerWrap.Register(lua);
+            System_Collections_Generic_List_ActorInfoWrap.Register(lua);
+            ActorInfoWrap.Register(lua);
+            GuideArrowMgrWrap.Register(lua);
         }
 
         public void InitStart() {

@@ -15,8 +15,7 @@ public class GuideTests
         try
         {
             string account = "newcomer" + NetworkTests.FreePort();
-            NoviceTests.LoginNewAccount(account);
-            NoviceTests.ConfirmName(NoviceTests.PlayToTheNaming());
+            NoviceTests.PickAndConfirm(NoviceTests.LoginNewAccount(account));
             GameGuideManager guide = Singleton<GameGuideManager>.Instance;
             GameRun.Frames(900, () => GameRun.IsOpen("NewbieGuideWin"));
             Assert.True(GameRun.IsOpen("NewbieGuideWin"));

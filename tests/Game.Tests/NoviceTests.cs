@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -20,52 +22,75 @@ public class NoviceTests
         return Assert.IsType<NoviceStage>(Singleton<StageMgr>.Instance.Stage);
     }
 
-    // The stage is played with the attack button: the mobs fall, the stage is won and the naming
-    // opens with a random name.
-    internal static InputField PlayToTheNaming()
+    const string RoleWin = "NoviceCreateRoleWin";
+
+    // The stage is played with the attack button: the mobs seen in the fight, and whether the arrow
+    // to one showed, are followed until the stage is won and the role window opens.
+    internal static List<ActorInfo> PlayToTheRoleWindow(NoviceStage _stage, out bool _arrowShown)
     {
-        for (int i = 0; i < 200 && !GameRun.IsOpen("NewbieGuideNameWin"); i++)
+        List<ActorInfo> mobs = new List<ActorInfo>();
+        _arrowShown = false;
+        for (int i = 0; i < 200 && !GameRun.IsOpen(RoleWin); i++)
         {
             GameRun.Click("BattleWin", "Go_HeroSkill/Btn_CommonAttack");
-            GameRun.Frames(10, () => GameRun.IsOpen("NewbieGuideNameWin"));
+            GameRun.Frames(10, () => GameRun.IsOpen(RoleWin));
+            mobs.AddRange(_stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Except(mobs));
+            _arrowShown |= UnityEngine.Object.FindObjectOfType<GuideArrow>() != null;
         }
-        Assert.True(GameRun.IsOpen("NewbieGuideNameWin"));
-        InputField name = GameRun.Find("NewbieGuideNameWin", "Go_NameChild/Ipf_Account").GetComponent<InputField>();
-        GameRun.Frames(60, () => name.text != string.Empty);
-        Assert.NotEqual(string.Empty, name.text);
-        return name;
+        Assert.True(GameRun.IsOpen(RoleWin));
+        return mobs;
+    }
+
+    // A tap on the hero in the scene picks it: the camera glides to it, the window's info comes
+    // back once it is there.
+    internal static void PickInTheScene(int _heroId)
+    {
+        GameRun.Tap(GameObject.Find("SelectHero/Race_" + _heroId));
+        Transform confirm = GameRun.Find(RoleWin, "Go_NoviceCreateRoleInfo/Btn_Confirm");
+        GameRun.Frames(300, () => confirm.gameObject.activeInHierarchy);
+        Assert.True(confirm.gameObject.activeInHierarchy);
     }
 
     // The name typed is sent: the role is made and the world entered under that name.
-    internal static void ConfirmName(InputField _name)
+    internal static void ConfirmName(InputField _name, string _window, string _confirm)
     {
         string name = _name.text;
-        GameRun.Click("NewbieGuideNameWin", "Go_NameChild/Btn_Cancel");
+        GameRun.Click(_window, _confirm);
         GameRun.Frames(900, () => Singleton<StageMgr>.Instance.Stage is MainStage && !Singleton<StageMgr>.Instance.IsLoading);
         Assert.IsType<MainStage>(Singleton<StageMgr>.Instance.Stage);
         Assert.Equal(name, Singleton<CharacterMgr>.Instance.TeamName.Value);
-        Assert.False(GameRun.IsOpen("NewbieGuideNameWin"));
+        Assert.False(GameRun.IsOpen(_window));
     }
 
-    // The name typed is refused: the newest tip says why, and the naming stays in the stage.
+    // The new role's hero is picked in the scene and the role made with its random name.
+    internal static void PickAndConfirm(NoviceStage _stage)
+    {
+        PlayToTheRoleWindow(_stage, out _);
+        PickInTheScene(111);
+        InputField name = GameRun.Find(RoleWin, "Go_NoviceCreateRoleInfo/Go_NameChild/Ipf_Account").GetComponent<InputField>();
+        ConfirmName(name, RoleWin, "Go_NoviceCreateRoleInfo/Btn_Confirm");
+    }
+
+    // The name typed is refused: the newest tip says why, and the role window stays in the stage.
     static string RefusedName()
     {
         GameObject tips = Singleton<UIWindowController>.Instance.GetWindowGameObject("TipsMessageWin");
         int before = tips == null ? 0 : tips.GetComponentsInChildren<TipControl>().Length;
-        GameRun.Click("NewbieGuideNameWin", "Go_NameChild/Btn_Cancel");
+        GameRun.Click(RoleWin, "Go_NoviceCreateRoleInfo/Btn_Confirm");
         tips = Singleton<UIWindowController>.Instance.GetWindowGameObject("TipsMessageWin");
         GameRun.Frames(30, () => tips.GetComponentsInChildren<TipControl>().Length > before);
         TipControl[] shown = tips.GetComponentsInChildren<TipControl>();
         GameRun.Frames(30, () => false);
-        Assert.True(GameRun.IsOpen("NewbieGuideNameWin"));
+        Assert.True(GameRun.IsOpen(RoleWin));
         Assert.IsType<NoviceStage>(Singleton<StageMgr>.Instance.Stage);
         return shown[shown.Length - 1].GetComponentInChildren<Text>().text;
     }
 
-    // The new account plays the stage with the attack button: two waves of mobs fall, the stage is
-    // won and the naming opens with a random name. The player taps a hero of the three to pick it,
-    // an empty and a too long name are refused with their tips, the dice gives another random name
-    // and the role is made with it.
+    // The new account is guided to the stick, then to the attack button, the only one the battle
+    // shows; it fells the two waves of mobs, an arrow showing the way to the second, and the stage
+    // is won: the role window opens with no hero picked, so no confirm to press. A tap on a hero in
+    // the scene picks it and shows its info, the arrow steps to the next hero; an empty and a too
+    // long name are refused, the dice gives another random name and the role is made with it.
     [Fact]
     public void ANewAccountPlaysTheNoviceStagePicksItsHeroAndNamesItsRole()
     {
@@ -73,21 +98,49 @@ public class NoviceTests
         try
         {
             NoviceStage stage = LoginNewAccount("newcomer" + NetworkTests.FreePort());
-            InputField name = PlayToTheNaming();
-            Assert.True(stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).TrueForAll(_mob => _mob.IsDead()));
+            Text hint = GameRun.Find("NewbieGuideWin", "Go_NewbieGuide/Txt_Content").GetComponent<Text>();
+            Assert.Equal("Drag the stick on the left to move.", hint.text);
+            GameRun.Frames(150, () => hint.text != "Drag the stick on the left to move.");
+            Assert.Equal("Tap the attack button to strike the foes.", hint.text);
+            Assert.False(GameRun.Find("BattleWin", "Go_HeroSkill/Btn_Skill01").gameObject.activeSelf);
 
-            GameRun.Tap(GameObject.Find("SelectHero/Race_120"));
+            List<ActorInfo> mobs = PlayToTheRoleWindow(stage, out bool arrowShown);
+            Assert.True(mobs.Count > 1 && mobs.TrueForAll(_mob => _mob.IsDead()));
+            Assert.True(arrowShown);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<GuideArrow>());
+            Assert.False(GameRun.IsOpen("NewbieGuideWin"));
+            Assert.True(ThirdPlatformConfig.isCreatePlayerSuccess);
+            Assert.False(GameRun.Find(RoleWin, "Go_NoviceCreateRoleInfo/Btn_Confirm").gameObject.activeInHierarchy);
+
+            PickInTheScene(120);
+            NoviceStageCameraMgr camera = stage.GetNoviceStageCameraMgr();
             Assert.Equal(120, stage.GetSelectHeroId());
+            Assert.InRange(Vector3.Distance(camera.CameraGo.transform.position, camera.Race_120_Pos), 0f, 0.1f);
+            Text heroName = GameRun.Find(RoleWin, "Go_NoviceCreateRoleInfo/Go_HeroAttribute/Go_Name/Txt_Name").GetComponent<Text>();
+            Assert.Equal("Lyra", heroName.text);
+            Assert.Equal("Ranger", GameRun.Find(RoleWin, "Go_NoviceCreateRoleInfo/Go_HeroAttribute/Go_Type/Go_TypeInfo/Txt_Info1").GetComponent<Text>().text);
+            Transform stars = GameRun.Find(RoleWin, "Go_NoviceCreateRoleInfo/Go_HeroAttribute/Go_BaseAttribute/Go_Attribute_1/Go_StarLevel");
+            Assert.Single(stars.GetComponentsInChildren<Image>());
+            Assert.False(GameRun.Find(RoleWin, "Go_NoviceCreateRoleInfo/Go_Arrow/Btn_ArrowL").gameObject.activeSelf);
 
+            GameRun.Click(RoleWin, "Go_NoviceCreateRoleInfo/Go_Arrow/Btn_ArrowR");
+            GameRun.Frames(300, () => heroName.text == "Roland" && heroName.gameObject.activeInHierarchy);
+            Assert.Equal(111, stage.GetSelectHeroId());
+            Assert.InRange(Vector3.Distance(camera.CameraGo.transform.position, camera.Race_111_Pos), 0f, 0.1f);
+            Assert.True(GameRun.Find(RoleWin, "Go_NoviceCreateRoleInfo/Go_Arrow/Btn_ArrowL").gameObject.activeInHierarchy);
+
+            InputField name = GameRun.Find(RoleWin, "Go_NoviceCreateRoleInfo/Go_NameChild/Ipf_Account").GetComponent<InputField>();
+            GameRun.Frames(60, () => name.text != string.Empty);
             name.text = string.Empty;
             Assert.Equal("A name has at least 2 characters.", RefusedName());
             name.text = "Bartholomew Oakenshield";
             Assert.Equal("A name has at most 12 characters.", RefusedName());
 
-            GameRun.Click("NewbieGuideNameWin", "Go_NameChild/Btn_Random");
+            GameRun.Click(RoleWin, "Go_NoviceCreateRoleInfo/Go_NameChild/Btn_Random");
             GameRun.Frames(60, () => name.text != "Bartholomew Oakenshield");
             Assert.InRange(name.text.Length, 2, 12);
-            ConfirmName(name);
+            ConfirmName(name, RoleWin, "Go_NoviceCreateRoleInfo/Btn_Confirm");
+            Assert.False(ThirdPlatformConfig.isCreatePlayerSuccess);
         }
         finally
         {
@@ -121,7 +174,7 @@ public class NoviceTests
             InputField name = GameRun.Find("NewbieGuideNameWin", "Go_NameChild/Ipf_Account").GetComponent<InputField>();
             GameRun.Frames(60, () => name.text != string.Empty);
             name.text = "Wren";
-            ConfirmName(name);
+            ConfirmName(name, "NewbieGuideNameWin", "Go_NameChild/Btn_Cancel");
             Assert.True(Singleton<GameGuideManager>.Instance.IsGuideStepFinished(GuideType.FirstStory));
         }
         finally
