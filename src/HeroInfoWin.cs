@@ -804,9 +804,9 @@ public class HeroInfoWin : UIBaseWindow, IEscapeClickHandler
         var prefab = Singleton<LocalAssetMgr>.Instance.Load_Actor(refActor.ModelId);
 
         yield return null;
-        heroGameObject = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
 
         yield return null;
+        heroGameObject = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
         // If instantiation yields no GameObject, no model is shown and Showactor keeps its old
         // value. Loading is still marked finished below, so switching heroes stays possible.
         if (heroGameObject != null)
