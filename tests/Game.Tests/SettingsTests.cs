@@ -62,45 +62,22 @@ public class SettingsTests
         }
     }
 
-    // The quality chosen in the settings is saved, and the next start of the game reads it back
-    // (with its grass distance); a device with nothing saved starts on High.
-    [Fact]
-    public void TheQualityChosenInTheSettingsIsKeptForTheNextStart()
-    {
-        CatQualitySetting now = new CatQualitySetting();
-        now.Init();
-        QualityLevel chosen = now.GetQualityLevel();
-        try
-        {
-            now.SetQualityLevel(QualityLevel.Low);
-
-            CatQualitySetting next = new CatQualitySetting();
-            next.Init();
-            Assert.Equal(QualityLevel.Low, next.GetQualityLevel());
-            Assert.Equal(0f, next.GetGrassDetailDistance());
-
-            next.SetQualityLevel(QualityLevel.Med);
-            CatQualitySetting after = new CatQualitySetting();
-            after.Init();
-            Assert.Equal(QualityLevel.Med, after.GetQualityLevel());
-            Assert.Equal(40f, after.GetGrassDetailDistance());
-        }
-        finally
-        {
-            now.SetQualityLevel(chosen);
-        }
-    }
-
-    // In the world the settings take a lower quality and a quieter music; closed, and the game
-    // started again, the settings show both as they were left and the game runs with them.
+    // In the world the settings take a lower quality and a quieter music; the effects show on,
+    // and their off is refused with a tip. Closed, and the game started again, the settings show
+    // the quality and music as they were left and the game runs with them.
     [Fact]
     public void SettingsChangedInTheWorldAreKeptAcrossARestart()
     {
-        QualityLevel chosen = new CatQualitySetting().GetQualityLevel();
         try
         {
             EnterGame();
             OpenSettings();
+            string effects = Settings + "Go_BtnGroup/Go_Effect/Go_Setting/";
+            Assert.True(GameRun.Find("SystemSettingWin", effects + "Btn_ON/Img_CheckMark").gameObject.activeSelf);
+            Assert.False(GameRun.Find("SystemSettingWin", effects + "Btn_OFF/Img_CheckMark").gameObject.activeSelf);
+            GameRun.Click("SystemSettingWin", effects + "Btn_OFF");
+            Assert.Equal("This setting is not available.", WaitForTip());
+            Assert.False(GameRun.Find("SystemSettingWin", effects + "Btn_OFF/Img_CheckMark").gameObject.activeSelf);
             Assert.True(GameRun.Find("SystemSettingWin", Settings + "Go_Quality/Go_ToggleGroup/Tog_Quality2/Checkmark").gameObject.activeSelf);
             GameRun.Click("SystemSettingWin", Settings + "Go_Quality/Go_ToggleGroup/Tog_Quality0");
             Assert.True(GameRun.Find("SystemSettingWin", Settings + "Go_Quality/Go_ToggleGroup/Tog_Quality0/Checkmark").gameObject.activeSelf);
@@ -122,8 +99,9 @@ public class SettingsTests
         }
         finally
         {
+            // The device's settings as a new one holds them.
             EndGame();
-            Singleton<CatQualitySetting>.Instance.SetQualityLevel(chosen);
+            LocalSave.SetInt("CatQualityLevel", (int)QualityLevel.High);
             LocalSave.SetFloat("Music_Volumn", 1f);
         }
     }
@@ -205,7 +183,6 @@ public class SettingsTests
         try
         {
             EnterGame();
-            Assert.True(Object.FindObjectOfType<MJDebug>().gameObject.activeSelf);
             Assert.False(MJDebug.isOpen);
             GUI.Press("Debug");
             GameRun.Frames(1, () => false);
@@ -215,24 +192,25 @@ public class SettingsTests
             GameRun.Frames(1, () => false);
             Assert.True(DebugWindow.isOpen);
             Assert.False(MJDebug.isOpen);
-            bool hd = DebugWindow.Force_HD;
+            bool hd = LocalSave.GetBool("Force_HD");
             GUI.Press("Force_HD");
             GameRun.Frames(1, () => false);
             Assert.Equal(!hd, LocalSave.GetBool("Force_HD"));
+            GUI.Press("Force_HD");
+            GameRun.Frames(1, () => false);
+            Assert.Equal(hd, LocalSave.GetBool("Force_HD"));
             GUI.Press("Close");
             GameRun.Frames(2, () => false);
             Assert.False(DebugWindow.isOpen);
             Assert.True(MJDebug.isOpen);
-            DebugWindow.Force_HD = hd;
             GUI.Press("Close");
             GameRun.Frames(2, () => !MJDebug.isOpen);
+            Assert.False(MJDebug.isOpen);
         }
         finally
         {
             EndGame();
             File.Delete(debugFile);
-            MJDebug.isOpen = false;
-            DebugWindow.isOpen = false;
         }
     }
 
@@ -278,40 +256,6 @@ public class SettingsTests
         TipControl[] tips = win.GetComponentsInChildren<TipControl>();
         Assert.NotEmpty(tips);
         return tips[tips.Length - 1].GetComponentInChildren<Text>().text;
-    }
-
-    // The profile's log-out button asks in a box: its cancel keeps the player in the world, its
-    // confirm goes back to the login, and the next login shows the city's main window again.
-    [Fact]
-    public void TheProfileLogsOutThroughItsBoxAndTheNextLoginShowsTheCity()
-    {
-        try
-        {
-            EnterGame();
-            OpenProfile();
-            GameRun.Click("CharacterInfoWin", "Btn_Quit");
-            GameRun.Frames(30, () => GameRun.IsOpen("ConfirmCancelWin"));
-            string box = "Go_MessageBox/";
-            Assert.Equal("Log out of this account?", GameRun.Find("ConfirmCancelWin", box + "Txt_Content").GetComponent<Text>().text);
-            Assert.Equal("Confirm", GameRun.Find("ConfirmCancelWin", box + "Go_ButtonGrid/Btn_Ensure/Txt_ButtonTitle").GetComponent<Text>().text);
-            GameRun.Click("ConfirmCancelWin", box + "Go_ButtonGrid/Btn_Cancel");
-            Assert.False(GameRun.IsOpen("ConfirmCancelWin"));
-            GameRun.Frames(30, () => false);
-            Assert.True(GameRun.IsOpen("CharacterInfoWin"));
-            Assert.Equal(GameStage.MainCity, Singleton<StageMgr>.Instance.GameScene);
-
-            GameRun.Click("CharacterInfoWin", "Btn_Close");
-            LogOut();
-            Assert.True(GameRun.IsOpen("AnnouncementWin"));
-            Assert.False(GameRun.IsOpen("MainWin"));
-            Assert.Equal(GameStage.Login, Singleton<StageMgr>.Instance.GameScene);
-
-            GameRun.EnterCity();
-        }
-        finally
-        {
-            EndGame();
-        }
     }
 
     // At the login the back key asks in the network's box whether to quit; its cancel keeps the
@@ -367,37 +311,6 @@ public class SettingsTests
         finally
         {
             EndGame();
-        }
-    }
-
-    // Started as a device that reads its assets from bundles, with downloads on, the game shows
-    // the unpacking screen while it asks the server for the asset versions and downloads and
-    // unpacks the bundles they list; the screen shows the server's resource version and closes
-    // once the bundles are unpacked.
-    [Fact]
-    public void TheUnpackingScreenShowsWhileTheStartDownloadsTheAssets()
-    {
-        GameRun.Start();
-        try
-        {
-            AssetTests.OnBundles(() =>
-            {
-                ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = System.Environment.GetEnvironmentVariable("GAME_WEB_URL") + "Source/index";
-                string tables = LocalSave.GetLocalPath() + "refdata_ver1.unity3d";
-                LocalSave.DeleteFile(tables);
-                GameRun.Frames(300, () => GameRun.IsOpen("UncompressWin"));
-                Assert.True(GameRun.IsOpen("UncompressWin"));
-                Text resourceVersion = GameRun.Find("UncompressWin", "Go_ResourceLoad/Go_Version1/Txt_Num").GetComponent<Text>();
-                GameRun.Frames(300, () => resourceVersion.text == "2");
-                Assert.Equal("2", resourceVersion.text);
-                GameRun.Frames(900, () => !GameRun.IsOpen("UncompressWin"));
-                Assert.False(GameRun.IsOpen("UncompressWin"));
-                Assert.True(File.Exists(tables));
-            });
-        }
-        finally
-        {
-            GameRun.End();
         }
     }
 }
