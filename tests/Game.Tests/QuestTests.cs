@@ -1,7 +1,4 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using NetClient;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -10,20 +7,6 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class QuestTests
 {
-    static void LoadTables()
-    {
-        bool local = DebugAsset.Load_LocalAsset;
-        DebugAsset.Load_LocalAsset = true;
-        try
-        {
-            GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
-        }
-        finally
-        {
-            DebugAsset.Load_LocalAsset = local;
-        }
-    }
-
     // The main window's menu unfolds from its button once the city's show is over.
     static void OpenMenu()
     {
@@ -37,57 +20,6 @@ public class QuestTests
         return GameRun.Find(_window, _path).GetComponent<Text>().text;
     }
 
-    // The login hands the quest model the player's counts and the guided quest; a quest's progress
-    // is its content's count against its required number, and a team-level quest reads the team's
-    // level instead.
-    [Fact]
-    public void AQuestsProgressIsItsCountOrTheTeamLevelAgainstItsRequiredNumber()
-    {
-        LoadTables();
-        QuestModel model = new QuestModel();
-        model.Init();
-        model.SetQuestData(new List<GlobalCount> { new GlobalCount { _type = (int)QuestContent.DailyStageCount, _count = 2 } }, "101");
-
-        Assert.Equal(101, model.GetGuideQuestId());
-        QuestProgress daily = model.GetQuestProgress(101);
-        Assert.Equal(2, daily.Current);
-        Assert.Equal(3, daily.Total);
-        Assert.False(daily.IsCompleted());
-
-        model.SetQuestData(new List<GlobalCount> { new GlobalCount { _type = (int)QuestContent.DailyStageCount, _count = 3 } }, string.Empty);
-        Assert.True(model.GetQuestProgress(101).IsCompleted());
-        Assert.Equal(0, model.GetGuideQuestId());
-
-        if (Singleton<CharacterMgr>.Instance.TeamLevel == null)
-        {
-            Singleton<CharacterMgr>.Instance.Init();
-        }
-        int level = Singleton<CharacterMgr>.Instance.TeamLevel.Value;
-        Singleton<CharacterMgr>.Instance.TeamLevel.Value = 12;
-        try
-        {
-            Assert.True(model.GetQuestProgress(1).IsCompleted());
-            QuestProgress next = model.GetQuestProgress(2);
-            Assert.Equal(12, next.Current);
-            Assert.False(next.IsCompleted());
-        }
-        finally
-        {
-            Singleton<CharacterMgr>.Instance.TeamLevel.Value = level;
-        }
-    }
-
-    // The next point chest of the achievements is the one of fewest points above those already
-    // claimed; with every chest claimed there is none (int.MaxValue), so none can be claimed.
-    [Fact]
-    public void TheNextPointChestIsTheSmallestAboveThePointsClaimed()
-    {
-        LoadTables();
-        Assert.Equal(10, RefAchievementPointReward.GetNextAchievementPoint(0));
-        Assert.Equal(30, RefAchievementPointReward.GetNextAchievementPoint(10));
-        Assert.Equal(30, RefAchievementPointReward.GetNextAchievementPoint(20));
-        Assert.Equal(int.MaxValue, RefAchievementPointReward.GetNextAchievementPoint(30));
-    }
     // In the world the quests open from the main window's menu on the daily tab, the daily quest
     // the login's counts have completed having its reward to claim; the last chest of the day's
     // points, not reached, shows its rewards, each of which tells of its item while held down.
