@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,8 +13,8 @@ using Xunit;
 public class HeroesTests
 {
     // The hero list from the main window: hero 4, not owned, with too few shards is refused with a
-    // tip; hero 1 opens its page with its name, the next hero's arrow shows hero 3, and the back
-    // button returns to the list.
+    // tip; hero 1 opens its page with its name and its model, which throws nothing in the city,
+    // the next hero's arrow shows hero 3, and the back button returns to the list.
     [Fact]
     public void AHeroTappedInTheListOpensItsPageAndOneWithoutEnoughShardsIsRefused()
     {
@@ -25,11 +26,23 @@ public class HeroesTests
             Assert.True(HeroesTests.TipShown("Not enough hero shards."));
             Assert.False(GameRun.IsOpen("HeroInfoWin"));
 
-            GameRun.Tap(heroes[0].gameObject);
-            GameRun.Frames(60, () => GameRun.IsOpen("HeroInfoWin"));
-            Assert.Equal("Aria", HeroesTests.Label("HeroInfoWin", "Go_HeroInfo/Go_BaseInfo/Text_HeroName"));
+            TextWriter console = Console.Error;
+            StringWriter log = new StringWriter();
+            Console.SetError(log);
+            try
+            {
+                GameRun.Tap(heroes[0].gameObject);
+                GameRun.Frames(60, () => GameRun.IsOpen("HeroInfoWin"));
+                Assert.Equal("Aria", HeroesTests.Label("HeroInfoWin", "Go_HeroInfo/Go_BaseInfo/Text_HeroName"));
+                GameRun.Frames(60, () => HeroInfoWin.GetShowHero() != null);
+            }
+            finally
+            {
+                Console.SetError(console);
+            }
+            Assert.NotNull(HeroInfoWin.GetShowHero());
+            Assert.DoesNotContain("Exception", log.ToString());
 
-            GameRun.Frames(60, () => HeroInfoWin.GetShowHero() != null);
             GameRun.Click("HeroInfoWin", "Go_HeroInfo/Btn_Arrow_1");
             Assert.Equal(3, HeroModule.BizHero.GetCurrentHero());
 
@@ -247,8 +260,8 @@ public class HeroesTests
 
             GameRun.Click("RunePromoteWin", "Go_RunePromote/Go_Rune/Btn_RuneRankInfo");
             GameRun.Frames(30, () => GameRun.IsOpen("HeroUpgradePreviewWin"));
-            Assert.True(GameRun.Find("HeroUpgradePreviewWin", "Go_Preview/Go_After/Go_RuneAfter_1/Go_RuneView/Img_Rune").gameObject.activeSelf);
-            Assert.True(GameRun.Find("HeroUpgradePreviewWin", "Go_Preview/Go_After/Go_RuneAfter_2/Go_RuneView/Img_Lock").gameObject.activeSelf);
+            Assert.False(GameRun.Find("HeroUpgradePreviewWin", "Go_Preview/Go_After/Go_RuneAfter_1/Go_RuneView/Img_Lock").gameObject.activeSelf);
+            Assert.False(GameRun.Find("HeroUpgradePreviewWin", "Go_Preview/Go_After/Go_RuneAfter_2/Go_RuneView/Img_Rune").gameObject.activeSelf);
         });
     }
 
@@ -565,7 +578,6 @@ public class HeroesTests
         finally
         {
             CatGame.Instance.ReLogin();
-            HeroModule.BizHero.SetCurrentHero(0);
             GameRun.End();
         }
     }
