@@ -29,17 +29,11 @@ public class HeroesTests
             TextWriter console = Console.Error;
             StringWriter log = new StringWriter();
             Console.SetError(log);
-            try
-            {
-                GameRun.Tap(heroes[0].gameObject);
-                GameRun.Frames(60, () => GameRun.IsOpen("HeroInfoWin"));
-                Assert.Equal("Aria", HeroesTests.Label("HeroInfoWin", "Go_HeroInfo/Go_BaseInfo/Text_HeroName"));
-                GameRun.Frames(60, () => HeroInfoWin.GetShowHero() != null);
-            }
-            finally
-            {
-                Console.SetError(console);
-            }
+            GameRun.Tap(heroes[0].gameObject);
+            GameRun.Frames(60, () => GameRun.IsOpen("HeroInfoWin"));
+            GameRun.Frames(60, () => HeroInfoWin.GetShowHero() != null);
+            Console.SetError(console);
+            Assert.Equal("Aria", HeroesTests.Label("HeroInfoWin", "Go_HeroInfo/Go_BaseInfo/Text_HeroName"));
             Assert.NotNull(HeroInfoWin.GetShowHero());
             Assert.DoesNotContain("Exception", log.ToString());
 
