@@ -217,15 +217,15 @@ public class BaseActionObj : BaseGameObject, ICoroutineDisposable
         }
         set
         {
-            // Stored normalized; if the character already faces exactly this way, rotation is
-            // cancelled and the old target is kept.
+            // Stored normalized; if the character already faces exactly this way, no rotation
+            // is needed.
             Vector3 normalized = value.normalized;
+            destDir = normalized;
             if (base.transform.forward == normalized)
             {
                 actorRotating = false;
                 return;
             }
-            destDir = normalized;
             actorRotating = true;
         }
     }

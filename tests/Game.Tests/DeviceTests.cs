@@ -58,8 +58,8 @@ public class DeviceTests
     }
 
     // In the first stage, entered from the world map through its team edit, a finger put down on
-    // the stick's half of the screen and slid up and right walks the hero away from the camera
-    // while it stays down; lifted, the hero stops.
+    // the stick's half of the screen and slid straight up walks the hero, who faces that way
+    // already, away from the camera while it stays down; lifted, the hero stops.
     [Fact]
     public void TheStickWalksTheHeroInAStage()
     {
@@ -90,7 +90,7 @@ public class DeviceTests
 
             Input.PutDown(1, new Vector2(200, 200));
             GameRun.Frames(2, () => false);
-            Input.Move(1, new Vector2(300, 300));
+            Input.Move(1, new Vector2(200, 300));
             GameRun.Frames(30, () => false);
             Vector3 walked = hero.Position - start;
             Assert.True(walked.magnitude > 1f);
