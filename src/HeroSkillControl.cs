@@ -584,8 +584,6 @@ public class HeroSkillControl : MonoBehaviour
             }
 
             btnRageSkill.SetOnClickEvent(BtnAngerSkill_OnClick);
-            btnCommonAttack.onClick.AddListener(BtnCommonAttack_OnClick);
-            btnCommonAttack.onPress.AddListener(BtnCommonAttack_OnPress);
             if (HeroModule.BizHero.IsSkillUnlock(m_heroPlayer.ActorData.Refdata.Id, m_heroPlayer.ActorData.Refdata.RageSkill_1_Ids[0]) || isNoviceStage)
             {
                 imgRageMask.gameObject.SetActive(false);
@@ -594,10 +592,12 @@ public class HeroSkillControl : MonoBehaviour
                 btnRageSkill.SetLongPressedEvent(() => OnRageSkillLongPressed());
                 btnRageSkill.SetPressedUpEvent(() => OnPressedUp());
 
-                // The team skill's listener is only added when the first rage skill is unlocked
-                // or the dungeon is a novice one.
+                // The team skill and common attack listeners are only added when the first rage
+                // skill is unlocked or the dungeon is a novice one.
                 if (btnTeamSkill != null)
                     btnTeamSkill.onClick.AddListener(BtnTeamSkill_OnClick);
+                btnCommonAttack.onClick.AddListener(BtnCommonAttack_OnClick);
+                btnCommonAttack.onPress.AddListener(BtnCommonAttack_OnPress);
             }
             else
             {

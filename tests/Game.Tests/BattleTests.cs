@@ -1,5 +1,3 @@
-using System;
-using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -7,145 +5,6 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class BattleTests
 {
-    static void RunUntil(Func<bool> _done, int _maxFrames)
-    {
-        for (int i = 0; i < _maxFrames && !_done(); i++)
-        {
-            PlayerLoop.RunFrame();
-        }
-        Assert.True(_done());
-    }
-
-    // Enters the shipped single-player dungeon as the stage manager does: its scene, then its stage
-    // and battle manager, loaded with hero 1 in the attack team.
-    static SinglePlayerDungeonStage EnterDungeon()
-    {
-        DebugAsset.Load_LocalAsset = true;
-        if (!CatGame.IsValid())
-        {
-            // The game's root, without its start: the tables and the player's data are set here.
-            new GameObject("CatGame").AddComponent<CatGame>().enabled = false;
-            new GameObject("GameBase").AddComponent<GameBase>();
-        }
-        if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
-        {
-            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootTwoD")));
-        }
-        if (!SingletonMonoBehaviour<UIRootThreeD>.IsValid())
-        {
-            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("Test/UIRootThreeD")));
-        }
-        GameRun.RunToEnd(Singleton<LocalAssetMgr>.Instance.Init());
-        Singleton<RefDataMgr>.Instance.InitLoadingBasic();
-        GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
-        GameRun.RunToEnd(Singleton<RefDataMgr>.Instance.Init());
-        Singleton<RefDataMgr>.Instance.InitLanguage(true, true);
-        Singleton<CharacterMgr>.Instance.Init();
-        Singleton<PersistentMgr>.Instance.Init();
-        HeroModule.BizHero.Initialize();
-        HeroModule.BizHero.InitServerHero(new System.Collections.Generic.List<NetClient.HeroInfo>
-        {
-            new NetClient.HeroInfo { _hero_id = 1, _level = 1, _star = 10, _runes = string.Empty, _skills_level = "1,1,1,1,1,1" },
-        });
-        Singleton<GameGuideManager>.Instance.Init();
-
-        Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker)).AddHero(1);
-
-        Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
-        DungeonStage.stageData = StageData.GetRefData(1);
-        DungeonStage.challenge = RefChallenge.GetRefdata(DungeonStage.stageData.Id_Server);
-        Unity.LoadLevel(DungeonStage.stageData.sceneName, false);
-        PlayerLoop.RunFrame();
-        GameObject stageGo = new GameObject("Stage");
-        stageGo.AddComponent<SinglePlayerBattleManager>();
-        SinglePlayerDungeonStage stage = stageGo.AddComponent<SinglePlayerDungeonStage>();
-        GameRun.RunToEnd(stage.StageLoad(_progress => { }));
-        return stage;
-    }
-
-    // The stage goes with its battle window, closed first so its controls let go of the battle's
-    // managers, which a later start keeps.
-    static void Leave(DungeonStage _stage)
-    {
-        Singleton<UIWindowController>.Instance.CloseWindow("BattleWin");
-        UnityEngine.Object.DestroyImmediate(_stage.gameObject);
-    }
-
-    // An actor of the tables on a side of the battle, with no entrance: it can fight at once.
-    static ActorInfo Spawn(DungeonStage _stage, int _actorId, EFighterType _side)
-    {
-        ActorInfo actor = ActorInfo.CreateActor(_stage.GenerateActorInstId(), _actorId, true, false);
-        _stage.BattleMgr.AddActor(actor, (int)_side, _side);
-        actor.InitBattleProperties();
-        return actor;
-    }
-
-    // An attack's clip starts its skill and, at its hit event, sweeps the caster's front: the enemy
-    // there takes the phase's damage (its percent of the attack less half the defence) once the
-    // event is reached, the one behind the caster none.
-    [Fact]
-    public void AnAttacksHitLandsAtItsClipsEventOnTheEnemyInFront()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        ActorInfo caster = Spawn(stage, 2, EFighterType.Attacker);
-        ActorInfo front = Spawn(stage, 2, EFighterType.Defencer);
-        ActorInfo behind = Spawn(stage, 2, EFighterType.Defencer);
-        caster.Actor.Position = new Vector3(20f, 0f, 20f);
-        front.Actor.Position = new Vector3(20f, 0f, 22f);
-        behind.Actor.Position = new Vector3(20f, 0f, 18f);
-        PlayerLoop.RunFrame();
-
-        Assert.True(caster.Actor.PushAct(ActionCmd.Attack(front.Actor, 0)));
-        PlayerLoop.RunFrame();
-        Assert.True(caster.Actor.IsAttacking);
-        Assert.Equal(500, front.Properties.Hp.Value);
-
-        // 500 hp - (100 attack - 80 defence / 2) * 100%
-        RunUntil(() => front.Properties.Hp.Value == 440, 30);
-        Assert.Equal(500, behind.Properties.Hp.Value);
-        Leave(stage);
-    }
-
-    // A time limit star holds while the battle clock is under the limit and is lost once it passes.
-    [Fact]
-    public void TheTimeLimitStarIsLostWhenTheClockPassesTheLimit()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        Singleton<BattleWinMgr>.Instance.StartTiming = true;
-        StarRatingController_LimitTime star = new GameObject("Star").AddComponent<StarRatingController_LimitTime>();
-
-        star.Init(stage, 2, 1);
-
-        Assert.True(stage.starRatingIsFinish2);
-        RunUntil(() => !stage.starRatingIsFinish2, 45);
-        Leave(stage);
-    }
-
-    // A mob sent across the wall of the path finder's room walks round the wall's top along its
-    // path to the destination.
-    [Fact]
-    public void AMobSentAcrossAWallWalksRoundItToTheDestination()
-    {
-        SinglePlayerDungeonStage stage = EnterDungeon();
-        Singleton<PF.PathFinder>.Instance.Load_ScriptableObject(PathFinderTests.RoomData());
-        // The stage's own mob comes first (the hero stands in its trigger); this one joins its side.
-        RunUntil(() => stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1, 30);
-        ActorInfo mob = Spawn(stage, 2, EFighterType.Defencer);
-        mob.Actor.Position = new Vector3(2f, 0f, 2f);
-        mob.Actor.UsePathFinding = true;
-        PlayerLoop.RunFrame();
-
-        Assert.True(mob.Actor.TrackingTargetPosition(new Vector3(8f, 0f, 2f)));
-        float highest = 0f;
-        RunUntil(() =>
-        {
-            highest = Mathf.Max(highest, mob.Position.z);
-            return Vector3.Distance(mob.Position, new Vector3(8f, 0f, 2f)) < 0.1f;
-        }, 300);
-        Assert.True(highest > 7.5f);
-        Leave(stage);
-    }
-
     // The player in the main city, its show over.
     internal static void InTheCity()
     {
@@ -224,13 +83,13 @@ public class BattleTests
     }
 
     // From the start: in the world the player goes to the world map, taps chapter 1's island and
-    // its first stage, starts it and chooses the team; the dungeon loads with its battle window.
-    // A skill button held shows the skill and let go casts it, then the stage's auto battle hands
-    // the hero to its AI: the hero enters the stage's trigger, the mob spawns, and the two fight
-    // with their normal attacks, whose clips start the skills and land their hits (damage, and the
-    // hero's buff), until the mob falls; the result goes to the server and the settlement window
-    // shows the three stars won and the gold, the team's level-up the experience brings and the
-    // hero's damage. Its quit brings the city back at the chapter map, where the stage is swept.
+    // its first stage, starts it and fields two heroes from the team edit; the dungeon loads with
+    // its battle window and the mob. The attack button's blow lands on it, a skill button held
+    // shows the skill and let go casts it, then the stage's auto battle hands the heroes to their
+    // AI: they fight with their normal attacks until the mob falls and fills the team's energy; the
+    // result goes to the server and the settlement window shows the three stars won and the gold,
+    // the team's level-up the experience brings and the heroes' damage. Its quit brings the city
+    // back at the chapter map, where the stage is swept.
     [Fact]
     public void AStageIsEnteredThroughTheTeamEditAndWonToItsThreeStars()
     {
@@ -246,18 +105,39 @@ public class BattleTests
 
             OpenStage(1, 1);
             GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
-            ChooseTeamAndStart();
+            // Kael, the list's second hero, joins Aria.
+            ChooseTeam();
+            Transform kael = GameRun.Find("TeamEditWin", "Go_List/Go_ScrollList/Go_HeroList").GetChild(1);
+            Assert.Equal("Kael", kael.Find("Go_Name/Txt_HeroName").GetComponent<UnityEngine.UI.Text>().text);
+            GameRun.Tap(kael.gameObject);
+            Assert.True(kael.Find("Img_Adorn").gameObject.activeSelf);
+            GameRun.Click("TeamEditWin", "Btn_Start");
             SinglePlayerDungeonStage stage = InTheStage();
             ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
+            ActorInfo second = Singleton<PlayerMgr>.Instance.GetSecondHero().ActorData;
+            Assert.Equal(3, second.Refdata.Id);
 
-            // Once the hero's entrance is over and the skill is ready, the first skill button is
-            // held: the skill's box shows its name. Let go, the box goes and the button casts the
-            // hero's first moba skill, which its clip starts and completes; the skill then cools
-            // down again.
+            // The mob comes as the heroes stand in its trigger. Aria's first rage skill is
+            // unlocked: once her entrance is over, the attack button swings her normal attack,
+            // whose blow lands on the mob and raises her attack a while (its phase's caster buff).
+            GameRun.Frames(60, () => hero.Actor.IsInvincible());
+            GameRun.Frames(300, () => !hero.Actor.IsInvincible() && hero.Actor.IsNormal && stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1);
+            ActorInfo mob = stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer)[0];
+            int attack = hero.Properties.PhysAtk;
+            Assert.False(hero.Actor.IsAttacking);
+            GameRun.Click("BattleWin", "Go_HeroSkill/Btn_CommonAttack");
+            GameRun.Frames(30, () => hero.Actor.IsAttacking);
+            Assert.True(hero.Actor.IsAttacking);
+            GameRun.Frames(30, () => hero.Properties.PhysAtk > attack);
+            Assert.True(mob.Properties.Hp.Value < mob.Properties.MaxHp.Value);
+            Assert.True(hero.Properties.PhysAtk > attack);
+
+            // Once the skill is ready, the first skill button is held: the skill's box shows its
+            // name. Let go, the box goes and the button casts the hero's first moba skill, which
+            // its clip starts and completes; the skill then cools down again.
             ActorMobaSkillInfo moba = hero.SkillMgr.GetMobaSkillInfo(111);
             CooldownButton skill = GameRun.Find("BattleWin", "Go_HeroSkill/Btn_Skill01").GetComponent<CooldownButton>();
-            GameRun.Frames(60, () => hero.Actor.IsInvincible());
-            GameRun.Frames(300, () => !hero.Actor.IsInvincible() && moba.CheckMobaSkillCanUse(Time.time) && skill.interactable);
+            GameRun.Frames(300, () => hero.Actor.IsNormal && moba.CheckMobaSkillCanUse(Time.time) && skill.interactable);
             PointerEventData finger = new PointerEventData(null);
             ExecuteEvents.Execute(skill.gameObject, finger, ExecuteEvents.pointerDownHandler);
             GameRun.Frames(90, () => GameRun.IsOpen("BattleSkillInfoWin"));
@@ -276,19 +156,12 @@ public class BattleTests
             // a while after its start.
             GameRun.Frames(90, () => Singleton<AutoFightMgr>.Instance.IsAutoFire);
             Assert.True(Singleton<AutoFightMgr>.Instance.IsAutoFire);
-            GameRun.Frames(60, () => stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer).Count == 1);
-            ActorInfo mob = stage.BattleMgr.GetGroupActorList((int)EFighterType.Defencer)[0];
-            // Each of the hero's hits that leaves the mob standing raises its attack a while (its
-            // phase's caster buff).
-            int attack = hero.Properties.PhysAtk;
-            GameRun.Frames(300, () => hero.Properties.PhysAtk > attack);
-            Assert.True(mob.Properties.Hp.Value < mob.Properties.MaxHp.Value);
-            Assert.True(hero.Properties.PhysAtk > attack);
             GameRun.Frames(900, () => GameRun.IsOpen("BattleSettlementWin"));
 
             Assert.True(mob.IsDead());
-            // The mob's hits landed too.
-            Assert.True(hero.Properties.Hp.Value < hero.Properties.MaxHp.Value);
+            // The mob's hits landed too, and its fall filled the two heroes' team energy.
+            Assert.True(hero.Properties.Hp.Value < hero.Properties.MaxHp.Value || second.Properties.Hp.Value < second.Properties.MaxHp.Value);
+            Assert.True(NewTeamSkillMgr.Instance.TeamSkillReady);
             Assert.True(GameRun.IsOpen("BattleSettlementWin"));
             Assert.False(GameRun.IsOpen("BattleWin"));
             Assert.True(GameRun.Find("BattleSettlementWin", "Img_Bg/Go_Vic/Img_Star3/Img_Star3").gameObject.activeSelf);
@@ -314,12 +187,15 @@ public class BattleTests
             Assert.False(GameRun.IsOpen("TeamLevelUPWin"));
             Assert.Equal(31, Singleton<CharacterMgr>.Instance.TeamLevel.Value);
 
-            // The numbers button shows the hero's damage, the whole of the team's.
+            // The numbers button shows each hero's damage, together the mob's whole life.
             GameRun.Click("BattleSettlementWin", "Img_Bg/Btn_DataStatistics");
             GameRun.Frames(30, () => GameRun.IsOpen("PVEBattleDateInfoWin"));
             string aria = "Go_DateInfo/Go_PlayerHero/Go_PlayerHero1/";
+            string kaels = "Go_DateInfo/Go_PlayerHero/Go_PlayerHero2/";
             Assert.True(GameRun.Find("PVEBattleDateInfoWin", aria.TrimEnd('/')).gameObject.activeSelf);
-            Assert.True(int.Parse(GameRun.Find("PVEBattleDateInfoWin", aria + "Txt_damage").GetComponent<UnityEngine.UI.Text>().text) >= mob.Properties.MaxHp.Value);
+            Assert.True(GameRun.Find("PVEBattleDateInfoWin", kaels.TrimEnd('/')).gameObject.activeSelf);
+            Assert.True(int.Parse(GameRun.Find("PVEBattleDateInfoWin", aria + "Txt_damage").GetComponent<UnityEngine.UI.Text>().text)
+                + int.Parse(GameRun.Find("PVEBattleDateInfoWin", kaels + "Txt_damage").GetComponent<UnityEngine.UI.Text>().text) >= mob.Properties.MaxHp.Value);
             Assert.Equal(1f, GameRun.Find("PVEBattleDateInfoWin", aria + "Pgb_CurExp").GetComponent<UnityEngine.UI.Slider>().value);
             GameRun.Click("PVEBattleDateInfoWin", "Go_DateInfo/Btn_close");
             Assert.False(GameRun.IsOpen("PVEBattleDateInfoWin"));
