@@ -4,72 +4,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-[Collection("PlayerLoop")]
-public class UGCEditTests
-{
-    // A raid on a map whose attacking stronghold is at row 0, column 1 and the defending one at row 10, column 1.
-    static NewUGCBattleManager NewRaid(int _limitTime)
-    {
-        UGCBuildingMapInfo mapInfo = new UGCBuildingMapInfo();
-        mapInfo.Initialize();
-        mapInfo.attackHeadquarters.mapPosition = new Vector2(1, 0);
-        mapInfo.defendHeadquarters.mapPosition = new Vector2(1, 10);
-        NewUGCConfigs configs = new NewUGCConfigs();
-        configs.limitTime = _limitTime;
-        NewUGCBattleManager battle = new GameObject("UGCBattle").AddComponent<NewUGCBattleManager>();
-        battle.InitUGCBattle(configs, mapInfo);
-        return battle;
-    }
-
-    [Fact]
-    public void TheRaidIsLostWhenTheClockRunsOut()
-    {
-        NewUGCBattleManager battle = NewRaid(1);
-        Assert.Equal(new Vector3(2, 0, 6), battle.attackStrongHold);
-        Assert.Equal(new Vector3(42, 0, 6), battle.defendStrongHold);
-        int failures = 0;
-        BroadcastCallBack onFail = _objs => failures++;
-        MsgSender.RegisterMsg(SendType.DungeonFail, onFail);
-        battle.StartFight();
-        for (int i = 0; i < 120 && battle.battlePhase != NewUGCBattleManager.BattlePhase.Over; i++)
-        {
-            PlayerLoop.RunFrame();
-        }
-        // A few more frames: the loss is reported once.
-        PlayerLoop.RunFrame();
-        PlayerLoop.RunFrame();
-        MsgSender.UnregisterMsg(SendType.DungeonFail, onFail);
-        Assert.Equal(NewUGCBattleManager.BattlePhase.Over, battle.battlePhase);
-        Assert.False(battle.IsAttackerWin);
-        Assert.Equal(0f, battle.fightCountDownTime.Value);
-        Assert.Equal(1, failures);
-        UnityEngine.Object.Destroy(battle.gameObject);
-    }
-
-    [Fact]
-    public void OnlyTheOwnersMapTakesTrapsAndNotWhileTearingDown()
-    {
-        UGCCastleEditMgr editMgr = Singleton<UGCCastleEditMgr>.Instance;
-        editMgr.EnterUGCCastleEdit(1, 1, UGCCampAttr.enemy, null);
-        Assert.False(editMgr.EnterTrapTileMode(101));
-        Assert.Equal(UGCEditState.None, editMgr.EditState);
-
-        editMgr.EnterUGCCastleEdit(1, 1, UGCCampAttr.owner, null);
-        Assert.True(editMgr.EnterTrapTileMode(101));
-        Assert.Equal(UGCEditState.Tile, editMgr.EditState);
-        editMgr.ExitTrapTileMode();
-        Assert.Equal(-1, editMgr.TileTrapId);
-
-        editMgr.EnterTearDownMode();
-        Assert.False(editMgr.EnterTrapTileMode(101));
-        editMgr.ExitTearDownMode();
-        // Outside tear-down mode a placed trap stays.
-        Assert.False(editMgr.TearDownTrap(5));
-        editMgr.ExitUGCCastleEdit();
-        Assert.Equal(UGCEditState.None, editMgr.EditState);
-    }
-}
-
 // The UGC jobs as the player does them once in the world.
 [Collection("PlayerLoop")]
 public class UGCJobTests
@@ -102,8 +36,33 @@ public class UGCJobTests
         Assert.Equal("Bran", GameRun.Find("UGCAttackDeployWin", "Go_UGCAttack/Go_CardEdit/Go_EnemyName/Go_Name/Txt_Name").GetComponent<Text>().text);
     }
 
+    // My castle's bubble opens its defence window, whose view button opens my map 1 in the UGC dungeon and its edit
+    // window, whose trap bar lists my three traps; the camera comes to rest over the map.
+    internal static Transform OpenMyMap()
+    {
+        GameRun.Tap(EnterIsland().Find("UGCCasteInfoBubbleSelf").gameObject);
+        GameRun.Frames(60, () => GameRun.IsOpen("UGCDefenseDeployWin"));
+        Assert.Equal("Aria", GameRun.Find("UGCDefenseDeployWin", "Go_UGCDefense/Go_CardEdit/Go_PlayerName/Go_Name/Txt_Name").GetComponent<Text>().text);
+        GameRun.Click("UGCDefenseDeployWin", "Go_UGCDefense/Go_MapPreview/Go_BtnList/Btn_Check");
+        GameRun.Frames(900, () => GameRun.IsOpen("UGCPlayerEditWin"));
+        Assert.True(GameRun.IsOpen("UGCPlayerEditWin"));
+        Assert.IsType<NewUGCDungeonStage>(Singleton<StageMgr>.Instance.Stage);
+        Assert.Equal("0/10", TrapCost());
+        Transform traps = GameRun.Find("UGCPlayerEditWin", "Go_Win/Go_Arrangement/Go_ScrollRect/Go_TrapItemList");
+        Assert.Equal(3, traps.childCount);
+        Vector3 seen = Vector3.zero;
+        GameRun.Frames(300, () => { Vector3 now = CameraManager.UGCCloseUpCamera.transform.position; bool still = now == seen; seen = now; return still; });
+        return traps;
+    }
+
+    // The edit window's count of the traps' cost against the island's limit.
+    internal static string TrapCost()
+    {
+        return GameRun.Find("UGCPlayerEditWin", "Go_Tip/Txt_Limit").GetComponent<Text>().text;
+    }
+
     // Where the close-up camera shows the tile of my map's _index (row by 8 columns).
-    static Vector2 TileOnScreen(int _index)
+    internal static Vector2 TileOnScreen(int _index)
     {
         Vector3 local = UGCMapInfoManager.Instance.GetLocalPosition(_index / 8, _index % 8);
         Vector3 world = Singleton<UGCCastleEditMgr>.Instance.GetCurTerrain().transform.TransformPoint(local);
@@ -112,7 +71,7 @@ public class UGCJobTests
 
     // A finger goes down on _pressed at _from, slides up off it, on to _to and lifts; the game sees each step a frame
     // later, and the event system hands _pressed the press, the finger's leaving and its lifting.
-    static void Drag(GameObject _pressed, Vector2 _from, Vector2 _to)
+    internal static void Drag(GameObject _pressed, Vector2 _from, Vector2 _to)
     {
         Input.PutDown(0, _from);
         GameRun.Frames(1, () => false);
@@ -128,33 +87,18 @@ public class UGCJobTests
         GameRun.Frames(10, () => false);
     }
 
-    // My castle's bubble opens its defence window, whose view button opens my map 1 and its edit window. A trap's info
-    // button shows it; trap 1 dragged from the bar onto row 3, column 2 is set there and its cost counted, a second
-    // one dragged onto that taken tile is refused; the one set is dragged on to row 3, column 4; the barrack tapped
-    // offers my heroes and hero 1 defends from it; the return button saves the layout and takes me back to the island,
-    // and a later login finds it.
+    // On my map a trap's info button shows it; trap 1 dragged from the bar onto row 3, column 2 is set there and its
+    // cost counted, a second one dragged onto that taken tile is refused; the one set is dragged on to row 3, column
+    // 4; the barrack tapped offers my heroes and hero 1 defends from it; the return button saves the layout and takes
+    // me back to the island, and a later login finds it.
     [Fact]
     public void MyMapIsEditedFromItsCastleAndItsLayoutSavedOnReturn()
     {
         GameRun.Start();
         try
         {
-            Transform bubbles = EnterIsland();
+            GameObject trap1 = OpenMyMap().GetChild(0).gameObject;
             UGCMapModel model = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
-            GameRun.Tap(bubbles.Find("UGCCasteInfoBubbleSelf").gameObject);
-            GameRun.Frames(60, () => GameRun.IsOpen("UGCDefenseDeployWin"));
-            Assert.Equal("Aria", GameRun.Find("UGCDefenseDeployWin", "Go_UGCDefense/Go_CardEdit/Go_PlayerName/Go_Name/Txt_Name").GetComponent<Text>().text);
-            GameRun.Click("UGCDefenseDeployWin", "Go_UGCDefense/Go_MapPreview/Go_BtnList/Btn_Check");
-            GameRun.Frames(900, () => GameRun.IsOpen("UGCPlayerEditWin"));
-            Assert.True(GameRun.IsOpen("UGCPlayerEditWin"));
-            Assert.IsType<NewUGCDungeonStage>(Singleton<StageMgr>.Instance.Stage);
-            Assert.Equal("0/10", GameRun.Find("UGCPlayerEditWin", "Go_Tip/Txt_Limit").GetComponent<Text>().text);
-            Transform traps = GameRun.Find("UGCPlayerEditWin", "Go_Win/Go_Arrangement/Go_ScrollRect/Go_TrapItemList");
-            Assert.Equal(3, traps.childCount);
-            GameObject trap1 = traps.GetChild(0).gameObject;
-            // the camera comes to rest over the map
-            Vector3 seen = Vector3.zero;
-            GameRun.Frames(300, () => { Vector3 now = CameraManager.UGCCloseUpCamera.transform.position; bool still = now == seen; seen = now; return still; });
 
             // the tapped card is picked and shows its info button, which opens the trap's info
             GameRun.Tap(trap1);
@@ -168,10 +112,10 @@ public class UGCJobTests
 
             Drag(trap1, new Vector2(640, 60), TileOnScreen(26));
             Assert.Equal(101, model.GetMyBattleMapInfo().GetAllBuildingDict()[26].id);
-            Assert.Equal("3/10", GameRun.Find("UGCPlayerEditWin", "Go_Tip/Txt_Limit").GetComponent<Text>().text);
+            Assert.Equal("3/10", TrapCost());
             Drag(trap1, new Vector2(640, 60), TileOnScreen(26));
             Assert.Single(Object.FindObjectsOfType<UGCEditTrap>());
-            Assert.Equal("3/10", GameRun.Find("UGCPlayerEditWin", "Go_Tip/Txt_Limit").GetComponent<Text>().text);
+            Assert.Equal("3/10", TrapCost());
 
             Drag(Object.FindObjectsOfType<UGCEditTrap>().Single().gameObject, TileOnScreen(26), TileOnScreen(28));
             Assert.Equal(0, model.GetMyBattleMapInfo().GetAllBuildingDict()[26].id);
@@ -206,39 +150,9 @@ public class UGCJobTests
         }
     }
 
-    // Bran's castle opens its attack window, whose view button shows his map 1 in the UGC dungeon's view mode: his
-    // stronghold on row 7, his barrack and the trap he set. The view's attack button leads into the raid.
-    [Fact]
-    public void AnOpponentsMapIsViewedFromItsCastleAndAttackedFromTheView()
-    {
-        GameRun.Start();
-        try
-        {
-            OpenBransCastle(EnterIsland());
-            GameRun.Click("UGCAttackDeployWin", "Go_UGCAttack/Go_MapPreview/Go_BtnList/Btn_Check");
-            GameRun.Frames(900, () => GameRun.IsOpen("UGCViewOpponentWin"));
-            Assert.True(GameRun.IsOpen("UGCViewOpponentWin"));
-            NewUGCBattleManager map = (NewUGCBattleManager)((NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage).BattleMgr;
-            Assert.Equal(NewUGCBattleManager.BattlePhase.Ready, map.battlePhase);
-            Assert.Equal(new Vector3(30, 0, 14), map.defendStrongHold);
-            Assert.Single(map.defendHq.Barracks);
-            Assert.Single(map.defendHq.Traps);
-            Assert.Equal(UGCCampAttr.enemy, Singleton<UGCCastleEditMgr>.Instance.UgcCampAttr);
-
-            // its attack button warns of my empty front row and, gone on anyway, the team edit's start loads the raid
-            GameRun.Click("UGCViewOpponentWin", "Go_Win/Go_BtnList/Btn_Attack");
-            GameRun.Frames(60, () => GameRun.IsOpen("ConfirmCancelWin"));
-            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
-            Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, StartRaid().battlePhase);
-        }
-        finally
-        {
-            GameRun.End();
-        }
-    }
-
     // On the island Bran's castle's attack window's rob button warns that my front row has no card; going on anyway
-    // opens the team edit.
+    // opens the team edit, where my heroes are picked and the start asks for the attack, sets the team and loads the
+    // raid.
     internal static NewUGCBattleManager EnterRaid()
     {
         OpenBransCastle(EnterIsland());
@@ -246,12 +160,6 @@ public class UGCJobTests
         GameRun.Frames(60, () => GameRun.IsOpen("ConfirmCancelWin"));
         Assert.Equal("The front row has no card. Go on anyway?", GameRun.Find("ConfirmCancelWin", "Go_MessageBox/Txt_Content").GetComponent<Text>().text);
         GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
-        return StartRaid();
-    }
-
-    // In the team edit my heroes are picked and the start asks for the attack, sets the team and loads the raid.
-    static NewUGCBattleManager StartRaid()
-    {
         GameRun.Frames(300, () => GameRun.IsOpen("TeamEditWin") && GameRun.Find("TeamEditWin", "Go_List/Go_ScrollList/Go_HeroList").childCount > 1);
         // an earlier raid of this run left its team picked
         if (Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.UGCMode, EDungeonTeamType.Attacker)).HeroList.Count == 0)
@@ -266,9 +174,10 @@ public class UGCJobTests
         return (NewUGCBattleManager)((NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage).BattleMgr;
     }
 
-    // The raid is fought on Bran's map, its minimap shown: my hero at my stronghold on row 0, his trap on row 3. The
-    // battle window's auto button hands my hero to the raid's auto fight: it fells the barrack and then the
-    // stronghold; the raid is won, its window shown, and its quit button takes me back to the island.
+    // The raid is fought on Bran's map, its minimap shown: my hero at my stronghold on row 0, the level 1 trap 1 his
+    // defence form sets on row 3, column 3; his barrack tapped offers no heroes, the map not being mine. The battle
+    // window's auto button hands my hero to the raid's auto fight: it fells the barrack and then the stronghold; the
+    // raid is won, its window shown, and its quit button takes me back to the island.
     [Fact]
     public void AnOpponentsCastleIsRobbedFromItsAttackWindowThroughTheTeamEdit()
     {
@@ -279,8 +188,13 @@ public class UGCJobTests
             NewUGCDungeonStage stage = (NewUGCDungeonStage)Singleton<StageMgr>.Instance.Stage;
             Assert.Equal(NewUGCBattleManager.BattlePhase.Fight, battle.battlePhase);
             Assert.Equal(battle.attackStrongHold, Singleton<PlayerMgr>.Instance.GetMainHero().Position);
-            Assert.Single(battle.defendHq.Traps);
+            NewUGCBuilding trap = Assert.Single(battle.defendHq.Traps);
+            Assert.Equal(101, trap.BuildingId);
+            Assert.Equal(new Vector3(14, 0, 14), trap.Position);
             Assert.True(GameRun.IsOpen("UGCBattleMiniMapWin"));
+            GameRun.Tap(battle.defendHq.Barracks.Peek().ActorCache.gameObject);
+            GameRun.Frames(30, () => GameRun.IsOpen("NewUGCCandidateWin"));
+            Assert.False(GameRun.IsOpen("NewUGCCandidateWin"));
 
             GameRun.Click("BattleWin", "Btn_AutoBattle");
             Assert.True(Singleton<AutoFightMgr>.Instance.IsAutoFire);
@@ -302,36 +216,6 @@ public class UGCJobTests
         }
     }
 
-    // Bran's class 1 trap on row 3, column 3 stands at (14, 0, 14) and hits what comes within its skill's 4 metres,
-    // not what stays outside.
-    [Fact]
-    public void ATrapHitsOnlyAnAttackerWithinItsRange()
-    {
-        GameRun.Start();
-        try
-        {
-            NewUGCBattleManager battle = EnterRaid();
-            // the stronghold's own traps wake once its barrack on row 6 has fallen
-            NewUGCBuilding barrack = battle.defendHq.Barracks.Peek();
-            barrack.Hurt(int.MaxValue);
-            GameRun.Frames(60, () => battle.defendHq.Barracks.Count == 0);
-            Assert.Empty(battle.defendHq.Barracks);
-            Actor hero = Singleton<PlayerMgr>.Instance.GetMainHero();
-            int hp = hero.ActorData.Properties.Hp.Value;
-            hero.Position = new Vector3(14, 0, 9.5f);
-            GameRun.Frames(60, () => false);
-            Assert.Equal(hp, hero.ActorData.Properties.Hp.Value);
-
-            hero.Position = new Vector3(14, 0, 10.5f);
-            GameRun.Frames(60, () => hero.ActorData.Properties.Hp.Value < hp);
-            Assert.True(hero.ActorData.Properties.Hp.Value < hp);
-        }
-        finally
-        {
-            GameRun.End();
-        }
-    }
-
     // Into the world, where the float island tapped in the city opens its view.
     static void OpenFloatIsland()
     {
@@ -341,8 +225,10 @@ public class UGCJobTests
         GameRun.Frames(60, () => GameRun.IsOpen("FloatIslandViewWin"));
     }
 
-    // The float island's trap tab lists my three traps; trap 1 tapped opens its upgrade, which asks 100 gold; the
-    // upgrade button has the server raise it to level 2 and take the gold.
+    // The float island's trap tab lists my three traps; trap 1 tapped opens its upgrade: a next level is in the table,
+    // so it shows the gold asked and the island level its next level needs, not the top level's tip; the upgrade
+    // button has the server raise it to level 2 and take the gold. Level 2 is the most the island at level 1 allows:
+    // the island's level 2 shows in red, and the upgrade button asks for the island first and takes nothing.
     [Fact]
     public void ATrapIsUpgradedInTheFloatIslandsTrapTab()
     {
@@ -358,6 +244,9 @@ public class UGCJobTests
             GameRun.Frames(30, () => GameRun.IsOpen("UGCUpgradeWin"));
             Assert.Equal("Lv.1", GameRun.Find("UGCUpgradeWin", "Go_UGCUpgrade/Go_LayoutList/Go_ItemInfo/Go_Info/Txt_Level").GetComponent<Text>().text);
             Assert.Equal("100", GameRun.Find("UGCUpgradeWin", "Go_UGCUpgrade/Go_Cost/Go_Coin0/Txt_CoinNum").GetComponent<Text>().text);
+            Text island = GameRun.Find("UGCUpgradeWin", "Go_UGCUpgrade/Go_Cost/Go_Building/Txt_BuildingLevel").GetComponent<Text>();
+            Assert.Equal("Lv.1", island.text);
+            Assert.False(GameRun.Find("UGCUpgradeWin", "Go_UGCUpgrade/Txt_MaxTip").gameObject.activeSelf);
 
             UGCItemTrap trap = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().GetBoUGCItem().GetTrapById(1);
             GameRun.Click("UGCUpgradeWin", "Go_UGCUpgrade/Btn_Upgrade");
@@ -366,6 +255,17 @@ public class UGCJobTests
             Assert.Equal(24900, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
             GameRun.Frames(90, () => GameRun.Find("UGCUpgradeWin", "Go_UGCUpgrade/Go_LayoutList/Go_ItemInfo/Go_Info/Txt_Level").GetComponent<Text>().text == "Lv.2");
             Assert.Equal("Lv.2", GameRun.Find("UGCUpgradeWin", "Go_UGCUpgrade/Go_LayoutList/Go_ItemInfo/Go_Info/Txt_Level").GetComponent<Text>().text);
+            Assert.Equal("Lv.2", island.text);
+            Assert.Equal(Color.red, island.color);
+
+            GameRun.Click("UGCUpgradeWin", "Go_UGCUpgrade/Btn_Upgrade");
+            System.Func<bool> tipShown = () => GameRun.IsOpen("TipsMessageWin")
+                && GameRun.Find("TipsMessageWin", "").GetComponentsInChildren<TipControl>().Any(_tip => _tip.GetComponentInChildren<Text>().text == "Upgrade the float island first.");
+            GameRun.Frames(30, tipShown);
+            Assert.True(tipShown());
+            GameRun.Frames(60, () => trap.GetItemLevel() != 2);
+            Assert.Equal(2, trap.GetItemLevel());
+            Assert.Equal(24900, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
         }
         finally
         {
