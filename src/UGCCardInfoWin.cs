@@ -165,15 +165,15 @@ public class UGCCardInfoWin : UIBaseWindow
 
         // Property rows 15 to 19 give the localized names for HP, physical attack, magic attack,
         // physical defence and magic defence, in slot order.
-        RefProperties refProp = RefProperties.GetRefData(15);
+        RefProperties refProp = RefProperties.GetRefData((int)EActorProperty.MaxHp);
         attribIconSet[0] = new UGCCardAttribData("UGC_MaxHp", heroMaxHp.ToString(), refProp.Name);
-        refProp = RefProperties.GetRefData(16);
+        refProp = RefProperties.GetRefData((int)EActorProperty.P_Attack);
         attribIconSet[1] = new UGCCardAttribData("UGC_PhyAttackIcon", heroPATK.ToString(), refProp.Name);
-        refProp = RefProperties.GetRefData(17);
+        refProp = RefProperties.GetRefData((int)EActorProperty.M_Attack);
         attribIconSet[2] = new UGCCardAttribData("UGC_MagAttackIcon", heroMATK.ToString(), refProp.Name);
-        refProp = RefProperties.GetRefData(18);
+        refProp = RefProperties.GetRefData((int)EActorProperty.P_Defend);
         attribIconSet[3] = new UGCCardAttribData("UGC_PhyDefendIcon", heroPDEF.ToString(), refProp.Name);
-        refProp = RefProperties.GetRefData(19);
+        refProp = RefProperties.GetRefData((int)EActorProperty.M_Defend);
         attribIconSet[4] = new UGCCardAttribData("UGC_MagDefendIcon", heroMDEF.ToString(), refProp.Name);
         attribIconSet[5] = new UGCCardAttribData("UGC_SpeedIcon", heroSpeed, GameMessage.GetLang("MoveAttackSpeed"));
 
@@ -212,7 +212,7 @@ public class UGCCardInfoWin : UIBaseWindow
         if (refGlobalSkill.Damage > 0)
         {
             string iconKey = "UGC_PhyAttackIcon";
-            string name = RefProperties.GetRefData(16).Name;
+            string name = RefProperties.GetRefData((int)EActorProperty.P_Attack).Name;
             string val = refGlobalSkill.Damage.ToString();
             attributePanelSet[0].DrawAttributeInfo(iconKey, name, val);
         }

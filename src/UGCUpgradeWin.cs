@@ -356,7 +356,7 @@ public class UGCUpgradeWin : UIBaseWindow, IEscapeClickHandler
                 tmpNextData = tmpCard.GetNextData();
             }
             AttributeInfoList[0].Go_UGCUpgradeAttributeItem.SetActive(true);
-            RefProperties tmpPro = RefProperties.GetRefData(15/*HP*/);
+            RefProperties tmpPro = RefProperties.GetRefData((int)EActorProperty.MaxHp);
             AttributeInfoList[0].Txt_Name.text = GameMessage.GetLang(tmpPro.Name);
             // Shown value = base * (1 + growFix) * (1 + team factor), cut to an int. For example,
             // MaxHP 1000, growFix 0.5 and factor 0.2 give 1000 * 1.5 * 1.2 = 1800.
@@ -374,7 +374,7 @@ public class UGCUpgradeWin : UIBaseWindow, IEscapeClickHandler
                 AttributeInfoList[0].Txt_Increased.text = string.Format("+ {0}", (int)(tmpActor.MaxHP * (tmpNextData.growFix - tmpRefData.growFix) * (1 + tmpTeamFactor)));
             }
 
-            tmpPro = RefProperties.GetRefData(16/*PhysicalAttack*/);
+            tmpPro = RefProperties.GetRefData((int)EActorProperty.P_Attack);
             AttributeInfoList[1].Go_UGCUpgradeAttributeItem.SetActive(true);
             AttributeInfoList[1].Txt_Name.text = GameMessage.GetLang(tmpPro.Name);
             AttributeInfoList[1].Txt_Basic.text = ((int)(tmpActor.PhysAtk * (1 + tmpRefData.growFix) * (1 + tmpTeamFactor))).ToString();
@@ -388,7 +388,7 @@ public class UGCUpgradeWin : UIBaseWindow, IEscapeClickHandler
             }
 
             AttributeInfoList[2].Go_UGCUpgradeAttributeItem.SetActive(true);
-            tmpPro = RefProperties.GetRefData(17/*MagicAttack*/);
+            tmpPro = RefProperties.GetRefData((int)EActorProperty.M_Attack);
             AttributeInfoList[2].Txt_Name.text = GameMessage.GetLang(tmpPro.Name);
             AttributeInfoList[2].Txt_Basic.text = ((int)(tmpActor.MagicAtk * (1 + tmpRefData.growFix) * (1 + tmpTeamFactor))).ToString();
             RefIcon.SetSprite(AttributeInfoList[2].Img_Icon, "UGC_MagAttackIcon");
@@ -401,7 +401,7 @@ public class UGCUpgradeWin : UIBaseWindow, IEscapeClickHandler
             }
 
             AttributeInfoList[3].Go_UGCUpgradeAttributeItem.SetActive(true);
-            tmpPro = RefProperties.GetRefData(18/*PhysicalDefense*/);
+            tmpPro = RefProperties.GetRefData((int)EActorProperty.P_Defend);
             AttributeInfoList[3].Txt_Name.text = GameMessage.GetLang(tmpPro.Name);
             AttributeInfoList[3].Txt_Basic.text = ((int)(tmpActor.PhysDef * (1 + tmpRefData.growFix) * (1 + tmpTeamFactor))).ToString();
             RefIcon.SetSprite(AttributeInfoList[3].Img_Icon, "UGC_PhyDefendIcon");
@@ -414,7 +414,7 @@ public class UGCUpgradeWin : UIBaseWindow, IEscapeClickHandler
             }
 
             AttributeInfoList[4].Go_UGCUpgradeAttributeItem.SetActive(true);
-            tmpPro = RefProperties.GetRefData(19/*MagicDefense*/);
+            tmpPro = RefProperties.GetRefData((int)EActorProperty.M_Defend);
             AttributeInfoList[4].Txt_Name.text = GameMessage.GetLang(tmpPro.Name);
             AttributeInfoList[4].Txt_Basic.text = ((int)(tmpActor.MagicDef * (1 + tmpRefData.growFix) * (1 + tmpTeamFactor))).ToString();
             RefIcon.SetSprite(AttributeInfoList[4].Img_Icon, "UGC_MagDefendIcon");
@@ -497,7 +497,7 @@ public class UGCUpgradeWin : UIBaseWindow, IEscapeClickHandler
             AttributeInfoList[0].Go_UGCUpgradeAttributeItem.SetActive(tmpActor.PhysAtk > 0);
             if (tmpActor.PhysAtk > 0)
             {
-                RefProperties tmpPro = RefProperties.GetRefData(16/*PhysicalAttack*/);
+                RefProperties tmpPro = RefProperties.GetRefData((int)EActorProperty.P_Attack);
                 RefIcon.SetSprite(AttributeInfoList[0].Img_Icon, "UGC_PhyAttackIcon");
                 AttributeInfoList[0].Txt_Name.text = GameMessage.GetLang(tmpPro.Name);
                 AttributeInfoList[0].Txt_Basic.text = ((int)(tmpActor.PhysAtk * (1 + tmpRefData.growFix) * (1 + tmpTeamFactor))).ToString();
@@ -512,7 +512,7 @@ public class UGCUpgradeWin : UIBaseWindow, IEscapeClickHandler
             AttributeInfoList[1].Go_UGCUpgradeAttributeItem.SetActive(tmpActor.MagicAtk > 0);
             if (tmpActor.MagicAtk > 0)
             {
-                RefProperties tmpPro = RefProperties.GetRefData(17/*MagicAttack*/);
+                RefProperties tmpPro = RefProperties.GetRefData((int)EActorProperty.M_Attack);
                 RefIcon.SetSprite(AttributeInfoList[1].Img_Icon, "UGC_MagAttackIcon");
                 AttributeInfoList[1].Txt_Name.text = GameMessage.GetLang(tmpPro.Name);
                 AttributeInfoList[1].Txt_Basic.text = ((int)(tmpActor.MagicAtk * (1 + tmpRefData.growFix) * (1 + tmpTeamFactor))).ToString();
@@ -628,7 +628,7 @@ public class UGCUpgradeWin : UIBaseWindow, IEscapeClickHandler
             AttributeInfoList[0].Go_UGCUpgradeAttributeItem.SetActive(tmpRefData.Damage > 0);
             if (tmpRefData.Damage > 0)
             {
-                RefProperties tmpPro = RefProperties.GetRefData(16/*PhysicalAttack*/);
+                RefProperties tmpPro = RefProperties.GetRefData((int)EActorProperty.P_Attack);
                 AttributeInfoList[0].Txt_Name.text = GameMessage.GetLang(tmpPro.Name);
                 AttributeInfoList[0].Txt_Basic.text = ((int)(tmpRefData.Damage * (1 + tmpRefData.growFix) * (1 + tmpTeamFactor))).ToString();
                 RefIcon.SetSprite(AttributeInfoList[0].Img_Icon, "UGC_PhyAttackIcon");
