@@ -20,6 +20,8 @@ namespace LuaFramework {
             UIWindowControllerWrap.Register(lua);
             GameGuideManagerWrap.Register(lua);
             NoviceGuideBizWrap.Register(lua);
+            RefActivityLocalRechargeWrap.Register(lua);
+            System_Collections_Generic_List_intWrap.Register(lua);
         }
 
         public void InitStart() {

@@ -12,8 +12,8 @@ public class ItemsFlashSaleTests
     }
 
     // From the start: a lucky discount the server brings shows the main window's time-limited sale
-    // button and, a second later, its window: the gift's name, price and the items its Lua hands
-    // it. Its buy button goes to the store, which does not take the payment and says so; the window
+    // button and, a second later, its window: the gift's name, price and the items and numbers of
+    // its row, which its Lua hands it. Its buy button goes to the store, which does not take the payment and says so; the window
     // stays, closes by its button and opens again from the main window's.
     [Fact]
     public void FromTheStartALuckyDiscountsFlashSaleIsOfferedAndNotPaid()
@@ -27,7 +27,9 @@ public class ItemsFlashSaleTests
             const string gift = sale + "Go_FirstCharge/Go_Recharge/Go_ItemList/";
             Assert.Equal("Flash Sale", Label("ActivityFlashSalesWin", sale + "Txt_Title"));
             Assert.Equal("4.99", Label("ActivityFlashSalesWin", sale + "Go_FirstCharge/Btn_Recharge/Text"));
+            Assert.Equal("Item_1001", GameRun.Find("ActivityFlashSalesWin", gift + "Go_Item1/Img_Icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
             Assert.Equal("5", Label("ActivityFlashSalesWin", gift + "Go_Item1/Txt_Num"));
+            Assert.Equal("Item_16", GameRun.Find("ActivityFlashSalesWin", gift + "Go_Item2/Img_Icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
             Assert.Equal("2", Label("ActivityFlashSalesWin", gift + "Go_Item2/Txt_Num"));
             Assert.False(GameRun.Find("ActivityFlashSalesWin", gift + "Go_Item3").gameObject.activeSelf);
 
