@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -6,29 +7,35 @@ using Xunit;
 [Collection("World")]
 public class BundleTests
 {
-    // Started as a device that reads its assets from bundles, with downloads on: the game asks
-    // the web server for the asset versions, downloads and unpacks the bundles it lists and reads
-    // the tables, texts, scripts and windows from them; the login's notice opens and the player
-    // signs in and enters the world, whose main window shows the team's name.
+    // Started as a device whose saved settings read assets from bundles, with downloads on: the
+    // game shows the unpacking screen with the server's resource version while it asks the web
+    // server for the asset versions, downloads and unpacks the bundles it lists, and reads the
+    // tables, texts, scripts and windows from them; the login's notice opens and the player signs
+    // in and enters the world, whose main window shows the team's name.
     [Fact]
     public void StartedOnBundlesTheGameDownloadsThemAndLogsIn()
     {
         GameRun.Start();
+        int download = PlayerPrefs.GetInt("Use_DownloadAsset");
+        PlayerPrefs.SetInt("Load_LocalAsset", 0);
+        PlayerPrefs.SetInt("Use_DownloadAsset", 1);
         try
         {
-            AssetTests.OnBundles(() =>
-            {
-                string tables = LocalSave.GetLocalPath() + "refdata_ver1.unity3d";
-                LocalSave.DeleteFile(tables);
-                GameRun.EnterWorld("tester");
-                Assert.True(File.Exists(tables));
-                GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
-                Assert.Equal("Aria", GameRun.Find("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName").GetComponent<Text>().text);
-            });
+            string tables = LocalSave.GetLocalPath() + "refdata_ver1.unity3d";
+            LocalSave.DeleteFile(tables);
+            GameRun.Frames(300, () => GameRun.IsOpen("UncompressWin"));
+            Text resourceVersion = GameRun.Find("UncompressWin", "Go_ResourceLoad/Go_Version1/Txt_Num").GetComponent<Text>();
+            GameRun.Frames(300, () => resourceVersion.text == "2");
+            Assert.Equal("2", resourceVersion.text);
+            GameRun.EnterWorld("tester");
+            Assert.True(File.Exists(tables));
+            GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
+            Assert.Equal("Aria", GameRun.Find("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName").GetComponent<Text>().text);
         }
         finally
         {
             GameRun.End();
+            PlayerPrefs.SetInt("Use_DownloadAsset", download);
         }
     }
 }
