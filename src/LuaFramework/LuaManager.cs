@@ -26,6 +26,8 @@ namespace LuaFramework {
             System_Collections_Generic_List_ActorInfoWrap.Register(lua);
             ActorInfoWrap.Register(lua);
             GuideArrowMgrWrap.Register(lua);
+            RefActivityLocalRechargeWrap.Register(lua);
+            System_Collections_Generic_List_intWrap.Register(lua);
         }
 
         public void InitStart() {
