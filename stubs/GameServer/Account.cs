@@ -30,7 +30,8 @@ namespace GameServer
         /// <summary>
         /// The account is the data file's player, kept for the run; the costs' rules are its
         /// "costs", run on the tables in the database file _tables, where equip_item(instance)
-        /// gives an equipment's item and building_level(id) a building's level from _buildingLevel.
+        /// gives an equipment's item, held(item) the player's count of an item and building_level(id)
+        /// a building's level from _buildingLevel.
         /// </summary>
         public Account(JsonObject _data, string _tables, Func<long, long> _buildingLevel)
         {
@@ -40,6 +41,7 @@ namespace GameServer
             this.c_tables = new SqliteConnection("Data Source=" + _tables + ";Mode=ReadOnly");
             this.c_tables.Open();
             this.c_tables.CreateFunction("equip_item", (long _inst) => this.Equip(_inst)?["_item_id"].GetValue<long>());
+            this.c_tables.CreateFunction("held", (long _item) => this.Have(_item));
             this.c_tables.CreateFunction("building_level", _buildingLevel);
         }
 
@@ -82,47 +84,53 @@ namespace GameServer
 
         /// <summary>
         /// Takes _cost and hands out the reply's gains: the goods bought, or the rows of the rule's
-        /// "gain" SQL, become the reply's item (an item reply) or its first batch's items; then every
-        /// item batch of the reply (and an item reply itself, and its _reward / _rewards lists) is
-        /// added, new equipment getting instances and new heroes joining. A reply that is no
-        /// entry of its own (null: the player's fields answer it) hands out nothing. The notifies
-        /// of the currencies and items that changed are returned.
+        /// "gain" SQL (run before the cost is taken), become the reply's item (an item reply) or its
+        /// first batch's items and equipment, else they are added as they are; then every item batch
+        /// of the reply (and an item reply itself, its _reward / _rewards lists and its gold
+        /// rewards) is added, new equipment getting instances and new heroes joining. A reply that
+        /// is no entry of its own (null: the player's fields answer it) hands out nothing more. The
+        /// notifies of the currencies and items that changed are returned.
         /// </summary>
         public List<KeyValuePair<InCodes, byte[]>> Settle(string _request, JsonNode _body, List<long[]> _cost, InCodes _reply, JsonObject _answer)
         {
             lock (this)
             {
                 Dictionary<long, long> changed = new Dictionary<long, long>();
-                foreach (long[] row in _cost)
-                {
-                    this.Add(row[0], -row[1], row[2], changed);
-                }
-                if (_answer == null)
-                {
-                    return this.Notifies(changed);
-                }
                 JsonObject goods = _body != null && _body["_goods_id"] != null ? this.Goods(_body["_goods_id"].GetValue<long>()) : null;
                 List<long[]> gains = goods != null
                     ? new List<long[]> { new long[] { goods["_item_id"].GetValue<long>(), goods["_quantity"].GetValue<long>() * _body["_times"].GetValue<long>() } }
                     : this.Rows(_request, "gain", _body);
+                foreach (long[] row in _cost)
+                {
+                    this.Add(row[0], -row[1], row[2], changed);
+                }
                 if (goods != null)
                 {
                     goods["_buy_times"] = goods["_buy_times"].GetValue<int>() + _body["_times"].GetValue<int>();
                     _answer["_result"] = new JsonObject { ["_item_set"] = new JsonArray(), ["_equip_set"] = new JsonArray(), ["_hero_set"] = new JsonArray() };
                 }
-                if (gains.Count > 0 || goods != null)
+                JsonObject first = _answer != null && _reply != InCodes.OtherItem2 ? Account.Batches(_answer).FirstOrDefault() : null;
+                if (first != null && gains.Count > 0)
                 {
-                    JsonArray items = new JsonArray(gains.Select(_row => (JsonNode)new JsonObject { ["_item_id"] = _row[0], ["_quantity"] = _row[1] }).ToArray());
-                    JsonObject batch = _answer["_item_id"] != null ? null : Account.Batches(_answer).FirstOrDefault();
-                    if (batch != null)
+                    // 装备按件放进装备列表，其余为道具
+                    first["_item_set"] = new JsonArray(gains.Where(_row => this.Type(_row[0]) != "Equip").Select(_row => (JsonNode)new JsonObject { ["_item_id"] = _row[0], ["_quantity"] = _row[1] }).ToArray());
+                    first["_equip_set"] = new JsonArray(gains.Where(_row => this.Type(_row[0]) == "Equip").SelectMany(_row => Enumerable.Repeat(_row[0], (int)_row[1])).Select(_item => (JsonNode)new JsonObject { ["_item_id"] = _item }).ToArray());
+                }
+                else if (_reply == InCodes.OtherItem2 && gains.Count > 0)
+                {
+                    _answer["_item_id"] = gains[0][0];
+                    _answer["_quantity"] = gains[0][1];
+                }
+                else
+                {
+                    foreach (long[] row in gains)
                     {
-                        batch["_item_set"] = items;
+                        this.Add(row[0], row[1], 0, changed);
                     }
-                    else if (items.Count > 0)
-                    {
-                        _answer["_item_id"] = items[0]["_item_id"].DeepClone();
-                        _answer["_quantity"] = items[0]["_quantity"].DeepClone();
-                    }
+                }
+                if (_answer == null)
+                {
+                    return this.Notifies(changed);
                 }
                 List<JsonNode> gained = new List<JsonNode>();
                 if (_reply == InCodes.OtherItem2)
@@ -149,6 +157,8 @@ namespace GameServer
                 {
                     gained.AddRange(list.OfType<JsonObject>().Where(_item => _item["_item_id"] != null));
                 }
+                // 金币奖励（物品2），如抢夺所得
+                gained.AddRange(Account.Nodes(_answer).OfType<JsonObject>().Where(_o => _o["_gold_reward"] != null).Select(_o => new JsonObject { ["_item_id"] = 2L, ["_quantity"] = _o["_gold_reward"].DeepClone() }));
                 foreach (JsonNode item in gained)
                 {
                     this.Add(item["_item_id"].GetValue<long>(), item["_quantity"].GetValue<long>(), 0, changed);
@@ -177,7 +187,7 @@ namespace GameServer
                 {
                     object value = field.Value == null ? DBNull.Value : field.Value.GetValueKind() switch
                     {
-                        System.Text.Json.JsonValueKind.Number => field.Value.AsValue().TryGetValue(out long _integer) ? _integer : field.Value.GetValue<double>(),
+                        System.Text.Json.JsonValueKind.Number => long.TryParse(field.Value.ToJsonString(), out long _integer) ? _integer : double.Parse(field.Value.ToJsonString(), System.Globalization.CultureInfo.InvariantCulture),
                         System.Text.Json.JsonValueKind.String => field.Value.GetValue<string>(),
                         System.Text.Json.JsonValueKind.True => 1,
                         System.Text.Json.JsonValueKind.False => 0,
@@ -316,7 +326,7 @@ namespace GameServer
             return Account.Nodes(_node).OfType<JsonObject>().Where(_o => _o.ContainsKey("_item_set") || _o.ContainsKey("_equip_set") || _o.ContainsKey("_hero_set"));
         }
 
-        private static IEnumerable<JsonNode> Nodes(JsonNode _node)
+        internal static IEnumerable<JsonNode> Nodes(JsonNode _node)
         {
             if (_node == null)
             {
@@ -340,9 +350,13 @@ namespace GameServer
                 .OfType<JsonObject>().FirstOrDefault(_g => _g["_id"].GetValue<long>() == _id);
         }
 
-        private JsonObject Equip(long _inst)
+        /// <summary>
+        /// The player's equipment of instance _inst, in the bag or worn by a hero; null if none.
+        /// </summary>
+        public JsonObject Equip(long _inst)
         {
-            return this.List("_equip_set").OfType<JsonObject>().FirstOrDefault(_e => _e["_inst_id"].GetValue<long>() == _inst);
+            return this.List("_equip_set").Concat(this.j_player["_hero_set"].AsArray().SelectMany(_h => ((_h["_equips"] as JsonArray) ?? new JsonArray()).Select(_s => _s["_equip"])))
+                .OfType<JsonObject>().FirstOrDefault(_e => _e["_inst_id"].GetValue<long>() == _inst);
         }
 
         private JsonNode Entry(string _list, string _key, long _id)

@@ -59,6 +59,10 @@ namespace GameServer
         private string s_tables;
         // 数据文件 guildless 中的账号不在公会里，创建公会后在它里面（为会长）：账号及其公会
         private Dictionary<string, JsonObject> d_guilds = new Dictionary<string, JsonObject>();
+        // 各账号申请加入的公会（申请列表的一项）
+        private Dictionary<string, JsonArray> d_joinRequests = new Dictionary<string, JsonArray>();
+        // 各建筑开始升级的时间，立即完成按剩下的时间收钻石
+        private Dictionary<int, DateTime> d_upgradeStarts = new Dictionary<int, DateTime>();
 
         public Replies(int _port, string _data, string _tables)
         {
@@ -138,12 +142,7 @@ namespace GameServer
             {
                 _reply = InCodes.OpOk;
             }
-            if (_request == OutCodes.UgcQueryUpgradeTrap || _request == OutCodes.UgcQueryUpgradeMobCard)
-            {
-                // 陷阱、卡牌按当前等级收升级费
-                request["_level"] = this.UgcItem(_request, request)["_level"].DeepClone();
-            }
-            List<long[]> cost = this.a_account.Cost(_request.ToString(), request);
+            List<long[]> cost = this.Keep(_request, request) ? this.a_account.Cost(_request.ToString(), request) : null;
             if (cost == null)
             {
                 _reply = InCodes.OpNg;
@@ -248,6 +247,10 @@ namespace GameServer
                     else if (_reply == InCodes.BldgUpgradeOk)
                     {
                         this.d_buildings[building] = level + 1;
+                        lock (this.d_upgradeStarts)
+                        {
+                            this.d_upgradeStarts[building] = DateTime.Now;
+                        }
                     }
                     else
                     {
@@ -335,6 +338,72 @@ namespace GameServer
                     {
                         reply = this.d_guilds[_account].DeepClone().AsObject();
                     }
+                }
+            }
+            else if (_request == OutCodes.AlterName && _reply == InCodes.OpOk)
+            {
+                this.GlobalCount(6)["_count"] = request["_count"].GetValue<long>() + 1;
+            }
+            else if (_reply == InCodes.HeroSkillLevelUpOk)
+            {
+                // 技能升一级，答复六个技能的新等级
+                JsonNode hero = this.Hero(request);
+                string[] levels = hero["_skills_level"].GetValue<string>().Split(',');
+                levels[request["skill_idx"].GetValue<int>() - 1] = (request["_level"].GetValue<long>() + 1).ToString();
+                hero["_skills_level"] = string.Join(",", levels);
+                reply["_skills_level"] = string.Join(",", levels);
+            }
+            else if (_reply == InCodes.EquipUpgradeOk)
+            {
+                JsonObject equip = this.a_account.Equip(request["_inst_id"].GetValue<long>());
+                equip["_level"] = request["_level"].GetValue<long>() + request["_times"].GetValue<long>();
+                reply["_new_level"] = equip["_level"].DeepClone();
+            }
+            else if (_reply == InCodes.EquipAddStarOk)
+            {
+                // 升星：表中当前星、阶之后的那一级
+                JsonObject equip = this.a_account.Equip(request["_inst_id"].GetValue<long>());
+                long[] next = this.Row("select StarLvl, PhaseID from RefEquipUpgrade where ID > @0 * 10 + @1 order by ID limit 1", long.Parse(equip["_star"].ToString()), long.Parse(equip["_star_phase"].ToString()));
+                if (next != null)
+                {
+                    equip["_star"] = next[0];
+                    equip["_star_phase"] = next[1];
+                    reply["_star"] = next[0];
+                    reply["_star_phase"] = next[1];
+                }
+            }
+            else if (_reply == InCodes.TaskQueryAchievementScoreRewardsOk2)
+            {
+                // 领的是已领积分之上的下一个宝箱
+                long[] chest = this.Row("select achievementPoint from RefAchievementPointReward where achievementPoint > @0 order by 1 limit 1", request["_got_score"].GetValue<long>());
+                if (chest != null)
+                {
+                    this.j_data["player"]["_got_score"] = chest[0];
+                    reply["_got_score"] = chest[0];
+                }
+            }
+            else if ((_request == OutCodes.GuildRequestJoin || _request == OutCodes.GuildCancelJoinRequest || _reply == InCodes.GuildQueryMyJoinRequestListOk) && _account != null)
+            {
+                // 申请加入的公会记下（数据文件中那个公会的信息），取消即去掉，查询申请列表时发回
+                lock (this.d_joinRequests)
+                {
+                    if (!this.d_joinRequests.ContainsKey(_account))
+                    {
+                        this.d_joinRequests[_account] = new JsonArray();
+                    }
+                    JsonArray asked = this.d_joinRequests[_account];
+                    JsonObject guild = Account.Nodes(this.j_data["replies"]).OfType<JsonObject>().FirstOrDefault(_g => _g["_max_members"] != null && _g["_id"]?.GetValue<int>() == request["_guild_id"]?.GetValue<int>());
+                    if (_request == OutCodes.GuildRequestJoin && guild != null)
+                    {
+                        JsonObject join = guild.DeepClone().AsObject();
+                        join["_guild_id"] = join["_id"].DeepClone();
+                        asked.Add(join);
+                    }
+                    else if (_request == OutCodes.GuildCancelJoinRequest)
+                    {
+                        asked.Where(_j => _j["_guild_id"].GetValue<int>() == request["_guild_id"].GetValue<int>()).ToList().ForEach(_j => asked.Remove(_j));
+                    }
+                    reply["_request_list"] = asked.DeepClone();
                 }
             }
             else if (_reply == InCodes.QueryShopInfoOk && request != null && request["_shop_id"].GetValue<int>() == 4)
@@ -535,6 +604,100 @@ namespace GameServer
                 });
             }
             return results;
+        }
+
+        /// <summary>
+        /// What a request's price and reply rest on, kept for the run, goes in its fields: the
+        /// level of the trap, card, skill or equipment it raises (_level), the team's renames so far
+        /// (_count), the seconds a building's upgrade has run (_seconds), the achievement points
+        /// whose chests are claimed (_got_score). False if the hero or equipment it names is not
+        /// the player's.
+        /// </summary>
+        private bool Keep(OutCodes _request, JsonNode _body)
+        {
+            JsonObject player = this.j_data["player"].AsObject();
+            switch (_request)
+            {
+                case OutCodes.UgcQueryUpgradeTrap:
+                case OutCodes.UgcQueryUpgradeMobCard:
+                    _body["_level"] = this.UgcItem(_request, _body)["_level"].DeepClone();
+                    break;
+                case OutCodes.HeroSkillLevelUp:
+                    JsonNode hero = this.Hero(_body);
+                    if (hero == null)
+                    {
+                        return false;
+                    }
+                    _body["_level"] = long.Parse(hero["_skills_level"].GetValue<string>().Split(',')[_body["skill_idx"].GetValue<int>() - 1]);
+                    break;
+                case OutCodes.EquipUpgrade:
+                case OutCodes.EquipAddStar:
+                    JsonObject equip = this.a_account.Equip(_body["_inst_id"].GetValue<long>());
+                    if (equip == null)
+                    {
+                        return false;
+                    }
+                    _body["_level"] = long.Parse(equip["_level"].ToString());
+                    break;
+                case OutCodes.AlterName:
+                    _body["_count"] = this.GlobalCount(6)["_count"].DeepClone();
+                    break;
+                case OutCodes.BldgUpgradeQuicken:
+                    lock (this.d_upgradeStarts)
+                    {
+                        _body["_seconds"] = (long)(DateTime.Now - this.d_upgradeStarts.GetValueOrDefault(_body["_bldg_id"].GetValue<int>(), DateTime.Now)).TotalSeconds;
+                    }
+                    break;
+                case OutCodes.TaskQueryAchievementScoreRewards2:
+                    _body["_got_score"] = player["_got_score"]?.DeepClone() ?? 0L;
+                    break;
+            }
+            return true;
+        }
+
+        // 请求所指（_hero_id）的玩家的英雄，没有则为 null
+        private JsonNode Hero(JsonNode _body)
+        {
+            return this.j_data["player"]["_hero_set"].AsArray().FirstOrDefault(_h => _h["_hero_id"].GetValue<int>() == _body["_hero_id"].GetValue<int>());
+        }
+
+        // 玩家的一项全局计数（类型 _type，如 6 为队伍改名次数），没有则记为 0
+        private JsonNode GlobalCount(int _type)
+        {
+            JsonObject player = this.j_data["player"].AsObject();
+            if (player["_global_count_set"] == null)
+            {
+                player["_global_count_set"] = new JsonArray();
+            }
+            JsonNode count = player["_global_count_set"].AsArray().FirstOrDefault(_c => _c["_type"].GetValue<int>() == _type);
+            if (count == null)
+            {
+                count = new JsonObject { ["_type"] = _type, ["_count"] = 0L };
+                player["_global_count_set"].AsArray().Add(count);
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// The first row of _sql on the game's tables, its parameters @0, @1... being _values; null
+        /// if it has none.
+        /// </summary>
+        private long[] Row(string _sql, params long[] _values)
+        {
+            using (SqliteConnection tables = new SqliteConnection("Data Source=" + this.s_tables + ";Mode=ReadOnly"))
+            {
+                tables.Open();
+                SqliteCommand command = tables.CreateCommand();
+                command.CommandText = _sql;
+                for (int i = 0; i < _values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("@" + i, _values[i]);
+                }
+                using (SqliteDataReader reader = command.ExecuteReader())
+                {
+                    return reader.Read() ? Enumerable.Range(0, reader.FieldCount).Select(reader.GetInt64).ToArray() : null;
+                }
+            }
         }
 
         /// <summary>
