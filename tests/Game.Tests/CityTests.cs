@@ -441,6 +441,7 @@ public class CityTests
             Assert.False(GameRun.IsOpen("CostConfirmCancelWin"));
             GameRun.Frames(120, () => hall.level.Value == 3);
             Assert.Equal(3, hall.level.Value);
+            Assert.Equal(296, Singleton<CurrencyMgr>.Instance.DiamondCount.Value);
             Assert.False(hall.isUpgrading.Value);
             Assert.Equal("Lv.3", Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
             WaitForTip("Administration Hall is now level 3.");
@@ -483,8 +484,10 @@ public class CityTests
                 GameRun.Frames(120, () => bubbles.Find(name) != null && bubbles.Find(name).gameObject.activeInHierarchy);
                 Assert.Equal(BuildingStationState.Award, data.stationState);
 
+                int gold = Singleton<CurrencyMgr>.Instance.GoldCount.Value;
                 GameRun.Tap(bubbles.Find(name).gameObject);
                 GameRun.Frames(120, () => GameRun.IsOpen("AwardReceiveWin") && GameRun.Find("AwardReceiveWin", "Txt_Continue").gameObject.activeSelf);
+                Assert.Equal(gold + 120, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
                 Assert.Equal(BuildingStationState.Vacant, data.stationState);
                 Assert.Equal("Garrison rewards", Label("AwardReceiveWin", "Go_BuildingItemDrop/Txt_DropItem"));
                 Assert.Equal("120", GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item").GetComponentInChildren<ItemSlotCtrl>().txtCount.text);

@@ -76,6 +76,7 @@ public class HeroesTests
             GameRun.Frames(120, () => !GameRun.IsOpen("HeroAttributeExpbookPurchaseWin"));
             Assert.False(GameRun.IsOpen("HeroAttributeExpbookPurchaseWin"));
             Assert.True(HeroesTests.TipShown("Bought."));
+            Assert.Equal(200, Singleton<CurrencyMgr>.Instance.DiamondCount.Value);
 
             GameRun.Click("HeroAttributeWin", list + "Go_BaseAttribute/Go_Btn/Btn_Detail");
             GameRun.Frames(30, () => GameRun.IsOpen("AttributeDetailWin"));
@@ -205,6 +206,7 @@ public class HeroesTests
             GameRun.Frames(120, () => HeroesTests.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level") == "2");
             Assert.Equal("2", HeroesTests.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level"));
             Assert.Equal(1, HeroModule.BizHero.GetHeroSkillTrainData(1).mobaLevel02);
+            Assert.Equal(24850, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
         });
     }
 
@@ -229,6 +231,7 @@ public class HeroesTests
             Assert.Equal("100", HeroesTests.Label("RuneOperationWin", "Img_Right_Bg/Img_Compose/Txt_Cost_Label/Txt_CostValue"));
             GameRun.Click("RuneOperationWin", "Img_Right_Bg/Btn_Compose");
             Assert.True(HeroesTests.TipShown("<color=#00f6ffff>Ember Rune</color> is composed."));
+            Assert.Equal(24900, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
 
             GameRun.Click("RuneOperationWin", "EmptyCloseResponser");
             GameRun.Frames(30, () => !GameRun.IsOpen("RuneOperationWin"));
@@ -348,6 +351,10 @@ public class HeroesTests
             GameRun.Click("EquipStrengthenWin", "Go_Strengthen/Btn_strengthen");
             GameRun.Frames(120, () => worn.EnchantLvl.Value == 1);
             Assert.Equal(1, worn.EnchantLvl.Value);
+            Assert.Equal(24900, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
+            GameRun.Click("EquipStrengthenWin", "Go_Strengthen/Btn_strengthen");
+            GameRun.Frames(120, () => worn.EnchantLvl.Value == 2);
+            Assert.Equal(24650, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
 
             GameRun.Click("HeroEquipWin", weapon + "Go_EquipBtnList/Btn_Forging");
             GameRun.Frames(30, () => GameRun.IsOpen("EquipUpgradeWin"));
@@ -358,6 +365,7 @@ public class HeroesTests
             GameRun.Click("EquipUpgradeWin", "Go_EquipRefine/Btn_Upgrade");
             GameRun.Frames(120, () => worn.StarLv.Value == 1);
             Assert.Equal(1, worn.StarLv.Value);
+            Assert.Equal(2, items.GetItemNum(16));
 
             GameRun.Click("HeroEquipWin", weapon + "Go_EquipBtnList/Btn_Refine");
             GameRun.Frames(30, () => GameRun.IsOpen("EquipRefineWin"));
@@ -489,6 +497,9 @@ public class HeroesTests
             Assert.Equal("<color=white>100</color>", HeroesTests.Label("BackPackEquipCompoundWin", compound + "Go_Cost/Txt_Num"));
             GameRun.Click("BackPackEquipCompoundWin", compound + "Btn_Compound");
             Assert.True(HeroesTests.TipShown("Composed!"));
+            Assert.Equal(0, Singleton<ItemManager>.Instance.GetItemNum(2101));
+            Assert.Equal(24900, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
+            Assert.Equal(4, Singleton<ItemManager>.Instance.EquipBackpackDict.Values.Count(_piece => _piece.Item.UniformRefdata.ItemID == 2001));
             GameRun.Frames(90, () => !GameRun.IsOpen("BackPackEquipCompoundWin"));
             Assert.False(GameRun.IsOpen("BackPackEquipCompoundWin"));
         });

@@ -184,12 +184,14 @@ public class ModeFightTests
             Assert.Equal("Cora", Label("RobPlayerListWin", players + "1/Txt_Name"));
             Assert.False(GameRun.Find("RobPlayerListWin", players + "2").gameObject.activeSelf);
 
+            int gold = Singleton<CurrencyMgr>.Instance.GoldCount.Value;
             GameRun.Click("RobPlayerListWin", players + "1/Btn_Rob");
             GameRun.Frames(120, () => GameRun.IsOpen("RobBattleWin"));
             Assert.False(GameRun.IsOpen("RobPlayerListWin"));
             Assert.Equal("Cora", Label("RobBattleWin", "Go_RobBattle/Go_EnemyInfo/Go_Name/Txt_Name"));
             GameRun.Frames(300, () => GameRun.IsOpen("RobVictoryWin"));
             Assert.Equal("120", Label("RobVictoryWin", "Go_Gold/Txt_Num"));
+            Assert.Equal(gold + 120, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
             GameRun.Click("RobVictoryWin", "Btn_Confirm");
             Assert.False(GameRun.IsOpen("RobBattleWin"));
             Assert.False(GameRun.IsOpen("RobVictoryWin"));

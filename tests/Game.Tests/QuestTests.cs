@@ -131,8 +131,10 @@ public class QuestTests
             Assert.False(GameRun.Find("QuestWin", "Go_Dialog/Go_DailyQuestDialogBox").gameObject.activeSelf);
 
             QuestModel model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
+            int books = Singleton<ItemManager>.Instance.GetItemNum(1001);
             GameRun.Click("QuestWin", row + "Btn_Reward");
             GameRun.Frames(120, () => model.GetQuestList(QuestType.mainLine).Contains(2) && Label("QuestWin", row + "Go_Name/Txt_Name") == "Seasoned Team");
+            Assert.Equal(books + 1, Singleton<ItemManager>.Instance.GetItemNum(1001));
             Assert.Equal("Seasoned Team", Label("QuestWin", row + "Go_Name/Txt_Name"));
             Assert.True(GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeSelf);
             GameRun.Click("QuestWin", "Btn_Back");
@@ -179,8 +181,10 @@ public class QuestTests
             Assert.Equal("1", Label("AchievementWin", row + "Go_ItemList/Txt_Num0"));
             Assert.False(GameRun.Find("AchievementWin", row + "Txt_Times").gameObject.activeSelf);
 
+            int books = Singleton<ItemManager>.Instance.GetItemNum(1001);
             GameRun.Click("AchievementWin", row + "Btn_Reward");
             GameRun.Frames(120, () => model.GetQuestList(QuestType.achievement).Contains(202) && GameRun.Find("AchievementWin", row + "Txt_Times").gameObject.activeInHierarchy);
+            Assert.Equal(books + 1, Singleton<ItemManager>.Instance.GetItemNum(1001));
             Assert.Equal(new List<int> { 202 }, model.GetQuestList(QuestType.achievement));
             Assert.Equal("1/10", Label("AchievementWin", row + "Txt_Times"));
             Assert.False(GameRun.Find("AchievementWin", row + "Btn_Reward").gameObject.activeSelf);
@@ -192,6 +196,7 @@ public class QuestTests
             GameRun.Click("AchievementWin", overview + "Btn_Reward");
             GameRun.Frames(120, () => model.nextAchievementPoint == 30);
             Assert.Equal(30, model.nextAchievementPoint);
+            Assert.Equal(books + 2, Singleton<ItemManager>.Instance.GetItemNum(1001));
             Assert.False(GameRun.Find("AchievementWin", overview + "Btn_Reward").gameObject.activeSelf);
             Assert.True(GameRun.Find("AchievementWin", overview + "Btn_Go").gameObject.activeSelf);
 

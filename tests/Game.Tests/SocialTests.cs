@@ -91,6 +91,7 @@ public class SocialTests
             GameRun.Click("GuildRenameWin", "Go_GuildRename/Btn_GuildRename");
             Until(() => !GameRun.IsOpen("GuildRenameWin") && GameRun.IsOpen("GuildManagementHingeWin"));
             Assert.Equal("Lamps", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
+            Assert.Equal(200, Singleton<CurrencyMgr>.Instance.DiamondCount.Value);
         });
     }
 
@@ -325,6 +326,9 @@ public class SocialTests
             Assert.False(GameRun.Find("GuildInfoWin", "Go_Btn/Btn_Apply").gameObject.activeSelf);
             GameRun.Click("GuildInfoWin", "Btn_Close");
             Assert.True(GameRun.Find("GuildApplyListWin", oaks + "/Go_Group/Img_Applyed").gameObject.activeSelf);
+            GameRun.Click("GuildApplyListWin", "Go_Search/Btn_FilterApplied");
+            Until(() => GameRun.Find("GuildApplyListWin", "Go_Search/Btn_FilterAll").gameObject.activeSelf);
+            Assert.Equal("Oaks", Label("GuildApplyListWin", oaks + "/Go_Group/Txt_Name"));
         });
     }
 
