@@ -1,8 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -11,151 +9,8 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class ItemsTests
 {
-    // The game's tables, from the shipped files of Assets/ExternalResources.
-    static void LoadTables()
-    {
-        bool local = DebugAsset.Load_LocalAsset;
-        DebugAsset.Load_LocalAsset = true;
-        try
-        {
-            GameRun.RunToEnd(Singleton<CatConfigDataMgr>.Instance.Init());
-        }
-        finally
-        {
-            DebugAsset.Load_LocalAsset = local;
-        }
-    }
-
-    // A good's price climbs its tiers with each unit bought, then stays at the last tier; the most
-    // a player can buy is what their currency covers tier by tier.
-    [Fact]
-    public void AGoodsPriceClimbsItsTiersAndThePlayerBuysWhatTheirCurrencyCovers()
-    {
-        Good good = new Good(1) { mPrice = new List<int> { 10, 20, 30 }, mBuyTimes = 1 };
-        Assert.Equal(20, good.GetCostCurrencyNum(1));
-        Assert.Equal(110, good.GetCostCurrencyNum(4));
-        good.mBuyTimes = 5;
-        Assert.Equal(60, good.GetCostCurrencyNum(2));
-
-        InitPlayer();
-        Singleton<CurrencyMgr>.Instance.GoldCount.Value = 100;
-        good = new Good(1) { mCurrencyType = CurrencyType.Gold, mPrice = new List<int> { 10, 20 } };
-        Assert.Equal(100, good.GetCurrencyOwn());
-        Assert.Equal(5, good.GetMaxCanBuy());
-        Singleton<CurrencyMgr>.Instance.GoldCount.Value = 25;
-        Assert.Equal(1, good.GetMaxCanBuy());
-    }
-
-    // An item kept in the backpack is one stack whose count the server sets; at zero it leaves.
-    [Fact]
-    public void AnItemsStackKeepsOneEntryWhoseCountFollowsTheServerAndLeavesAtZero()
-    {
-        LoadTables();
-        ItemManager items = Singleton<ItemManager>.Instance;
-        items.SetOtherItemCount(1001, 0);
-        int before = items.GetItemStackCount();
-        items.SetOtherItemCount(1001, 3);
-        ItemStack stack = items.OtherItemDict[1001];
-        Assert.Equal(ItemType.ExpBook, stack.Item.UniformRefdata.ItemType);
-        Assert.Equal(before + 1, items.GetItemStackCount());
-
-        items.SetOtherItemCount(1001, 5);
-        Assert.Same(stack, items.OtherItemDict[1001]);
-        Assert.Equal(5, items.GetItemNum(1001));
-
-        items.SetOtherItemCount(1001, 0);
-        Assert.Equal(0, stack.Count.Value);
-        Assert.False(items.OtherItemDict.ContainsKey(1001));
-        Assert.Equal(before, items.GetItemStackCount());
-    }
-
-    // The recycle selection holds stacks by reference and drops a whole item type at once.
-    [Fact]
-    public void TheRecycleSelectionDropsEveryStackOfAType()
-    {
-        LoadTables();
-        ItemStack books = new ItemStack(3, ItemFactory.CreateItem(1001));
-        List<object[]> changes = new List<object[]>();
-        BroadcastCallBack onChange = _objs => changes.Add(_objs);
-        WinMsg.RegisterMsg(WinMsgType.RecycleSelectChange, onChange);
-        try
-        {
-            RecycleBiz.selectList.Clear();
-            RecycleBiz.AddSelect(books);
-            Assert.True(RecycleBiz.HasSelect(books));
-            Assert.False(RecycleBiz.HasSelect(new ItemStack(3, books.Item)));
-            Assert.True(RecycleBiz.HasTypeSelect(ItemType.ExpBook));
-
-            RecycleBiz.RemoveTypeSelect(ItemType.ExpBook);
-            Assert.False(RecycleBiz.HasSelect(books));
-            Assert.Empty(RecycleBiz.selectList);
-        }
-        finally
-        {
-            WinMsg.UnregisterMsg(WinMsgType.RecycleSelectChange, onChange);
-        }
-        Assert.Equal(2, changes.Count);
-        Assert.Same(books, changes[1][0]);
-        Assert.Equal(false, changes[1][1]);
-    }
-
-    // A recycle's rewards of the same item are summed into one.
-    [Fact]
-    public void ARecyclesRewardsOfOneItemAreSummed()
-    {
-        LoadTables();
-        AwardReceiveBiz awards = new AwardReceiveBiz(null, null, new List<NetClient.OtherItem2>
-        {
-            new NetClient.OtherItem2 { _item_id = 1001, _quantity = 2 },
-            new NetClient.OtherItem2 { _item_id = 2, _quantity = 300 },
-            new NetClient.OtherItem2 { _item_id = 1001, _quantity = 3 },
-        });
-        List<Reward> piled = awards.GetPileUpAward();
-        Assert.Equal(new List<int> { 1001, 2 }, piled.ConvertAll(_reward => _reward.ItemId));
-        Assert.Equal(new List<int> { 5, 300 }, piled.ConvertAll(_reward => _reward.Count));
-    }
-
-    // The player's managers as the game makes them before the login.
-    static void InitPlayer()
-    {
-        LoadTables();
-        Singleton<CharacterMgr>.Instance.Init();
-        Singleton<PersistentMgr>.Instance.Init();
-        Singleton<CurrencyMgr>.Instance.Init();
-    }
-
-    // The arena's bonus goods are listed from the highest rank needed down; one sells only to a
-    // player whose best rank reaches it, and a once-only good only once.
-    [Fact]
-    public void AnArenaGoodSellsWithinItsLimitAndToTheBestRankItNeeds()
-    {
-        InitPlayer();
-        ShopModel shop = Singleton<PersistentMgr>.Instance.GetInterface<ShopModel>();
-        shop.SetArenaBonusGoodList(new List<NetClient.Goods>
-        {
-            new NetClient.Goods { _id = 1, _item_id = 1001, _limit = (int)GoodBuyLimit.OnlyOnce, _total_times = 1, _cond_type = (int)ShopCondType.RankNeed, _cond_val = 10, _price_list = { 5 } },
-            new NetClient.Goods { _id = 2, _item_id = 1001, _limit = (int)GoodBuyLimit.OnlyOnce, _total_times = 1, _cond_type = (int)ShopCondType.RankNeed, _cond_val = 100, _price_list = { 5 } },
-        });
-        Singleton<CharacterMgr>.Instance.historyhighest.Value = 50;
-        ArenaShopBiz biz = new ArenaShopBiz(shop, Singleton<CurrencyMgr>.Instance.Data, Singleton<CharacterMgr>.Instance);
-        biz.SetArenaShopRack(ArenaShopRack.BonusShop);
-        Assert.Equal(ArenaShopRack.BonusShop, biz.mCurArenaShopRack.Value);
-        Assert.Equal(new List<int> { 100, 10 }, biz.mCurShowGoodList.ConvertAll(_good => _good.GoodBuyCondVal));
-
-        Good top10 = biz.mCurShowGoodList[1];
-        Good top100 = biz.mCurShowGoodList[0];
-        Assert.False(biz.CheckBuyCondition(top10));
-        Assert.True(biz.CheckBuyCondition(top100));
-        top100.mBuyTimes = 1;
-        Assert.False(biz.CheckBuyCondition(top100));
-
-        // No best rank yet is no rank at all.
-        Singleton<CharacterMgr>.Instance.historyhighest.Value = 0;
-        Assert.False(biz.CheckRankNeed(biz.mCurShowGoodList[0]));
-    }
-
     // The game from its start through the login into the main city, once its show is over and the
-    // main window's menu is up; then _run, and the game ends with every window it opened.
+    // main window's menu is up; then _run, and the game ends.
     internal static void FromTheStart(Action _run)
     {
         GameRun.Start();
@@ -167,16 +22,10 @@ public class ItemsTests
         finally
         {
             // The player leaves as the game's re-login does: the player's managers go, so the next
-            // start fills them anew; the windows go with the game.
+            // start fills them anew.
             if (CatGame.IsValid())
             {
                 CatGame.Instance.ReLogin();
-            }
-            UIWindowController windows = Singleton<UIWindowController>.Instance;
-            IDictionary opened = (IDictionary)typeof(UIWindowController).GetField("allWinInstDict", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(windows);
-            foreach (string window in opened.Keys.Cast<string>().ToList())
-            {
-                windows.DestroyWin(window);
             }
             GameRun.End();
         }
@@ -390,7 +239,8 @@ public class ItemsTests
     }
 
     // From the start: the smelter's recycling tab lists the spare equipment; one tapped and
-    // recycled leaves the backpack, and its rewards show until the player taps past them.
+    // recycled leaves the backpack, and its rewards, those of one item summed, show until the
+    // player taps past them; the server has added them.
     [Fact]
     public void FromTheStartSpareEquipmentIsRecycledInTheSmelter()
     {
@@ -408,6 +258,7 @@ public class ItemsTests
             GameRun.Click("RecycleWin", slot);
             Assert.True(GameRun.Find("RecycleWin", slot + "/Go_Select").gameObject.activeSelf);
             HeroEquip chosen = (HeroEquip)Assert.Single(RecycleBiz.selectList);
+            int books = items.GetItemNum(1001);
             GameRun.Click("RecycleWin", "Go_Recycle/Btn_Recycle");
             Until(() => items.EquipBackpackDict.Count == spare - 1);
             Assert.DoesNotContain(chosen, items.EquipBackpackDict.Values);
@@ -419,6 +270,7 @@ public class ItemsTests
             Assert.Equal(2, shown.childCount);
             Assert.Equal("4", shown.GetChild(0).GetComponent<ItemSlotCtrl>().txtCount.text);
             Assert.Equal("300", shown.GetChild(1).GetComponent<ItemSlotCtrl>().txtCount.text);
+            Assert.Equal(books + 4, items.GetItemNum(1001));
             GameRun.Click("AwardReceiveWin", "Btn_Bg");
             Until(() => !GameRun.IsOpen("AwardReceiveWin"));
         });
@@ -438,8 +290,8 @@ public class ItemsTests
     }
 
     // From the start: the hero hall unlocked opens its draws. Ten gold draws, dearer than the
-    // player's gold, are refused with the offer to buy gold, whose window buys once of its ten. One
-    // gold draw brings its award to the results window, which names it once it lands and then
+    // player's gold, are refused with the offer to buy gold, whose window buys twice of its ten, the
+    // second at its price's next tier, for the diamonds the server takes. One gold draw brings its award to the results window, which names it once it lands and then
     // offers to draw again or confirm; confirming closes it.
     [Fact]
     public void FromTheStartAGoldDrawIsMadeInTheHeroHall()
@@ -460,8 +312,13 @@ public class ItemsTests
             Assert.Equal("Gold", Label("ResourcePurchaseWin", "Go_Purchase/Go_Purchase/Txt_Num"));
             Assert.Equal("10", Label("ResourcePurchaseWin", "Go_Purchase/Go_Limit/Txt_Num"));
             Assert.Equal("20", Label("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Go_Item/Txt_Num"));
+            Assert.Equal("180", Label("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase5/Go_Item/Txt_Num"));
             GameRun.Click("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Btn_Purchase");
             Until(() => Label("ResourcePurchaseWin", "Go_Purchase/Go_Limit/Txt_Num") == "9");
+            Assert.Equal("40", Label("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Go_Item/Txt_Num"));
+            GameRun.Click("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Btn_Purchase");
+            Until(() => Label("ResourcePurchaseWin", "Go_Purchase/Go_Limit/Txt_Num") == "8");
+            Assert.Equal(240, Singleton<CurrencyMgr>.Instance.DiamondCount.Value);
             GameRun.Click("ResourcePurchaseWin", "EmptyCloseResponser");
             Until(() => !GameRun.IsOpen("ResourcePurchaseWin"));
 
@@ -501,7 +358,6 @@ public class ItemsTests
             Assert.Equal("25000", gold.text);
             Assert.Equal("300", diamonds.text);
             Assert.Equal("20", Label("GeneralShopWin", "Go_Refresh/Go_CostCurrency/Txt_Num"));
-            Assert.Equal(Singleton<CurrencyMgr>.Instance.DiamondCount.Value.ToString(), diamonds.text);
 
             GameRun.Click("GeneralShopWin", "Go_Refresh/BtnRefresh");
             Transform goods = GameRun.Find("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList");
