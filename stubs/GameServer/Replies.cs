@@ -615,7 +615,6 @@ namespace GameServer
         /// </summary>
         private bool Keep(OutCodes _request, JsonNode _body)
         {
-            JsonObject player = this.j_data["player"].AsObject();
             switch (_request)
             {
                 case OutCodes.UgcQueryUpgradeTrap:
@@ -649,7 +648,7 @@ namespace GameServer
                     }
                     break;
                 case OutCodes.TaskQueryAchievementScoreRewards2:
-                    _body["_got_score"] = player["_got_score"]?.DeepClone() ?? 0L;
+                    _body["_got_score"] = this.j_data["player"]["_got_score"]?.DeepClone() ?? 0L;
                     break;
             }
             return true;
