@@ -60,14 +60,14 @@ public class HeroesTests
             GameRun.Click("HeroInfoWin", "Go_ToggleList/Tog_HeroAttribute");
             GameRun.Frames(60, () => GameRun.IsOpen("HeroAttributeWin"));
             string list = "Go_HeroAttribute/Go_ScrollList/Go_List/";
-            Assert.Equal("12/30", HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv"));
+            Assert.Equal("20/30", HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv"));
             GameRun.Click("HeroAttributeWin", list + "Go_LevelUP/Btn_LevelUp");
             string books = list + "Go_AttributeTip/Go_ItemList/Go_Item_";
             Assert.Equal("3", HeroesTests.Label("HeroAttributeWin", books + "0/Txt_Num"));
 
             HeroesTests.Press(GameRun.Find("HeroAttributeWin", books + "0").gameObject);
-            GameRun.Frames(120, () => HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv") == "13/30");
-            Assert.Equal("13/30", HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv"));
+            GameRun.Frames(120, () => HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv") == "21/30");
+            Assert.Equal("21/30", HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv"));
 
             HeroesTests.Press(GameRun.Find("HeroAttributeWin", books + "3").gameObject);
             Assert.True(HeroesTests.TipShown("Buying this book needs team level 40."));
@@ -192,15 +192,15 @@ public class HeroesTests
         });
     }
 
-    // Hero 1's skills from its page's skill tab: its first moba skill, open at hero level 5, costs
-    // 150 gold for level 2 and goes up; its second, opening at 15, is locked and its upgrade takes
-    // no press.
+    // Hero 3's skills from its page's skill tab: its first moba skill, open at hero level 5, costs
+    // 150 gold for level 2 and goes up; its second, opening at 15, is locked at its level 10 and its
+    // upgrade takes no press.
     [Fact]
     public void AHerosSkillIsTrainedOnItsSkillTabAndALockedOneIsNot()
     {
         HeroesTests.World(() =>
         {
-            HeroesTests.OpenHero(0);
+            HeroesTests.OpenHero(1);
             GameRun.Click("HeroInfoWin", "Go_ToggleList/Tog_SkillTrain");
             GameRun.Frames(30, () => GameRun.IsOpen("HeroSkillTrainWin"));
             string skills = "Go_SkillTrain/Go_BasicSkill/";
@@ -212,7 +212,7 @@ public class HeroesTests
             HeroesTests.Press(GameRun.Find("HeroSkillTrainWin", skills + "Go_MobaSkill1/Btn_Upgrade").gameObject);
             GameRun.Frames(120, () => HeroesTests.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level") == "2");
             Assert.Equal("2", HeroesTests.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level"));
-            Assert.Equal(1, HeroModule.BizHero.GetHeroSkillTrainData(1).mobaLevel02);
+            Assert.Equal(1, HeroModule.BizHero.GetHeroSkillTrainData(3).mobaLevel02);
             Assert.Equal(24850, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
         });
     }
