@@ -215,7 +215,8 @@ public class SettingsTests
     }
 
     // The profile's rename panel refuses an empty name with a tip, and takes a new one: the
-    // server agrees, and the profile and the main window show the new name.
+    // server agrees, and the profile and the main window show the new name. The second rename
+    // costs 100 diamonds.
     [Fact]
     public void TheTeamIsRenamedFromTheProfileAndAnEmptyNameIsRefused()
     {
@@ -240,6 +241,16 @@ public class SettingsTests
             GameRun.Frames(120, () => name.text == "Brook");
             Assert.Equal("Brook", name.text);
             Assert.Equal("Brook", GameRun.Find("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName").GetComponent<Text>().text);
+
+            // The second asks the diamonds it shows, which the server takes.
+            GameRun.Click("CharacterInfoWin", "Go_BtnList/Btn_ChangeName");
+            Assert.False(GameRun.Find("CharacterInfoWin", "Go_Rename/Go_Rename/Txt_Tips").gameObject.activeSelf);
+            Assert.Equal("100", GameRun.Find("CharacterInfoWin", "Go_Rename/Go_Rename/Img_Btn/Txt_DiamondCost").GetComponent<Text>().text);
+            GameRun.Find("CharacterInfoWin", "Go_Rename/Go_Rename/Ipf_Account").GetComponent<InputField>().text = "Cleo";
+            GameRun.Click("CharacterInfoWin", "Go_Rename/Go_Rename/Btn_Confirm");
+            GameRun.Frames(120, () => name.text == "Cleo");
+            Assert.Equal("Cleo", name.text);
+            Assert.Equal(200, Singleton<CurrencyMgr>.Instance.DiamondCount.Value);
             GameRun.Click("CharacterInfoWin", "Btn_Close");
         }
         finally
