@@ -55,6 +55,9 @@ public class BossInvadeMsgProcessor : Singleton<BossInvadeMsgProcessor>
 
     public void RegEvent()
     {
+        // Each login has a model of its own: the one before is let go of.
+        UnRegEvent();
+        model = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>();
         LogicSession.Instance.RegNotifyHandler(InCodes.EnterBattleFieldNotify, OnEnterBattleFieldNotify);
 
         LogicSession.Instance.RegSessionBuiltEvent(OnAfterReconnected);

@@ -14,6 +14,8 @@ public class BossInvadeObserver : Singleton<BossInvadeObserver>
     }
     public void Init()
     {
+        // Each login has a model of its own, fetched on first use.
+        model = null;
         // Repeat calls are ignored so handlers are not registered twice.
         if (inited)
         {

@@ -197,6 +197,7 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
         Singleton<CurrencyMgr>.Instance.Init();
         Singleton<MainCityMgr>.Instance.Init();
         Singleton<BossInvadeObserver>.Instance.Init();
+        Singleton<BossInvadeMsgProcessor>.Instance.RegEvent();
     }
 
     private void UnInitManagers()
