@@ -228,6 +228,8 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
 
     public void EnterLoginStage()
     {
+        // The login's first city entry plays its show and opens the main window.
+        MainStage.isFirstCreat = true;
         Singleton<StageMgr>.Instance.LoadStage(GameStage.Login, LoginSceneName);
     }
 
@@ -292,8 +294,6 @@ public class CatGame : SingletonMonoBehaviour<CatGame>
         Singleton<UIWindowController>.Instance.CloseAllWindow();
         UnInitManagers();
         InitManagers();
-        // The next login's first city entry plays its show and opens the main window again.
-        MainStage.isFirstCreat = true;
         EnterLoginStage();
     }
 

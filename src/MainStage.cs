@@ -25,7 +25,7 @@ public class MainStage : Stage
     public bool IsOberveBuilding { get; set; }
 
     /// <summary>
-    /// Static: false after the first city entry of a login, until CatGame.ReLogin.
+    /// Static: false after the first city entry of a login, until the game enters the login again.
     /// </summary>
     public static bool isFirstCreat = true; 
 

@@ -67,8 +67,8 @@ public class MainStageAreaConverter
     /// </summary>
     public void InitAreaState()
     {
-        // The loading screen calls this; the area depends on the stage the game came from. A login
-        // enters at the airship.
+        // The loading screen calls this; the area depends on the stage the game came from. From
+        // Login nothing is set, so the area kept from before is used.
         GameStage lastStage = Singleton<StageMgr>.Instance.GetLastStage();
         switch (lastStage)
         {
@@ -567,6 +567,11 @@ public class MainStageAreaConverter
 
     private void EnterMainStageFromLogin()
     {
-        CurrentMainStageArea = MainStageAreaType.AirShip;
+        // A new login has no chapter chosen yet: a chapter map kept from before shows as the world
+        // map it lies in.
+        if (CurrentMainStageArea == MainStageAreaType.ChapterMap)
+        {
+            CurrentMainStageArea = MainStageAreaType.WorldMap;
+        }
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -44,24 +43,6 @@ static class GameRun
         LocalSave.SetBool("CopyRightReadMark", _agreementAccepted);
         s_clock = Stopwatch.StartNew();
         s_frame = 0;
-        FreshStageMgr();
-        // A new run of the game, as a new process: its first city entry plays the airship's show,
-        // from the airship, which opens the main window; the boss raid's notifies are taken by a
-        // processor and an observer of its own, an earlier run's letting go of the session.
-        MainStage.isFirstCreat = true;
-        typeof(MainStageAreaConverter).GetProperty("currentMainStageArea", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MainStageAreaType.AirShip);
-        FieldInfo processor = typeof(Singleton<BossInvadeMsgProcessor>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
-        FieldInfo observer = typeof(Singleton<BossInvadeObserver>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
-        if (processor.GetValue(null) != null)
-        {
-            ((BossInvadeMsgProcessor)processor.GetValue(null)).UnRegEvent();
-            processor.SetValue(null, null);
-        }
-        if (observer.GetValue(null) != null)
-        {
-            ((BossInvadeObserver)observer.GetValue(null)).UnInit();
-            observer.SetValue(null, null);
-        }
         // Objects an earlier test left (a game of its own) go first, so this start is the only one.
         DestroyAll();
         new GameObject("Launch").AddComponent<Launch>();
@@ -141,34 +122,32 @@ static class GameRun
 
     /// <summary>
     /// _account enters the world and the main city is shown: its show is over, the main window with
-    /// its menu, the resource bar and the buildings' names are up.
+    /// its menu, the resource bar and the buildings' names are up. The login keeps the area the
+    /// player was in last: from the world map or the island the player goes back to the airship
+    /// with the main window's button.
     /// </summary>
     public static void EnterCity(string _account = "tester")
     {
         EnterWorld(_account);
-        Func<bool> shown = () => !Singleton<StageMgr>.Instance.IsLoading && Singleton<StageMgr>.Instance.Stage is MainStage _city && _city.IsMainCityShowEnd
-            && IsOpen("MainWin") && Find("MainWin", "Go_Menu").gameObject.activeInHierarchy && IsOpen("ResourceWin")
+        Func<bool> entered = () => !Singleton<StageMgr>.Instance.IsLoading && Singleton<StageMgr>.Instance.Stage is MainStage _city && _city.IsMainCityShowEnd
+            && !_city.AreaConverter.isInTransitioning && IsOpen("MainWin") && Find("MainWin", "Go_Menu").gameObject.activeInHierarchy;
+        Frames(900, entered);
+        string toAirShip = MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.WorldMap ? "Go_ConvertButtonRight/Btn_ToAirShip" : "Go_ConvertButtonLeft/Btn_ToAirShip";
+        if (MainStageAreaConverter.CurrentMainStageArea != MainStageAreaType.AirShip)
+        {
+            Frames(60, () => Find("MainWin", toAirShip).gameObject.activeInHierarchy);
+            Click("MainWin", toAirShip);
+        }
+        Func<bool> shown = () => MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.AirShip && entered() && IsOpen("ResourceWin")
             && SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.activeInHierarchy;
         Frames(900, shown);
         Assert.True(shown());
-    }
-
-    // A load left running by an earlier test (the main city's scene is not described yet, so a
-    // load into it never ends) would hold the next one back: the start gets a stage manager of its
-    // own, as a new run of the game would.
-    static void FreshStageMgr()
-    {
-        if (Singleton<StageMgr>.Instance.IsLoading)
-        {
-            typeof(Singleton<StageMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
     }
 
     // The game's objects outlive scene loads: they go, so later tests run without the game.
     public static void End()
     {
         Frames(300, () => !Singleton<StageMgr>.Instance.IsLoading);
-        FreshStageMgr();
         // As a run of the game ends: the session to the server closes and the pooled effects go.
         NetClient.LogicSession.Instance.Destroy();
         Singleton<LocalAssetMgr>.Instance.ClearAllEffect();
