@@ -22,6 +22,8 @@ public class LoginTests
             GameRun.Click("AnnouncementWin", "Go_Announcement/Btn_Confirm");
             GameRun.Frames(60, () => GameRun.IsOpen("ServerShowWin"));
             Assert.True(GameRun.IsOpen("ServerShowWin"));
+            // With no server logged in to on the device, the recommended one is shown.
+            Assert.Equal("Local", GameRun.Find("ServerShowWin", "Go_ChooseServer/Go_ServerInfo/Txt_ServerName").GetComponent<Text>().text);
 
             // The list shows the stand-in's one server; choosing it closes the list.
             GameRun.Click("ServerShowWin", "Go_ChooseServer/Btn_ChooseServer");

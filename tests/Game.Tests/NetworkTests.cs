@@ -11,26 +11,23 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class NetworkTests
 {
-    // The server logged in to last, kept on the device, is shown again at the next start, the
-    // web server listing it among the recent ones; without one the recommended server is.
+    // The servers logged in to last, kept on the device, are listed by the web server among the
+    // recent ones, and the one the player left last is shown again at the next start.
     [Fact]
     public void TheServerLoggedInToLastIsChosenAgainAtTheNextStart()
     {
-        foreach (string[] recent in new[] { new[] { "2,1", "Local 2" }, new[] { string.Empty, "Local" } })
+        LocalSave.SetString("RecentLoginServer", "2,1");
+        GameRun.Start();
+        try
         {
-            LocalSave.SetString("RecentLoginServer", recent[0]);
-            GameRun.Start();
-            try
-            {
-                GameRun.Frames(600, () => GameRun.IsOpen("AnnouncementWin"));
-                GameRun.Click("AnnouncementWin", "Go_Announcement/Btn_Confirm");
-                GameRun.Frames(60, () => GameRun.IsOpen("ServerShowWin"));
-                Assert.Equal(recent[1], GameRun.Find("ServerShowWin", "Go_ChooseServer/Go_ServerInfo/Txt_ServerName").GetComponent<Text>().text);
-            }
-            finally
-            {
-                GameRun.End();
-            }
+            GameRun.Frames(600, () => GameRun.IsOpen("AnnouncementWin"));
+            GameRun.Click("AnnouncementWin", "Go_Announcement/Btn_Confirm");
+            GameRun.Frames(60, () => GameRun.IsOpen("ServerShowWin"));
+            Assert.Equal("Local 2", GameRun.Find("ServerShowWin", "Go_ChooseServer/Go_ServerInfo/Txt_ServerName").GetComponent<Text>().text);
+        }
+        finally
+        {
+            GameRun.End();
         }
     }
 

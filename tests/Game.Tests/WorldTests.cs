@@ -4,7 +4,7 @@ using System.Linq;
 using Xunit;
 
 // The jobs that take the player into the world, through the login against the server stand-in.
-[Collection("World")]
+[Collection("PlayerLoop")]
 public class WorldTests
 {
     // From the start into the city and its main window: every general key, text and table row the
