@@ -1722,19 +1722,15 @@ public class MainWin : UIBaseWindow
     }
 
     /// <summary>
-    /// The top-three hero total is pushed first, then, where team info is visible, the deviation is
-    /// read: a positive one notifies the old and new values, and elsewhere it is kept for the team
-    /// info. For example, a power of 5200 with a deviation of 200 notifies 5000 to 5200.
+    /// The top-three hero total is pushed first, then the deviation is read. A notification shows
+    /// the old and new values only when team info is visible and the deviation is positive. For
+    /// example, a power of 5200 with a deviation of 200 notifies 5000 to 5200.
     /// </summary>
     void CheckCombatPowerChange()
     {
         Singleton<CharacterMgr>.Instance.ChangeCombatPower(HeroModule.BizHero.GetTopThreeHeroTotalCombatPower());
-        if (!goTeamInfo.activeInHierarchy)
-        {
-            return;
-        }
         int combatPowerDeviationValue = Singleton<CharacterMgr>.Instance.GetCombatPowerDeviationValue();
-        if (combatPowerDeviationValue > 0)
+        if (goTeamInfo.activeInHierarchy && combatPowerDeviationValue > 0)
         {
             GameMessage.CombatPowerChangeNotify(Singleton<CharacterMgr>.Instance.CombatPower.Value - combatPowerDeviationValue, Singleton<CharacterMgr>.Instance.CombatPower.Value, true);
         }

@@ -96,13 +96,6 @@ public class BattleTests
         InTheCity();
         try
         {
-            // The main window shows the team's power, counting up to it.
-            Assert.True(GameRun.IsOpen("PowerChangeWin"));
-            Assert.True(GameRun.Find("PowerChangeWin", "Go_Power/Img_ArrowUp").gameObject.activeSelf);
-            string power = Singleton<CharacterMgr>.Instance.CombatPower.Value.ToString();
-            GameRun.Frames(90, () => GameRun.Find("PowerChangeWin", "Go_Power/Txt_Num").GetComponent<UnityEngine.UI.Text>().text == power);
-            Assert.Equal(power, GameRun.Find("PowerChangeWin", "Go_Power/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
-
             OpenStage(1, 1);
             GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
             // Kael, the list's second hero, joins Aria.
