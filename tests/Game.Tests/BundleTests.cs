@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,10 +12,15 @@ public class BundleTests
     // game shows the unpacking screen with the server's resource version while it asks the web
     // server for the asset versions, downloads and unpacks the bundles it lists, and reads the
     // tables, texts, scripts and windows from them; the login's notice opens and the player signs
-    // in and enters the world, whose main window shows the team's name.
+    // in and enters the world, whose main window shows the team's name, and nothing throws.
     [Fact]
     public void StartedOnBundlesTheGameDownloadsThemAndLogsIn()
     {
+        TextWriter console = Console.Out;
+        TextWriter errors = Console.Error;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        Console.SetError(log);
         GameRun.Start();
         int download = PlayerPrefs.GetInt("Use_DownloadAsset");
         PlayerPrefs.SetInt("Load_LocalAsset", 0);
@@ -31,9 +37,12 @@ public class BundleTests
             Assert.True(File.Exists(tables));
             GameRun.Frames(900, () => GameRun.IsOpen("MainWin"));
             Assert.Equal("Aria", GameRun.Find("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName").GetComponent<Text>().text);
+            Assert.DoesNotContain("Exception", log.ToString());
         }
         finally
         {
+            Console.SetOut(console);
+            Console.SetError(errors);
             GameRun.End();
             PlayerPrefs.SetInt("Use_DownloadAsset", download);
         }
