@@ -163,8 +163,8 @@ public class UGCCardInfoWin : UIBaseWindow
         // Only the first speed key is shown.
         string heroSpeed = GameMessage.GetLang(refMonsterCard.speedKey[0]);
 
-        // Property rows 15 to 19 give the localized names for HP, physical attack, magic attack,
-        // physical defence and magic defence, in slot order.
+        // The property rows of HP, physical attack, magic attack, physical defence and magic
+        // defence give their localized names, in slot order.
         RefProperties refProp = RefProperties.GetRefData((int)EActorProperty.MaxHp);
         attribIconSet[0] = new UGCCardAttribData("UGC_MaxHp", heroMaxHp.ToString(), refProp.Name);
         refProp = RefProperties.GetRefData((int)EActorProperty.P_Attack);

@@ -16,11 +16,6 @@ public class CityTests
         return find();
     }
 
-    static string Label(string _window, string _path)
-    {
-        return GameRun.Find(_window, _path).GetComponent<Text>().text;
-    }
-
     // The start as the host runs it, the notice confirmed, the account signed in and the game
     // started against the server stand-in: the main city's scene loads, its buildings stand on
     // the airship at the levels the server gave, and after the camera's show the main window
@@ -32,9 +27,9 @@ public class CityTests
         {
             MainStage stage = InTheCity();
             Assert.Equal(GameStage.MainCity, Singleton<StageMgr>.Instance.GameScene);
-            Assert.Equal("Aria", Label("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName"));
-            Assert.Equal("30", Label("MainWin", "Go_TeamInfo/Go_PlayerLevel/Txt_PlayerLevel"));
-            Assert.Equal("25000", Label("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount"));
+            Assert.Equal("Aria", GameRun.Label("MainWin", "Go_TeamInfo/Go_PlayerName/Txt_PlayerName"));
+            Assert.Equal("30", GameRun.Label("MainWin", "Go_TeamInfo/Go_PlayerLevel/Txt_PlayerLevel"));
+            Assert.Equal("25000", GameRun.Label("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount"));
             Assert.False(GameRun.IsOpen("WelComeWin"));
 
             // The smelter the server built stands on the airship at its level, and so does the
@@ -141,7 +136,7 @@ public class CityTests
             TapBuilding(BuildingType.AdministrationHall);
             GameRun.Frames(30, () => GameRun.IsOpen("BuildingUnlockWin"));
             Assert.True(GameRun.IsOpen("BuildingUnlockWin"));
-            Assert.Contains("10", Label("BuildingUnlockWin", "Go_Win/Go_Info/Go_UnlockLevel/Txt_Level"));
+            Assert.Contains("10", GameRun.Label("BuildingUnlockWin", "Go_Win/Go_Info/Go_UnlockLevel/Txt_Level"));
             // The boxes are modal: the window mask lies under the one on top.
             GameObject mask = GameObject.Find("WindowMask");
             Assert.Same(Singleton<UIWindowController>.Instance.GetWindowGameObject("BuildingUnlockWin").transform, mask.transform.parent);
@@ -168,8 +163,8 @@ public class CityTests
             Assert.True(GameRun.IsOpen("BuildingViewWin"));
             Assert.False(GameRun.IsOpen("MainWin"));
             Assert.True(GameRun.IsOpen("GeneralBuildingUpgradeWin"));
-            Assert.Equal("1000", Label("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeRequirement/Go_RequirementGrid/Go_Gold/Txt_Count"));
-            Assert.Equal("2", Label("GeneralBuildingUpgradeWin", "Go_BG/Go_Title/Text_NextLevel"));
+            Assert.Equal("1000", GameRun.Label("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeRequirement/Go_RequirementGrid/Go_Gold/Txt_Count"));
+            Assert.Equal("2", GameRun.Label("GeneralBuildingUpgradeWin", "Go_BG/Go_Title/Text_NextLevel"));
 
             GameRun.Click("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_UpGrade");
             GameRun.Frames(120, () => hall.isUpgrading.Value);
@@ -179,7 +174,7 @@ public class CityTests
             GameRun.Frames(300, () => hall.level.Value == 2);
             Assert.Equal(2, hall.level.Value);
             Assert.False(hall.isUpgrading.Value);
-            Assert.Equal("Lv.2", Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
+            Assert.Equal("Lv.2", GameRun.Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
             Assert.False(GameRun.Find("GeneralBuildingUpgradeWin", "Go_info/Go_Upgrading").gameObject.activeSelf);
 
             // Level 3 takes ten minutes: the fast button's confirm box asks 4 diamonds for them,
@@ -191,8 +186,8 @@ public class CityTests
             GameRun.Frames(45, () => false);
             GameRun.Click("GeneralBuildingUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_FlashUpGrade");
             Assert.True(GameRun.IsOpen("CostConfirmCancelWin"));
-            Assert.Equal("Finish the Administration Hall upgrade now?", Label("CostConfirmCancelWin", "Go_MessageBox/Txt_Content"));
-            Assert.Equal("4", Label("CostConfirmCancelWin", "Go_MessageBox/Go_CostList/Go_Cost_1/Txt_Num"));
+            Assert.Equal("Finish the Administration Hall upgrade now?", GameRun.Label("CostConfirmCancelWin", "Go_MessageBox/Txt_Content"));
+            Assert.Equal("4", GameRun.Label("CostConfirmCancelWin", "Go_MessageBox/Go_CostList/Go_Cost_1/Txt_Num"));
             GameRun.Frames(1, () => false);
             GameRun.Click("CostConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
             Assert.False(GameRun.IsOpen("CostConfirmCancelWin"));
@@ -200,7 +195,7 @@ public class CityTests
             Assert.Equal(3, hall.level.Value);
             Assert.Equal(296, Singleton<CurrencyMgr>.Instance.DiamondCount.Value);
             Assert.False(hall.isUpgrading.Value);
-            Assert.Equal("Lv.3", Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
+            Assert.Equal("Lv.3", GameRun.Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
             WaitForTip("Administration Hall is now level 3.");
 
             GameRun.Frames(45, () => false);
@@ -246,7 +241,7 @@ public class CityTests
                 GameRun.Frames(120, () => GameRun.IsOpen("AwardReceiveWin") && GameRun.Find("AwardReceiveWin", "Txt_Continue").gameObject.activeSelf);
                 Assert.Equal(gold + 120, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
                 Assert.Equal(BuildingStationState.Vacant, data.stationState);
-                Assert.Equal("Garrison rewards", Label("AwardReceiveWin", "Go_BuildingItemDrop/Txt_DropItem"));
+                Assert.Equal("Garrison rewards", GameRun.Label("AwardReceiveWin", "Go_BuildingItemDrop/Txt_DropItem"));
                 Assert.Equal("120", GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item").GetComponentInChildren<ItemSlotCtrl>().txtCount.text);
                 GameRun.Click("AwardReceiveWin", "Btn_Bg");
                 Assert.False(GameRun.IsOpen("AwardReceiveWin"));
@@ -257,12 +252,12 @@ public class CityTests
             BuildingData collector = stage.MainCityBiz.CrystalCollector.buildingData;
             TapBuilding(BuildingType.CrystalCollector);
             GameRun.Frames(30, () => GameRun.IsOpen("BuildingStationWin"));
-            Assert.Equal("Crystal Collector", Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingName"));
-            Assert.Equal("Lv.Max", Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
+            Assert.Equal("Crystal Collector", GameRun.Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingName"));
+            Assert.Equal("Lv.Max", GameRun.Label("BuildingViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
             Assert.True(GameRun.IsOpen("BuildingStationWin"));
             string garrison = "Go_GarrisonInfo/";
             Assert.True(GameRun.Find("BuildingStationWin", garrison + "Go_Btn/Btn_Garrison").gameObject.activeSelf);
-            Assert.Equal("01:00:00", Label("BuildingStationWin", garrison + "Go_CostTime/Text_CostTime"));
+            Assert.Equal("01:00:00", GameRun.Label("BuildingStationWin", garrison + "Go_CostTime/Text_CostTime"));
             // Two slots at this level, the third locked.
             Assert.True(GameRun.Find("BuildingStationWin", garrison + "GroupHero/GroupHero/Go_GarrisonSlot_3/Go_Lock").gameObject.activeSelf);
             Assert.False(GameRun.Find("BuildingStationWin", garrison + "GroupHero/GroupHero/Go_GarrisonSlot_1/Go_Lock").gameObject.activeSelf);
@@ -270,10 +265,10 @@ public class CityTests
             GameRun.Click("BuildingViewWin", "Go_ToggleList/Toggle_0");
             GameRun.Frames(30, () => GameRun.IsOpen("BuildingInfoWin"));
             Assert.False(GameRun.IsOpen("BuildingStationWin"));
-            Assert.Equal("Heroes garrisoned here gather crystal.", Label("BuildingInfoWin", "Go_info/Go_Info/Text_Info"));
-            Assert.Equal("Max HP", Label("BuildingInfoWin", "Go_info/Go_Bonus/Go_Bonus_1/Text_Name"));
-            Assert.Equal("50", Label("BuildingInfoWin", "Go_info/Go_Bonus/Go_Bonus_1/Text_Num"));
-            Assert.Equal("1.00%", Label("BuildingInfoWin", "Go_info/Go_Bonus/Go_Bonus_2/Text_Num"));
+            Assert.Equal("Heroes garrisoned here gather crystal.", GameRun.Label("BuildingInfoWin", "Go_info/Go_Info/Text_Info"));
+            Assert.Equal("Max HP", GameRun.Label("BuildingInfoWin", "Go_info/Go_Bonus/Go_Bonus_1/Text_Name"));
+            Assert.Equal("50", GameRun.Label("BuildingInfoWin", "Go_info/Go_Bonus/Go_Bonus_1/Text_Num"));
+            Assert.Equal("1.00%", GameRun.Label("BuildingInfoWin", "Go_info/Go_Bonus/Go_Bonus_2/Text_Num"));
 
             GameRun.Click("BuildingViewWin", "Go_ToggleList/Toggle_1");
             GameRun.Frames(30, () => GameRun.IsOpen("BuildingStationWin"));
@@ -281,14 +276,14 @@ public class CityTests
             GameRun.Frames(30, () => GameRun.IsOpen("StationCandidateListWin"));
             Transform candidates = GameRun.Find("StationCandidateListWin", "Go_Panel/Panel_HeroList/Hero_Container");
             Assert.Equal(2, candidates.childCount);
-            Assert.Equal("0/2", Label("StationCandidateListWin", "Go_Info/Go_Hero/Txt_Num"));
+            Assert.Equal("0/2", GameRun.Label("StationCandidateListWin", "Go_Info/Go_Hero/Txt_Num"));
             GameRun.Tap(candidates.GetChild(0).gameObject);
             Assert.True(candidates.GetChild(0).Find("Img_Selected").gameObject.activeSelf);
-            Assert.Equal("1/2", Label("StationCandidateListWin", "Go_Info/Go_Hero/Txt_Num"));
+            Assert.Equal("1/2", GameRun.Label("StationCandidateListWin", "Go_Info/Go_Hero/Txt_Num"));
             GameRun.Click("StationCandidateListWin", "Btn_Garrison");
             GameRun.Frames(30, () => !GameRun.IsOpen("StationCandidateListWin"));
             Assert.True(GameRun.Find("BuildingStationWin", garrison + "GroupHero/GroupHero/Go_GarrisonSlot_1/Go_HeroPortrait/Img_Icon").gameObject.activeSelf);
-            Assert.Equal("0~1", Label("BuildingStationWin", garrison + "Go_RandomReward/Go_Reward_1/Text_Num"));
+            Assert.Equal("0~1", GameRun.Label("BuildingStationWin", garrison + "Go_RandomReward/Go_Reward_1/Text_Num"));
 
             GameRun.Click("BuildingStationWin", garrison + "Go_RandomReward/Btn_Help");
             GameRun.Frames(30, () => GameRun.IsOpen("BuildingStationRandomRewardWin"));
@@ -330,8 +325,8 @@ public class CityTests
             BuildingData island = stage.MainCityBiz.Wharf.buildingData;
             TapBuilding(BuildingType.FloatIsland);
             GameRun.Frames(30, () => GameRun.IsOpen("FloatIslandViewWin"));
-            Assert.Equal("Float Island", Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingName"));
-            Assert.Equal("Lv.1", Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
+            Assert.Equal("Float Island", GameRun.Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingName"));
+            Assert.Equal("Lv.1", GameRun.Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
             Assert.False(GameRun.IsOpen("MainWin"));
             Assert.False(GameRun.IsOpen("ResourceWin"));
             Assert.False(BuildingController.IsAllBuildingAcceptInput);
@@ -339,20 +334,20 @@ public class CityTests
             Assert.True(upgrade.gameObject.activeSelf);
             GameRun.Tap(upgrade.gameObject);
             Assert.True(GameRun.IsOpen("FloatIslandUpgradeWin"));
-            Assert.Equal("10", Label("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_BaseNum"));
-            Assert.Equal("+5", Label("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_AddNum"));
-            Assert.Equal("500", Label("FloatIslandUpgradeWin", "Go_info/Go_UpGradeRequirement/Go_RequirementGrid/Go_Gold/Txt_Count"));
+            Assert.Equal("10", GameRun.Label("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_BaseNum"));
+            Assert.Equal("+5", GameRun.Label("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_AddNum"));
+            Assert.Equal("500", GameRun.Label("FloatIslandUpgradeWin", "Go_info/Go_UpGradeRequirement/Go_RequirementGrid/Go_Gold/Txt_Count"));
 
             GameRun.Click("FloatIslandUpgradeWin", "Go_info/Go_UpGradeBtn/Btn_UpGrade");
             GameRun.Frames(120, () => island.isUpgrading.Value);
             Assert.True(island.isUpgrading.Value);
             GameRun.Frames(300, () => island.level.Value == 2);
             Assert.Equal(2, island.level.Value);
-            Assert.Equal("Lv.Max", Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
+            Assert.Equal("Lv.Max", GameRun.Label("FloatIslandViewWin", "Go_BuildingView/Go_BuildingInfo/Text_BuildingLevel"));
             Assert.False(upgrade.gameObject.activeSelf);
             Assert.False(GameRun.IsOpen("FloatIslandUpgradeWin"));
             Assert.True(GameRun.IsOpen("FloatIslandInfoWin"));
-            Assert.Equal("15", Label("FloatIslandInfoWin", "Go_info/Go_InfoList/Go_Info0/Txt_Num"));
+            Assert.Equal("15", GameRun.Label("FloatIslandInfoWin", "Go_info/Go_InfoList/Go_Info0/Txt_Num"));
 
             GameRun.Click("FloatIslandViewWin", "Go_Return/Btn_Return");
             Assert.False(GameRun.IsOpen("FloatIslandViewWin"));

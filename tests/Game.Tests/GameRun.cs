@@ -88,6 +88,12 @@ static class GameRun
         return Singleton<UIWindowController>.Instance.GetWindowGameObject(_window).transform.Find(_path);
     }
 
+    // The text a window's label shows.
+    public static string Label(string _window, string _path)
+    {
+        return GameRun.Find(_window, _path).GetComponent<Text>().text;
+    }
+
     public static void Click(string _window, string _path)
     {
         Tap(Find(_window, _path).gameObject);

@@ -33,7 +33,7 @@ public class HeroesTests
             GameRun.Frames(60, () => GameRun.IsOpen("HeroInfoWin"));
             GameRun.Frames(60, () => HeroInfoWin.GetShowHero() != null);
             Console.SetError(console);
-            Assert.Equal("Aria", HeroesTests.Label("HeroInfoWin", "Go_HeroInfo/Go_BaseInfo/Text_HeroName"));
+            Assert.Equal("Aria", GameRun.Label("HeroInfoWin", "Go_HeroInfo/Go_BaseInfo/Text_HeroName"));
             Assert.NotNull(HeroInfoWin.GetShowHero());
             Assert.DoesNotContain("Exception", log.ToString());
 
@@ -60,14 +60,14 @@ public class HeroesTests
             GameRun.Click("HeroInfoWin", "Go_ToggleList/Tog_HeroAttribute");
             GameRun.Frames(60, () => GameRun.IsOpen("HeroAttributeWin"));
             string list = "Go_HeroAttribute/Go_ScrollList/Go_List/";
-            Assert.Equal("20/30", HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv"));
+            Assert.Equal("20/30", GameRun.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv"));
             GameRun.Click("HeroAttributeWin", list + "Go_LevelUP/Btn_LevelUp");
             string books = list + "Go_AttributeTip/Go_ItemList/Go_Item_";
-            Assert.Equal("3", HeroesTests.Label("HeroAttributeWin", books + "0/Txt_Num"));
+            Assert.Equal("3", GameRun.Label("HeroAttributeWin", books + "0/Txt_Num"));
 
             HeroesTests.Press(GameRun.Find("HeroAttributeWin", books + "0").gameObject);
-            GameRun.Frames(120, () => HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv") == "21/30");
-            Assert.Equal("21/30", HeroesTests.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv"));
+            GameRun.Frames(120, () => GameRun.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv") == "21/30");
+            Assert.Equal("21/30", GameRun.Label("HeroAttributeWin", "Go_HeroAttribute/Go_Power/Go_PlayLv/Txt_Lv"));
 
             HeroesTests.Press(GameRun.Find("HeroAttributeWin", books + "3").gameObject);
             Assert.True(HeroesTests.TipShown("Buying this book needs team level 40."));
@@ -76,9 +76,9 @@ public class HeroesTests
             HeroesTests.Press(GameRun.Find("HeroAttributeWin", books + "1").gameObject);
             GameRun.Frames(30, () => GameRun.IsOpen("HeroAttributeExpbookPurchaseWin"));
             string buy = "Go_HeroAttributeExpbookPurchase/";
-            Assert.Equal("Exp Book", HeroesTests.Label("HeroAttributeExpbookPurchaseWin", buy + "Go_ItemInfo/Go_Name/Txt_Name"));
+            Assert.Equal("Exp Book", GameRun.Label("HeroAttributeExpbookPurchaseWin", buy + "Go_ItemInfo/Go_Name/Txt_Name"));
             GameRun.Click("HeroAttributeExpbookPurchaseWin", buy + "Go_SaleNum/Go_Num/Btn_Add");
-            Assert.Equal("100", HeroesTests.Label("HeroAttributeExpbookPurchaseWin", buy + "Go_SalePrice/Go_Total/Txt_Num"));
+            Assert.Equal("100", GameRun.Label("HeroAttributeExpbookPurchaseWin", buy + "Go_SalePrice/Go_Total/Txt_Num"));
             GameRun.Click("HeroAttributeExpbookPurchaseWin", buy + "Btn_Sale");
             GameRun.Frames(120, () => !GameRun.IsOpen("HeroAttributeExpbookPurchaseWin"));
             Assert.False(GameRun.IsOpen("HeroAttributeExpbookPurchaseWin"));
@@ -104,7 +104,7 @@ public class HeroesTests
             HeroesTests.OpenHero(1);
             GameRun.Frames(30, () => GameRun.IsOpen("HeroAttributeWin"));
             string list = "Go_HeroAttribute/Go_ScrollList/Go_List/";
-            Assert.Equal("20/20", HeroesTests.Label("HeroAttributeWin", list + "Go_StarUP/Go_Cost/Txt_Num"));
+            Assert.Equal("20/20", GameRun.Label("HeroAttributeWin", list + "Go_StarUP/Go_Cost/Txt_Num"));
             GameRun.Click("HeroAttributeWin", list + "Go_StarUP/Btn_StarUp");
             GameRun.Click("HeroAttributeWin", list + "Go_HeroUpgrade/Btn_Upgrade");
             GameRun.Frames(150, () => GameRun.IsOpen("HeroUpgradeSuccessWin"));
@@ -115,7 +115,7 @@ public class HeroesTests
 
             GameRun.Click("HeroInfoWin", "Go_HeroInfo/Btn_Arrow_0");
             Assert.Equal(1, HeroModule.BizHero.GetCurrentHero());
-            Assert.Equal("5/20", HeroesTests.Label("HeroAttributeWin", list + "Go_StarUP/Go_Cost/Txt_Num"));
+            Assert.Equal("5/20", GameRun.Label("HeroAttributeWin", list + "Go_StarUP/Go_Cost/Txt_Num"));
             GameRun.Click("HeroAttributeWin", list + "Go_HeroUpgrade/Btn_Upgrade");
             GameRun.Frames(30, () => false);
             Assert.Equal(0, HeroModule.BizHero.GetBoHeroStructInList(1).phase);
@@ -123,9 +123,9 @@ public class HeroesTests
             GameRun.Click("HeroAttributeWin", list + "Go_Fate");
             GameRun.Frames(30, () => GameRun.IsOpen("HeroAffinityWin"));
             string details = "Go_HeroSkill/Go_AffinityDetails/";
-            Assert.Equal("Brothers in arms", HeroesTests.Label("HeroAffinityWin", "Go_HeroSkill/Go_AffinityList/Go_Scroll/Go_Grid/Go_AffinityGroup_For_HeroAffinity0/Txt_AffinitylName"));
-            Assert.Equal("Magic defence +20%", HeroesTests.Label("HeroAffinityWin", details + "Go_BaseValue/Txt_Details"));
-            Assert.Equal("Magic defence +30%", HeroesTests.Label("HeroAffinityWin", details + "Go_NextValue/Txt_Details"));
+            Assert.Equal("Brothers in arms", GameRun.Label("HeroAffinityWin", "Go_HeroSkill/Go_AffinityList/Go_Scroll/Go_Grid/Go_AffinityGroup_For_HeroAffinity0/Txt_AffinitylName"));
+            Assert.Equal("Magic defence +20%", GameRun.Label("HeroAffinityWin", details + "Go_BaseValue/Txt_Details"));
+            Assert.Equal("Magic defence +30%", GameRun.Label("HeroAffinityWin", details + "Go_NextValue/Txt_Details"));
         });
     }
 
@@ -141,14 +141,14 @@ public class HeroesTests
             GameRun.Click("HeroInfoWin", "Go_HeroInfo/Go_BtnList/Btn_HeroBreak");
             GameRun.Frames(30, () => GameRun.IsOpen("HeroBreakWin"));
             string operate = "Go_HeroBreak/Go_Operate/";
-            Assert.Equal("100", HeroesTests.Label("HeroBreakWin", operate + "Go_Cost/Txt_Num"));
-            Assert.Equal("2/1", HeroesTests.Label("HeroBreakWin", operate + "Go_ItemList/Go_Item0/Txt_Num"));
-            Assert.Equal("5/5", HeroesTests.Label("HeroBreakWin", operate + "Go_ItemList/Go_Item1/Txt_Num"));
+            Assert.Equal("100", GameRun.Label("HeroBreakWin", operate + "Go_Cost/Txt_Num"));
+            Assert.Equal("2/1", GameRun.Label("HeroBreakWin", operate + "Go_ItemList/Go_Item0/Txt_Num"));
+            Assert.Equal("5/5", GameRun.Label("HeroBreakWin", operate + "Go_ItemList/Go_Item1/Txt_Num"));
             GameRun.Click("HeroBreakWin", operate + "Btn_Break");
             GameRun.Frames(120, () => GameRun.IsOpen("HeroUpgradeSuccessWin"));
             Assert.True(GameRun.IsOpen("HeroUpgradeSuccessWin"));
-            Assert.Equal("+1", HeroesTests.Label("HeroUpgradeSuccessWin", "Go_HeroIcon/Go_HeroNow/Go_HeroName/Txt_HeroLevel"));
-            Assert.Equal(" +1", HeroesTests.Label("HeroInfoWin", "Go_HeroInfo/Go_BaseInfo/Text_RankLevel"));
+            Assert.Equal("+1", GameRun.Label("HeroUpgradeSuccessWin", "Go_HeroIcon/Go_HeroNow/Go_HeroName/Txt_HeroLevel"));
+            Assert.Equal(" +1", GameRun.Label("HeroInfoWin", "Go_HeroInfo/Go_BaseInfo/Text_RankLevel"));
             GameRun.Click("HeroUpgradeSuccessWin", "");
             GameRun.Click("HeroBreakWin", "Go_HeroBreak/Btn_Close");
             Assert.False(GameRun.IsOpen("HeroBreakWin"));
@@ -175,14 +175,14 @@ public class HeroesTests
             GameRun.Click("HeroInfoWin", "Go_HeroInfo/Go_BtnList/Btn_HeroTrain");
             GameRun.Frames(30, () => GameRun.IsOpen("HeroTrainWin"));
             string train = "Go_HeroTrain/";
-            Assert.Equal("1", HeroesTests.Label("HeroTrainWin", train + "Go_Operate/Go_Cost/Txt_Num"));
-            Assert.Equal("0/1000", HeroesTests.Label("HeroTrainWin", train + "Go_Attribute/Go_Attribute1/Pgb_Attribute/Txt_Exp"));
+            Assert.Equal("1", GameRun.Label("HeroTrainWin", train + "Go_Operate/Go_Cost/Txt_Num"));
+            Assert.Equal("0/1000", GameRun.Label("HeroTrainWin", train + "Go_Attribute/Go_Attribute1/Pgb_Attribute/Txt_Exp"));
             GameRun.Click("HeroTrainWin", train + "Go_Operate/Btn_Train");
             GameRun.Frames(120, () => GameRun.Find("HeroTrainWin", train + "Go_Operate/Btn_Change").gameObject.activeSelf);
-            Assert.Equal("+10", HeroesTests.Label("HeroTrainWin", train + "Go_Attribute/Go_Attribute1/Txt_ValueChange"));
+            Assert.Equal("+10", GameRun.Label("HeroTrainWin", train + "Go_Attribute/Go_Attribute1/Txt_ValueChange"));
             GameRun.Click("HeroTrainWin", train + "Go_Operate/Btn_Change");
-            GameRun.Frames(120, () => HeroesTests.Label("HeroTrainWin", train + "Go_Attribute/Go_Attribute1/Pgb_Attribute/Txt_Exp") == "10/1000");
-            Assert.Equal("10/1000", HeroesTests.Label("HeroTrainWin", train + "Go_Attribute/Go_Attribute1/Pgb_Attribute/Txt_Exp"));
+            GameRun.Frames(120, () => GameRun.Label("HeroTrainWin", train + "Go_Attribute/Go_Attribute1/Pgb_Attribute/Txt_Exp") == "10/1000");
+            Assert.Equal("10/1000", GameRun.Label("HeroTrainWin", train + "Go_Attribute/Go_Attribute1/Pgb_Attribute/Txt_Exp"));
 
             GameRun.Click("HeroTrainWin", train + "Go_TrainList/Go_Advanced/Tog_Advanced");
             GameRun.Click("HeroTrainWin", train + "Go_Operate/Btn_Train");
@@ -204,14 +204,14 @@ public class HeroesTests
             GameRun.Click("HeroInfoWin", "Go_ToggleList/Tog_SkillTrain");
             GameRun.Frames(30, () => GameRun.IsOpen("HeroSkillTrainWin"));
             string skills = "Go_SkillTrain/Go_BasicSkill/";
-            Assert.Equal("1", HeroesTests.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level"));
-            Assert.Equal("150", HeroesTests.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillInfo/Go_Cost/Go_ItemCost0/Txt_Num"));
+            Assert.Equal("1", GameRun.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level"));
+            Assert.Equal("150", GameRun.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillInfo/Go_Cost/Go_ItemCost0/Txt_Num"));
             Assert.True(GameRun.Find("HeroSkillTrainWin", skills + "Go_MobaSkill2/Go_SkillIcon/Go_Lock").gameObject.activeSelf);
 
             HeroesTests.Press(GameRun.Find("HeroSkillTrainWin", skills + "Go_MobaSkill2/Btn_Upgrade").gameObject);
             HeroesTests.Press(GameRun.Find("HeroSkillTrainWin", skills + "Go_MobaSkill1/Btn_Upgrade").gameObject);
-            GameRun.Frames(120, () => HeroesTests.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level") == "2");
-            Assert.Equal("2", HeroesTests.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level"));
+            GameRun.Frames(120, () => GameRun.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level") == "2");
+            Assert.Equal("2", GameRun.Label("HeroSkillTrainWin", skills + "Go_MobaSkill1/Go_SkillIcon/Txt_Level"));
             Assert.Equal(1, HeroModule.BizHero.GetHeroSkillTrainData(3).mobaLevel02);
             Assert.Equal(24850, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
         });
@@ -232,10 +232,10 @@ public class HeroesTests
             string slots = "Go_RunePromote/Go_Rune/Go_RuneSlots/";
             GameRun.Click("RunePromoteWin", slots + "Btn_Rune1_Slot");
             GameRun.Frames(30, () => GameRun.IsOpen("RuneOperationWin"));
-            Assert.Equal("Ember Rune", HeroesTests.Label("RuneOperationWin", "Img_RuneInfo/Txt_RuneName"));
+            Assert.Equal("Ember Rune", GameRun.Label("RuneOperationWin", "Img_RuneInfo/Txt_RuneName"));
             GameRun.Click("RuneOperationWin", "Img_RuneInfo/Btn_Confirm");
             Assert.True(GameRun.Find("RuneOperationWin", "Img_Right_Bg").gameObject.activeSelf);
-            Assert.Equal("100", HeroesTests.Label("RuneOperationWin", "Img_Right_Bg/Img_Compose/Txt_Cost_Label/Txt_CostValue"));
+            Assert.Equal("100", GameRun.Label("RuneOperationWin", "Img_Right_Bg/Img_Compose/Txt_Cost_Label/Txt_CostValue"));
             GameRun.Click("RuneOperationWin", "Img_Right_Bg/Btn_Compose");
             Assert.True(HeroesTests.TipShown("<color=#00f6ffff>Ember Rune</color> is composed."));
             Assert.Equal(24900, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
@@ -244,7 +244,7 @@ public class HeroesTests
             GameRun.Frames(30, () => !GameRun.IsOpen("RuneOperationWin"));
             GameRun.Click("RunePromoteWin", slots + "Btn_Rune0_Slot");
             GameRun.Frames(30, () => GameRun.IsOpen("RuneOperationWin"));
-            Assert.Equal("Owned: 2", HeroesTests.Label("RuneOperationWin", "Img_RuneInfo/Txt_Num"));
+            Assert.Equal("Owned: 2", GameRun.Label("RuneOperationWin", "Img_RuneInfo/Txt_Num"));
             GameRun.Click("RuneOperationWin", "Img_RuneInfo/Btn_Confirm");
             GameRun.Frames(120, () => HeroModule.BizRune.GetRuneIdAtSlot(1, 0) != 0);
             Assert.Equal(3001, HeroModule.BizRune.GetRuneIdAtSlot(1, 0));
@@ -274,12 +274,12 @@ public class HeroesTests
             GameRun.Click("HeroInfoWin", "Go_ToggleList/Tog_UniqueEquip");
             GameRun.Frames(30, () => GameRun.IsOpen("UniqueEquipTrainWin"));
             string train = "Go_UniqueEquipTrain/";
-            Assert.Equal("Aria's Blade", HeroesTests.Label("UniqueEquipTrainWin", train + "Go_EquipInfo/Go_EquipName/Txt_EquipName"));
-            Assert.Equal("500", HeroesTests.Label("UniqueEquipTrainWin", train + "Go_Operate/Go_Gold/Txt_GoldNum"));
+            Assert.Equal("Aria's Blade", GameRun.Label("UniqueEquipTrainWin", train + "Go_EquipInfo/Go_EquipName/Txt_EquipName"));
+            Assert.Equal("500", GameRun.Label("UniqueEquipTrainWin", train + "Go_Operate/Go_Gold/Txt_GoldNum"));
             GameRun.Click("UniqueEquipTrainWin", train + "Go_Operate/Btn_Advance");
             GameRun.Frames(150, () => GameRun.IsOpen("UniqueEquipUpgradeSuccessWin"));
             Assert.True(GameRun.IsOpen("UniqueEquipUpgradeSuccessWin"));
-            Assert.Equal("Physical Attack+15", HeroesTests.Label("UniqueEquipUpgradeSuccessWin", "Go_UpgradeSuccess/Go_AttributeBonus/Txt_Attribute"));
+            Assert.Equal("Physical Attack+15", GameRun.Label("UniqueEquipUpgradeSuccessWin", "Go_UpgradeSuccess/Go_AttributeBonus/Txt_Attribute"));
             Assert.Equal(1, HeroModule.BizHero.GetUniqueWeapon());
             // A tap closes it once its effects have played.
             GameRun.Frames(90, () =>
@@ -326,7 +326,7 @@ public class HeroesTests
             GameRun.Click("HeroEquipWin", weapon + "Go_EquipSlot/Img_BG");
             GameRun.Click("HeroEquipWin", weapon + "Go_EquipBtnList/Btn_Info");
             GameRun.Frames(30, () => GameRun.IsOpen("HeroEquipToolTipWin"));
-            Assert.Equal("+20", HeroesTests.Label("HeroEquipToolTipWin", "Go_Main/Go_PropertyAndButton/Go_Property/Go_Property0/Txt_Value"));
+            Assert.Equal("+20", GameRun.Label("HeroEquipToolTipWin", "Go_Main/Go_PropertyAndButton/Go_Property/Go_Property0/Txt_Value"));
             GameRun.Click("HeroEquipToolTipWin", "Go_Main/Go_PropertyAndButton/Go_FunctionalButton/Btn_Demount");
             GameRun.Frames(120, () => items.WeaponSlot.Equip.Value == null);
             Assert.Null(items.WeaponSlot.Equip.Value);
@@ -354,7 +354,7 @@ public class HeroesTests
             GameRun.Click("HeroEquipWin", weapon + "Go_EquipSlot/Img_BG");
             GameRun.Click("HeroEquipWin", weapon + "Go_EquipBtnList/Btn_UpGrade");
             GameRun.Frames(30, () => GameRun.IsOpen("EquipStrengthenWin"));
-            Assert.Equal("/100", HeroesTests.Label("EquipStrengthenWin", "Go_Strengthen/Go_cost/Txt_Nextcost"));
+            Assert.Equal("/100", GameRun.Label("EquipStrengthenWin", "Go_Strengthen/Go_cost/Txt_Nextcost"));
             GameRun.Click("EquipStrengthenWin", "Go_Strengthen/Btn_strengthen");
             GameRun.Frames(120, () => worn.EnchantLvl.Value == 1);
             Assert.Equal(1, worn.EnchantLvl.Value);
@@ -368,7 +368,7 @@ public class HeroesTests
             GameRun.Click("EquipUpgradeWin", "Go_EquipRefine/Btn_Upgrade");
             Assert.True(HeroesTests.TipShown("The success rate is zero."));
             GameRun.Click("EquipUpgradeWin", "Go_EquipRefine/Go_Gens/Go_Gen1");
-            Assert.Equal("50 %", HeroesTests.Label("EquipUpgradeWin", "Go_EquipRefine/Go_Successrate/Txt_Successrate"));
+            Assert.Equal("50 %", GameRun.Label("EquipUpgradeWin", "Go_EquipRefine/Go_Successrate/Txt_Successrate"));
             GameRun.Click("EquipUpgradeWin", "Go_EquipRefine/Btn_Upgrade");
             GameRun.Frames(120, () => worn.StarLv.Value == 1);
             Assert.Equal(1, worn.StarLv.Value);
@@ -376,7 +376,7 @@ public class HeroesTests
 
             GameRun.Click("HeroEquipWin", weapon + "Go_EquipBtnList/Btn_Refine");
             GameRun.Frames(30, () => GameRun.IsOpen("EquipRefineWin"));
-            Assert.Equal("+10", HeroesTests.Label("EquipRefineWin", "Go_EquipRefine/Go_attribute/Go_Attribute_After/Txt_num_2"));
+            Assert.Equal("+10", GameRun.Label("EquipRefineWin", "Go_EquipRefine/Go_attribute/Go_Attribute_After/Txt_num_2"));
             GameRun.Click("EquipRefineWin", "Go_EquipRefine/Btn_Refine");
             GameRun.Frames(120, () => worn.RefineLv.Value == 1);
             Assert.Equal(1, worn.RefineLv.Value);
@@ -442,13 +442,13 @@ public class HeroesTests
             GameRun.Click("HeroEquipWin", pyx + "Go_EquipBtnList/Btn_Break");
             GameRun.Frames(30, () => GameRun.IsOpen("SoulCraftBreakWin"));
             string stone = "Go_Win/Go_Break/Go_ItemList/Go_ItemIcon1/Btn_ItemIcon1/Go_NumLayout/";
-            Assert.Equal("1", HeroesTests.Label("SoulCraftBreakWin", stone + "Text_Num"));
-            Assert.Equal("1", HeroesTests.Label("SoulCraftBreakWin", stone + "Text_TotalNum"));
+            Assert.Equal("1", GameRun.Label("SoulCraftBreakWin", stone + "Text_Num"));
+            Assert.Equal("1", GameRun.Label("SoulCraftBreakWin", stone + "Text_TotalNum"));
             GameRun.Click("SoulCraftBreakWin", "Go_Win/Go_Break/Btn_Break");
             GameRun.Frames(120, () => worn.PyxBreakLv.Value == 1);
             Assert.Equal(1, worn.PyxBreakLv.Value);
 
-            GameRun.Frames(60, () => HeroesTests.Label("SoulCraftBreakWin", stone + "Text_TotalNum") == "2");
+            GameRun.Frames(60, () => GameRun.Label("SoulCraftBreakWin", stone + "Text_TotalNum") == "2");
             GameRun.Click("SoulCraftBreakWin", "Go_Win/Go_Break/Btn_Break");
             GameRun.Frames(30, () => false);
             Assert.Equal(1, worn.PyxBreakLv.Value);
@@ -499,9 +499,9 @@ public class HeroesTests
             GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Compound");
             GameRun.Frames(30, () => GameRun.IsOpen("BackPackEquipCompoundWin"));
             string compound = "Go_EquipCompound/";
-            Assert.Equal("Sword Shard", HeroesTests.Label("BackPackEquipCompoundWin", compound + "Go_Shard/Txt_Name"));
-            Assert.Equal("<color=yellow>Needs 10 shards</color>", HeroesTests.Label("BackPackEquipCompoundWin", compound + "Go_Arrow/Go_Tip/Txt_Tip"));
-            Assert.Equal("<color=white>100</color>", HeroesTests.Label("BackPackEquipCompoundWin", compound + "Go_Cost/Txt_Num"));
+            Assert.Equal("Sword Shard", GameRun.Label("BackPackEquipCompoundWin", compound + "Go_Shard/Txt_Name"));
+            Assert.Equal("<color=yellow>Needs 10 shards</color>", GameRun.Label("BackPackEquipCompoundWin", compound + "Go_Arrow/Go_Tip/Txt_Tip"));
+            Assert.Equal("<color=white>100</color>", GameRun.Label("BackPackEquipCompoundWin", compound + "Go_Cost/Txt_Num"));
             GameRun.Click("BackPackEquipCompoundWin", compound + "Btn_Compound");
             Assert.True(HeroesTests.TipShown("Composed!"));
             Assert.Equal(0, Singleton<ItemManager>.Instance.GetItemNum(2101));
@@ -563,11 +563,6 @@ public class HeroesTests
             && GameRun.Find("TipsMessageWin", "").GetComponentsInChildren<TipControl>().Any(_tip => _tip.GetComponentInChildren<Text>().text == _text);
         GameRun.Frames(30, shown);
         return shown();
-    }
-
-    static string Label(string _window, string _path)
-    {
-        return GameRun.Find(_window, _path).GetComponent<Text>().text;
     }
 
     // The game started and the tester in the city with its main window; then _steps, and the

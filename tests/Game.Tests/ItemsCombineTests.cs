@@ -59,7 +59,7 @@ public class ItemsCombineTests
             GameRun.Click("CombineWin", "Go_AddEquip/Go_EquipList/Btn_AddAll");
             List<ItemStack> five = Enumerable.Range(0, 5).Select(_slot => GameRun.Find("CombineWin", "Go_Combine/Go_ItemList/Go_CombineItem" + _slot).GetComponent<Go_CombineItem>().Euqip.Value).ToList();
             Assert.DoesNotContain(null, five);
-            Assert.Equal("500", ItemsTests.Label("CombineWin", "Go_Combine/Go_ItemList/Go_Cost/Txt_Price"));
+            Assert.Equal("500", GameRun.Label("CombineWin", "Go_Combine/Go_ItemList/Go_Cost/Txt_Price"));
 
             GameRun.Click("CombineWin", "Go_Combine/Btn_Compound");
             ItemsTests.Until(() => five.All(_piece => !items.EquipBackpackDict.ContainsValue((HeroEquip)_piece)));

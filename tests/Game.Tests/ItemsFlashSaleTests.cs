@@ -6,11 +6,6 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class ItemsFlashSaleTests
 {
-    static string Label(string _window, string _path)
-    {
-        return GameRun.Find(_window, _path).GetComponent<UnityEngine.UI.Text>().text;
-    }
-
     // From the start: a lucky discount the server brings shows the main window's time-limited sale
     // button and, a second later, its window: the gift's name, price and the items and numbers of
     // its row, which its Lua hands it. Its buy button goes to the store, which does not take the payment and says so; the window
@@ -25,17 +20,17 @@ public class ItemsFlashSaleTests
             ItemsTests.Until(() => GameRun.IsOpen("ActivityFlashSalesWin"));
             const string sale = "Go_ActivityFlashSales/";
             const string gift = sale + "Go_FirstCharge/Go_Recharge/Go_ItemList/";
-            Assert.Equal("Flash Sale", Label("ActivityFlashSalesWin", sale + "Txt_Title"));
-            Assert.Equal("4.99", Label("ActivityFlashSalesWin", sale + "Go_FirstCharge/Btn_Recharge/Text"));
+            Assert.Equal("Flash Sale", GameRun.Label("ActivityFlashSalesWin", sale + "Txt_Title"));
+            Assert.Equal("4.99", GameRun.Label("ActivityFlashSalesWin", sale + "Go_FirstCharge/Btn_Recharge/Text"));
             Assert.Equal("Item_1001", GameRun.Find("ActivityFlashSalesWin", gift + "Go_Item1/Img_Icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
-            Assert.Equal("5", Label("ActivityFlashSalesWin", gift + "Go_Item1/Txt_Num"));
+            Assert.Equal("5", GameRun.Label("ActivityFlashSalesWin", gift + "Go_Item1/Txt_Num"));
             Assert.Equal("Item_16", GameRun.Find("ActivityFlashSalesWin", gift + "Go_Item2/Img_Icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
-            Assert.Equal("2", Label("ActivityFlashSalesWin", gift + "Go_Item2/Txt_Num"));
+            Assert.Equal("2", GameRun.Label("ActivityFlashSalesWin", gift + "Go_Item2/Txt_Num"));
             Assert.False(GameRun.Find("ActivityFlashSalesWin", gift + "Go_Item3").gameObject.activeSelf);
 
             GameRun.Click("ActivityFlashSalesWin", sale + "Go_FirstCharge/Btn_Recharge");
             ItemsTests.Until(() => GameRun.IsOpen("DownloadPromptWin"));
-            Assert.Equal("The payment was not made.", Label("DownloadPromptWin", "Go_DownloadPrompt/Txt_Content"));
+            Assert.Equal("The payment was not made.", GameRun.Label("DownloadPromptWin", "Go_DownloadPrompt/Txt_Content"));
             GameRun.Click("DownloadPromptWin", "Go_DownloadPrompt/Go_ButtonGrid/Btn_Ensure");
             ItemsTests.Until(() => !GameRun.IsOpen("DownloadPromptWin"));
             Assert.True(GameRun.IsOpen("ActivityFlashSalesWin"));

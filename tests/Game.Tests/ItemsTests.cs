@@ -44,11 +44,6 @@ public class ItemsTests
         Assert.True(_done());
     }
 
-    internal static string Label(string _window, string _path)
-    {
-        return GameRun.Find(_window, _path).GetComponent<Text>().text;
-    }
-
     // The text of the tip the game shows.
     internal static string Tip()
     {
@@ -111,13 +106,13 @@ public class ItemsTests
             GameRun.Click("BackpackWin", Tabs + "Tog_Supplies");
             Assert.Equal(BackpackManager.Category.Other, Singleton<BackpackManager>.Instance.CurCategory);
             Drawn();
-            Assert.Equal(Held(1001), Label("BackpackWin", SlotOf(1001) + "/Txt_Count"));
+            Assert.Equal(Held(1001), GameRun.Label("BackpackWin", SlotOf(1001) + "/Txt_Count"));
             Assert.False(GameRun.Find("BackpackWin", "Go_BackpackEmpty").gameObject.activeSelf);
 
             GameRun.Click("BackpackWin", Tabs + "Tog_Runic");
             Assert.Equal(BackpackManager.Category.Rune, Singleton<BackpackManager>.Instance.CurCategory);
             Drawn();
-            Assert.Equal(Held(3001), Label("BackpackWin", SlotOf(3001) + "/Txt_Count"));
+            Assert.Equal(Held(3001), GameRun.Label("BackpackWin", SlotOf(3001) + "/Txt_Count"));
 
             // The hero shards tab shows its empty note, and no grid or tip, when the player holds none.
             GameRun.Click("BackpackWin", Tabs + "Tog_HeroShard");
@@ -142,9 +137,9 @@ public class ItemsTests
             GameRun.Click("BackpackWin", SlotOf(2001));
             Until(() => GameRun.IsOpen("BackpackEquipToolTipWin"));
             const string info = "Go_Main/Go_EquipInfo/";
-            Assert.Equal("Iron Sword", Label("BackpackEquipToolTipWin", info + "Txt_Name"));
-            Assert.Equal("Sword", Label("BackpackEquipToolTipWin", info + "Txt_Slot"));
-            Assert.Equal("+20", Label("BackpackEquipToolTipWin", "Go_Main/Go_PropertyAndButton/Go_Property/Go_Property0/Txt_Value"));
+            Assert.Equal("Iron Sword", GameRun.Label("BackpackEquipToolTipWin", info + "Txt_Name"));
+            Assert.Equal("Sword", GameRun.Label("BackpackEquipToolTipWin", info + "Txt_Slot"));
+            Assert.Equal("+20", GameRun.Label("BackpackEquipToolTipWin", "Go_Main/Go_PropertyAndButton/Go_Property/Go_Property0/Txt_Value"));
             Assert.False(GameRun.Find("BackpackEquipToolTipWin", "Go_Main/Go_PropertyAndButton/Go_Property/Go_Property1").gameObject.activeSelf);
             Assert.False(GameRun.IsOpen("CommonItemToolTipWin"));
 
@@ -161,8 +156,8 @@ public class ItemsTests
         GameRun.Click("BackpackWin", Tabs + "Tog_Supplies");
         Drawn();
         GameRun.Click("BackpackWin", SlotOf(1001));
-        Until(() => GameRun.IsOpen("CommonItemToolTipWin") && Label("CommonItemToolTipWin", "Go_Conent/Go_Count/Txt_CountConent") == Held(1001));
-        Assert.Equal("Experience Book", Label("CommonItemToolTipWin", "Go_Conent/Txt_NameConent"));
+        Until(() => GameRun.IsOpen("CommonItemToolTipWin") && GameRun.Label("CommonItemToolTipWin", "Go_Conent/Go_Count/Txt_CountConent") == Held(1001));
+        Assert.Equal("Experience Book", GameRun.Label("CommonItemToolTipWin", "Go_Conent/Txt_NameConent"));
     }
 
     // From the start: two books are sold from the backpack's tip at the table's price, and the tip
@@ -173,19 +168,19 @@ public class ItemsTests
         FromTheStart(() =>
         {
             SupplyTip();
-            Assert.Equal("10", Label("CommonItemToolTipWin", "Go_Conent/Go_Saleprice/Go_Price/Txt_Price"));
+            Assert.Equal("10", GameRun.Label("CommonItemToolTipWin", "Go_Conent/Go_Saleprice/Go_Price/Txt_Price"));
             GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Sell");
             Until(() => GameRun.IsOpen("BackPackItemSaleWin"));
             const string sale = "Go_BackPackItemSale/";
-            Assert.Equal(Held(1001), Label("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Add/Txt_Num"));
+            Assert.Equal(Held(1001), GameRun.Label("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Add/Txt_Num"));
             GameRun.Click("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Minus");
-            Assert.Equal("10", Label("BackPackItemSaleWin", sale + "Go_SalePrice/Go_Total/Txt_Num"));
+            Assert.Equal("10", GameRun.Label("BackPackItemSaleWin", sale + "Go_SalePrice/Go_Total/Txt_Num"));
             GameRun.Click("BackPackItemSaleWin", sale + "Go_SaleNum/Go_Num/Btn_Add");
-            Assert.Equal("20", Label("BackPackItemSaleWin", sale + "Go_SalePrice/Go_Total/Txt_Num"));
+            Assert.Equal("20", GameRun.Label("BackPackItemSaleWin", sale + "Go_SalePrice/Go_Total/Txt_Num"));
             int held = Singleton<ItemManager>.Instance.GetItemNum(1001);
             GameRun.Click("BackPackItemSaleWin", sale + "Btn_Sale");
             Until(() => !GameRun.IsOpen("BackPackItemSaleWin"));
-            Until(() => Label("CommonItemToolTipWin", "Go_Conent/Go_Count/Txt_CountConent") == (held - 2).ToString());
+            Until(() => GameRun.Label("CommonItemToolTipWin", "Go_Conent/Go_Count/Txt_CountConent") == (held - 2).ToString());
         });
     }
 
@@ -198,7 +193,7 @@ public class ItemsTests
             SupplyTip();
             GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Use");
             Until(() => GameRun.IsOpen("BackPackItemUseWin"));
-            Assert.Equal("1", Label("BackPackItemUseWin", "Go_Content/Go_Num/Go_Num/Pgb_Num/Foreground/Btn_Point/Txt_Num"));
+            Assert.Equal("1", GameRun.Label("BackPackItemUseWin", "Go_Content/Go_Num/Go_Num/Pgb_Num/Foreground/Btn_Point/Txt_Num"));
             GameRun.Click("BackPackItemUseWin", "Go_Content/Btn_Use");
             Until(() => GameRun.IsOpen("AwardReceiveWin"));
             Assert.Equal(1, GameRun.Find("AwardReceiveWin", "Go_BuildingItemDrop/Go_Scroll/Go_Item").childCount);
@@ -216,15 +211,15 @@ public class ItemsTests
             OpenBackpack();
             GameRun.Click("BackpackWin", Tabs + "Tog_Supplies");
             Drawn();
-            Assert.Equal(Held(16), Label("BackpackWin", SlotOf(16) + "/Txt_Count"));
+            Assert.Equal(Held(16), GameRun.Label("BackpackWin", SlotOf(16) + "/Txt_Count"));
             GameRun.Click("BackpackWin", SlotOf(16));
-            Until(() => Label("CommonItemToolTipWin", "Go_Conent/Txt_NameConent") == "Star Stone");
+            Until(() => GameRun.Label("CommonItemToolTipWin", "Go_Conent/Txt_NameConent") == "Star Stone");
             Assert.False(GameRun.Find("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Use").gameObject.activeSelf);
 
             GameRun.Click("CommonItemToolTipWin", "Go_Conent/Go_SellAndUse/Btn_Acquire");
             Until(() => GameRun.IsOpen("ItemAcquiringWayWin"));
-            Assert.Equal("Star Stone", Label("ItemAcquiringWayWin", "Go_AcquiringWay/Txt_name"));
-            Assert.Equal(Held(16), Label("ItemAcquiringWayWin", "Go_AcquiringWay/Txt_current/Txt_num"));
+            Assert.Equal("Star Stone", GameRun.Label("ItemAcquiringWayWin", "Go_AcquiringWay/Txt_name"));
+            Assert.Equal(Held(16), GameRun.Label("ItemAcquiringWayWin", "Go_AcquiringWay/Txt_current/Txt_num"));
             Assert.True(GameRun.Find("ItemAcquiringWayWin", "Txt_Null").gameObject.activeSelf);
             GameRun.Click("ItemAcquiringWayWin", "EmptyCloseResponser");
             Until(() => !GameRun.IsOpen("ItemAcquiringWayWin"));
@@ -306,18 +301,18 @@ public class ItemsTests
 
             GameRun.Click("LuckDrawWin", "Go_NormalLuckDraw/Btn_NormalLuckDraw_10");
             Until(() => GameRun.IsOpen("ConfirmCancelWin"));
-            Assert.Equal("Not enough gold. Buy some?", Label("ConfirmCancelWin", "Go_MessageBox/Txt_Content"));
+            Assert.Equal("Not enough gold. Buy some?", GameRun.Label("ConfirmCancelWin", "Go_MessageBox/Txt_Content"));
             GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
             Until(() => GameRun.IsOpen("ResourcePurchaseWin"));
-            Assert.Equal("Gold", Label("ResourcePurchaseWin", "Go_Purchase/Go_Purchase/Txt_Num"));
-            Assert.Equal("10", Label("ResourcePurchaseWin", "Go_Purchase/Go_Limit/Txt_Num"));
-            Assert.Equal("20", Label("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Go_Item/Txt_Num"));
-            Assert.Equal("180", Label("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase5/Go_Item/Txt_Num"));
+            Assert.Equal("Gold", GameRun.Label("ResourcePurchaseWin", "Go_Purchase/Go_Purchase/Txt_Num"));
+            Assert.Equal("10", GameRun.Label("ResourcePurchaseWin", "Go_Purchase/Go_Limit/Txt_Num"));
+            Assert.Equal("20", GameRun.Label("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Go_Item/Txt_Num"));
+            Assert.Equal("180", GameRun.Label("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase5/Go_Item/Txt_Num"));
             GameRun.Click("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Btn_Purchase");
-            Until(() => Label("ResourcePurchaseWin", "Go_Purchase/Go_Limit/Txt_Num") == "9");
-            Assert.Equal("40", Label("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Go_Item/Txt_Num"));
+            Until(() => GameRun.Label("ResourcePurchaseWin", "Go_Purchase/Go_Limit/Txt_Num") == "9");
+            Assert.Equal("40", GameRun.Label("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Go_Item/Txt_Num"));
             GameRun.Click("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Btn_Purchase");
-            Until(() => Label("ResourcePurchaseWin", "Go_Purchase/Go_Limit/Txt_Num") == "8");
+            Until(() => GameRun.Label("ResourcePurchaseWin", "Go_Purchase/Go_Limit/Txt_Num") == "8");
             Assert.Equal(240, Singleton<CurrencyMgr>.Instance.DiamondCount.Value);
             GameRun.Click("ResourcePurchaseWin", "EmptyCloseResponser");
             Until(() => !GameRun.IsOpen("ResourcePurchaseWin"));
@@ -326,14 +321,14 @@ public class ItemsTests
             Until(() => GameRun.IsOpen("LuckDrawResultWin"));
             Assert.False(GameRun.Find("LuckDrawResultWin", "Go_TenTimeResult").gameObject.activeSelf);
             const string award = "Go_OneTimeResult/Go_Item/";
-            Assert.Equal("3", Label("LuckDrawResultWin", award + "Img_ItemFrame/Img_NumBg/Txt_Num"));
+            Assert.Equal("3", GameRun.Label("LuckDrawResultWin", award + "Img_ItemFrame/Img_NumBg/Txt_Num"));
             GameObject ok = GameRun.Find("LuckDrawResultWin", "Btn_OK").gameObject;
             Assert.False(ok.activeSelf);
             Until(() => GameRun.Find("LuckDrawResultWin", award + "Txt_ItemName").gameObject.activeSelf);
-            Assert.Equal("Experience Book", Label("LuckDrawResultWin", award + "Txt_ItemName"));
+            Assert.Equal("Experience Book", GameRun.Label("LuckDrawResultWin", award + "Txt_ItemName"));
             Until(() => ok.activeSelf);
             Assert.True(GameRun.Find("LuckDrawResultWin", "Btn_Again").gameObject.activeSelf);
-            Assert.Equal("10000", Label("LuckDrawResultWin", "Go_Cost/Txt_Cost"));
+            Assert.Equal("10000", GameRun.Label("LuckDrawResultWin", "Go_Cost/Txt_Cost"));
 
             GameRun.Tap(ok);
             Until(() => !GameRun.IsOpen("LuckDrawResultWin"));
@@ -357,7 +352,7 @@ public class ItemsTests
             Assert.True(GameRun.IsOpen("ResourceWin"));
             Assert.Equal("25000", gold.text);
             Assert.Equal("300", diamonds.text);
-            Assert.Equal("20", Label("GeneralShopWin", "Go_Refresh/Go_CostCurrency/Txt_Num"));
+            Assert.Equal("20", GameRun.Label("GeneralShopWin", "Go_Refresh/Go_CostCurrency/Txt_Num"));
 
             GameRun.Click("GeneralShopWin", "Go_Refresh/BtnRefresh");
             Transform goods = GameRun.Find("GeneralShopWin", "Go_ShopItem/Go_ScrollRect/Go_ShopList");
@@ -377,7 +372,7 @@ public class ItemsTests
 
             GameRun.Tap(goods.GetChild(1).gameObject);
             Until(() => GameRun.IsOpen("GeneralShopPurchaseWin"));
-            Assert.Equal("500", Label("GeneralShopPurchaseWin", "Go_ItemPurchase/Go_Price/Txt_Num"));
+            Assert.Equal("500", GameRun.Label("GeneralShopPurchaseWin", "Go_ItemPurchase/Go_Price/Txt_Num"));
             GameRun.Click("GeneralShopPurchaseWin", "Go_ItemPurchase/Btn_Confirm");
             Until(() => !GameRun.IsOpen("GeneralShopPurchaseWin"));
             List<Good> list = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>().GetGoodListByShopType(ShopType.MysteryShop);
@@ -391,7 +386,7 @@ public class ItemsTests
             Until(() => GameRun.IsOpen("MainWin"));
             LoginTests.LogOut();
             GameRun.EnterCity();
-            Assert.Equal("24500", Label("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount"));
+            Assert.Equal("24500", GameRun.Label("ResourceWin", "Go_Resource/Go_Gold/Txt_GoldCount"));
         });
     }
 
@@ -411,8 +406,8 @@ public class ItemsTests
             PointerEventData finger = new PointerEventData(EventSystem.current);
             ExecuteEvents.Execute(energy, finger, ExecuteEvents.pointerDownHandler);
             Until(() => GameRun.IsOpen("ItemRecoverTipsWin"));
-            Assert.Equal("5min", Label("ItemRecoverTipsWin", "Go_Content/Go_Interval/Txt_Time"));
-            Assert.Equal("Bought today: 0/5", Label("ItemRecoverTipsWin", "Go_Content/Go_Limit/Txt_Limit"));
+            Assert.Equal("5min", GameRun.Label("ItemRecoverTipsWin", "Go_Content/Go_Interval/Txt_Time"));
+            Assert.Equal("Bought today: 0/5", GameRun.Label("ItemRecoverTipsWin", "Go_Content/Go_Limit/Txt_Limit"));
             ExecuteEvents.Execute(energy, finger, ExecuteEvents.pointerUpHandler);
             Until(() => !GameRun.IsOpen("ItemRecoverTipsWin"));
         });

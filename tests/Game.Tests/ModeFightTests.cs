@@ -74,7 +74,7 @@ public class ModeFightTests
             BattleTests.OpenPlayMode("trial");
             GameRun.Frames(120, () => GameRun.IsOpen("TrialsSelectionWin"));
             string poison = "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials2";
-            Assert.Equal("3/3", Label("TrialsSelectionWin", poison + "/Go_Times/Txt_Num"));
+            Assert.Equal("3/3", GameRun.Label("TrialsSelectionWin", poison + "/Go_Times/Txt_Num"));
             Assert.True(GameRun.Find("TrialsSelectionWin", poison + "/Img_Redpoint").gameObject.activeSelf);
             Assert.False(GameRun.Find("TrialsSelectionWin", "Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials0/Img_Redpoint").gameObject.activeSelf);
             GameRun.Tap(GameRun.Find("TrialsSelectionWin", poison).gameObject);
@@ -90,9 +90,9 @@ public class ModeFightTests
             Assert.False(GameRun.Find("TrialsInfoWin", list + "3").gameObject.activeSelf);
 
             GameRun.Tap(GameRun.Find("TrialsInfoWin", list + "1").gameObject);
-            Assert.Equal("Poison Trial", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Title/Txt_Title"));
-            Assert.Equal("3", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
-            Assert.Equal("6", Label("TrialsInfoWin", "Go_TrialsInfo/Go_ItemCost/Txt_CostNum"));
+            Assert.Equal("Poison Trial", GameRun.Label("TrialsInfoWin", "Go_TrialsInfo/Go_Title/Txt_Title"));
+            Assert.Equal("3", GameRun.Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
+            Assert.Equal("6", GameRun.Label("TrialsInfoWin", "Go_TrialsInfo/Go_ItemCost/Txt_CostNum"));
             GameRun.Click("TrialsInfoWin", "Go_TrialsInfo/Btn_Challenge");
             BattleTests.ChooseTeamAndStart();
             FightOnAuto<TrialDungeonStage>();
@@ -102,7 +102,7 @@ public class ModeFightTests
             Assert.True(GameRun.IsOpen("TrialsInfoWin"));
             Assert.True(GameRun.Find("TrialsInfoWin", list + "1/Go_Info/Go_Star/Img_Star2_Grey/Img_Star").gameObject.activeSelf);
             GameRun.Tap(GameRun.Find("TrialsInfoWin", list + "1").gameObject);
-            Assert.Equal("2", Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
+            Assert.Equal("2", GameRun.Label("TrialsInfoWin", "Go_TrialsInfo/Go_Times/Txt_Num"));
         }
         finally
         {
@@ -140,7 +140,7 @@ public class ModeFightTests
             Assert.Equal("Bram", GameRun.Find("AsyncBattleWin", "Go_TeamInfo2/Go_PlayerName/Text_PlayerName").GetComponent<UnityEngine.UI.Text>().text);
             // The stage's entry brings the count down up at five (the arena's runs out at once).
             GameRun.Frames(300, () => GameRun.IsOpen("CountDownWin"));
-            Assert.Equal("5", Label("CountDownWin", "Txt_CountDownNumber"));
+            Assert.Equal("5", GameRun.Label("CountDownWin", "Txt_CountDownNumber"));
 
             GameRun.Frames(1800, () => GameRun.IsOpen("BattleDrawWin"));
             Assert.Equal(PVPCompleteType.AttackerWin, stage.CompleteType.Value);
@@ -170,7 +170,7 @@ public class ModeFightTests
             string wait = "Go_Content/Go_Limit/Go_TimeLeft";
             Assert.True(GameRun.Find("AsyncArenaWin", wait).gameObject.activeSelf);
             GameRun.Click("AsyncArenaWin", wait + "/Btn_Clear");
-            Assert.Equal("Reset the waiting time for 50 diamonds?", Label("ConfirmCancelWin", "Go_MessageBox/Txt_Content"));
+            Assert.Equal("Reset the waiting time for 50 diamonds?", GameRun.Label("ConfirmCancelWin", "Go_MessageBox/Txt_Content"));
             GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
             GameRun.Frames(120, () => !GameRun.Find("AsyncArenaWin", wait).gameObject.activeSelf);
             Assert.False(GameRun.Find("AsyncArenaWin", wait).gameObject.activeSelf);
@@ -199,7 +199,7 @@ public class ModeFightTests
             GameRun.Frames(120, () => GameRun.IsOpen("RobWin"));
             GameRun.Click("RobWin", "Go_Rob/Btn_Record");
             GameRun.Frames(120, () => GameRun.IsOpen("RobRecordWin"));
-            Assert.Equal("Dain", Label("RobRecordWin", "Go_RobRecord/Go_RecordList/Go_Record0/Txt_Name"));
+            Assert.Equal("Dain", GameRun.Label("RobRecordWin", "Go_RobRecord/Go_RecordList/Go_Record0/Txt_Name"));
             Assert.True(GameRun.Find("RobRecordWin", "Go_RobRecord/Go_RecordList/Go_Record0/Img_Kept").gameObject.activeSelf);
             Assert.False(GameRun.Find("RobRecordWin", "Go_RobRecord/Go_RecordList/Go_Record1").gameObject.activeSelf);
             GameRun.Click("RobRecordWin", "Go_RobRecord/Btn_Close");
@@ -208,26 +208,26 @@ public class ModeFightTests
             GameRun.Click("RobWin", "Go_Rob/Btn_Warfree");
             GameRun.Frames(60, () => GameRun.IsOpen("RobAvoidWarWin"));
             string shield = "Go_RobWarFree/Go_WarFreeType/Go_Type1/";
-            Assert.Contains("Shield of Four Hours", Label("RobAvoidWarWin", shield + "Txt_Name"));
-            Assert.Equal("4", Label("RobAvoidWarWin", shield + "Txt_Time"));
-            Assert.Equal("30", Label("RobAvoidWarWin", shield + "Go_Price/Txt_Num"));
+            Assert.Contains("Shield of Four Hours", GameRun.Label("RobAvoidWarWin", shield + "Txt_Name"));
+            Assert.Equal("4", GameRun.Label("RobAvoidWarWin", shield + "Txt_Time"));
+            Assert.Equal("30", GameRun.Label("RobAvoidWarWin", shield + "Go_Price/Txt_Num"));
             GameRun.Click("RobAvoidWarWin", shield + "Btn_Use");
             GameRun.Frames(120, () => GameRun.Find("RobAvoidWarWin", "Go_RobWarFree/Go_TimeLeft").gameObject.activeSelf);
             Assert.True(GameRun.Find("RobAvoidWarWin", "Go_RobWarFree/Go_TimeLeft").gameObject.activeSelf);
             GameRun.Click("RobAvoidWarWin", "Btn_Close");
             GameRun.Frames(2, () => false);
             Assert.True(GameRun.Find("RobWin", "Go_Rob/Go_TimeLeft").gameObject.activeSelf);
-            Assert.StartsWith("00:59:", Label("RobWin", "Go_Rob/Go_TimeLeft/Txt_Num"));
+            Assert.StartsWith("00:59:", GameRun.Label("RobWin", "Go_Rob/Go_TimeLeft/Txt_Num"));
 
             string pyx = "Go_Rob/Go_Shard/Go_Quality_2/";
             GameRun.Tap(GameRun.Find("RobWin", "Go_Rob/Go_TreasureList/Go_Layout").GetChild(0).gameObject);
             GameRun.Tap(GameRun.Find("RobWin", pyx + "Go_Shard_2").gameObject);
             GameRun.Frames(120, () => GameRun.IsOpen("RobPlayerListWin"));
             string players = "Go_RobPlayerList/Go_PlayerList/Go_Player";
-            Assert.Equal("Bram", Label("RobPlayerListWin", players + "0/Txt_Name"));
-            Assert.Equal("60%", Label("RobPlayerListWin", players + "0/Go_Probability/Txt_Num"));
-            Assert.Equal("Cora", Label("RobPlayerListWin", players + "1/Txt_Name"));
-            Assert.Equal("20%", Label("RobPlayerListWin", players + "1/Go_Probability/Txt_Num"));
+            Assert.Equal("Bram", GameRun.Label("RobPlayerListWin", players + "0/Txt_Name"));
+            Assert.Equal("60%", GameRun.Label("RobPlayerListWin", players + "0/Go_Probability/Txt_Num"));
+            Assert.Equal("Cora", GameRun.Label("RobPlayerListWin", players + "1/Txt_Name"));
+            Assert.Equal("20%", GameRun.Label("RobPlayerListWin", players + "1/Go_Probability/Txt_Num"));
             Assert.False(GameRun.Find("RobPlayerListWin", players + "2").gameObject.activeSelf);
 
             int gold = Singleton<CurrencyMgr>.Instance.GoldCount.Value;
@@ -236,9 +236,9 @@ public class ModeFightTests
             GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
             GameRun.Frames(120, () => GameRun.IsOpen("RobBattleWin"));
             Assert.False(GameRun.IsOpen("RobPlayerListWin"));
-            Assert.Equal("Cora", Label("RobBattleWin", "Go_RobBattle/Go_EnemyInfo/Go_Name/Txt_Name"));
+            Assert.Equal("Cora", GameRun.Label("RobBattleWin", "Go_RobBattle/Go_EnemyInfo/Go_Name/Txt_Name"));
             GameRun.Frames(300, () => GameRun.IsOpen("RobVictoryWin"));
-            Assert.Equal("120", Label("RobVictoryWin", "Go_Gold/Txt_Num"));
+            Assert.Equal("120", GameRun.Label("RobVictoryWin", "Go_Gold/Txt_Num"));
             Assert.Equal(gold + 120, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
             GameRun.Click("RobVictoryWin", "Btn_Confirm");
             Assert.False(GameRun.IsOpen("RobBattleWin"));
@@ -257,8 +257,8 @@ public class ModeFightTests
             Assert.False(GameRun.IsOpen("RobPlayerListWin"));
             string rounds = "Go_RobRecord/Go_RecordList/Content/Go_Record";
             GameRun.Frames(60, () => GameRun.Find("RobingWin", rounds + "1").gameObject.activeSelf);
-            Assert.Equal("100", Label("RobingWin", rounds + "0/Go_Gold/Txt_Num"));
-            Assert.Equal("2", Label("RobingWin", rounds + "1/Go_Round/Txt_Times"));
+            Assert.Equal("100", GameRun.Label("RobingWin", rounds + "0/Go_Gold/Txt_Num"));
+            Assert.Equal("2", GameRun.Label("RobingWin", rounds + "1/Go_Round/Txt_Times"));
             GameRun.Click("RobingWin", "Go_RobRecord/Go_ConfirmLayout/Btn_Confirm");
             Assert.False(GameRun.IsOpen("RobingWin"));
             Assert.True(GameRun.IsOpen("RobWin"));
@@ -267,11 +267,6 @@ public class ModeFightTests
         {
             GameRun.End();
         }
-    }
-
-    static string Label(string _window, string _path)
-    {
-        return GameRun.Find(_window, _path).GetComponent<UnityEngine.UI.Text>().text;
     }
 
     // The boss raid's building opens the raid's overview with the boss met, its rules, its lucky
@@ -291,13 +286,13 @@ public class ModeFightTests
             GameRun.Frames(120, () => GameRun.IsOpen("BossInvadeInfoWin"));
             string info = "Go_BossAttackInfo/";
             string boss = info + "Go_BossInfoList/Go_ScrollRect/Content/Go_BossAttackInfoItem0/Go_BossInfo/Txt_Name";
-            GameRun.Frames(30, () => Label("BossInvadeInfoWin", boss) != string.Empty);
-            Assert.Equal("Slime", Label("BossInvadeInfoWin", boss));
+            GameRun.Frames(30, () => GameRun.Label("BossInvadeInfoWin", boss) != string.Empty);
+            Assert.Equal("Slime", GameRun.Label("BossInvadeInfoWin", boss));
             ModesTests.ReadRules("BossInvadeInfoWin", info + "Go_RewardList/Btn_Help", "A summoned boss invades for an hour; its summoner and the players invited fight it together.", 2);
             GameRun.Click("BossInvadeInfoWin", info + "Go_BtnList/Btn_LuckyHero");
             GameRun.Frames(30, () => GameRun.IsOpen("BossInvadeLuckyHeroWin"));
-            Assert.Equal("Aria", Label("BossInvadeLuckyHeroWin", "Go_LuckyHero/Go_HeroList/Go_LuckyHero0/Txt_Name"));
-            Assert.Equal("1.5", Label("BossInvadeLuckyHeroWin", "Go_LuckyHero/Go_HeroList/Go_LuckyHero0/Txt_Ratio"));
+            Assert.Equal("Aria", GameRun.Label("BossInvadeLuckyHeroWin", "Go_LuckyHero/Go_HeroList/Go_LuckyHero0/Txt_Name"));
+            Assert.Equal("1.5", GameRun.Label("BossInvadeLuckyHeroWin", "Go_LuckyHero/Go_HeroList/Go_LuckyHero0/Txt_Ratio"));
             GameRun.Click("BossInvadeLuckyHeroWin", "Go_LuckyHero/Btn_Close");
             GameRun.Click("BossInvadeInfoWin", info + "Go_RewardList/Go_List/Btn_RandomReward");
             GameRun.Frames(30, () => GameRun.IsOpen("BossRandomRewardWin"));
@@ -316,7 +311,7 @@ public class ModeFightTests
             GameRun.Click("BossInvadeConfirmWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
             GameRun.Frames(120, () => GameRun.IsOpen("BossInvadePrepareWin"));
             string leader = "Go_BossInvadePrepare/Go_TeamList/Go_TeamInfo0/Go_TeamEdit/";
-            Assert.Equal("Aria", Label("BossInvadePrepareWin", leader + "Go_PlayerName/Txt_Name"));
+            Assert.Equal("Aria", GameRun.Label("BossInvadePrepareWin", leader + "Go_PlayerName/Txt_Name"));
             GameRun.Click("BossInvadePrepareWin", leader + "Go_BtnList/Btn_TeamEdit");
             BattleTests.ChooseTeam();
             GameRun.Click("TeamEditWin", "Btn_Save");
@@ -326,8 +321,8 @@ public class ModeFightTests
             GameRun.Click("BossInvadePrepareWin", "Go_BossInvadePrepare/Go_TeamList/Go_TeamInfo1/Btn_Invite");
             GameRun.Frames(120, () => GameRun.IsOpen("BossInvadeInviteWin"));
             string invitee = "Go_Invite/Go_ScrollRect/Content/Go_Invitee1/";
-            GameRun.Frames(30, () => Label("BossInvadeInviteWin", invitee + "Go_PlayerInfo/Txt_Name") == "Cora");
-            Assert.Equal("Cora", Label("BossInvadeInviteWin", invitee + "Go_PlayerInfo/Txt_Name"));
+            GameRun.Frames(30, () => GameRun.Label("BossInvadeInviteWin", invitee + "Go_PlayerInfo/Txt_Name") == "Cora");
+            Assert.Equal("Cora", GameRun.Label("BossInvadeInviteWin", invitee + "Go_PlayerInfo/Txt_Name"));
             GameRun.Click("BossInvadeInviteWin", invitee + "Btn_Invite");
             GameRun.Frames(60, () => GameRun.Find("BossInvadeInviteWin", invitee + "Txt_Invited").gameObject.activeSelf);
             Assert.True(GameRun.Find("BossInvadeInviteWin", invitee + "Txt_Invited").gameObject.activeSelf);
@@ -345,7 +340,7 @@ public class ModeFightTests
             GameRun.Frames(900, () => GameRun.IsOpen("BossInvadeVictoryWin"));
             Assert.True(bossActor.IsDead());
             Assert.True(GameRun.IsOpen("BossInvadeVictoryWin"));
-            Assert.Equal("500", Label("BossInvadeVictoryWin", "Go_BossRaid/Go_KillInfo/Txt_Dmg"));
+            Assert.Equal("500", GameRun.Label("BossInvadeVictoryWin", "Go_BossRaid/Go_KillInfo/Txt_Dmg"));
             GameRun.Click("BossInvadeVictoryWin", "Btn_DataStatistics");
             GameRun.Frames(30, () => GameRun.IsOpen("MultiPVEDataWin"));
             Assert.True(GameRun.IsOpen("MultiPVEDataWin"));
@@ -380,7 +375,7 @@ public class ModeFightTests
             NetBattleMgr fight = Singleton<NetBattleMgr>.Instance;
             GameRun.Frames(600, () => Loaded() is MultiDungeonStage && fight.IsStage_GameBegin && GameRun.IsOpen("DuelistBattleWin"));
             Assert.True(GameRun.IsOpen("DuelistBattleWin"));
-            Assert.Equal("Bram", Label("DuelistBattleWin", "Go_TeamInfo2/Go_PlayerInfo/Text_PlayerName"));
+            Assert.Equal("Bram", GameRun.Label("DuelistBattleWin", "Go_TeamInfo2/Go_PlayerInfo/Text_PlayerName"));
             ActorInfo hero = fight.GetNetHero(1).ActorInfo;
             ActorInfo bram = fight.GetNetHero(2).ActorInfo;
             GameRun.Frames(300, () => !hero.Actor.IsInvincible());
@@ -403,11 +398,11 @@ public class ModeFightTests
             Assert.True(bram.IsDead());
             Assert.True(GameRun.IsOpen("AsyncArenaBattleWinWin"));
             GameRun.Frames(600, () => GameRun.Find("AsyncArenaBattleWinWin", "Btn_Quit").gameObject.activeSelf);
-            Assert.Equal("1009", Label("AsyncArenaBattleWinWin", "Go_PeakBattleScoreUp/Go_Current/Txt_CurrentNum"));
+            Assert.Equal("1009", GameRun.Label("AsyncArenaBattleWinWin", "Go_PeakBattleScoreUp/Go_Current/Txt_CurrentNum"));
             GameRun.Click("AsyncArenaBattleWinWin", "Btn_DataStatistics");
             GameRun.Frames(30, () => GameRun.IsOpen("BattleDateInfoWin"));
-            Assert.Equal("Bram", Label("BattleDateInfoWin", "Go_DateInfo/Txt_EnemyName"));
-            Assert.Equal("900", Label("BattleDateInfoWin", "Go_DateInfo/Go_PlayerHero/Go_PlayerHero1/Txt_damage"));
+            Assert.Equal("Bram", GameRun.Label("BattleDateInfoWin", "Go_DateInfo/Txt_EnemyName"));
+            Assert.Equal("900", GameRun.Label("BattleDateInfoWin", "Go_DateInfo/Go_PlayerHero/Go_PlayerHero1/Txt_damage"));
             GameRun.Click("BattleDateInfoWin", "Go_DateInfo/Btn_close");
             GameRun.Click("AsyncArenaBattleWinWin", "Btn_Quit");
             GameRun.Frames(900, () => InTheCity() && GameRun.IsOpen("DuelistMainWin"));

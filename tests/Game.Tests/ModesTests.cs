@@ -19,11 +19,6 @@ public class ModesTests
         Assert.False(GameRun.IsOpen("GeneralRuleDescriptionWin"));
     }
 
-    static string Label(string _window, string _path)
-    {
-        return GameRun.Find(_window, _path).GetComponent<Text>().text;
-    }
-
     // The text of the tip the tips window shows next.
     static string NextTip()
     {
@@ -47,8 +42,8 @@ public class ModesTests
             GameRun.Frames(120, () => GameRun.IsOpen("TowerWin"));
             Assert.True(GameRun.IsOpen("TowerWin"));
             string front = "Go_Bable/Front/";
-            Assert.Equal("2/3", Label("TowerWin", front + "Go_Btn/Go_Reset/Txt_Times"));
-            Assert.Equal("3", Label("TowerWin", front + "Go_Btn/Go_FastPass/Txt_Level"));
+            Assert.Equal("2/3", GameRun.Label("TowerWin", front + "Go_Btn/Go_Reset/Txt_Times"));
+            Assert.Equal("3", GameRun.Label("TowerWin", front + "Go_Btn/Go_FastPass/Txt_Level"));
             Assert.True(GameRun.Find("TowerWin", front + "Go_Btn/Go_FastPass/Btn_FastPass/Img_RedPoint").gameObject.activeSelf);
 
             GameRun.Click("TowerWin", front + "Go_Btn/Go_Reset/Btn_Reset");
@@ -58,7 +53,7 @@ public class ModesTests
             GameRun.Click("TowerWin", front + "Go_Btn/Go_FastPass/Btn_FastPass");
             GameRun.Frames(120, () => GameRun.IsOpen("TowerRushResultWin"));
             string row = "Go_TowerRushResult/Go_RushResult/Go_ScrollList/Content/Go_Result0/";
-            Assert.Equal("Floor 2", Label("TowerRushResultWin", row + "Go_LevelInfoResult/Txt_Time"));
+            Assert.Equal("Floor 2", GameRun.Label("TowerRushResultWin", row + "Go_LevelInfoResult/Txt_Time"));
             Assert.True(GameRun.Find("TowerRushResultWin", row + "Go_LevelInfoResult/Go_Star/Img_Star1/Img_Star").gameObject.activeSelf);
             Assert.False(GameRun.Find("TowerRushResultWin", row + "Go_LevelInfoResult/Go_Star/Img_Star2/Img_Star").gameObject.activeSelf);
             GameRun.Click("TowerRushResultWin", "Go_TowerRushResult/Btn_Confirm");
@@ -67,15 +62,15 @@ public class ModesTests
             // One reset used of three: the second costs 20 diamonds.
             GameRun.Click("TowerWin", front + "Go_Btn/Go_Reset/Btn_Reset");
             Assert.True(GameRun.IsOpen("CostConfirmCancelWin"));
-            Assert.Equal("20", Label("CostConfirmCancelWin", "Go_MessageBox/Go_CostList/Go_Cost_1/Txt_Num"));
+            Assert.Equal("20", GameRun.Label("CostConfirmCancelWin", "Go_MessageBox/Go_CostList/Go_Cost_1/Txt_Num"));
             GameRun.Click("CostConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
-            GameRun.Frames(120, () => Label("TowerWin", front + "Go_Btn/Go_Reset/Txt_Times") == "1/3");
-            Assert.Equal("1/3", Label("TowerWin", front + "Go_Btn/Go_Reset/Txt_Times"));
+            GameRun.Frames(120, () => GameRun.Label("TowerWin", front + "Go_Btn/Go_Reset/Txt_Times") == "1/3");
+            Assert.Equal("1/3", GameRun.Label("TowerWin", front + "Go_Btn/Go_Reset/Txt_Times"));
 
             GameRun.Click("TowerWin", front + "Go_StarResources/Btn_ClearReward");
             GameRun.Frames(120, () => GameRun.Find("TowerWin", front + "Go_FullStarReward").gameObject.activeSelf);
             string milestone = front + "Go_FullStarReward/Go_RewardList/Go_ScrollRect/Content/Go_StarReward0/";
-            Assert.Equal("3", Label("TowerWin", milestone + "Go_StarNum/Txt_Num"));
+            Assert.Equal("3", GameRun.Label("TowerWin", milestone + "Go_StarNum/Txt_Num"));
             Assert.True(GameRun.Find("TowerWin", milestone + "Btn_Receive").gameObject.activeSelf);
         }
         finally
@@ -98,21 +93,21 @@ public class ModesTests
             GameRun.Frames(120, () => GameRun.IsOpen("DuelistMainWin"));
             Assert.True(GameRun.IsOpen("DuelistMainWin"));
             string main = "Go_DuelistMain/";
-            Assert.Equal("1006", Label("DuelistMainWin", main + "Go_PlayerInfo/Go_MyScore/Txt_Num"));
-            Assert.Equal("3", Label("DuelistMainWin", main + "Go_PlayerInfo/Go_MyRank/Txt_Num"));
-            Assert.Equal("20", Label("DuelistMainWin", main + "Go_PlayerInfo/Go_DailyReward/Txt_Num"));
+            Assert.Equal("1006", GameRun.Label("DuelistMainWin", main + "Go_PlayerInfo/Go_MyScore/Txt_Num"));
+            Assert.Equal("3", GameRun.Label("DuelistMainWin", main + "Go_PlayerInfo/Go_MyRank/Txt_Num"));
+            Assert.Equal("20", GameRun.Label("DuelistMainWin", main + "Go_PlayerInfo/Go_DailyReward/Txt_Num"));
             Assert.True(GameRun.Find("DuelistMainWin", main + "Go_TitleAndStar/Go_Star/Img_Star1/Img_Star1").GetComponent<Image>().enabled);
             Assert.False(GameRun.Find("DuelistMainWin", main + "Go_TitleAndStar/Go_Star/Img_Star2/Img_Star2").GetComponent<Image>().enabled);
             ReadRules("DuelistMainWin", main + "Btn_RuleDescription", "A duel matches you against a player of a similar score; a win raises your score, a loss lowers it.", 2);
 
             GameRun.Click("DuelistMainWin", main + "Go_TitleAndStar/Btn_Title");
             GameRun.Frames(60, () => GameRun.IsOpen("DuelistRewardWin"));
-            Assert.Equal("1100", Label("DuelistRewardWin", "Go_HighestScore/Txt_Num"));
+            Assert.Equal("1100", GameRun.Label("DuelistRewardWin", "Go_HighestScore/Txt_Num"));
             string titles = "Go_RewardList/Content/Go_Title";
-            Assert.Equal("Duelist", Label("DuelistRewardWin", titles + "1/Txt_Name"));
-            Assert.Equal("100", Label("DuelistRewardWin", titles + "1/Go_Reward/Txt_Num0"));
+            Assert.Equal("Duelist", GameRun.Label("DuelistRewardWin", titles + "1/Txt_Name"));
+            Assert.Equal("100", GameRun.Label("DuelistRewardWin", titles + "1/Go_Reward/Txt_Num0"));
             Assert.False(GameRun.Find("DuelistRewardWin", titles + "1/Go_Bg_Unactivated").gameObject.activeSelf);
-            Assert.Equal("2000", Label("DuelistRewardWin", titles + "2/Go_ScoreRequired/Txt_Num"));
+            Assert.Equal("2000", GameRun.Label("DuelistRewardWin", titles + "2/Go_ScoreRequired/Txt_Num"));
             Assert.True(GameRun.Find("DuelistRewardWin", titles + "2/Go_Bg_Unactivated").gameObject.activeSelf);
             Assert.False(GameRun.Find("DuelistRewardWin", titles + "3").gameObject.activeSelf);
             GameRun.Click("DuelistRewardWin", "Btn_Close");
@@ -120,11 +115,11 @@ public class ModesTests
             // The duelists' ranking: the server's duelists by rank with their scores.
             GameRun.Click("DuelistMainWin", main + "Go_BtnList/Go_Rank/Btn_Rank");
             GameRun.Frames(120, () => GameRun.IsOpen("GeneralRankWin"));
-            Assert.Equal("3", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            Assert.Equal("3", GameRun.Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
             string rows = "Go_RankList/Content/Go_Rank";
-            Assert.Equal("Bram", Label("GeneralRankWin", rows + "0/Go_Group/Txt_Name"));
-            Assert.Equal("1200", Label("GeneralRankWin", rows + "1/Go_Group/Go_Layout/Txt_Score"));
-            Assert.Equal("Aria", Label("GeneralRankWin", rows + "2/Go_Group/Txt_Name"));
+            Assert.Equal("Bram", GameRun.Label("GeneralRankWin", rows + "0/Go_Group/Txt_Name"));
+            Assert.Equal("1200", GameRun.Label("GeneralRankWin", rows + "1/Go_Group/Go_Layout/Txt_Score"));
+            Assert.Equal("Aria", GameRun.Label("GeneralRankWin", rows + "2/Go_Group/Txt_Name"));
             Assert.False(GameRun.Find("GeneralRankWin", rows + "3").gameObject.activeSelf);
         }
         finally
@@ -147,15 +142,15 @@ public class ModesTests
             BattleTests.OpenChapter(1, 2);
             ChapterBiz chapters = SingletonMonoBehaviour<WorldMapEnviroMgr>.Instance.mChapterBiz;
             // Chapter 1 is the newest: its two stages count three stars each.
-            Assert.Equal("6", Label("ChapterMapWin", "Btn_StarReward/Txt_Num"));
+            Assert.Equal("6", GameRun.Label("ChapterMapWin", "Btn_StarReward/Txt_Num"));
 
             GameRun.Click("ChapterMapWin", "Btn_StarReward");
             GameRun.Frames(60, () => GameRun.IsOpen("StageStarRewardWin"));
             string chest = "Go_StageStarReward/Go_Reward/";
-            Assert.Equal("6/3", Label("StageStarRewardWin", chest + "Go_Star/Txt_Num"));
+            Assert.Equal("6/3", GameRun.Label("StageStarRewardWin", chest + "Go_Star/Txt_Num"));
             GameRun.Click("StageStarRewardWin", chest + "Btn_Receive");
-            GameRun.Frames(120, () => Label("StageStarRewardWin", chest + "Go_Star/Txt_Num") == "6/6");
-            Assert.Equal("6/6", Label("StageStarRewardWin", chest + "Go_Star/Txt_Num"));
+            GameRun.Frames(120, () => GameRun.Label("StageStarRewardWin", chest + "Go_Star/Txt_Num") == "6/6");
+            Assert.Equal("6/6", GameRun.Label("StageStarRewardWin", chest + "Go_Star/Txt_Num"));
             GameRun.Click("StageStarRewardWin", "Go_StageStarReward/Btn_Back");
             Assert.True(GameRun.IsOpen("ChapterMapWin"));
 
@@ -165,9 +160,9 @@ public class ModesTests
             GameRun.Tap(building);
             GameRun.Frames(60, () => GameRun.IsOpen("StageInfoWin"));
             string info = "Go_StageInfo/Go_Stageinfo/";
-            Assert.Equal("The Second Gate", Label("StageInfoWin", info + "Img_title/Txt_stagename"));
+            Assert.Equal("The Second Gate", GameRun.Label("StageInfoWin", info + "Img_title/Txt_stagename"));
             Assert.True(GameRun.Find("StageInfoWin", info + "Img_Star3/Img_").gameObject.activeSelf);
-            Assert.Equal("Clear within 60 seconds", Label("StageInfoWin", info + "Go_Condition2/Txt_Condition"));
+            Assert.Equal("Clear within 60 seconds", GameRun.Label("StageInfoWin", info + "Go_Condition2/Txt_Condition"));
             Assert.Equal(2, chapters.mChapterData.GetCurChallengeId().Value);
 
             // Energy, level and unlock allow the stage: the windows close for the team edit.
@@ -198,26 +193,26 @@ public class ModesTests
             Assert.True(GameRun.IsOpen("ArenaBgWin"));
             Assert.True(GameRun.IsOpen("AsyncArenaWin"));
             string player = "Go_Content/Go_PlayerInfo/";
-            Assert.Equal("12", Label("AsyncArenaWin", player + "Go_RankInfo/Go_Rank/Go_RankNum/Txt_PlayRankNum"));
-            Assert.Equal("40", Label("AsyncArenaWin", player + "Go_RankReward/Go_Reward_1/Txt_Num"));
+            Assert.Equal("12", GameRun.Label("AsyncArenaWin", player + "Go_RankInfo/Go_Rank/Go_RankNum/Txt_PlayRankNum"));
+            Assert.Equal("40", GameRun.Label("AsyncArenaWin", player + "Go_RankReward/Go_Reward_1/Txt_Num"));
             string opponents = "Go_Content/Go_TargetInfo/OpponentInfoRect/Go_OpponentInfoRoot/Go_Target_Win_AsyncArena_";
             // Cora is a grade above the player: her grade shows in place of her name and rank.
-            Assert.Equal("Silver", Label("AsyncArenaWin", opponents + "0/Txt_Name"));
+            Assert.Equal("Silver", GameRun.Label("AsyncArenaWin", opponents + "0/Txt_Name"));
             Assert.False(GameRun.Find("AsyncArenaWin", opponents + "0/Go_Rank").gameObject.activeSelf);
-            Assert.Equal("Rank up first", Label("AsyncArenaWin", opponents + "0/Btn_Fight/Text_Fight"));
-            Assert.Equal("Dain", Label("AsyncArenaWin", opponents + "1/Txt_Name"));
-            Assert.Equal("5", Label("AsyncArenaWin", opponents + "2/Go_Rank/Txt_RankNum"));
-            Assert.Equal("Fight", Label("AsyncArenaWin", opponents + "2/Btn_Fight/Text_Fight"));
-            Assert.Equal(Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value.ToString(), Label("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Txt_LimitNum"));
+            Assert.Equal("Rank up first", GameRun.Label("AsyncArenaWin", opponents + "0/Btn_Fight/Text_Fight"));
+            Assert.Equal("Dain", GameRun.Label("AsyncArenaWin", opponents + "1/Txt_Name"));
+            Assert.Equal("5", GameRun.Label("AsyncArenaWin", opponents + "2/Go_Rank/Txt_RankNum"));
+            Assert.Equal("Fight", GameRun.Label("AsyncArenaWin", opponents + "2/Btn_Fight/Text_Fight"));
+            Assert.Equal(Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value.ToString(), GameRun.Label("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Txt_LimitNum"));
             ReadRules("AsyncArenaWin", "Btn_RuleDescription", "Fight an opponent ranked above you to take their rank when you win.", 3);
 
             // The rank button lists the arena's ranking from the server, the player's rank with it.
             GameRun.Click("AsyncArenaWin", player + "Go_Function/Go_Rank/Btn_Rank");
             GameRun.Frames(120, () => GameRun.IsOpen("GeneralRankWin"));
-            Assert.Equal("12", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
-            Assert.Equal("Bronze", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_Score/Txt_CurOwnNum"));
-            Assert.Equal("Cora", Label("GeneralRankWin", "Go_RankList/Content/Go_Rank0/Go_Group/Txt_Name"));
-            Assert.Equal("5", Label("GeneralRankWin", "Go_RankList/Content/Go_Rank1/Go_Group/Txt_Rank"));
+            Assert.Equal("12", GameRun.Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            Assert.Equal("Bronze", GameRun.Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_Score/Txt_CurOwnNum"));
+            Assert.Equal("Cora", GameRun.Label("GeneralRankWin", "Go_RankList/Content/Go_Rank0/Go_Group/Txt_Name"));
+            Assert.Equal("5", GameRun.Label("GeneralRankWin", "Go_RankList/Content/Go_Rank1/Go_Group/Txt_Rank"));
             // The back key closes it.
             Input.PressKey(KeyCode.Escape);
             GameRun.Frames(30, () => !GameRun.IsOpen("GeneralRankWin"));
@@ -241,12 +236,12 @@ public class ModesTests
             GameRun.Click("AsyncArenaWin", bram + "Go_TeamIcon/Img_TeamFrame");
             GameRun.Frames(30, () => GameRun.IsOpen("AsyncArenaTeamInfoWin"));
             string team = "Go_TeamInfo/";
-            Assert.Equal("Bram", Label("AsyncArenaTeamInfoWin", team + "Go_Player/Txt_Name"));
-            Assert.Equal("10", Label("AsyncArenaTeamInfoWin", team + "Go_Player/Go_TeamLevel/Txt_TeamLevel"));
-            Assert.Equal("5", Label("AsyncArenaTeamInfoWin", team + "Go_Player/Go_Rank/Txt_RankNum"));
-            Assert.Equal("900", Label("AsyncArenaTeamInfoWin", team + "Go_Player/Go_Power/Txt_PowerNum"));
+            Assert.Equal("Bram", GameRun.Label("AsyncArenaTeamInfoWin", team + "Go_Player/Txt_Name"));
+            Assert.Equal("10", GameRun.Label("AsyncArenaTeamInfoWin", team + "Go_Player/Go_TeamLevel/Txt_TeamLevel"));
+            Assert.Equal("5", GameRun.Label("AsyncArenaTeamInfoWin", team + "Go_Player/Go_Rank/Txt_RankNum"));
+            Assert.Equal("900", GameRun.Label("AsyncArenaTeamInfoWin", team + "Go_Player/Go_Power/Txt_PowerNum"));
             Assert.True(GameRun.Find("AsyncArenaTeamInfoWin", team + "Go_HeroList/Go_Hero0").gameObject.activeSelf);
-            Assert.Equal("10", Label("AsyncArenaTeamInfoWin", team + "Go_HeroList/Go_Hero0/HeroHeadPortraitCtrl/Go_Level/Txt_Level"));
+            Assert.Equal("10", GameRun.Label("AsyncArenaTeamInfoWin", team + "Go_HeroList/Go_Hero0/HeroHeadPortraitCtrl/Go_Level/Txt_Level"));
             Assert.False(GameRun.Find("AsyncArenaTeamInfoWin", team + "Go_HeroList/Go_Hero1").gameObject.activeSelf);
             GameRun.Click("AsyncArenaTeamInfoWin", team + "Btn_Close");
             Assert.False(GameRun.IsOpen("AsyncArenaTeamInfoWin"));
@@ -258,14 +253,14 @@ public class ModesTests
             GameRun.Click("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Btn_LimitAdd");
             GameRun.Frames(30, () => GameRun.IsOpen("AsyncArenaPurchaseWin"));
             string purchase = "Go_AsyncArenaPurchase/";
-            Assert.Equal("20", Label("AsyncArenaPurchaseWin", purchase + "Go_Content/Txt_Num"));
-            Assert.Equal("5 left", Label("AsyncArenaPurchaseWin", purchase + "Go_ButtonGrid/Btn_Ensure/Go_TimeLeft/Txt_TimeLeftTimes"));
+            Assert.Equal("20", GameRun.Label("AsyncArenaPurchaseWin", purchase + "Go_Content/Txt_Num"));
+            Assert.Equal("5 left", GameRun.Label("AsyncArenaPurchaseWin", purchase + "Go_ButtonGrid/Btn_Ensure/Go_TimeLeft/Txt_TimeLeftTimes"));
             GameRun.Click("AsyncArenaPurchaseWin", purchase + "Go_ButtonGrid/Btn_Ensure");
             GameRun.Frames(120, () => !GameRun.IsOpen("AsyncArenaPurchaseWin"));
             Assert.False(GameRun.IsOpen("AsyncArenaPurchaseWin"));
             GameRun.Frames(60, () => Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond) == diamonds - 20);
             Assert.Equal(fights + 1, Singleton<CharacterMgr>.Instance.PvpRefreshNum.Value);
-            Assert.Equal((fights + 1).ToString(), Label("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Txt_LimitNum"));
+            Assert.Equal((fights + 1).ToString(), GameRun.Label("AsyncArenaWin", "Go_Content/Go_Limit/Go_Times/Txt_LimitNum"));
             Assert.Equal(diamonds - 20, Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond));
 
             // The vigor's add button buys the convenient shop's vigor: its price, what it gives and
@@ -273,14 +268,14 @@ public class ModesTests
             int vigor = Singleton<CurrencyMgr>.Instance.Vigor.Value;
             GameRun.Click("AsyncArenaWin", "Go_Top/Go_Vigor/Img_Base");
             GameRun.Frames(30, () => GameRun.IsOpen("PurchaseWin"));
-            Assert.Equal("Spend 20 diamonds for 10 vigor?", Label("PurchaseWin", "Go_Buy/Txt_Buy"));
-            Assert.Equal("0/5", Label("PurchaseWin", "Go_Buy/Go_Limit/Txt_Num"));
+            Assert.Equal("Spend 20 diamonds for 10 vigor?", GameRun.Label("PurchaseWin", "Go_Buy/Txt_Buy"));
+            Assert.Equal("0/5", GameRun.Label("PurchaseWin", "Go_Buy/Go_Limit/Txt_Num"));
             GameRun.Click("PurchaseWin", "Go_Buy/Btn_Confirm");
             GameRun.Frames(120, () => !GameRun.IsOpen("PurchaseWin") && Singleton<CurrencyMgr>.Instance.Vigor.Value == vigor + 10);
             Assert.False(GameRun.IsOpen("PurchaseWin"));
-            Assert.Equal((vigor + 10) + "/" + Singleton<CurrencyMgr>.Instance.VigorUpperLimit.Value, Label("AsyncArenaWin", "Go_Top/Go_Vigor/Txt_Num"));
-            GameRun.Frames(60, () => Label("AsyncArenaWin", "Go_Top/Go_Diamond/Txt_Num") == (diamonds - 40).ToString());
-            Assert.Equal((diamonds - 40).ToString(), Label("AsyncArenaWin", "Go_Top/Go_Diamond/Txt_Num"));
+            Assert.Equal((vigor + 10) + "/" + Singleton<CurrencyMgr>.Instance.VigorUpperLimit.Value, GameRun.Label("AsyncArenaWin", "Go_Top/Go_Vigor/Txt_Num"));
+            GameRun.Frames(60, () => GameRun.Label("AsyncArenaWin", "Go_Top/Go_Diamond/Txt_Num") == (diamonds - 40).ToString());
+            Assert.Equal((diamonds - 40).ToString(), GameRun.Label("AsyncArenaWin", "Go_Top/Go_Diamond/Txt_Num"));
         }
         finally
         {

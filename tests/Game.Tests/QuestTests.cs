@@ -15,11 +15,6 @@ public class QuestTests
         GameRun.Frames(20, () => false);
     }
 
-    static string Label(string _window, string _path)
-    {
-        return GameRun.Find(_window, _path).GetComponent<Text>().text;
-    }
-
     // In the world the quests open from the main window's menu on the daily tab, the daily quest
     // the login's counts have completed having its reward to claim; the last chest of the day's
     // points, not reached, shows its rewards, each of which tells of its item while held down.
@@ -37,19 +32,19 @@ public class QuestTests
             GameRun.Frames(60, () => GameRun.IsOpen("QuestWin") && GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeInHierarchy);
             Assert.True(GameRun.IsOpen("QuestWin"));
             Assert.True(GameRun.Find("QuestWin", "Go_Dialog/Go_DailyQuestDialogBox").gameObject.activeSelf);
-            Assert.Equal("Daily Battles", Label("QuestWin", row + "Go_Name/Txt_Name"));
+            Assert.Equal("Daily Battles", GameRun.Label("QuestWin", row + "Go_Name/Txt_Name"));
             Assert.True(GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeSelf);
 
             GameRun.Click("QuestWin", "Go_Dialog/Go_DailyQuestDialogBox/Go_QuestRewardList/Go_Reward4/Btn_Reward");
             GameRun.Frames(30, () => GameRun.IsOpen("QuestRewardPreviewWin"));
             string slot = "Go_RewardPreview/Go_List/Go_Reward0";
-            Assert.Equal("5", Label("QuestRewardPreviewWin", slot + "/Txt_Count"));
+            Assert.Equal("5", GameRun.Label("QuestRewardPreviewWin", slot + "/Txt_Count"));
             Assert.False(GameRun.Find("QuestRewardPreviewWin", "Go_RewardPreview/Go_List/Go_Reward1").gameObject.activeSelf);
             GameObject item = GameRun.Find("QuestRewardPreviewWin", slot).gameObject;
             ExecuteEvents.Execute(item, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
             GameRun.Frames(30, () => GameRun.IsOpen("PressTipsWin"));
-            Assert.Equal("Experience Book", Label("PressTipsWin", "Go_Content/Go_Info/Go_ItemInfo/Txt_ItemName"));
-            Assert.Equal("Gives a hero experience.", Label("PressTipsWin", "Go_Content/Go_Info/Go_Content/Txt_Content"));
+            Assert.Equal("Experience Book", GameRun.Label("PressTipsWin", "Go_Content/Go_Info/Go_ItemInfo/Txt_ItemName"));
+            Assert.Equal("Gives a hero experience.", GameRun.Label("PressTipsWin", "Go_Content/Go_Info/Go_Content/Txt_Content"));
             ExecuteEvents.Execute(item, new PointerEventData(EventSystem.current), ExecuteEvents.pointerUpHandler);
             Assert.False(GameRun.IsOpen("PressTipsWin"));
             GameRun.Click("QuestRewardPreviewWin", "EmptyCloseResponser");
@@ -57,17 +52,17 @@ public class QuestTests
             Assert.False(GameRun.IsOpen("QuestRewardPreviewWin"));
 
             GameRun.Click("QuestWin", "Go_Quest/Go_ButtonList/Btn_MainLine");
-            GameRun.Frames(60, () => GameRun.Find("QuestWin", "Go_Dialog/Go_MainQuestDialogBox").gameObject.activeSelf && Label("QuestWin", row + "Go_Name/Txt_Name") == "Growing Team");
-            Assert.Equal("Growing Team", Label("QuestWin", row + "Go_Name/Txt_Name"));
+            GameRun.Frames(60, () => GameRun.Find("QuestWin", "Go_Dialog/Go_MainQuestDialogBox").gameObject.activeSelf && GameRun.Label("QuestWin", row + "Go_Name/Txt_Name") == "Growing Team");
+            Assert.Equal("Growing Team", GameRun.Label("QuestWin", row + "Go_Name/Txt_Name"));
             Assert.True(GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeSelf);
             Assert.False(GameRun.Find("QuestWin", "Go_Dialog/Go_DailyQuestDialogBox").gameObject.activeSelf);
 
             QuestModel model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>();
             int books = Singleton<ItemManager>.Instance.GetItemNum(1001);
             GameRun.Click("QuestWin", row + "Btn_Reward");
-            GameRun.Frames(120, () => model.GetQuestList(QuestType.mainLine).Contains(2) && Label("QuestWin", row + "Go_Name/Txt_Name") == "Seasoned Team");
+            GameRun.Frames(120, () => model.GetQuestList(QuestType.mainLine).Contains(2) && GameRun.Label("QuestWin", row + "Go_Name/Txt_Name") == "Seasoned Team");
             Assert.Equal(books + 1, Singleton<ItemManager>.Instance.GetItemNum(1001));
-            Assert.Equal("Seasoned Team", Label("QuestWin", row + "Go_Name/Txt_Name"));
+            Assert.Equal("Seasoned Team", GameRun.Label("QuestWin", row + "Go_Name/Txt_Name"));
             Assert.True(GameRun.Find("QuestWin", row + "Btn_Reward").gameObject.activeSelf);
             GameRun.Click("QuestWin", "Btn_Back");
             GameRun.Frames(60, () => GameRun.IsOpen("MainWin"));
@@ -96,21 +91,21 @@ public class QuestTests
             GameRun.Frames(900, () => GameRun.IsOpen("MainWin") && model.GetWaitForShowAchievementList().Count == 0 && !GameRun.IsOpen("AchievementShowWin"));
             Assert.Empty(model.GetWaitForShowAchievementList());
             Assert.False(GameRun.IsOpen("AchievementShowWin"));
-            Assert.Equal("First Summon", Label("AchievementShowWin", "Go_AchievementShow/Txt_Name"));
+            Assert.Equal("First Summon", GameRun.Label("AchievementShowWin", "Go_AchievementShow/Txt_Name"));
 
             OpenMenu();
             GameRun.Click("MainWin", "Go_Menu/Msk_DisplayArea/Grid/Btn_Achievement");
             GameRun.Frames(60, () => GameRun.IsOpen("AchievementWin") && GameRun.Find("AchievementWin", "Go_Achievement/Go_AchievementOverView").gameObject.activeSelf);
             Assert.True(GameRun.IsOpen("AchievementWin"));
             string overview = "Go_Achievement/Go_AchievementOverView/Go_AchievementPandect/";
-            Assert.Equal("0/30", Label("AchievementWin", overview + "Txt_AchievementProgress"));
+            Assert.Equal("0/30", GameRun.Label("AchievementWin", overview + "Txt_AchievementProgress"));
             Assert.False(GameRun.Find("AchievementWin", overview + "Btn_Reward").gameObject.activeSelf);
             Assert.True(GameRun.Find("AchievementWin", "Go_Achievement/Go_ToggleList/Tog_Toggle1/Img_RedPoint").gameObject.activeSelf);
 
             GameRun.Click("AchievementWin", "Go_Achievement/Go_ToggleList/Tog_Toggle1");
             string row = "Go_Achievement/Go_AchievementList/Go_AchievementScrollRect/Go_Content/Go_Achievement0/";
             GameRun.Frames(60, () => GameRun.Find("AchievementWin", row + "Btn_Reward").gameObject.activeInHierarchy);
-            Assert.Equal("1", Label("AchievementWin", row + "Go_ItemList/Txt_Num0"));
+            Assert.Equal("1", GameRun.Label("AchievementWin", row + "Go_ItemList/Txt_Num0"));
             Assert.False(GameRun.Find("AchievementWin", row + "Txt_Times").gameObject.activeSelf);
 
             int books = Singleton<ItemManager>.Instance.GetItemNum(1001);
@@ -118,13 +113,13 @@ public class QuestTests
             GameRun.Frames(120, () => model.GetQuestList(QuestType.achievement).Contains(202) && GameRun.Find("AchievementWin", row + "Txt_Times").gameObject.activeInHierarchy);
             Assert.Equal(books + 1, Singleton<ItemManager>.Instance.GetItemNum(1001));
             Assert.Equal(new List<int> { 202 }, model.GetQuestList(QuestType.achievement));
-            Assert.Equal("1/10", Label("AchievementWin", row + "Txt_Times"));
+            Assert.Equal("1/10", GameRun.Label("AchievementWin", row + "Txt_Times"));
             Assert.False(GameRun.Find("AchievementWin", row + "Btn_Reward").gameObject.activeSelf);
             Assert.Equal(10, model.CurrentAchievementPoint);
 
             GameRun.Click("AchievementWin", "Go_Achievement/Go_ToggleList/Tog_Toggle0");
             GameRun.Frames(60, () => GameRun.Find("AchievementWin", overview + "Btn_Reward").gameObject.activeInHierarchy);
-            Assert.Equal("10/30", Label("AchievementWin", overview + "Txt_AchievementProgress"));
+            Assert.Equal("10/30", GameRun.Label("AchievementWin", overview + "Txt_AchievementProgress"));
             GameRun.Click("AchievementWin", overview + "Btn_Reward");
             GameRun.Frames(120, () => model.nextAchievementPoint == 30);
             Assert.Equal(30, model.nextAchievementPoint);
@@ -163,7 +158,7 @@ public class QuestTests
             GameRun.Frames(60, () => GameRun.IsOpen("StoryModeWin"));
             Assert.True(GameRun.IsOpen("StoryModeWin"));
             Text line = GameRun.Find("StoryModeWin", "Go_Dialog/Go_Left/Txt_Dialog").GetComponent<Text>();
-            Assert.Equal("Aria", Label("StoryModeWin", "Go_Dialog/Go_Left/Go_ActorName/Txt_ActorName"));
+            Assert.Equal("Aria", GameRun.Label("StoryModeWin", "Go_Dialog/Go_Left/Go_ActorName/Txt_ActorName"));
             Assert.False(GameRun.Find("StoryModeWin", "Go_Dialog/Go_Right").gameObject.activeSelf);
             GameRun.Frames(2, () => false);
             Assert.True(line.text.Length < "The gate is just ahead. Stay close.".Length);
@@ -173,7 +168,7 @@ public class QuestTests
             GameObject window = Singleton<UIWindowController>.Instance.GetWindowGameObject("StoryModeWin");
             GameRun.Tap(window);
             Assert.False(GameRun.Find("StoryModeWin", "Go_Dialog/Go_Left").gameObject.activeSelf);
-            Assert.Equal("Slime", Label("StoryModeWin", "Go_Dialog/Go_Right/Go_ActorName/Txt_ActorName"));
+            Assert.Equal("Slime", GameRun.Label("StoryModeWin", "Go_Dialog/Go_Right/Go_ActorName/Txt_ActorName"));
             Text reply = GameRun.Find("StoryModeWin", "Go_Dialog/Go_Right/Txt_Dialog").GetComponent<Text>();
             GameRun.Frames(120, () => reply.text == "None shall pass the First Gate!");
             Assert.Equal("None shall pass the First Gate!", reply.text);

@@ -12,11 +12,6 @@ public class SocialTests
         ItemsTests.Until(_done);
     }
 
-    static string Label(string _window, string _path)
-    {
-        return GameRun.Find(_window, _path).GetComponent<Text>().text;
-    }
-
     static void Type(string _window, string _path, string _text)
     {
         GameRun.Find(_window, _path).GetComponent<InputField>().text = _text;
@@ -83,14 +78,14 @@ public class SocialTests
         {
             OpenManagement();
             Assert.True(GameRun.IsOpen("GuildNavigationWin"));
-            Assert.Equal("Oaks", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
+            Assert.Equal("Oaks", GameRun.Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
             GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildRename");
             Until(() => GameRun.IsOpen("GuildRenameWin"));
-            Assert.Equal("100", Label("GuildRenameWin", "Go_GuildRename/Go_GuildInfo/Go_GuildRenameCost/Txt_Cost"));
+            Assert.Equal("100", GameRun.Label("GuildRenameWin", "Go_GuildRename/Go_GuildInfo/Go_GuildRenameCost/Txt_Cost"));
             Type("GuildRenameWin", "Go_GuildRename/Go_GuildInfo/Go_GuildName/Ipf_Account", "Lamps");
             GameRun.Click("GuildRenameWin", "Go_GuildRename/Btn_GuildRename");
             Until(() => !GameRun.IsOpen("GuildRenameWin") && GameRun.IsOpen("GuildManagementHingeWin"));
-            Assert.Equal("Lamps", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
+            Assert.Equal("Lamps", GameRun.Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
             Assert.Equal(200, Singleton<CurrencyMgr>.Instance.DiamondCount.Value);
         });
     }
@@ -108,7 +103,7 @@ public class SocialTests
             Type("GuildTextEditWin", "Go_GuildTextEdit/Go_Edit/Ipf_Account", "Meet at dawn");
             GameRun.Click("GuildTextEditWin", "Go_GuildTextEdit/Go_Btn/Btn_Confirm");
             Until(() => !GameRun.IsOpen("GuildTextEditWin") && GameRun.IsOpen("GuildManagementHingeWin"));
-            Assert.Equal("Meet at dawn", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_Announcement/Txt_Declaration"));
+            Assert.Equal("Meet at dawn", GameRun.Label("GuildBaseInfoWin", "Go_GuildInfo/Go_Announcement/Txt_Declaration"));
 
             GameRun.Click("GuildManagementHingeWin", "Go_Btn/Btn_GuildLimitEdit");
             Until(() => GameRun.IsOpen("GuildlimitEditWin"));
@@ -137,8 +132,8 @@ public class SocialTests
             Until(() => GameRun.IsOpen("GuildLogWin"));
             Assert.False(GameRun.IsOpen("GuildBaseInfoWin"));
             const string rows = "Go_LogList/Go_LogScrollRect/Content/Go_Log";
-            Assert.Equal("Dara is now a vice leader.", Label("GuildLogWin", rows + "0/Txt_Content"));
-            Assert.Equal("Cato is now the leader.", Label("GuildLogWin", rows + "1/Txt_Content"));
+            Assert.Equal("Dara is now a vice leader.", GameRun.Label("GuildLogWin", rows + "0/Txt_Content"));
+            Assert.Equal("Cato is now the leader.", GameRun.Label("GuildLogWin", rows + "1/Txt_Content"));
             Assert.False(GameRun.Find("GuildLogWin", rows + "2").gameObject.activeSelf);
         });
     }
@@ -154,12 +149,12 @@ public class SocialTests
             GameRun.Click("GuildNavigationWin", "Go_ButtonList/Button_2");
             Until(() => GameRun.IsOpen("GuildJoinRequestManageWin"));
             const string rows = "Go_ApplyList/Go_ApplyList/Content/Go_Request";
-            Assert.Equal("Dara", Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
-            Assert.Equal("600", Label("GuildJoinRequestManageWin", rows + "1/Go_Group/Txt_Power"));
+            Assert.Equal("Dara", GameRun.Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
+            Assert.Equal("600", GameRun.Label("GuildJoinRequestManageWin", rows + "1/Go_Group/Txt_Power"));
 
             GameRun.Click("GuildJoinRequestManageWin", rows + "0/Go_Group/Go_Manage/Btn_Pass");
             Until(() => !GameRun.Find("GuildJoinRequestManageWin", rows + "1").gameObject.activeSelf);
-            Assert.Equal("Eve", Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
+            Assert.Equal("Eve", GameRun.Label("GuildJoinRequestManageWin", rows + "0/Go_Group/Txt_Name"));
 
             GameRun.Click("GuildJoinRequestManageWin", rows + "0/Go_Group/Go_Manage/Btn_Refuse");
             Until(() => !GameRun.Find("GuildJoinRequestManageWin", rows + "0").gameObject.activeSelf);
@@ -198,18 +193,18 @@ public class SocialTests
         InTheGuildHall(() =>
         {
             OpenTheGuild();
-            Assert.Equal("3/20", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_LevelLimit"));
-            Assert.Equal("Member", Label("GuildBaseInfoWin", MemberRow("Cato") + "Txt_Job"));
+            Assert.Equal("3/20", GameRun.Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_LevelLimit"));
+            Assert.Equal("Member", GameRun.Label("GuildBaseInfoWin", MemberRow("Cato") + "Txt_Job"));
             GameRun.Click("GuildBaseInfoWin", MemberRow("Cato") + "Go_TeamIcon/Btn_Operation");
             Assert.False(GameRun.Find("GuildBaseInfoWin", "Go_PlayerMenu/Go_OperationMenu/Btn_Normal").gameObject.activeSelf);
             Confirmed("Btn_SetElite");
-            Until(() => Label("GuildBaseInfoWin", MemberRow("Cato") + "Txt_Job") == "Elite");
+            Until(() => GameRun.Label("GuildBaseInfoWin", MemberRow("Cato") + "Txt_Job") == "Elite");
             Assert.False(GameRun.Find("GuildBaseInfoWin", "Go_PlayerMenu").gameObject.activeSelf);
 
             GameRun.Click("GuildBaseInfoWin", MemberRow("Bran") + "Go_TeamIcon/Btn_Operation");
             Confirmed("Btn_Demise");
-            Until(() => Label("GuildBaseInfoWin", MemberRow("Bran") + "Txt_Job") == "Leader");
-            Assert.Equal("Member", Label("GuildBaseInfoWin", MemberRow("Aria") + "Txt_Job"));
+            Until(() => GameRun.Label("GuildBaseInfoWin", MemberRow("Bran") + "Txt_Job") == "Leader");
+            Assert.Equal("Member", GameRun.Label("GuildBaseInfoWin", MemberRow("Aria") + "Txt_Job"));
             Assert.False(GameRun.Find("GuildBaseInfoWin", "Go_GuildInfo/Btn_Edit").gameObject.activeSelf);
         });
     }
@@ -226,7 +221,7 @@ public class SocialTests
             GameRun.Click("GuildSceneWin", "Go_Navigation/Go_Mask/Grid/Btn_Function_02");
             Until(() => GameRun.IsOpen("GuildMutualHelpResultWin"));
             const string result = "Go_GuildMutualHelpResult/Go_Result/";
-            Assert.Equal("3/10", Label("GuildMutualHelpResultWin", result + "Go_Info/Go_Hero/Slider_Shard/Txt_HeroShard"));
+            Assert.Equal("3/10", GameRun.Label("GuildMutualHelpResultWin", result + "Go_Info/Go_Hero/Slider_Shard/Txt_HeroShard"));
             Transform log = GameRun.Find("GuildMutualHelpResultWin", result + "Go_Log/Go_Content/Go_Content");
             Assert.Equal("Bran", log.GetChild(0).Find("Txt_Name").GetComponent<Text>().text);
             Assert.Equal("X2", log.GetChild(0).Find("Txt_Static").GetComponent<Text>().text);
@@ -234,10 +229,10 @@ public class SocialTests
             Until(() => !GameRun.IsOpen("GuildMutualHelpResultWin"));
 
             const string bran = "Go_Content/Go_Hero/Go_HeroList/Content/Go_Help0/Go_Group/";
-            Assert.Equal("Bran", Label("GuildMutualHelpWin", bran + "Go_Player/Txt_OtherPlay"));
-            Assert.Equal("2/10", Label("GuildMutualHelpWin", bran + "Go_Get/Slider_Shard/Txt_Shard"));
+            Assert.Equal("Bran", GameRun.Label("GuildMutualHelpWin", bran + "Go_Player/Txt_OtherPlay"));
+            Assert.Equal("2/10", GameRun.Label("GuildMutualHelpWin", bran + "Go_Get/Slider_Shard/Txt_Shard"));
             GameRun.Click("GuildMutualHelpWin", bran + "Go_Have/Btn_Giving");
-            Until(() => Label("GuildMutualHelpWin", bran + "Go_Get/Slider_Shard/Txt_Shard") == "3/10");
+            Until(() => GameRun.Label("GuildMutualHelpWin", bran + "Go_Get/Slider_Shard/Txt_Shard") == "3/10");
 
             Assert.False(GameRun.Find("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Go_Time").gameObject.activeSelf);
             GameRun.Click("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Btn_NeedHelp_Hero");
@@ -245,15 +240,15 @@ public class SocialTests
             GameRun.Click("GuildMutualHelpHeroSelectWin", "Go_Content/Go_Hero/Go_HeroList/Content/Go_Line0/Go_Group_0");
             Until(() => !GameRun.IsOpen("GuildMutualHelpHeroSelectWin"));
             Assert.True(GameRun.Find("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Go_Time").gameObject.activeSelf);
-            Assert.Equal("02:00:00", Label("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Go_Time/Txt_HeroTime"));
+            Assert.Equal("02:00:00", GameRun.Label("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Hero/Go_Time/Txt_HeroTime"));
 
             GameRun.Click("GuildMutualHelpWin", "Go_Content/Go_ToggleList/Toggle_Chests");
             const string cato = "Go_Content/Go_Chest/Go_ChestList/Content/Go_Chest0/Go_Group/";
             Until(() => GameRun.Find("GuildMutualHelpWin", "Go_Content/Go_Chest").gameObject.activeSelf);
-            Assert.Equal("Cato", Label("GuildMutualHelpWin", cato + "Go_Player/Txt_OtherPlay"));
-            Assert.Equal("1/3", Label("GuildMutualHelpWin", cato + "Go_Get/Slider_Shard/Txt_Shard"));
+            Assert.Equal("Cato", GameRun.Label("GuildMutualHelpWin", cato + "Go_Player/Txt_OtherPlay"));
+            Assert.Equal("1/3", GameRun.Label("GuildMutualHelpWin", cato + "Go_Get/Slider_Shard/Txt_Shard"));
             GameRun.Click("GuildMutualHelpWin", cato + "Go_Time/Btn_Giving");
-            Until(() => Label("GuildMutualHelpWin", cato + "Go_Get/Slider_Shard/Txt_Shard") == "2/3");
+            Until(() => GameRun.Label("GuildMutualHelpWin", cato + "Go_Get/Slider_Shard/Txt_Shard") == "2/3");
 
             // The chests the player may ask help with are listed from the chest tab.
             GameRun.Click("GuildMutualHelpWin", "Go_Content/Go_NeedHelp_Chest/Btn_NeedHelp_Hero");
@@ -294,9 +289,9 @@ public class SocialTests
             GameRun.Click("GuildCreateWin", "Go_GuildCreate/Btn_GuildCreate");
             InTheHall();
             OpenTheGuild();
-            Assert.Equal("Lanterns", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
-            Assert.Equal("1/20", Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_LevelLimit"));
-            Assert.Equal("Leader", Label("GuildBaseInfoWin", MemberRow("Aria") + "Txt_Job"));
+            Assert.Equal("Lanterns", GameRun.Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Name/Txt_Name"));
+            Assert.Equal("1/20", GameRun.Label("GuildBaseInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_LevelLimit"));
+            Assert.Equal("Leader", GameRun.Label("GuildBaseInfoWin", MemberRow("Aria") + "Txt_Job"));
         });
     }
 
@@ -314,13 +309,13 @@ public class SocialTests
             GameRun.Click("GuildNotJoinWin", "Go_GuildNotJoin/Go_Btn/Btn_GuildJoin");
             Until(() => GameRun.IsOpen("GuildApplyListWin"));
             const string oaks = "Go_RankList/Content/Go_Guild0";
-            Assert.Equal("Oaks", Label("GuildApplyListWin", oaks + "/Go_Group/Txt_Name"));
+            Assert.Equal("Oaks", GameRun.Label("GuildApplyListWin", oaks + "/Go_Group/Txt_Name"));
             Assert.False(GameRun.Find("GuildApplyListWin", oaks + "/Go_Group/Img_Applyed").gameObject.activeSelf);
             Assert.False(GameRun.Find("GuildApplyListWin", "Go_RankList/Content/Go_Guild1").gameObject.activeSelf);
 
             GameRun.Click("GuildApplyListWin", oaks);
             Until(() => GameRun.IsOpen("GuildInfoWin"));
-            Assert.Equal("5/30", Label("GuildInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_Number"));
+            Assert.Equal("5/30", GameRun.Label("GuildInfoWin", "Go_GuildInfo/Go_GuildBaseInfo/Go_Number/Txt_Number"));
             GameRun.Click("GuildInfoWin", "Go_Btn/Btn_Apply");
             Until(() => GameRun.Find("GuildInfoWin", "Go_Btn/Btn_Cancel").gameObject.activeSelf);
             Assert.False(GameRun.Find("GuildInfoWin", "Go_Btn/Btn_Apply").gameObject.activeSelf);
@@ -328,7 +323,7 @@ public class SocialTests
             Assert.True(GameRun.Find("GuildApplyListWin", oaks + "/Go_Group/Img_Applyed").gameObject.activeSelf);
             GameRun.Click("GuildApplyListWin", "Go_Search/Btn_FilterApplied");
             Until(() => GameRun.Find("GuildApplyListWin", "Go_Search/Btn_FilterAll").gameObject.activeSelf);
-            Assert.Equal("Oaks", Label("GuildApplyListWin", oaks + "/Go_Group/Txt_Name"));
+            Assert.Equal("Oaks", GameRun.Label("GuildApplyListWin", oaks + "/Go_Group/Txt_Name"));
         });
     }
 
@@ -364,7 +359,7 @@ public class SocialTests
             Type("GuildJobRenameWin", "Go_GuildJobRename/Go_JobList/Go_Normal/Ipf_Name", "Squire");
             GameRun.Click("GuildJobRenameWin", "Go_GuildJobRename/Btn_Confirm");
             Until(() => !GameRun.IsOpen("GuildJobRenameWin") && GameRun.IsOpen("GuildManagementHingeWin"));
-            Assert.Equal("Squire", Label("GuildBaseInfoWin", MemberRow("Cato") + "Txt_Job"));
+            Assert.Equal("Squire", GameRun.Label("GuildBaseInfoWin", MemberRow("Cato") + "Txt_Job"));
         });
     }
 
@@ -411,9 +406,9 @@ public class SocialTests
             const string row = "Go_FriendItem/Go_FriendPanel/Go_FriendList/Content/Go_Friend0/";
             Until(() => GameRun.IsOpen("FriendListWin") && GameRun.Find("FriendListWin", row).gameObject.activeInHierarchy);
             Assert.False(GameRun.IsOpen("MainWin"));
-            Assert.Equal("Cato", Label("FriendListWin", row + "Go_PlayerName/Txt_Name"));
-            Assert.Equal("14", Label("FriendListWin", row + "Go_PlayerIcon/Txt_Level"));
-            Assert.Equal("1/50", Label("FriendListWin", "Go_Edit/Txt_TimeNum"));
+            Assert.Equal("Cato", GameRun.Label("FriendListWin", row + "Go_PlayerName/Txt_Name"));
+            Assert.Equal("14", GameRun.Label("FriendListWin", row + "Go_PlayerIcon/Txt_Level"));
+            Assert.Equal("1/50", GameRun.Label("FriendListWin", "Go_Edit/Txt_TimeNum"));
 
             GameRun.Click("FriendListWin", row + "Go_BtnContact/Btn_Donate");
             Until(() => Tipped("Energy sent."));
@@ -429,7 +424,7 @@ public class SocialTests
             Until(() => GameRun.Find("FriendListWin", "Go_FriendItem/Go_FriendPanel/Go_Search").gameObject.activeSelf);
             Type("FriendListWin", "Go_FriendItem/Go_FriendPanel/Go_Search/Go_SearchPlayerName/Input_Field", "Bran");
             GameRun.Click("FriendListWin", "Go_FriendItem/Go_FriendPanel/Go_Search/Go_SearchPlayerName/Btn_Search");
-            Until(() => GameRun.Find("FriendListWin", row).gameObject.activeInHierarchy && Label("FriendListWin", row + "Go_PlayerName/Txt_Name") == "Bran");
+            Until(() => GameRun.Find("FriendListWin", row).gameObject.activeInHierarchy && GameRun.Label("FriendListWin", row + "Go_PlayerName/Txt_Name") == "Bran");
             GameRun.Click("FriendListWin", row + "Go_BtnAdd/Btn_Add");
             Until(() => !GameRun.Find("FriendListWin", row).gameObject.activeInHierarchy);
 
@@ -457,7 +452,7 @@ public class SocialTests
             GameRun.Click("MainWin", "Btn_Chat");
             Until(() => GameRun.IsOpen("WorldChatWin"));
             Assert.Equal("Hello all", ChatLine(0, false));
-            Assert.Equal("Bran", Label("WorldChatWin", "Go_ChatList/Content/Go_PlayerChat0/Go_PlayerChat_L_For_ChatWin/Img_ChatBg/Go_Info/Go_PlayerInfo/Txt_PlayerName"));
+            Assert.Equal("Bran", GameRun.Label("WorldChatWin", "Go_ChatList/Content/Go_PlayerChat0/Go_PlayerChat_L_For_ChatWin/Img_ChatBg/Go_Info/Go_PlayerInfo/Txt_PlayerName"));
 
             GameRun.Click("WorldChatWin", "Go_Input/Btn_Send");
             Until(() => Tipped("Type a message first."));
@@ -486,8 +481,8 @@ public class SocialTests
             Until(() => !GameRun.IsOpen("ChatPlayerInfoWin") && ChatLine(0, false) == "Need shards?");
             Assert.True(GameRun.Find("WorldChatWin", "Go_Channel/Tog_Private").GetComponent<Toggle>().isOn);
             const string contacts = "Go_FriendList/Content/Go_ChatFriend";
-            Assert.Equal("Cato", Label("WorldChatWin", contacts + "0/Txt_PlayerName"));
-            Assert.Equal("Bran", Label("WorldChatWin", contacts + "1/Txt_PlayerName"));
+            Assert.Equal("Cato", GameRun.Label("WorldChatWin", contacts + "0/Txt_PlayerName"));
+            Assert.Equal("Bran", GameRun.Label("WorldChatWin", contacts + "1/Txt_PlayerName"));
             Assert.True(GameRun.Find("WorldChatWin", contacts + "1/Img_CheckMark").gameObject.activeSelf);
 
             Type("WorldChatWin", "Go_Input/Ipf_Content", "Yes please");
@@ -522,12 +517,12 @@ public class SocialTests
 
             GameRun.Tap(hello.gameObject);
             Until(() => !hello.Find("Go_Mail/Go_Item/Img_RedPoint").gameObject.activeSelf);
-            Assert.Equal("Welcome.", Label("MailBoxWin", "Go_MailContent/Txt_Content"));
+            Assert.Equal("Welcome.", GameRun.Label("MailBoxWin", "Go_MailContent/Txt_Content"));
             Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent/Btn_Get").gameObject.activeSelf);
 
             GameRun.Tap(list.GetChild(0).gameObject);
-            Assert.Equal("A book for the road.", Label("MailBoxWin", "Go_MailContent/Txt_Content"));
-            Assert.Equal("2", Label("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item0/Img_NumBase/Txt_ItemNum"));
+            Assert.Equal("A book for the road.", GameRun.Label("MailBoxWin", "Go_MailContent/Txt_Content"));
+            Assert.Equal("2", GameRun.Label("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item0/Img_NumBase/Txt_ItemNum"));
             Assert.False(GameRun.Find("MailBoxWin", "Go_MailContent/Go_ItemList/Go_Item1").gameObject.activeSelf);
             GameRun.Click("MailBoxWin", "Go_MailContent/Btn_Get");
             Until(() => !list.GetChild(1).gameObject.activeSelf);
@@ -563,10 +558,10 @@ public class SocialTests
             TapBuilding(BuildingType.Rank);
             Until(() => GameRun.IsOpen("GeneralRankWin"));
             const string row = "Go_RankList/Content/Go_Rank0/Go_Group/";
-            Assert.Equal("Bran", Label("GeneralRankWin", row + "Txt_Name"));
-            Assert.Equal("3000", Label("GeneralRankWin", row + "Go_Layout/Txt_Score"));
-            Assert.Equal("2", Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
-            Assert.Equal("Power", Label("GeneralRankWin", "Go_Header/Go_GeneralHeader/Txt_GeneralHeaderText"));
+            Assert.Equal("Bran", GameRun.Label("GeneralRankWin", row + "Txt_Name"));
+            Assert.Equal("3000", GameRun.Label("GeneralRankWin", row + "Go_Layout/Txt_Score"));
+            Assert.Equal("2", GameRun.Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+            Assert.Equal("Power", GameRun.Label("GeneralRankWin", "Go_Header/Go_GeneralHeader/Txt_GeneralHeaderText"));
             Assert.False(GameRun.Find("GeneralRankWin", "Go_RankList/Content/Go_Rank2").gameObject.activeSelf);
 
             string[][] tabs =
@@ -580,13 +575,13 @@ public class SocialTests
             foreach (string[] tab in tabs)
             {
                 GameRun.Click("GeneralRankWin", "Go_Toggle_Rank/Go_ScrollRect/Go_ToggleGroup/" + tab[0]);
-                Until(() => Label("GeneralRankWin", row + "Txt_Name") == tab[1]);
+                Until(() => GameRun.Label("GeneralRankWin", row + "Txt_Name") == tab[1]);
                 Assert.Equal(tab[2] != null, GameRun.Find("GeneralRankWin", row + "Go_Layout/Txt_Score").gameObject.activeSelf);
                 if (tab[2] != null)
                 {
-                    Assert.Equal(tab[2], Label("GeneralRankWin", row + "Go_Layout/Txt_Score"));
+                    Assert.Equal(tab[2], GameRun.Label("GeneralRankWin", row + "Go_Layout/Txt_Score"));
                 }
-                Assert.Equal(tab[3], Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
+                Assert.Equal(tab[3], GameRun.Label("GeneralRankWin", "Go_AsyncArenaInfo/Go_Layout/Go_MyRank/Txt_MyRankNum"));
             }
         });
     }
