@@ -21,9 +21,9 @@ public class AIAction_Controller : AIAction_BranchNode
     public override BaseActorAINode Copy()
     {
         AIAction_Controller copy = new AIAction_Controller();
-        copy.SetCondition(this.Condition);
-        copy.SetAction(this.CndSucceedNode, true);
-        copy.SetAction(this.CndFailedNode, false);
+        copy.SetCondition(this.Condition == null ? null : this.Condition.Copy() as AIConditionNode);
+        copy.SetAction(this.CndSucceedNode == null ? null : this.CndSucceedNode.Copy() as AIActionNode, true);
+        copy.SetAction(this.CndFailedNode == null ? null : this.CndFailedNode.Copy() as AIActionNode, false);
         return copy;
     }
     //==================================================
