@@ -25,7 +25,7 @@ public class AIAction_FarFrom : AIActionNode
 
     protected override bool DoExecuteAction()
     {
-        ActionCmd cmd= ActionCmd.FarmFrom(ActorObj.AI.FaromPos, ActorObj.ActorRadius, 7);
+        ActionCmd cmd= ActionCmd.FarmFrom(ActorObj.AI.FaromPos, ActorObj.ActorRadius, Radius);
         // The command is queued with waitForFinish set, so the move runs to completion.
         cmd.waitForFinish = true;
         ActorObj.PushAct(cmd);
