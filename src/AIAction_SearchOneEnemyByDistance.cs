@@ -150,15 +150,12 @@ public class AIAction_SearchOneEnemyByDistance : AIActionNode
         Keylist.Clear();
         Keylist.AddRange(ActorData.EnmityList.Keys);
         // Drops enmity entries for units no longer in range. Keylist is a snapshot so entries can
-        // be removed while iterating, but j runs to the shrinking EnmityList.Count.
-        for (int i = 0; i < actorListwithin.Count; i++)
+        // be removed while iterating.
+        for (int j = 0; j < Keylist.Count; j++)
         {
-            for (int j = 0; j < ActorData.EnmityList.Count; j++)
+            if (!actorListwithin.Contains(Keylist[j]))
             {
-                if (!actorListwithin.Contains(Keylist[j]))
-                {
-                    ActorData.EnmityList.Remove(Keylist[j]);
-                }
+                ActorData.EnmityList.Remove(Keylist[j]);
             }
         }
 
@@ -210,6 +207,10 @@ public class AIAction_SearchOneEnemyByDistance : AIActionNode
                         {
                             ActorObj.TargetActor = targetother.Actor;
                         }
+                    }
+                    else if (targetother != null && isCanattack(targetother.Actor))
+                    {
+                        ActorObj.TargetActor = targetother.Actor;
                     }
                 }
                 else
