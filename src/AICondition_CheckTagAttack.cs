@@ -39,6 +39,7 @@ public class AICondition_CheckTagAttack : AIConditionNode
         this.IsBoss = _IsBoss;
         this.IsPveDT = _IsPveDT;
         this.IsUgcDT = _IsUgcDT;
+        this.IsUgcBuild = _IsUgcBuild;
 
         this.IsDps = _IsDps;
         this.IsTank = _IsTank;
@@ -87,8 +88,7 @@ public class AICondition_CheckTagAttack : AIConditionNode
             {
                 continue;
             }
-            // IsPveDT decides DefendTower. IsUgcDT is never read here, and the constructor never
-            // assigns IsUgcBuild, so a constructed node keeps IsUgcBuild false and drops every
+            // IsPveDT decides DefendTower. IsUgcDT is never read here, and IsUgcBuild decides
             // UGCBuild.
             if ((actorListwithin[i].ActorType == EActorType.DefendTower) && this.IsPveDT == false)
             {
