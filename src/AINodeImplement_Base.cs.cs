@@ -166,11 +166,11 @@ public abstract class AIActionNode : BaseActorAINode
         }
 
         // When control moves to a different action node, the previous node gets its completed hook
-        // and then its enter hook.
+        // and the new node gets its enter hook.
         if (ActorData.Actor.AI.CurActionNode != null && !object.ReferenceEquals(ActorData.Actor.AI.CurActionNode, this))
         {
             ActorData.Actor.AI.CurActionNode.DoExecuteActionCompleted();
-            ActorData.Actor.AI.CurActionNode.DoExecuteEnter();
+            this.DoExecuteEnter();
         }
 
         // The current action is recorded before the state check, so a blocked action still becomes
