@@ -526,13 +526,15 @@ public class AchievementWin : UIBaseWindow,IEscapeClickHandler
             // floating point.
             sldTotalPoint.value = currentPoint / (float)totalPoint;
 
-            // The reward is looked up by the next threshold; a reward with one item only changes
-            // the first slot, so the second slot keeps its old icon and count.
+            // The reward is looked up by the next threshold; a reward with one item hides the
+            // second slot.
             RefAchievementPointReward reward = RefAchievementPointReward.GetRefData(_nextPoint);
             //Get Award
             RefUniformItem item = RefUniformItem.GetRefdata(reward.rewardId[0]);
             RefIcon.SetSprite(imgRewardId01, item.Icon);
             txtRewardNum01.text = reward.rewardNum[0].ToString();
+            imgRewardId02.gameObject.SetActive(reward.rewardId.Count > 1);
+            txtRewardNum02.gameObject.SetActive(reward.rewardId.Count > 1);
 
             if (reward.rewardId.Count > 1)
             {
@@ -611,6 +613,8 @@ public class AchievementWin : UIBaseWindow,IEscapeClickHandler
             RefUniformItem item = RefUniformItem.GetRefdata(reward.rewardId[0]);
             RefIcon.SetSprite(imgRewardId01, item.Icon);
             txtRewardNum01.text = reward.rewardNum[0].ToString();
+            imgRewardId02.gameObject.SetActive(reward.rewardId.Count > 1);
+            txtRewardNum02.gameObject.SetActive(reward.rewardId.Count > 1);
 
             if (reward.rewardId.Count > 1)
             {
