@@ -436,10 +436,8 @@ public class ActorActionCtrl : ActionController
                 comboAttackSequenceDict[0] = actor.ActorData.Refdata.normalAttack[0];
                 comboAttackSequenceDict[actor.ActorData.Refdata.normalAttack[actor.ActorData.Refdata.normalAttack.Count - 1]] = 0;
             }
-            // This loop reads normalAttack.Count outside the null check above, so a null list
-            // throws here on first use. An empty list leaves the map empty, and every lookup then
-            // returns 0.
-            for (int i = 1; i < actor.ActorData.Refdata.normalAttack.Count; i++)
+            // A null or empty list leaves the map empty, and every lookup then returns 0.
+            for (int i = 1; actor.ActorData.Refdata.normalAttack != null && i < actor.ActorData.Refdata.normalAttack.Count; i++)
             {
                 comboAttackSequenceDict[actor.ActorData.Refdata.normalAttack[i - 1]] = actor.ActorData.Refdata.normalAttack[i];
             }
