@@ -212,7 +212,7 @@ public class ActorAttackedDeal : UnderAttackDealwithBase
         ActorInfo casterInfo = _attackInfo.casterActorInfo;
         #region 受伤者处理
         // The last argument is true when the skill phase counts as a combo.
-        actor.NetDealHurt(result.hurt, result.superArmorDamage, result.attackResult, _attackInfo.result.enhanceDamageBuffId, !(_attackInfo.skillPhaseInfo.ComboCount == 0));
+        actor.NetDealHurt(result.hurt, result.superArmorDamage, result.attackResult, _attackInfo.result.enhanceDamageBuffId, _attackInfo.skillPhaseInfo != null && !(_attackInfo.skillPhaseInfo.ComboCount == 0));
         if (actor.IsDead())
         {
             result.hitEffect = EHitEffect.KnockDead;
@@ -434,7 +434,7 @@ public class ActorAttackedDeal : UnderAttackDealwithBase
 
 
         // 天霸强制表现成 普通受击
-        if (_attackInfo.skillInfo.Force && actorCache.GetCurrentAnimatorState() is TeamSkillState && actorCache.ActorState == EActorBodyState.KnockFly)
+        if (_attackInfo.skillInfo != null && _attackInfo.skillInfo.Force && actorCache.GetCurrentAnimatorState() is TeamSkillState && actorCache.ActorState == EActorBodyState.KnockFly)
         {
             // A forced skill hitting a knocked-flying actor during a team skill is shown as a
             // juggle instead.
@@ -506,9 +506,9 @@ public class ActorAttackedDeal : UnderAttackDealwithBase
         Vector3 vHitPos = _attackInfo.hitPos;
 
         // The first shield found wins, in this order: hit, mag, phy, phyMag, sArm.
-        ShieldEffect shieldEffectInfo = actorCache.ActorData.ShieldMgr.Get(ShieldType.hit);
+        ShieldEffect shieldEffectInfo = actorCache.ActorData != null ? actorCache.ActorData.ShieldMgr.Get(ShieldType.hit) : null;
 
-        if (shieldEffectInfo == null)
+        if (shieldEffectInfo == null && actorCache.ActorData != null)
         {
             shieldEffectInfo = actorCache.ActorData.ShieldMgr.Get(ShieldType.mag);
             if (shieldEffectInfo == null)
