@@ -312,6 +312,11 @@ public class ActorBuffManager
         {
             // greenBase reads the current value of the property being changed; otherwise the
             // pre-battle value of RefProperty is used.
+            // The group's previous delta is reverted first so the current value excludes it.
+            if (groupId2BuffValeDict.ContainsKey(groupId))
+            {
+                DelBuffEffect(groupId);
+            }
             refPropertyVal = target.Properties.Get(changePlayerPerperty).Value;
         }
         else
