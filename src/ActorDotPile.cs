@@ -110,6 +110,10 @@ public class ActorDotPile
             interval = refDotType.Interval * 0.001f;
         }
         ShowDotStartEffect(RefBuffEffect.GetRefData(refDotType.DotEffectId));
+        if (amy != null)
+        {
+            amy(dot);
+        }
     }
 
     /// <summary>
