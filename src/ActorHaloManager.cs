@@ -74,8 +74,7 @@ public class ActorHaloManager
         for (int i = 0; i < haloList.Count; i++)
         {
             // One halo per id. For the same type, a higher typeLv replaces the existing halo in
-            // place; a lower or equal one is dropped only if it is met first, otherwise it is
-            // appended.
+            // place; a lower or equal one is dropped.
             if (haloList[i].refdata.id == _haloId)
             {
                 return;
@@ -87,6 +86,7 @@ public class ActorHaloManager
                     haloList[i].ReSetHalo(parent, _caster, _haloId);
                     return;
                 }
+                return;
             }
         }
         haloList.Add(new Halo(parent, _caster, _haloId));
