@@ -754,6 +754,7 @@ public class ActorInfo
                 }
 
                 // dot
+                findBuff = false;
                 for (int i = 0; i < _skillPhase.BuffSetForDot.Count; i++)
                 {
                     foreach (int buffID in BuffMgr.BuffDict.Keys)
