@@ -126,11 +126,12 @@ public class ActorShieldManager
     }
 
     /// <summary>
-    /// Removes at most one shield per group. A group emptied by Remove is deleted from the
-    /// dictionary while this enumerator is still live.
+    /// Removes at most one shield per group. Matches are collected first and removed after the
+    /// enumeration ends.
     /// </summary>
     public void RemoveWithID(int _shield_id)
     {
+        List<ShieldEffect> found = new List<ShieldEffect>();
         Dictionary<int, List<ShieldEffect>>.Enumerator enumerator = __Id2Shield.GetEnumerator();
         while (enumerator.MoveNext())
         {
@@ -139,10 +140,14 @@ public class ActorShieldManager
             {
                 if (list[i].RefData.id == _shield_id)
                 {
-                    Remove(list[i]);
+                    found.Add(list[i]);
                     break;
                 }
             }
+        }
+        for (int i = 0; i < found.Count; ++i)
+        {
+            Remove(found[i]);
         }
     }
     public void Remove(ShieldEffect _shield)
