@@ -203,6 +203,10 @@ public class ActorSkillInfo
                 }
             }
         }
+        if (SkillCD > 0 && Refdata.CumulativeTimes > 1)
+        {
+            return GetLeftUseSkillTimes(_now) > 0;
+        }
         float leftTime = GetLeftSkillCDTime(_now, _extra);
         return leftTime <= 0;
     }
