@@ -282,8 +282,8 @@ public class SkillMovementState : AnimatorState, ICatGameInputHandler, IAnimatio
     }
     protected override void Exit(State _exit, State _enter)
     {
-        // The enter and exit arguments are passed to the base in swapped order.
-        base.Exit(_enter, _exit);
+        // The enter and exit arguments are passed to the base in the order received.
+        base.Exit(_exit, _enter);
         
         // Undoes the collision ignore that a following dash may have set in OnSkillEvent.
         actorCache.IgnoreUnitCollisions(false);
@@ -476,7 +476,9 @@ public class NetSkillMovementState : AnimatorState, ICatGameInputHandler, IAnima
     }
     protected override void Exit(State _enter, State _exit)
     {
-		// Skips the exit work when no dash was started, so a stale v_destPos is never applied.
+        base.Exit(_enter, _exit);
+        
+		// Skips the dash exit work when no dash was started, so a stale v_destPos is never applied.
 		if(!b_init)
         {
             return;
@@ -484,7 +486,8 @@ public class NetSkillMovementState : AnimatorState, ICatGameInputHandler, IAnima
         
         b_init = false;
         
-        base.Exit(_enter, _exit);
+        // Undoes the collision ignore that a following dash may have set in OnSkillEvent.
+        actorCache.IgnoreUnitCollisions(false);
         
         // Forces the final position even when the state is left early.
         actorCache.Position = v_destPos; 
