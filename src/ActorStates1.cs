@@ -373,7 +373,7 @@ public class TornadoState : AnimatorState, ICatGameInputHandler,ICatMoveHandler,
                 }
             }
             
-            if(m_CurrentTarget != null && !m_CurrentTarget.ActorData.IsDead())
+            if(m_CurrentTarget != null && m_CurrentTarget.ActorData != null && !m_CurrentTarget.ActorData.IsDead())
             {
                 // SkillMoveSpeed_f is scaled by 10000, the same scale as Distance_f.
                 float skillMoveSpeed = m_RefSkill.SkillMoveSpeed_f * 0.0001f;
