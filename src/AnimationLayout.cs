@@ -68,6 +68,7 @@ public class AnimationLayout : MonoBehaviour {
         // Includes inactive children so that index refers to the full sibling order, not only the
         // visible children.
         List<Transform> childList = GetChildList(true);
+        childList.Remove(trans);
 
         // An index at or past the end appends the child.
         if (index < childList.Count) {
