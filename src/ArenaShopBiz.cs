@@ -58,9 +58,9 @@ public class ArenaShopBiz : CatBizBase
         else
         {
             mCurShowGoodList = mIShopData.GetArenaBonusGoodList();
-            // Sorts the bonus list by GoodBuyCondVal in descending order. This comparer never
-            // returns 0, even for equal values or an item compared with itself.
-            mCurShowGoodList.Sort(delegate(Good good1, Good good2) { return good1.GoodBuyCondVal <= good2.GoodBuyCondVal ? 1 : -1; });   
+            // Sorts the bonus list by GoodBuyCondVal in descending order. This comparer
+            // returns 0 for equal values.
+            mCurShowGoodList.Sort(delegate(Good good1, Good good2) { return good2.GoodBuyCondVal.CompareTo(good1.GoodBuyCondVal); });   
         }
         // The list is assigned before the rack value changes, so rack subscribers read the new
         // goods.

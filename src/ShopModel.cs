@@ -434,18 +434,10 @@ public class ShopModel : IShopData,IPersistent
                 // This sorts the stored bonus list in place, not a copy, so later reads through
                 // GetArenaBonusGoodList see it sorted too.
                 var arenaBonusGoods = GetArenaBonusGoodList();
-                // The comparer never returns 0, even for equal values or the same item, so the
-                // order of items with equal GoodBuyCondVal is not fixed.
+                // Ascending by GoodBuyCondVal; the comparer returns 0 for equal values.
                 arenaBonusGoods.Sort((good1, good2) =>
 				{                    
-					if (good1.GoodBuyCondVal > good2.GoodBuyCondVal)
-					{
-						return 1;
-					}
-					else
-					{
-						return -1;
-					}
+					return good1.GoodBuyCondVal.CompareTo(good2.GoodBuyCondVal);
 				});
 				// 飞贼的奖励是有序的
 				goods.AddRange(arenaBonusGoods);
