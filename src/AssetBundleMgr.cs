@@ -74,12 +74,19 @@ public class AssetBundleMgr : Singleton<AssetBundleMgr> {
                 yield break;
             }
 
-            // When a block size is given, the bundle is opened from file again even if the earlier
-            // call already returned it.
-            ab = AssetBundle.CreateFromFile(verInfo.GetLoadUrl());
+            // When a block size is given, the bundle is opened from file only if the earlier
+            // call did not return it.
+            bool openFromFile = ab == null;
+            if (openFromFile)
+            {
+                ab = AssetBundle.CreateFromFile(verInfo.GetLoadUrl());
+            }
             if (ab != null)
             {
-                UnLoadAssetBundle.Instance.saveLocalAssetBundle(shortUrl, string.Empty, string.Empty, ab, true, false);
+                if (openFromFile)
+                {
+                    UnLoadAssetBundle.Instance.saveLocalAssetBundle(shortUrl, string.Empty, string.Empty, ab, true, false);
+                }
 
                 if (processFunc != null)
                 {
@@ -175,12 +182,12 @@ public class AssetBundleMgr : Singleton<AssetBundleMgr> {
             yield break;
         }
 		T asset = null;
-		// An empty name is reported, but the method then goes on to an asynchronous load, so the
-		// callback may run twice.
+		// An empty name is reported and the callback receives null.
 		if(_name == string.Empty)
 		{
             CatDebugger.LogError("Co_LoadAsset Failed to load name = '' from " + _shortUrl);
             _onComplete(asset);
+            yield break;
         }
 		AssetBundleRequest co = ab.LoadAsync(_name, typeof(T));
 		yield return co;
@@ -196,7 +203,11 @@ public class AssetBundleMgr : Singleton<AssetBundleMgr> {
 	{
         
         AssetBundle ab = LoadAssetBundleFormLocal(_shortUrl,true);
-        // The bundle is not null-checked here, so a missing bundle throws.
+        // A missing bundle returns null.
+        if (null == ab)
+        {
+            return null;
+        }
         AssetBundleRequest cor = ab.LoadAsync(_name, typeof(T));
         return cor;
 	}

@@ -628,9 +628,9 @@ public class UIWindowController : Singleton<UIWindowController>
                 AssetBundleRequest req = Singleton<LocalAssetMgr>.Instance.Load_UIPrefabAsync(pathName);
 
 
-                // An already-finished request calls back at once, without caching the asset. The
-                // callback's prefab-dictionary check then fails and nothing opens.
-                if (req.isDone)
+                // A missing or already-finished request calls back at once, without caching the
+                // asset. The callback's prefab-dictionary check then fails and nothing opens.
+                if (req == null || req.isDone)
                 {
                     if (_callback != null)
                     {
