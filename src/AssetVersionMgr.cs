@@ -178,6 +178,7 @@ public class AssetVersionMgr : Singleton<AssetVersionMgr>
     {
         mAssetVersionTxtVersion = _versionNum;
         mCurrentCDNURLIndex = 0;
+        mIsUsedAllCDNURL = false;
         if (!string.IsNullOrEmpty(_assetUrl))
             DebugAsset.Asset_Url = _assetUrl;
 
