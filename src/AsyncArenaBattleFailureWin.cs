@@ -109,12 +109,15 @@ public class AsyncArenaBattleFailureWin : UIBaseWindow
 
             txt_curScore_duelist.text = duelistBattleResBiz.Score.ToString();
             // Only a negative AddScore shows the lost-score row, and its magnitude is displayed.
-            // For example, -15 shows "15". The row is never hidden here, so it relies on its
-            // prefab default state when there is no loss.
+            // For example, -15 shows "15". The row is hidden explicitly when there is no loss.
             if (duelistBattleResBiz.AddScore < 0)
             {
                 go_extraScore.SetActive(true);
                 txt_extraScore_duelist.text = Mathf.Abs(duelistBattleResBiz.AddScore).ToString();
+            }
+            else
+            {
+                go_extraScore.SetActive(false);
             }
             text_nextTitleScore_duelist.text = duelistBattleResBiz.NextTitleScore.ToString();
 
