@@ -1116,6 +1116,7 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
 
 
                     List<EquipInfo1> equips = resp._flop_reward._equip_set;
+                    heroEquipDict.Clear();
                     for( int i = 0 ; i < equips.Count ; i++ )
                     {
                         EquipInfo1 equip = equips[i];
