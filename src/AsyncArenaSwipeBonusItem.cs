@@ -51,6 +51,11 @@ public class AsyncArenaSwipeBonusItem : MonoBehaviour
     }
     void ShowInfo()
     {
+        // Draws only once the UI lookups in Awake are done; the data's null list is checked below.
+        if (mTxtSwipeOrder == null)
+        {
+            return;
+        }
         var bonusList = mBindingSwipeData.mNormalBonusList;
         // A null list skips all drawing, including the order text and the win badge.
         if (bonusList == null)
