@@ -22,7 +22,7 @@ public class AttackInfo
 
     public HitData hitData;
     /// <summary>
-    /// ControlDuration is not reset in Clear, so a reused record keeps its last value.
+    /// ControlDuration is reset in Clear, so a reused record starts from zero.
     /// </summary>
     public float ControlDuration = 0;//技能控制时间
 
@@ -55,6 +55,7 @@ public class AttackInfo
         isPlayHitAudio = true;        
         
         hitData = null;
+        ControlDuration = 0;
         
         // The result object is cleared in place and kept between reuses.
         result.Clear();
