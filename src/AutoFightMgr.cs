@@ -567,14 +567,14 @@ public class AutoFightMgr : Singleton<AutoFightMgr>
 
     }
     /// <summary>
-    /// A missing hero counts as not arrived, so with fewer than three heroes this callback is never
-    /// removed and AllOnPlace stays false.
+    /// A missing second or third hero counts as arrived, so the callback is removed once the heroes
+    /// present are in place.
     /// </summary>
     private void AllHeroOnPlace(float _time)
     {
         IsMainHeroOn = IsGetOnPlace(MainActor, MainHeroPos);
-        IsSecHeroOn = IsGetOnPlace(Actorsecond, MainHeroPos + new Vector3(2, 0, -1));
-        IsTherOn = IsGetOnPlace(Actorthird, MainHeroPos + new Vector3(-2, 0, -1));
+        IsSecHeroOn = Actorsecond == null || IsGetOnPlace(Actorsecond, MainHeroPos + new Vector3(2, 0, -1));
+        IsTherOn = Actorthird == null || IsGetOnPlace(Actorthird, MainHeroPos + new Vector3(-2, 0, -1));
         if (IsMainHeroOn && IsSecHeroOn && IsTherOn)
         {
             AllOnPlace = true;
