@@ -186,7 +186,7 @@ public class AwardReceiveWin : UIBaseWindow, IEscapeClickHandler
         }
 			
 		//将第三行转回初始位置
-		this.rect.localPosition = new Vector3(this.rect.position.x, 0, 0);
+		this.rect.localPosition = new Vector3(this.rect.localPosition.x, 0, 0);
 		yield return new WaitForSeconds(0.5f);
 
 		for (int i = 0; i < itemSlotCtrlPool.Count; i++)
@@ -221,7 +221,7 @@ public class AwardReceiveWin : UIBaseWindow, IEscapeClickHandler
 			moveTime -= Time.deltaTime;
 			// Moves the row 180 units up over 0.5 s, counting down from the start position to 180
 			// above it.
-			this.rect.localPosition = new Vector3(this.rect.position.x, Mathf.Lerp(pos + 180, pos, moveTime / totalTime), 0);
+			this.rect.localPosition = new Vector3(this.rect.localPosition.x, Mathf.Lerp(pos + 180, pos, moveTime / totalTime), 0);
 			yield return null;
 		}
 	}

@@ -50,7 +50,7 @@ public class StageRushResultWin : UIBaseWindow,IPointerClickHandler {
         rewardNum = 0;
 
         // Scrolls the list back to the top.
-        rect.localPosition = new Vector3(rect.position.x, 0, 0);
+        rect.localPosition = new Vector3(rect.localPosition.x, 0, 0);
 
         for (int i = 0; i < Go_StageRushResultItemList.Length;i++)
         {
@@ -159,7 +159,7 @@ public class StageRushResultWin : UIBaseWindow,IPointerClickHandler {
     private IEnumerator Co_ShowRewardInfo()
     {
 
-        rect.localPosition = new Vector3(rect.position.x, 0, 0);
+        rect.localPosition = new Vector3(rect.localPosition.x, 0, 0);
         for (int i = 0; i < rewardNum; i++)
         {
             Go_StageRushResultItemList[i].SetActive(true);
@@ -180,7 +180,7 @@ public class StageRushResultWin : UIBaseWindow,IPointerClickHandler {
                         moveTime -= Time.deltaTime;
                         // moveTime / totalTime runs from 1 down to 0, so Lerp moves from the
                         // current y to the target y.
-                        rect.localPosition = new Vector3(rect.position.x, Mathf.Lerp(245 * (i - 2), dstMove,
+                        rect.localPosition = new Vector3(rect.localPosition.x, Mathf.Lerp(245 * (i - 2), dstMove,
                             moveTime / totalTime), 0);
                         yield return 0;
                         if (isCompleteFast)
@@ -202,7 +202,7 @@ public class StageRushResultWin : UIBaseWindow,IPointerClickHandler {
                 }
                 else
                 {
-                    rect.localPosition = new Vector3(rect.position.x,
+                    rect.localPosition = new Vector3(rect.localPosition.x,
                         245 * (i - 2), 0);
                 }
             }
