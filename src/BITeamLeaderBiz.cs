@@ -683,7 +683,7 @@ public class BITeamLeaderBiz : CatBizBase
         string activityTimeStr = RefGeneral.GetStringValue("BossRewardFixEventTime", string.Empty);
 
         //字符串按“;”分割成数组
-        string[] spitBySem = activityTimeStr.Split(';');
+        string[] spitBySem = activityTimeStr.Split(new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         //去掉方括号后按“,”分割成开始和结束
         for (int i = 0; i < spitBySem.Length; i++)
