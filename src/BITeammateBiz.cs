@@ -505,7 +505,7 @@ public class BITeammateBiz : CatBizBase
         DateTime now = TimeUtil.GetCurrentTimeByClient();
         // Expects entries like "[a,b]" separated by ';', with a and b in minutes after local
         // midnight today.
-        string[] timeArr = RefGeneral.GetStringValue("BossRewardFixEventTime", string.Empty).Split(';');
+        string[] timeArr = RefGeneral.GetStringValue("BossRewardFixEventTime", string.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < timeArr.Length; i++)
         {
             timeArr[i] = timeArr[i].Replace("[", string.Empty);

@@ -639,7 +639,7 @@ public class BossInvadeInfoWin : UIBaseWindow, IEscapeClickHandler
                 // four values, so more than four entries throws IndexOutOfRange, and a non-numeric
                 // entry makes int.Parse throw.
                 string arg = RefGeneral.GetStringValue("BossRewardFixEventTime", String.Empty);
-                string[] subStr = arg.Split(';');
+                string[] subStr = arg.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 int[] intAry = new int[4];
                 int counter = 0;
                 for (int i = 0; i < subStr.Length; i++)
