@@ -164,7 +164,7 @@ public class BackPackItemUseWin : UIBaseWindow, IEscapeClickHandler
             txtOwnNum.text = biz.ownNum.ToString();
             txtSelectedNum.text = biz.selectedNum.ToString();
             if (biz.ownNum > 0)
-                sldSelectedNum.value = (float)biz.selectedNum / (float)biz.ownNum;
+                sldSelectedNum.value = (float)biz.selectedNum / Mathf.Min(biz.ownNum, biz.MaxUseNumOnce);
             else
             {
                 sldSelectedNum.value = 0f;
@@ -197,7 +197,7 @@ public class BackPackItemUseWin : UIBaseWindow, IEscapeClickHandler
         // 显示当前选中的数量
         txtSelectedNum.text = biz.selectedNum.ToString();
         // With ownNum 0 this division yields NaN or Infinity.
-        sldSelectedNum.value = (float)biz.selectedNum / biz.ownNum;
+        sldSelectedNum.value = (float)biz.selectedNum / Mathf.Min(biz.ownNum, biz.MaxUseNumOnce);
         
     }
 }
