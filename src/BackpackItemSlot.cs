@@ -101,6 +101,7 @@ public class BackpackItemSlot : MonoBehaviour, IPointerClickHandler
             imgIcon.gameObject.SetActive(false);
             txtCount.gameObject.SetActive(false);
             goEquipCompoundableTip.SetActive(false);
+            UGUITool.DisposeSubscribeList(subscribe);
             // Index 0 of both key sets gives the empty-cell look.
             RefIcon.SetSprite(imgIconBg, Constant.itemBgKeySet[0]);
             RefIcon.SetSprite(imgQualityFrame, Constant.itemFrameKeySet[0]);
