@@ -138,9 +138,12 @@ public class BaseBattleManager : MonoBehaviour
         _actorInfo.Actor.HideLifeBar();
 
         List<int> old_group_inst_id_list = actorGroupInstIdList [actorGroupIdList.IndexOf(_actorInfo.GroupID)];
-        actorGroupList [actorGroupIdList.IndexOf(_actorInfo.GroupID)].RemoveAt(old_group_inst_id_list.IndexOf(_actorInfo.InstId));
+        int old_inst_index = old_group_inst_id_list.IndexOf(_actorInfo.InstId);
+        actorGroupList [actorGroupIdList.IndexOf(_actorInfo.GroupID)].RemoveAt(old_inst_index);
+        old_group_inst_id_list.RemoveAt(old_inst_index);
 
         actorGroupList [actorGroupIdList.IndexOf(_new_group)].Add(_actorInfo);
+        actorGroupInstIdList [actorGroupIdList.IndexOf(_new_group)].Add(_actorInfo.InstId);
 
         _actorInfo.FighterType = (EFighterType)_new_group;
         _actorInfo.GroupID = _new_group;
