@@ -386,13 +386,14 @@ public abstract class BaseGameObject : MonoBehaviour
     private IEnumerator StartShake(float _duration)
     {
         float timer = 0f;
+        Vector3 origin = transform.localPosition;
         while (timer <= _duration)
         {
-            transform.localPosition = new Vector3(UnityEngine.Random.value / 5f, 0f, UnityEngine.Random.value / 5f);
+            transform.localPosition = origin + new Vector3(UnityEngine.Random.value / 5f, 0f, UnityEngine.Random.value / 5f);
             timer += Time.deltaTime;
             yield return null;
         }
-        transform.localPosition = Vector3.zero;
+        transform.localPosition = origin;
     }
 
     /// <summary>
