@@ -60,13 +60,16 @@ public class BaseMsgManager<T, K> : Singleton<K> where K : class, new() {
             // Listeners run in registration order; Count is read each pass, so a listener added
             // during the send is also called in this send.
             for (int i = 0; i < listeners.Count; i++) {
+                BroadcastCallBack callback = listeners[i];
                 // Each listener is isolated: an exception is logged and the remaining listeners
                 // still run.
-                try { listeners[i](_objs); }
+                try { callback(_objs); }
                 catch (Exception e) {
-                    CatDebugger.LogError(string.Format("处理广播消息:{0} 在函数:{1}报错 错误信息:{2}", _type.ToString(), listeners[i].Method.Name, e.Message));
+                    CatDebugger.LogError(string.Format("处理广播消息:{0} 在函数:{1}报错 错误信息:{2}", _type.ToString(), callback.Method.Name, e.Message));
                     CatDebugger.LogException(e);
                 }
+                int index = listeners.IndexOf(callback);
+                i = index >= 0 ? index : i - 1;
             }
         }
     }
