@@ -80,6 +80,7 @@ public class BattleDrawWin : UIBaseWindow, IPointerClickHandler, IEventSystemHan
         this.isCanClosed = false;
         txtClickTip.gameObject.SetActive(false);
         this.ButtonChange(false);
+        DefaultPos = GoItemlist.transform.position;
         // Started by name so it can also be stopped by name.
         base.StartCoroutine("PlayEffect");
     }
@@ -168,8 +169,7 @@ public class BattleDrawWin : UIBaseWindow, IPointerClickHandler, IEventSystemHan
         btnBack.onClick.RemoveAllListeners();
         btnAgain.onClick.RemoveAllListeners();
         btnNext.onClick.RemoveAllListeners();
-        // Closing mid-animation still restores the default position, as long as PlayEffect has set
-        // it once.
+        // Closing mid-animation still restores the default position saved on open.
         this.GoItemlist.transform.position = DefaultPos;
         if (chestgo != null)
         {
