@@ -121,7 +121,7 @@ public class BattleSettlementWin : UIBaseWindow
         }
         else
         {
-            Go_Info.SetActive(true);
+            Go_Info.SetActive(Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online);
         }
 
         if (Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.LevelChallenge)
@@ -372,7 +372,7 @@ public class BattleSettlementWin : UIBaseWindow
             Singleton<UIWindowController>.Instance.CloseWindow(this.GetType().Name, true);
             var biz = new BossInvadeConfirmBiz(
                 okBtnFunc: ProcessBossInvadeConfirm,
-                cancelBtnFunc: ProcessRestart
+                cancelBtnFunc: Btn_Restart_OnClick
             );
             Singleton<UIWindowController>.Instance.OpenWindow("BossInvadeConfirmWin", biz);
             model.hasNewBossInvade = false;
