@@ -188,11 +188,11 @@ public class BattleTeamBiz
             return;
         }
 
-        // Moving the hero to index 0 makes it the captain by position; CaptainId itself is updated
-        // only by the next add or remove.
+        // Moving the hero to index 0 makes it the captain by position, and CaptainId follows it.
         heroList.Remove(_id);
         //将更换队长的英雄插入到第一位，变成列表的首位
         heroList.Insert(0, _id);
+        CaptainId = _id;
     }
 
     /// <summary>
