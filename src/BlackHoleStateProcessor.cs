@@ -119,6 +119,7 @@ public class BlackHoleStateProcessor : AttackedDealProcessorBase
         if (!IsActiveState)
         {
             duration = _attackInfo.hitData.BlackHoleDuration;
+            verticalVelocity = 0;
             velocity = _attackInfo.hitData.BlackHoleVelocity;
             acceleratedVelocity = _attackInfo.hitData.BlackHoleAcceleratedVelocity;
             height = _attackInfo.hitData.BlackHoleHeight;
