@@ -100,8 +100,7 @@ public class BoUGCItem
             subscribe.Add(Singleton<CurrencyMgr>.Instance.GoldCount.Subscribe(x => RefreshRedPoint(x)));
         }
 
-        // The handler is removed only in the finalizer, so it stays registered until this object
-        // is collected, even after Unint.
+        // The handler is removed in Unint, and also in the finalizer.
         NetClient.LogicSession.Instance.RegNotifyHandler(NetClient.InCodes.UgcGainSourceNotify, OnUgcGainSourceNotify);
     }
     /// <summary>
@@ -115,6 +114,7 @@ public class BoUGCItem
             subscribe[i].Dispose();
         }
         subscribe.Clear();
+        NetClient.LogicSession.Instance.UnregNotifyHandler(NetClient.InCodes.UgcGainSourceNotify, OnUgcGainSourceNotify);
     }
     ~BoUGCItem()
     {
