@@ -148,12 +148,16 @@ public class BossInvadeVictoryWin : UIBaseWindow
 
         public void DisplayAward(List<Reward> _reward)
         {
-            // An empty or null list only shows the no-reward tip; previously shown reward slots
-            // are left as they were.
+            // An empty or null list shows the no-reward tip and hides previously shown reward
+            // slots.
             if (_reward == null || _reward.Count == 0)
             {
                 //藏起奖励框
                 txtNullAwardTip.gameObject.SetActive(true);
+                for (int index = 0; index < rewardCtrl.Count; index++)
+                {
+                    rewardCtrl[index].gameObject.SetActive(false);
+                }
                 return;
             }
             txtNullAwardTip.gameObject.SetActive(false);
