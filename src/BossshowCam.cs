@@ -16,7 +16,10 @@ public class BossshowCam : MonoBehaviour
     public void SetGamePasuse(float _time)
     {
         // The previous scale is saved so Update can bring it back when the pause ends.
-        OldTimescale = Time.timeScale;
+        if (!ispause)
+        {
+            OldTimescale = Time.timeScale;
+        }
         Time.timeScale = 0f;
         pauseTime = _time;
         Curtime = Time.realtimeSinceStartup;
