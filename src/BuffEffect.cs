@@ -237,7 +237,7 @@ public class BuffEffect
             Parent.BuffMgr.DelBuff(this);
             // The end effect plays after removal on the actor transform. It is skipped when no
             // body effect parent was set.
-            if (!string.IsNullOrEmpty(buffEffect.EndEffect) && BuffParent != null)
+            if (buffEffect != null && !string.IsNullOrEmpty(buffEffect.EndEffect) && BuffParent != null)
             {
                 Singleton<SFXPlay>.Instance.PlayBuffEffect(BuffParent.gameObject, buffEffect.EndEffect, Vector3.zero, Parent.Refdata.BuffScale, true, false);
             }
