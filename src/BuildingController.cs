@@ -305,6 +305,12 @@ public class BuildingController:MonoBehaviour
             // Turns all direct children back on, including any hidden before the upgrade.
             this.transform.GetChild(i).gameObject.SetActive(true);
         }
+        var renderers = this.GetComponentsInChildren<Renderer>(true);
+        for (int i = 0; i < renderers.Length; i++)
+        {
+            if (renderers[i].GetComponent<UpgradeController>() == null)
+                renderers[i].gameObject.SetActive(true);
+        }
         Singleton<SFXPlay>.Instance.Play(this.BottomPoint.gameObject, "E_Buildingupgrades_1");
     }
 
