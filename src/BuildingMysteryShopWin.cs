@@ -281,6 +281,7 @@ public class BuildingMysteryShopWin : UIBaseWindow, IEscapeClickHandler
                 goRefreshCostBranch.SetActive(false);
                 mGoRefreshCostGem.SetActive(true);
             }
+            OnGoodListChange(mGeneralShopBiz.mCurShowGoodList.Value);
         }
     }
 

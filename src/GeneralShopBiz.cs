@@ -220,7 +220,8 @@ public class GeneralShopBiz : CatBizBase
     /// </summary>
     public void RefreshByRefreshBrand(Action<bool> _callBack)
     {
-        mIShopData.RefreshShop(mCurShopType.Value, _callBack);
+        shopRefreshCallBack = _callBack;
+        mIShopData.RefreshShop(mCurShopType.Value, RefreshShopInfoCallBack);
     }
 
     /// <summary>
