@@ -115,7 +115,7 @@ public class BulletCtrl : MonoBehaviour
         // 2 seconds.
         __real_duration = __Hit_Data.Distance / __Z_Axis_Speed;
         //计算将生存周期分成20分，上升10份，下降10份
-        __Y_Axis_Speed = 10 * __real_duration;
+        __Y_Axis_Speed = 5 * __real_duration;
         __Start_Time = Time.time;
 
         if (collider != null)
@@ -260,10 +260,10 @@ public class BulletCtrl : MonoBehaviour
         Collider[] colliders = Physics.OverlapSphere(transform.position, sphereRadius * __caster.ActorData.Refdata.ActorScale);
         // Ground-hit bullets resolve once, on the first frame they reach the ground, and skip all
         // touch-based hit logic from then on.
-        if (__Hit_Data.hitWhenCollideGround && !__Is_Ground_Hited)
+        if (__Hit_Data.hitWhenCollideGround)
         {
             float mainHeroGroundHeight = Singleton<PlayerMgr>.Instance.GetMainHero().GroundHeight;
-            if (gameObject.transform.position.y - mainHeroGroundHeight < __Y_Axis_Speed * Time.deltaTime)
+            if (!__Is_Ground_Hited && gameObject.transform.position.y - mainHeroGroundHeight < __Y_Axis_Speed * Time.deltaTime)
             {
                 __Is_Ground_Hited = true;
                 colliders = Physics.OverlapSphere(transform.position, sphereRadius * __caster.ActorData.Refdata.ActorScale);
@@ -462,9 +462,13 @@ public class BulletCtrl : MonoBehaviour
                     {
                         // Online, the trap is created only when the server callback returns a
                         // position and rotation; the bullet's own position is just the request.
+                        Actor trapCaster = __caster;
+                        HitEvent trapHitEvent = __hit_event;
+                        string trapIds = __Hit_Data.triggerTrapIds;
+                        byte trapEmitId = __emitId;
                         __caster.OnCreateBulletGroundTrap(__skillInstId, __emitId, pos.x, pos.z, rot, (_x, _z, _rot) =>
                         {
-                            Singleton<TrapFactory>.Instance.CreateTraps(this.transform, _x, _z, _rot, __caster, __hit_event, __Hit_Data.triggerTrapIds, null, true, __emitId);
+                            Singleton<TrapFactory>.Instance.CreateTraps(this.transform, _x, _z, _rot, trapCaster, trapHitEvent, trapIds, null, true, trapEmitId);
                         });
                     }
                 }
