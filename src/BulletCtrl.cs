@@ -245,9 +245,8 @@ public class BulletCtrl : MonoBehaviour
     }
     protected virtual void ProcessHit()
     {
-        // With maxHitCount 0 this check returns at once, so ProcessHit never finds targets;
-        // CountHit ignores 0 only for its destroy test.
-        if (__Hit_Count >= __Hit_Data.maxHitCount)
+        // maxHitCount 0 means no limit, as in CountHit.
+        if (__Hit_Data.maxHitCount != 0 && __Hit_Count >= __Hit_Data.maxHitCount)
         {
             return;
         }

@@ -224,26 +224,32 @@ public class BulletObject
             if (!string.IsNullOrEmpty(__hit_data.triggerTrapIds))
             {
                 //创建投掷陷阱
-                Vector3 pos = __bullet_tf.transform.position;
-                float ang = __bullet_tf.transform.rotation.eulerAngles.y;
+                Vector3 pos = __bullet_tf != null ? __bullet_tf.transform.position : __move_position;
+                float ang = __bullet_tf != null ? __bullet_tf.transform.rotation.eulerAngles.y : __quaternion.eulerAngles.y;
                 // Online, trap creation waits for the caster's callback, which supplies the final
                 // position and rotation.
                 if (Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Online)
                 {
                     if (__caster != null && __caster.OnCreateBulletGroundTrap != null)
                     {
+                        Transform bulletTf = __bullet_tf;
+                        Actor caster = __caster;
+                        HitEvent hitEvent = __hit_event;
+                        string trapIds = __hit_data.triggerTrapIds;
+                        Actor target = __target;
+                        byte emitId = __emitId;
                         __caster.OnCreateBulletGroundTrap((uint)__skill_inst_id, __emitId, pos.x, pos.z, ang, (x, z, rot) =>
                         {
-                            Singleton<TrapFactory>.Instance.CreateTraps(__bullet_tf,
+                            Singleton<TrapFactory>.Instance.CreateTraps(bulletTf,
                             x,
                             z,
                             rot,
-                            __caster as Actor,
-                            __hit_event,
-                            __hit_data.triggerTrapIds,
-                            __target,
+                            caster as Actor,
+                            hitEvent,
+                            trapIds,
+                            target,
                             true,
-                            __emitId);
+                            emitId);
                         });
                     }
                 }
@@ -390,8 +396,8 @@ public class BulletObject
         _attack_deal.PushAttacked(attackInfo);
         __last_hit_time = Time.time;
         __hit_count++;
-        // When maxHitCount is 0, a single local hit already ends the bullet.
-        if (__hit_count >= __hit_data.maxHitCount)
+        // When maxHitCount is 0, hits never end the bullet.
+        if (__hit_data.maxHitCount != 0 && __hit_count >= __hit_data.maxHitCount)
         {
             __is_need_destory = true;
         }
@@ -403,7 +409,7 @@ public class BulletObject
     protected void HitTargetNet(Actor _target)
     {
         // The count check runs first here but comes after the hit on the local path.
-        if (__hit_count >= __hit_data.maxHitCount)
+        if (__hit_data.maxHitCount != 0 && __hit_count >= __hit_data.maxHitCount)
         {
             __is_need_destory = true;
             return;
