@@ -39,6 +39,8 @@ public class CameraRoamMgr : Singleton<CameraRoamMgr> {
 		// The clip plays only when DebugFunction.ShowRoam is set.
 		if(debug){
 			anim.Play(_animName);
+		} else {
+			roamRec.OnRoamAnimEnd();
 		}
     }
 
