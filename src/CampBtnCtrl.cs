@@ -50,6 +50,14 @@ public class CampBtnCtrl : MonoBehaviour
         // Removes every listener on this button, not only the one added in OnEnable.
         mBtn.onClick.RemoveAllListeners();
     }
+    void OnDestroy()
+    {
+        for (int index = subscribe.Count - 1; index >= 0; --index)
+        {
+            subscribe[index].Dispose();
+        }
+        subscribe.Clear();
+    }
     private void OnBuildingDataChange(UGCBuildingData buildingData)
     {
         // An empty slot shows the position's empty icon at its configured scale; a filled one uses
