@@ -23,6 +23,8 @@ public class CatConfigDataBase<T> : ConfigDataBase where T : ConfigDataBase, new
 
     private static int cacheIndex = 0;
 
+    private static bool cacheIsAll = false;
+
 
     private static int notExistKey = -1;
 
@@ -102,6 +104,7 @@ public class CatConfigDataBase<T> : ConfigDataBase where T : ConfigDataBase, new
         if (val.Key == notExistKey)
         {
             CatDebugger.LogError(string.Format("{0} doesn't exist key : {1}", typeof(T).FullName, _key));
+            return val;
         }
 
         int cacheIndexPos = cacheIndex++;
@@ -141,9 +144,10 @@ public class CatConfigDataBase<T> : ConfigDataBase where T : ConfigDataBase, new
     }
 
     protected static T[] GetAll() {
-        if (cache == null || cache.Length != Count())
+        if (!cacheIsAll || cache == null || cache.Length != Count())
         {
             cache = Singleton<CatConfigDataMgr>.Instance.GetAll<T>();
+            cacheIsAll = true;
             cacheIndex = cache.Length - 1;
             cacheIndexList.Clear();
             // Stops one short of the end, so the last row is cached in the array but not indexed
