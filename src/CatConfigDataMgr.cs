@@ -130,6 +130,8 @@ public class CatConfigDataMgr : Singleton<CatConfigDataMgr>
         if (__inited && __ds != null && __ds.IsDone)
         {
             __ds.Close();
+            __inited = false;
+            CacheSizeDict.Clear();
         }
     }
 
