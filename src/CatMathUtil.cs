@@ -106,7 +106,7 @@ public class CatMathUtil
     public static Vector3 calcTargetPosByRotation(Transform target, float angle, float Distance)
     {
         Quaternion rotation = Quaternion.Euler(0, angle, 0) * target.rotation;
-        Vector3 point = target.forward.normalized * Distance;
+        Vector3 point = Vector3.forward * Distance;
         Vector3 point2 = rotation * point + target.position;
         return point2;
     }
@@ -205,14 +205,16 @@ public class CatMathUtil
         // This is the squared distance from the line through center along the heading, so it
         // measures the sideways offset and is checked against hafwidth. A point exactly on an edge
         // still counts as inside.
-        float widthSq = getVerticalDisSqrt(center2D, rotatedCenterPoint, target2D);
+        float widthDis = DistanceOfPointToVector(center, center + rotatedCenterPointV3, targetPos);
+        float widthSq = widthDis * widthDis;
         if (widthSq > hafwidth * hafwidth)
             return false;
         Vector3 rotatedLenV3 = onlyYRot * Vector3.right;
         Vector2 rotatedLenPoint = center2D + new Vector2(rotatedLenV3.x, rotatedLenV3.z);
         // This is the squared distance from the line along the rotated right axis, so it measures
         // the offset along the heading and is checked against haflen.
-        float lenSq = getVerticalDisSqrt(center2D, rotatedLenPoint, target2D);
+        float lenDis = DistanceOfPointToVector(center, center + rotatedLenV3, targetPos);
+        float lenSq = lenDis * lenDis;
         if (lenSq > haflen * haflen)
             return false;
         return true;
@@ -272,7 +274,9 @@ public class CatMathUtil
     {
         // Inclusive box test on the two endpoints: true when the foot of point3 lies on the
         // segment between point1 and point2, not just on the infinite line.
-        Vector2 pos = getVerticalPos(new Vector2(point1.x, point1.z), new Vector2(point2.x, point2.z), new Vector2(point3.x, point3.z));
+        Vector2 p1 = new Vector2(point1.x, point1.z);
+        Vector2 dir = new Vector2(point2.x - point1.x, point2.z - point1.z);
+        Vector2 pos = p1 + Vector2.Dot(new Vector2(point3.x, point3.z) - p1, dir) / dir.sqrMagnitude * dir;
         float xMax = Mathf.Max(point1.x, point2.x);
         float xMin = Mathf.Min(point1.x, point2.x);
         float yMax = Mathf.Max(point1.z, point2.z);
