@@ -996,7 +996,7 @@ public class ChapterModel : IPersistent
             chapterItem.isElitePassChapter = true;
         }
 
-        return chapterItem.isNorPassChapter;
+        return true;
     }
 
     /// <summary>
