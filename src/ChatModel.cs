@@ -712,10 +712,10 @@ public class ChatModel : IChatData, IPersistent
 
             if (IsWorldChatOpen)
             {
-                if (biz != null)
+                if (biz != null && PrivateChannel.ContainsKey(ReceivePrivateData.PlayerID))
                 {
-                    // Same assumption as the send path: if the sender is the local player, no list
-                    // exists for that key.
+                    // If the sender is the local player, no list exists for that key, so the view
+                    // is not refreshed.
                     biz.SendPrivate(ReceivePrivateData.PlayerID, PrivateChannel[ReceivePrivateData.PlayerID], false);
                 }
             }
