@@ -86,13 +86,13 @@ public class CinematicActor : MonoBehaviour {
 	/// <param name="_outDuration">Out duration.</param>
 	public void Emote(Emotion _emotion, float _inDuration, float _keepDuration, float _outDuration){
 		UnityEngine.AnimatorOverrideController _aoc = new UnityEngine.AnimatorOverrideController();
-		_aoc.runtimeAnimatorController = __animator.runtimeAnimatorController;
+		UnityEngine.AnimatorOverrideController _prevAoc = __animator.runtimeAnimatorController as UnityEngine.AnimatorOverrideController;
+		_aoc.runtimeAnimatorController = _prevAoc != null ? _prevAoc.runtimeAnimatorController : __animator.runtimeAnimatorController;
 		// Indexed by the enum's integer value, so emotionList needs one clip per Emotion member in
 		// enum order, or this throws.
 		UnityEngine.AnimationClip _newEmotionClip = emotionList[(int)_emotion];
-		// Replaces the clip of the emotion shown now, so each call swaps in place. The first call
-		// replaces emotionList[0].
-		_aoc[emotionList[(int)__currentEmotion]] = _newEmotionClip;
+		// Overrides the original controller's default clip, emotionList[0], on every call.
+		_aoc[emotionList[0]] = _newEmotionClip;
 		__animator.runtimeAnimatorController = _aoc;
 		__animator.SetLayerWeight(EmoteLayerIndex,1);
 		__currentEmotion = _emotion;
