@@ -177,11 +177,14 @@ public class ClientVersionMgr : Singleton<ClientVersionMgr>
                 {
                     string message = GameMessage.GetLang("AppUpdateTip");
                     string ok = GameMessage.GetLang("QuitGame");
-                    string cancel = string.Empty;
+                    string cancel = GameMessage.GetLang("LaterUpdateApp");
                     GameMessage.DownloadConfirmCancelBox(message, ok, cancel, () =>
                     {
                         Singleton<ThirdPlatformManager>.Instance.QuitGame();
-                    }, null);
+                    }, () =>
+                    {
+                        sIsUpdateSuccess = true;
+                    });
                 }
                 else
                 {
