@@ -39,8 +39,8 @@ public class ClimbingTowerInfiniteItem : InfiniteItem,IPointerClickHandler,IPoin
 
     /// <summary>
     /// Index 0 is the base piece and the last tier-info index is the top piece; only ids in between
-    /// get name, stars, lock and effect. The tier info is used even after a null is logged, so a
-    /// missing entry still throws.
+    /// get name, stars, lock and effect. A missing tier info entry is logged and the refresh stops
+    /// there.
     /// </summary>
     private void OnTowerIdChange(int _towerId)
     {
@@ -66,6 +66,7 @@ public class ClimbingTowerInfiniteItem : InfiniteItem,IPointerClickHandler,IPoin
             if (tif == null)
             {
                 CatDebugger.LogError("没有TowerTierInfo : " + _towerId);
+                return;
             }
             string towerNameTable = GameMessage.GetLang("Tower_Name", _towerId);
             if (tif.refTower == null)
