@@ -177,7 +177,7 @@ public class ClimbingTowerScrollRect : InfiniteScrollRect
         // Target y puts the top of the requested floor at the top of the viewport. For example, id
         // 3 with a 1000-high viewport gives 330*4 + 815.7 - 1000 = 1135.7 before negation.
         float top = towerLayerHeight * (_towerId + 1) + towerBottomHeight - mRectTransform.rect.height;
-        top = -(contentMaxY + top);
+        top = contentMaxY - top;
         if (top != content.localPosition.y)
         {
             if (oneLayerHeightInWorldSpace < 0.001f)
@@ -229,7 +229,7 @@ public class ClimbingTowerScrollRect : InfiniteScrollRect
                     {
                         // Enforces a minimum 5-unit step so the final approach still finishes when
                         // the lerp step gets tiny.
-                        offset = -5f;
+                        offset = Mathf.Sign(top - tmp.y) * 5f;
                     }
                 }
 
@@ -237,7 +237,7 @@ public class ClimbingTowerScrollRect : InfiniteScrollRect
                 // the loop end with exactly zero.
                 if (Mathf.Abs(offset) > distance)
                 {
-                    offset = distance * -1f;
+                    offset = distance * Mathf.Sign(offset);
                 }
                 addOffsetY = offset;
                 distance -= Mathf.Abs(offset);
