@@ -236,8 +236,8 @@ public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh
         {
             List<GameObject> combineGo = new List<GameObject>();
             List<Material> combineMaterialList = new List<Material>();
-            // Only the first object's materials are assigned, which relies on the group sharing
-            // that same set of materials.
+            // The combined mesh keeps one submesh per source mesh, each drawn with the material of
+            // the renderer it came from.
             combineMaterialList.AddRange(tmpMaterialDic[kvp.Key]);
             combineGo.Add(goList[kvp.Key]);
 
@@ -278,8 +278,14 @@ public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh
             MeshFilter meshFilter = newMeshGo.AddComponent<MeshFilter>();
             MeshRenderer meshRenderer = newMeshGo.AddComponent<MeshRenderer>();
             meshFilter.mesh = new Mesh();
-            meshFilter.mesh.CombineMeshes(combine);
-            meshRenderer.sharedMaterials = combineMaterialList.ToArray();
+            meshFilter.mesh.CombineMeshes(combine, false);
+            Material[] subMaterials = new Material[combine.Length];
+            for (int i = 0; i < combine.Length; i++)
+            {
+                MeshRenderer sourceRenderer = meshFilterList[i].GetComponent<MeshRenderer>();
+                subMaterials[i] = sourceRenderer != null ? sourceRenderer.sharedMaterial : null;
+            }
+            meshRenderer.sharedMaterials = subMaterials;
             newMeshGo.SetActive(true);
             newMeshGo.transform.SetParent(SingletonMonoBehaviour<AirShipController>.Instance.transform);
             mCombineNewGameObjectList.Add(newMeshGo);

@@ -32,6 +32,12 @@ namespace UnityEngine
             vertices = v;
             triangles = t;
         }
+
+        // The stand-in keeps no submeshes, so both ways merge the same.
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes)
+        {
+            CombineMeshes(combine);
+        }
     }
 
     public sealed class MeshFilter : Component
