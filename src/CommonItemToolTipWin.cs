@@ -61,10 +61,9 @@ public class CommonItemToolTipWin : UIBaseWindow
     protected override void AddSubscribe()
     {
         subscribe.Add(ItemManager.Instance.CurCommonItem.Subscribe(x => OnShowCommonItem(x)));
-        // Subscribes to the Count of the stack current at subscribe time; a stack swapped in later
-        // is redrawn by the first subscription, but its count changes reach this window only if
-        // this subscription is renewed.
-        subscribe.Add(ItemManager.Instance.CurCommonItem.Value.Count.Subscribe(x=>OnShowCommonItem(x)));
+        // Follows the Count of whichever stack is current; a stack swapped in later is redrawn by
+        // the first subscription and its count changes reach this window through this one.
+        subscribe.Add(ItemManager.Instance.CurCommonItem.Where(x => x != null).Select(x => x.Count.AsObservable()).Switch().Subscribe(x=>OnShowCommonItem(x)));
     }
 
     private void OnShowCommonItem(int count)

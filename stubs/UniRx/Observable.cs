@@ -19,5 +19,20 @@ namespace UniRx
         {
             return System.Reactive.Linq.Observable.Where(source, predicate);
         }
+
+        public static IObservable<TResult> Select<T, TResult>(this IObservable<T> source, Func<T, TResult> selector)
+        {
+            return System.Reactive.Linq.Observable.Select(source, selector);
+        }
+
+        public static IObservable<T> Switch<T>(this IObservable<IObservable<T>> sources)
+        {
+            return System.Reactive.Linq.Observable.Switch(sources);
+        }
+
+        public static IObservable<T> AsObservable<T>(this IObservable<T> source)
+        {
+            return System.Reactive.Linq.Observable.AsObservable(source);
+        }
     }
 }
