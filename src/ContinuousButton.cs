@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Repeats a callback while the pointer is held: the first call comes one interval after the press,
-/// then one per interval until release.
+/// Repeats a callback while the pointer is held: the first call comes on the first frame after the
+/// press, then one per interval until release.
 /// </summary>
 public class ContinuousButton : MonoBehaviour, IEventSystemHandler, IPointerDownHandler, IPointerUpHandler
 {
@@ -66,7 +66,7 @@ public class ContinuousButton : MonoBehaviour, IEventSystemHandler, IPointerDown
 
 	public void OnPointerUp(PointerEventData eventData)
 	{
-		if (this.interactable)
+		if (this.interactable || this.responsive)
 		{
 			this.timer = 0f;
 			this.responsive = false;
