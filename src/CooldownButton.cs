@@ -237,7 +237,12 @@ public class CooldownButton : Button
     {
         this.StopCoroutine("CO_CountDown");
         this.txtCDTime.gameObject.SetActive(false);
+        this.imgGreyMask.gameObject.SetActive(false);
         this.imgMask.fillAmount = 0f;
+        if (this.isButtonAutoEnable)
+        {
+            base.interactable = true;
+        }
         this.IsInCoolDown = false;
     }
 
