@@ -16,7 +16,7 @@ public class DefendModeController : MonoBehaviour
     /// </summary>
     private List<float> hpTipValue = new List<float>() { 0.5f, 0.3f, 0.1f};
     /// <summary>
-    /// The lowest HP fraction seen across all targets, so warnings follow the worst target so far.
+    /// The lowest HP fraction seen across all targets so far.
     /// </summary>
     private float minHpValue = 1;
 
@@ -78,7 +78,7 @@ public class DefendModeController : MonoBehaviour
             // at 50 this frame and at 30 on the next.
             for (int j = 0; j < hpTipValue.Count; ++j)
             {
-                if (minHpValue <= hpTipValue[j])
+                if (curHpValue <= hpTipValue[j])
                 {
                     MsgSender.SendMsg(SendType.DungeonStageMessageTip, string.Format(GameMessage.GetLang("StageTips03"), GameMessage.GetLang(DefendMode_targetList[i].Refdata.Name), (int)(hpTipValue[j] * 100)));
                     hpTipValue.Remove(hpTipValue[j]);
