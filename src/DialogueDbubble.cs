@@ -60,9 +60,8 @@ public class DialogueDbubble : FollowGameObject
         lifeTime -= Time.deltaTime;
         if (lifeTime < 0)
         {
-            // This destroys only this component, not its GameObject; OnDestroy then hands the
-            // bubble back to the pool.
-            Destroy(this);
+            // Lifetime is over, so the bubble is handed back to the pool intact for reuse.
+            Recycle();
         }
     }
 
