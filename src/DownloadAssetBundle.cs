@@ -138,14 +138,19 @@ public class DownloadAssetBundle : Singleton<DownloadAssetBundle>
 	
 	public void FPointDown()
 	{
+		FileStream fs = null;
+		Stream ns = null;
+		try
+		{
 		HttpWebRequest httpReq = (HttpWebRequest)WebRequest.Create(downloadURL);
 		HttpWebRequest httpReq2 = (HttpWebRequest)WebRequest.Create(downloadURL);
 		
 		// A separate request fetches the total size, so the server is contacted twice per resume.
-		long totalBytes =	httpReq2.GetResponse().ContentLength;
+		long totalBytes;
+		using (WebResponse probe = httpReq2.GetResponse())
+			totalBytes = probe.ContentLength;
 		long startPos = 0;
 		
-		FileStream fs = null;
 		if (File.Exists(saveFilePath))
 		{
 			fs = File.OpenWrite(saveFilePath);
@@ -174,7 +179,7 @@ public class DownloadAssetBundle : Singleton<DownloadAssetBundle>
 			httpReq.AddRange((int)startPos);
 		}
 		
-		Stream ns = httpReq.GetResponse().GetResponseStream();
+		ns = httpReq.GetResponse().GetResponseStream();
 		
 		int nReadSize = 0;
 		int BufferSize = 8192;
@@ -190,6 +195,18 @@ public class DownloadAssetBundle : Singleton<DownloadAssetBundle>
 		}
 		ns.Close();
 		fs.Close();
+		}
+		catch (Exception ex)
+		{
+			CatDebugger.LogError(ex.ToString());
+			DownloadFinishCallBack(EResult.Failed);
+			return;
+		}
+		finally
+		{
+			if (ns != null) ns.Close();
+			if (fs != null) fs.Close();
+		}
 		
 		DownloadFinishCallBack(EResult.Success);
 	}	
