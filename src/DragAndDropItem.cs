@@ -110,8 +110,8 @@ public class DragAndDropItem : MonoBehaviour, IPointerDownHandler
             // 逻辑层跟随鼠标或手指移动
             Vector3 v3 = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 100);
             // Uses the camera from the press event; with a null camera, as on overlay canvases,
-            // this line throws.
-            Vector3 target = mPointerCam.ScreenToWorldPoint(v3);
+            // the screen position is used directly.
+            Vector3 target = mPointerCam != null ? mPointerCam.ScreenToWorldPoint(v3) : new Vector3(v3.x, v3.y, 0);
             GameObject goDragHandle = DragAndDropMgr.GetDragHandle();
             RectTransform goDragHandleTrans = goDragHandle.GetComponent<RectTransform>();
             goDragHandleTrans.position = target;
