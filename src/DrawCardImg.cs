@@ -101,6 +101,11 @@ public class DrawCardImg : MonoBehaviour ,IPointerClickHandler
         }
     }
 
+    private void OnDestroy()
+    {
+        Dispose();
+    }
+
     /// <summary>
     /// Each tap spends one draw; with no draws left the tap does nothing and the card keeps its
     /// fallback timer.
