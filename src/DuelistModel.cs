@@ -299,14 +299,15 @@ public class DuelistModel : IDuelistModel, IDuelistRankModel, IPersistent
                             if (i > 0)
                             {
                                 // The score before the fight is Score minus AddScore. If it was
-                                // already at or above this threshold, the title did not change.
+                                // already at or above this threshold, the old threshold is the
+                                // highest one it reached, which may be above this one after a loss.
                                 // Otherwise the code searches downward for the threshold it used
                                 // to reach. Example: with thresholds 0, 100 and 300, a score of
                                 // 320 with AddScore 40 means a pre-fight score of 280, so the new
                                 // threshold is 300 and the old one is 100.
                                 if (biz.Score - biz.AddScore >= ScoreRanks[i])
                                 {
-                                    oldRankScore = newRankScore;
+                                    oldRankScore = this.GetScoreRankByScore(biz.Score - biz.AddScore);
                                 }
                                 else
                                 {
@@ -322,7 +323,7 @@ public class DuelistModel : IDuelistModel, IDuelistRankModel, IPersistent
                             }
                             else
                             {
-                                oldRankScore = newRankScore;
+                                oldRankScore = this.GetScoreRankByScore(biz.Score - biz.AddScore);
                             }
                             if (i + 1 < ScoreRanks.Count)
                             {
