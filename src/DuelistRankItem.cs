@@ -50,6 +50,7 @@ public class DuelistRankItem : InfiniteItem {
         }
         else
         { 
+            this.gameObject.SetActive(true);
             txtRank.text = this.data._rank.ToString();
             RefIcon.SetSprite(imgIcon, RefActor.GetRefData(this.data._icon).HeadIcon);
             txtName.text = this.data._name;
