@@ -144,6 +144,7 @@ public class DungeonStage : Stage
         if (SingletonMonoBehaviour<GameBase>.IsValid())
         {
             GameTimer.Instance.UpdateCallBack.Del(AfterBossShowCallBack);
+            GameTimer.Instance.UpdateCallBack.Del(GuideSkill);
         }
     }
     protected override void Update()
@@ -1685,7 +1686,7 @@ public class DungeonStage : Stage
         }
 
         // Unit HP events are filtered from the stage list for this unit id and stored per unit id.
-        // Dictionary.Add throws when a second mob with the same unit id has events.
+        // A later mob with the same unit id replaces the stored list.
         if (stageData.UnitEventIDs.Count != 0)
         {
             List<UnitEventData> Events = new List<UnitEventData>();
@@ -1699,7 +1700,7 @@ public class DungeonStage : Stage
             }
             if (Events.Count > 0)
             {
-                UnitHPEventDic.Add(data.Id, Events);
+                UnitHPEventDic[data.Id] = Events;
                 subscribe.Add(_mob.Properties.Hp.Subscribe(x => OnUnitHPChange(_mob, ((UnitData)_mob.UserData).Id)));
             }
         }
@@ -2080,9 +2081,9 @@ public class DungeonStage : Stage
             MsgSender.SendMsg(SendType.MobDeath, _info.Refdata.Id);
             if (data.DropIDs.Count > 0)
             {
-                // Random.Range with ints excludes the upper bound, so the last drop id is never
-                // chosen. With one id the index is always 0.
-                int DropId = UnityEngine.Random.Range(0, data.DropIDs.Count - 1);
+                // Random.Range with ints excludes the upper bound, so Count covers every drop id.
+                // With one id the index is always 0.
+                int DropId = UnityEngine.Random.Range(0, data.DropIDs.Count);
                 RefSceneBuff.CreateSceneBuff(data.DropIDs[DropId], _info.Position);
             }
         }
@@ -3179,7 +3180,7 @@ public class DungeonStage : Stage
                 // of the drop chance. For example, 11 * (int)(1/0.5) gives 5–21.
                 int t_b = UnityEngine.Random.Range((5), (EachMobCanGetGlod * ((int)((1 / RefGeneral.GetFloatValue("MonsterDropGlodProbability"))))));
                 // When the roll would take the pool to zero or below, the rest of the pool drops.
-                // The pool is not decremented on that branch.
+                // The pool is then emptied.
                 if (Glod_total - t_b > 0)
                 {
                     Glod_total -= t_b;
@@ -3189,6 +3190,7 @@ public class DungeonStage : Stage
                 else
                 {
                     t_b = Glod_total;
+                    Glod_total = 0;
                     ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2, _actor.Position.z), (int)ItemType.Gold, t_b);
                     MsgSender.SendMsg(SendType.DungeonItemDrop, (int)ItemType.Gold, t_b);
                 }
@@ -3283,6 +3285,7 @@ public class DungeonStage : Stage
                 else
                 {
                     t_b = Glod_total;
+                    Glod_total = 0;
                     ItemDropManager.DropItem(_pos, (int)ItemType.Gold, t_b);
                 }
             }
@@ -3388,9 +3391,9 @@ public class DungeonStage : Stage
         StageSceneBuffData data = StageSceneBuffData.GetRefData(_id);
         if (data != null)
         {
-            // The last scene buff in the list is never chosen because the int upper bound is
+            // Any scene buff in the list can be chosen, since the int upper bound is
             // excluded.
-            int _FunctionId = UnityEngine.Random.Range(0, data.SceneBuffId.Count - 1);
+            int _FunctionId = UnityEngine.Random.Range(0, data.SceneBuffId.Count);
             RefSceneBuff.CreateSceneBuff(data.SceneBuffId[_FunctionId], data.Position);
         }
     }
