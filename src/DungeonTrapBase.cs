@@ -107,6 +107,11 @@ public class DungeonTrapBase
     protected List<Actor> __range_actor = new List<Actor>();
 
     /// <summary>
+    /// 构造是否完整完成
+    /// </summary>
+    private bool __setup_done;
+
+    /// <summary>
     /// The trap's own actor info; set in the constructor before any validation, so it exists even
     /// when setup returns early.
     /// </summary>
@@ -202,6 +207,7 @@ public class DungeonTrapBase
         __max_hit_count = __hit_data.maxHitCount;
         // intervalTime is in milliseconds; 1500 becomes 1.5 seconds.
         __interval = __refdata.intervalTime * 0.001f;
+        __setup_done = true;
     }
 
     /// <summary>
@@ -209,7 +215,7 @@ public class DungeonTrapBase
     /// </summary>
     public void Update()
     {
-        if (actorInfoCache == null || actorInfoCache.IsDead())
+        if (!__setup_done || actorInfoCache == null || actorInfoCache.IsDead())
         {
             return;
         }
