@@ -120,12 +120,12 @@ public class EndLessScrollView : MonoBehaviour, IDragHandler, IBeginDragHandler,
             {
                 for (int i = 0; i < this.childCount; i++)
                 {
-                    // The horizontal offset is applied to the Y component here, while the wrap
-                    // test below reads localPosition.x.
-                    items[i].transform.position += new Vector3(0f, this.mouseOffsetX, 0f);
+                    // The horizontal offset is applied to the X component here, matching the wrap
+                    // test below that reads localPosition.x.
+                    items[i].transform.position += new Vector3(this.mouseOffsetX, 0f, 0f);
 
                     this.firstChild = transform.GetChild(0);
-                    if (this.firstChild.localPosition.x > this.ceilingX)//边界超出天花板循环
+                    if (this.firstChild.localPosition.x < this.groundX)//边界超出地面循环
                     {
                         FromFirstToLast(this.firstChild);
                     }
@@ -135,10 +135,10 @@ public class EndLessScrollView : MonoBehaviour, IDragHandler, IBeginDragHandler,
             {
                 for (int i = this.childCount - 1; i >= 0; i--)
                 {
-                    items[i].transform.position += new Vector3(0f, this.mouseOffsetX, 0f);
+                    items[i].transform.position += new Vector3(this.mouseOffsetX, 0f, 0f);
 
                     this.lastChild = transform.GetChild(this.childCount - 1);
-                    if (this.lastChild.localPosition.x < this.groundX)//边界超出地面循环
+                    if (this.lastChild.localPosition.x > this.ceilingX)//边界超出天花板循环
                     {
                         FromLastToFirst(this.lastChild);
                     }
