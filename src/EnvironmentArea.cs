@@ -49,6 +49,9 @@ public class EnvironmentArea : MonoBehaviour
     }
     private OrbitFollowCameraCtrl mainCamera;
 
+    //当前正在移动镜头的区域
+    private static EnvironmentArea cameraMover;
+
     /// <summary>
     /// Loops over mesh and material pairs only go this far, so surplus entries in the longer list
     /// are ignored.
@@ -163,6 +166,12 @@ public class EnvironmentArea : MonoBehaviour
     //启动镜头移动协程
     public void StartCameraGradual(float _time, EnvironmentData _data)
     {
+        if (cameraMover != null)
+        {
+            cameraMover.StopCoroutine("MoveCameraSlowly");
+            cameraMover = null;
+            CameraRuning = false;
+        }
         // Times under 0.00001 count as zero and snap at once instead of running a zero-length
         // curve.
         if (_time < 0.00001f)
@@ -172,9 +181,10 @@ public class EnvironmentArea : MonoBehaviour
         else
         {
             // Stopping by name only cancels a move started by name on this component; a move
-            // running on another area keeps going.
+            // running on another area is stopped above.
             StopCoroutine("MoveCameraSlowly");
             StartCoroutine("MoveCameraSlowly",_data);
+            cameraMover = this;
         }
     }
     //协程，缓慢将摄影机位置调整到指定位置
