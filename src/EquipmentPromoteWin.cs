@@ -98,9 +98,9 @@ public class EquipmentPromoteWin : UIBaseWindow
         {
             OnShowEquipment(x);
         }));
-        // This is bound to the EnchantLvl of the equipment current when AddSubscribe runs.
-        // CurShowEquip.Value must be non-null at that moment.
-        subscribe.Add(Singleton<ItemManager>.Instance.CurShowEquip.Value.EnchantLvl.Subscribe(x =>
+        // This follows the EnchantLvl of whichever equipment CurShowEquip currently holds.
+        // A null equipment is skipped.
+        subscribe.Add(Singleton<ItemManager>.Instance.CurShowEquip.Where(e => e != null).Select(e => (IObservable<int>)e.EnchantLvl).Switch().Subscribe(x =>
         {
             OnShowEquipmentLeven(x);
         }));
