@@ -73,7 +73,7 @@ public partial class UnderControlManager
                 // The heading is re-randomised after more than 0.5 s of accumulated frame time.
                 if (__RandomTime > 0.5f)
                 {
-                    mgr.actorCache.FaceDirectionImmediately(Random.rotation.eulerAngles);
+                    mgr.actorCache.FaceDirectionImmediately(Quaternion.Euler(0f, Random.Range(0f, 360f), 0f) * Vector3.forward);
                     __RandomTime = 0;
                 }
                 mgr.actorCache.PushAct(ActionCmd.RunForward());

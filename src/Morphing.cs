@@ -47,7 +47,7 @@ public partial class UnderControlManager
                     // The random heading changes at most once per 0.5 s of accumulated frame time.
                     if (__RandomTime > 0.5f)
                     {
-                        mgr.actorCache.FaceDirectionImmediately(UnityEngine.Random.rotation.eulerAngles);
+                        mgr.actorCache.FaceDirectionImmediately(Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f) * Vector3.forward);
                         __RandomTime = 0;
                     }
                 }
