@@ -130,6 +130,7 @@ public class FriendListBiz : CatBizBase
     /// </summary>
     public void QueryFriendList(System.Action<bool> _callBack)
     {
+        queryFriendListCallBack_UI = _callBack;
         model.QueryFriendList(QueryFriendListCallBack);
     }
 
@@ -139,6 +140,7 @@ public class FriendListBiz : CatBizBase
     public void QueryApplyList(System.Action<bool> _callBack)
     {
         
+        queryApplyListCallBack_UI = _callBack;
         model.QueryApplyList(QueryApplyListCallBack);
 
         
@@ -146,11 +148,13 @@ public class FriendListBiz : CatBizBase
 
     public void QueryBlackList(System.Action<bool> _callBack)
     {
+        queryBlackListCallBack_UI = _callBack;
         model.QueryBlackList(QueryBackListCallBack);
     }
 
     public void QueryRecommendList(System.Action<bool> _callBack)
     {
+        queryRecommendCallBack_UI = _callBack;
         model.QueryRecommendList(QueryRecommendListCallBack);
         
     }
@@ -163,6 +167,7 @@ public class FriendListBiz : CatBizBase
             GameMessage.TipsMessage(GameMessage.GetLang("FriendSearch"), 200, 1);
             return;
         }
+        queryUserCallBack_UI = _callBack;
         model.QueryUserByName(name,QueryUserCallBack);
     }
 
@@ -183,17 +188,20 @@ public class FriendListBiz : CatBizBase
             GameMessage.TipsMessage(GameMessage.GetLang("FriendBlackList"), 200, 1);
             return;
         }
+        addFriendCallBack_UI = _callBack;
         model.AddFriend(id, AddFriendCallBack);
     }
 
 
     public void DeleteFriend(int id, System.Action<bool> _callBack)
     {
+        deleteFriendCallBack_UI = _callBack;
         model.DeleteFriend(id, DeleteFriendCallBack);
     }
 
     public void RejectApply(int id, System.Action<bool> _callBack)
     {
+        rejectApplyCallBack_UI = _callBack;
         model.RejectApply(id, RejectApplyCallBack);
     }
 
@@ -206,6 +214,10 @@ public class FriendListBiz : CatBizBase
         {
             if (model.BlackListIDList.Contains(acceptApplyID))
             {
+                if (acceptApplyCallBack_UI != null)
+                {
+                    acceptApplyCallBack_UI(false);
+                }
                 GameMessage.TipsMessage(GameMessage.GetLang("FriendBlackList"), 200, 1);
             }
             else
@@ -222,12 +234,17 @@ public class FriendListBiz : CatBizBase
     public void AcceptApply(int id, System.Action<bool> _callBack)
     {
         acceptApplyID = id;
+        acceptApplyCallBack_UI = _callBack;
         // When the list is full the application is also deleted, so the request does not stay
         // pending.
         if (FriendCount >= FriendCountLimit)
         {
             GameMessage.TipsMessage(GameMessage.GetLang("FriendFull"), 200, 1);
             model.DeleteApply(id);
+            if (_callBack != null)
+            {
+                _callBack(false);
+            }
             return;
         }
         // A null id list means the blacklist has never been loaded, so it is fetched before
@@ -244,11 +261,13 @@ public class FriendListBiz : CatBizBase
 
     public void OneKeyReject(System.Action<bool> _callBack)
     {
+        oneKeyRejectCallBack_UI = _callBack;
         model.OneKeyRejectApply(OneKeyRejectCallBack);
     }
 
     public void RemoveBlackList(int id, System.Action<bool> _callBack)
     {
+        removeBlackCallBack_UI = _callBack;
         model.RemoveFromBlackList(id, RemoveFromBlackCallBack);
     }
 
@@ -430,6 +449,10 @@ public class FriendListBiz : CatBizBase
     /// </summary>
     void QueryFriendListCallBack(bool _isOk)
     {
+        if (queryFriendListCallBack_UI != null)
+        {
+            queryFriendListCallBack_UI(_isOk);
+        }
         functionType = FriendFunctionType.ViewFriend;
 
         if (FunctionChangeEvent != null)
@@ -444,6 +467,10 @@ public class FriendListBiz : CatBizBase
     /// </summary>
     void QueryApplyListCallBack(bool _isOk)
     {
+        if (queryApplyListCallBack_UI != null)
+        {
+            queryApplyListCallBack_UI(_isOk);
+        }
         functionType = FriendFunctionType.ViewApplication;
         Editing = false;
         if (FunctionChangeEvent != null)
@@ -454,6 +481,10 @@ public class FriendListBiz : CatBizBase
 
     void QueryBackListCallBack(bool _isOk)
     {
+        if (queryBlackListCallBack_UI != null)
+        {
+            queryBlackListCallBack_UI(_isOk);
+        }
         functionType = FriendFunctionType.ViewBlack;
         Editing = false;
         if (FunctionChangeEvent != null)
@@ -464,6 +495,10 @@ public class FriendListBiz : CatBizBase
 
     void QueryRecommendListCallBack(bool _isOk)
     {
+        if (queryRecommendCallBack_UI != null)
+        {
+            queryRecommendCallBack_UI(_isOk);
+        }
         functionType = FriendFunctionType.SearchFriend;
         Editing = false;
         if (FunctionChangeEvent != null)
@@ -477,6 +512,10 @@ public class FriendListBiz : CatBizBase
     /// </summary>
     void RemoveFromBlackCallBack(bool _isOk)
     {
+        if (removeBlackCallBack_UI != null)
+        {
+            removeBlackCallBack_UI(_isOk);
+        }
         if (_isOk)
         {
             if (BlackListChangeEvent != null)
@@ -488,11 +527,19 @@ public class FriendListBiz : CatBizBase
 
     void QueryUserCallBack(bool _isOk)
     {
+        if (queryUserCallBack_UI != null)
+        {
+            queryUserCallBack_UI(_isOk);
+        }
         
     }
 
     void AddFriendCallBack(bool _isOk)
     {
+        if (addFriendCallBack_UI != null)
+        {
+            addFriendCallBack_UI(_isOk);
+        }
         
     }
 
@@ -501,6 +548,10 @@ public class FriendListBiz : CatBizBase
     /// </summary>
     void DeleteFriendCallBack(bool _isOk)
     {
+        if (deleteFriendCallBack_UI != null)
+        {
+            deleteFriendCallBack_UI(_isOk);
+        }
         if (_isOk)
         {
             if (FriendListChangeEvent != null)
@@ -512,16 +563,28 @@ public class FriendListBiz : CatBizBase
 
     void RejectApplyCallBack(bool _isOk)
     {
+        if (rejectApplyCallBack_UI != null)
+        {
+            rejectApplyCallBack_UI(_isOk);
+        }
         
     }
 
     void AcceptApplyCallBack(bool _isOk)
     {
+        if (acceptApplyCallBack_UI != null)
+        {
+            acceptApplyCallBack_UI(_isOk);
+        }
         
     }
 
     void OneKeyRejectCallBack(bool _isOk)
     {
+        if (oneKeyRejectCallBack_UI != null)
+        {
+            oneKeyRejectCallBack_UI(_isOk);
+        }
 
     }
 
