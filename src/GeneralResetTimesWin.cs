@@ -60,7 +60,7 @@ public class GeneralResetTimesWin : UIBaseWindow
     }
 
     /// <summary>
-    /// Finds the largest buyOrder in RefVipCost and returns that row only when buyTime is beyond
+    /// Finds the largest buyOrder in RefVipCost and returns that row only when buyTime has reached
     /// it; otherwise logs an error and returns null.
     /// </summary>
     private RefVipCost GetMaxBuyTimeCost(int buyTime)
@@ -76,7 +76,7 @@ public class GeneralResetTimesWin : UIBaseWindow
                 baseZhou = item.buyOrder;
             }
         }
-        if (buyTime > baseZhou)
+        if (buyTime >= baseZhou)
         {
             cost = RefVipCost.GetRefData(baseZhou);
         }
