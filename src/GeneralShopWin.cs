@@ -635,7 +635,10 @@ public class GeneralShopWin : UIBaseWindow, IEscapeClickHandler
 
             // Shows either the token count held or the currency cost, matching whichever of the
             // two panels is visible.
-            txtCurrency.text = !withBrand ? currencyCost.ToString() : biz.refreshBrandNum.ToString();
+            if (withBrand)
+                txtBranch.text = biz.refreshBrandNum.ToString();
+            else
+                txtCurrency.text = currencyCost.ToString();
         }
 
         void BtnRefresh_OnClick()
