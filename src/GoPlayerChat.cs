@@ -159,13 +159,13 @@ public class GoPlayerChat : InfiniteItem
                     if (faceIndex != -1)
                     {
                         // Converts the offset of '>' in the remaining text into an index into the
-                        // whole string, but only when LineIndex is 0.
-                        faceIndex += str.Length + 1;
+                        // whole string, just past the tag.
+                        faceIndex += i + 1;
 
                         isface = IsFaceStr(_content.Substring(tempstr, faceIndex - tempstr));
                         if (isface)
                         {
-                            str = _content.Substring(LineIndex, faceIndex);
+                            str = _content.Substring(LineIndex, faceIndex - LineIndex);
                             nextPos = faceIndex;
                         }
                     }
