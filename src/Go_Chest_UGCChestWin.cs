@@ -126,6 +126,7 @@ public class Go_Chest_UGCChestWin : MonoBehaviour,IPointerClickHandler
         if (ctrl==null)
         {
             //空格子
+            DisposeSubscribe();
             Go_Unlock.SetActive(false);
             Go_Opening.SetActive(false);
             Go_Open.SetActive(false);
