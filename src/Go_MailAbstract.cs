@@ -131,6 +131,14 @@ public class Go_MailAbstract : MonoBehaviour,IPointerClickHandler
         this.subscribe.Clear();
     }
 
+    void OnDestroy()
+    {
+        DisposeSubscribe();
+        if (getChage != null) {
+            getChage.Dispose();
+        }
+    }
+
     //切换选中背景
     void ChaneSelect(MailData _data) {
         // With no mail selected, the highlight is left as it was.
