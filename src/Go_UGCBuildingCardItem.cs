@@ -99,7 +99,7 @@ public class Go_UGCBuildingCardItem : MonoBehaviour,IPointerClickHandler
             UGCItemGlobalSkill Item = Iteminfo as UGCItemGlobalSkill;
             Img_RedPoint.gameObject.SetActive(Item.CanUpgrade() && !IsShow);
         }
-        else
+        else if (Iteminfo != null)
         {
             UGCItemTrap Item = Iteminfo as UGCItemTrap;
             Img_TrapRedPoint.gameObject.SetActive(Item.CanUpgrade() && !IsShow);
