@@ -80,7 +80,9 @@ public class GridlayoutGroupEX : GridLayoutGroup {
             // Only the child whose sibling index is last is destroyed.
             if (grid.transform.GetChild(i).GetSiblingIndex() == grid.transform.childCount - 1)
             {
-                Destroy(grid.transform.GetChild(i).gameObject);
+                Transform lastChild = grid.transform.GetChild(i);
+                lastChild.SetParent(null);
+                Destroy(lastChild.gameObject);
             }
 
             int rowOrColumnNeed = CheckNeedRowOrColumn();
