@@ -517,7 +517,7 @@ public class GuildBaseInfoBiz : CatBizBase
         if( !_isFriend )
             operationList.Add( GuildMemberOperation.AddFriend );
         // 踢出帮会
-        bool canKick = _me <= GuildJob.Elite && _me < _target;
+        bool canKick = _me <= GuildJob.VicePresident && _me < _target;
         if( canKick )
             operationList.Add( GuildMemberOperation.KickOut );
 
