@@ -113,6 +113,9 @@ public class GuildChestsInfiniteItem : InfiniteItem
         // Starts the local countdown from the seconds left at the time of the data. Update counts
         // it down per frame.
         timeTemp = _info.boxSeconds;
+        int startTime = Mathf.Max(0, Mathf.FloorToInt(timeTemp));
+        txtTime.text = TimeUtil.ConvertSecondsToFormatStringHMS(startTime);
+        CdTime = startTime;
     }
 
     void Update()
@@ -122,7 +125,7 @@ public class GuildChestsInfiniteItem : InfiniteItem
         if (timeTemp > 0)
         {
             timeTemp -= Time.deltaTime;
-            int currTime = Mathf.FloorToInt(timeTemp);
+            int currTime = Mathf.Max(0, Mathf.FloorToInt(timeTemp));
             if (CdTime != currTime)
             {
                 txtTime.text = TimeUtil.ConvertSecondsToFormatStringHMS(currTime);
