@@ -55,7 +55,7 @@ public class GuildHeroSelectInfiniteItem : InfiniteItem
         for (int i = 0; i < guildHeroSelectList.Length; i++)
         {
             // Slots past the end of the group, as in a last row of 2, are hidden.
-            if (i < itemHeroStackList.Count)
+            if (itemHeroStackList != null && i < itemHeroStackList.Count)
             {
                 itemData = itemHeroStackList[i];
                 if (itemData != null)
