@@ -172,12 +172,13 @@ public class GuildJoinRequestInfiniteItem : InfiniteItem
     {
         base.DoFirstToLast();
 
-        data = this.GuildJoinRequestScrollRect.GetNext();
+        JoinRequestInfo next = this.GuildJoinRequestScrollRect.GetNext();
 
         // GetNext returns a default record with PlayerInstId 0 at the end of the list; the row
         // then keeps its old content.
-        if (data.PlayerInstId > 0)
+        if (next.PlayerInstId > 0)
         {
+            data = next;
             RefreshInfo(data);
         }
     }
@@ -189,10 +190,11 @@ public class GuildJoinRequestInfiniteItem : InfiniteItem
     {
         base.DoLastToFirst();
 
-        data = this.GuildJoinRequestScrollRect.GetLast();
+        JoinRequestInfo last = this.GuildJoinRequestScrollRect.GetLast();
 
-        if (data.PlayerInstId > 0)
+        if (last.PlayerInstId > 0)
         {
+            data = last;
             RefreshInfo(data);
         }
     }
