@@ -504,9 +504,10 @@ public class GuildModel : IGuildData, IGuildCreat, IGuildApplyJoin, IGuildMutual
                     LastOnLineTime = 0,
                 };
 
-                // The creator is added locally as President without asking the server. Add throws
-                // if the dictionary already holds this player id, for example after an earlier
-                // RequestQueryGuildInfo.
+                // The creator is added locally as President without asking the server. Members
+                // left from an earlier guild are cleared first, since a new guild holds only its
+                // creator.
+                guildMemberDict.Clear();
                 guildMemberDict.Add(Singleton<CharacterMgr>.Instance.PlayerId.Value, _selfGuildMember);
 
                 // Invoked without a null check, so the create callback must not be null.
@@ -638,15 +639,14 @@ public class GuildModel : IGuildData, IGuildCreat, IGuildApplyJoin, IGuildMutual
 
                 // A successful transfer of the President job demotes the local player to Normal,
                 // on the assumption that only the current president can appoint a president. The
-                // event is then raised with President, the job the player gave away, not the new
-                // job Normal.
+                // event is then raised with the new job Normal.
                 if (_job == GuildJob.President)
                 {
                     if (guildMemberDict.TryGetValue(Singleton<CharacterMgr>.Instance.PlayerId.Value, out _member))
                     {
                         _member.Job = GuildJob.Normal;
                         guildMemberDict[Singleton<CharacterMgr>.Instance.PlayerId.Value] = _member;
-                        MyJobChangeEvent?.Invoke(GuildJob.President);
+                        MyJobChangeEvent?.Invoke(GuildJob.Normal);
                     }
                 }
 
