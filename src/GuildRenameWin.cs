@@ -58,6 +58,7 @@ public class GuildRenameWin : UIBaseWindow, IEscapeClickHandler
         btnClose.onClick.AddListener(BtnCloseClick);
         btnModifyName.onClick.AddListener(BtnModifyNameClick);
         biz.OnReconnected += Reconnected;
+        btnModifyName.gameObject.SetActive(biz.MemberInfo.CanChangeBaseInfo());
 
     }
 
@@ -67,11 +68,6 @@ public class GuildRenameWin : UIBaseWindow, IEscapeClickHandler
 
         //开启回到管理界面
         Singleton<UIWindowController>.Instance.OpenWindow("GuildManagementHingeWin", new GuildManagementHingeBiz());  
-
-        if (!biz.MemberInfo.CanChangeBaseInfo())
-        {
-            btnModifyName.gameObject.SetActive(false);
-        }
     }
 
     protected override void OnAfterClose()
