@@ -88,9 +88,8 @@ public class GuildSceneWin : UIBaseWindow, IEscapeClickHandler
 
         subscribe.Add(guildModel.joinRequest.Subscribe(x => { RefreshHallRedPoint(x); }));
         subscribe.Add(guildModel.heroShardHelp.Subscribe(x => { RefreshHelpRedPoint(x); }));
-        // Added with no matching entry in subscribe, so this observer does not go away with the
-        // window's other subscriptions.
-        Singleton<CharacterMgr>.Instance.TeamHeadIconId.Subscribe(x => { OnHeroHeadIconChanged(x); });
+        // Added to subscribe, so this observer goes away with the window's other subscriptions.
+        subscribe.Add(Singleton<CharacterMgr>.Instance.TeamHeadIconId.Subscribe(x => { OnHeroHeadIconChanged(x); }));
     }
 
     private void RefreshHelpRedPoint(bool _isShow)
