@@ -46,6 +46,7 @@ public class HeadUpBuffGroupCtrl : FollowGameObject
         {
             HeadUpBuffCtrlMgr.ReycleHeadUpBuffCtrl(buffCtrlList[i]);
         }
+        buffCtrlList.Clear();
         HeadUpBuffCtrlMgr.ReycleHeadUpBuffGroupCtrl(this);
     }
 
