@@ -163,6 +163,7 @@ public class HeadUpNoticeMgr:Singleton<HeadUpNoticeMgr>
             if (headUpNoticeBuff_Prefab == null)
             {
                 CatDebugger.Log(string.Format("It does not exist <color=yellow>BuffHeadUpNotice</color> !"));
+                return;
             }
             notice = UI3DWidgetManager.Require<HeadUpNotice>(headUpNoTiceBuff_Pool, headUpNoticeBuff_Prefab);
         }
@@ -175,6 +176,7 @@ public class HeadUpNoticeMgr:Singleton<HeadUpNoticeMgr>
             if (headUpNoticeDeBuff_Prefab == null)
             {
                 CatDebugger.Log(string.Format("It does not exist <color=yellow>DeBuffHeadUpNotice</color> !"));
+                return;
             }
             notice = UI3DWidgetManager.Require<HeadUpNotice>(headUpNoTiceDeBuff_Pool, headUpNoticeDeBuff_Prefab);
         }
