@@ -43,7 +43,7 @@ public class HeadUpNumMgr
             CatDebugger.LogWarning("the Component doesn't exist,doesn't create the label");
             return null;
         }
-        ctrl.Init(_value, new Vector3(0, _actor.GetHeight(), 0), LabelType.Prop);
+        ctrl.Init(_value, _actor.transform.position + new Vector3(0, _actor.GetHeight(), 0), LabelType.Prop);
 
         return ctrl;
     }
