@@ -12,8 +12,8 @@ public class HeroBreakBiz : CatBizBase
 
     public HeroBreakBiz()
     {
-        // The hero is fixed at construction; RequestHeroBreak checks _heroId but sends the request
-        // for HeroId.
+        // The hero is fixed at construction; RequestHeroBreak checks and sends the request
+        // for _heroId.
         HeroId = HeroModule.BizHero.GetCurrentHero();
         MaxHeroBreakLevel = RefGeneral.GetIntValue("HeroBreakMaxLevel", 0);
     }
@@ -100,7 +100,7 @@ public class HeroBreakBiz : CatBizBase
         // further requests until then.
         isServerRequsting = true;
         heroBreakCallBack = _callBack;
-        HeroModule.BizHero.HeroBreak(HeroId, HeroBreakCallBack);
+        HeroModule.BizHero.HeroBreak(_heroId, HeroBreakCallBack);
         return true;
     }
 
