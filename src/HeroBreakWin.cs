@@ -44,8 +44,8 @@ public class HeroBreakWin : UIBaseWindow, IEscapeClickHandler {
         GameObject parent;
         Text[] txtTalentArray;
         /// <summary>
-        /// Fixed at 18 because the layout holds Go_Preview0 to Go_Preview17; a hero with fewer than
-        /// 18 talent rows makes DisplayTalent index past the end of its list.
+        /// Fixed at 18 because the layout holds Go_Preview0 to Go_Preview17; for a hero with fewer
+        /// than 18 talent rows DisplayTalent leaves the extra texts empty.
         /// </summary>
         const int MaxBreakLevel = 18;
 
@@ -64,6 +64,7 @@ public class HeroBreakWin : UIBaseWindow, IEscapeClickHandler {
         public void DisplayTalent(int _heroId, int _breakLevel) {
             List<RefHeroTalentSet> _talentList = RefHeroTalentSet.GetAllRefDataByHeroId(_heroId);
             for (int i = 0; i < txtTalentArray.Length; i++) {
+                if (i >= _talentList.Count) { txtTalentArray[i].text = string.Empty; continue; }
                 txtTalentArray[i].text = MakeTalentDescription(_talentList[i]);
                 // 不解锁的Color为GRAY，解锁的为white
                 txtTalentArray[i].color = (i >= _breakLevel) ? Constant.CatColorGray : Constant.CatColorWhite;
