@@ -211,17 +211,29 @@ public class HeroListScrollRect : InfiniteScrollRect
 
         Vector2 offsetMax = new Vector2(0, content.rect.height / 2f);
         Vector2 newPosition = Vector2.zero;
-        newPosition = offsetMax - new Vector2(0, 0f + lastRect.rect.height * (1f - lastRect.pivot.y));
-        if (newPosition != lastRect.anchoredPosition)
-        {
-            lastRect.anchoredPosition = newPosition;
-        }
 
         HeroListInfiniteItem infiniteItem = null;
         for (int i = 0; i < infiniteItemList.Count; i++)
         {
             // Each child must be a HeroListInfiniteItem, or the Init call throws.
             infiniteItem = infiniteItemList[i] as HeroListInfiniteItem;
+            if (i < currentList.Count)
+            {
+                infiniteItem.gameObject.SetActive(true);
+                infiniteItem.Init(currentList[i]);
+            }
+            else
+            {
+                infiniteItem.gameObject.SetActive(false);
+            }
+            if (i == 0)
+            {
+                newPosition = offsetMax - new Vector2(0, 0f + lastRect.rect.height * (1f - lastRect.pivot.y));
+                if (newPosition != lastRect.anchoredPosition)
+                {
+                    lastRect.anchoredPosition = newPosition;
+                }
+            }
             if (i >= 1)
             {
                 float yRate = lastRect.pivot.y;
@@ -234,13 +246,7 @@ public class HeroListScrollRect : InfiniteScrollRect
             }
             if (i < currentList.Count)
             {
-                infiniteItem.gameObject.SetActive(true);
-                infiniteItem.Init(currentList[i]);
                 yield return null;
-            }
-            else
-            {
-                infiniteItem.gameObject.SetActive(false);
             }
         }
 
