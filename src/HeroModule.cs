@@ -408,9 +408,9 @@ public class HeroModule
                 }
                 for (int i = 0; i < refRank.AdvanceAttributeType.Count; i++)
                 {
-                    // Reads the basic and internal layers from the last CalculateProperties, not
-                    // from the preview parameters. Both must already hold the key.
-                    float addtionValue = (basicProperties[refRank.AdvanceAttributeType[i]] + internalProperties[refRank.AdvanceAttributeType[i]]) * refRank.AdvanceAttributePercentage / 10000;
+                    // Reads the basic layer from the last CalculateProperties, not from the
+                    // preview parameters. It must already hold the key.
+                    float addtionValue = basicProperties[refRank.AdvanceAttributeType[i]] * refRank.AdvanceAttributePercentage / 10000;
                     if (_type == refRank.AdvanceAttributeType[i])
                     {
                         propertyValue += (int)addtionValue;
@@ -1990,7 +1990,7 @@ public class HeroModule
                         {
                             for (int i = 0; i < 6; i++)
                             {
-                                _runeIds[i] = refRank.RuneID[i];
+                                _runeIds[i] = i < refRank.RuneID.Count ? refRank.RuneID[i] : 0;
                             }
                         }
                         else
@@ -3199,7 +3199,7 @@ public class HeroModule
             int level = 1;
             int rank = 1;
 
-            while (level != 5 && rank != 4)
+            while (level != 5)
             {
                 RefStarLevel refSLvl = RefStarLevel.GetRefData(neededHeroId, level, rank);
                 needSum += refSLvl.CostShard;
@@ -3215,7 +3215,7 @@ public class HeroModule
             // Card shards beyond the computed requirement are split into a separate item stack.
             // For example, 10 owned + 30 from the card with 25 needed gives 15 split off and 15
             // kept.
-            int destoryCount = neededHero.ShardCount.Value + refCard.CardShardCount - needSum;
+            int destoryCount = Mathf.Min(neededHero.ShardCount.Value + refCard.CardShardCount - needSum, refCard.CardShardCount);
             ItemStack[] changeShard = null;
 
             if (destoryCount > 0)
