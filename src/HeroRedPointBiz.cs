@@ -30,6 +30,11 @@ public class HeroRedPointBiz
             // Only activated heroes are tracked; heroes activated later are added through
             // NewHeroActive.
             if (!allHeros[i].actived.Value)continue;
+            HeroRedPoint oldPoint;
+            if (HeroRedPointDict.TryGetValue(allHeros[i].id, out oldPoint))
+            {
+                oldPoint.Destroy();
+            }
             HeroRedPoint heroPoint = new HeroRedPoint(allHeros[i].id);
             HeroRedPointDict[allHeros[i].id] = heroPoint;
             // Subscribe fires at once with the current value, so the list flag is brought up to
