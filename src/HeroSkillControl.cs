@@ -1640,7 +1640,7 @@ public class HeroSkillControl : MonoBehaviour
 
         #region 怒气状态
         {
-            bool rage_interact = ControlledPlayerAngerStage.Value != AngerStage.None && enabled && !forceSkillDisable && (isNoviceStage || HeroModule.BizHero.IsSkillUnlock(pc_controlInfo.Refdata.Id, pc_controlInfo.Refdata.RageSkill_1_Ids[0]));
+            bool rage_interact = ControlledPlayerAngerStage.Value != AngerStage.None && _enable && !forceSkillDisable && (isNoviceStage || HeroModule.BizHero.IsSkillUnlock(pc_controlInfo.Refdata.Id, pc_controlInfo.Refdata.RageSkill_1_Ids[0]));
             btnRageSkill.interactable = rage_interact;
             if (rage_interact)
             {
@@ -1662,7 +1662,7 @@ public class HeroSkillControl : MonoBehaviour
         #region SPECIAL技能状态
         var special_skill_info = pc_controlInfo.SkillMgr.GetSpecialSkillInfo();
         // The same rule as the moba buttons, applied to the special skill's own cooldown check.
-        bool special_interact = special_skill_info.CheckSkillCanUse(Time.time, 0) && _enable && !forceSkillDisable && (isNoviceStage || HeroModule.BizHero.IsSkillUnlock(pc_controlInfo.Refdata.Id, pc_controlInfo.Refdata.OffsettingSkillId));
+        bool special_interact = special_skill_info != null && special_skill_info.CheckSkillCanUse(Time.time, 0) && _enable && !forceSkillDisable && (isNoviceStage || HeroModule.BizHero.IsSkillUnlock(pc_controlInfo.Refdata.Id, pc_controlInfo.Refdata.OffsettingSkillId));
         btnSpecialSkill.interactable = special_interact;
         if (special_interact)
         {
