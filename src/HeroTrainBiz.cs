@@ -234,13 +234,14 @@ public class HeroTrainBiz : CatBizBase
         string _tempString = HeroModule.BizHero.GetHeroTrainTempString(_actorId);
         if (!string.IsNullOrEmpty(_tempString))
         {
-            // Only the result is restored here. hasUnSaveTrainResult is not changed by a hero
-            // switch.
+            // The result is restored here and marked as unsaved for the new hero.
             currentHeroTrainResult = new HeroTrainResultData(_tempString);
+            hasUnSaveTrainResult = true;
         }
         else
         {
             currentHeroTrainResult.Reset();
+            hasUnSaveTrainResult = false;
         }
 
         if (HeroChangeEvent != null)
