@@ -16,6 +16,9 @@ public class HitTestAI : MonoBehaviour
 
     private bool testing = false;
 
+    // Seconds a replay may run without a hit before it counts as a miss.
+    public float hitTimeout = 5f;
+
     // Use this for initialization
     void Start()
     {
@@ -70,9 +73,11 @@ public class HitTestAI : MonoBehaviour
         yield return null;
         skillEffectTester.SendMessage("RePlay");
 
-        // A replay that never reports a hit holds this loop, and AutoTest waits with it.
-        while (!hitted)
+        // A replay that reports no hit within hitTimeout seconds ends this loop as a miss.
+        float waited = 0f;
+        while (!hitted && waited < hitTimeout)
         {
+            waited += Time.deltaTime;
             yield return null;
         }
         yield return new WaitForSeconds(1);
