@@ -309,9 +309,8 @@ public class HomeCameraMgr : SingletonMonoBehaviour<HomeCameraMgr>
         if (isObservingBuilding)
             return false;
 
-        // Rotation damping stops once yaw is within 0.01 of its target, even if pitch has not yet
-        // settled.
-        if (Mathf.Abs(curRotSide - destRotSide) < 0.01)
+        // Rotation damping stops once both yaw and pitch are within 0.01 of their targets.
+        if (Mathf.Abs(curRotSide - destRotSide) < 0.01 && Mathf.Abs(curRotUp - destRotUp) < 0.01)
             return false;
         curRotSide = Mathf.SmoothDamp(curRotSide, destRotSide, ref curRotSideVel, Singleton<GeneralDefine>.Instance.airRotSideDampingDuration);
         curRotUp = Mathf.SmoothDamp(curRotUp, destRotUp, ref curRotUpVel, Singleton<GeneralDefine>.Instance.airRotSideDampingDuration);
@@ -349,8 +348,8 @@ public class HomeCameraMgr : SingletonMonoBehaviour<HomeCameraMgr>
         if (CameraPivot == null)
             return false;
 
-        // Vector2 distance over a Vector3 compares x and y, while movement uses x and z.
-        if (Vector2.Distance(curMovePos, destMovePos) < 0.01)
+        // Distance compares x and z, the axes that movement uses.
+        if (Vector2.Distance(new Vector2(curMovePos.x, curMovePos.z), new Vector2(destMovePos.x, destMovePos.z)) < 0.01)
             return false;
         var x = Mathf.SmoothDamp(curMovePos.x, destMovePos.x, ref curMoveXVel, Singleton<GeneralDefine>.Instance.airMoveDampingDuration);
         var z = Mathf.SmoothDamp(curMovePos.z, destMovePos.z, ref curMoveZVel, Singleton<GeneralDefine>.Instance.airMoveDampingDuration);
