@@ -156,7 +156,16 @@ public class Img_HeroIconControl : MonoBehaviour
             // experience leaves it still.
             speed = Mathf.Clamp(endEXP - beginEXP, 0, endEXP - beginEXP);
             sldExp.value = beginEXP;
+            countTime = 0;
             GameTimer.Instance.UpdateCallBack.Add(ChangeScb_EXP);
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (SingletonMonoBehaviour<GameBase>.IsValid())
+        {
+            GameTimer.Instance.UpdateCallBack.Del(ChangeScb_EXP);
         }
     }
 
@@ -174,12 +183,12 @@ public class Img_HeroIconControl : MonoBehaviour
         if (countTime > 2)
         {
             sldExp.value = sldExp.value + speed * Time.deltaTime;
-            // On wrapping past full, the bar drops back by one and the portrait shows OldLevel
-            // plus 1 with the level-up effect.
+            // On wrapping past full, the bar drops back by one and the portrait steps up one
+            // level with the level-up effect.
             if (sldExp.value >= 1 && endEXP >= 1)
             {
                 sldExp.value -= 1;
-                heroPortrait.SetLevel(OldLevel + 1);
+                heroPortrait.SetLevel(++OldLevel);
                 imgLevelUp.SetActive(true);
                 Singleton<SFXPlay>.Instance.Stop(imgLevelUp.gameObject);
                 Singleton<SFXPlay>.Instance.PlayUIEffect(imgLevelUp.gameObject,"E_UI_Upgrade",1,true, WindowType.Modal);
