@@ -189,6 +189,11 @@ public class InfiniteScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler
             velocity = Mathf.Lerp(velocity, newVelocity, deltaTime * 10);
             prevPosition = content.anchoredPosition;
         }
+        else if (dragging)
+        {
+            // Holding still counts as zero speed, so the carried velocity fades out.
+            velocity = Mathf.Lerp(velocity, 0f, deltaTime * 10);
+        }
     }
 
     protected virtual void OnDisable() { }
