@@ -26,8 +26,7 @@ public class ItemDropEftController : MonoBehaviour
         Vector3 end_pos = player.Position + new Vector3(0f, player.GetHeight() * 0.5f, 0f);
         //飞向目标点
         //飞向玩家
-        Vector3 dir = (end_pos - transform.position).normalized;
-        transform.position += dir * __speed * Time.deltaTime;
+        transform.position = Vector3.MoveTowards(transform.position, end_pos, __speed * Time.deltaTime);
         // The acceleration is added once per frame, not scaled by time, so the speed-up depends on
         // frame rate.
         __speed += __aspeed;
