@@ -520,7 +520,7 @@ public class ItemManager : Singleton<ItemManager>
                 int starphase = 0;
                 bool revcalc = false;
                 int actorId = 0;
-                if (_inst_id == CurShowEquip.Value.InstanceId && CurShowEquip.Value != null)
+                if (CurShowEquip.Value != null && _inst_id == CurShowEquip.Value.InstanceId)
                 {
                     // Hero stats are recalculated only when the star actually changed. A
                     // phase-only change does not trigger a recalculation here.
@@ -597,7 +597,7 @@ public class ItemManager : Singleton<ItemManager>
                 for (int i = 0; i < EquipStarList.Count; i++)
                 {
                     EquipStarList[i].SlotItem.Value = 0;
-                    if (_isTrue && CurShowEquip.Value.StarLv.Value != Singleton<GeneralDefine>.Instance.MaxEquStar && OldSlotList[i] != 0)
+                    if (_isTrue && CurShowEquip.Value != null && CurShowEquip.Value.StarLv.Value != Singleton<GeneralDefine>.Instance.MaxEquStar && OldSlotList[i] != 0)
                     {
                         // EquipGenItem is indexed the same way as Genlist: stone id minus 16.
                         if (EquipGenItem[OldSlotList[i] - 16].GenNum.Value >= 1)
@@ -630,7 +630,10 @@ public class ItemManager : Singleton<ItemManager>
                     HeroModule.BizHero.CalculateProperties(actorId, false);
                 }
 
-                HeroRedPointBiz.CheckRedPoint(CurShowEquip.Value.ActorID, HeroRedPointType.HeroEquip);
+                if (CurShowEquip.Value != null)
+                {
+                    HeroRedPointBiz.CheckRedPoint(CurShowEquip.Value.ActorID, HeroRedPointType.HeroEquip);
+                }
 
                 break;
         }
