@@ -34,6 +34,7 @@ public class ItemPurchaseBiz:CatBizBase
         }
         mBuyNum.Value = 1;
         setValueWithNum();
+        CalcValue();
 
     }
     #region 公用方法
