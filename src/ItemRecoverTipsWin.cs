@@ -88,15 +88,20 @@ public class ItemRecoverTipsWin : UIBaseWindow
         // Shifts right by half the panel width so the panel sits to the right of the pointer
         // rather than centred on it.
         Vector3 targetScreenPos = new Vector3(mItemRecoverBiz.mPointerEventData.position.x + selfRectTransform.rect.width / 2, mItemRecoverBiz.mPointerEventData.position.y, 0);
-        // Clamps the centre y to plus or minus half the parent height; with a parent 800 high, a y
-        // of 500 becomes 400.
-        if (targetScreenPos.y + selfRectTransform.rect.height / 2 > parentRectTransform.rect.height / 2)
+        // Clamps y in the parent's local space so the whole panel stays inside the parent vertically.
+        Camera eventCamera = mItemRecoverBiz.mPointerEventData.pressEventCamera;
+        Vector2 localPos;
+        if (RectTransformUtility.ScreenPointToLocalPointInRectangle(parentRectTransform, targetScreenPos, eventCamera, out localPos))
         {
-            targetScreenPos.y = parentRectTransform.rect.height / 2;
-        }
-        else if (targetScreenPos.y - selfRectTransform.rect.height / 2 < -parentRectTransform.rect.height / 2)
-        {
-            targetScreenPos.y = -parentRectTransform.rect.height / 2;
+            if (localPos.y + selfRectTransform.rect.yMax > parentRectTransform.rect.yMax)
+            {
+                localPos.y = parentRectTransform.rect.yMax - selfRectTransform.rect.yMax;
+            }
+            else if (localPos.y + selfRectTransform.rect.yMin < parentRectTransform.rect.yMin)
+            {
+                localPos.y = parentRectTransform.rect.yMin - selfRectTransform.rect.yMin;
+            }
+            targetScreenPos.y = RectTransformUtility.WorldToScreenPoint(eventCamera, parentRectTransform.TransformPoint(localPos)).y;
         }
 
         Vector3 pos = transform.position;
