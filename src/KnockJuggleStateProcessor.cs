@@ -296,7 +296,6 @@ public class KnockJuggleStateProcessor : AttackedDealProcessorBase
         // offset is dropped.
         if (!IsGround())
         {
-            totalStaggerDuration += Time.deltaTime;
             if (staggerDuration > 0 && staggerDuration >= totalStaggerDuration)
                 totalStaggerDuration += Time.deltaTime;
             else
