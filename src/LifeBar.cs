@@ -113,7 +113,8 @@ public class LifeBar : FollowGameObject
         }
         SubscribeHpAndSuperArmor();
         // Hide does nothing unless the bar is already showing.
-        Hide();
+        if (!isAlwaysShow)
+            Hide();
     }
 
     public void ResetLevel(int level)
@@ -153,6 +154,7 @@ public class LifeBar : FollowGameObject
         if (!isAlwaysShow && ((float)_hp / (float)maxHp) < 0.2f)
         {
             isAlwaysShow = true;
+            StopCoroutine("CO_WaitForHide");
         }
         if (!isShowing)
         {
