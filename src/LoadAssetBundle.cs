@@ -250,8 +250,13 @@ public class LoadAssetBundle : Singleton<LoadAssetBundle>
 
         Dictionary<string, List<string>> dic = GetLoadSomeAssetBundleDic(LEVELS_ASSETBUNDLE_NAME);
 
-        // An indexer is used here, so a level missing from the table throws instead of logging.
-        List<string> strList = dic[abName];
+        // A level missing from the table is logged and its bundles are skipped.
+        List<string> strList = null;
+        if (!dic.TryGetValue(abName, out strList))
+        {
+            CatDebugger.LogError(string.Format("----------level:{0}加载失败，原因：加载配置表里面没有该项！", abName));
+            return;
+        }
 
         int loopTime = 0;
 
