@@ -77,6 +77,7 @@ public class LoginMgr : Singleton<LoginMgr>
     bool getServerListByIp = false;   // 标记是否 已经通过 IP访问
     float requestServerListTimer;
     bool startRequestServerList;
+    bool serverListRequesting;
 
     #endregion
 
@@ -373,6 +374,10 @@ public class LoginMgr : Singleton<LoginMgr>
                 CatDebugger.LogException(ex);
             }
         }
+        else
+        {
+            ProcessAffirmAnnouncement();
+        }
     }
 
     /// <summary>
@@ -472,6 +477,7 @@ public class LoginMgr : Singleton<LoginMgr>
     /// <param name="_serverListJson"></param>
     void OnGetServerList(bool _isSuccess, string _serverListJson)
     {
+        this.serverListRequesting = false;
         Singleton<UIWindowController>.Instance.CloseWindow("WaitForServerListWin", true);
         NetClient.Session.SetLoginMgrSession(false);
         LuaFramework.UtilGame.SendNoviceStageStepToPHP(LuaFramework.UtilGame.GetPHPURL() + "/Guide/index", 10002);
@@ -561,6 +567,7 @@ public class LoginMgr : Singleton<LoginMgr>
 
     void OnRefreshServerListCallBack(bool _success, string _serverListJson)
     {
+        this.serverListRequesting = false;
         Singleton<UIWindowController>.Instance.CloseWindow("WaitForServerListWin", true);
         NetClient.Session.SetLoginMgrSession(false);
 
@@ -1117,7 +1124,7 @@ public class LoginMgr : Singleton<LoginMgr>
     /// <param name="_deltaTime"></param>
     void UpdateCallBack(float _deltaTime)
     {
-        if (this.startRequestServerList && !this.gotServerList)
+        if (this.startRequestServerList && !this.gotServerList && !this.serverListRequesting)
         {
             requestServerListTimer += Time.deltaTime;
 
@@ -1168,6 +1175,7 @@ public class LoginMgr : Singleton<LoginMgr>
     {
         //新手指引-开始获取服务器列表
         LuaFramework.UtilGame.SendNoviceStageStepToPHP(LuaFramework.UtilGame.GetPHPURL() + "/Guide/index", 10001);
+        this.serverListRequesting = true;
 
         Dictionary<string, string> queryString = new Dictionary<string, string>();
         queryString.Add("type", "301");
@@ -1189,6 +1197,7 @@ public class LoginMgr : Singleton<LoginMgr>
 
     void Send_RequireSeverList(int _uid, System.Action<bool, string> _callBack)
     {
+        this.serverListRequesting = true;
         Dictionary<string, string> queryString = new Dictionary<string, string>();
         queryString.Add("type", "301");
         queryString.Add("uid", _uid.ToString());
