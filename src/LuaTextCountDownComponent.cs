@@ -86,6 +86,7 @@ public class LuaTextCountDownComponent : MonoBehaviour
         oldDateTime = System.DateTime.Now;
         isStart = true;
         luaEndEvent = _luaEndEvent;
+        endCallBack = null;
 		txt_time.text = TimeUtil.ConvertSecondsToStringByActivity((int)time);
     }
 
@@ -101,6 +102,7 @@ public class LuaTextCountDownComponent : MonoBehaviour
         oldDateTime = System.DateTime.Now;
         isStart = true;
         endCallBack = _endCallBack;
+        luaEndEvent = null;
         txt_time.text = TimeUtil.ConvertSecondsToStringByActivity((int)time);
     }
 
