@@ -65,9 +65,8 @@ public class LuckDrawEffectFlyCtrl : MonoBehaviour
                         stage = Stage.StageEnd;
                     }
 
-                    // endPos is already in world space, and it is converted again every frame with
-                    // zero depth.
-                    var end = UI3DWidgetManager.UguiToWorld(CameraManager.MainCityCamera, endPos, 0);
+                    // endPos is already in world space, so it is used as is.
+                    var end = endPos;
                     var normalizedTime = Mathf.Clamp01(timer / Duration);  
                     transform.position = Vector3.Lerp(startPos, end, normalizedTime);
                 }
