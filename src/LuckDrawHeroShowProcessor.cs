@@ -110,8 +110,9 @@ public class LuckDrawHeroShowProcessor : SingletonMonoBehaviour<LuckDrawHeroShow
         // another reveal.
         if(heroShowCallBack != null)
         {
-            heroShowCallBack();
+            Action callBack = heroShowCallBack;
             heroShowCallBack = null;
+            callBack();
         }
     }
 
