@@ -58,9 +58,9 @@ public class LuckDrawData
 
     public void ResetFree()
     {
-        // This sets the used count to 5 and also forces IsGoldFree to true directly, so the UI
-        // shows gold as free even though the setter rule would say false.
-        TodayFreeGold = 5;
+        // This clears the used count and also sets IsGoldFree to true directly, so the UI
+        // shows gold as free, matching the setter rule.
+        TodayFreeGold = 0;
         goldDrawFreeRemainTime = 0;
         diaDrawFreeRemainTime = 0f;
         IsGoldFree.Value = true;
