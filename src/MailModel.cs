@@ -120,6 +120,7 @@ public class MailModel :
                         w_mailData.MainItem.Add(itemData);
                     }
                     mailDataList.Add(w_mailData);
+                    mailDataDict[w_mailData.Mail_Id] = w_mailData;
                     // A mail with no items counts as already collected, so it never offers a
                     // reward.
                     w_mailData.IsGetObtain.Value = data._mails[i]._items.Count<=0 ? true : data._mails[i]._obtained;
@@ -158,8 +159,8 @@ public class MailModel :
     }
 
     /// <summary>
-    /// Only this method fills the dictionary, so GetMailBoxData finds no mail that came from the
-    /// server query.
+    /// Adds the mail to both the dictionary and the list, as the server query does for each
+    /// mail it loads.
     /// </summary>
     public void AddMailBoxData(MailData _data)
     {
