@@ -404,13 +404,12 @@ public class MainCityModel : IMainCityData, IMainCityNetWork, IPersistent
         // Only the part after the first '.' is parsed; a string with no '.' throws
         // IndexOutOfRangeException.
         string[] _dataGroupStrArray = _dataString.Split('.');
-        string[] _dataStrArray = _dataGroupStrArray[1].Split(';');
-        // A trailing ';' yields an empty last group; its id parses as 0 and looks up key 0 in the
-        // dictionary.
+        string[] _dataStrArray = _dataGroupStrArray[1].Split(new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
+        // Empty groups, such as the one after a trailing ';', are dropped by the split.
         for (int i = 0; i < _dataStrArray.Length; ++i)
         {
-            // Each group needs at least nine fields: id, level, station type, point, point level
-            // and four heroes, in that order.
+            // Each group holds id, level, station type, point, point level and up to four heroes,
+            // in that order; missing hero fields give 0.
             string[] _aBuildingData = _dataStrArray[i].Split(',');
             {
                 int _buildingId = !string.IsNullOrEmpty(_aBuildingData[0]) ? int.Parse(_aBuildingData[0]) : 0;
@@ -424,9 +423,9 @@ public class MainCityModel : IMainCityData, IMainCityNetWork, IPersistent
                 // An empty point level defaults to 1, not 0.
                 _buildingData.pointLevel = !string.IsNullOrEmpty(_aBuildingData[4]) ? int.Parse(_aBuildingData[4]) : 1;
                 _buildingData.hero01 = !string.IsNullOrEmpty(_aBuildingData[5]) ? int.Parse(_aBuildingData[5]) : 0;
-                _buildingData.hero02 = !string.IsNullOrEmpty(_aBuildingData[6]) ? int.Parse(_aBuildingData[6]) : 0;
-                _buildingData.hero03 = !string.IsNullOrEmpty(_aBuildingData[7]) ? int.Parse(_aBuildingData[7]) : 0;
-                _buildingData.hero04 = !string.IsNullOrEmpty(_aBuildingData[8]) ? int.Parse(_aBuildingData[8]) : 0;
+                _buildingData.hero02 = _aBuildingData.Length > 6 && !string.IsNullOrEmpty(_aBuildingData[6]) ? int.Parse(_aBuildingData[6]) : 0;
+                _buildingData.hero03 = _aBuildingData.Length > 7 && !string.IsNullOrEmpty(_aBuildingData[7]) ? int.Parse(_aBuildingData[7]) : 0;
+                _buildingData.hero04 = _aBuildingData.Length > 8 && !string.IsNullOrEmpty(_aBuildingData[8]) ? int.Parse(_aBuildingData[8]) : 0;
                 // Total time is recomputed from the level just set, so it must come after the
                 // level line.
                 _buildingData.upGradeTotalTime = RefNormalBuildingRank.GetRefData(CatMathUtil.GetBuildingRankKey(_buildingData.buildingId,_buildingData.level.Value)).TimeCost;
