@@ -389,10 +389,10 @@ public class MainStageAreaConverter
 
     public void ConvertToChapterMapImmediately()
     {
-        // OnEnterChapterMap does not set the area, so SwitchCameraGo here uses whatever area was
-        // current before.
+        // OnEnterChapterMap does not set the area, so it is set here before the camera switch.
         OnBeginConvert();
         OnEnterChapterMap();
+        CurrentMainStageArea = MainStageAreaType.ChapterMap;
 
         SingletonMonoBehaviour<CrossFadeExample>.Instance.SwitchCameraGo(CurrentMainStageArea);
         SingletonMonoBehaviour<CrossFadeExample>.Instance.SetInWorldCameraState();
