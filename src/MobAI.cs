@@ -107,8 +107,8 @@ public class MobAI : ControledActorAI
 
             branchAlive.SetAction(branchCheckEnemy, true);
 
-            // The root is attached on the false side.
-            AiCtrl.SetAction(branchAlive, false);
+            // The root is attached on the true side.
+            AiCtrl.SetAction(branchAlive, true);
         }
 
     }
