@@ -538,14 +538,18 @@ public class DungeonStage : Stage
 
             if (!string.IsNullOrEmpty(stageData.EnvironmentAreaName))
             {
-                GameObject environmentGO = (GameObject)Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName));
-                environmentGO.name = stageData.EnvironmentAreaName;
-                environmentGO.transform.localPosition = Vector3.zero;
-                environmentGO.transform.localScale = Vector3.one;
-                environmentGO.transform.localEulerAngles = Vector3.zero;
+                GameObject environmentPrefab = Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName);
+                GameObject environmentGO = environmentPrefab != null ? (GameObject)Instantiate(environmentPrefab) : null;
                 if (environmentGO == null)
                 {
                     CatDebugger.LogWarning("环境盒子预制体不存在！");
+                }
+                else
+                {
+                    environmentGO.name = stageData.EnvironmentAreaName;
+                    environmentGO.transform.localPosition = Vector3.zero;
+                    environmentGO.transform.localScale = Vector3.one;
+                    environmentGO.transform.localEulerAngles = Vector3.zero;
                 }
             }
             

@@ -216,16 +216,18 @@ public class GuildStage : DungeonStage
         //环境盒子加载, 当前环境盒子为默认选项无需寻路数据.
         if (!string.IsNullOrEmpty(DungeonStage.stageData.EnvironmentAreaName))
         {
-            GameObject envOb = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(DungeonStage.stageData.EnvironmentAreaName)) as GameObject;
-            envOb.name = DungeonStage.stageData.EnvironmentAreaName;
-            envOb.transform.localPosition = Vector3.zero;
-            envOb.transform.localScale = Vector3.one;
-            envOb.transform.localEulerAngles = Vector3.zero;
-            // envOb has already been dereferenced above, so this check runs only after the
-            // transform has been used.
+            GameObject envPrefab = Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(DungeonStage.stageData.EnvironmentAreaName);
+            GameObject envOb = envPrefab != null ? Instantiate(envPrefab) as GameObject : null;
             if (envOb == null)
             {
                 CatDebugger.LogWarning("环境盒子预制体不存在！");
+            }
+            else
+            {
+                envOb.name = DungeonStage.stageData.EnvironmentAreaName;
+                envOb.transform.localPosition = Vector3.zero;
+                envOb.transform.localScale = Vector3.one;
+                envOb.transform.localEulerAngles = Vector3.zero;
             }
         }
 

@@ -98,14 +98,18 @@ public class MovingTestStage : DungeonStage
         if (!string.IsNullOrEmpty(stageData.EnvironmentAreaName))
         {
             // The environment area is placed at the origin, with unit scale and no rotation.
-            GameObject environmentAreaGO = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName)) as GameObject;
-            environmentAreaGO.name = stageData.EnvironmentAreaName;
-            environmentAreaGO.transform.localPosition = Vector3.zero;
-            environmentAreaGO.transform.localScale = Vector3.one;
-            environmentAreaGO.transform.localEulerAngles = Vector3.zero;
+            Object environmentAreaPrefab = Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName);
+            GameObject environmentAreaGO = environmentAreaPrefab != null ? Object.Instantiate(environmentAreaPrefab) as GameObject : null;
             if (environmentAreaGO == null)
             {
                 CatDebugger.LogWarning("环境盒子预制体不存在！");
+            }
+            else
+            {
+                environmentAreaGO.name = stageData.EnvironmentAreaName;
+                environmentAreaGO.transform.localPosition = Vector3.zero;
+                environmentAreaGO.transform.localScale = Vector3.one;
+                environmentAreaGO.transform.localEulerAngles = Vector3.zero;
             }
         }
         Singleton<EnvironmentMgr>.Instance.Init();
