@@ -61,6 +61,7 @@ public class NetBattleMgr : Singleton<NetBattleMgr>
     /// </summary>
     bool b_enableSetReadyClient; // 客户端，可以Ready了
     bool b_enableSetReady; // 服务器，可以Ready了
+    bool b_setReadySent; // 已发送Ready
     /// <summary>
     /// Local tick when the countdown ends and the fight starts. Zero means the SetReady response
     /// has not arrived yet.
@@ -212,6 +213,8 @@ public class NetBattleMgr : Singleton<NetBattleMgr>
             return;
         }
         b_init = true;
+        b_isFinlish = false;
+        b_setReadySent = false;
 
         b_firstSynIntervalOk = false;
         i_synIntervalTimes = 0;
@@ -266,6 +269,8 @@ public class NetBattleMgr : Singleton<NetBattleMgr>
     public void Clear()
     {
         b_init = false;
+        b_isFinlish = false;
+        b_setReadySent = false;
         b_firstSynIntervalOk = false;
         i_synIntervalTimes = 0;
         b_isSynNetInterval = false;
@@ -777,13 +782,14 @@ public class NetBattleMgr : Singleton<NetBattleMgr>
         }
     }
     /// <summary>
-    /// OpNg does not resend or reset b_isSynNetInterval, so that sync round stays open.
+    /// OpNg sends the request again, so that sync round goes on.
     /// </summary>
     private void OnResp_FSGetServerTimeOk(NetClient.ProtoSend _protoSend, NetClient.ProtoRecv _protoRecv)
     {
         switch (_protoRecv.InCode)
         {
             case NetClient.InCodes.OpNg:
+                FsGetServerTime(); // 重新同步时间
                 break;
             case NetClient.InCodes.FSGetServerTimeOk:
                 NetClient.FSGetServerTimeOk fsGetServerTimeOk = new NetClient.FSGetServerTimeOk();
@@ -896,6 +902,11 @@ public class NetBattleMgr : Singleton<NetBattleMgr>
         {
             return;
         }
+        if (b_setReadySent)
+        {
+            return;
+        }
+        b_setReadySent = true;
         ProtoSender.Send_FSSetReady2(delegate (NetClient.ProtoSend _protoSend, NetClient.ProtoRecv _protoRecv)
         {
             switch (_protoRecv.InCode)
