@@ -641,10 +641,9 @@ public class NetBehaviorObj
 
             if (n_castSkillCmd.IsSkillMove == true)
             {
-                // LocalTimeMs and MoveTime are both uint, so this is an integer division: the
-                // elapsed time is truncated to whole seconds before the float conversion. For
-                // example, 1999 ms gives 1, not 1.999.
-                float f_sec = (LocalTimeMs - n_castSkillCmd.MoveTime) / 1000;
+                // LocalTimeMs and MoveTime are both uint, and dividing by 1000f keeps the
+                // fractional seconds. For example, 1999 ms gives 1.999.
+                float f_sec = (LocalTimeMs - n_castSkillCmd.MoveTime) / 1000f;
 
                 Vector2 v2_pos = n_castSkillCmd.MovePosV2 + n_castSkillCmd.MoveDirV2 * n_castSkillCmd.MoveSpeed * f_sec;
 
@@ -2305,13 +2304,12 @@ public class NetBehaviorObj
     {
         get
         {
-            if (SkillWithTarget == false)
+            if (SkillWithTarget == false || n_castSkillCmd.TargetActor == null)
             {
                 return 0;
             }
 
-            // This assumes TargetActor is set whenever WithTarget is true. A delayed cast replayed
-            // with a null target can leave it null.
+            // A cast with WithTarget set but no target actor reports a radius of 0.
             return n_castSkillCmd.TargetActor.ActorRadius;
         }
     }
