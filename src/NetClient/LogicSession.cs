@@ -247,6 +247,7 @@ namespace NetClient
             s_playerInfo = string.Empty;
             s_loginStr = string.Empty;
             stage = ELogicSessionBuildStage.None;
+            b_accloginDo = false;
         }
 
 
@@ -283,7 +284,7 @@ namespace NetClient
             // The password is masked in the log.
             CatDebugger.Log(string.Format("登录账号信息：服务器Id：{0}，账号Id： {1}，密码： {2}， _extra：{3}，logintype： {4}", _serverId, _accountId, "******", _extra, _loginType));
             // Blocks a second login while one is in flight. The flag is cleared by any AccLogin
-            // response and by ReBuild.
+            // response, by ReBuild and by Destroy.
             if (b_accloginDo)
             {
                 CatDebugger.Log("LogicSession.AccLogin 正在执行");
