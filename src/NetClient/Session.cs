@@ -516,6 +516,7 @@ namespace NetClient
                     }; 
 
                     f_last_session_build_timeout_alert_time = Time.time;
+                    this.b_flag_session_build_timeout_alert = true;
                     string content = RefLanguage.GetLanguage("NetWorkTimeOut").Content;
                     string leftButton = RefLanguage.GetLanguage("Cancel").Content;
                     string confirmButton = RefLanguage.GetLanguage("Confirm").Content;
