@@ -82,7 +82,7 @@ public class NetLieStateProcessor : AttackedDealProcessorBase
         else
         {
             //倒地硬直
-            if (f_lieDuration >= 0.00001f)
+            if (f_lieDuration <= 0.00001f)
             {
                 // A missing ActorData counts as alive, so the actor still gets up.
                 if (ActorCache.ActorData == null || !ActorCache.ActorData.IsDead())
@@ -112,10 +112,10 @@ public class NetLieStateProcessor : AttackedDealProcessorBase
         }
 
         //位移过程
-        if (f_horizontalMoveDuration < 0.00001f)
+        if (f_totalHorizotalMoveDuration < f_horizontalMoveDuration)
         {
-            // The move runs while the duration is below the epsilon, so a zero duration still
-            // sends a zero elapsed time to ProcessKnockBack.
+            // The move runs until the set duration has elapsed, and the elapsed time is
+            // passed to ProcessKnockBack.
             ProcessKnockBack(f_totalHorizotalMoveDuration, f_horizontalMoveDuration, f_horizontalMoveDir);
             f_totalHorizotalMoveDuration += Time.deltaTime;
         }
