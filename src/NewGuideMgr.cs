@@ -529,7 +529,10 @@ public class NewGuideMgr : Singleton<NewGuideMgr>
                     effect = Singleton<SFXPlay>.Instance.PlayGuideEffect(goGuideMask.transform, screenPos, _info.EffectName);
                     effect.transform.localPosition += _info.OffSetx;
                     guideMaskCtrl = newGuideModel.AddMissingComponent<GuideMaskCtrl>();
-                    guideMaskCtrl.SetClickCallBack(controller.ExcuteClick);
+                    if (controller != null)
+                    {
+                        guideMaskCtrl.SetClickCallBack(controller.ExcuteClick);
+                    }
                     Singleton<GameGuideManager>.Instance.CurrentBuilding = _info.BuildingOpen;
                 }
                 CameraManager.NewGuideCamera.enabled = true;
