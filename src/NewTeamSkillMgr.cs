@@ -308,18 +308,21 @@ public class NewTeamSkillMgr : FSMBase
         if (stage == null)
         {
             CatDebugger.LogError("不在战斗区域中!");
+            ClearCastingFlags();
             return (int)EUsedTeamSkillResult.EUTSR_TeamSkillNotInFightAreaFailure;
         }
 
         if (stage.InShowTime.Value || stage.IsInBossShow)
         {
             CatDebugger.LogError("场景事件中!");
+            ClearCastingFlags();
             return (int)EUsedTeamSkillResult.EUTSR_TeamSkillCrackPlotFailure;
         }
 
         if (stageVictory)
         {
             CatDebugger.LogError("已经胜利，不需要释放队伍Combo!");
+            ClearCastingFlags();
             return (int)EUsedTeamSkillResult.EUTSR_TeamSkillWinFailure;
         }
 
@@ -327,6 +330,7 @@ public class NewTeamSkillMgr : FSMBase
         if (TargetActor == null)
         {
             GameMessage.TipsMessage(GameMessage.GetLang("NotUltimateSkill"), 200f);
+            ClearCastingFlags();
             return (int)EUsedTeamSkillResult.EUTSR_TeamSkillNotMatchTargetFailure;
         }
         else
@@ -350,6 +354,12 @@ public class NewTeamSkillMgr : FSMBase
     {
         // IndexOf gives -1 for a non-member, so with an empty list a stranger would count as last.
         return _aliveActor.IndexOf(_actor) == _aliveActor.Count - 1;
+    }
+
+    private void ClearCastingFlags()
+    {
+        for (int i = 0; i < _aliveActor.Count; ++i)
+            _aliveActor[i].CastingTeamSkill = false;
     }
 
 
@@ -1014,6 +1024,7 @@ public class NewTeamSkillMgr : FSMBase
                             if (__actor.InstId == __state.mgr._aliveActor[0].InstId && __state.mgr.TargetActor != null)
                             {
                                 __state.__originOrbitOffset = new Vector3(OrbitFollowCameraCtrl.Instance.offset.x, OrbitFollowCameraCtrl.Instance.offset.y, OrbitFollowCameraCtrl.Instance.offset.z);
+                                __state.__originOrbitOffsetSaved = true;
                                 OrbitFollowCameraCtrl.Instance.SetTraceTarget(__state.mgr.TargetActor.transform);
                                 OrbitFollowCameraCtrl.Instance.offset = new Vector3(0, __state.mgr.TargetActor.GetHeight() / 2.0f, 0);
                                 if (__state.mgr.TargetActor.ActorData.Refdata.TeamComboCameraDis > 0.001f)
@@ -1092,6 +1103,7 @@ public class NewTeamSkillMgr : FSMBase
         float stateBeginTime;
         float effectBeginTime;
         Vector3 __originOrbitOffset;
+        bool __originOrbitOffsetSaved = false;
 
         List<long> internalStatus = new List<long>();
 		Queue<ComboProcessor> porcessQueue = new Queue<ComboProcessor>();
@@ -1104,6 +1116,8 @@ public class NewTeamSkillMgr : FSMBase
         protected override void Enter(fsm.State _exit, fsm.State _enter)
         {
             complete = false;
+            __originOrbitOffsetSaved = false;
+            internalStatus.Clear();
 
             porcessQueue.Clear();
             stateBeginTime = Time.time;
@@ -1151,6 +1165,11 @@ public class NewTeamSkillMgr : FSMBase
             MsgSender.UnregisterMsg(SendType.ActorCaskTeamSkillComplete, OnActorTeamSkillComplete);
             if (StageMgr.Instance.Stage is DungeonStage)
             {
+                if (__originOrbitOffsetSaved)
+                {
+                    OrbitFollowCameraCtrl.Instance.offset = __originOrbitOffset;
+                    __originOrbitOffsetSaved = false;
+                }
                 Player mainPlayer = PlayerMgr.Instance.GetMainHero();
                 if (mainPlayer != null)
                 {
