@@ -60,8 +60,8 @@ public class NewUGCHq : NewUGCBuilding {
 		if (__hit_data.SweepPos.Count > 2) {
 			var _list = new List<Vector>();
 			for (int i = 0; i < __hit_data.SweepPos.Count; ++i) {
-				// Sweep points are local to the building and are fixed in world space once, here,
-				// so MoveTo after construction does not move the polygon.
+				// Sweep points are local to the building and are fixed in world space here;
+				// MoveTo rebuilds the polygon at the new position.
 				var _point_3d = actorCache.transform.TransformPoint(__hit_data.SweepPos[i]);
 				_list.Add(new Vector(_point_3d.x, _point_3d.z));
 			}
@@ -168,5 +168,13 @@ public class NewUGCHq : NewUGCBuilding {
 	public void MoveTo(Vector3 _pos, Vector3 _dir) {
 		actorCache.Position = _pos;
 		actorCache.FaceDirectionImmediately(_dir);
+		if (__polygon != null) {
+			var _list = new List<Vector>();
+			for (int i = 0; i < __hit_data.SweepPos.Count; ++i) {
+				var _point_3d = actorCache.transform.TransformPoint(__hit_data.SweepPos[i]);
+				_list.Add(new Vector(_point_3d.x, _point_3d.z));
+			}
+			__polygon = new Polygon(_list);
+		}
 	}
 }
