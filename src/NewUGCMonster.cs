@@ -244,6 +244,7 @@ public class NewUGCMonster {
 							__waypoint_index += 1;
 						} else {
 							// At the last waypoint the unit hands over to AI combat for good.
+							__waypoint_index = __waypoint.Count;
 							__action_type = UGCActionType.Fight;
 						}
 					}
