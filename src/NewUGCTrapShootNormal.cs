@@ -16,7 +16,9 @@ public class NewUGCTrapShootNormal : NewUGCTrap {
         }
 
         actorInfoCache.ActionCallBack_OnHurt.Add((int _damge) => {
-            (actorCache as Turret).RandomShake();
+            if (actorCache is Turret) {
+                (actorCache as Turret).RandomShake();
+            }
         });
     }
 
