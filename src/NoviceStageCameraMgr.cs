@@ -113,14 +113,16 @@ public class NoviceStageCameraMgr : MonoBehaviour
 	
 	void UpdatePos()
 	{
-		// Within 0.1 units of the target the callback fires on every frame, not once; each
-		// callback has to replace or clear itself or it repeats.
+		// Within 0.1 units of the target the pending callback is taken and run once; a callback
+		// may set the next one.
 		if(Vector3.Distance(CameraGo.transform.position,desPos)<0.1f)
 		{
 			// 回调
 			if (null != lookEndFunction)
 			{
-				lookEndFunction();
+				System.Action endFunction = lookEndFunction;
+				lookEndFunction = null;
+				endFunction();
 			}
 			return;
 		}
@@ -145,12 +147,18 @@ public class NoviceStageCameraMgr : MonoBehaviour
 			return;
 		}
 		
-		// The quaternion components are damped one by one and not renormalised; the result only
-		// approaches a unit quaternion as it nears the target.
-		newRotX = Mathf.SmoothDamp(CameraGo.transform.rotation.x,desRot.x, ref curRotXVel,moveCameraDamping);
-		newRotY = Mathf.SmoothDamp(CameraGo.transform.rotation.y,desRot.y, ref curRotYVel,moveCameraDamping);
-		newRotZ = Mathf.SmoothDamp(CameraGo.transform.rotation.z,desRot.z, ref curRotZVel,moveCameraDamping);
-		newRotW = Mathf.SmoothDamp(CameraGo.transform.rotation.w,desRot.w, ref curRotWVel,moveCameraDamping);
+		// The quaternion components are damped one by one toward the target form on the same
+		// side as the current rotation, and not renormalised; the result only approaches a unit
+		// quaternion as it nears the target.
+		Quaternion tarRot = desRot;
+		if (Quaternion.Dot(CameraGo.transform.rotation, tarRot) < 0f)
+		{
+			tarRot = new Quaternion(-tarRot.x, -tarRot.y, -tarRot.z, -tarRot.w);
+		}
+		newRotX = Mathf.SmoothDamp(CameraGo.transform.rotation.x,tarRot.x, ref curRotXVel,moveCameraDamping);
+		newRotY = Mathf.SmoothDamp(CameraGo.transform.rotation.y,tarRot.y, ref curRotYVel,moveCameraDamping);
+		newRotZ = Mathf.SmoothDamp(CameraGo.transform.rotation.z,tarRot.z, ref curRotZVel,moveCameraDamping);
+		newRotW = Mathf.SmoothDamp(CameraGo.transform.rotation.w,tarRot.w, ref curRotWVel,moveCameraDamping);
 		CameraGo.transform.rotation = new Quaternion(newRotX,newRotY,newRotZ,newRotW);
 	}
 	
