@@ -207,7 +207,7 @@ namespace PF
 					if ((i - 1) < 0)
 						_res_real = _res;
 					else
-						_res_real = _res - _direction_unity * _step * (i - 1);
+						_res_real = _cur_pos + _direction_unity * _step * (i - 1);
 					_IsBreak = true;
 					break;
 				}
@@ -1185,11 +1185,12 @@ namespace PF
 				}
 			}
 
-			// The winding test walks the dictionary's enumeration order, so the result depends on
-			// that order matching a consistent turn around this unit.
+			// The winding test walks the neighbours in bearing order, so they form a consistent
+			// turn around this unit.
 			if (_circle_cache.Count >= 3)
 			{
-				Dictionary<float, Circle>.Enumerator e = _circle_cache.GetEnumerator();
+				SortedDictionary<float, Circle> sorted = new SortedDictionary<float, Circle>(_circle_cache);
+				SortedDictionary<float, Circle>.Enumerator e = sorted.GetEnumerator();
 				e.MoveNext();
 				var prev = e.Current.Value;
 
@@ -1202,7 +1203,7 @@ namespace PF
 					}
 					prev = curr_c;
 				}
-				e = _circle_cache.GetEnumerator();
+				e = sorted.GetEnumerator();
 				e.MoveNext();
 				var last = e.Current.Value;
 				if (!Line.PointInLineRight(_pos, new Line(prev._center, last._center)))
@@ -1210,7 +1211,7 @@ namespace PF
 					return false;
 				}
 
-				e = _circle_cache.GetEnumerator();
+				e = sorted.GetEnumerator();
 				e.MoveNext();
 				prev = e.Current.Value;
 				while (e.MoveNext())
@@ -1230,7 +1231,7 @@ namespace PF
 					prev = curr_c;
 				}
 
-				e = _circle_cache.GetEnumerator();
+				e = sorted.GetEnumerator();
 				e.MoveNext();
 				last = e.Current.Value;
 				float dist3 = Vector.MakeVector(prev._center, last._center).LengthSquare();
