@@ -136,8 +136,14 @@ public class PHPDataCommMgr : Singleton<PHPDataCommMgr>
             } 
             else 
             {
+                float startTime = Time.realtimeSinceStartup;
                 while (!asyncResult.IsCompleted) 
                 {
+                    if ((Time.realtimeSinceStartup - startTime) * 1000f > request.Timeout)
+                    {
+                        request.Abort();
+                        break;
+                    }
                     yield return null;
                 }
 
@@ -196,11 +202,11 @@ public class PHPDataCommMgr : Singleton<PHPDataCommMgr>
         {
             if (i > 0)
             {
-                buf.AppendFormat("&{0}={1}", pair.Key, pair.Value);
+                buf.AppendFormat("&{0}={1}", WWW.EscapeURL(pair.Key), WWW.EscapeURL(pair.Value ?? string.Empty));
             }
             else
             {
-                buf.AppendFormat("{0}={1}", pair.Key, pair.Value);
+                buf.AppendFormat("{0}={1}", WWW.EscapeURL(pair.Key), WWW.EscapeURL(pair.Value ?? string.Empty));
             }
             i++;
         }

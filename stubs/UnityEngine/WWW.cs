@@ -20,6 +20,12 @@ namespace UnityEngine
         bool m_done;
         AssetBundle m_assetBundle;
 
+        // Form encoding: spaces as '+', other reserved bytes as %XX.
+        public static string EscapeURL(string s)
+        {
+            return System.Net.WebUtility.UrlEncode(s);
+        }
+
         public WWW(string url) : this(url, null)
         {
         }
