@@ -116,14 +116,14 @@ public class PVEBattleDateInfoWin : UIBaseWindow,IEscapeClickHandler
                 totalDamage += _actorInfoList[i].Damage;
             }
         }
+        int slot = 0;
         for (int i = 0; i < _actorInfoList.Count; i++)
         {
             if (battleTeambiz.HeroList.Contains(_actorInfoList[i].ActorId))
             {
-                // The slot is chosen by the index in the full list, not by a count of team heroes.
-                // A team hero past index 2 is not drawn, and skipped non-team entries leave their
-                // slots hidden.
-                DrawHeroIcon(_actorInfoList[i], i);
+                // The slot is chosen by a count of team heroes, not by the index in the full list.
+                // A team hero past the third slot is not drawn.
+                DrawHeroIcon(_actorInfoList[i], slot++);
             }
         }
     }
