@@ -85,12 +85,14 @@ public class PlayerInfo
     {
         if (allRoleInfoDict.ContainsKey(_instId))
         {
-            // The old leader goes back to the member list with no parent, and the loop below then
-            // parents it to the new leader.
+            // The old leader loses its captain flag and, if still in the team, goes back to the
+            // member list with no parent, and the loop below then parents it to the new leader.
             if (LeaderHero != null)
             {
                 LeaderHero.ActorData.Parent = null;
-                TeamMateInfoList.Add(LeaderHero);
+                LeaderHero.ActorData.IsCaptain.Value = false;
+                if (allRoleInfoDict.ContainsKey(LeaderHero.InstID))
+                    TeamMateInfoList.Add(LeaderHero);
             }
             // The new leader leaves the member list, so it never parents itself.
             TeamMateInfoList.Remove(allRoleInfoDict[_instId]);
