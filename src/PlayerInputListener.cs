@@ -178,7 +178,7 @@ public class PlayerInputListener : SingletonMonoBehaviour<PlayerInputListener>
         // JoystickDir reads zero while no finger is down.
         joystickDir = Vector3.zero;
 
-        ICatMoveHandler handler = player.GetMoveHandler();
+        ICatMoveHandler handler = player != null ? player.GetMoveHandler() : null;
         if (handler != null)
         {
             handler.OnStopMoveInput();
