@@ -392,7 +392,7 @@ public class PostEffect : SingletonMonoBehaviour<PostEffect>
 		float zoomDuration = cameraZoomDistance / cameraZoomSpeed;
 		// backupDistance is shared with CO_CameraWatch. A value of -1 means nothing is saved, and
 		// the Stop and DO methods restore it only when it is positive.
-		backupDistance = OrbitFollowCameraCtrl.Instance.destDistance;
+		float savedDistance = backupDistance = OrbitFollowCameraCtrl.Instance.destDistance;
 
 		// Damping time is the zoom length over the speed. A distance of -2 at speed 4 gives 0.5 s.
 		OrbitFollowCameraCtrl.Instance.zoomDampingDuration = Mathf.Abs(zoomDuration);
@@ -401,7 +401,7 @@ public class PostEffect : SingletonMonoBehaviour<PostEffect>
 		// CameraZooming is raised one frame after the new distance is set.
 		CameraZooming = true;
 		yield return new WaitForSeconds(cameraZoomDuration);
-		OrbitFollowCameraCtrl.Instance.destDistance = backupDistance;
+		OrbitFollowCameraCtrl.Instance.destDistance = savedDistance;
 		backupDistance = -1f;
 		CameraZooming = false;
 	}
@@ -410,10 +410,10 @@ public class PostEffect : SingletonMonoBehaviour<PostEffect>
 
 		OrbitFollowCameraCtrl.Instance.SetTraceTarget(data.Target,data.LookFollow);
 		OrbitFollowCameraCtrl.Instance.Apply();
-		backupDistance = OrbitFollowCameraCtrl.Instance.destDistance;
+		float savedDistance = backupDistance = OrbitFollowCameraCtrl.Instance.destDistance;
 		OrbitFollowCameraCtrl.Instance.destDistance += data.KeepDistance;
 		yield return new WaitForSeconds(data.Duraton);
-		OrbitFollowCameraCtrl.Instance.destDistance = backupDistance;
+		OrbitFollowCameraCtrl.Instance.destDistance = savedDistance;
 		backupDistance = -1f;
 		// Always return to the main hero without look-follow, whatever was traced before.
 		OrbitFollowCameraCtrl.Instance.SetTraceTarget(Singleton<PlayerMgr>.Instance.GetMainHero().transform, false);
