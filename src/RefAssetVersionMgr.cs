@@ -52,8 +52,7 @@ public class RefAssetVersionMgr : Singleton<RefAssetVersionMgr>
 
     /// <summary>
     /// Callers must drive this coroutine until it ends. It only finishes once sIsProcessOK is set
-    /// by InitRemoteVersionInfo, so if the install file fails to load while Use_InstalAsset is set,
-    /// it waits forever.
+    /// by InitRemoteVersionInfo, which also runs when the install file fails to load.
     /// </summary>
     public IEnumerator WaitInit(bool force = false)
     { 
@@ -70,6 +69,7 @@ public class RefAssetVersionMgr : Singleton<RefAssetVersionMgr>
             if (fileInfo == null)
             {
                 CatDebugger.LogError("加载本地文件失败 assetversion.txt");
+                CoDelegator.Coroutine(InitRemoteVersionInfo());
             }
             else
             {
@@ -142,11 +142,10 @@ public class RefAssetVersionMgr : Singleton<RefAssetVersionMgr>
                 continue;
             }
 
-            string path = string.Empty;
+            string path = value.Path;
 
             // For a Path such as "ui/a.unity3d" with Version 3, path becomes "ui/a_ver3.unity3d".
-            // With Version 0 or another extension, path stays empty, so both URLs end at the base
-            // directory.
+            // With Version 0 or another extension, path stays the unversioned Path.
             string extension = value.Path.Substring(value.Path.LastIndexOf("."));
             if (extension == ".unity3d" || extension == ".7z" || extension == ".bank" || extension == ".ini")
             {
@@ -200,8 +199,7 @@ public class RefAssetVersionMgr : Singleton<RefAssetVersionMgr>
     }
 
     /// <summary>
-    /// Add throws if two entries share a load-url file name, for example two Version 0 entries
-    /// whose path is empty.
+    /// Add throws if two entries share a load-url file name.
     /// </summary>
     void InitByInstal()
     {
@@ -242,8 +240,7 @@ public class RefAssetVersionMgr : Singleton<RefAssetVersionMgr>
                 continue;
             }
 
-            // Unlike InitInstal, Version 0 entries fall back to the unversioned Path for both URLs
-            // instead of an empty path.
+            // As in InitInstal, Version 0 entries fall back to the unversioned Path for both URLs.
             string extension = value.Path.Substring(value.Path.LastIndexOf("."));
             
             string fileUrl = url + value.Path;
