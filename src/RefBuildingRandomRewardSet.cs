@@ -58,7 +58,9 @@ public class RefBuildingRandomRewardSet : CatConfigDataBase<RefBuildingRandomRew
             }
         }
 
-        // A building with no rows throws KeyNotFoundException instead of returning an empty list.
-        return buildingIdRefdataDict[_buildingId];
+        // A building with no rows gets an empty list.
+        if (!buildingIdRefdataDict.TryGetValue(_buildingId, out refData))
+            refData = new List<int>();
+        return refData;
     }
 }
