@@ -388,7 +388,7 @@ public class BaseRefDataMgr<T> : Singleton<T> where T : class ,new()
 
             if (_type == typeof(float))
             {
-                return Convert.ChangeType(float.Parse(_value), _type);
+                return Convert.ChangeType(float.Parse(_value, System.Globalization.CultureInfo.InvariantCulture), _type);
             }
             if (_type == typeof(bool))
             {

@@ -421,7 +421,7 @@ public class DungeonProgress
                     unitIdList.Add(triggerData.Units[j]);
                 }
             }
-            float time = float.Parse(FieldDate[0]);
+            float time = float.Parse(FieldDate[0], System.Globalization.CultureInfo.InvariantCulture);
             float time_add = 0;
             while (time_add < time)
             {

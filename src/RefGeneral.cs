@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Key/value setting read through the RefDataMgr singleton's general map.
@@ -41,14 +42,14 @@ public class RefGeneral : CatConfigDataBase<RefGeneral>
 	}
 
 	/// <summary>
-	/// float.Parse uses the current culture, so the decimal separator depends on it.
+	/// float.Parse uses the invariant culture, so the decimal separator is always '.'.
 	/// </summary>
 	public static float GetFloatValue(string key , float defaultValue = 0.0f)
 	{
 		if (Singleton<RefDataMgr>.Instance.general.ContainsKey(key))
 		{
 			string value = Singleton<RefDataMgr>.Instance.general[key].Value;
-			return float.Parse(value);
+			return float.Parse(value, CultureInfo.InvariantCulture);
 		}
 		CatDebugger.LogWarning("RefGeneral.GetFloatValue: not find key = " + key);
 
@@ -89,7 +90,7 @@ public class RefGeneral : CatConfigDataBase<RefGeneral>
 				}
 				else if (type == typeof(float))
 				{
-					object obj = Convert.ChangeType(float.Parse(strArray[i]), type);
+					object obj = Convert.ChangeType(float.Parse(strArray[i], CultureInfo.InvariantCulture), type);
 					allList.Add((T)obj);
 				}
 				else if(type == typeof(string))
