@@ -170,11 +170,11 @@ public class RefUGCGlobalSkill:CatConfigDataBase<RefUGCGlobalSkill>
 	/// </returns>
 	public static bool IsUGCGlobalSkill(int id)
 	{
-		// GetRefData substitutes a new instance on a miss, so the null check here is reached only
-		// with a non-null value.
+		// GetDataByKey returns a blank row whose Key is -1 on a miss, so only a configured id
+		// comes back with its own Key.
 		RefUGCGlobalSkill _result = null;
-		_result = GetRefData(id);
-		if (_result != null)
+		_result = GetDataByKey(id);
+		if (_result != null && _result.Key == id)
 		{
 			return true;
 		}
