@@ -76,9 +76,8 @@ public class RefMosterCard : CatConfigDataBase<RefMosterCard>
 	{
 		RefMosterCard tempData = null;
 		tempData = GetDataByKey(id);
-		// Uses the lookup without the logging fallback, so unknown ids are reported as false
-		// quietly.
-		return tempData != null ? true : false;
+		// A miss yields a blank row whose Key is -1, so unknown ids are reported as false.
+		return tempData != null && tempData.Key == id ? true : false;
 	}
     //获取所有卡牌的怪物id
 	public static List<int> GetAllCardId()

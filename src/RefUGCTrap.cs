@@ -105,10 +105,11 @@ public class RefUGCTrap : CatConfigDataBase<RefUGCTrap> {
     }
 
     public static bool IsUGCTrap(int id) {
-        // GetRefData substitutes a new instance on a miss, so this check sees a non-null value.
+        // A miss yields a blank row whose Key is -1, so only a configured id comes back with its
+        // own Key.
         RefUGCTrap _result = null;
-        _result = GetRefData(id);
-        if (_result != null) {
+        _result = GetDataByKey(id);
+        if (_result != null && _result.Key == id) {
             return true;
         }
         return false;
