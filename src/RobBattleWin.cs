@@ -95,6 +95,14 @@ public class RobBattleWin : UIBaseWindow
         HeroStroycamera.enabled = false;
         MsgSender.UnregisterMsg(SendType.RobQuickEnd, CloseBattleWin);
         UGUITool.SetParentEx(gameObject.transform, bgImage.transform);
+        if (heroActor)
+        {
+            Object.Destroy(heroActor.gameObject);
+        }
+        if (enemyActor)
+        {
+            Object.Destroy(enemyActor.gameObject);
+        }
     }
 
     // 初始化战斗参数
