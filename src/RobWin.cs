@@ -209,8 +209,9 @@ public class RobWin : UIBaseWindow, IEscapeClickHandler
             }
 
             // selIcon is an index into robFragmentList and itemList; if the list shrank below it,
-            // SetCurrentIcon logs and returns, and SetComposeBtnState would throw.
-            SetComposeBtnState(winBiz.selIcon);
+            // SetCurrentIcon logs and returns, and SetComposeBtnState is skipped.
+            if (winBiz.selIcon < winBiz.robFragmentList.Count)
+                SetComposeBtnState(winBiz.selIcon);
             SetCurrentIcon(winBiz.selIcon);
             SetCurrentLayout(winBiz.selCurrentID);
         }
@@ -431,6 +432,8 @@ public class RobWin : UIBaseWindow, IEscapeClickHandler
     protected override void OnPreClose()
     {
         base.OnPreClose();
+        btnExit.onClick.RemoveAllListeners();
+        btnHelp.onClick.RemoveAllListeners();
         btnOneKeyRob.onClick.RemoveAllListeners();
         btnSynthesis.onClick.RemoveAllListeners();
         btnRobRecord.onClick.RemoveAllListeners();
@@ -445,7 +448,8 @@ public class RobWin : UIBaseWindow, IEscapeClickHandler
         // Reset here because the flag lives on winBiz and would otherwise carry into the next
         // opening.
         winBiz.isActionEnd = false;
-        currentLayout.gameObject.SetActive(false);
+        if (currentLayout)
+            currentLayout.gameObject.SetActive(false);
         MsgSender.UnregisterMsg(SendType.RobQuickEnd, OnHideEvent);
     }
 
