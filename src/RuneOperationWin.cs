@@ -567,7 +567,7 @@ public class RuneOperationWin : UIBaseWindow,IEscapeClickHandler
         int target_item_id = _rune.Item.UniformRefdata.ItemID;
         RelationQueueItem __parent_target = null;
         // Looks for the changed item among the direct children of the current node.
-        for (int i = 0; i < CurrentSelectRune.Value.children.Count; i++)
+        for (int i = 0; CurrentSelectRune.Value != null && i < CurrentSelectRune.Value.children.Count; i++)
         {
             if(CurrentSelectRune.Value.children[i].id == _rune.Item.UniformRefdata.ItemID)
             { __parent_target = CurrentSelectRune.Value.children[i]; break; }
