@@ -358,10 +358,10 @@ public class ModeFightTests
 
     // The duelist's building opens the duelist's arena; its attack goes to the team edit, whose
     // start queues the player for a duel. Matched, the fight server's duel loads with the duel's
-    // battle window, Bram standing across. A finger on the stick walks the hero to him, the fight
-    // server sending him to meet the hero, and the attack button's blows fell him; the won window
-    // counts the score gained and shows each side's damage, and its quit goes back to the
-    // duelist's arena.
+    // battle window, Bram standing across, his life bar shown before any blow as online bars always
+    // are. A finger on the stick walks the hero to him, the fight server sending him to meet the
+    // hero, and the attack button's blows fell him; the won window counts the score gained and
+    // shows each side's damage, and its quit goes back to the duelist's arena.
     [Fact]
     public void ADuelIsJoinedFromTheDuelistsArenaAndWon()
     {
@@ -379,6 +379,7 @@ public class ModeFightTests
             ActorInfo hero = fight.GetNetHero(1).ActorInfo;
             ActorInfo bram = fight.GetNetHero(2).ActorInfo;
             GameRun.Frames(300, () => !hero.Actor.IsInvincible());
+            Assert.True(bram.Actor.LifeBar.mpbBloodBar.gameObject.activeSelf);
 
             Input.PutDown(1, new Vector2(200, 200));
             GameRun.Frames(2, () => false);
