@@ -37,6 +37,33 @@ public class DeviceTests
         }
     }
 
+    // Slid up at once, before the hold turns into a pan, the finger turns the camera: the view
+    // tilts by the slide's height (100 points at 0.05 degrees each) and does not turn aside.
+    [Fact]
+    public void AFingerSlidUpAtOnceInTheCityTiltsTheCamera()
+    {
+        GameRun.Start();
+        try
+        {
+            GameRun.EnterCity();
+            Transform pivot = SingletonMonoBehaviour<HomeCameraMgr>.Instance.transform.Find("CameraPivot");
+            Vector3 start = pivot.eulerAngles;
+            Quaternion tilted = Quaternion.Euler(start.x - 5f, start.y, start.z);
+
+            Input.PutDown(0, new Vector2(640, 200));
+            GameRun.Frames(2, () => false);
+            Input.Move(0, new Vector2(640, 300));
+            GameRun.Frames(60, () => Quaternion.Angle(pivot.rotation, tilted) < 0.05f);
+            Assert.True(Quaternion.Angle(pivot.rotation, tilted) < 0.05f);
+            Input.Lift(0);
+            GameRun.Frames(2, () => false);
+        }
+        finally
+        {
+            GameRun.End();
+        }
+    }
+
     // The unlock box of a building, which has no closing button, goes with the back key.
     [Fact]
     public void TheBackKeyClosesABuildingsUnlockBox()
