@@ -196,12 +196,9 @@ public class CatMathUtil
     {
         // Works on the XZ plane only, and only the y and w parts of myRotation are used as the
         // heading.
-        Vector2 target2D = new Vector2(targetPos.x, targetPos.z);
         Quaternion onlyYRot = new Quaternion(0, myRotation.y, 0, myRotation.w);
 
-        Vector2 center2D = new Vector2(center.x, center.z);
         Vector3 rotatedCenterPointV3 = onlyYRot * Vector3.forward;
-        Vector2 rotatedCenterPoint = center2D + new Vector2(rotatedCenterPointV3.x, rotatedCenterPointV3.z);
         // This is the squared distance from the line through center along the heading, so it
         // measures the sideways offset and is checked against hafwidth. A point exactly on an edge
         // still counts as inside.
@@ -210,7 +207,6 @@ public class CatMathUtil
         if (widthSq > hafwidth * hafwidth)
             return false;
         Vector3 rotatedLenV3 = onlyYRot * Vector3.right;
-        Vector2 rotatedLenPoint = center2D + new Vector2(rotatedLenV3.x, rotatedLenV3.z);
         // This is the squared distance from the line along the rotated right axis, so it measures
         // the offset along the heading and is checked against haflen.
         float lenDis = DistanceOfPointToVector(center, center + rotatedLenV3, targetPos);

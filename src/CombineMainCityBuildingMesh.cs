@@ -162,25 +162,21 @@ public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh
     private void combineMesh(List<GameObject> goList)
     {
         Dictionary<int, List<MeshRenderer>> tmpMeshRendererDic = new Dictionary<int, List<MeshRenderer>>();
-        Dictionary<int, List<Material>> tmpMaterialDic = new Dictionary<int, List<Material>>();
         Dictionary<int, List<string>> tmpIntDic = new Dictionary<int, List<string>>();
 
         for (int i = 0; i < goList.Count; i++)
         {
             List<MeshRenderer> tmpMeshRendererList = new List<MeshRenderer>();
-            List<Material> tmpMaterialList = new List<Material>();
             List<string> tmpIntList = new List<string>();
             tmpMeshRendererList.AddRange(goList[i].GetComponentsInChildren<MeshRenderer>());
             for (int k = 0; k < tmpMeshRendererList.Count; k++)
             {
-                tmpMaterialList.AddRange(tmpMeshRendererList[k].sharedMaterials);
                 for (int j = 0; j < tmpMeshRendererList[k].sharedMaterials.Length; j++)
                 {
                     tmpIntList.Add(tmpMeshRendererList[k].sharedMaterials[j].name);
                 }
             }
             tmpMeshRendererDic.Add(i, tmpMeshRendererList);
-            tmpMaterialDic.Add(i, tmpMaterialList);
             tmpIntDic.Add(i, tmpIntList);
         }
 
@@ -235,10 +231,6 @@ public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh
         foreach (var kvp in combineIndexDic)
         {
             List<GameObject> combineGo = new List<GameObject>();
-            List<Material> combineMaterialList = new List<Material>();
-            // The combined mesh keeps one submesh per source mesh, each drawn with the material of
-            // the renderer it came from.
-            combineMaterialList.AddRange(tmpMaterialDic[kvp.Key]);
             combineGo.Add(goList[kvp.Key]);
 
             for (int i = 0; i < kvp.Value.Count; i++)
@@ -278,6 +270,8 @@ public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh
             MeshFilter meshFilter = newMeshGo.AddComponent<MeshFilter>();
             MeshRenderer meshRenderer = newMeshGo.AddComponent<MeshRenderer>();
             meshFilter.mesh = new Mesh();
+            // The combined mesh keeps one submesh per source mesh, each drawn with the material of
+            // the renderer it came from.
             meshFilter.mesh.CombineMeshes(combine, false);
             Material[] subMaterials = new Material[combine.Length];
             for (int i = 0; i < combine.Length; i++)

@@ -58,14 +58,7 @@ public class NewUGCHq : NewUGCBuilding {
 		// Two or fewer sweep points build no polygon, which only Circle mode can do without; Rect
 		// mode already requires at least three points.
 		if (__hit_data.SweepPos.Count > 2) {
-			var _list = new List<Vector>();
-			for (int i = 0; i < __hit_data.SweepPos.Count; ++i) {
-				// Sweep points are local to the building and are fixed in world space here;
-				// MoveTo rebuilds the polygon at the new position.
-				var _point_3d = actorCache.transform.TransformPoint(__hit_data.SweepPos[i]);
-				_list.Add(new Vector(_point_3d.x, _point_3d.z));
-			}
-			__polygon = new Polygon(_list);
+			BuildPolygon();
 		}
 		__refSkillPhase = RefSkillPhase.GetRefData(__hit_data.SkillPhaseId);
 		__max_hit_count = __hit_data.maxHitCount;
@@ -169,12 +162,18 @@ public class NewUGCHq : NewUGCBuilding {
 		actorCache.Position = _pos;
 		actorCache.FaceDirectionImmediately(_dir);
 		if (__polygon != null) {
-			var _list = new List<Vector>();
-			for (int i = 0; i < __hit_data.SweepPos.Count; ++i) {
-				var _point_3d = actorCache.transform.TransformPoint(__hit_data.SweepPos[i]);
-				_list.Add(new Vector(_point_3d.x, _point_3d.z));
-			}
-			__polygon = new Polygon(_list);
+			BuildPolygon();
 		}
+	}
+
+	private void BuildPolygon() {
+		var _list = new List<Vector>();
+		for (int i = 0; i < __hit_data.SweepPos.Count; ++i) {
+			// Sweep points are local to the building and are fixed in world space here;
+			// MoveTo rebuilds the polygon at the new position.
+			var _point_3d = actorCache.transform.TransformPoint(__hit_data.SweepPos[i]);
+			_list.Add(new Vector(_point_3d.x, _point_3d.z));
+		}
+		__polygon = new Polygon(_list);
 	}
 }
