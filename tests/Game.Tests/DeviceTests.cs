@@ -9,8 +9,10 @@ public class DeviceTests
 {
     // In the main city a finger held still on the screen takes the camera to pan, not turn: slid
     // up it carries the camera aside while it stays down, and once lifted the camera springs back.
+    // Slid up at once, before the hold turns into a pan, the finger turns the camera: the view
+    // tilts by the slide's height (100 points at 0.05 degrees each) and does not turn aside.
     [Fact]
-    public void AFingerHeldInTheCityPansTheCameraWhileItSlides()
+    public void AFingerHeldInTheCityPansTheCameraWhileItSlidesAndSlidAtOnceTiltsIt()
     {
         GameRun.Start();
         try
@@ -30,26 +32,9 @@ public class DeviceTests
             Input.Lift(0);
             GameRun.Frames(120, () => Vector3.Distance(pivot.localPosition, start) < 0.01f);
             Assert.True(Vector3.Distance(pivot.localPosition, start) < 0.01f);
-        }
-        finally
-        {
-            GameRun.End();
-        }
-    }
 
-    // Slid up at once, before the hold turns into a pan, the finger turns the camera: the view
-    // tilts by the slide's height (100 points at 0.05 degrees each) and does not turn aside.
-    [Fact]
-    public void AFingerSlidUpAtOnceInTheCityTiltsTheCamera()
-    {
-        GameRun.Start();
-        try
-        {
-            GameRun.EnterCity();
-            Transform pivot = SingletonMonoBehaviour<HomeCameraMgr>.Instance.transform.Find("CameraPivot");
-            Vector3 start = pivot.eulerAngles;
-            Quaternion tilted = Quaternion.Euler(start.x - 5f, start.y, start.z);
-
+            Vector3 angles = pivot.eulerAngles;
+            Quaternion tilted = Quaternion.Euler(angles.x - 5f, angles.y, angles.z);
             Input.PutDown(0, new Vector2(640, 200));
             GameRun.Frames(2, () => false);
             Input.Move(0, new Vector2(640, 300));
