@@ -209,6 +209,7 @@ public class RuneSlot
 			RefRankInfo refinfo = RefRankInfo.GetRefData(__Hero.id, (RefGeneral.GetIntValue("MaxHeroRankLevel", 0) - 1));
 			RefUniformItem _RU = RefUniformItem.GetRefdata(refinfo.RuneID[this.__Index]);
 			runeid = _RU.ItemID;
+			RuneId = runeid;
 		}
 		SelectedRuneIndex = this.__Index;
 		// The window gets the slot's accepted rune id through static fields, set before OpenWindow
@@ -271,6 +272,8 @@ public class RuneSlot
 			__Disposable.Dispose();
 		}
 		__Btn_Rune.onClick.RemoveAllListeners();
+		GameTimer.Instance.UpdateCallBack.Del(ChangHlod);
+		IsAllChane = false;
 		Singleton<ItemManager>.Instance.ItemStackChangeEvent -= OnItemRuneOrRuneShardChanged;
 	}
 }
