@@ -747,7 +747,7 @@ public class SFXEventHelper : MonoBehaviour
                     break;
                 case SkillRangeShowType.EffectId:
                     float.TryParse(refSkill.skillRangeShowVals[0], out rangeVal);
-                    if (rangeVal >= 0f)
+                    if (rangeVal > 0f)
                     {
                         refSkillEffect = RefSkillEffect.GetRefData((int)rangeVal);
                         if (refSkillEffect.SetParent)
