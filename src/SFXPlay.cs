@@ -9,6 +9,14 @@ using System.Collections.Generic;
 public class SFXPlay : Singleton<SFXPlay>
 {
     Dictionary<string, GameObject> sfxList = new Dictionary<string, GameObject>();
+    Dictionary<string, int> sfxOwnerList = new Dictionary<string, int>();
+
+    private void AddSfx(GameObject _owner, string _sfxName, GameObject gBuf)
+    {
+        int ownerId = _owner.GetInstanceID();
+        sfxList[ownerId + _sfxName] = gBuf;
+        sfxOwnerList[ownerId + _sfxName] = ownerId;
+    }
 
     /// <summary>
     /// Loads an effect by name and renames the instance to that name. When loading returns null, an
@@ -101,7 +109,7 @@ public class SFXPlay : Singleton<SFXPlay>
         }
         // The entry is keyed by the owner, so Stop(_obj, _sfxName) or Stop(_obj) can find this
         // effect later.
-        sfxList[_obj.GetInstanceID() + _sfxName] = gBuf;
+        AddSfx(_obj, _sfxName, gBuf);
         gBuf.SetActive(true);
 
         return gBuf;
@@ -150,7 +158,7 @@ public class SFXPlay : Singleton<SFXPlay>
 
         ScaleEffect(gBuf, _scale, _scale);
 
-        sfxList[_obj.GetInstanceID() + _sfxName] = gBuf;
+        AddSfx(_obj, _sfxName, gBuf);
 
         gBuf.SetActive(true);
 
@@ -194,7 +202,7 @@ public class SFXPlay : Singleton<SFXPlay>
         }
 
         ScaleEffect(gBuf, _scale, _scale);
-        sfxList[_obj.GetInstanceID() + _sfxName] = gBuf;
+        AddSfx(_obj, _sfxName, gBuf);
         gBuf.SetActive(true);
         return gBuf;
     }
@@ -218,7 +226,7 @@ public class SFXPlay : Singleton<SFXPlay>
         gBuf.transform.rotation = _rot;
         ScaleEffect(gBuf, _scale, _scale);
 
-        sfxList[_obj.GetInstanceID() + _sfxName] = gBuf;
+        AddSfx(_obj, _sfxName, gBuf);
 
         gBuf.SetActive(true);
 
@@ -265,7 +273,7 @@ public class SFXPlay : Singleton<SFXPlay>
                 _renderers[i].sortingOrder = 1000;
             }
         }
-        sfxList[_actorGo.GetInstanceID() + _sfxName] = gBuf;
+        AddSfx(_actorGo, _sfxName, gBuf);
 
         gBuf.SetActive(true);
 
@@ -308,7 +316,7 @@ public class SFXPlay : Singleton<SFXPlay>
                 _renderers[i].sortingOrder = 1000;
             }
         }
-        sfxList[_obj.GetInstanceID() + _sfxName] = gBuf;
+        AddSfx(_obj, _sfxName, gBuf);
 
         gBuf.SetActive(true);
 
@@ -349,7 +357,7 @@ public class SFXPlay : Singleton<SFXPlay>
         }
 
         ScaleEffect(gBuf, _scale);
-        sfxList[_obj.GetInstanceID() + _sfxName] = gBuf;
+        AddSfx(_obj, _sfxName, gBuf);
         gBuf.SetActive(true);
         return gBuf;
     }
@@ -376,7 +384,7 @@ public class SFXPlay : Singleton<SFXPlay>
             renders[i].sortingLayerName = "LoadingLayer";
             renders[i].sortingOrder = sortOrder;
         }
-        sfxList[UIRootOverLay.Instance.netMessageCanvas.gameObject.GetInstanceID() + _sfxName] = gBuf;
+        AddSfx(UIRootOverLay.Instance.netMessageCanvas.gameObject, _sfxName, gBuf);
         gBuf.SetActive(true);
         return gBuf;
     }
@@ -431,7 +439,7 @@ public class SFXPlay : Singleton<SFXPlay>
         gBuf.transform.position = UI3DWidgetManager.WorldToUgui(_obj.transform.position, null);
         gBuf.transform.position = new Vector3(gBuf.transform.position.x, gBuf.transform.position.y, UIRootTwoD.Instance.transform.position.z);
         ScaleEffect(gBuf, _scale, _scale);
-        sfxList[_obj.GetInstanceID() + _sfxName] = gBuf;
+        AddSfx(_obj, _sfxName, gBuf);
 
         gBuf.SetActive(true);
 
@@ -519,8 +527,7 @@ public class SFXPlay : Singleton<SFXPlay>
     }
 
     /// <summary>
-    /// The gravity modifier is set to the raw scale value and not multiplied by a stored base
-    /// value.
+    /// The gravity modifier is the stored base value multiplied by the X scale.
     /// </summary>
     void ScaleEffect(GameObject gfx, Vector3 _scale)
     {
@@ -540,7 +547,7 @@ public class SFXPlay : Singleton<SFXPlay>
                 float scalePermParticle = ParticleSystemList.particleSystemSpeedList[i];
                 ps.startSize = size * _scale.x;
                 ps.startSpeed = scalePermParticle * _scale.x;
-                ps.gravityModifier = _scale.x;
+                ps.gravityModifier = ParticleSystemList.particleGravityModifierList[i] * _scale.x;
             }
         }
     }
@@ -624,12 +631,12 @@ public class SFXPlay : Singleton<SFXPlay>
         // dictionary.
         StopSfx(gBuf);
         sfxList.Remove(_obj.GetInstanceID() + _gfxName);
+        sfxOwnerList.Remove(_obj.GetInstanceID() + _gfxName);
     }
 
     /// <summary>
-    /// Matching is by substring, so an ID such as 12 also matches keys that start with 123, and
-    /// keys that contain those digits inside the name. Keys are collected first because a
-    /// dictionary can't be changed while it is being enumerated.
+    /// Matching uses the owner ID recorded when each effect was played. Keys are collected first
+    /// because a dictionary can't be changed while it is being enumerated.
     /// </summary>
     public void Stop(GameObject _obj)
     {
@@ -637,7 +644,8 @@ public class SFXPlay : Singleton<SFXPlay>
         List<string> deleteKeyList = new List<string>();
         foreach (var item in sfxList)
         {
-            if(item.Key.Contains(guidStr))
+            int ownerId;
+            if(item.Key.StartsWith(guidStr) && sfxOwnerList.TryGetValue(item.Key, out ownerId) && ownerId == _obj.GetInstanceID())
             {
                 deleteKeyList.Add(item.Key);
                 if (item.Value != null)
@@ -647,6 +655,7 @@ public class SFXPlay : Singleton<SFXPlay>
         for (int i = 0; i < deleteKeyList.Count; i++)
         {
             sfxList.Remove(deleteKeyList[i]);
+            sfxOwnerList.Remove(deleteKeyList[i]);
         }
     }
     /// <summary>
@@ -658,7 +667,8 @@ public class SFXPlay : Singleton<SFXPlay>
         List<string> deleteKeyList = new List<string>();
         foreach (var item in sfxList)
         {
-            if (item.Key.Contains(guidStr))
+            int ownerId;
+            if (item.Key.StartsWith(guidStr) && sfxOwnerList.TryGetValue(item.Key, out ownerId) && ownerId == _obj.GetInstanceID())
             {
                 deleteKeyList.Add(item.Key);
                 if (item.Value != null)
@@ -672,6 +682,7 @@ public class SFXPlay : Singleton<SFXPlay>
         for (int i = 0; i < deleteKeyList.Count; i++)
         {
             sfxList.Remove(deleteKeyList[i]);
+            sfxOwnerList.Remove(deleteKeyList[i]);
         }
     }
 
