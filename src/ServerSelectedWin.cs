@@ -101,7 +101,7 @@ public class ServerSelectedWin : UIBaseWindow, IEscapeClickHandler
 
 		// The last group index matches toggle 0, which is switched on by default, so the first
 		// drawn list is the last group.
-		ServerStateData[] array = biz.GetServerGroup(biz.ServerGroupCount - 1);
+		ServerStateData[] array = biz.ServerGroupCount > 0 ? biz.GetServerGroup(biz.ServerGroupCount - 1) : new ServerStateData[0];
 		DrawServerInfo(array);
 
 		RefreshCurrentServerInfo();
@@ -158,9 +158,10 @@ public class ServerSelectedWin : UIBaseWindow, IEscapeClickHandler
 			}
 			else
 			{
-				// A surplus toggle is destroyed but stays in serverGroupTogList, so the list keeps
-				// an entry for it.
+				// A surplus toggle is destroyed and removed from serverGroupTogList.
 				GameObject.Destroy(serverGroupTogList[i].gameObject);
+				serverGroupTogList.RemoveAt(i);
+				i--;
 			}
 		}
 	}
