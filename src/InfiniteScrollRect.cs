@@ -62,6 +62,7 @@ public class InfiniteScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler
         {
             // Maps localPosition.y into 0..1 between the bounds. With the default float extremes
             // the divisor overflows to infinity and the result is 0.
+            if (contentMaxY == contentMinY) return 0f;
             float height = Mathf.Abs((content.localPosition.y - contentMinY) / (contentMaxY - contentMinY));
             return Mathf.Clamp01(height);
         }
