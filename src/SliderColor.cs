@@ -42,7 +42,7 @@ public class SliderColor : MonoBehaviour
         }
         else if (image.type == Image.Type.Filled)
         {
-            tempVal = m_Image.fillAmount;
+            tempVal = image.fillAmount;
         }
         else if (reduceType == ReduceType.HORIZONTAL)
         {
