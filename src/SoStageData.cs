@@ -428,10 +428,12 @@ public class SoStageData : ScriptableObject
         this.playerRotation = _data.stageData.playerRotation;
         this.levelInfo = _data.stageData.levelInfo;
         this.completeType = _data.stageData.completeType;
-        this.wayPoints.AddRange(wayPoints);
+        this.wayPoints.Clear();
+        this.wayPoints.AddRange(_data.stageData.wayPoints);
         this.arguments = _data.stageData.arguments;
         this.EnvironmentAreaName = _data.stageData.EnvironmentAreaName;
         this.DefaultSpaceTimeType = _data.stageData.DefaultSpaceTimeType;
+        this.TargetIDs.Clear();
         this.TargetIDs.AddRange(_data.stageData.TargetIDs);
         this.Id_Server = _data.stageData.Id_Server;
         this.ProtectTargetUnitID = _data.stageData.ProtectTargetUnitID;
