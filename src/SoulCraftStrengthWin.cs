@@ -281,6 +281,7 @@ public class SoulCraftStrengthWin : UIBaseWindow, IEscapeClickHandler
         // Effects and coroutines are stopped before the refresh, so a refresh during an animation
         // cannot leave a half-played effect.
         StopAllUIEffect();
+        isButtonCanClick = true;
         // The current stat values are saved as a baseline. SetAttribute plays a flash when a value
         // differs from it, and ShowLevelUpTip shows the gain against it. oldAttribute holds two
         // slots, so more than two base attributes would not fit.
