@@ -63,7 +63,7 @@ public partial class UnderControlManager
             {
                 MsgSender.SendMsg(SendType.ActorForceSkillEnable, true);
             }
-            // The hurt callback is added here, but Exit never removes it.
+            // The hurt callback is added here and removed in Exit.
             __mgr.actorCache.ActorData.ActionCallBack_OnHurt.Add(OnActorHurt, false);
 
             isPlayEndAnimation = false;
@@ -110,6 +110,7 @@ public partial class UnderControlManager
         }
         public void Exit()
         {
+            __mgr.actorCache.ActorData.ActionCallBack_OnHurt.Del(OnActorHurt);
             __mgr.actorCache.ChangeAnimationClip(null, null);
             if (__effect != null)
             {
