@@ -31,6 +31,15 @@ public class SpiritWeaponsInfo : MonoBehaviour, IPointerClickHandler
         goHeroInfo = this.transform.Find("Go_HeroInfo").gameObject;
         imgLock = UGUITool.GetChildControl<Image>(goHeroInfo, "Image_Lock");
     }
+
+    private void OnDestroy()
+    {
+        for (int i = 0; i < subscribe.Count; i++)
+        {
+            subscribe[i].Dispose();
+        }
+        subscribe.Clear();
+    }
     /// <summary>
     /// 添加观察者
     /// </summary>
