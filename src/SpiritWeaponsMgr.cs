@@ -41,10 +41,9 @@ public class SpiritWeaponsMgr:Singleton<SpiritWeaponsMgr>
     public void SortSpiritWeapons()
     {
 
-        // The comparer looks only at the first argument and never returns a negative value, so the
-        // order that results is not well defined.
+        // Inactive weapons come before active ones; the order within each group is not guaranteed.
         __ClientSpiritWeaponsList.Sort((_spr1, _spr2) =>{
-            return _spr1.IsActive.Value ? 1 : 0;
+            return _spr1.IsActive.Value.CompareTo(_spr2.IsActive.Value);
         } );
     }
 }
