@@ -91,8 +91,8 @@ public class StageData : CatConfigDataBase<StageData>
         playerRotation = _data.playerRotation;
         levelInfo = _data.levelInfo;
         completeType = _data.completeType;
-        // This appends wayPoints to itself, so it never takes points from _data.
-        wayPoints.AddRange(wayPoints);
+        // This appends the asset's wayPoints to the list.
+        wayPoints.AddRange(_data.wayPoints);
         arguments = _data.arguments;
         EnvironmentAreaName = _data.EnvironmentAreaName;
         DefaultSpaceTimeType = _data.DefaultSpaceTimeType;
