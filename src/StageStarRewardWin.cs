@@ -63,9 +63,9 @@ public class StageStarRewardWin : UIBaseWindow,IEscapeClickHandler
         base.OnPreOpen();
 
         var chapterModel=Singleton<PersistentMgr>.Instance.GetInterface<ChapterModel>();
-        // The value is negated chapter offset times entry width; chapter 1 gives 0, chapter 3 with
-        // width 300 gives -600, which lies outside the 0..1 normalized range the ScrollRect uses.
-        scrollView.horizontalNormalizedPosition = -(chapterModel.GetCurChapterId().Value - 1)* width;
+        // The content is shifted left by the chapter offset times entry width; chapter 1 gives 0,
+        // chapter 3 with width 300 gives -600 pixels.
+        scrollView.content.anchoredPosition = new Vector2(-(chapterModel.GetCurChapterId().Value - 1)* width, scrollView.content.anchoredPosition.y);
 
 		// World map input is disabled while this window is open and re-enabled only in
 		// OnAfterClose, so every open must be paired with a close.
