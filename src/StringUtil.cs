@@ -31,7 +31,7 @@ public static class StringUtil
                 {
                     blockedWord.Append("|");
                 }
-                blockedWord.Append(Singleton<RefDataMgr>.Instance.blockedWordsList[i]);
+                blockedWord.Append(Regex.Escape(Singleton<RefDataMgr>.Instance.blockedWordsList[i]));
             }
             blockedWord.Append(")");
             blockedWordString = blockedWord.ToString();
@@ -63,7 +63,7 @@ public static class StringUtil
                 {
                     blockedWord.Append("|");
                 }
-                blockedWord.Append(Singleton<RefDataMgr>.Instance.blockedWordsList[i]);
+                blockedWord.Append(Regex.Escape(Singleton<RefDataMgr>.Instance.blockedWordsList[i]));
             }
             blockedWord.Append(")");
             blockedWordString = blockedWord.ToString();
