@@ -67,7 +67,7 @@ public partial class UnderControlManager
                     enumerator.MoveNext();
                     skillId = enumerator.Current.Value.SkillId;
                 }
-                if (skillId == -1)
+                if (skillId == -1 || __mocker == null)
                 {
                     keep_dis = 0;
                 }
@@ -75,7 +75,7 @@ public partial class UnderControlManager
                 {
                     // The stopping distance is both radii plus the skill range. Distance_f is
                     // stored in ten-thousandths, so for example radii 0.5 and 0.5 plus 15000 give
-                    // 2.5. A null mocker throws here, right after the error log.
+                    // 2.5. A null mocker never reaches here; it keeps a distance of 0.
                     keep_dis = __mgr.actorCache.GetRadius() + __mocker.GetRadius() + RefSkill.GetRefData(skillId).Distance_f / 10000;
                 }
             }
