@@ -594,9 +594,6 @@ public class TeamEditWin : UIBaseWindow, IEscapeClickHandler
     {
         NewUGCBattleManager.IsDoingTest1 = false;
         NewUGCBattleManager.IsDoingTest2 = false;
-        // Stops a second tap on Start from sending a second request. Nothing in this window turns
-        // raycasts back on.
-        UGUITool.IgnoreRaycast(btnStart.gameObject);
         // The launch uses the attacker team of DungeonMgr's current dungeon type, not
         // mTeamEditBiz.mDungeonType.
         battleTeamBiz = Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(Singleton<DungeonMgr>.Instance.EDungeonType, EDungeonTeamType.Attacker));
@@ -604,8 +601,7 @@ public class TeamEditWin : UIBaseWindow, IEscapeClickHandler
         switch (Singleton<DungeonMgr>.Instance.EDungeonType)
         {
             case EDungeonType.LevelChallenge:
-                // If the stage cannot be entered, the launch is silently skipped and Start still
-                // ignores raycasts.
+                // If the stage cannot be entered, the launch is silently skipped.
                 if (!Singleton<StageInfoMgr>.Instance.IsCanEnterStage())
                 {
                     break;
@@ -637,6 +633,7 @@ public class TeamEditWin : UIBaseWindow, IEscapeClickHandler
                 }
                 else
                 {
+                    UGUITool.IgnoreRaycast(btnStart.gameObject);
                     SetUGCModeTeamBack(true);
                 }
                 break;
@@ -734,6 +731,8 @@ public class TeamEditWin : UIBaseWindow, IEscapeClickHandler
             GameMessage.ConfirmCancelBox(content, cancel, confirm, ConfirmAction, () =>
             {
                 isStar = true;
+                // Stops a second tap on Start from sending a second request.
+                UGUITool.IgnoreRaycast(btnStart.gameObject);
                 mTeamEditBiz.BlockOperation();
                 if (_type == EDungeonType.UGCMode)
                 {
@@ -756,6 +755,7 @@ public class TeamEditWin : UIBaseWindow, IEscapeClickHandler
         else
         {
             isStar = true;
+            UGUITool.IgnoreRaycast(btnStart.gameObject);
             mTeamEditBiz.BlockOperation();
             if (_type == EDungeonType.UGCMode)
             {

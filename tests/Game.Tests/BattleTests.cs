@@ -98,8 +98,15 @@ public class BattleTests
         {
             OpenStage(1, 1);
             GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
-            // Kael, the list's second hero, joins Aria.
+            // Aria alone leaves a place: the prompt's cancel goes back to the team edit, whose start
+            // takes a press again.
             ChooseTeam();
+            GameRun.Click("TeamEditWin", "Btn_Start");
+            Assert.True(GameRun.IsOpen("ConfirmCancelWin"));
+            GameRun.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Cancel");
+            Assert.False(GameRun.IsOpen("ConfirmCancelWin"));
+            Assert.Null(GameRun.Find("TeamEditWin", "Btn_Start").GetComponent<IgnoreRaycast>());
+            // Kael, the list's second hero, joins Aria.
             Transform kael = GameRun.Find("TeamEditWin", "Go_List/Go_ScrollList/Go_HeroList").GetChild(1);
             Assert.Equal("Kael", kael.Find("Go_Name/Txt_HeroName").GetComponent<UnityEngine.UI.Text>().text);
             GameRun.Tap(kael.gameObject);
