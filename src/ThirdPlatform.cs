@@ -86,13 +86,12 @@ public class ThirdPlatform : MonoBehaviour,ThirdPlatformInterface
     public void onSDKCallBack(string _callBack)
     {
         //处理平台回调信息
-        string[] temp_CallBack = _callBack.Split(new string[] { ";_;_;" }, System.StringSplitOptions.RemoveEmptyEntries);
+        string[] temp_CallBack = _callBack.Split(new string[] { ";_;_;" }, System.StringSplitOptions.None);
 
         SDKCallBackType callBackType = (SDKCallBackType)int.Parse(temp_CallBack[0]);
         string callBackContent = string.Empty;
         // Rejoins the remaining fields with the same separator, so handlers receive the payload
-        // unchanged, e.g. "3;_;_;a;_;_;b" gives "a;_;_;b". Empty fields are dropped by the split,
-        // so adjacent separators collapse.
+        // unchanged, e.g. "3;_;_;a;_;_;b" gives "a;_;_;b". Empty fields are kept.
         for (int i = 1; i < temp_CallBack.Length; i++)
         {
             if (i > 1)

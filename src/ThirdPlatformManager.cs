@@ -129,7 +129,10 @@ public class ThirdPlatformManager : Singleton<ThirdPlatformManager>
         }
         Singleton<LoginMgr>.Instance.ClearLoginToken();
 
-        thridPlatform.processSDKLogin(_loginCallBack);
+        if (thridPlatform != null)
+        {
+            thridPlatform.processSDKLogin(_loginCallBack);
+        }
     }
 
     public void processSDKReLogin(int isSwitchAccount)
@@ -436,7 +439,7 @@ public class ThirdPlatformManager : Singleton<ThirdPlatformManager>
     //获取SDK配置信息
     public void onPlatformInfoCallBack(string _callBack)
     {
-        string[] sdklports = _callBack.Split(new string[] { ";_;_;" }, StringSplitOptions.RemoveEmptyEntries);
+        string[] sdklports = _callBack.Split(new string[] { ";_;_;" }, StringSplitOptions.None);
         // Exactly seven fields are required; on mismatch nothing is stored and
         // thirdplatforminitFinish stays false.
         if (sdklports.Length != 7)
