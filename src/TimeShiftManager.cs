@@ -470,12 +470,13 @@ public class TimeShiftManager : MonoBehaviour {
             yield break;
         }
         int index = UnityEngine.Random.Range(0, _data.LightMultiplier.Count);
-        // SoundEffect is indexed with the LightMultiplier range, so it needs at least as many
-        // entries.
-        if (_data.SoundEffect[index] != string.Empty)
+        // SoundEffect is indexed with the LightMultiplier range; a strike with no matching entry
+        // plays no sound.
+        if (index < _data.SoundEffect.Count && _data.SoundEffect[index] != string.Empty)
         {
             thunderSound = RuntimeManager.CreateInstance(_data.SoundEffect[index]);
             thunderSound.start();
+            thunderSound.release();
         }
         if (_data.LightMultiplier.Count <= index)
         {
