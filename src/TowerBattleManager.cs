@@ -39,8 +39,8 @@ public class TowerBattleManager : BaseBattleManager
                 _info.Actor.OnDeadProcessEndCallBack.Add(() =>
                 {
                     var stage = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage() as DungeonStage;
-                    // Runs before the null check on stage.
-                    if (_info.ActorType == EActorType.Player && Singleton<DungeonMgr>.Instance.EDungeonType != EDungeonType.AsyncBattle)
+                    // Skipped when there is no dungeon stage.
+                    if (stage != null && _info.ActorType == EActorType.Player && Singleton<DungeonMgr>.Instance.EDungeonType != EDungeonType.AsyncBattle)
                     {
                         stage.CheckActorDeathForStarRating();
                     }

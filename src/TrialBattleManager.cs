@@ -36,7 +36,7 @@ public class TrialBattleManager : BaseBattleManager
                 _info.Actor.OnDeadProcessEndCallBack.Add(() =>
                 {
                     var stage = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage() as TrialDungeonStage;
-                    if (_info.ActorType == EActorType.Player && Singleton<DungeonMgr>.Instance.EDungeonType != EDungeonType.AsyncBattle)
+                    if (stage != null && _info.ActorType == EActorType.Player && Singleton<DungeonMgr>.Instance.EDungeonType != EDungeonType.AsyncBattle)
                     {
                         stage.CheckActorDeathForStarRating();
                     }
