@@ -601,7 +601,7 @@ public class TowerModel:IPersistent, ITowerModel
 	/// </summary>
 	public void RequestTowerInfoNew(Action<bool>  _callBack)
 	{
-		if(needRequestTowInfo)
+		if(needRequestTowInfo || dailyRewardList == null)
 		{
             requestCallBack = _callBack;
 
