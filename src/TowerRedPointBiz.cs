@@ -27,7 +27,7 @@ public class TowerRedPointBiz : CatBizBase
             towerStarsRewardCheck = towerModel.TowerStarsRewardsFlag.Subscribe(CheckStarsRewardFlag);
         }
 
-        if (TowerBiz.TowerUnlock())//检测是否解锁了系统
+        if (towerModel != null && TowerBiz.TowerUnlock())//检测是否解锁了系统
         {
             // The query updates the stars-reward flag, which reaches TowerRedPointStarsReward
             // through the subscription.
@@ -38,9 +38,9 @@ public class TowerRedPointBiz : CatBizBase
     protected override void OnDispose()
     {
         base.OnDispose();
-        // Dispose calls assume both subscriptions were made when the biz was constructed.
-        towerSweepCheck.Dispose();
-        towerStarsRewardCheck.Dispose();
+        // The subscriptions are null if the model was missing when the biz was constructed.
+        if (towerSweepCheck != null) towerSweepCheck.Dispose();
+        if (towerStarsRewardCheck != null) towerStarsRewardCheck.Dispose();
     }
 
     private void CheckTowerSweepFlagFlag(bool _flag)
