@@ -204,7 +204,7 @@ public class TrapChantController : MonoBehaviour
                 // 15.
                 if (Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Standalone)
                 {
-                    if (_hiteds.Count > 0)
+                    if (_hiteds.Count > 0 && skillPhaseInfo != null)
                     {
                         shooter.ActorData.AddRage(
                             (int)(skillPhaseInfo.AddAnger * (1 + (float)shooter.ActorData.Properties.AngerBounus / 10000)));
