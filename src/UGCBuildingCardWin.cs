@@ -96,10 +96,7 @@ public class UGCBuildingCardWin : UIBaseWindow
     private void InitActiveCard(List<UGCItemCard> _activeCardList, List<UGCItemCard> _notactiveCardList, List<UGCItemGlobalSkill> _activeSkillList, List<UGCItemGlobalSkill> _notactiveSkillList)
     {
         //检查
-        if (_activeCardList == null || _activeCardList.Count == 0)
-        {
-            return;
-        }
+        _activeCardList = _activeCardList ?? new List<UGCItemCard>();
 
         if (cardItemPrefab == null)
         {
