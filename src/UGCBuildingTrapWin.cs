@@ -84,9 +84,9 @@ public class UGCBuildingTrapWin : UIBaseWindow
     private void InitActiveCard(List<UGCItemTrap> _activeCardList, List<UGCItemTrap> _notactiveCardList)
     {
         //检查
-        if (_activeCardList == null || _activeCardList.Count == 0)
+        if (_activeCardList == null)
         {
-            return;
+            _activeCardList = new List<UGCItemTrap>();
         }
 
         if (cardItemPrefab == null)
