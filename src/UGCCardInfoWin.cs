@@ -177,10 +177,10 @@ public class UGCCardInfoWin : UIBaseWindow
         attribIconSet[4] = new UGCCardAttribData("UGC_MagDefendIcon", heroMDEF.ToString(), refProp.Name);
         attribIconSet[5] = new UGCCardAttribData("UGC_SpeedIcon", heroSpeed, GameMessage.GetLang("MoveAttackSpeed"));
 
-        // All six rows are drawn, but none is re-activated, so rows hidden by an earlier skill
-        // view stay hidden.
+        // All six rows are re-activated and drawn.
         for (int i = 0; i < ATTRIB_NUM; i++)
         {
+            attributePanelSet[i].SetActive(true);
             attributePanelSet[i].DrawAttributeInfo(attribIconSet[i].AttribIcon, attribIconSet[i].AttribName, attribIconSet[i].AttribVal);
         }
     }
