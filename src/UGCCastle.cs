@@ -123,7 +123,7 @@ public class UGCCastle : MonoBehaviour
             }
         }
 
-        bubble.Init( info.mTeamLevel, info.mName, mountPoint, Vector3.zero, false );
+        bubble.Init( info.mTeamLevel, info.mName, mountPoint, Vector3.zero, castleLock );
         bubble.SetClickCallBack( OnClick );
     }
     
