@@ -246,12 +246,15 @@ public class UGCCloseUpCameraMgr : SingletonMonoBehaviour<UGCCloseUpCameraMgr>
 
     void UpdateMove()
     {
-        if (Vector3.Distance(curMovePos, destMovePos) < 0.01f)
+        // While a pinch is under way Z is left to the zoom. After the release Z settles on the
+        // view point again.
+        Vector3 dest = ugcMapCtrlType == UGCMapCtrlType.Scale ? destMovePos.SetZ(curMovePos.z) : destMovePos;
+        if (Vector3.Distance(curMovePos, dest) < 0.01f)
         {
             return;
         }
 
-        Vector3 pos = Vector3.SmoothDamp(curMovePos, destMovePos, ref refMovePos, moveDamping);
+        Vector3 pos = Vector3.SmoothDamp(curMovePos, dest, ref refMovePos, moveDamping);
         // Only X is clamped while moving. Y and Z follow the target freely.
         pos = new Vector3(Mathf.Clamp(pos.x, cameraDragXMin, cameraDragXMax), pos.y, pos.z);
 
