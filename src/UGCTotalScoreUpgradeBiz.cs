@@ -267,6 +267,7 @@ public class UGCTotalScoreUpgradeBiz : CatBizBase
         bool isUpgradable                         = false;
         // Enough score by itself is enough to upgrade. Otherwise holding enough of the cost item
         // is enough, and both checks read what is held now.
+        currentScore = upType == UGCTotalScoreType.Trap ? boUGCItem.mCurTrapScore.Value : (upType == UGCTotalScoreType.Card ? boUGCItem.mCurCardScore.Value : currentScore);
         if (currentScore >= scoreNeed)
         {
             isUpgradable                        = true;
