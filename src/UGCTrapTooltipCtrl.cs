@@ -29,11 +29,11 @@ public class UGCTrapTooltipCtrl : MonoBehaviour
     {
         var goTrapInfo = transform.Find("Go_TrapInfo").gameObject;
         // icon 信息
-        var goIcon = goTrapInfo.transform.Find("Go_TrapInfo/Go_Icon").gameObject;
+        var goIcon = goTrapInfo.transform.Find("Go_Icon").gameObject;
         mImgIcon = UGUITool.GetChildControl<Image>(goIcon, "Img_Icon");
 
         // 文本信息
-        var goTxt = goTrapInfo.transform.Find("Go_TrapInfo/Go_Txt").gameObject;
+        var goTxt = goTrapInfo.transform.Find("Go_Txt").gameObject;
         mTxtName = UGUITool.GetChildControl<Text>(goTxt, "Txt_Name");
         mTxtSize = UGUITool.GetChildControl<Text>(goTxt, "Txt_Size");
         mTxtSettingNum = UGUITool.GetChildControl<Text>(goTxt, "Txt_SettingTimes");
