@@ -119,12 +119,14 @@ public class UICameraAdjustor : MonoBehaviour
             return;
         }
 
-        // Ratios above 178 match neither branch, so the previous or default values remain.
+        // Ratios above 178 also use 16:9.
         if (uiRatio <= 178)// 16:9
         {
             RecordScreenData(16, 9, ResolutionRatio.Ratio_16_9);
             return;
         }
+
+        RecordScreenData(16, 9, ResolutionRatio.Ratio_16_9);
     }
 
     /// <summary>
