@@ -115,10 +115,10 @@ public class UnLoadAssetBundle : Singleton<UnLoadAssetBundle> {
             }
 
             // With the last argument false this is true only for the kept prefixes, so those
-            // bundles are also recorded in the kept map. Add throws if the name is already there.
+            // bundles are also recorded in the kept map. Saving the name again replaces the entry there.
             if (IsUnLoadAssetBundle(_assetBundleName, string.Empty, string.Empty, false))
             {
-                mLocalUnLoadAllAssetBundleDic.Add(_assetBundleName, _assetBundle);
+                mLocalUnLoadAllAssetBundleDic[_assetBundleName] = _assetBundle;
             }
         }
 	}
@@ -165,11 +165,9 @@ public class UnLoadAssetBundle : Singleton<UnLoadAssetBundle> {
 
                     // 进行卸载AssetBundle
                     foreach (KeyValuePair<string, AssetBundle> kvp in assetBundle) {
-                        // Unload runs only when IsUnLoadAssetBundle returns false. That happens
-                        // when some asset entry of this bundle, keyed other than the bundle name,
-                        // also lists this dependency, and the entry being released is itself among
-                        // those checked.
-                        if (IsUnLoadAssetBundle(_assetBundleName, _assetName, kvp.Key, true))
+                        // Unload runs only when IsUnLoadAssetBundle returns true. That happens
+                        // when no other asset entry of this bundle also lists this dependency.
+                        if (!IsUnLoadAssetBundle(_assetBundleName, _assetName, kvp.Key, true))
                         {
                             // 已经从unload列表里面删除了，就不必再次unload
                         }
@@ -354,12 +352,11 @@ public class UnLoadAssetBundle : Singleton<UnLoadAssetBundle> {
 				// 如果依赖的AssetBundle中，包含该资源
 				foreach (KeyValuePair<string, Dictionary<string, AssetBundle>> kvp in localDependenciesAssetBundle) {
 					// 而且也同时是，依赖
-					if (kvp.Key == _assetBundleName) {
+					if (kvp.Key == _assetName) {
 					}
 					else {
-                        // Only an entry whose key equals the bundle name is skipped, so any other
-                        // entry that lists the dependency makes the result false, the caller's own
-                        // entry included.
+                        // The caller's own entry is skipped, so only another entry that lists the
+                        // dependency makes the result false.
                         if (kvp.Value.ContainsKey(_assetBundleDependenciesName)) {
                             isUnLoad = false;
                             break;
