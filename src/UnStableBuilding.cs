@@ -59,12 +59,16 @@ public class UnStableBuilding : BuildingBase
             subscribe.Add(CurrencyMgr.Instance.DiamondCount.Subscribe(x => OnDiamondChange(x)));
             subscribe.Add(CurrencyMgr.Instance.CrystalCount.Subscribe(x => OnCrystalChange(x)));
 
-            // Without a limiting building, conditionLimitBuildingLv is never set here and keeps
-            // its earlier value, false at first.
+            // Without a limiting building, conditionLimitBuildingLv is treated as met.
             if (buildingRankInfo.LimitBuildingId > 0)
             {
                 BuildingData limitBuilding = mainCityModel.GetBuildingData((BuildingType)buildingRankInfo.LimitBuildingId);
                 subscribe.Add(limitBuilding.level.Subscribe(x => OnLimitedBuildingLevelChange(x)));
+            }
+            else
+            {
+                conditionLimitBuildingLv = true;
+                CheckUpgradable();
             }
         }
     }

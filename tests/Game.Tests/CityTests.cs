@@ -312,10 +312,10 @@ public class CityTests
     }
 
     // The float island is tapped: the camera goes to it and its view opens with its name and
-    // level in place of the main window. Its upgrade tab shows what level 2 brings (card cost
-    // limit 10 rising by 5) and asks 500 gold; the upgrade runs its two seconds and the view then
-    // shows level 2, the top one, on its info page. The return button takes the camera back and
-    // the main window and the resource bar open again.
+    // level in place of the main window. Its upgrade tab, red-dotted as the player can afford it,
+    // shows what level 2 brings (card cost limit 10 rising by 5) and asks 500 gold; the upgrade
+    // runs its two seconds and the view then shows level 2, the top one, on its info page. The
+    // return button takes the camera back and the main window and the resource bar open again.
     [Fact]
     public void TheFloatIslandIsViewedAndUpgraded()
     {
@@ -332,6 +332,7 @@ public class CityTests
             Assert.False(BuildingController.IsAllBuildingAcceptInput);
             Toggle upgrade = GameRun.Find("FloatIslandViewWin", "Go_ToggleList/Toggle_1").GetComponent<Toggle>();
             Assert.True(upgrade.gameObject.activeSelf);
+            Assert.True(upgrade.transform.Find("Img_RedPoint").gameObject.activeSelf);
             GameRun.Tap(upgrade.gameObject);
             Assert.True(GameRun.IsOpen("FloatIslandUpgradeWin"));
             Assert.Equal("10", GameRun.Label("FloatIslandUpgradeWin", "Go_info/Go_InfoList/Go_Info0/Go_Num/Txt_BaseNum"));
