@@ -484,7 +484,8 @@ public class UniqueEquipTrainWin : UIBaseWindow
         if (biz.UniqueEquiLevel + 1 <= maxLevel)
         {
             RefActor refactor = RefActor.GetRefData(biz.ActorId);
-            actor.Changeweapon(refactor, RefUniqueWeaponConf.GetShowQuality(curCofInfo.quality));
+            if (actor != null)
+                actor.Changeweapon(refactor, RefUniqueWeaponConf.GetShowQuality(curCofInfo.quality));
             Singleton<UIWindowController>.Instance.OpenWindow("UniqueEquipUpgradeSuccessWin", biz);
         }
 

@@ -262,21 +262,24 @@ public class HeroesTests
         });
     }
 
-    // Hero 1's unique weapon from its page's tab: its next level asks 500 gold and a break stone,
-    // the advance the server grants shows the rise in its success window, and the preview shows
-    // the weapon on the hero. Hero 3, below the level its weapon asks, is refused.
+    // Hero 1's unique weapon from its page's tab, tapped before the hero's model shows: its next
+    // level asks 500 gold and a break stone, the advance the server grants shows the rise in its
+    // success window, and the preview shows the weapon on the hero. Hero 3, below the level its
+    // weapon asks, is refused.
     [Fact]
     public void AHerosUniqueWeaponAdvancesOnItsTabAndOneBelowItsLevelIsRefused()
     {
         HeroesTests.World(() =>
         {
-            HeroesTests.OpenHero(0);
+            GameRun.Tap(HeroesTests.HeroList()[0].gameObject);
+            GameRun.Frames(60, () => GameRun.IsOpen("HeroInfoWin"));
             GameRun.Click("HeroInfoWin", "Go_ToggleList/Tog_UniqueEquip");
             GameRun.Frames(30, () => GameRun.IsOpen("UniqueEquipTrainWin"));
             string train = "Go_UniqueEquipTrain/";
             Assert.Equal("Aria's Blade", GameRun.Label("UniqueEquipTrainWin", train + "Go_EquipInfo/Go_EquipName/Txt_EquipName"));
             Assert.Equal("500", GameRun.Label("UniqueEquipTrainWin", train + "Go_Operate/Go_Gold/Txt_GoldNum"));
             GameRun.Click("UniqueEquipTrainWin", train + "Go_Operate/Btn_Advance");
+            Assert.Null(HeroInfoWin.GetShowHero());
             GameRun.Frames(150, () => GameRun.IsOpen("UniqueEquipUpgradeSuccessWin"));
             Assert.True(GameRun.IsOpen("UniqueEquipUpgradeSuccessWin"));
             Assert.Equal("Physical Attack+15", GameRun.Label("UniqueEquipUpgradeSuccessWin", "Go_UpgradeSuccess/Go_AttributeBonus/Txt_Attribute"));
