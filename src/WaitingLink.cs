@@ -131,7 +131,7 @@ public class WaitingLink : Singleton<WaitingLink>,INetWaitingWin {
     public static bool MyPing(string[] urls, out int errorCount)
     {
         bool isconnected = true;
-        Ping pingSender = new Ping();
+        System.Net.NetworkInformation.Ping pingSender = new System.Net.NetworkInformation.Ping();
         errorCount = 0;
         // Pings run in sequence and block the caller. Any exception marks every URL as failed.
         try
