@@ -305,8 +305,8 @@ public class WorldMapChapter : MonoBehaviour
 	/// </summary>
 	private IEnumerator BuildingAllStage(int chapterId, List<int> challengeIdList, bool isNewLevel)
 	{
-		// A rebuild clears the old markers first. ClearActor runs on another coroutine and empties
-		// stageList only after it finishes, so new buildings can be added before that clear lands.
+		// A rebuild clears the old markers first. ClearActor empties stageList at once and destroys
+		// the old buildings on another coroutine.
 		if (this.stageList != null && this.stageList.Count > 0)
 		{
 			base.StopCoroutine("Co_ShowActor");
@@ -510,16 +510,17 @@ public class WorldMapChapter : MonoBehaviour
 
 	private IEnumerator Co_ClearActor()
 	{
+		List<StageBuilding> oldList = new List<StageBuilding>(this.stageList);
+		this.stageList.Clear();
 		int i = 0;
-		while (i < this.stageList.Count)
+		while (i < oldList.Count)
 		{
-			StageBuilding stageBuilding = this.stageList[i];
+			StageBuilding stageBuilding = oldList[i];
 			stageBuilding.ClearActor();
 			UnityEngine.Object.Destroy(stageBuilding.gameObject);
 			yield return null;
 			i++;
 		}
-		this.stageList.Clear();
 		yield break;
 	}
 
