@@ -174,7 +174,7 @@ public class WorldMapEnviroMgr : SingletonMonoBehaviour<WorldMapEnviroMgr>
         {
             if (zoomFinishOpenWintCallBack != null)
             {
-                // inZoom is cleared here rather than in the finish callback, so input resumes as
+                // inZoom is cleared here as well as in the finish callback, so input resumes as
                 // soon as the near-arrival callback runs.
                 inZoom = false;
                 zoomFinishOpenWintCallBack();
@@ -547,6 +547,7 @@ public class WorldMapEnviroMgr : SingletonMonoBehaviour<WorldMapEnviroMgr>
         zoomFinishOpenWintCallBack = _endRecv2;
         zoomFinishCallBack = () =>
         {
+            inZoom = false;
             _chapter.openWinAfterAni();
 
             if (_endRecv != null)
