@@ -58,14 +58,15 @@ public class exPool<T> where T : class, new()
 	        return false;
 	    }
         
-        // initData is rebuilt from the current data order, so a later Reset restores this order
-        // rather than the one from Init.
+        // initData keeps its existing order and appends the new items, so a later Reset restores
+        // every item exactly once.
+        var oldInitData = initData;
         initData = new T[_size];
         for (int i = 0; i < _size; ++i)
         {
             if (i < size)
             {
-                initData[i] = data[i];
+                initData[i] = oldInitData[i];
             }
             else
             {
@@ -74,10 +75,11 @@ public class exPool<T> where T : class, new()
             }
         }
         
+        var oldData = data;
         data = new T[_size];
         for (int i = 0; i < _size; ++i)
         {
-            data[i] = initData[i];
+            data[i] = i < size ? oldData[i] : initData[i];
         }
 
 	    size = _size;
