@@ -413,6 +413,7 @@ public class UIWindowController : Singleton<UIWindowController>
             allWinInstDict.Remove(winName);
             activatedWinList.Remove(winName);  
             unactivatedWinList.Remove(winName);      
+            maskWinList.Remove(winName);
             allWinPrefabDict.Remove(winName);
         }
       #endregion
@@ -438,6 +439,7 @@ public class UIWindowController : Singleton<UIWindowController>
                 {
                     if (activatedWinList.Contains(winName))
                     {
+                        AddToUnactivatedList(winName);
                         win.DoCloseWindow(false);
                         TryRemoveEscapeHandler(win);
                     }
@@ -628,10 +630,13 @@ public class UIWindowController : Singleton<UIWindowController>
                 AssetBundleRequest req = Singleton<LocalAssetMgr>.Instance.Load_UIPrefabAsync(pathName);
 
 
-                // A missing or already-finished request calls back at once, without caching the
-                // asset. The callback's prefab-dictionary check then fails and nothing opens.
+                // A missing or already-finished request calls back at once. A finished one caches
+                // its asset first; a missing one fails the callback's prefab-dictionary check.
                 if (req == null || req.isDone)
                 {
+                    go = req != null ? req.asset as GameObject : null;
+                    if (go != null)
+                        allWinPrefabDict[_winName] = go;
                     if (_callback != null)
                     {
                         _callback();
