@@ -196,44 +196,36 @@ public class CatMathUtil
     {
         // Works on the XZ plane only, and only the y and w parts of myRotation are used as the
         // heading.
+        Vector2 target2D = new Vector2(targetPos.x, targetPos.z);
         Quaternion onlyYRot = new Quaternion(0, myRotation.y, 0, myRotation.w);
 
+        Vector2 center2D = new Vector2(center.x, center.z);
         Vector3 rotatedCenterPointV3 = onlyYRot * Vector3.forward;
+        Vector2 rotatedCenterPoint = center2D + new Vector2(rotatedCenterPointV3.x, rotatedCenterPointV3.z);
         // This is the squared distance from the line through center along the heading, so it
         // measures the sideways offset and is checked against hafwidth. A point exactly on an edge
         // still counts as inside.
-        float widthDis = DistanceOfPointToVector(center, center + rotatedCenterPointV3, targetPos);
-        float widthSq = widthDis * widthDis;
+        float widthSq = getVerticalDisSqrt(center2D, rotatedCenterPoint, target2D);
         if (widthSq > hafwidth * hafwidth)
             return false;
         Vector3 rotatedLenV3 = onlyYRot * Vector3.right;
+        Vector2 rotatedLenPoint = center2D + new Vector2(rotatedLenV3.x, rotatedLenV3.z);
         // This is the squared distance from the line along the rotated right axis, so it measures
         // the offset along the heading and is checked against haflen.
-        float lenDis = DistanceOfPointToVector(center, center + rotatedLenV3, targetPos);
-        float lenSq = lenDis * lenDis;
+        float lenSq = getVerticalDisSqrt(center2D, rotatedLenPoint, target2D);
         if (lenSq > haflen * haflen)
             return false;
         return true;
     }
 
     /// <summary>
-    /// Returns the squared distance from point3 to the line through point1 and point2, using slope
-    /// a and intercept b. c and d describe the perpendicular through point3, and point4 is the
-    /// foot. Because both slopes are divided by, the line must be neither level nor upright.
+    /// Returns the squared distance from point3 to the line through point1 and point2, whose foot
+    /// getVerticalPos finds; the line may run any way, level and upright included.
     /// Example: with (0,0), (1,1) and (2,0), the foot is (1,1) and the result is 2.
     /// </summary>
     public static float getVerticalDisSqrt(Vector2 point1, Vector2 point2, Vector2 point3)
     {
-        float a = (point2.y - point1.y) / (point2.x - point1.x);
-        float b = point1.y - a * point1.x;
-
-        float c = -1 / a;
-        float d = point3.y - c * point3.x;
-
-        float point4x = (d - b) / (a - c);
-        float point4y = (b * c - d * a) / (c - a);
-
-        return (point3.x - point4x) * (point3.x - point4x) + (point3.y - point4y) * (point3.y - point4y);
+        return (point3 - getVerticalPos(point1, point2, point3)).sqrMagnitude;
     }
 
     /// <summary>
@@ -245,18 +237,9 @@ public class CatMathUtil
     /// <param name="point3">Point3.</param>
     public static Vector2 getVerticalPos(Vector2 point1, Vector2 point2, Vector2 point3)
     {
-        // Same slope and intercept construction as getVerticalDisSqrt, but returns the foot
-        // itself.
-        float a = (point2.y - point1.y) / (point2.x - point1.x);
-        float b = point1.y - a * point1.x;
-
-        float c = -1 / a;
-        float d = point3.y - c * point3.x;
-
-        float point4x = (d - b) / (a - c);
-        float point4y = (b * c - d * a) / (c - a);
-
-        return new Vector2(point4x, point4y);
+        // point3 is projected onto the line's direction from point1.
+        Vector2 dir = point2 - point1;
+        return point1 + Vector2.Dot(point3 - point1, dir) / dir.sqrMagnitude * dir;
     }
 
     /// <summary>
@@ -270,9 +253,7 @@ public class CatMathUtil
     {
         // Inclusive box test on the two endpoints: true when the foot of point3 lies on the
         // segment between point1 and point2, not just on the infinite line.
-        Vector2 p1 = new Vector2(point1.x, point1.z);
-        Vector2 dir = new Vector2(point2.x - point1.x, point2.z - point1.z);
-        Vector2 pos = p1 + Vector2.Dot(new Vector2(point3.x, point3.z) - p1, dir) / dir.sqrMagnitude * dir;
+        Vector2 pos = getVerticalPos(new Vector2(point1.x, point1.z), new Vector2(point2.x, point2.z), new Vector2(point3.x, point3.z));
         float xMax = Mathf.Max(point1.x, point2.x);
         float xMin = Mathf.Min(point1.x, point2.x);
         float yMax = Mathf.Max(point1.z, point2.z);
