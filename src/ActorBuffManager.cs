@@ -307,16 +307,18 @@ public class ActorBuffManager
         // The delta is ref × ValPer / 100 + Val, truncated toward zero. Ref 1200, ValPer 15 and
         // Val 20 give 200.
         int refPropertyVal = 0;
+        // 如果存在已有的debuff，则去掉之前的debuff属性值
+        if (groupId2BuffValeDict.ContainsKey(groupId))
+        {
+            // Reapplying a group first reverts its previous delta, so deltas within a group never
+            // stack and the current value read below excludes it.
+            DelBuffEffect(groupId);
+        }
         // 选择参照初始属性还是参照基础属性
         if (greenBase)
         {
             // greenBase reads the current value of the property being changed; otherwise the
             // pre-battle value of RefProperty is used.
-            // The group's previous delta is reverted first so the current value excludes it.
-            if (groupId2BuffValeDict.ContainsKey(groupId))
-            {
-                DelBuffEffect(groupId);
-            }
             refPropertyVal = target.Properties.Get(changePlayerPerperty).Value;
         }
         else
@@ -327,13 +329,6 @@ public class ActorBuffManager
         // 参照属性乘以百分比加值
         var newOneAdd = (int)(refPropertyVal * (info.ValPer / 100f) + info.Val);
 
-        // 如果存在已有的debuff，则去掉之前的debuff属性值
-        if (groupId2BuffValeDict.ContainsKey(groupId))
-        {
-            // Reapplying a group first reverts its previous delta, so deltas within a group never
-            // stack.
-            DelBuffEffect(groupId);
-        }
         // 记录新增buff的属性值
         groupId2BuffValeDict.Add(groupId, new Dictionary<ActorPropertyType, int>() { { changePlayerPerperty, (int)newOneAdd } });
 

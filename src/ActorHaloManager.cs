@@ -84,7 +84,6 @@ public class ActorHaloManager
                 if (refAura.typeLv > haloList[i].refdata.typeLv)
                 {
                     haloList[i].ReSetHalo(parent, _caster, _haloId);
-                    return;
                 }
                 return;
             }

@@ -282,7 +282,6 @@ public class SkillMovementState : AnimatorState, ICatGameInputHandler, IAnimatio
     }
     protected override void Exit(State _exit, State _enter)
     {
-        // The enter and exit arguments are passed to the base in the order received.
         base.Exit(_exit, _enter);
         
         // Undoes the collision ignore that a following dash may have set in OnSkillEvent.

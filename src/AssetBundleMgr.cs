@@ -76,18 +76,16 @@ public class AssetBundleMgr : Singleton<AssetBundleMgr> {
 
             // When a block size is given, the bundle is opened from file only if the earlier
             // call did not return it.
-            bool openFromFile = ab == null;
-            if (openFromFile)
+            if (ab == null)
             {
                 ab = AssetBundle.CreateFromFile(verInfo.GetLoadUrl());
-            }
-            if (ab != null)
-            {
-                if (openFromFile)
+                if (ab != null)
                 {
                     UnLoadAssetBundle.Instance.saveLocalAssetBundle(shortUrl, string.Empty, string.Empty, ab, true, false);
                 }
-
+            }
+            if (ab != null)
+            {
                 if (processFunc != null)
                 {
                     // Progress is reported once, as complete, with the size from the version

@@ -142,8 +142,9 @@ public class BaseBattleManager : MonoBehaviour
         actorGroupList [actorGroupIdList.IndexOf(_actorInfo.GroupID)].RemoveAt(old_inst_index);
         old_group_inst_id_list.RemoveAt(old_inst_index);
 
-        actorGroupList [actorGroupIdList.IndexOf(_new_group)].Add(_actorInfo);
-        actorGroupInstIdList [actorGroupIdList.IndexOf(_new_group)].Add(_actorInfo.InstId);
+        int new_group_index = actorGroupIdList.IndexOf(_new_group);
+        actorGroupList [new_group_index].Add(_actorInfo);
+        actorGroupInstIdList [new_group_index].Add(_actorInfo.InstId);
 
         _actorInfo.FighterType = (EFighterType)_new_group;
         _actorInfo.GroupID = _new_group;

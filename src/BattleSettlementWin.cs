@@ -119,10 +119,6 @@ public class BattleSettlementWin : UIBaseWindow
             // overrides the Online check above.
             Go_Info.SetActive(false);
         }
-        else
-        {
-            Go_Info.SetActive(Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online);
-        }
 
         if (Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.LevelChallenge)
         {

@@ -244,7 +244,7 @@ public class BulletObject
                             x,
                             z,
                             rot,
-                            caster as Actor,
+                            caster,
                             hitEvent,
                             trapIds,
                             target,

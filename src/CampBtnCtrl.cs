@@ -52,11 +52,7 @@ public class CampBtnCtrl : MonoBehaviour
     }
     void OnDestroy()
     {
-        for (int index = subscribe.Count - 1; index >= 0; --index)
-        {
-            subscribe[index].Dispose();
-        }
-        subscribe.Clear();
+        UGUITool.DisposeSubscribeList(subscribe);
     }
     private void OnBuildingDataChange(UGCBuildingData buildingData)
     {

@@ -80,7 +80,7 @@ public class CatConfigDataMgr : Singleton<CatConfigDataMgr>
     //初始化数据服务
     public IEnumerator Init(string _dbName="")
     {
-        // A second call returns at once, so the database is opened only once.
+        // Returns at once while the database is open; after CloseDataService the next call opens it again.
         if (Inited) //可重复加载
         {
             yield break;

@@ -251,8 +251,7 @@ public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh
                 continue;
             }
 
-            // CombineMeshes defaults to merging submeshes into one unless told otherwise, and
-            // vertices are baked into world space via localToWorldMatrix.
+            // Vertices are baked into world space via localToWorldMatrix.
             CombineInstance[] combine = new CombineInstance[meshFilterList.Count];
             for (int i = 0; i < meshFilterList.Count; i++)
             {

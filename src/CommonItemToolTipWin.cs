@@ -63,7 +63,7 @@ public class CommonItemToolTipWin : UIBaseWindow
         subscribe.Add(ItemManager.Instance.CurCommonItem.Subscribe(x => OnShowCommonItem(x)));
         // Follows the Count of whichever stack is current; a stack swapped in later is redrawn by
         // the first subscription and its count changes reach this window through this one.
-        subscribe.Add(ItemManager.Instance.CurCommonItem.Where(x => x != null).Select(x => x.Count.AsObservable()).Switch().Subscribe(x=>OnShowCommonItem(x)));
+        subscribe.Add(ItemManager.Instance.CurCommonItem.Where(x => x != null).Select(x => x.Count).Switch().Subscribe(x=>OnShowCommonItem(x)));
     }
 
     private void OnShowCommonItem(int count)

@@ -15,10 +15,6 @@ public class DefendModeController : MonoBehaviour
     /// HP fraction thresholds for warnings. Each one fires once and is then removed.
     /// </summary>
     private List<float> hpTipValue = new List<float>() { 0.5f, 0.3f, 0.1f};
-    /// <summary>
-    /// The lowest HP fraction seen across all targets so far.
-    /// </summary>
-    private float minHpValue = 1;
 
     private bool isOver;
 
@@ -69,11 +65,6 @@ public class DefendModeController : MonoBehaviour
             }
 
             float curHpValue = (float)DefendMode_targetList[i].Properties.Hp.Value / (float)DefendMode_targetList[i].Properties.MaxHp.Value;
-            if (curHpValue < minHpValue)
-            {
-                minHpValue = curHpValue;
-            }
-
             // Fires at most one threshold per target per frame; for example, a drop to 0.25 warns
             // at 50 this frame and at 30 on the next.
             for (int j = 0; j < hpTipValue.Count; ++j)

@@ -68,8 +68,7 @@ public class DialogueDbubble : FollowGameObject
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        // Every destroy path returns the bubble to the pool, so it is not recycled again here by
-        // hand.
+        // A bubble destroyed outright is still handed back to the pool.
         DialogueDbubbleMgr.Recycle(this);
     }
     /// <summary>

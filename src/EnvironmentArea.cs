@@ -180,9 +180,6 @@ public class EnvironmentArea : MonoBehaviour
         }
         else
         {
-            // Stopping by name only cancels a move started by name on this component; a move
-            // running on another area is stopped above.
-            StopCoroutine("MoveCameraSlowly");
             StartCoroutine("MoveCameraSlowly",_data);
             cameraMover = this;
         }

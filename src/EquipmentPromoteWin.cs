@@ -100,7 +100,7 @@ public class EquipmentPromoteWin : UIBaseWindow
         }));
         // This follows the EnchantLvl of whichever equipment CurShowEquip currently holds.
         // A null equipment is skipped.
-        subscribe.Add(Singleton<ItemManager>.Instance.CurShowEquip.Where(e => e != null).Select(e => (IObservable<int>)e.EnchantLvl).Switch().Subscribe(x =>
+        subscribe.Add(Singleton<ItemManager>.Instance.CurShowEquip.Where(e => e != null).Select(e => e.EnchantLvl).Switch().Subscribe(x =>
         {
             OnShowEquipmentLeven(x);
         }));

@@ -123,10 +123,12 @@ public class Go_Chest_UGCChestWin : MonoBehaviour,IPointerClickHandler
     public void Init(UGCChestControl _ctr)
     {
         ctrl = _ctr;
+        // The slot can be re-initialised with another chest or emptied. Old subscriptions are
+        // dropped first so the previous chest no longer drives this view.
+        DisposeSubscribe();
         if (ctrl==null)
         {
             //空格子
-            DisposeSubscribe();
             Go_Unlock.SetActive(false);
             Go_Opening.SetActive(false);
             Go_Open.SetActive(false);
@@ -134,9 +136,6 @@ public class Go_Chest_UGCChestWin : MonoBehaviour,IPointerClickHandler
         }
         else
         {
-            // The slot can be re-initialised with another chest. Old subscriptions are dropped
-            // first so the previous chest no longer drives this view.
-            DisposeSubscribe();
             // A UniRx ReactiveProperty emits its current value on Subscribe, so the panel is drawn
             // right away.
             subscribe.Add(ctrl.state.Subscribe(x => OnStateChange(x)));

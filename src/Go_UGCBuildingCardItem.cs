@@ -84,8 +84,7 @@ public class Go_UGCBuildingCardItem : MonoBehaviour,IPointerClickHandler
     }
 
     /// <summary>
-    /// Anything that is neither a card nor a global skill is treated as a trap and uses the trap
-    /// red point.
+    /// Any other item that is set is treated as a trap and uses the trap red point.
     /// </summary>
     void RefreshPrompt(params object[] _objs)
     {

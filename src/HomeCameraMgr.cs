@@ -349,7 +349,7 @@ public class HomeCameraMgr : SingletonMonoBehaviour<HomeCameraMgr>
             return false;
 
         // Distance compares x and z, the axes that movement uses.
-        if (Vector2.Distance(new Vector2(curMovePos.x, curMovePos.z), new Vector2(destMovePos.x, destMovePos.z)) < 0.01)
+        if (VectorUtil.GetMagnitudeFromXZ(curMovePos, destMovePos) < 0.01)
             return false;
         var x = Mathf.SmoothDamp(curMovePos.x, destMovePos.x, ref curMoveXVel, Singleton<GeneralDefine>.Instance.airMoveDampingDuration);
         var z = Mathf.SmoothDamp(curMovePos.z, destMovePos.z, ref curMoveZVel, Singleton<GeneralDefine>.Instance.airMoveDampingDuration);

@@ -105,7 +105,7 @@ public class ItemRecoverTipsWin : UIBaseWindow
         }
 
         Vector3 pos = transform.position;
-        bool b = RectTransformUtility.ScreenPointToWorldPointInRectangle(gameObject.transform.gameObject.GetComponent<RectTransform>(), targetScreenPos, mItemRecoverBiz.mPointerEventData.pressEventCamera, out pos);
+        bool b = RectTransformUtility.ScreenPointToWorldPointInRectangle(gameObject.transform.gameObject.GetComponent<RectTransform>(), targetScreenPos, eventCamera, out pos);
 
         // The panel is moved only if the point converts; otherwise it stays where it was.
         if (b)

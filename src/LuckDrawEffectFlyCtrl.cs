@@ -65,10 +65,8 @@ public class LuckDrawEffectFlyCtrl : MonoBehaviour
                         stage = Stage.StageEnd;
                     }
 
-                    // endPos is already in world space, so it is used as is.
-                    var end = endPos;
                     var normalizedTime = Mathf.Clamp01(timer / Duration);  
-                    transform.position = Vector3.Lerp(startPos, end, normalizedTime);
+                    transform.position = Vector3.Lerp(startPos, endPos, normalizedTime);
                 }
                 break;
             case Stage.StageEnd:

@@ -119,8 +119,7 @@ public class MailModel :
                         itemData.Quantity = (int)data._mails[i]._items[j]._quantity;                        
                         w_mailData.MainItem.Add(itemData);
                     }
-                    mailDataList.Add(w_mailData);
-                    mailDataDict[w_mailData.Mail_Id] = w_mailData;
+                    AddMailBoxData(w_mailData);
                     // A mail with no items counts as already collected, so it never offers a
                     // reward.
                     w_mailData.IsGetObtain.Value = data._mails[i]._items.Count<=0 ? true : data._mails[i]._obtained;

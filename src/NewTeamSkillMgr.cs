@@ -102,8 +102,7 @@ public class NewTeamSkillMgr : FSMBase
             // angle.
             OrbitFollowCameraCtrl.Instance.transform.rotation = Quaternion.Euler(OrbitFollowCameraCtrl.Instance.destCameraRotUp, initialRotside, 0);
 
-            for (int i = 0; i < _aliveActor.Count; ++i)
-                _aliveActor[i].CastingTeamSkill = false;
+            ClearCastingFlags();
             if (__teamskill_effect != null)
                 Singleton<SFXPlay>.Instance.StopSfx(__teamskill_effect);
 

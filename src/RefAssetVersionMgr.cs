@@ -69,19 +69,17 @@ public class RefAssetVersionMgr : Singleton<RefAssetVersionMgr>
             if (fileInfo == null)
             {
                 CatDebugger.LogError("加载本地文件失败 assetversion.txt");
-                CoDelegator.Coroutine(InitRemoteVersionInfo());
             }
             else
             {
                 InitInstal(fileInfo);
-                CoDelegator.Coroutine(InitRemoteVersionInfo());
             }
 
         }else
         {
             CatDebugger.LogWarning("Not Use_InstalAsset");
-            CoDelegator.Coroutine(InitRemoteVersionInfo());
         }
+        CoDelegator.Coroutine(InitRemoteVersionInfo());
 
         while (!AssetVersionMgr.sIsProcessOK)
         {

@@ -77,7 +77,7 @@ public class RefMosterCard : CatConfigDataBase<RefMosterCard>
 		RefMosterCard tempData = null;
 		tempData = GetDataByKey(id);
 		// A miss yields a blank row whose Key is -1, so unknown ids are reported as false.
-		return tempData != null && tempData.Key == id ? true : false;
+		return tempData != null && tempData.Key == id;
 	}
     //获取所有卡牌的怪物id
 	public static List<int> GetAllCardId()

@@ -640,12 +640,12 @@ public class SFXPlay : Singleton<SFXPlay>
     /// </summary>
     public void Stop(GameObject _obj)
     {
-        string guidStr = _obj.GetInstanceID().ToString();
+        int ownerId = _obj.GetInstanceID();
         List<string> deleteKeyList = new List<string>();
         foreach (var item in sfxList)
         {
-            int ownerId;
-            if(item.Key.StartsWith(guidStr) && sfxOwnerList.TryGetValue(item.Key, out ownerId) && ownerId == _obj.GetInstanceID())
+            int entryOwnerId;
+            if(sfxOwnerList.TryGetValue(item.Key, out entryOwnerId) && entryOwnerId == ownerId)
             {
                 deleteKeyList.Add(item.Key);
                 if (item.Value != null)
@@ -663,12 +663,12 @@ public class SFXPlay : Singleton<SFXPlay>
     /// </summary>
     public void StopAndUnload(GameObject _obj)
     {
-        string guidStr = _obj.GetInstanceID().ToString();
+        int ownerId = _obj.GetInstanceID();
         List<string> deleteKeyList = new List<string>();
         foreach (var item in sfxList)
         {
-            int ownerId;
-            if (item.Key.StartsWith(guidStr) && sfxOwnerList.TryGetValue(item.Key, out ownerId) && ownerId == _obj.GetInstanceID())
+            int entryOwnerId;
+            if (sfxOwnerList.TryGetValue(item.Key, out entryOwnerId) && entryOwnerId == ownerId)
             {
                 deleteKeyList.Add(item.Key);
                 if (item.Value != null)

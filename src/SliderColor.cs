@@ -10,7 +10,6 @@ public class SliderColor : MonoBehaviour
     { Color.red, Color.yellow, Color.green };
 
     private Slider m_Slider;
-    private Image m_Image;
     private RectTransform m_RectT;
     private float originalX, originalY;
     private float tempVal = 0, lerp;
@@ -20,7 +19,6 @@ public class SliderColor : MonoBehaviour
     void Start()
     {
         m_Slider = GetComponent<Slider>();
-        m_Image = GetComponent<Image>();
         m_RectT = transform as RectTransform;
         originalX = m_RectT.sizeDelta.x;
         originalY = m_RectT.sizeDelta.y;

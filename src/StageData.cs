@@ -77,7 +77,7 @@ public class StageData : CatConfigDataBase<StageData>
 
     /// <summary>
     /// Copies scalar fields from the asset. Lists are appended to, not replaced, so calling this
-    /// twice on one instance duplicates TargetIDs. doorIds, triggerIds, unitDataIds, trap, buff,
+    /// twice on one instance duplicates wayPoints and TargetIDs. doorIds, triggerIds, unitDataIds, trap, buff,
     /// navigation and event id lists are not filled here.
     /// </summary>
     public void LoadFromSO(SoStageData _data)
@@ -91,7 +91,6 @@ public class StageData : CatConfigDataBase<StageData>
         playerRotation = _data.playerRotation;
         levelInfo = _data.levelInfo;
         completeType = _data.completeType;
-        // This appends the asset's wayPoints to the list.
         wayPoints.AddRange(_data.wayPoints);
         arguments = _data.arguments;
         EnvironmentAreaName = _data.EnvironmentAreaName;

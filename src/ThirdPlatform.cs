@@ -80,8 +80,8 @@ public class ThirdPlatform : MonoBehaviour,ThirdPlatformInterface
 
     /// <summary>
     /// Entry point for messages from the native SDK, in the form "type;_;_;payload". The first
-    /// field must parse as an int or int.Parse throws; an empty or separator-only message leaves no
-    /// first field and indexing it throws.
+    /// field must parse as an int or int.Parse throws, as it does for the empty first field of an
+    /// empty or separator-only message.
     /// </summary>
     public void onSDKCallBack(string _callBack)
     {

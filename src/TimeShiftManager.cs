@@ -478,10 +478,6 @@ public class TimeShiftManager : MonoBehaviour {
             thunderSound.start();
             thunderSound.release();
         }
-        if (_data.LightMultiplier.Count <= index)
-        {
-            yield break;
-        }
         // Duration is the curve span from first to last key; the light colour is scaled by the
         // curve value each frame.
         float timeCount = _data.LightMultiplier[index].keys[_data.LightMultiplier[index].length - 1].time - _data.LightMultiplier[index].keys[0].time;

@@ -47,7 +47,7 @@ public class TimeUtil
     public static long GetTodayZeroClock()
     {
         DateTime now = DateTime.Now;
-        DateTime todayZeroClock = new DateTime(now.Year, now.Month, now.Day);
+        DateTime todayZeroClock = now.Date;
         DateTime baseTime = TimeZone.CurrentTimeZone.ToLocalTime(dt_1970);
         return (long)todayZeroClock.Subtract(baseTime).TotalMilliseconds;
     }

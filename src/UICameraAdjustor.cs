@@ -119,13 +119,7 @@ public class UICameraAdjustor : MonoBehaviour
             return;
         }
 
-        // Ratios above 178 also use 16:9.
-        if (uiRatio <= 178)// 16:9
-        {
-            RecordScreenData(16, 9, ResolutionRatio.Ratio_16_9);
-            return;
-        }
-
+        // Every wider ratio, 178 and above included, uses 16:9.
         RecordScreenData(16, 9, ResolutionRatio.Ratio_16_9);
     }
 

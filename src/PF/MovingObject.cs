@@ -1151,7 +1151,7 @@ namespace PF
 		}
 
 		// 背後が囲まれているかを判定する
-		private Dictionary<float, Circle> _circle_cache = new Dictionary<float, Circle>();
+		private SortedDictionary<float, Circle> _circle_cache = new SortedDictionary<float, Circle>();
 		/// <summary>
 		/// Reports boxed in only when at least three neighbours lie in the ring between _r and
 		/// 1.5*_r plus their radius, their centres wind around this unit (this unit lies right of
@@ -1189,8 +1189,7 @@ namespace PF
 			// turn around this unit.
 			if (_circle_cache.Count >= 3)
 			{
-				SortedDictionary<float, Circle> sorted = new SortedDictionary<float, Circle>(_circle_cache);
-				SortedDictionary<float, Circle>.Enumerator e = sorted.GetEnumerator();
+				SortedDictionary<float, Circle>.Enumerator e = _circle_cache.GetEnumerator();
 				e.MoveNext();
 				var prev = e.Current.Value;
 
@@ -1203,7 +1202,7 @@ namespace PF
 					}
 					prev = curr_c;
 				}
-				e = sorted.GetEnumerator();
+				e = _circle_cache.GetEnumerator();
 				e.MoveNext();
 				var last = e.Current.Value;
 				if (!Line.PointInLineRight(_pos, new Line(prev._center, last._center)))
@@ -1211,7 +1210,7 @@ namespace PF
 					return false;
 				}
 
-				e = sorted.GetEnumerator();
+				e = _circle_cache.GetEnumerator();
 				e.MoveNext();
 				prev = e.Current.Value;
 				while (e.MoveNext())
@@ -1231,7 +1230,7 @@ namespace PF
 					prev = curr_c;
 				}
 
-				e = sorted.GetEnumerator();
+				e = _circle_cache.GetEnumerator();
 				e.MoveNext();
 				last = e.Current.Value;
 				float dist3 = Vector.MakeVector(prev._center, last._center).LengthSquare();

@@ -29,10 +29,5 @@ namespace UniRx
         {
             return System.Reactive.Linq.Observable.Switch(sources);
         }
-
-        public static IObservable<T> AsObservable<T>(this IObservable<T> source)
-        {
-            return System.Reactive.Linq.Observable.AsObservable(source);
-        }
     }
 }
