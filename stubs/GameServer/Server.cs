@@ -74,15 +74,15 @@ namespace GameServer
                 {
                     while (true)
                     {
-                        byte[] header1 = Server.ReadFull(stream, 2);
-                        if (header1 == null)
+                        byte[] header = Server.ReadFull(stream, 2);
+                        if (header == null)
                         {
                             return;
                         }
                         uint[] fields = new uint[4];
                         for (int i = 0; i < 4; i++)
                         {
-                            int size = (header1[0] >> (6 - 2 * i)) & 3;
+                            int size = (header[0] >> (6 - 2 * i)) & 3;
                             byte[] bytes = Server.ReadFull(stream, size == 3 ? 4 : size);
                             for (int j = 0; bytes != null && j < bytes.Length; j++)
                             {
@@ -90,25 +90,25 @@ namespace GameServer
                             }
                         }
                         byte[] body = Server.ReadFull(stream, (int)fields[0]);
-                        if ((header1[1] & 3) != 2)
+                        if ((header[1] & 3) != 2)
                         {
                             continue;
                         }
                         InCodes code;
                         System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<InCodes, byte[]>> changes = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<InCodes, byte[]>>();
                         byte[] reply = _replies.Answer((OutCodes)fields[1], body, ref account, out code, changes);
-                        byte[] packet = Server.Pack((uint)code, fields[3], header1[1] >> 2, reply, 3);
+                        byte[] packet = Server.Pack((uint)code, fields[3], header[1] >> 2, reply, 3);
                         lock (stream)
                         {
                             foreach (var change in changes)
                             {
-                                byte[] notify = Server.Pack((uint)change.Key, 0, header1[1] >> 2, change.Value, 1);
+                                byte[] notify = Server.Pack((uint)change.Key, 0, header[1] >> 2, change.Value, 1);
                                 stream.Write(notify, 0, notify.Length);
                             }
                             stream.Write(packet, 0, packet.Length);
                             foreach (var notify in _replies.Notifies((OutCodes)fields[1], body, code))
                             {
-                                packet = Server.Pack((uint)notify.Key, 0, header1[1] >> 2, notify.Value, 1);
+                                packet = Server.Pack((uint)notify.Key, 0, header[1] >> 2, notify.Value, 1);
                                 stream.Write(packet, 0, packet.Length);
                             }
                         }
