@@ -189,12 +189,12 @@ namespace SQLite4Unity3d
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
-                Type item = type.GetGenericArguments()[0];
+                Type itemType = type.GetGenericArguments()[0];
                 IList list = (IList)Activator.CreateInstance(type);
                 if (text.Length > 0)
                 {
                     foreach (string part in text.Split(';'))
-                        list.Add(FromText(part, item));
+                        list.Add(FromText(part, itemType));
                 }
                 return list;
             }
