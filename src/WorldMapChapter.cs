@@ -250,14 +250,14 @@ public class WorldMapChapter : MonoBehaviour
 	private void InitStaticRes()
 	{
 		this.mRefChapter = RefChapter.GetRefData(this.mBindChapterId);
-		GameObject gameObject = GameObject.Find("World_Static");
+		GameObject worldStatic = GameObject.Find("World_Static");
 		// Throws if World_Static or the named island child is absent; both are looked up by name
 		// at bind time.
-		GameObject gameObject2 = gameObject.transform.Find(this.mRefChapter.IslandResourceName).gameObject;
-		this.mBoxcollider = gameObject2.GetComponentInChildren<SphereCollider>();
+		GameObject goIsland = worldStatic.transform.Find(this.mRefChapter.IslandResourceName).gameObject;
+		this.mBoxcollider = goIsland.GetComponentInChildren<SphereCollider>();
 		if (this.mRefChapter.ChapterType == IslandType.Nomal)
 		{
-			this.initState(gameObject2);
+			this.initState(goIsland);
 		}
 	}
 
@@ -292,9 +292,9 @@ public class WorldMapChapter : MonoBehaviour
 		// InitChapter make a fresh one.
 		if (this.mGoChapterParent == null)
 		{
-			GameObject gameObject = new GameObject(this.mRefChapter.PrefabName);
-			UGUITool.SetParentEx(base.transform.parent, gameObject.transform);
-			this.mGoChapterParent = gameObject;
+			GameObject goChapterParent = new GameObject(this.mRefChapter.PrefabName);
+			UGUITool.SetParentEx(base.transform.parent, goChapterParent.transform);
+			this.mGoChapterParent = goChapterParent;
 		}
 	}
 
@@ -433,9 +433,9 @@ public class WorldMapChapter : MonoBehaviour
 		this.list = this.mRefChapter.ChallengeIds;
 		for (int i = 0; i < this.list.Count; i++)
 		{
-			int num = this.list[i];
-			StageBuilding stageBuildingForGamePlay = this.GetStageBuildingForGamePlay(num);
-			RefGamePlay refData = RefGamePlay.GetRefData(num);
+			int gamePlayId = this.list[i];
+			StageBuilding stageBuildingForGamePlay = this.GetStageBuildingForGamePlay(gamePlayId);
+			RefGamePlay refData = RefGamePlay.GetRefData(gamePlayId);
 			if (refData.type == PlayModeType.tower)
 			{
 				// The tower gameplay moves the world camera target and current position together
@@ -468,8 +468,8 @@ public class WorldMapChapter : MonoBehaviour
 		for (int i = 0; i < this.stageList.Count; i++)
 		{
 			StageBuilding stageBuilding = this.stageList[i];
-			RefGamePlay refData2 = RefGamePlay.GetRefData(stageBuilding.mBindChallengeId);
-			stageBuilding.nameCtrl.SetRedPoint(stageBuilding.biz.CheckRedPoingt(refData2.type));
+			RefGamePlay refGamePlay = RefGamePlay.GetRefData(stageBuilding.mBindChallengeId);
+			stageBuilding.nameCtrl.SetRedPoint(stageBuilding.biz.CheckRedPoingt(refGamePlay.type));
 		}
 	}
 
@@ -678,24 +678,24 @@ public class WorldMapChapter : MonoBehaviour
 		{
 			prefabName = refdata.PassPrefabName;
 		}
-		GameObject gameObject = Singleton<LocalAssetMgr>.Instance.Load_Map(prefabName);
-		if (gameObject == null)
+		GameObject goPrefab = Singleton<LocalAssetMgr>.Instance.Load_Map(prefabName);
+		if (goPrefab == null)
 		{
 			// Only logs; Instantiate on a null prefab still throws on the next line.
 			CatDebugger.LogError(string.Format("加载不到{0}.prefab,请检查map/prefab目录下是否存在{1}.prefab", prefabName, prefabName));
 		}
-		GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject) as GameObject;
-		gameObject2.transform.SetParent(this.mGoChapterParent.transform);
-		gameObject2.transform.localPosition = refdata.ChallengePos;
+		GameObject goStage = UnityEngine.Object.Instantiate(goPrefab) as GameObject;
+		goStage.transform.SetParent(this.mGoChapterParent.transform);
+		goStage.transform.localPosition = refdata.ChallengePos;
 		// Rotation is set in world space while position is local to the chapter parent.
-		gameObject2.transform.eulerAngles = refdata.ChallengeRot;
-		gameObject2.transform.localScale = Vector3.one * refdata.ScaleFactor;
-		StageBuilding stageBuilding = UGUITool.AddMissingComponent<StageBuilding>(gameObject2);
+		goStage.transform.eulerAngles = refdata.ChallengeRot;
+		goStage.transform.localScale = Vector3.one * refdata.ScaleFactor;
+		StageBuilding stageBuilding = UGUITool.AddMissingComponent<StageBuilding>(goStage);
 		stageBuilding.InitCtrl(challengeId, this.mChapterBiz, -1, null);
-		gameObject2.name = "Challenge_" + challengeId;
-		BoxCollider boxCollider = UGUITool.AddMissingComponent<BoxCollider>(gameObject2);
+		goStage.name = "Challenge_" + challengeId;
+		BoxCollider boxCollider = UGUITool.AddMissingComponent<BoxCollider>(goStage);
 		boxCollider.size = refdata.BoxColliderSize;
-		gameObject2.SetActive(true);
+		goStage.SetActive(true);
 		// Story stages have no stars.
 		if (state == StageState.Pass && refdata.challengeType != ChapterLevelType.Story)
 		{
@@ -707,14 +707,14 @@ public class WorldMapChapter : MonoBehaviour
 	private StageBuilding GetStageBuildingForGamePlay(int id)
 	{
 		RefGamePlay refData = RefGamePlay.GetRefData(id);
-		GameObject gameObject = new GameObject(refData.type.ToString());
-		gameObject.transform.SetParent(this.mGoChapterParent.transform);
-		GameObject gameObject2 = GameObject.Find("World_Static");
+		GameObject goMarker = new GameObject(refData.type.ToString());
+		goMarker.transform.SetParent(this.mGoChapterParent.transform);
+		GameObject worldStatic = GameObject.Find("World_Static");
 		// The marker is placed at the island child named goName; the name control hangs on the
 		// inner object of the same name.
-		gameObject.transform.position = gameObject2.transform.Find(this.mRefChapter.IslandResourceName + "/" + refData.goName).position;
-		gameObject.SetActive(true);
-		GameObject gameObject3 = GameObject.Find(string.Concat(new string[]
+		goMarker.transform.position = worldStatic.transform.Find(this.mRefChapter.IslandResourceName + "/" + refData.goName).position;
+		goMarker.SetActive(true);
+		GameObject goNameAnchor = GameObject.Find(string.Concat(new string[]
 		{
 			"World_Static/",
 			this.mRefChapter.IslandResourceName,
@@ -725,19 +725,19 @@ public class WorldMapChapter : MonoBehaviour
 		}));
 		ChapterBuildingNameCtrl chapterBuildingNameCtrl = ChapterBuildingNameCtrlMgr.RequireBuildingNameCtrl();
 		string txt = GameMessage.GetLang(refData.gamePlayName);
-		chapterBuildingNameCtrl.Init(txt, gameObject3.transform, Vector3.zero);
+		chapterBuildingNameCtrl.Init(txt, goNameAnchor.transform, Vector3.zero);
 		chapterBuildingNameCtrl.gameObject.name = refData.gamePlayName;
-		StageBuilding stageBuilding = UGUITool.AddMissingComponent<StageBuilding>(gameObject);
+		StageBuilding stageBuilding = UGUITool.AddMissingComponent<StageBuilding>(goMarker);
 		stageBuilding.InitCtrl(refData.id, this.mChapterBiz, id, chapterBuildingNameCtrl);
 		chapterBuildingNameCtrl.SetRedPoint(stageBuilding.biz.CheckRedPoingt(refData.type));
-		GameObject gameObject4 = GameObject.Find(string.Concat(new object[]
+		GameObject goGamePlay = GameObject.Find(string.Concat(new object[]
 		{
 			"World_Static/",
 			this.mRefChapter.IslandResourceName,
 			"/",
 			refData.goName
 		}));
-		GamePlayChanllengeMaterialController gamePlayChanllengeMaterialController = gameObject4.transform.Find(refData.mesh).GetComponent<GamePlayChanllengeMaterialController>();
+		GamePlayChanllengeMaterialController gamePlayChanllengeMaterialController = goGamePlay.transform.Find(refData.mesh).GetComponent<GamePlayChanllengeMaterialController>();
 		if (gamePlayChanllengeMaterialController)
 		{
 			stageBuilding.SetMesh(gamePlayChanllengeMaterialController);
@@ -777,8 +777,8 @@ public class WorldMapChapter : MonoBehaviour
 			{
 				WorldMapChapter.isShowLast = true;
 			}
-			int @int = LocalSave.GetInt(ChapterModel.StoryRecord + refData.ChapterId);
-			if (@int < selChanllengeIndex)
+			int savedStoryIndex = LocalSave.GetInt(ChapterModel.StoryRecord + refData.ChapterId);
+			if (savedStoryIndex < selChanllengeIndex)
 			{
 				LocalSave.SetInt(ChapterModel.StoryRecord + refData.ChapterId, selChanllengeIndex);
 			}
@@ -813,14 +813,14 @@ public class WorldMapChapter : MonoBehaviour
 		// On a first pass the marker is swapped for its passed version with stars hidden, so
 		// ActionPass can reveal them one by one.
 		UnityEngine.Object.Destroy(stageBuilding.gameObject);
-		StageBuilding stageBuilding2 = this.GetStageBuilding(challengeId, StageState.Pass);
-		this.stageList[this.selBulildingIndex] = stageBuilding2;
-		stageBuilding2.gameObject.SetActive(true);
-		stageBuilding2.ShowStage();
+		StageBuilding passedBuilding = this.GetStageBuilding(challengeId, StageState.Pass);
+		this.stageList[this.selBulildingIndex] = passedBuilding;
+		passedBuilding.gameObject.SetActive(true);
+		passedBuilding.ShowStage();
 		if (this.selChallenge.challengeType != ChapterLevelType.Story)
 		{
-			stageBuilding2.HideStar();
-			this.starPath = stageBuilding2.GetStarPrefabPath();
+			passedBuilding.HideStar();
+			this.starPath = passedBuilding.GetStarPrefabPath();
 		}
 	}
 
@@ -836,10 +836,10 @@ public class WorldMapChapter : MonoBehaviour
 				this.timer = 0f;
 				if (this.playIndex < this.starNum)
 				{
-					GameObject gameObject = this.stageList[this.selBulildingIndex].transform.Find(this.starPath + (this.playIndex + 1)).gameObject;
-					gameObject.SetActive(true);
-					gameObject.transform.localScale = Vector3.one;
-					iTween.ScaleTo(gameObject, iTween.Hash(new object[]
+					GameObject goStar = this.stageList[this.selBulildingIndex].transform.Find(this.starPath + (this.playIndex + 1)).gameObject;
+					goStar.SetActive(true);
+					goStar.transform.localScale = Vector3.one;
+					iTween.ScaleTo(goStar, iTween.Hash(new object[]
 					{
 						"scale",
 						Vector3.one,
@@ -852,11 +852,11 @@ public class WorldMapChapter : MonoBehaviour
 					{
 						// Star sounds _01.._03 play when the building has no actor, _04.._06 when
 						// it has one.
-						Singleton<SFXPlay>.Instance.Play(gameObject.gameObject, "E_Stagestar_Show_0" + (this.playIndex + 1), 1f, true, false);
+						Singleton<SFXPlay>.Instance.Play(goStar.gameObject, "E_Stagestar_Show_0" + (this.playIndex + 1), 1f, true, false);
 					}
 					else
 					{
-						Singleton<SFXPlay>.Instance.Play(gameObject.gameObject, "E_Stagestar_Show_0" + (this.playIndex + 4), 1f, true, false);
+						Singleton<SFXPlay>.Instance.Play(goStar.gameObject, "E_Stagestar_Show_0" + (this.playIndex + 4), 1f, true, false);
 					}
 					this.playIndex++;
 				}
@@ -914,8 +914,8 @@ public class WorldMapChapter : MonoBehaviour
 		this.preProgress = 0f;
 		if (refdata.reqChallenge != 0)
 		{
-			RefChallenge refdata2 = RefChallenge.GetRefdata(refdata.reqChallenge);
-			this.preProgress = refdata2.LineProgress;
+			RefChallenge reqRefdata = RefChallenge.GetRefdata(refdata.reqChallenge);
+			this.preProgress = reqRefdata.LineProgress;
 		}
 		// Rate of line growth per second. For example from 0.2 to 0.5 over 1.5 s gives 0.2 per
 		// second.
@@ -955,15 +955,15 @@ public class WorldMapChapter : MonoBehaviour
 		SingletonMonoBehaviour<WorldMapEnviroMgr>.Instance.RestoreCurVal();
 		int challengeId = this.stageList[this.selBulildingIndex].GetChallengeId();
 		RefChallenge refdata = RefChallenge.GetRefdata(challengeId);
-		RefChallenge refdata2 = RefChallenge.GetRefdata(refdata.posChallenge);
-		GameObject gameObject = Singleton<SFXPlay>.Instance.Play(this.mGoChapterParent, refdata2.BirthEffectName, 1f, true, false);
-		gameObject.transform.localPosition = this.stageList[this.selBulildingIndex + 1].transform.localPosition + refdata2.EffectPos;
+		RefChallenge nextRefdata = RefChallenge.GetRefdata(refdata.posChallenge);
+		GameObject goBirthEffect = Singleton<SFXPlay>.Instance.Play(this.mGoChapterParent, nextRefdata.BirthEffectName, 1f, true, false);
+		goBirthEffect.transform.localPosition = this.stageList[this.selBulildingIndex + 1].transform.localPosition + nextRefdata.EffectPos;
 		UnityEngine.Object.Destroy(this.stageList[this.selBulildingIndex + 1].gameObject);
 		// The next stage's locked marker is replaced with its unlocked one, and the current
 		// challenge moves to it.
-		this.stageList[this.selBulildingIndex + 1] = this.GetStageBuilding(refdata2.id, StageState.Unlock);
+		this.stageList[this.selBulildingIndex + 1] = this.GetStageBuilding(nextRefdata.id, StageState.Unlock);
 		this.stageList[this.selBulildingIndex + 1].ShowStage();
-		if (refdata2.HeroId != 0)
+		if (nextRefdata.HeroId != 0)
 		{
 			RuntimeManager.PlayOneShot("event:/ui/vfx/E_Heroes clearance", default(Vector3));
 		}
@@ -989,8 +989,8 @@ public class WorldMapChapter : MonoBehaviour
 		}
 		int challengeId = this.stageList[this.selBulildingIndex].GetChallengeId();
 		RefChallenge refdata = RefChallenge.GetRefdata(challengeId);
-		RefChallenge refdata2 = RefChallenge.GetRefdata(refdata.posChallenge);
-		if (refdata2.challengeType != ChapterLevelType.Story)
+		RefChallenge nextRefdata = RefChallenge.GetRefdata(refdata.posChallenge);
+		if (nextRefdata.challengeType != ChapterLevelType.Story)
 		{
 			if (WorldMapChapter.mNextChallenge)
 			{
@@ -1004,7 +1004,7 @@ public class WorldMapChapter : MonoBehaviour
 		else
 		{
 			WorldMapChapter.isShow = true;
-			StoryWinBiz bizData = new StoryWinBiz(refdata2.DialogueIndex, true, null);
+			StoryWinBiz bizData = new StoryWinBiz(nextRefdata.DialogueIndex, true, null);
 			Singleton<UIWindowController>.Instance.OpenWindow("StoryModeWin", bizData, null);
 		}
 	}
@@ -1014,7 +1014,7 @@ public class WorldMapChapter : MonoBehaviour
 		MainStage mainStage = Singleton<StageMgr>.Instance.Stage as MainStage;
 		if (mainStage != null)
 		{
-			bool flag = true;
+			bool reopenWindows = true;
 			// Windows are not reopened when the next stage is a story, because ExitUnlock opens
 			// the story window in that case.
 			if (this.isFristPass)
@@ -1022,11 +1022,11 @@ public class WorldMapChapter : MonoBehaviour
 				if (this.selChallenge.posChallenge != 0 && !this.isLast)
 				{
 					RefChallenge refdata = RefChallenge.GetRefdata(this.selChallenge.posChallenge);
-					flag = (refdata.challengeType != ChapterLevelType.Story);
+					reopenWindows = (refdata.challengeType != ChapterLevelType.Story);
 				}
 				this.mChapterBiz.mChapterData.SetChallengeShow(this.mBindChapterId, this.selChallenge.id);
 			}
-			this.OpenWinAfterAction(flag);
+			this.OpenWinAfterAction(reopenWindows);
 			WorldMapChapter.isShow = false;
 			// A boss-invade return with no first pass ends here and clears the last-stage lock.
 			if (Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.BossInvade && !this.isFristPass)
