@@ -555,8 +555,7 @@ public class WorldMapChapter : MonoBehaviour
 			RefChallenge refdata = RefChallenge.GetRefdata(this.mChapterBiz.mChapterData.GetCurChallengeId().Value);
 			// A story record below zero means no story in this chapter has been read, so a current
 			// story stage opens its dialogue straight away.
-			bool flag = LocalSave.GetInt(ChapterModel.StoryRecord + this.mBindChapterId) < 0 && refdata.challengeType == ChapterLevelType.Story;
-			if (flag)
+			if (LocalSave.GetInt(ChapterModel.StoryRecord + this.mBindChapterId) < 0 && refdata.challengeType == ChapterLevelType.Story)
 			{
 				Singleton<UIWindowController>.Instance.CloseWindow("ChapterMapWin", true);
 				Singleton<UIWindowController>.Instance.CloseWindow("MainWin", true);
@@ -1093,8 +1092,7 @@ public class WorldMapChapter : MonoBehaviour
 
 	public void PlayUnLockAnim()
 	{
-		GameObject gameObject = base.gameObject;
-		SingletonMonoBehaviour<WorldMapEnviroMgr>.Instance.SetDestMovePos(gameObject.transform.localPosition);
+		SingletonMonoBehaviour<WorldMapEnviroMgr>.Instance.SetDestMovePos(base.gameObject.transform.localPosition);
 		base.gameObject.SetActive(true);
 		base.StartCoroutine(this.Co_PlayUnLockAnim());
 	}
