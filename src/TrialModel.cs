@@ -79,16 +79,16 @@ public class TrialModel : IPersistent, ITrialModel
 	/// </summary>
 	public int GetCanUseTrialId()
 	{
-		int num = 0;
+		int trialType = 0;
 		for (int i = 0; i < this.trialClientList.Count; i++)
 		{
 			if ((int)this.trialClientList[i]._times > 0)
 			{
-				num = (int)this.trialClientList[i]._type;
+				trialType = (int)this.trialClientList[i]._type;
 				break;
 			}
 		}
-		return num;
+		return trialType;
 	}
 
 	public void RequestTrialDailyActivity(Action<bool> _requestTrialDailyActivityCallBack)
@@ -101,26 +101,26 @@ public class TrialModel : IPersistent, ITrialModel
 
 	private void OnTrialDailyActivityCallBack(ProtoSend _protoSend, ProtoRecv _protoRecv)
 	{
-		bool obj = true;
+		bool success = true;
 		switch (_protoRecv.InCode)
 		{
 		case InCodes.TrialQueryDailyActivityOk:
 		{
 			TrialQueryDailyActivityOk trialQueryDailyActivityOk = new TrialQueryDailyActivityOk();
 			_protoRecv.UnPack<TrialQueryDailyActivityOk>(trialQueryDailyActivityOk);
-			// Any reply code other than the OK code or OpNg leaves obj true, so the caller is told
+			// Any reply code other than the OK code or OpNg leaves success true, so the caller is told
 			// the request succeeded.
 			this.ProcessTrialDailyActivity(trialQueryDailyActivityOk._trials);
 			break;
 		}
 		case InCodes.OpNg:
 			GameMessage.TipsMessage("Request TrialQueryDailyActivityOk failure!", 200f, 1f);
-			obj = false;
+			success = false;
 			break;
 		}
 		if (this.requestCallBack != null)
 		{
-			this.requestCallBack(obj);
+			this.requestCallBack(success);
 		}
 		this.requestCallBack = null;
 	}
@@ -149,8 +149,8 @@ public class TrialModel : IPersistent, ITrialModel
 		{
 			TrialQueryGradeStarProgress trialQueryGradeStarProgress = new TrialQueryGradeStarProgress();
 			trialQueryGradeStarProgress._type = triaType;
-			ProtoSend sendMsg2 = new ProtoSend(OutCodes.TrialQueryGradeStarProgress, MessageType.Request, 122, trialQueryGradeStarProgress, true);
-			LogicSession.Instance.Send(sendMsg2, new Action<ProtoSend, ProtoRecv>(this.OnTrialQueryDifficultyGradeStarInfoCallBack), false);
+			ProtoSend sendMsg = new ProtoSend(OutCodes.TrialQueryGradeStarProgress, MessageType.Request, 122, trialQueryGradeStarProgress, true);
+			LogicSession.Instance.Send(sendMsg, new Action<ProtoSend, ProtoRecv>(this.OnTrialQueryDifficultyGradeStarInfoCallBack), false);
 			break;
 		}
 		}
@@ -158,7 +158,7 @@ public class TrialModel : IPersistent, ITrialModel
 
 	private void OnTrialQueryDifficultyGradeKillsInfoCallBack(ProtoSend _protoSend, ProtoRecv _protoRecv)
 	{
-		bool obj = true;
+		bool success = true;
 		switch (_protoRecv.InCode)
 		{
 		case InCodes.TrialQueryGradeKillsProgressOk:
@@ -170,19 +170,19 @@ public class TrialModel : IPersistent, ITrialModel
 		}
 		case InCodes.OpNg:
 			GameMessage.TipsMessage("Request TrialQueryGradeKillsProgressOk failure!", 200f, 1f);
-			obj = false;
+			success = false;
 			break;
 		}
 		if (this.requestCallBack != null)
 		{
-			this.requestCallBack(obj);
+			this.requestCallBack(success);
 		}
 		this.requestCallBack = null;
 	}
 
 	private void OnTrialQueryDifficultyGradeStarInfoCallBack(ProtoSend _protoSend, ProtoRecv _protoRecv)
 	{
-		bool obj = true;
+		bool success = true;
 		switch (_protoRecv.InCode)
 		{
 		case InCodes.TrialQueryGradeStarProgressOk:
@@ -194,12 +194,12 @@ public class TrialModel : IPersistent, ITrialModel
 		}
 		case InCodes.OpNg:
 			GameMessage.TipsMessage("Request TrialQueryGradeStarProgressOk failure!", 200f, 1f);
-			obj = false;
+			success = false;
 			break;
 		}
 		if (this.requestCallBack != null)
 		{
-			this.requestCallBack(obj);
+			this.requestCallBack(success);
 		}
 		this.requestCallBack = null;
 	}
@@ -216,7 +216,7 @@ public class TrialModel : IPersistent, ITrialModel
 
 	public void OnTrialBeginFightCallBack(ProtoSend _protoSend, ProtoRecv _protoRecv)
 	{
-		bool obj = true;
+		bool success = true;
 		switch (_protoRecv.InCode)
 		{
 		case InCodes.OpOk:
@@ -224,12 +224,12 @@ public class TrialModel : IPersistent, ITrialModel
 			break;
 		case InCodes.OpNg:
 			GameMessage.TipsMessage("Request TrialBeginFight failure!", 200f, 1f);
-			obj = false;
+			success = false;
 			break;
 		}
 		if (this.requestCallBack != null)
 		{
-			this.requestCallBack(obj);
+			this.requestCallBack(success);
 		}
 		this.requestCallBack = null;
 	}
@@ -251,29 +251,29 @@ public class TrialModel : IPersistent, ITrialModel
 		}
 		else
 		{
-			TriaResult triaResult2 = new TriaResult();
-			triaResult2._type = 1;
-			triaResult2._num = (byte)_kill_mob;
-			TriaResult triaResult3 = new TriaResult();
-			triaResult3._type = 2;
-			triaResult3._num = (byte)_kill_elite;
-			TriaResult triaResult4 = new TriaResult();
-			triaResult4._type = 3;
-			triaResult4._num = (byte)_kill_boss;
-			trialFightWin._res.Add(triaResult2);
-			trialFightWin._res.Add(triaResult3);
-			trialFightWin._res.Add(triaResult4);
+			TriaResult mobResult = new TriaResult();
+			mobResult._type = 1;
+			mobResult._num = (byte)_kill_mob;
+			TriaResult eliteResult = new TriaResult();
+			eliteResult._type = 2;
+			eliteResult._num = (byte)_kill_elite;
+			TriaResult bossResult = new TriaResult();
+			bossResult._type = 3;
+			bossResult._num = (byte)_kill_boss;
+			trialFightWin._res.Add(mobResult);
+			trialFightWin._res.Add(eliteResult);
+			trialFightWin._res.Add(bossResult);
 		}
 		// Total kills are kept so the win reply can store them as the star count or kill count of
 		// the current trial.
 		this.value = _kill_mob + _kill_elite + _kill_boss;
 		// At most three battle entries are sent, as "actor,damage" pairs joined by ';', e.g.
 		// "12,500;7,320".
-		int num = Mathf.Min(_battleData.Count, 3);
-		for (int i = 1; i <= num; i++)
+		int recordCount = Mathf.Min(_battleData.Count, 3);
+		for (int i = 1; i <= recordCount; i++)
 		{
 			trialFightWin._record = trialFightWin._record + _battleData[i - 1].ActorId.ToString() + "," + _battleData[i - 1].Damage.ToString();
-			if (i != num)
+			if (i != recordCount)
 			{
 				trialFightWin._record += ";";
 			}
@@ -294,7 +294,7 @@ public class TrialModel : IPersistent, ITrialModel
 
 	public void onTrialFightWinCallBack(ProtoSend _protoSend, ProtoRecv _protoRecv)
 	{
-		bool obj = true;
+		bool success = true;
 		switch (_protoRecv.InCode)
 		{
 		case InCodes.TrialFightWin2Ok:
@@ -309,12 +309,12 @@ public class TrialModel : IPersistent, ITrialModel
 		}
 		case InCodes.OpNg:
 			GameMessage.TipsMessage("Request TrialFightWinOk failure!", 200f, 1f);
-			obj = false;
+			success = false;
 			break;
 		}
 		if (this.requestCallBack != null)
 		{
-			this.requestCallBack(obj);
+			this.requestCallBack(success);
 		}
 		this.requestCallBack = null;
 	}
@@ -323,11 +323,11 @@ public class TrialModel : IPersistent, ITrialModel
 	{
 		this.requestCallBack = _sendTrialFightLoseInfoCallBack;
 		TrialFightLose2 trialFightLose = new TrialFightLose2();
-		int num = Mathf.Min(_battleData.Count, 3);
-		for (int i = 1; i <= num; i++)
+		int recordCount = Mathf.Min(_battleData.Count, 3);
+		for (int i = 1; i <= recordCount; i++)
 		{
 			trialFightLose._record = trialFightLose._record + _battleData[i - 1].ActorId.ToString() + "," + _battleData[i - 1].Damage.ToString();
-			if (i != num)
+			if (i != recordCount)
 			{
 				trialFightLose._record += ";";
 			}
@@ -339,7 +339,7 @@ public class TrialModel : IPersistent, ITrialModel
 
 	public void onTrialFightLoseCallBack(ProtoSend _protoSend, ProtoRecv _protoRecv)
 	{
-		bool obj = true;
+		bool success = true;
 		switch (_protoRecv.InCode)
 		{
 		case InCodes.OpOk:
@@ -347,12 +347,12 @@ public class TrialModel : IPersistent, ITrialModel
 			break;
 		case InCodes.OpNg:
 			GameMessage.TipsMessage("Request onTrialFightLoseCallBack failure!", 200f, 1f);
-			obj = false;
+			success = false;
 			break;
 		}
 		if (this.requestCallBack != null)
 		{
-			this.requestCallBack(obj);
+			this.requestCallBack(success);
 		}
 		this.requestCallBack = null;
 	}
@@ -369,7 +369,7 @@ public class TrialModel : IPersistent, ITrialModel
 
 	public void onTrialQuerySweepCallBack(ProtoSend _protoSend, ProtoRecv _protoRecv)
 	{
-		bool obj = true;
+		bool success = true;
 		switch (_protoRecv.InCode)
 		{
 		case InCodes.TrialQuerySweepOk:
@@ -384,12 +384,12 @@ public class TrialModel : IPersistent, ITrialModel
 		}
 		case InCodes.OpNg:
 			GameMessage.TipsMessage("Request TrialQuerySweepOk failure!", 200f, 1f);
-			obj = false;
+			success = false;
 			break;
 		}
 		if (this.requestCallBack != null)
 		{
-			this.requestCallBack(obj);
+			this.requestCallBack(success);
 		}
 		this.requestCallBack = null;
 	}
