@@ -56,12 +56,12 @@ public class TowerStarRewardScrollRect : InfiniteScrollRect
 		// Rows are walked from last to first, so the last child gets the first queue value.
 		for (int i = this.itemSlotArray.Length - 1; i >= 0; i--)
 		{
-			int num = this.itemSlotArray.Length - i - 1;
-			this.itemSlotArray[i].index = this.__dQueue.Values[num];
+			int queueIndex = this.itemSlotArray.Length - i - 1;
+			this.itemSlotArray[i].index = this.__dQueue.Values[queueIndex];
 		}
-		for (int num2 = 0; num2 < RefTowerStarReward.RewardCount; num2++)
+		for (int rewardIndex = 0; rewardIndex < RefTowerStarReward.RewardCount; rewardIndex++)
 		{
-			StarRewardInfo rewardInfoByIndex = this.Biz.GetRewardInfoByIndex(num2);
+			StarRewardInfo rewardInfoByIndex = this.Biz.GetRewardInfoByIndex(rewardIndex);
 			if (rewardInfoByIndex == null)
 			{
 				// Stops at the first missing entry, so later rewards are never checked for an auto
@@ -71,7 +71,7 @@ public class TowerStarRewardScrollRect : InfiniteScrollRect
 			if (!rewardInfoByIndex.gained)
 			{
 				// Only the first unclaimed milestone is scrolled to.
-				this.MoveTo(num2);
+				this.MoveTo(rewardIndex);
 				break;
 			}
 		}
