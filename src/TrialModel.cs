@@ -82,7 +82,7 @@ public class TrialModel : IPersistent, ITrialModel
 		int trialType = 0;
 		for (int i = 0; i < this.trialClientList.Count; i++)
 		{
-			if ((int)this.trialClientList[i]._times > 0)
+			if (this.trialClientList[i]._times > 0)
 			{
 				trialType = (int)this.trialClientList[i]._type;
 				break;
@@ -455,16 +455,14 @@ public class TrialModel : IPersistent, ITrialModel
 			{
 				break;
 			}
-			TrialData item2 = new TrialData((int)this.curTrialType * 100 + i, 0, 0, 0, true);
-			list.Add(item2);
+			list.Add(new TrialData((int)this.curTrialType * 100 + i, 0, 0, 0, true));
 		}
 		if (i <= RefTrialType.GetRefdata((int)this.curTrialType).difficultyNum)
 		{
 			refData = RefTrial.GetRefdata((int)this.curTrialType * 100 + i);
 			if (refData != null)
 			{
-				TrialData item = new TrialData((int)this.curTrialType * 100 + i, 0, 0, 0, false);
-				list.Add(item);
+				list.Add(new TrialData((int)this.curTrialType * 100 + i, 0, 0, 0, false));
 			}
 		}
 		this.curTrialdataList.Clear();
@@ -522,7 +520,7 @@ public class TrialModel : IPersistent, ITrialModel
 		for (int i = 0; i < this.trialClientList.Count; i++)
 		{
 			// The red point is shown while any trial type still has attempts left.
-			if ((int)this.trialClientList[i]._times != 0)
+			if (this.trialClientList[i]._times != 0)
 			{
 				this.redPointFlag.Value = true;
 				return;
