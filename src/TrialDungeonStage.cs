@@ -602,12 +602,12 @@ public class TrialDungeonStage : DungeonStage
             pickupNum = (int)UnityEngine.Random.Range(avepickupNum * 0.9f, avepickupNum * 1.1f);
             if (dropNum >= pickupNum)
             {
-                ItemDropManager.DropItem(new Vector3(_actorInfo.Position.x, _actorInfo.Position.y + (float)(_actorInfo.Actor.GetHeight() / 2f), _actorInfo.Position.z), (int)EDropItemType.BigGold, pickupNum);
+                ItemDropManager.DropItem(new Vector3(_actorInfo.Position.x, _actorInfo.Position.y + _actorInfo.Actor.GetHeight() / 2f, _actorInfo.Position.z), (int)EDropItemType.BigGold, pickupNum);
                 dropNum -= pickupNum;
             }
             else
             {
-                ItemDropManager.DropItem(new Vector3(_actorInfo.Position.x, _actorInfo.Position.y + (float)(_actorInfo.Actor.GetHeight() / 2f), _actorInfo.Position.z), (int)EDropItemType.BigGold, dropNum);
+                ItemDropManager.DropItem(new Vector3(_actorInfo.Position.x, _actorInfo.Position.y + _actorInfo.Actor.GetHeight() / 2f, _actorInfo.Position.z), (int)EDropItemType.BigGold, dropNum);
                 dropNum = 0;
             }
 
