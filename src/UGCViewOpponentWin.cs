@@ -239,9 +239,9 @@ public class UGCViewOpponentWin : UIBaseWindow, IEscapeClickHandler
         int floatIslandLevel = Singleton<PersistentMgr>.Instance.GetInterface<IMainCityData>().
             GetBuildingData(BuildingType.FloatIsland).level.Value;
 
-        bool result3 = false;
-        bool result2 = false;
-        bool result1 = false;
+        bool row3Empty = false;
+        bool row2Empty = false;
+        bool row1Empty = false;
 
         // Card slots come in three rows of four; each row unlocks at the level required for its
         // first slot (slot numbers 1, 5, 9).
@@ -257,9 +257,9 @@ public class UGCViewOpponentWin : UIBaseWindow, IEscapeClickHandler
 
         // A row counts as empty only if it is unlocked and all four ids are 0 or less; defs must
         // hold at least 12 entries.
-        result1 = floatIslandLevel >= limit1 && defs[index1 + 0] <= 0 && defs[index1 + 1] <= 0 && defs[index1 + 2] <= 0 && defs[index1 + 3] <= 0;
-        result2 = floatIslandLevel >= limit2 && defs[index2 + 0] <= 0 && defs[index2 + 1] <= 0 && defs[index2 + 2] <= 0 && defs[index2 + 3] <= 0;
-        result3 = floatIslandLevel >= limit3 && defs[index3 + 0] <= 0 && defs[index3 + 1] <= 0 && defs[index3 + 2] <= 0 && defs[index3 + 3] <= 0;     
+        row1Empty = floatIslandLevel >= limit1 && defs[index1 + 0] <= 0 && defs[index1 + 1] <= 0 && defs[index1 + 2] <= 0 && defs[index1 + 3] <= 0;
+        row2Empty = floatIslandLevel >= limit2 && defs[index2 + 0] <= 0 && defs[index2 + 1] <= 0 && defs[index2 + 2] <= 0 && defs[index2 + 3] <= 0;
+        row3Empty = floatIslandLevel >= limit3 && defs[index3 + 0] <= 0 && defs[index3 + 1] <= 0 && defs[index3 + 2] <= 0 && defs[index3 + 3] <= 0;     
 
         // The vigour check takes priority over the empty-row checks; the cost falls back to 0 when
         // the setting is absent.
@@ -268,17 +268,17 @@ public class UGCViewOpponentWin : UIBaseWindow, IEscapeClickHandler
             resultBool = false;
             _errorId = 4;
         }
-        else if (result1)
+        else if (row1Empty)
         {
             resultBool = false;
             _errorId = 1;
         }
-        else if(result2)
+        else if(row2Empty)
         {
             resultBool = false;
             _errorId = 2;
         }
-        else if(result3)
+        else if(row3Empty)
         {
             resultBool = false;
             _errorId = 3;
