@@ -340,8 +340,8 @@ public class UniqueEquipTrainWin : UIBaseWindow
         {
             return;
         }
-        string num = nextconfinfo.isPercent != 1 ? nextconfinfo.attrValue.ToString() : string.Format("{0}%", nextconfinfo.attrValue * 0.01);
-        Txt_ActivationAttribute.text = string.Format("{0}+{1}", GameMessage.GetLang(proRef.Name), num);
+        string attrValueText = nextconfinfo.isPercent != 1 ? nextconfinfo.attrValue.ToString() : string.Format("{0}%", nextconfinfo.attrValue * 0.01);
+        Txt_ActivationAttribute.text = string.Format("{0}+{1}", GameMessage.GetLang(proRef.Name), attrValueText);
         // The displayed cost comes from the current level's entry, not the next one.
         Txt_GoldNum.text = curCofInfo.costGold.ToString();
         CostGlod = curCofInfo.costGold;

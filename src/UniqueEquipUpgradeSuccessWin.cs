@@ -135,8 +135,8 @@ public class UniqueEquipUpgradeSuccessWin : UIBaseWindow, IPointerClickHandler
             return;
         }
 
-        string num = nexteCofNfo.isPercent != 1 ? nexteCofNfo.attrValue.ToString() : string.Format("{0}%", nexteCofNfo.attrValue * 0.01);
-        txtAttribute.text = string.Format("{0}+{1}", GameMessage.GetLang(proRef.Name), num);
+        string attrValueText = nexteCofNfo.isPercent != 1 ? nexteCofNfo.attrValue.ToString() : string.Format("{0}%", nexteCofNfo.attrValue * 0.01);
+        txtAttribute.text = string.Format("{0}+{1}", GameMessage.GetLang(proRef.Name), attrValueText);
 
         StartCoroutine("PlayEffect");
     }
