@@ -131,8 +131,8 @@ public class UGCBuildingCardWin : UIBaseWindow
         // destroyed.
         if (_CardList.Count + _SkillList.Count > UGCItemCardList.Count)//需要创建item
         {
-            int num = _CardList.Count + _SkillList.Count  - UGCItemCardList.Count;
-            for (int i = 0; i < num; i++)
+            int missingCount = _CardList.Count + _SkillList.Count  - UGCItemCardList.Count;
+            for (int i = 0; i < missingCount; i++)
             {
                 GameObject goItem = Instantiate(cardItemPrefab) as GameObject;
                 Transform traItem = goItem.transform;

@@ -121,8 +121,8 @@ public class UGCBuildingTrapWin : UIBaseWindow
         // loop below and reused on a later call.
         if (_CardList.Count > UGCItemCardList.Count)//需要创建item
         {
-            int num = _CardList.Count - UGCItemCardList.Count;
-            for (int i = 0; i < num; i++)
+            int missingCount = _CardList.Count - UGCItemCardList.Count;
+            for (int i = 0; i < missingCount; i++)
             {
                 GameObject goItem = Instantiate(cardItemPrefab) as GameObject;
                 Transform traItem = goItem.transform;
