@@ -341,8 +341,8 @@ public class NewGuideMgr : Singleton<NewGuideMgr>
                 }
 
                 //藏起 主界面有的没的
-                var gameObject2 = Singleton<UIWindowController>.Instance.OpenWindowSync("StoryModeWin", new StoryWinBiz(storyList));
-                gameObject2.transform.SetAsLastSibling();
+                var storyWin = Singleton<UIWindowController>.Instance.OpenWindowSync("StoryModeWin", new StoryWinBiz(storyList));
+                storyWin.transform.SetAsLastSibling();
                 // Records whether MainWin was open, so StopGuideStep reopens it only in that case.
                 isManWinOpen = Singleton<UIWindowController>.Instance.IsWindowOpened("MainWin");
                 if (isManWinOpen)
@@ -576,13 +576,13 @@ public class NewGuideMgr : Singleton<NewGuideMgr>
                 // Default effect position is the mask image. It is used if no control is found.
                 var pos = MaskImage.transform.position;
                 goGuideMask.SetActive(false);
-                var button2 = GameObject.Find(_info.buttonPath);
-                if (button2 == null)
+                var goButton = GameObject.Find(_info.buttonPath);
+                if (goButton == null)
                 {
                     CatDebugger.LogError("按钮控件找不到");
                 }
-                var uiButton = button2.GetComponent<Button>();
-                guideMaskCtrl = button2.AddMissingComponent<GuideMaskCtrl>();
+                var uiButton = goButton.GetComponent<Button>();
+                guideMaskCtrl = goButton.AddMissingComponent<GuideMaskCtrl>();
                 guideMaskCtrl.SetButton(uiButton);
 
                 var control = GameObject.Find(_info.CtrlPath);
@@ -643,10 +643,10 @@ public class NewGuideMgr : Singleton<NewGuideMgr>
                 CameraManager.NewGuideUICamera.enabled = false;
                 // Removes the unscaled-time component before stopping the effect and restoring
                 // normal time.
-                var effect2 = effect.GetComponent<UnscaledTimeEffect>();
-                if (effect2 != null)
+                var unscaledTimeEffect = effect.GetComponent<UnscaledTimeEffect>();
+                if (unscaledTimeEffect != null)
                 {
-                    effect2.Destroy();
+                    unscaledTimeEffect.Destroy();
                 }
                 Singleton<GameGuideManager>.Instance.StopBlackDrop();
                 Time.timeScale = 1;
