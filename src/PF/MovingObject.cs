@@ -609,13 +609,13 @@ namespace PF
 					if (_path.Count > 0 && _path_idx < _path.Count)
 					{
 						Gizmos.color = Color.blue;
-						Vector targetPos = (Vector)(_path[_path_idx]);
-						Gizmos.DrawLine(new Vector3(gameObject.transform.position.x, gameObject.transform.position.y + _self_actor.GetHeight() * 0.5f, gameObject.transform.position.z), new Vector3((float)targetPos._x, _self_actor.Position.y + _self_actor.GetHeight() * 0.5f, (float)targetPos._z));
+						Vector targetPos = _path[_path_idx];
+						Gizmos.DrawLine(new Vector3(gameObject.transform.position.x, gameObject.transform.position.y + _self_actor.GetHeight() * 0.5f, gameObject.transform.position.z), new Vector3(targetPos._x, _self_actor.Position.y + _self_actor.GetHeight() * 0.5f, targetPos._z));
 					}
 				}
 
 				{
-					Gizmos.DrawWireSphere(new Vector3(_self_actor.Position.x, _self_actor.Position.y + _self_actor.GetHeight() * 0.5f, _self_actor.Position.z), (float)_r);
+					Gizmos.DrawWireSphere(new Vector3(_self_actor.Position.x, _self_actor.Position.y + _self_actor.GetHeight() * 0.5f, _self_actor.Position.z), _r);
 				}
 			}
 		}
@@ -644,11 +644,11 @@ namespace PF
 				if (Vector.DotProduct(GetMovingDirection(), detour_vec) < 0)
 				{
 					detour_vec.Rotate180();
-					detour_vec.SetLength((float)mo._r);
+					detour_vec.SetLength(mo._r);
 					MovingState tmp_state = MovingState.DetourCCW;
 					return tmp_state;
 				}
-				detour_vec.SetLength((float)mo._r);
+				detour_vec.SetLength(mo._r);
 				return MovingState.DetourCW;
 			};
 
@@ -657,7 +657,7 @@ namespace PF
 				if (_detour_constraint == DetourConstraint.ForceCCW)
 				{
 					detour_vec.RotateCW90();
-					detour_vec.SetLength((float)mo._r);
+					detour_vec.SetLength(mo._r);
 					return MovingState.DetourCCW;
 				}
 				else
@@ -667,7 +667,7 @@ namespace PF
 						CatDebugger.LogError("this._detour_constraint != DetourConstraint.ForceCW");
                     }
 					detour_vec.RotateCCW90();
-					detour_vec.SetLength((float)mo._r);
+					detour_vec.SetLength(mo._r);
 					return MovingState.DetourCW;
 				}
 			};
@@ -682,7 +682,7 @@ namespace PF
 				{
 					detour_vec.RotateCCW90();
 				}
-				detour_vec.SetLength((float)mo._r);
+				detour_vec.SetLength(mo._r);
 			};
 
 			Func<MovingState> detour_vec_opposited_state = () =>
@@ -697,7 +697,7 @@ namespace PF
 			Func<bool> find_detour_path = () =>
 			{
 				Vector pos = GetPos();
-				Vector new_pos = new Vector(pos._x + detour_vec._x, (float)GetPos()._z + detour_vec._z);
+				Vector new_pos = new Vector(pos._x + detour_vec._x, GetPos()._z + detour_vec._z);
 
 				float r = mo._r;
 				float range = _r + r + 0.05f;
@@ -839,7 +839,7 @@ namespace PF
 			}
 
 
-			DungeonStage _curStage = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage() as DungeonStage;
+			DungeonStage _curStage = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage();
 			if (_curStage != null)
 			{
 				if (_curStage.BattleMgr != null)
