@@ -363,7 +363,7 @@ namespace NetClient
 			default:
 				throw new Exception("OnRecvHeader1 sid_size err");
 			}
-			this.p_packetStruct.b_dest = (byte)((int)(this.p_packetStruct.a_recv_header1_buffer[1] >> 2) + 64);
+			this.p_packetStruct.b_dest = (byte)((this.p_packetStruct.a_recv_header1_buffer[1] >> 2) + 64);
 			if (this.p_packetStruct.b_dest > 122)
 			{
 				return;
@@ -430,7 +430,7 @@ namespace NetClient
 			byte[] codeBytes = new byte[(int)this.p_packetStruct.b_code_size];
 			for (int j = 0; j < (int)this.p_packetStruct.b_code_size; j++)
 			{
-				codeBytes[j] = this.p_packetStruct.a_recv_header2_buffer[(int)(this.p_packetStruct.b_body_size_size + j)];
+				codeBytes[j] = this.p_packetStruct.a_recv_header2_buffer[this.p_packetStruct.b_body_size_size + j];
 			}
 			if (!BitConverter.IsLittleEndian)
 			{
