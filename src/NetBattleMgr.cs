@@ -1571,7 +1571,7 @@ public class NetBattleMgr : Singleton<NetBattleMgr>
         NetClient.FSChangeMoveSpeedNotify fsChangeMoveSpeed = new NetClient.FSChangeMoveSpeedNotify();
         _protoRecv.UnPack(fsChangeMoveSpeed);
         NetHero _netHero = null;
-        if (!d_allNetHero.TryGetValue((ushort)fsChangeMoveSpeed._hero_inst_id, out _netHero))
+        if (!d_allNetHero.TryGetValue(fsChangeMoveSpeed._hero_inst_id, out _netHero))
         {
             return;
         }
@@ -2179,7 +2179,7 @@ public class NetBattleMgr : Singleton<NetBattleMgr>
         NetClient.FSAddBuffsNotify _notify = new NetClient.FSAddBuffsNotify();
         _protoRecv.UnPack(_notify);
         NetHero _netHero = null;
-        if (!d_allNetHero.TryGetValue((ushort)_notify._hero_inst_id, out _netHero))
+        if (!d_allNetHero.TryGetValue(_notify._hero_inst_id, out _netHero))
         {
             CatDebugger.LogError("找不到Buff施加对象");
             return;
@@ -2191,7 +2191,7 @@ public class NetBattleMgr : Singleton<NetBattleMgr>
         NetClient.FSDotHurtNotify _notify = new NetClient.FSDotHurtNotify();
         _protoRecv.UnPack(_notify);
         NetHero _netHero = null;
-        if (!d_allNetHero.TryGetValue((ushort)_notify._hero_inst_id, out _netHero))
+        if (!d_allNetHero.TryGetValue(_notify._hero_inst_id, out _netHero))
         {
             CatDebugger.LogError("找不到Dot施加对象");
             return;

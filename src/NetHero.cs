@@ -1214,7 +1214,7 @@ public class NetHero
         // Clones die with their owner.
         for (byte i = 0; i < l_splitNetHeros.Count; i++)
         {
-            NetHero netHero = (NetHero)l_splitNetHeros[i];
+            NetHero netHero = l_splitNetHeros[i];
             netHero.LogicDead(false);
         }
         l_splitNetHeros.Clear();

@@ -21,7 +21,7 @@ public class NewUGCBuildingUnderCtrlMgr
             type = _type;
             if (!string.IsNullOrEmpty(_effect_name))
             {
-                __effect = Singleton<SFXPlay>.Instance.PlayBuffEffect((_parent.Actor as Actor).gameObject, _effect_name, Vector3.zero, _parent.Refdata.BuffScale, true, false);
+                __effect = Singleton<SFXPlay>.Instance.PlayBuffEffect(_parent.Actor.gameObject, _effect_name, Vector3.zero, _parent.Refdata.BuffScale, true, false);
             }
             __duration = _time;
             __start_time = Time.time;

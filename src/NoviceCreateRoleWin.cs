@@ -371,7 +371,7 @@ public class NoviceCreateRoleWin : UIBaseWindow
 
     private void OnRecv_AllocplayerRoleName(ProtoSend _protoSend, ProtoRecv _protoRecv)
     {
-        switch ((InCodes)_protoRecv.InCode)
+        switch (_protoRecv.InCode)
         {
             case InCodes.AllocPlayerRoleNameOk:
                 AllocPlayerRoleNameOk _Ok = new AllocPlayerRoleNameOk();
