@@ -970,7 +970,7 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
         if (DebugAsset.Load_LocalAsset)
         {
             string path = local_mob + name + ".prefab";
-            prefab = (GameObject)Resources.LoadAssetAtPath(path, typeof(GameObject)) as GameObject;
+            prefab = (GameObject)Resources.LoadAssetAtPath(path, typeof(GameObject));
             if (null != prefab)
             {
                 callback(prefab);

@@ -608,7 +608,7 @@ namespace LuaFramework
     public static int GetVipUpCountDownTime()
     {
         // The cast to int drops any fraction of the remaining countdown.
-        return (int)Singleton<CharacterMgr>.Instance.VipUpCountDown;
+        return Singleton<CharacterMgr>.Instance.VipUpCountDown;
     }
 
     public static void SendVipBuyGift(int _level)
