@@ -103,8 +103,7 @@ public class LifeBarMgr
                 {
                     for (int i = 0; i < _num; i++)
                     {
-                        LifeBar _lifeBar1 = RequireOwnHeroPropertyBar();
-                        _leaveList.Add(_lifeBar1);
+                        _leaveList.Add(RequireOwnHeroPropertyBar());
                     }
                     // These are returned with the same false flag that Recycle uses.
                     for (int i = 0; i < _num; i++)
@@ -117,8 +116,7 @@ public class LifeBarMgr
                 {
                     for (int i = 0; i < _num; i++)
                     {
-                        LifeBar _lifeBar2 = RequireMobPropertyBar();
-                        _leaveList.Add(_lifeBar2);
+                        _leaveList.Add(RequireMobPropertyBar());
                     }
                     for (int i = 0; i < _num; i++)
                     {
@@ -130,8 +128,7 @@ public class LifeBarMgr
                 {
                     for (int i = 0; i < _num; i++)
                     {
-                        LifeBar _lifeBar3 = RequireUGCAttackPropertyBar();
-                        _leaveList.Add(_lifeBar3);
+                        _leaveList.Add(RequireUGCAttackPropertyBar());
                     }
                     for (int i = 0; i < _num; i++)
                     {
@@ -143,8 +140,7 @@ public class LifeBarMgr
                 {
                     for (int i = 0; i < _num; i++)
                     {
-                        LifeBar _lifeBar4 = RequireUGCDefencePropertyBar();
-                        _leaveList.Add(_lifeBar4);
+                        _leaveList.Add(RequireUGCDefencePropertyBar());
                     }
                     for (int i = 0; i < _num; i++)
                     {
@@ -156,8 +152,7 @@ public class LifeBarMgr
                 {
                     for (int i = 0; i < _num; i++)
                     {
-                        LifeBar _lifeBar5 = RequireTaskTargetPropertyBar();
-                        _leaveList.Add(_lifeBar5);
+                        _leaveList.Add(RequireTaskTargetPropertyBar());
                     }
                     for (int i = 0; i < _num; i++)
                     {
@@ -169,8 +164,7 @@ public class LifeBarMgr
                 {
                     for (int i = 0; i < _num; i++)
                     {
-                        LifeBar _lifeBar6 = RequireMobWithSuperArmorPropertyBar();
-                        _leaveList.Add(_lifeBar6);
+                        _leaveList.Add(RequireMobWithSuperArmorPropertyBar());
                     }
                     for (int i = 0; i < _num; i++)
                     {
@@ -184,8 +178,7 @@ public class LifeBarMgr
                 {
                     for (int i = 0; i < _num; i++)
                     {
-                        LifeBar _lifeBar8 = RequireMobPropertyBar1();
-                        _leaveList.Add(_lifeBar8);
+                        _leaveList.Add(RequireMobPropertyBar1());
                     }
                     for (int i = 0; i < _num; i++)
                     {
