@@ -272,8 +272,7 @@ public class NewUGCMonster {
 		        // 确定刷怪位置
                 Vector3 _pos;
                 // 重生单位出生的目标点有可能在路线范围以外，则以当前点重生
-                Vector3 _t3 = __actor_cache.Position;
-                _pos = new Vector3(_t3.x + __summon_pos[i % 9, 0] * 0.5f, __actor_cache.Position.y, __actor_cache.Position.z + __summon_pos[i % 9, 1] * 0.5f);
+                _pos = new Vector3(__actor_cache.Position.x + __summon_pos[i % 9, 0] * 0.5f, __actor_cache.Position.y, __actor_cache.Position.z + __summon_pos[i % 9, 1] * 0.5f);
                 if (PF.MovingObject.GetPointInPolygonIndex(_pos) == -1) {
                     _pos = __actor_cache.Position;
                 }

@@ -696,8 +696,7 @@ namespace LuaFramework
 
     public static int GetItemNum(int id)
     {
-        int num = Singleton<ItemManager>.Instance.GetItemNum(id);
-        return num;
+        return Singleton<ItemManager>.Instance.GetItemNum(id);
     }
 
     public static string GetHeroName(int actorId)
