@@ -1731,16 +1731,16 @@ public class NetBattleMgr : Singleton<NetBattleMgr>
                     continue;
                 if (_netHero.ActorInfo.Actor == null)
                     continue;
-                float _angle2 = Mathf.Abs(VectorUtil.GetVectorAngleXZ(_casterDirV3, _netHero.ActorInfo.Position - _casterPosV3));
+                float _heroAngle = Mathf.Abs(VectorUtil.GetVectorAngleXZ(_casterDirV3, _netHero.ActorInfo.Position - _casterPosV3));
                 // A boss in the band is taken whatever its angle.
                 if (_netHero.ActorInfo.ActorType == EActorType.Boss)
                 {
                     _targetNetHero = _netHero;
                     break;
                 }
-                if (_angle2 < _angle && _angle2 < _nearestAngle)
+                if (_heroAngle < _angle && _heroAngle < _nearestAngle)
                 {
-                    _nearestAngle = _angle2;
+                    _nearestAngle = _heroAngle;
                     _targetNetHero = _netHero;
                 }
             }
