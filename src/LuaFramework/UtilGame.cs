@@ -737,18 +737,18 @@ namespace LuaFramework
         mainHero.SetActive(true);
         // Reuses the RobBattle object found by name and loads it from Resources only when none
         // exists. Renaming the instance keeps later lookups from creating duplicates.
-        GameObject obj = GameObject.Find("RobBattle");
-        if (!obj)
+        GameObject robBattle = GameObject.Find("RobBattle");
+        if (!robBattle)
         {
             GameObject prefab = Resources.Load("Camera/RobBattle") as GameObject;
-            obj = GameObject.Instantiate(prefab) as GameObject;
-            obj.name = "RobBattle";
+            robBattle = GameObject.Instantiate(prefab) as GameObject;
+            robBattle.name = "RobBattle";
         }
         //挂点
-        Transform parent = obj.transform.Find("Hero_Position").transform;
+        Transform parent = robBattle.transform.Find("Hero_Position").transform;
         
         mainHero.transform.SetParent(parent);
-        obj.transform.Find("HeroCamera").GetComponent<Camera>().enabled = true;
+        robBattle.transform.Find("HeroCamera").GetComponent<Camera>().enabled = true;
         // The table scale is multiplied by 0.025. For example, a HeroInfoWinActorScale of 40 gives
         // a uniform scale of 1.
         mainHero.transform.localScale = Vector3.one * (refActor.HeroInfoWinActorScale * 0.025f);
@@ -956,12 +956,10 @@ namespace LuaFramework
 
     public static string GetVipIconAndTextForVipLevel(int vipLevel)
     {
-        string str;
         RefVip refVip = RefVip.GetRefData(vipLevel);
         // Returns the icon key and the translated level text joined by a colon, for example
         // "vip3:VIP 3".
-        str = refVip.vipIcon + ":" + GameMessage.GetLang(refVip.vipLevelKey);
-        return str;
+        return refVip.vipIcon + ":" + GameMessage.GetLang(refVip.vipLevelKey);
     }
 
     public static bool IsMoreThanItemStackCountLimit()
