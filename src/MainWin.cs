@@ -1379,8 +1379,8 @@ public class MainWin : UIBaseWindow
     /// </summary>
     void RefreshGuildRedPoint()
     {
-        bool flag = (guildModel.ugcBoxHelp.Value || guildModel.joinRequest.Value || guildModel.heroShardHelp.Value);
-        imgGuildRedPoint.gameObject.SetActive(flag);
+        bool showRedPoint = (guildModel.ugcBoxHelp.Value || guildModel.joinRequest.Value || guildModel.heroShardHelp.Value);
+        imgGuildRedPoint.gameObject.SetActive(showRedPoint);
     }
 
     void RefreshFriendRedPoint()

@@ -299,8 +299,8 @@ namespace NetClient
                 {                
                     if(n_netWaitingWin != null && e_mainSession == this.SessionType)
                     {
-                        var data = DateTime.Now - d_startConnectingTime;
-                        if(data.TotalMilliseconds > this.i_maxWaitTime2notify)
+                        var connectingTimeSpan = DateTime.Now - d_startConnectingTime;
+                        if(connectingTimeSpan.TotalMilliseconds > this.i_maxWaitTime2notify)
                         {
                             n_netWaitingWin.OpenWaitting(1);
                         }
