@@ -2368,9 +2368,9 @@ public class NetBehaviorObj
         // The local player steps one frame of movement along the commanded direction, using ground
         // height. The step is applied only if the target point lies inside the navigation
         // polygons, so an actor at an edge stays in place.
-        Vector2 t = v2_curr + n_moveCmd.DirV2 * f_speed * Time.deltaTime;
+        Vector2 v2_targ = v2_curr + n_moveCmd.DirV2 * f_speed * Time.deltaTime;
 
-        Vector3 v3_targ = new Vector3(t.x, a_actor.GroundHeight, t.y);
+        Vector3 v3_targ = new Vector3(v2_targ.x, a_actor.GroundHeight, v2_targ.y);
 
         if (a_actor.PathFindingAI.IsPointInPolygons(v3_targ) == true)
         {

@@ -133,15 +133,15 @@ public class NetPlayerInfo
     {
         for (int i = 0; i < l_netHeroInfos.Count; i++)
         {
-            NetHeroInfo var = l_netHeroInfos[i];
+            NetHeroInfo netHeroInfo = l_netHeroInfos[i];
      
 
-            if (null == var)
+            if (null == netHeroInfo)
             {
                 continue;
             }
 
-            _cb(var);
+            _cb(netHeroInfo);
         }
     }
     /// <summary>
@@ -155,14 +155,14 @@ public class NetPlayerInfo
             List<int> heroids = new List<int>();
             for (int i = 0; i < l_netHeroInfos.Count; i++)
             {
-                NetHeroInfo var = l_netHeroInfos[i];
+                NetHeroInfo netHeroInfo = l_netHeroInfos[i];
 
-                if (null == var)
+                if (null == netHeroInfo)
                 {
                     continue;
                 }
 
-                heroids.Add(var.HeroId);
+                heroids.Add(netHeroInfo.HeroId);
             }
 
             return heroids;

@@ -485,25 +485,25 @@ namespace NetClient
 
                 //FSBindClient2Ok, byte, 17
                 case InCodes.FSBindClient2Ok:
-                    FSBindClient2Ok p1 = new FSBindClient2Ok();
-                    _protoRecv.UnPack<FSBindClient2Ok>(p1);
-                    if (p1 != null)
+                    FSBindClient2Ok bindClientOk = new FSBindClient2Ok();
+                    _protoRecv.UnPack<FSBindClient2Ok>(bindClientOk);
+                    if (bindClientOk != null)
                     {
                         // A standard bind fills the first hero list and passes null for the
                         // duelist list.
-                        OnBindClientOk(p1._map_id, p1._ms_left, p1._loading_sync, p1._enable_reconnect, p1._player_hero_infos, null);
+                        OnBindClientOk(bindClientOk._map_id, bindClientOk._ms_left, bindClientOk._loading_sync, bindClientOk._enable_reconnect, bindClientOk._player_hero_infos, null);
                     }
                     OnBuilt();
                     break;
 
                 case InCodes.FSDuelistBindClient2Ok:
-                    FSDuelistBindClient2Ok p2 = new FSDuelistBindClient2Ok();
-                    _protoRecv.UnPack<FSDuelistBindClient2Ok>(p2);
-                    if (p2 != null)
+                    FSDuelistBindClient2Ok duelistBindClientOk = new FSDuelistBindClient2Ok();
+                    _protoRecv.UnPack<FSDuelistBindClient2Ok>(duelistBindClientOk);
+                    if (duelistBindClientOk != null)
                     {
                         // A duelist bind passes null for the standard list and fills the duelist
                         // list.
-                        OnBindClientOk(p2._map_id, p2._ms_left, p2._loading_sync, p2._enable_reconnect, null, p2._player_hero_infos);
+                        OnBindClientOk(duelistBindClientOk._map_id, duelistBindClientOk._ms_left, duelistBindClientOk._loading_sync, duelistBindClientOk._enable_reconnect, null, duelistBindClientOk._player_hero_infos);
                     }
                     OnBuilt();
                     break;
