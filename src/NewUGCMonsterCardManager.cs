@@ -190,14 +190,14 @@ public class NewUGCMonsterCardManager {
 	public void UpdateImmediately() {
 		for (int i = atkActivedMonstercardList.Count - 1; i >= 0; --i) {
 			{
-				var _card1 = atkActivedMonstercardList [i];
+				var _activeCard = atkActivedMonstercardList [i];
 				// 回合计数
-				_card1.Update ();
-				if (_card1.isSended) {
+				_activeCard.Update ();
+				if (_activeCard.isSended) {
 					atkActivedMonstercardList.RemoveAt(i);
 					// A sent card is swapped for a fresh one at the same index, with justStart
 					// off, so its countdown starts at once on the next round.
-					var _card = new NewUGCMonsterCard(_card1.__refdata.id, EFighterType.Attacker);
+					var _card = new NewUGCMonsterCard(_activeCard.__refdata.id, EFighterType.Attacker);
 					_card.justStart = false;
 					atkActivedMonstercardList.Insert(i, _card);
 				}
@@ -209,11 +209,11 @@ public class NewUGCMonsterCardManager {
             for (int i = defActivedMonstercardList.Count - 1; i >= 0; --i) {
                 {
                     // 回合计数
-                    var _card1 = defActivedMonstercardList[i];
-					_card1.Update();
-                    if (_card1.isSended) {
+                    var _activeCard = defActivedMonstercardList[i];
+					_activeCard.Update();
+                    if (_activeCard.isSended) {
 						defActivedMonstercardList.RemoveAt(i);
-						var _card = new NewUGCMonsterCard(_card1.__refdata.id, EFighterType.Defencer);
+						var _card = new NewUGCMonsterCard(_activeCard.__refdata.id, EFighterType.Defencer);
 						_card.justStart = false;
 						defActivedMonstercardList.Insert(i, _card);
 					}
