@@ -39,8 +39,8 @@ public class LoadingWin : UIBaseWindow
         Img_Logo = UGUITool.GetChildControl<Image>(gameObject, "Img_Logo");
         // The logo texture is loaded from Resources each time the GUI initialises, and a sprite is
         // built from it with its pivot at the bottom-left corner.
-        Texture2D t = Resources.Load("ReplacementResources/LOGO", typeof(Texture2D)) as Texture2D;
-        Sprite spLogo = Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0, 0));
+        Texture2D logoTexture = Resources.Load("ReplacementResources/LOGO", typeof(Texture2D)) as Texture2D;
+        Sprite spLogo = Sprite.Create(logoTexture, new Rect(0, 0, logoTexture.width, logoTexture.height), new Vector2(0, 0));
         Img_Logo.GetComponent<Image>().overrideSprite = spLogo;
     }
 

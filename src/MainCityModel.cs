@@ -118,12 +118,12 @@ public class MainCityModel : IMainCityData, IMainCityNetWork, IPersistent
                 break;
             case InCodes.OpOk:
                 {
-                    NetClient.BldgActivate p = _protoSend.ProtoBody as NetClient.BldgActivate;
+                    NetClient.BldgActivate _sendProtoData = _protoSend.ProtoBody as NetClient.BldgActivate;
 
                     BuildingData _buildingData = null;
                     // An unknown building id is ignored silently and the callback then never
                     // fires.
-                    if (buildingDataDict.TryGetValue(p._bldg_id, out _buildingData) == true)
+                    if (buildingDataDict.TryGetValue(_sendProtoData._bldg_id, out _buildingData) == true)
                     {
                         RefBuildingInfo _refBuildingInfo = RefBuildingInfo.GetRefData(_buildingData.buildingId);
                         // Unlocking always sets level 1, whatever the server holds.
