@@ -335,7 +335,7 @@ public class NetBattleMgr : Singleton<NetBattleMgr>
 
         NetClient.DuelistClearFightEntrance entrance = new NetClient.DuelistClearFightEntrance();
         // The response is ignored. The request is sent on every Clear.
-        NetClient.ProtoSend _protoSend = new NetClient.ProtoSend(NetClient.OutCodes.DuelistClearFightEntrance, NetClient.MessageType.Request, 122, entrance);
+        NetClient.ProtoSend _protoSend = new NetClient.ProtoSend(NetClient.OutCodes.DuelistClearFightEntrance, NetClient.MessageType.Request, NetClient.LogicSession.DefToken, entrance);
         NetClient.LogicSession.Instance.Send(_protoSend, delegate (NetClient.ProtoSend _ps, NetClient.ProtoRecv _pv) { }, false);//信息是为了打战场点战斗导致网络断开重连扣次数bug
         
         // Handlers are unregistered before the session is destroyed, so no notify reaches a

@@ -516,7 +516,7 @@ namespace NetClient
             body._fight_id = _fightId;
             body._token = _token;
             body._player_id = _playerId;
-            ProtoSend protoSend = new ProtoSend(OutCodes.FSBindClient2, MessageType.Request, (byte)102, body, true);
+            ProtoSend protoSend = new ProtoSend(OutCodes.FSBindClient2, MessageType.Request, LogicSession.DefFightToken, body, true);
             // The request goes through InteralSend, the path used while the session is still
             // building. Send is used only from OnBuilt onward.
             InteralSend(protoSend, _handler);

@@ -1016,7 +1016,7 @@ namespace NetClient
         private void Send_GetMyPlayerInfo(Action<ProtoSend, ProtoRecv> _handler)
         {
             GetMyPlayerInfo getMyPlayerInfo = new GetMyPlayerInfo();
-            ProtoSend protoSend = new ProtoSend(OutCodes.GetMyPlayerInfo, MessageType.Request, 122, getMyPlayerInfo);
+            ProtoSend protoSend = new ProtoSend(OutCodes.GetMyPlayerInfo, MessageType.Request, DefToken, getMyPlayerInfo);
             InteralSend(protoSend, _handler);
         }
 
