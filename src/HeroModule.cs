@@ -268,26 +268,26 @@ public class HeroModule
             float propertyValue = 0;
             RefActor refActor = RefActor.GetRefData(hero_id);
             RefStarLevel refStarLevel = RefStarLevel.GetRefData(hero_id, _starLv, _phase);
-            int strLv = Mathf.CeilToInt((int)refActor.Strength * refStarLevel.MainGrowthFix);
-            int dexLv = Mathf.CeilToInt((int)refActor.Dexterity * refStarLevel.MainGrowthFix);
-            int intLv = Mathf.CeilToInt((int)refActor.Intelligence * refStarLevel.MainGrowthFix);
-            int conLv = Mathf.CeilToInt((int)refActor.Constitution * refStarLevel.MainGrowthFix);
+            int strLv = Mathf.CeilToInt(refActor.Strength * refStarLevel.MainGrowthFix);
+            int dexLv = Mathf.CeilToInt(refActor.Dexterity * refStarLevel.MainGrowthFix);
+            int intLv = Mathf.CeilToInt(refActor.Intelligence * refStarLevel.MainGrowthFix);
+            int conLv = Mathf.CeilToInt(refActor.Constitution * refStarLevel.MainGrowthFix);
             switch (_type)
             {
                 case ActorPropertyType.MaxHp:
-                    propertyValue = Mathf.CeilToInt((int)refActor.MaxHP * refStarLevel.PhaseToHpFix);
+                    propertyValue = Mathf.CeilToInt(refActor.MaxHP * refStarLevel.PhaseToHpFix);
                     break;
                 case ActorPropertyType.PhysAtk:
-                    propertyValue = Mathf.CeilToInt((int)refActor.PhysAtk * refStarLevel.PhaseToPaFix);
+                    propertyValue = Mathf.CeilToInt(refActor.PhysAtk * refStarLevel.PhaseToPaFix);
                     break;
                 case ActorPropertyType.PhysDef:
-                    propertyValue = Mathf.CeilToInt((int)refActor.PhysDef * refStarLevel.PhaseToDfFix);
+                    propertyValue = Mathf.CeilToInt(refActor.PhysDef * refStarLevel.PhaseToDfFix);
                     break;
                 case ActorPropertyType.MagicAtk:
-                    propertyValue = Mathf.CeilToInt((int)refActor.MagicAtk * refStarLevel.PhaseToMaFix);
+                    propertyValue = Mathf.CeilToInt(refActor.MagicAtk * refStarLevel.PhaseToMaFix);
                     break;
                 case ActorPropertyType.MagicDef:
-                    propertyValue = Mathf.CeilToInt((int)refActor.MagicDef * refStarLevel.PhaseToMfFix);
+                    propertyValue = Mathf.CeilToInt(refActor.MagicDef * refStarLevel.PhaseToMfFix);
                     break;
             }
             for (int i = 0; i < refActor.StrConvertType.Count; i++)
@@ -335,27 +335,27 @@ public class HeroModule
             RefRune refRune;
 
 
-            int strLv = Mathf.CeilToInt((int)refActor.Strength * refStarLevel.MainGrowthFix);
-            int dexLv = Mathf.CeilToInt((int)refActor.Dexterity * refStarLevel.MainGrowthFix);
-            int intLv = Mathf.CeilToInt((int)refActor.Intelligence * refStarLevel.MainGrowthFix);
-            int conLv = Mathf.CeilToInt((int)refActor.Constitution * refStarLevel.MainGrowthFix);
+            int strLv = Mathf.CeilToInt(refActor.Strength * refStarLevel.MainGrowthFix);
+            int dexLv = Mathf.CeilToInt(refActor.Dexterity * refStarLevel.MainGrowthFix);
+            int intLv = Mathf.CeilToInt(refActor.Intelligence * refStarLevel.MainGrowthFix);
+            int conLv = Mathf.CeilToInt(refActor.Constitution * refStarLevel.MainGrowthFix);
 
             switch (_type)
             {
                 case ActorPropertyType.MaxHp:
-                    propertyValue = Mathf.CeilToInt((int)refActor.MaxHP * refStarLevel.PhaseToHpFix);
+                    propertyValue = Mathf.CeilToInt(refActor.MaxHP * refStarLevel.PhaseToHpFix);
                     break;
                 case ActorPropertyType.PhysAtk:
-                    propertyValue = Mathf.CeilToInt((int)refActor.PhysAtk * refStarLevel.PhaseToPaFix);
+                    propertyValue = Mathf.CeilToInt(refActor.PhysAtk * refStarLevel.PhaseToPaFix);
                     break;
                 case ActorPropertyType.PhysDef:
-                    propertyValue = Mathf.CeilToInt((int)refActor.PhysDef * refStarLevel.PhaseToDfFix);
+                    propertyValue = Mathf.CeilToInt(refActor.PhysDef * refStarLevel.PhaseToDfFix);
                     break;
                 case ActorPropertyType.MagicAtk:
-                    propertyValue = Mathf.CeilToInt((int)refActor.MagicAtk * refStarLevel.PhaseToMaFix);
+                    propertyValue = Mathf.CeilToInt(refActor.MagicAtk * refStarLevel.PhaseToMaFix);
                     break;
                 case ActorPropertyType.MagicDef:
-                    propertyValue = Mathf.CeilToInt((int)refActor.MagicDef * refStarLevel.PhaseToMfFix);
+                    propertyValue = Mathf.CeilToInt(refActor.MagicDef * refStarLevel.PhaseToMfFix);
                     break;
             }
             for (int i = 0; i < refActor.StrConvertType.Count; i++)
@@ -814,31 +814,31 @@ public class HeroModule
             // The base stats are written directly, not accumulated. Each recalculation therefore
             // starts these keys from their reference values, and the sources that follow add on
             // top.
-            basicProperties[ActorPropertyType.Strength] = Mathf.CeilToInt((int)refActor.Strength * refStarLevel.MainGrowthFix);
-            _properties[ActorPropertyType.Strength] = Mathf.CeilToInt((int)refActor.Strength * refStarLevel.MainGrowthFix);
+            basicProperties[ActorPropertyType.Strength] = Mathf.CeilToInt(refActor.Strength * refStarLevel.MainGrowthFix);
+            _properties[ActorPropertyType.Strength] = Mathf.CeilToInt(refActor.Strength * refStarLevel.MainGrowthFix);
 
-            basicProperties[ActorPropertyType.Dexterity] = Mathf.CeilToInt((int)refActor.Dexterity * refStarLevel.MainGrowthFix);
-            _properties[ActorPropertyType.Dexterity] = Mathf.CeilToInt((int)refActor.Dexterity * refStarLevel.MainGrowthFix);
+            basicProperties[ActorPropertyType.Dexterity] = Mathf.CeilToInt(refActor.Dexterity * refStarLevel.MainGrowthFix);
+            _properties[ActorPropertyType.Dexterity] = Mathf.CeilToInt(refActor.Dexterity * refStarLevel.MainGrowthFix);
 
-            basicProperties[ActorPropertyType.Intelligence] = Mathf.CeilToInt((int)refActor.Intelligence * refStarLevel.MainGrowthFix);
-            _properties[ActorPropertyType.Intelligence] = Mathf.CeilToInt((int)refActor.Intelligence * refStarLevel.MainGrowthFix);
+            basicProperties[ActorPropertyType.Intelligence] = Mathf.CeilToInt(refActor.Intelligence * refStarLevel.MainGrowthFix);
+            _properties[ActorPropertyType.Intelligence] = Mathf.CeilToInt(refActor.Intelligence * refStarLevel.MainGrowthFix);
 
-            basicProperties[ActorPropertyType.Constitution] = Mathf.CeilToInt((int)refActor.Constitution * refStarLevel.MainGrowthFix);
-            _properties[ActorPropertyType.Constitution] = Mathf.CeilToInt((int)refActor.Constitution * refStarLevel.MainGrowthFix);
+            basicProperties[ActorPropertyType.Constitution] = Mathf.CeilToInt(refActor.Constitution * refStarLevel.MainGrowthFix);
+            _properties[ActorPropertyType.Constitution] = Mathf.CeilToInt(refActor.Constitution * refStarLevel.MainGrowthFix);
 
-            basicProperties[ActorPropertyType.MaxHp] = Mathf.CeilToInt((int)refActor.MaxHP * refStarLevel.PhaseToHpFix);
-            _properties[ActorPropertyType.MaxHp] = Mathf.CeilToInt((int)refActor.MaxHP * refStarLevel.PhaseToHpFix);
+            basicProperties[ActorPropertyType.MaxHp] = Mathf.CeilToInt(refActor.MaxHP * refStarLevel.PhaseToHpFix);
+            _properties[ActorPropertyType.MaxHp] = Mathf.CeilToInt(refActor.MaxHP * refStarLevel.PhaseToHpFix);
 
-            basicProperties[ActorPropertyType.PhysAtk] = Mathf.CeilToInt((int)refActor.PhysAtk * refStarLevel.PhaseToPaFix);
-            _properties[ActorPropertyType.PhysAtk] = Mathf.CeilToInt((int)refActor.PhysAtk * refStarLevel.PhaseToPaFix);
+            basicProperties[ActorPropertyType.PhysAtk] = Mathf.CeilToInt(refActor.PhysAtk * refStarLevel.PhaseToPaFix);
+            _properties[ActorPropertyType.PhysAtk] = Mathf.CeilToInt(refActor.PhysAtk * refStarLevel.PhaseToPaFix);
 
-            basicProperties[ActorPropertyType.MagicAtk] = Mathf.CeilToInt((int)refActor.MagicAtk * refStarLevel.PhaseToMaFix);
-            _properties[ActorPropertyType.MagicAtk] = Mathf.CeilToInt((int)refActor.MagicAtk * refStarLevel.PhaseToMaFix);
-            basicProperties[ActorPropertyType.PhysDef] = Mathf.CeilToInt((int)refActor.PhysDef * refStarLevel.PhaseToDfFix);
-            _properties[ActorPropertyType.PhysDef] = Mathf.CeilToInt((int)refActor.PhysDef * refStarLevel.PhaseToDfFix);
+            basicProperties[ActorPropertyType.MagicAtk] = Mathf.CeilToInt(refActor.MagicAtk * refStarLevel.PhaseToMaFix);
+            _properties[ActorPropertyType.MagicAtk] = Mathf.CeilToInt(refActor.MagicAtk * refStarLevel.PhaseToMaFix);
+            basicProperties[ActorPropertyType.PhysDef] = Mathf.CeilToInt(refActor.PhysDef * refStarLevel.PhaseToDfFix);
+            _properties[ActorPropertyType.PhysDef] = Mathf.CeilToInt(refActor.PhysDef * refStarLevel.PhaseToDfFix);
 
-            basicProperties[ActorPropertyType.MagicDef] = Mathf.CeilToInt((int)refActor.MagicDef * refStarLevel.PhaseToMfFix);
-            _properties[ActorPropertyType.MagicDef] = Mathf.CeilToInt((int)refActor.MagicDef * refStarLevel.PhaseToMfFix);
+            basicProperties[ActorPropertyType.MagicDef] = Mathf.CeilToInt(refActor.MagicDef * refStarLevel.PhaseToMfFix);
+            _properties[ActorPropertyType.MagicDef] = Mathf.CeilToInt(refActor.MagicDef * refStarLevel.PhaseToMfFix);
 
             // The run speed in the reference data is stored multiplied by 10000.
             basicProperties[ActorPropertyType.MovementSpeed] = refActor.RunSpeed_f / 10000;
@@ -943,15 +943,15 @@ public class HeroModule
             basicProperties[ActorPropertyType.PlagueReduce] = refActor.plagueReduce;
             _properties[ActorPropertyType.PlagueReduce] = refActor.plagueReduce;
 
-            ugcProperties[ActorPropertyType.Strength] = Mathf.CeilToInt((int)refActor.Strength * refStarLevel.MainGrowthFix);
-            ugcProperties[ActorPropertyType.Dexterity] = Mathf.CeilToInt((int)refActor.Dexterity * refStarLevel.MainGrowthFix);
-            ugcProperties[ActorPropertyType.Intelligence] = Mathf.CeilToInt((int)refActor.Intelligence * refStarLevel.MainGrowthFix);
-            ugcProperties[ActorPropertyType.Constitution] = Mathf.CeilToInt((int)refActor.Constitution * refStarLevel.MainGrowthFix);
-            ugcProperties[ActorPropertyType.MaxHp] = Mathf.CeilToInt((int)refActor.MaxHP * refStarLevel.PhaseToHpFix);
-            ugcProperties[ActorPropertyType.PhysAtk] = Mathf.CeilToInt((int)refActor.PhysAtk * refStarLevel.PhaseToPaFix);
-            ugcProperties[ActorPropertyType.MagicAtk] = Mathf.CeilToInt((int)refActor.MagicAtk * refStarLevel.PhaseToMaFix);
-            ugcProperties[ActorPropertyType.PhysDef] = Mathf.CeilToInt((int)refActor.PhysDef * refStarLevel.PhaseToDfFix);
-            ugcProperties[ActorPropertyType.MagicDef] = Mathf.CeilToInt((int)refActor.MagicDef * refStarLevel.PhaseToMfFix);
+            ugcProperties[ActorPropertyType.Strength] = Mathf.CeilToInt(refActor.Strength * refStarLevel.MainGrowthFix);
+            ugcProperties[ActorPropertyType.Dexterity] = Mathf.CeilToInt(refActor.Dexterity * refStarLevel.MainGrowthFix);
+            ugcProperties[ActorPropertyType.Intelligence] = Mathf.CeilToInt(refActor.Intelligence * refStarLevel.MainGrowthFix);
+            ugcProperties[ActorPropertyType.Constitution] = Mathf.CeilToInt(refActor.Constitution * refStarLevel.MainGrowthFix);
+            ugcProperties[ActorPropertyType.MaxHp] = Mathf.CeilToInt(refActor.MaxHP * refStarLevel.PhaseToHpFix);
+            ugcProperties[ActorPropertyType.PhysAtk] = Mathf.CeilToInt(refActor.PhysAtk * refStarLevel.PhaseToPaFix);
+            ugcProperties[ActorPropertyType.MagicAtk] = Mathf.CeilToInt(refActor.MagicAtk * refStarLevel.PhaseToMaFix);
+            ugcProperties[ActorPropertyType.PhysDef] = Mathf.CeilToInt(refActor.PhysDef * refStarLevel.PhaseToDfFix);
+            ugcProperties[ActorPropertyType.MagicDef] = Mathf.CeilToInt(refActor.MagicDef * refStarLevel.PhaseToMfFix);
             ugcProperties[ActorPropertyType.MovementSpeed] = refActor.RunSpeed_f / 10000;
             ugcProperties[ActorPropertyType.MaxSuperArmor] = refActor.SuperArmor;
             ugcProperties[ActorPropertyType.Crit] = refActor.Crit;
@@ -3297,15 +3297,15 @@ public class HeroModule
             }
             else
             {
-                result.level.Value = (int)neededHero.Level.Value;
-                result.rankLevel.Value = (int)neededHero.RankLevel.Value;
-                result.starLevel.Value = (int)neededHero.StarLevel.Value;
-                result.actived.Value = (bool)neededHero.Actived.Value;
-                result.shardCount.Value = (int)neededHero.ShardCount.Value;
-                result.exp.Value = (int)neededHero.Exp.Value;
-                result.phase.Value = (int)neededHero.Phase.Value;
-                result.fightPower.Value = (int)neededHero.FightPower.Value;
-                result.uniqueWeaponLevel.Value = (int)neededHero.UniqueWeaponLevel.Value;
+                result.level.Value = neededHero.Level.Value;
+                result.rankLevel.Value = neededHero.RankLevel.Value;
+                result.starLevel.Value = neededHero.StarLevel.Value;
+                result.actived.Value = neededHero.Actived.Value;
+                result.shardCount.Value = neededHero.ShardCount.Value;
+                result.exp.Value = neededHero.Exp.Value;
+                result.phase.Value = neededHero.Phase.Value;
+                result.fightPower.Value = neededHero.FightPower.Value;
+                result.uniqueWeaponLevel.Value = neededHero.UniqueWeaponLevel.Value;
             }
             return result;
         }
@@ -3319,23 +3319,23 @@ public class HeroModule
             }
 
             result.id = _id;
-            result.level = (int)neededHero.Level.Value;
-            result.breakLevel = (int)neededHero.BreakLevel.Value;
-            result.rankLevel = (int)neededHero.RankLevel.Value;
-            result.starLevel = (int)neededHero.StarLevel.Value;
-            result.actived = (bool)neededHero.Actived.Value;
-            result.shardCount = (int)neededHero.ShardCount.Value;
+            result.level = neededHero.Level.Value;
+            result.breakLevel = neededHero.BreakLevel.Value;
+            result.rankLevel = neededHero.RankLevel.Value;
+            result.starLevel = neededHero.StarLevel.Value;
+            result.actived = neededHero.Actived.Value;
+            result.shardCount = neededHero.ShardCount.Value;
             int runeCount = 0;
             for (int j = 0; j < neededHero.RuneIds.Count; j++)
             {
                 // Counts slots holding a positive rune id.
                 runeCount = neededHero.RuneIds[j] <= 0 ? runeCount : runeCount + 1;
             }
-            result.runeCount = (int)runeCount;
-            result.exp = (int)neededHero.Exp.Value;
-            result.phase = (int)neededHero.Phase.Value;
-            result.fightPower = (int)neededHero.FightPower.Value;
-            result.uniqueWeaponLevel = (int)neededHero.UniqueWeaponLevel.Value;
+            result.runeCount = runeCount;
+            result.exp = neededHero.Exp.Value;
+            result.phase = neededHero.Phase.Value;
+            result.fightPower = neededHero.FightPower.Value;
+            result.uniqueWeaponLevel = neededHero.UniqueWeaponLevel.Value;
             result.strength = (int)neededHero.Properties[ActorPropertyType.Strength];
             result.dexterity = (int)neededHero.Properties[ActorPropertyType.Dexterity];
             result.intelligence = (int)neededHero.Properties[ActorPropertyType.Intelligence];
@@ -3562,23 +3562,23 @@ public class HeroModule
                         {
                             heroInfo.constitution.Value = (int)x.NewValue;
                         }
-                        heroInfo.fightPower.Value = (int)neededHero.FightPower.Value;
+                        heroInfo.fightPower.Value = neededHero.FightPower.Value;
                     }
                     )
                 );
             }
             else
             {
-                heroInfo.level.Value = (int)neededHero.Level.Value;
-                heroInfo.rankLevel.Value = (int)neededHero.RankLevel.Value;
-                heroInfo.breakLevel.Value = (int)neededHero.BreakLevel.Value;
-                heroInfo.starLevel.Value = (int)neededHero.StarLevel.Value;
-                heroInfo.shardCount.Value = (int)neededHero.ShardCount.Value;
+                heroInfo.level.Value = neededHero.Level.Value;
+                heroInfo.rankLevel.Value = neededHero.RankLevel.Value;
+                heroInfo.breakLevel.Value = neededHero.BreakLevel.Value;
+                heroInfo.starLevel.Value = neededHero.StarLevel.Value;
+                heroInfo.shardCount.Value = neededHero.ShardCount.Value;
                 heroInfo.strength.Value = (int)neededHero.Properties[ActorPropertyType.Strength];
                 heroInfo.dexterity.Value = (int)neededHero.Properties[ActorPropertyType.Dexterity];
                 heroInfo.intelligence.Value = (int)neededHero.Properties[ActorPropertyType.Intelligence];
                 heroInfo.constitution.Value = (int)neededHero.Properties[ActorPropertyType.Constitution];
-                heroInfo.fightPower.Value = (int)neededHero.FightPower.Value;
+                heroInfo.fightPower.Value = neededHero.FightPower.Value;
                 heroInfo.strength.Value = (int)neededHero.Properties[ActorPropertyType.Strength];
                 heroInfo.dexterity.Value = (int)neededHero.Properties[ActorPropertyType.Dexterity];
                 heroInfo.intelligence.Value = (int)neededHero.Properties[ActorPropertyType.Intelligence];
@@ -3800,18 +3800,18 @@ public class HeroModule
             if (dataHero.Phase.Value == RefStarLevel.GetHeroMaxPhaseLevel(dataHero.StarLevel.Value))
             {
                 nextPhase = 0;
-                nextStarLvl = Mathf.Clamp((int)dataHero.StarLevel.Value + 1, 0, RefGeneral.GetIntValue("MaxHeroStarLevel"));
+                nextStarLvl = Mathf.Clamp(dataHero.StarLevel.Value + 1, 0, RefGeneral.GetIntValue("MaxHeroStarLevel"));
             }
             else
             {
-                nextPhase = Mathf.Clamp((int)dataHero.Phase.Value + 1, 0, RefStarLevel.GetHeroMaxPhaseLevel(dataHero.StarLevel.Value));
-                nextStarLvl = (int)dataHero.StarLevel.Value;
+                nextPhase = Mathf.Clamp(dataHero.Phase.Value + 1, 0, RefStarLevel.GetHeroMaxPhaseLevel(dataHero.StarLevel.Value));
+                nextStarLvl = dataHero.StarLevel.Value;
                 if (nextStarLvl == RefGeneral.GetIntValue("MaxHeroStarLevel"))
                 {
                     nextPhase = 0;
                 }
             }
-            RefStarLevel refStarLvl = RefStarLevel.GetRefData((int)dataHero.hero_id, nextStarLvl, nextPhase);
+            RefStarLevel refStarLvl = RefStarLevel.GetRefData(dataHero.hero_id, nextStarLvl, nextPhase);
             return refStarLvl.CostShard;
         }
         public static void SetHeroLevelExp(int _hero_id, int _level, int _exp)
@@ -4226,7 +4226,7 @@ public class HeroModule
                 return 1;
             }
             DataHero dataHero = GetHero(_hero_id);
-            return (int)dataHero.Level.Value;
+            return dataHero.Level.Value;
         }
 
         public static void HeroActive()
