@@ -896,9 +896,9 @@ public class GameGuideManager : Singleton<GameGuideManager>
         BlackDrop.gameObject.SetActive(true);
         for (int i = 0; i < _enemyList.Count; i++)
         {
-            SetActorLayer(_enemyList[i].Actor, (int)Layer.TeamSkillEffectLayer);
+            SetActorLayer(_enemyList[i].Actor, Layer.TeamSkillEffectLayer);
         }
-        SetActorLayer(_actor, (int)Layer.TeamSkillEffectLayer);
+        SetActorLayer(_actor, Layer.TeamSkillEffectLayer);
     }
 
     /// <summary>
@@ -914,12 +914,12 @@ public class GameGuideManager : Singleton<GameGuideManager>
 
         for (int i = 0; i < curenemyList.Count; i++)
         {
-            SetActorLayer(curenemyList[i].Actor, (int)Layer.LightingLayer);
+            SetActorLayer(curenemyList[i].Actor, Layer.LightingLayer);
         }
 
         if (Captain != null)
         {
-            SetActorLayer(Captain, (int)Layer.LightingLayer);
+            SetActorLayer(Captain, Layer.LightingLayer);
         }
     }
 

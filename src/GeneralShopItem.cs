@@ -24,7 +24,7 @@ public class GeneralShopItem : MonoBehaviour, IPointerClickHandler {
 
         // Only the listed currencies get a live affordability colour; any other type leaves the
         // cost text colour as the prefab set it.
-        switch ((CurrencyType)(m_BindGood.mCurrencyType))
+        switch (m_BindGood.mCurrencyType)
         {
             case CurrencyType.TowerCoin :
                 // The callback ignores the pushed value and reads GetCurrencyOwn instead, so one

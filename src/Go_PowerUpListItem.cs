@@ -454,7 +454,7 @@ public class Go_PowerUpListItem : PowerUpEquipInfiniteItem
             case CombatPowerSecondGuideType.UgcCard:
                 {
                     // Map entries read the player's own score directly, not a sum over heroes.
-                    UGCMapModel ugcModel = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>() as UGCMapModel;
+                    UGCMapModel ugcModel = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
                     BoUGCItem boUgcItem = ugcModel.GetBoUGCItem(BoUGCItemType.ME);
                     value = boUgcItem.mCurCardScore.Value;
                     Pgb_Schedule_Other.value = CalculatePercent(value, (RefPlayerExp.GetRefdata(Singleton<CharacterMgr>.Instance.TeamLevel.Value)).ugcCaReq);
@@ -463,7 +463,7 @@ public class Go_PowerUpListItem : PowerUpEquipInfiniteItem
                 break;
             case CombatPowerSecondGuideType.UgcTrap:
                 {
-                    UGCMapModel ugcModel = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>() as UGCMapModel;
+                    UGCMapModel ugcModel = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
                     BoUGCItem boUgcItem = ugcModel.GetBoUGCItem(BoUGCItemType.ME);
                     value = boUgcItem.mCurTrapScore.Value;
                     Pgb_Schedule_Other.value = CalculatePercent(value, (RefPlayerExp.GetRefdata(Singleton<CharacterMgr>.Instance.TeamLevel.Value)).ugcTrReq);

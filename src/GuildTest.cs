@@ -33,7 +33,7 @@ public class GuildTest : Singleton<GuildTest>
         member = new GuildMember();
         member.PlayerId = CharacterMgr.Instance.PlayerId.Value;
         member.PlayerName = CharacterMgr.Instance.TeamName.Value;
-        member.Level =(int) CharacterMgr.Instance.TeamLevel.Value;
+        member.Level = CharacterMgr.Instance.TeamLevel.Value;
         member.Power = CharacterMgr.Instance.CombatPower.Value;
         member.Job = GuildJob.President;
         member.ContributionDay = 0;

@@ -670,7 +670,7 @@ public class HeroInfoWin : UIBaseWindow, IEscapeClickHandler
 
     private void OnHeroStarLevelUp(params object[] _objs)
     {
-        OnHeroStarLvChange((int)hero.starLevel.Value);
+        OnHeroStarLvChange(hero.starLevel.Value);
     }
 
     /// <summary>

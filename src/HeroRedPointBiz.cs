@@ -453,7 +453,7 @@ public class HeroRedPoint
             }
         }
         // An available rank upgrade also shows the rune badge, even when no slot can be filled.
-        if (HeroModule.BizHero.IsCanUpgradeRank((int)this.heroID))
+        if (HeroModule.BizHero.IsCanUpgradeRank(this.heroID))
         {
             this.RuneRedPointState.Value = true;
             return;

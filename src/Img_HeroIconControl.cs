@@ -74,7 +74,7 @@ public class Img_HeroIconControl : MonoBehaviour
             if (boHero.level.Value == _heroInfo._level)
             {
                 imgLevelUp.SetActive(false);
-                sumEXP = (int)_heroInfo._exp - (int)boHero.exp.Value;
+                sumEXP = (int)_heroInfo._exp - boHero.exp.Value;
 
                 RefExp refExp = RefExp.GetRefData(_heroInfo._level);
                 // A zero requirement marks a level that cannot gain more; the bar is pinned full
@@ -108,7 +108,7 @@ public class Img_HeroIconControl : MonoBehaviour
                 }
                 // Example: 80 of 100 exp at level 5, then 30 at level 6, gives 100 - 80 + 30 = 50
                 // gained.
-                sumEXP = sumEXP - (int)boHero.exp.Value + (int)_heroInfo._exp;
+                sumEXP = sumEXP - boHero.exp.Value + (int)_heroInfo._exp;
             }
 
             OldLevel = boHero.level.Value;

@@ -1996,7 +1996,7 @@ public class ItemManager : Singleton<ItemManager>
         int _heroNildId = -1;
         if (_heroId == -1)
         {
-            _heroNildId = (int)HeroModule.BizHero.GetCurrentHero();
+            _heroNildId = HeroModule.BizHero.GetCurrentHero();
         }
         else
         {
@@ -2108,7 +2108,7 @@ public class ItemManager : Singleton<ItemManager>
                 return _recommendEquip;
             }
 
-            if (!_CurrentSelect.refEquipData.RecommendHeroList.Contains((int)_heroNildId))
+            if (!_CurrentSelect.refEquipData.RecommendHeroList.Contains(_heroNildId))
             {
                 _recommendEquip = _list[0];
                 return _recommendEquip;
