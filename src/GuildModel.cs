@@ -761,7 +761,7 @@ public class GuildModel : IGuildData, IGuildCreat, IGuildApplyJoin, IGuildMutual
                     applyInfoList.Clear();
                 }
 
-                var num = applyInfoList.Count;
+                var countBefore = applyInfoList.Count;
                 for (int i = 0; i < _guildQueryRecommendListOk._guild_infos.Count; i++)
                 {
                     GuildSpecificInfo info =
@@ -781,7 +781,7 @@ public class GuildModel : IGuildData, IGuildCreat, IGuildApplyJoin, IGuildMutual
 
                 // The number of rows this page added. For example, 10 entries before and 15 after
                 // gives 5. After a refresh it equals the page size.
-                newRecommendNum = applyInfoList.Count - num;
+                newRecommendNum = applyInfoList.Count - countBefore;
 
                 queryGuildApplyListCallBack?.Invoke(true);
                 break;

@@ -102,20 +102,20 @@ public class GuildOperationBiz : CatBizBase
 			Singleton<ItemManager>.Instance.PopupGoodPurchaseTip(ItemType.Diamond);
 			return false;
 		}
-		bool flag = myGuildMemberInfo.CanChangeBaseInfo();
-		int num = StringUtil.CalculateStringByteLength(_guildName);
+		bool canModify = myGuildMemberInfo.CanChangeBaseInfo();
+		int nameByteLength = StringUtil.CalculateStringByteLength(_guildName);
 		// The length is counted in bytes, not characters, and both limits are inclusive.
-		if (num > Singleton<GeneralDefine>.Instance.GuildNameByteMaxLimit || Singleton<GeneralDefine>.Instance.GuildNameByteMinLimit > num)
+		if (nameByteLength > Singleton<GeneralDefine>.Instance.GuildNameByteMaxLimit || Singleton<GeneralDefine>.Instance.GuildNameByteMinLimit > nameByteLength)
 		{
 			GameMessage.TipsMessage(GameMessage.GetLang("GuildNameLengthError"));
-			flag = false;
+			canModify = false;
 		}
 		if (StringUtil.IsInBlockedWords(_guildName))
 		{
 			GameMessage.TipsMessage(GameMessage.GetLang("GuildNameInvalidate"));
-			flag = false;
+			canModify = false;
 		}
-		return flag;
+		return canModify;
 	}
 
 	/// <summary>

@@ -3493,12 +3493,12 @@ public class HeroModule
             if (Singleton<CurrencyMgr>.Instance.GoldCount.Value < refug.costGold)
                 return false;
 
-            int num = 0;
+            int ownedCount = 0;
             for (int i = 0; i < refug.costItemList.Count; i++)
             {
-                num = Singleton<ItemManager>.Instance.GetItemNum(refug.costItemList[i]);
+                ownedCount = Singleton<ItemManager>.Instance.GetItemNum(refug.costItemList[i]);
 
-                if (num < refug.costItemNum[i])
+                if (ownedCount < refug.costItemNum[i])
                     return false;
             }
             return true;
