@@ -217,8 +217,7 @@ public class GuildMutualHelpBiz : CatBizBase
 	{
 		if (this.RefreshDonateHeroShard != null)
 		{
-			MutualHelpHero obj = new MutualHelpHero(0);
-			this.RefreshDonateHeroShard(obj);
+			this.RefreshDonateHeroShard(new MutualHelpHero(0));
 		}
 	}
 
