@@ -92,11 +92,11 @@ public class Img_HeroIconControl : MonoBehaviour
             }
             else
             {
-                RefExp refExp2 = RefExp.GetRefData(boHero.level.Value);
-                beginEXP = (float)boHero.exp.Value / (float)refExp2.ActorExp;
+                RefExp refBeginExp = RefExp.GetRefData(boHero.level.Value);
+                beginEXP = (float)boHero.exp.Value / (float)refBeginExp.ActorExp;
 
-                RefExp refExp3 = RefExp.GetRefData(_heroInfo._level);
-                endEXP = (float)_heroInfo._exp / refExp3.ActorExp;
+                RefExp refEndExp = RefExp.GetRefData(_heroInfo._level);
+                endEXP = (float)_heroInfo._exp / refEndExp.ActorExp;
 
                 // Adds each crossed level's requirement, and adds 1 to endEXP per level-up, so
                 // endEXP may exceed 1 and the bar wraps once per level gained.
