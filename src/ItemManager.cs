@@ -712,8 +712,7 @@ public class ItemManager : Singleton<ItemManager>
     public ItemStack GetCompoundItemID()
     {
         Item _item = new Item(CompoundItemID);
-        ItemStack _item1 = new ItemStack(CompoundItemNum, _item);
-        return _item1;
+        return new ItemStack(CompoundItemNum, _item);
     }
 
 
