@@ -363,12 +363,12 @@ public static class GameMessage
                     }
                     else
                     {
-                        RefActor temp = RefActor.GetRefData(int.Parse(protectStr[0]));
+                        RefActor protectActor = RefActor.GetRefData(int.Parse(protectStr[0]));
                         // Only this branch checks for a missing actor; elsewhere a missing row
                         // throws and ends in the catch.
-                        if (temp != null && temp.Name != null)
+                        if (protectActor != null && protectActor.Name != null)
                         {
-                            result = GetLang("StageStarRatingTypeProtectTargetHP_OutSide", GetLang(temp.Name), int.Parse(protectStr[1]));
+                            result = GetLang("StageStarRatingTypeProtectTargetHP_OutSide", GetLang(protectActor.Name), int.Parse(protectStr[1]));
                         }
                     }
                     break;

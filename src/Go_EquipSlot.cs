@@ -85,11 +85,11 @@ public class Go_EquipSlot : MonoBehaviour
             // The icon starts large and is tweened down to 0.8 by AnimEffect.
             imgItemIcon.gameObject.transform.localScale = new Vector3(1.5f, 1.5f, 0);
             AnimEffect();
-            var tmp = RefEquipUpgrade.GetRefData(ItemManager.Instance.NextStar, ItemManager.Instance.NextPphase);
+            var refUpgrade = RefEquipUpgrade.GetRefData(ItemManager.Instance.NextStar, ItemManager.Instance.NextPphase);
             // Stone ids map to SuccessRate indexes by subtracting 16. For example, id 16 maps to
             // index 0 and id 18 to index 2. The rate comes from the upgrade row for the next star
             // and phase.
-            ItemManager.Instance.StarFate.Value += tmp.SuccessRate[_SlotItemID - 16];
+            ItemManager.Instance.StarFate.Value += refUpgrade.SuccessRate[_SlotItemID - 16];
         }         
     }
 

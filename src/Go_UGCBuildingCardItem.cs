@@ -222,8 +222,8 @@ public class Go_UGCBuildingCardItem : MonoBehaviour,IPointerClickHandler
         Go_CardItem.SetActive(false);
         Go_TrapItem.SetActive(true);
 
-        RefUGCTrap temp = _iteminfo.GetRefData();
-        RefIcon.SetSprite(Img_TrapBuilding,temp.trapIcon);
+        RefUGCTrap refTrap = _iteminfo.GetRefData();
+        RefIcon.SetSprite(Img_TrapBuilding,refTrap.trapIcon);
 
         Txt_TrapLevel.gameObject.SetActive(Iteminfo.IsActive());
         Img_TrapLevelBg.gameObject.SetActive(Iteminfo.IsActive());

@@ -110,10 +110,10 @@ public class Go_UniqueItem : MonoBehaviour
         star = _star; 
         itemID = _itemID;
         itemcost = _itemConst;
-        RefUniformItem temp = RefUniformItem.GetRefdata(_itemID);
-        RefIcon.SetSprite(Img_Icon, temp.Icon);
-        RefIcon.SetSprite(Img_Bg, string.Format("equipQualityBG_{0}", temp.Quality));
-        RefIcon.SetSprite(Img_Frame, string.Format("equipQualityFrame_{0}", temp.Quality));
+        RefUniformItem refItem = RefUniformItem.GetRefdata(_itemID);
+        RefIcon.SetSprite(Img_Icon, refItem.Icon);
+        RefIcon.SetSprite(Img_Bg, string.Format("equipQualityBG_{0}", refItem.Quality));
+        RefIcon.SetSprite(Img_Frame, string.Format("equipQualityFrame_{0}", refItem.Quality));
   
         var Count = ItemManager.Instance.GetItemNum(_itemID);
 

@@ -70,15 +70,15 @@ public class Go_UnlockItem : MonoBehaviour
 
     public void InitInfo(int _costID, int _costNum)
     {
-        RefUniformItem temp = RefUniformItem.GetRefdata(_costID);
-        RefIcon.SetSprite(Img_Icon,temp.Icon);
-        RefIcon.SetSprite(Img_Bg, string.Format("equipQualityBG_{0}", temp.Quality));
-        RefIcon.SetSprite(Img_Frame, string.Format("equipQualityFrame_{0}", temp.Quality));
+        RefUniformItem refItem = RefUniformItem.GetRefdata(_costID);
+        RefIcon.SetSprite(Img_Icon,refItem.Icon);
+        RefIcon.SetSprite(Img_Bg, string.Format("equipQualityBG_{0}", refItem.Quality));
+        RefIcon.SetSprite(Img_Frame, string.Format("equipQualityFrame_{0}", refItem.Quality));
         // Green only once owned covers the cost; CostID is taken from the config row rather than
         // the argument.
-        Txt_Num.color = _costNum <= ItemManager.Instance.GetItemNum(temp.ItemID) ? Color.green : Color.red;
-        Txt_Num.text = string.Format("{0}/{1}", ItemManager.Instance.GetItemNum(temp.ItemID), _costNum);
-        CostID = temp.ItemID;
+        Txt_Num.color = _costNum <= ItemManager.Instance.GetItemNum(refItem.ItemID) ? Color.green : Color.red;
+        Txt_Num.text = string.Format("{0}/{1}", ItemManager.Instance.GetItemNum(refItem.ItemID), _costNum);
+        CostID = refItem.ItemID;
         CostNum = _costNum;
     }
     
