@@ -426,8 +426,8 @@ public class GameGuideManager : Singleton<GameGuideManager>
         // Ids outside the 256 bit range count as unfinished instead of throwing.
         if (xnnum >= 0 && xnnum < steps.Length)
         {
-            var temp = steps[xnnum];
-            bool result = ((temp >> hxnum & 1) == 1);
+            var stepBits = steps[xnnum];
+            bool result = ((stepBits >> hxnum & 1) == 1);
             return result;
         }
         return false;

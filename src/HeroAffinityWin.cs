@@ -176,11 +176,11 @@ public class HeroAffinityWin : UIBaseWindow, IEscapeClickHandler
 
                     Txt_BaseValue.text = string.Format(GameMessage.GetLang("heroBasisAttribute"), GameMessage.GetLang(refData.attributeType.ToString()), tempValue);
 
-                    float tempValue1 = refData.LvFix * 100f;
+                    float lvFixPercent = refData.LvFix * 100f;
                     // The next value adds one LvFix step to the already truncated current percent,
                     // so rounding can differ from computing s + 1 directly.
-                    int tempValue2 = tempValue + (int)tempValue1;
-                    Txt_NextValue.text = string.Format(GameMessage.GetLang("heroBasisAttribute"), GameMessage.GetLang(refData.attributeType.ToString()), tempValue2);
+                    int nextValue = tempValue + (int)lvFixPercent;
+                    Txt_NextValue.text = string.Format(GameMessage.GetLang("heroBasisAttribute"), GameMessage.GetLang(refData.attributeType.ToString()), nextValue);
 
                     for (int i = 0; i < Txt_LevelUPConditionsList.Length; i++)
                     {
@@ -274,9 +274,9 @@ public class HeroAffinityWin : UIBaseWindow, IEscapeClickHandler
 
                     Txt_BaseValue.text = string.Format(GameMessage.GetLang("heroBasisAttribute"), GameMessage.GetLang(refData.attributeType.ToString()), tempValue);
 
-                    float tempValue1 = refData.LvFix * 100f;
-                    int tempValue2 = tempValue + (int)tempValue1;
-                    Txt_NextValue.text = string.Format(GameMessage.GetLang("heroBasisAttribute"), GameMessage.GetLang(refData.attributeType.ToString()), tempValue2);
+                    float lvFixPercent = refData.LvFix * 100f;
+                    int nextValue = tempValue + (int)lvFixPercent;
+                    Txt_NextValue.text = string.Format(GameMessage.GetLang("heroBasisAttribute"), GameMessage.GetLang(refData.attributeType.ToString()), nextValue);
 
                     for (int i = 0; i < Txt_LevelUPConditionsList.Length; i++)
                     {

@@ -275,15 +275,15 @@ public class HeroEquip : ItemStack
 
         int[] _turnValArr = new int[] { 36, 37, 38, 39 };
 
-        bool _tmpBool = false;
+        bool _canUpgrade = false;
         // Any one of the listed items in stock is enough; otherwise a pyx equipment of the same
         // quality in the backpack counts.
         for (int i = _turnValArr.Length - 1; i >= 0; i--)
         {
             if (Singleton<ItemManager>.Instance.GetItemNum(_turnValArr[i]) > 0)
             {
-                _tmpBool = true;
-                return _tmpBool;
+                _canUpgrade = true;
+                return _canUpgrade;
             }
         }
 
@@ -291,10 +291,10 @@ public class HeroEquip : ItemStack
 
         if (_heroEquipList.Count > 0)
         {
-            _tmpBool = true;
-            return _tmpBool;
+            _canUpgrade = true;
+            return _canUpgrade;
         }
-        return _tmpBool;
+        return _canUpgrade;
     }
 
     public bool CheckequipUpStar()

@@ -4145,10 +4145,10 @@ public class HeroModule
                 return;
             }
 
-            int temp = dataHero.ShardCount.Value - _value;
-            if (temp < 0)
-                temp = 0;
-            dataHero.ShardCount.Value = temp;
+            int remainShard = dataHero.ShardCount.Value - _value;
+            if (remainShard < 0)
+                remainShard = 0;
+            dataHero.ShardCount.Value = remainShard;
         }
         public static int GetComboId(int id1, int id2, int id3)
         {
