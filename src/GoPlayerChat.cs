@@ -147,11 +147,11 @@ public class GoPlayerChat : InfiniteItem
                 string str = _content.Substring(LineIndex, i - LineIndex);
                 // A '<' in the line being closed may open an emoticon tag that runs past the break
                 // point.
-                int tempstr = str.LastIndexOf("<");
+                int faceStart = str.LastIndexOf("<");
                 int faceIndex = 0;
-                if (tempstr != -1)
+                if (faceStart != -1)
                 {
-                    tempstr = tempstr + LineIndex;
+                    faceStart = faceStart + LineIndex;
 
 
                     string faceTempStr = _content.Substring(i);
@@ -162,7 +162,7 @@ public class GoPlayerChat : InfiniteItem
                         // whole string, just past the tag.
                         faceIndex += i + 1;
 
-                        isface = IsFaceStr(_content.Substring(tempstr, faceIndex - tempstr));
+                        isface = IsFaceStr(_content.Substring(faceStart, faceIndex - faceStart));
                         if (isface)
                         {
                             str = _content.Substring(LineIndex, faceIndex - LineIndex);

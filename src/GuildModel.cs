@@ -1750,11 +1750,11 @@ public class GuildModel : IGuildData, IGuildCreat, IGuildApplyJoin, IGuildMutual
                 herohelpCDtime = (int) _guildQueryHeroShardHelpListOk._request_help_seconds_left;
                 for (int i = 0; i < _guildQueryHeroShardHelpListOk._help_list.Count; i++)
                 {
-                    MutualHelpHero _heroID = new MutualHelpHero(_guildQueryHeroShardHelpListOk._help_list[i]);
-                    mutualHelpHeroList.Add(_heroID);
-                    if (_heroID.playID == Singleton<CharacterMgr>.Instance.PlayerId.Value)
+                    MutualHelpHero _mutualHelpHero = new MutualHelpHero(_guildQueryHeroShardHelpListOk._help_list[i]);
+                    mutualHelpHeroList.Add(_mutualHelpHero);
+                    if (_mutualHelpHero.playID == Singleton<CharacterMgr>.Instance.PlayerId.Value)
                     {
-                        HelpHeroSelfID = _heroID;
+                        HelpHeroSelfID = _mutualHelpHero;
                     }
                 }
 
