@@ -432,8 +432,7 @@ public class GuildStage : DungeonStage
             m_NameGoPool.DirectCreate(go);
         }
 
-        GameObject outGo = m_NameGoPool.Get();
-        return outGo;
+        return m_NameGoPool.Get();
     }
 
     //释放

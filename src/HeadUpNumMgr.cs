@@ -21,8 +21,7 @@ public class HeadUpNumMgr
         List<HeadUpNum> preObj = new List<HeadUpNum>();
         for (int i = 0; i < _count; i++)
         {
-            HeadUpNum num = GetHeadUpNumController();
-            preObj.Add(num);
+            preObj.Add(GetHeadUpNumController());
         }
         for (int i = 0; i < _count; i++)
         {

@@ -110,8 +110,7 @@ public class HeroBreakBiz : CatBizBase
     /// </summary>
     public int QueryHeroAttributeValue(ActorPropertyType _type)
     {
-        int value = HeroModule.BizHero.GetProperty(HeroId, _type);
-        return value;
+        return HeroModule.BizHero.GetProperty(HeroId, _type);
     }
 
     /// <summary>
@@ -119,8 +118,7 @@ public class HeroBreakBiz : CatBizBase
     /// </summary>
     public int QueryHeroBasicAttribute(ActorPropertyType _type)
     {
-        var value = HeroModule.BizHero.GetBasicProperty(HeroId, _type);
-        return value;
+        return HeroModule.BizHero.GetBasicProperty(HeroId, _type);
     }
     #endregion
 

@@ -2959,8 +2959,7 @@ public class HeroModule
 
         public static int GetHeroPower(int index)
         {
-            int _value = HeroPersistent.HeroDict[HeroPersistent.HeroList[index]].FightPower.Value;
-            return _value;          
+            return HeroPersistent.HeroDict[HeroPersistent.HeroList[index]].FightPower.Value;
         }
 
         public static int GetTopThreeHeroTotalCombatPower()

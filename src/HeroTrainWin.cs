@@ -244,8 +244,7 @@ public class HeroTrainWin : UIBaseWindow, IEscapeClickHandler
         }
         else
         {
-            var result = new HeroTrainResultData(resultString);
-            OnTrainResultCallBack(result);
+            OnTrainResultCallBack(new HeroTrainResultData(resultString));
         }
     }
 
@@ -359,8 +358,7 @@ public class HeroTrainWin : UIBaseWindow, IEscapeClickHandler
         }
         else
         {
-            var result = new HeroTrainResultData(resultString);
-            OnTrainResultCallBack(result);
+            OnTrainResultCallBack(new HeroTrainResultData(resultString));
         }
     }
 
