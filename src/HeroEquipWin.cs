@@ -121,7 +121,7 @@ public class HeroEquipWin : UIBaseWindow
     /// The new hero id is ignored; any change just closes every open slot menu, so no menu stays
     /// open for the previous hero.
     /// </summary>
-    private void OnCurrentHeroChange(int obj)
+    private void OnCurrentHeroChange(int _heroId)
     {
 
         for (int i = 0; i < Equip.Length; i++)
