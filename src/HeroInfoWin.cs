@@ -456,8 +456,8 @@ public class HeroInfoWin : UIBaseWindow, IEscapeClickHandler
                 {
                     // Slots 4 and 5 are judged by the Pyx upgrade and break checks. All other
                     // slots use the upgrade, refine, star and glyph checks.
-                    if (heroEquipSlot.Equip.Value.refEquipData.Slot == 4 ||
-                        heroEquipSlot.Equip.Value.refEquipData.Slot == 5)
+                    if (heroEquipSlot.Equip.Value.refEquipData.Slot == (int)EquipmentType.Pyx01 ||
+                        heroEquipSlot.Equip.Value.refEquipData.Slot == (int)EquipmentType.Pyx02)
                     {
                         if (heroEquipSlot.Equip.Value.CheckPyxCanUpgrade() ||
                             heroEquipSlot.Equip.Value.CheckPyxCanBreak())

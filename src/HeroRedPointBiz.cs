@@ -532,7 +532,7 @@ public class HeroRedPoint
         {
             // Slot values 4 and 5 use the pyx upgrade and break checks; all other slots use the
             // regular equipment checks.
-            if (_slot.Equip.Value.refEquipData.Slot == 4 || _slot.Equip.Value.refEquipData.Slot == 5)
+            if (_slot.Equip.Value.refEquipData.Slot == (int)EquipmentType.Pyx01 || _slot.Equip.Value.refEquipData.Slot == (int)EquipmentType.Pyx02)
             {
                 if (_slot.Equip.Value.CheckPyxCanUpgrade() || _slot.Equip.Value.CheckPyxCanBreak())
                 {
