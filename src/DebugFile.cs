@@ -62,7 +62,7 @@ public class DebugFile : MonoBehaviour
 			LocalSave.SaveFile(LocalSave.GetLocalPath() + "Test.txt", System.Text.Encoding.Default.GetBytes(toWrite));
 		}
 
-		defaultY += (int)defaultHeight;
+		defaultY += defaultHeight;
 		GUI.Label(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), "readed::");
 		defaultY += defaultHeight;
 		GUI.Label(new Rect(defaultX - 200, defaultY, defaultWidth, defaultHeight), readed);
@@ -75,14 +75,14 @@ public class DebugFile : MonoBehaviour
 		defaultY += defaultHeight;
 
 		GUI.Label(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), "streamingAssetsPath");
-		defaultY += (int)defaultHeight;
+		defaultY += defaultHeight;
 		GUI.Label(new Rect(defaultX - 200, defaultY, 350, defaultHeight), Application.streamingAssetsPath);
 		defaultY += defaultHeight;
 
 		GUI.Label(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), "dataPath");
-		defaultY += (int)defaultHeight;
+		defaultY += defaultHeight;
 		GUI.Label(new Rect(defaultX - 200, defaultY, 350, defaultHeight), Application.dataPath);
-		defaultY += (int)defaultHeight;
+		defaultY += defaultHeight;
 
 		if (GUI.Button(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), "Load File"))
 		{

@@ -34,27 +34,27 @@ public class DebugLang : MonoBehaviour
 
             isOpen = false;
         }
-        defaultY += (int)defaultHeight;
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
+        defaultY += defaultHeight;
 
         if (GUI.Button(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), "Create Sound"))
         {
         }
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX, defaultY, defaultWidth * 1, defaultHeight), "SoundName: ");
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
 
         // Text fields sit 40 pixels right of the label column, one row below their label.
         soundName = GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth * 1, defaultHeight), soundName);
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX, defaultY, defaultWidth * 1, defaultHeight), "effectName: ");
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
 
         effectName = GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth * 1, defaultHeight), effectName);
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         if (GUI.Button(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), "Play"))
         {
             // Only soundName is passed; effectName is edited but not used here.

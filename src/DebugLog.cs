@@ -133,19 +133,19 @@ public class DebugLog : MonoBehaviour
 
             isOpen = false;
         }
-        defaultY += (int)defaultHeight;
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
+        defaultY += defaultHeight;
         UseLog = GUI.Toggle(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), UseLog, "Use Log");
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         Render_Debug = GUI.Toggle(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), Render_Debug, "Log");
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         Render_Warning = GUI.Toggle(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), Render_Warning, "Warning");
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         Render_Error = GUI.Toggle(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), Render_Error, "Error");
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         IsShowRedPointLog = GUI.Toggle(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), IsShowRedPointLog, "IsShowRedPointLog");
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
 
         GUILayout.BeginHorizontal();
         // Left padding places the 400-wide scroll box so it ends at the toggle column.

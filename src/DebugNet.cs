@@ -73,23 +73,23 @@ public class DebugNet : MonoBehaviour
         }
 
 
-        defaultY += (int)defaultHeight;
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
+        defaultY += defaultHeight;
 
         Warning_Recv = GUI.Toggle(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), Warning_Recv, "Warning_Recv");
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
 
         Warning_Send = GUI.Toggle(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), Warning_Send, "Warning_Send");
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
 
         tempIp = GUI.TextField(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), tempIp);
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
 
         tempPo = GUI.TextField(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), tempPo);
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
 
         tempAccName = GUI.TextField(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), tempAccName);
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
 
         if (GUI.Button(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), "QuickLogin"))
         {
@@ -111,14 +111,14 @@ public class DebugNet : MonoBehaviour
                 LogicSession.Instance.AccLogin(1, tempAccName, "123");
             });
         }
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
 
         if (GUI.Button(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), "DissConnect"))
         {
             FightSession.Instance.Destroy();
             LogicSession.Instance.Destroy();
         }
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
 
         // The environment choice is kept as marker files in the local path. Writing one one-byte
         // file and deleting the other leaves at most one marker present.
@@ -127,7 +127,7 @@ public class DebugNet : MonoBehaviour
             LocalSave.DeleteFile(LocalSave.GetLocalPath() + "test.server");
             LocalSave.SaveFile(LocalSave.GetLocalPath() + "mivito.server", new byte[1]{1});
         }
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         if (GUI.Button(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), "设置为外网环境"))
         {
             // Removing both markers leaves neither present, which this button uses for the
@@ -135,7 +135,7 @@ public class DebugNet : MonoBehaviour
             LocalSave.DeleteFile(LocalSave.GetLocalPath() + "test.server");
             LocalSave.DeleteFile(LocalSave.GetLocalPath() + "mivito.server");
         }
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         if (GUI.Button(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), "设置为测试服环境"))
         {
             // The internal marker is deleted first so only the test marker remains.
@@ -143,7 +143,7 @@ public class DebugNet : MonoBehaviour
             LocalSave.SaveFile(LocalSave.GetLocalPath() + "test.server", new byte[1] { 1 });
         }
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         // The toggle shows the inverse of OpenPHPSignLogin: checked means the PHP sign login is
         // skipped, so the value is negated both when read and when stored.
         ThirdPlatformManager.OpenPHPSignLogin = !GUI.Toggle(new Rect(defaultX, defaultY, defaultWidth, defaultHeight), !ThirdPlatformManager.OpenPHPSignLogin, "跳过PHP登录验证");
@@ -155,69 +155,69 @@ public class DebugNet : MonoBehaviour
         defaultWidth = 150;
         defaultHeight = 40 * Screen.height / 640;
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         // The environment number is shown with its legend: 0 external, 1 internal, 2 test server.
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth + 200, defaultHeight), "游戏运行环境：" + ThirdPlatformConfig.PHPServerType + " [0:外网 1:内网 2:测试服]");
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "用户ID:");
         // TextField return values are discarded, so typing here never changes the shown values;
         // these fields only display them.
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.AccountID.ToString());
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "角色ID:");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.PlayerID.ToString());
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "角色名:");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.PlayerName);
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "角色等级:");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.PlayerLevel.ToString());
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "服务器ID:");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.ServerID);
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "服务器名字:");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.ServerName);
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "服务器IP:");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.ServerIP);
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "服务器端口:");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.ServerPoint);
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "游戏ID:");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.ThirdPlatform_GameID.ToString());
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "平台ID:");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.ThirdPlatform_PlatformID.ToString());
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "运营商名字:");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.ThirdPlatform_Carrier);
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "渠道名字:");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.ThirdPlatform_Channel);
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "PHP请求地址");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL);
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "客户端版本号");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), Config.GetConfig().version);
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "资源下载地址");
         GUI.TextField(new Rect(defaultX + 40, defaultY, defaultWidth, defaultHeight), DebugAsset.Asset_Url);
 
@@ -227,7 +227,7 @@ public class DebugNet : MonoBehaviour
         defaultWidth = 150;
         defaultHeight = 40 * Screen.height / 640;
 
-        defaultY += (int)defaultHeight;
+        defaultY += defaultHeight;
         GUI.Label(new Rect(defaultX - 45, defaultY, defaultWidth, defaultHeight), "跳转地址");
         // In debug mode with the test jump flag on, the test URL is shown, falling back to the
         // configured URL when it is null or empty.
