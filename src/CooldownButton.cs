@@ -355,8 +355,8 @@ public class CooldownButton : Button
 			if (curCoolDown != hero.ActorData.Properties.CoolDown)
 			{
 				float oldCDTime = _timeCD - leftTime;
-				_timeCD = _timeCD / (1f - (float)((float)curCoolDown / 10000f)) * (1f - (float)((float)hero.ActorData.Properties.CoolDown / 10000f));
-				leftTime = leftTime / (1f - (float)((float)curCoolDown / 10000f)) * (1f - (float)((float)hero.ActorData.Properties.CoolDown / 10000f));
+				_timeCD = _timeCD / (1f - ((float)curCoolDown / 10000f)) * (1f - ((float)hero.ActorData.Properties.CoolDown / 10000f));
+				leftTime = leftTime / (1f - ((float)curCoolDown / 10000f)) * (1f - ((float)hero.ActorData.Properties.CoolDown / 10000f));
 				curCoolDown = hero.ActorData.Properties.CoolDown;
 				for (int i = 0; i < moboSkillIds.Count; i++)
 				{

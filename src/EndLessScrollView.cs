@@ -77,7 +77,7 @@ public class EndLessScrollView : MonoBehaviour, IDragHandler, IBeginDragHandler,
         if (this.slideType == SlideType.VERTICAL)
         {
             //大于0，上滑，小于0，下滑
-            this.curMouseY = (float)this.uicamera.ScreenToWorldPoint(Input.mousePosition).y;
+            this.curMouseY = this.uicamera.ScreenToWorldPoint(Input.mousePosition).y;
             this.mouseOffsetY = this.curMouseY - this.lastMouseY;
             if (this.mouseOffsetY > 0f)
             {
@@ -114,7 +114,7 @@ public class EndLessScrollView : MonoBehaviour, IDragHandler, IBeginDragHandler,
         else if (this.slideType == SlideType.HORIZONTAL)
         {
             //小于0，左滑，大于0，右滑
-            this.curMouseX = (float)this.uicamera.ScreenToWorldPoint(Input.mousePosition).x;
+            this.curMouseX = this.uicamera.ScreenToWorldPoint(Input.mousePosition).x;
             this.mouseOffsetX = this.curMouseX - this.lastMouseX;
             if (this.mouseOffsetX < 0f)
             {

@@ -178,8 +178,8 @@ using System.Collections.Generic;
             {
 
                   
-                    txtAttrNames[i].text = _equip.refEquipData.GetBasePropertyName((int)i);
-                    HikeupString[i] = _equip.refEquipData.GetBasePropertyName((int)i);
+                    txtAttrNames[i].text = _equip.refEquipData.GetBasePropertyName(i);
+                    HikeupString[i] = _equip.refEquipData.GetBasePropertyName(i);
                     int attrValue = (int)_equip.refEquipData.GetBasePropertyValue(i, _equip.EnchantLvl.Value, _equip.RefineLv.Value, _equip.StarLv.Value,_equip.StarPhase.Value, _equip.UnlockSlotLevel);
                     txtAttrValues[i].text = string.Format( "+{0}", attrValue);
                     txtAttrValuesAfter[i].gameObject.SetActive(!(_equip.StarLv.Value == Singleton<GeneralDefine>.Instance.MaxEquStar));//装备等级打到最大 不显示下个镶嵌属性
