@@ -107,8 +107,7 @@ public class CatMathUtil
     {
         Quaternion rotation = Quaternion.Euler(0, angle, 0) * target.rotation;
         Vector3 point = Vector3.forward * Distance;
-        Vector3 point2 = rotation * point + target.position;
-        return point2;
+        return rotation * point + target.position;
     }
 
     /// <summary>
@@ -119,8 +118,7 @@ public class CatMathUtil
     {
         Quaternion r = Quaternion.Euler(0, angle, 0) * rotation;
         Vector3 v3P = r * Vector3.forward * Distance;
-        Vector3 point2 = v3P + pos;
-        return point2;
+        return v3P + pos;
     }
 
     /// <summary>

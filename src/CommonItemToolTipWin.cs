@@ -182,8 +182,7 @@ public class CommonItemToolTipWin : UIBaseWindow
         }
         // Acquire shows only when the item is neither usable nor a combinable shard, so Acquire
         // and Combine are never shown together.
-        bool flag = !uniformData.Useable && !isShardAndAcquire;
-        if (flag)
+        if (!uniformData.Useable && !isShardAndAcquire)
         {
             btnAcquire.gameObject.SetActive(true);
             btnCompound.gameObject.SetActive(false);

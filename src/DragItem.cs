@@ -32,8 +32,7 @@ public class DragItem : MonoBehaviour, IPointerClickHandler, IEventSystemHandler
         {
             if (base.transform.parent != null)
             {
-                DragItemContainer component = base.transform.parent.GetComponent<DragItemContainer>();
-                return component;
+                return base.transform.parent.GetComponent<DragItemContainer>();
             }
             return null;
         }

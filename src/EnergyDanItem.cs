@@ -44,8 +44,7 @@ public class EnergyDanItem : Item, IItemUseNumLimit, IItemUse
                 int curAddEnergy = 0;
                 for(int i=0;i<otherItemList.Count;i++)
                 {
-                    int num = (int)otherItemList[i]._quantity;
-                    curAddEnergy += num;
+                    curAddEnergy += (int)otherItemList[i]._quantity;
                 }
                 MsgSender.SendMsg(SendType.ResourceBuyReturn);
                 GameMessage.TipsMessage(string.Format(RefLanguage.GetLanguage("EnergyDanUseSuccess").Content, curAddEnergy));
