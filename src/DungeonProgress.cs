@@ -337,9 +337,9 @@ public class DungeonProgress
         string[] PhaseDate = triggerData.RefreshMonsterDate.Split('/'); //获取所有波次出怪信息
         string[] FieldDate = PhaseDate[_PhaseID].Split(';'); //获取该波次出怪信息
         string[] arrUnits = FieldDate[2].Split(',');
-        int num = int.Parse(FieldDate[1]); //该波次出怪总数
+        int monsterCount = int.Parse(FieldDate[1]); //该波次出怪总数
         MonsterMinValue = int.Parse(FieldDate[0]); //最小剩余怪物计数
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < monsterCount; i++)
         {
             //出怪
             if (!triggerData.IsDelayRefreshMonster)
@@ -363,7 +363,7 @@ public class DungeonProgress
         string[] phaseData1 = triggerData.RefreshMonsterDate1.Split('/');//获取所有波次出怪信息
         string[] fieldData1 = phaseData1[_PhaseID].Split(';'); //获取该波次出怪信息
 
-        int num = 0;
+        int monsterCount = 0;
         int groupId = int.Parse(fieldData1[1]);
 
         List<int> unitIdList = new List<int>();
@@ -372,11 +372,11 @@ public class DungeonProgress
             if (UnitData.GetRefData(triggerData.Units[j]).GroupId == groupId)
             {
                 unitIdList.Add(triggerData.Units[j]);
-                ++num;
+                ++monsterCount;
             }
         }
         MonsterMinValue = int.Parse(fieldData1[0]); //最小剩余怪物计数
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < monsterCount; i++)
         {
             //出怪
             if (triggerData.IsDelayRefreshMonster)
@@ -477,14 +477,14 @@ public class DungeonProgress
         string[] fieldData = triggerData.CompleteArguments.Split(';'); //获取通关条件参数
         string[] actorTypeArray = fieldData[2].Split(',');  //获取相应Actor列表
 
-        int num = int.Parse(fieldData[0]); //特定Actor怪物数目
+        int requiredDeadCount = int.Parse(fieldData[0]); //特定Actor怪物数目
         int actorTypeNum = int.Parse(fieldData[1]); //能判定通过该副本进程可能的Actor类别
         int totalDeadCount = 0;
         for (int i = 0; i < actorTypeNum; i++)
         {
             totalDeadCount += GetSpecifiedMonsterDeadCount(int.Parse(actorTypeArray[i]));
         }
-        if (totalDeadCount >= num)
+        if (totalDeadCount >= requiredDeadCount)
         {
             result = true;
         }

@@ -811,25 +811,25 @@ public class DungeonStage : Stage
         {
             int id = stageData.doorIds[i];
             DoorData doorrefdata = DoorData.GetRefData(id);
-            GameObject gameObject = (GameObject)Instantiate(Singleton<LocalAssetMgr>.Instance.Load_SceneDoor(doorrefdata.Prefab));
-            if (gameObject == null)
+            GameObject doorGO = (GameObject)Instantiate(Singleton<LocalAssetMgr>.Instance.Load_SceneDoor(doorrefdata.Prefab));
+            if (doorGO == null)
             {
                 CatDebugger.LogError("no this air wall prefab is -> " + doorrefdata.Prefab);
                 continue;
             }
 
-            gameObject.transform.localPosition = doorrefdata.Position;
-            gameObject.transform.localScale = doorrefdata.Scale;
-            gameObject.transform.localEulerAngles = doorrefdata.EulerAngles;
+            doorGO.transform.localPosition = doorrefdata.Position;
+            doorGO.transform.localScale = doorrefdata.Scale;
+            doorGO.transform.localEulerAngles = doorrefdata.EulerAngles;
 
-            Door t_script = gameObject.transform.GetComponent<Door>();
+            Door t_script = doorGO.transform.GetComponent<Door>();
 
             if (t_script != null && !DoorDic.ContainsKey(id))
             {
                 DoorDic.Add(id, t_script);
 
                 t_script.SetIsDeleteCollider(doorrefdata.DeleteColliderAfterOpen);
-                t_script.SatScale(gameObject.transform.localScale);
+                t_script.SatScale(doorGO.transform.localScale);
                 t_script.SetIsAirDoor(doorrefdata.IsAirDoor);
                 // The initial open or closed state is applied with the Complete variants, which
                 // set the final state without the open or close animation.
@@ -892,15 +892,15 @@ public class DungeonStage : Stage
         }
         if (t_refActor.ActorType == EActorType.Breakable)
         {
-            GameObject gameObject = Singleton<LocalAssetMgr>.Instance.Load_Breakable("Breakable_" + t_refActor.ModelId.ToString());
+            GameObject breakableGO = Singleton<LocalAssetMgr>.Instance.Load_Breakable("Breakable_" + t_refActor.ModelId.ToString());
 
-            if (gameObject != null)
+            if (breakableGO != null)
             {
-                gameObject.transform.position = data.Position;
-                gameObject.transform.rotation = Quaternion.Euler(data.EulerAngles);
+                breakableGO.transform.position = data.Position;
+                breakableGO.transform.rotation = Quaternion.Euler(data.EulerAngles);
 
-                gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x * data.ScaleMultiple, gameObject.transform.localScale.y * data.ScaleMultiple, gameObject.transform.localScale.z * data.ScaleMultiple);
-                var breakableAttackedDeal = gameObject.GetComponent<BreakableAttackedDeal>();
+                breakableGO.transform.localScale = new Vector3(breakableGO.transform.localScale.x * data.ScaleMultiple, breakableGO.transform.localScale.y * data.ScaleMultiple, breakableGO.transform.localScale.z * data.ScaleMultiple);
+                var breakableAttackedDeal = breakableGO.GetComponent<BreakableAttackedDeal>();
                 if (breakableAttackedDeal != null)
                 {
                     breakableAttackedDeal.DropId = data.DropIDs.ToArray();
@@ -910,7 +910,7 @@ public class DungeonStage : Stage
                     breakableAttackedDeal.BreakableRefreshMobId = data.BreakableRefreshMobId;
                     // A MovingObject is added so the breakable takes part in path finding and
                     // collision like actors do.
-                    var com = UGUITool.AddMissingComponent<PF.MovingObject>(gameObject);
+                    var com = UGUITool.AddMissingComponent<PF.MovingObject>(breakableGO);
                     breakableAttackedDeal.mo = com;
                     breakableList.Add(breakableAttackedDeal);
                 }
