@@ -96,12 +96,12 @@ public class BuildingStationWin : UIBaseWindow
         /// </summary>
         public bool TryGetPointShowQueue(out Queue<PointGetShow> _pointShowQueue)
         {
-            bool flag = false;
+            bool changed = false;
 
             // 添加前和添加后的积分没有变化，则直接返回不添加队列
             if (originalPoint == updatedPoint && originalLevel == updatedLevel)
             {
-                flag = false;
+                changed = false;
                 _pointShowQueue = null;
             }
             else
@@ -134,10 +134,10 @@ public class BuildingStationWin : UIBaseWindow
                     level++;
                 } while (level <= updatedLevel);
 
-                flag = true;
+                changed = true;
             }
 
-            return flag;
+            return changed;
         }
     }
     #endregion

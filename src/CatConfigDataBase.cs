@@ -51,25 +51,25 @@ public class CatConfigDataBase<T> : ConfigDataBase where T : ConfigDataBase, new
 
     public override void Reset()
     {
-        var val = Singleton<CatConfigDataMgr>.Instance.GetTableMapping(typeof(T));
-        if (val != null && val.PK != null)
+        var mapping = Singleton<CatConfigDataMgr>.Instance.GetTableMapping(typeof(T));
+        if (mapping != null && mapping.PK != null)
         {
-            if (val.PK.ColumnType == typeof(int))
+            if (mapping.PK.ColumnType == typeof(int))
             {
                 // Marks the row as missing so GetDataByKey can tell a failed lookup by Key equal
                 // to -1.
-                val.PK.SetValue(this, notExistKey);
+                mapping.PK.SetValue(this, notExistKey);
             }
-            else if (val.PK.ColumnType == typeof(string))
+            else if (mapping.PK.ColumnType == typeof(string))
             {
                 CatDebugger.LogError("sqlite 配置表不支持字符串做主键");
             }
             else
             {
-                CatDebugger.LogError(string.Format("配置表{0} 主键类型为{1} 无法支持", val.TableName, val.PK.ColumnType));
+                CatDebugger.LogError(string.Format("配置表{0} 主键类型为{1} 无法支持", mapping.TableName, mapping.PK.ColumnType));
             }
         }
-        CatDebugger.LogWarning(string.Format("配置表{0} 缓存用尽，是否考虑扩大缓存容量?", val.TableName));
+        CatDebugger.LogWarning(string.Format("配置表{0} 缓存用尽，是否考虑扩大缓存容量?", mapping.TableName));
     }
 
     protected static T GetDataByKey(int _key)

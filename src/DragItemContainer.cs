@@ -33,10 +33,10 @@ public class DragItemContainer : MonoBehaviour
 	public DragItem GetDragItem(int _childIndex)
 	{
 		// Includes the whole hierarchy, not just direct children, and skips inactive items.
-		DragItem[] item = base.transform.GetComponentsInChildren<DragItem>();
-		if (_childIndex < item.Length)
+		DragItem[] dragItems = base.transform.GetComponentsInChildren<DragItem>();
+		if (_childIndex < dragItems.Length)
 		{
-			return item[_childIndex];
+			return dragItems[_childIndex];
 		}
 		return null;
 	}

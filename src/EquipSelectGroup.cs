@@ -613,8 +613,8 @@ public class EquipSelectGroup
         HeroEquipSlot _slot = Singleton<ItemManager>.Instance.GetEquipSlotByType(__Slot);
         // A false result means no item could be equipped here; the tip shows and every equip and
         // soul-craft window is closed.
-        bool flag = Singleton<ItemManager>.Instance.DoEquip(_slot);
-        if (!flag)
+        bool equipped = Singleton<ItemManager>.Instance.DoEquip(_slot);
+        if (!equipped)
         {
             GameMessage.TipsMessage(GameMessage.GetLang("NoEquip"), 200f, 1f);
             Singleton<UIWindowController>.Instance.CloseWindow("HeroEquipToolTipWin", false);
