@@ -331,20 +331,20 @@ public class BulletObject
         }
         else if (_attack_deal is ActorAttackedDeal)
         {
-            Actor a = _attack_deal.GetComponent<Actor>();
+            Actor hitActor = _attack_deal.GetComponent<Actor>();
             // For targets under the special-skill control, a frontal shot, where the directions
             // have a negative dot product, hits the special hit transform.
-            if (a.UnderControlMgr.HasUnderControl(UnderControl.SpecailSkill))
+            if (hitActor.UnderControlMgr.HasUnderControl(UnderControl.SpecailSkill))
             {
                
-                float ac=Vector3.Dot(__move_direction, a.Direction);
-                if(ac<0)
+                float facingDot=Vector3.Dot(__move_direction, hitActor.Direction);
+                if(facingDot<0)
                 {
                     //击中前方部位，播放被击中前方受击特效
-                    Transform _iop = a.UnderControlMgr.GetEffect(UnderControl.SpecailSkill).GetHitTransform();
-                    if (_iop != null)
+                    Transform _hitTransform = hitActor.UnderControlMgr.GetEffect(UnderControl.SpecailSkill).GetHitTransform();
+                    if (_hitTransform != null)
                     {
-                        Collider _collider = _iop.GetComponent<Collider>();
+                        Collider _collider = _hitTransform.GetComponent<Collider>();
                         if (_collider)
                         {
                             // The closest point on that collider toward the bullet's start
@@ -354,7 +354,7 @@ public class BulletObject
                         }
                         else
                         {
-                            attackInfo.hitPos = _iop.position;
+                            attackInfo.hitPos = _hitTransform.position;
                         }
                     }
                     else
