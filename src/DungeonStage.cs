@@ -910,8 +910,7 @@ public class DungeonStage : Stage
                     breakableAttackedDeal.BreakableRefreshMobId = data.BreakableRefreshMobId;
                     // A MovingObject is added so the breakable takes part in path finding and
                     // collision like actors do.
-                    var com = UGUITool.AddMissingComponent<PF.MovingObject>(breakableGO);
-                    breakableAttackedDeal.mo = com;
+                    breakableAttackedDeal.mo = UGUITool.AddMissingComponent<PF.MovingObject>(breakableGO);
                     breakableList.Add(breakableAttackedDeal);
                 }
             }
