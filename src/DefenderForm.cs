@@ -73,30 +73,30 @@ public class DefenderForm
 
                 for (int j = 0; j < spStrs.Length; j++)
                 {
-                    string dis2 = spStrs[j];
+                    string unitStr = spStrs[j];
                     // Empty entries, such as a trailing ';', are skipped.
-                    if (string.IsNullOrEmpty(dis2))
+                    if (string.IsNullOrEmpty(unitStr))
                         continue;
 
-                    string[] data2 = dis2.Split(new char[] { ',' });
+                    string[] unitFields = unitStr.Split(new char[] { ',' });
 
                     ServerMapUnitData stm = new ServerMapUnitData();
 
                     // Each unit is Z,X,Id in that order. A bad field stops parsing, keeping the
                     // units already added.
-                    if (int.TryParse(data2[0], out stm.mZ) == false)
+                    if (int.TryParse(unitFields[0], out stm.mZ) == false)
                     {
                         CatDebugger.LogError(string.Format("解析陷阱、英雄驻扎数据错误 j = {0}, index = {1}" , j ,0));
                         return;
                     }
 
-                    if (int.TryParse(data2[1], out stm.mX) == false)
+                    if (int.TryParse(unitFields[1], out stm.mX) == false)
                     {
                         CatDebugger.LogError(string.Format("解析陷阱、英雄驻扎数据错误 j = {0}, index = {1}", j, 1));
                         return;
                     }
 
-                    if (int.TryParse(data2[2], out stm.mId) == false)
+                    if (int.TryParse(unitFields[2], out stm.mId) == false)
                     {
                         CatDebugger.LogError(string.Format("解析陷阱、英雄驻扎数据错误 j = {0}, index = {1}", j, 2));
                         return;
