@@ -647,8 +647,7 @@ public class FriendModel : IPersistent
                 List<Friend> _friendList = new List<Friend>();
                 for (int i = 0; i < applyMsg._req.Count; ++i)
                 {
-                    Friend fri = new Friend(applyMsg._req[i]);
-                    _friendList.Add(fri);
+                    _friendList.Add(new Friend(applyMsg._req[i]));
                 }
 
                 SetApplyForFriendList(_friendList);
@@ -696,8 +695,7 @@ public class FriendModel : IPersistent
                 List<Friend> tempFriList = new List<Friend>();
                 for (int i = 0; i < applyMsg._forbid.Count; ++i)
                 {
-                    Friend fri = new Friend(applyMsg._forbid[i]);
-                    tempFriList.Add(fri);
+                    tempFriList.Add(new Friend(applyMsg._forbid[i]));
                     // The raw _id is cast to int so it matches the int ids used by
                     // DoAddToBlackList and DoRemoveFromBlackList.
                     this.blackListIDList.Add((int)applyMsg._forbid[i]._id);
@@ -741,8 +739,7 @@ public class FriendModel : IPersistent
                 List<Friend> listFriend = new List<Friend>();
                 for (int i = 0; i < listFriendInfo.Count; ++i)
                 {
-                    Friend fri = new Friend(listFriendInfo[i]);
-                    listFriend.Add(fri);
+                    listFriend.Add(new Friend(listFriendInfo[i]));
                 }
                 
                 SetMyFriendList(listFriend);
@@ -783,8 +780,7 @@ public class FriendModel : IPersistent
                 List<Friend> listFriend = new List<Friend>();
                 for (int i = 0; i < listFriendInfo.Count; ++i)
                 {
-                    Friend fri = new Friend(listFriendInfo[i]);
-                    listFriend.Add(fri);
+                    listFriend.Add(new Friend(listFriendInfo[i]));
                 }
 
                 // Recommendations share the search list with name searches. Whichever reply
@@ -1212,8 +1208,7 @@ public class FriendModel : IPersistent
                 // The search list is cleared in place, because a name search yields exactly one
                 // player and replaces any earlier results.
                 searchList.Clear();
-                Friend fri = new Friend(recvMsg._friend);
-                searchList.Add(fri);
+                searchList.Add(new Friend(recvMsg._friend));
                 SetSearchList(searchList);
                 if (queryUserCallBack != null)
                 {
@@ -1434,8 +1429,8 @@ public class FriendModel : IPersistent
 
             //处理删除好友.
             case NetClient.OutCodes.FriendDelete:
-                NetClient.FriendDelete applyMsg3 = (NetClient.FriendDelete)protoSend.ProtoBody;
-                DoFriendDelete((int)applyMsg3._id);
+                NetClient.FriendDelete deleteMsg = (NetClient.FriendDelete)protoSend.ProtoBody;
+                DoFriendDelete((int)deleteMsg._id);
                 break;
 
             default:
