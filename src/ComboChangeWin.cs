@@ -45,8 +45,7 @@ public partial class ComboChangeWin : UIBaseWindow
         // loop.
         for (int i = 0, len = mGoEffectRoot.transform.childCount; i < len; ++i)
         {
-            GameObject go = mGoEffectRoot.transform.GetChild(i).gameObject;
-            GameObject.Destroy(go);
+            GameObject.Destroy(mGoEffectRoot.transform.GetChild(i).gameObject);
         }
         mComboList.Clear();
     }
