@@ -112,16 +112,16 @@ public class BuildingStationRandomRewardWin : UIBaseWindow, IEscapeClickHandler
     /// </summary>
     void LoadCtrl(int _count)
     {
-        int tempNum = rewardCtrlList.Count;
-        int tempCount = _count - tempNum;
-        if (tempCount > 0)
+        int existingCount = rewardCtrlList.Count;
+        int missingCount = _count - existingCount;
+        if (missingCount > 0)
         {
             GameObject copyItem =
                 Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(
                     "Go_BuildingStationRandomReward", false, true);
             GameObject tempGo = null;
             BuildingStationRandomRewardCtrl tempItemCtrl = null;
-            for (int i = 0; i < tempCount; i++)
+            for (int i = 0; i < missingCount; i++)
             {
                 tempGo = Instantiate(copyItem) as GameObject;
                 tempItemCtrl = tempGo.GetComponent<BuildingStationRandomRewardCtrl>();

@@ -77,8 +77,8 @@ public class CatConfigDataBase<T> : ConfigDataBase where T : ConfigDataBase, new
 
         if (cache == null)
         {
-            int i = Singleton<CatConfigDataMgr>.Instance.GetCacheSizeByType(typeof(T));
-            cache = new T[i];
+            int cacheSize = Singleton<CatConfigDataMgr>.Instance.GetCacheSizeByType(typeof(T));
+            cache = new T[cacheSize];
         }
 
         int index;

@@ -22,8 +22,8 @@ public class FirstScreen : MonoBehaviour
     {
         if (firstScreen == null)
         {
-            GameObject go = Resources.Load("Prefab/FirstScreen") as GameObject;
-            firstScreen = Instantiate(go) as GameObject;
+            GameObject prefab = Resources.Load("Prefab/FirstScreen") as GameObject;
+            firstScreen = Instantiate(prefab) as GameObject;
             UGUITool.AddMissingComponent<FirstScreen>(firstScreen);
             firstScreen.transform.SetParent(SingletonMonoBehaviour<UIRootOverLay>.Instance.loadingCanvas.transform);
             firstScreen.transform.localPosition = Vector3.zero;
