@@ -3176,26 +3176,26 @@ public class DungeonStage : Stage
         if (Glod_total == 0) {  } 
         else
         {
-            float t_a = UnityEngine.Random.Range(0f, 1f);
-            if (t_a <= RefGeneral.GetFloatValue("MonsterDropGlodProbability"))
+            float t_goldRoll = UnityEngine.Random.Range(0f, 1f);
+            if (t_goldRoll <= RefGeneral.GetFloatValue("MonsterDropGlodProbability"))
             {
                 // Gold amounts range from 5 up to (not including) per-mob gold times the inverse
                 // of the drop chance. For example, 11 * (int)(1/0.5) gives 5–21.
-                int t_b = UnityEngine.Random.Range((5), (EachMobCanGetGlod * ((int)((1 / RefGeneral.GetFloatValue("MonsterDropGlodProbability"))))));
+                int t_goldAmount = UnityEngine.Random.Range((5), (EachMobCanGetGlod * ((int)((1 / RefGeneral.GetFloatValue("MonsterDropGlodProbability"))))));
                 // When the roll would take the pool to zero or below, the rest of the pool drops.
                 // The pool is then emptied.
-                if (Glod_total - t_b > 0)
+                if (Glod_total - t_goldAmount > 0)
                 {
-                    Glod_total -= t_b;
-                    ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2, _actor.Position.z), (int)ItemType.Gold, t_b);
-                    MsgSender.SendMsg(SendType.DungeonItemDrop, (int)ItemType.Gold, t_b);
+                    Glod_total -= t_goldAmount;
+                    ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2, _actor.Position.z), (int)ItemType.Gold, t_goldAmount);
+                    MsgSender.SendMsg(SendType.DungeonItemDrop, (int)ItemType.Gold, t_goldAmount);
                 }
                 else
                 {
-                    t_b = Glod_total;
+                    t_goldAmount = Glod_total;
                     Glod_total = 0;
-                    ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2, _actor.Position.z), (int)ItemType.Gold, t_b);
-                    MsgSender.SendMsg(SendType.DungeonItemDrop, (int)ItemType.Gold, t_b);
+                    ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2, _actor.Position.z), (int)ItemType.Gold, t_goldAmount);
+                    MsgSender.SendMsg(SendType.DungeonItemDrop, (int)ItemType.Gold, t_goldAmount);
                 }
             }
         }
@@ -3203,14 +3203,14 @@ public class DungeonStage : Stage
         if (Mob_Item_Reward.Count == 0) { }
         else
         {
-            float t_c = UnityEngine.Random.Range(0f, 1f);
-            if (t_c <= EachMobCanGetItem)
+            float t_itemRoll = UnityEngine.Random.Range(0f, 1f);
+            if (t_itemRoll <= EachMobCanGetItem)
             {
-                int t_d = UnityEngine.Random.Range(0, Mob_Item_Reward.Count);
-                ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y +_actor.GetHeight() / 2, _actor.Position.z), Mob_Item_Reward[t_d], 1);
-                MsgSender.SendMsg(SendType.DungeonItemDrop, Mob_Item_Reward[t_d], 1);
+                int t_itemIndex = UnityEngine.Random.Range(0, Mob_Item_Reward.Count);
+                ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y +_actor.GetHeight() / 2, _actor.Position.z), Mob_Item_Reward[t_itemIndex], 1);
+                MsgSender.SendMsg(SendType.DungeonItemDrop, Mob_Item_Reward[t_itemIndex], 1);
                 // Each item can drop only once. It is removed from the remaining pool.
-                Mob_Item_Reward.Remove(Mob_Item_Reward[t_d]);
+                Mob_Item_Reward.Remove(Mob_Item_Reward[t_itemIndex]);
             }
         }
     }
@@ -3276,20 +3276,20 @@ public class DungeonStage : Stage
         if (Glod_total == 0){ } 
         else
         {
-            float t_a = UnityEngine.Random.Range(0f, 1f);
-            if (t_a <= RefGeneral.GetFloatValue("MonsterDropGlodProbability"))
+            float t_goldRoll = UnityEngine.Random.Range(0f, 1f);
+            if (t_goldRoll <= RefGeneral.GetFloatValue("MonsterDropGlodProbability"))
             {
-                int t_b = UnityEngine.Random.Range((5), (EachMobCanGetGlod * ((int)((1 / RefGeneral.GetFloatValue("MonsterDropGlodProbability"))))));
-                if (Glod_total - t_b > 0)
+                int t_goldAmount = UnityEngine.Random.Range((5), (EachMobCanGetGlod * ((int)((1 / RefGeneral.GetFloatValue("MonsterDropGlodProbability"))))));
+                if (Glod_total - t_goldAmount > 0)
                 {
-                    Glod_total -= t_b;
-                    ItemDropManager.DropItem(_pos, (int)ItemType.Gold, t_b);
+                    Glod_total -= t_goldAmount;
+                    ItemDropManager.DropItem(_pos, (int)ItemType.Gold, t_goldAmount);
                 }
                 else
                 {
-                    t_b = Glod_total;
+                    t_goldAmount = Glod_total;
                     Glod_total = 0;
-                    ItemDropManager.DropItem(_pos, (int)ItemType.Gold, t_b);
+                    ItemDropManager.DropItem(_pos, (int)ItemType.Gold, t_goldAmount);
                 }
             }
         }
