@@ -151,7 +151,7 @@ public class DuelistRewardScrollRect : InfiniteScrollRect
         base.contentMinY = this.content.localPosition.y;
         // The scroll range is the total height of all rows minus the viewport height, clamped to
         // at least 0. Example: 10 rows of 100 in a viewport of 400 give a range of 600.
-        base.contentMaxY = base.contentMinY + Mathf.Clamp(height * (float)this.datas.Count - this.mRectTransform.rect.height, 0f, 3.40282347E+38f);
+        base.contentMaxY = base.contentMinY + Mathf.Clamp(height * (float)this.datas.Count - this.mRectTransform.rect.height, 0f, float.MaxValue);
         for (int i = 0; i < this.itemArray.Length; i++)
         {
             if (i < this.datas.Count)
