@@ -129,9 +129,9 @@ public class DuelistRewardScrollRect : InfiniteScrollRect
             // out of order.
             if (count != 0 && duelistRewardData.RefData.Score < this.datas[count - 1].RefData.Score)
             {
-                DuelistRewardData duelistRewardData2 = this.datas[count - 1];
+                DuelistRewardData lastData = this.datas[count - 1];
                 this.datas[count - 1] = duelistRewardData;
-                duelistRewardData = duelistRewardData2;
+                duelistRewardData = lastData;
             }
             this.datas.Add(duelistRewardData);
             return false;
