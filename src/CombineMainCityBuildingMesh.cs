@@ -162,22 +162,22 @@ public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh
     private void combineMesh(List<GameObject> goList)
     {
         Dictionary<int, List<MeshRenderer>> tmpMeshRendererDic = new Dictionary<int, List<MeshRenderer>>();
-        Dictionary<int, List<string>> tmpIntDic = new Dictionary<int, List<string>>();
+        Dictionary<int, List<string>> materialNameDic = new Dictionary<int, List<string>>();
 
         for (int i = 0; i < goList.Count; i++)
         {
             List<MeshRenderer> tmpMeshRendererList = new List<MeshRenderer>();
-            List<string> tmpIntList = new List<string>();
+            List<string> materialNameList = new List<string>();
             tmpMeshRendererList.AddRange(goList[i].GetComponentsInChildren<MeshRenderer>());
             for (int k = 0; k < tmpMeshRendererList.Count; k++)
             {
                 for (int j = 0; j < tmpMeshRendererList[k].sharedMaterials.Length; j++)
                 {
-                    tmpIntList.Add(tmpMeshRendererList[k].sharedMaterials[j].name);
+                    materialNameList.Add(tmpMeshRendererList[k].sharedMaterials[j].name);
                 }
             }
             tmpMeshRendererDic.Add(i, tmpMeshRendererList);
-            tmpIntDic.Add(i, tmpIntList);
+            materialNameDic.Add(i, materialNameList);
         }
 
         Dictionary<int, List<int>> combineIndexDic = new Dictionary<int, List<int>>();
@@ -186,23 +186,23 @@ public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh
         // Groups are formed greedily. Each unused object collects every later object whose
         // material-name list has the same length and mutually contains each name, and a matched
         // object is never grouped again. Objects with no match stay unmerged.
-        for (int i = 0; i < tmpIntDic.Count; i++)
+        for (int i = 0; i < materialNameDic.Count; i++)
         {
             if (allCombineIndex.Contains(i))
             {
                 continue;
             }
-            List<string> tmpIndexList = tmpIntDic[i];
+            List<string> materialNames = materialNameDic[i];
             bool isCanCombine = true;
             List<int> combineList = new List<int>();
-            for (int j = i + 1; j < tmpIntDic.Count; j++)
+            for (int j = i + 1; j < materialNameDic.Count; j++)
             {
-                List<string> tmpIndexList2 = tmpIntDic[j];
-                if (tmpIndexList.Count == tmpIndexList2.Count)
+                List<string> otherMaterialNames = materialNameDic[j];
+                if (materialNames.Count == otherMaterialNames.Count)
                 {
-                    for (int k = 0; k < tmpIndexList.Count; k++)
+                    for (int k = 0; k < materialNames.Count; k++)
                     {
-                        if (!tmpIndexList2.Contains(tmpIndexList[k]) || !tmpIndexList.Contains(tmpIndexList2[k]))
+                        if (!otherMaterialNames.Contains(materialNames[k]) || !materialNames.Contains(otherMaterialNames[k]))
                         {
                             isCanCombine = false;
                             break;
