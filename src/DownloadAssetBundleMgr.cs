@@ -670,8 +670,7 @@ public class DownloadAssetBundleMgr : Singleton<DownloadAssetBundleMgr> {
 
 			if (result != 1)//正常返回1
 			{
-				string str = string.Format ("解压 [{0}] 出错 错误号:{1} targetFilePaht:{2}\r\n", item.sourcePath, result, targetFilePath);
-				printf(str,true);
+				printf(string.Format ("解压 [{0}] 出错 错误号:{1} targetFilePaht:{2}\r\n", item.sourcePath, result, targetFilePath),true);
 				DecompressFail(item);
 			}
 			else
