@@ -2126,8 +2126,8 @@ public class DungeonStage : Stage
                 }
                 break;
             case CompleteType.KillSpecifiedMonster:
-                bool IsCompleted1 = killsm_ctrl.DealWithMobDeath(_info.Refdata.Id);
-                if (IsCompleted1)
+                bool isKillTaskComplete = killsm_ctrl.DealWithMobDeath(_info.Refdata.Id);
+                if (isKillTaskComplete)
                 {
                     StartCoroutine(ChangeCompletedToTrueAndDoTimeSlow(_info));
                     KillAllMonster();
