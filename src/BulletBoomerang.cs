@@ -103,8 +103,8 @@ public class BulletBoomerang : BulletObject
                 // layer that have an effect set.
                 if(wallController.gameObject.layer != __object_layer && wallController.GetHitData().WindWallDevourEffect != 0)
                 {
-                    GameObject gameObj = Singleton<SFXPlay>.Instance.PlayInPos(colliders[i].ClosestPointOnBounds(__move_position), RefSkillEffect.GetRefData(wallController.GetHitData().WindWallDevourEffect).EffectName);
-                    gameObj.transform.eulerAngles = Unity.SetY(gameObj.transform.eulerAngles, wallController.gameObject.transform.eulerAngles.y);
+                    GameObject sfxGo = Singleton<SFXPlay>.Instance.PlayInPos(colliders[i].ClosestPointOnBounds(__move_position), RefSkillEffect.GetRefData(wallController.GetHitData().WindWallDevourEffect).EffectName);
+                    sfxGo.transform.eulerAngles = Unity.SetY(sfxGo.transform.eulerAngles, wallController.gameObject.transform.eulerAngles.y);
                 }
                 __is_need_destory = true;
                 return;

@@ -121,11 +121,11 @@ public class BulletObject
 
         if (!DebugScene.StopEffect && !string.IsNullOrEmpty(_hit_data.AmmoName))
         {
-            GameObject go = Singleton<LocalAssetMgr>.Instance.Load_Effect(_hit_data.AmmoName);
-            if (go != null)
+            GameObject ammoEffect = Singleton<LocalAssetMgr>.Instance.Load_Effect(_hit_data.AmmoName);
+            if (ammoEffect != null)
             {
-                Singleton<SFXPlay>.Instance.ScaleEffect(go, __caster.ActorData.Refdata.ActorScale, 1);
-                __bullet_tf = go.transform;
+                Singleton<SFXPlay>.Instance.ScaleEffect(ammoEffect, __caster.ActorData.Refdata.ActorScale, 1);
+                __bullet_tf = ammoEffect.transform;
                 // The effect stays hidden until the first Update, after position and rotation have
                 // been set.
                 __bullet_tf.gameObject.SetActive(false);
