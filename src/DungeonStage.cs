@@ -1323,10 +1323,10 @@ public class DungeonStage : Stage
     }
     private void SetMobaSkill(bool _isenable)
     {
-        GameObject gameobj = Singleton<UIWindowController>.Instance.GetWindowGameObject("BattleWin");
-        if (gameobj != null)
+        GameObject battleWin = Singleton<UIWindowController>.Instance.GetWindowGameObject("BattleWin");
+        if (battleWin != null)
         {
-            HeroSkillControl heroskillctrl = gameobj.transform.Find("Go_HeroSkill").GetComponent<HeroSkillControl>();
+            HeroSkillControl heroskillctrl = battleWin.transform.Find("Go_HeroSkill").GetComponent<HeroSkillControl>();
 
             if (heroskillctrl != null)
             {
