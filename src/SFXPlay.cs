@@ -483,7 +483,7 @@ public class SFXPlay : Singleton<SFXPlay>
         ParticleSystemList ParticleSystemList = gfx.GetComponent<ParticleSystemList>();
         if (ParticleSystemList != null)
         {
-            int listCount = (int)ParticleSystemList.particleSystemList.Count;
+            int listCount = ParticleSystemList.particleSystemList.Count;
 
             for (int i = 0; i < listCount; ++i)
             {
@@ -507,7 +507,7 @@ public class SFXPlay : Singleton<SFXPlay>
         ParticleSystemList ParticleSystemList = gfx.GetComponent<ParticleSystemList>();
         if (ParticleSystemList != null)
         {
-            int listCount = (int)ParticleSystemList.particleSystemList.Count;
+            int listCount = ParticleSystemList.particleSystemList.Count;
 
             for (int i = 0; i < listCount; ++i)
             {
@@ -535,7 +535,7 @@ public class SFXPlay : Singleton<SFXPlay>
         ParticleSystemList ParticleSystemList = gfx.GetComponent<ParticleSystemList>();
         if (ParticleSystemList != null)
         {
-            int listCount = (int)ParticleSystemList.particleSystemList.Count;
+            int listCount = ParticleSystemList.particleSystemList.Count;
             for (int i = 0; i < listCount; ++i)
             {
                 ParticleSystem ps = ParticleSystemList.particleSystemList[i];

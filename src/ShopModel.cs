@@ -111,7 +111,7 @@ public class ShopModel : IShopData,IPersistent
 
 		for (var index = 0; index < goodList.Count; index++)
 		{
-			var _good = (NetClient.Goods)goodList[index];
+			var _good = goodList[index];
 			int goodId = (int)(_good._id);
 			var convenientGood = new Good(goodId);
 
@@ -227,7 +227,7 @@ public class ShopModel : IShopData,IPersistent
 
 		for (var index = 0; index < goodList.Count; index++)
 		{
-			var _good = (NetClient.Goods)goodList[index];
+			var _good = goodList[index];
 			int goodId = (int)(_good._id);
 			var arenaReputationGood = new Good(goodId);
 
@@ -283,7 +283,7 @@ public class ShopModel : IShopData,IPersistent
 
 		for (int index = 0; index < goodList.Count; index++)
 		{
-			NetClient.Goods _good = (NetClient.Goods)goodList[index];
+			NetClient.Goods _good = goodList[index];
 			int goodId = (int)(_good._id);
 			Good mysteryGood = new Good(goodId);
 
