@@ -16,11 +16,11 @@ public class RefLanguage : CatConfigDataBase<RefLanguage>
 			return new RefLanguage();
 		}
 		RefLanguage data = null;
-		string result;
-		if (RefDataMgr.Instance.language.TryGetValue(key, out result))
+		string content;
+		if (RefDataMgr.Instance.language.TryGetValue(key, out content))
 		{
 			data = new RefLanguage();
-			data.Content = result;
+			data.Content = content;
 			return data;
 		}
 		if (data == null)

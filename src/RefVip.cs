@@ -67,24 +67,24 @@ public class RefVip : CatConfigDataBase<RefVip>
         RefVip refVip = GetRefData(vipLevel);
         if (refVip == null)
             return 0;
-        int num = 0;
+        int maxCanBuyNum = 0;
         var itemRef = RefUniformItem.GetRefdata(itemId);
         switch (itemRef.ItemType)
         {
             case ItemType.EnergyDan:
-                num = refVip.energyDan;
+                maxCanBuyNum = refVip.energyDan;
                 break;
             case ItemType.VigourDan:
-                num = refVip.vigourDan;
+                maxCanBuyNum = refVip.vigourDan;
                 break;
             case ItemType.Gold:
-                num = refVip.goldBuy;
+                maxCanBuyNum = refVip.goldBuy;
                 break;
             case ItemType.Crystal:
-                num = refVip.crystalBuy;
+                maxCanBuyNum = refVip.crystalBuy;
                 break;
         }
-        return num;
+        return maxCanBuyNum;
     }
 
     static Dictionary<string, int> bey;
