@@ -44,8 +44,8 @@ public class PyxMaterialsScrollView : InfiniteScrollRect
 
         // The shown window holds at most one entry per pooled slot, and the rest start below. For
         // example, 5 slots and 12 materials give 5 shown and 7 below.
-        int num = Mathf.Min(infiniteItemList.Count, materialList.Count);
-        currentMaterialList.AddRange(materialList.GetRange(0, num));
+        int shownCount = Mathf.Min(infiniteItemList.Count, materialList.Count);
+        currentMaterialList.AddRange(materialList.GetRange(0, shownCount));
 
         if (materialList.Count > infiniteItemList.Count)
         {

@@ -284,20 +284,20 @@ public class SoulCraftBreakWin : UIBaseWindow, IEscapeClickHandler
         RefIcon.SetSprite(Img_ItemBg2, string.Format("equipQualityBG_{0}", equip.Item.UniformRefdata.Quality));
         RefIcon.SetSprite(Img_ItemIcon2, equip.Item.UniformRefdata.Icon);
         RefIcon.SetSprite(Img_ItemFrame2, string.Format("equipQualityFrame_{0}", equip.Item.UniformRefdata.Quality));
-        int num = 0;
+        int samePyxCount = 0;
         foreach (var item in Singleton<ItemManager>.Instance.EquipBackpackDict)
         {
             if (item.Value.Item.UniformRefdata.ItemID == equip.Item.UniformRefdata.ItemID && item.Value.PyxBreakLv.Value == 0)
             {
                 if (item.Value.EnchantLvl.Value == 1)
-                    num++;
+                    samePyxCount++;
             }
         }
 
-        Text_Num2.text = num.ToString();
+        Text_Num2.text = samePyxCount.ToString();
         Text_TotalNum2.text = refPyxBreak.samePyxCost.ToString();
 
-        if (num >= refPyxBreak.samePyxCost)
+        if (samePyxCount >= refPyxBreak.samePyxCost)
             Text_Num2.color = Color.white;
         else
             Text_Num2.color = Color.red;
