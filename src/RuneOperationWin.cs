@@ -256,7 +256,7 @@ public class RuneOperationWin : UIBaseWindow,IEscapeClickHandler
         }
         else if (OperationType == RuneOperationType.Operation)
         {
-	        bool flag = false;
+	        bool openComposePanel = false;
 			var count = HeroModule.BizRune.GetRuneCountById (RuneId);
 			if (count > 0) {
 				// Inlaying needs both a rune that can be inlaid and a selected slot whose value is
@@ -273,11 +273,11 @@ public class RuneOperationWin : UIBaseWindow,IEscapeClickHandler
 					Singleton<UIWindowController>.Instance.CloseWindow(GetType().Name, true);
 					return;
 				}
-				flag = true;
+				openComposePanel = true;
 			} else {
-				flag = true;
+				openComposePanel = true;
 			}
-			if (flag) {
+			if (openComposePanel) {
 				// This activation runs before the CostMaterialList check and again after it, so
 				// the panel is active in either branch.
 				if (!__root_right_ui.gameObject.activeSelf) {

@@ -1655,9 +1655,9 @@ public class SFXEventHelper : MonoBehaviour
         {
             string[] cfgs = _refSkillPhase.extraEffectVals.Split(new char[] { ';' });
             UnderControl ec = UnderControl.None;
-            int num = 0;
+            int controlCount = 0;
             float time = 0;
-            int.TryParse(cfgs[0], out num);
+            int.TryParse(cfgs[0], out controlCount);
             ec = (UnderControl)Enum.Parse(typeof(UnderControl), cfgs[1]);
             float.TryParse(cfgs[2], out time);
 
@@ -1665,12 +1665,12 @@ public class SFXEventHelper : MonoBehaviour
             // Each actor is picked at most once.
             List<Actor> actors = new List<Actor>(hitedActorList);
 
-            if (num > actors.Count)
+            if (controlCount > actors.Count)
             {
-                num = actors.Count;
+                controlCount = actors.Count;
             }
 
-            if (num > 0)
+            if (controlCount > 0)
             {
                 do
                 {
@@ -1683,9 +1683,9 @@ public class SFXEventHelper : MonoBehaviour
                     }
 
                     actors.RemoveAt(idx);
-                    --num;
+                    --controlCount;
 
-                } while (num > 0);
+                } while (controlCount > 0);
             }
 
             actors.Clear();
