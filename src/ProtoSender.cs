@@ -2434,8 +2434,8 @@ public class ProtoSender
     //军团相关
     public static void Send_UgcQueryFightRecords(Action<ProtoSend, ProtoRecv> handler)
     {
-        UgcQueryFightRecords2 query2 = new UgcQueryFightRecords2();
-        ProtoSend proto = new ProtoSend(OutCodes.UgcQueryFightRecords2, MessageType.Request, LogicSession.DefToken, query2,true);
+        UgcQueryFightRecords2 queryFightRecords = new UgcQueryFightRecords2();
+        ProtoSend proto = new ProtoSend(OutCodes.UgcQueryFightRecords2, MessageType.Request, LogicSession.DefToken, queryFightRecords,true);
         LogicSession.Instance.Send(proto, handler, false);
     }
 

@@ -286,8 +286,8 @@ public class RefAssetVersionMgr : Singleton<RefAssetVersionMgr>
                     string fileName = Path.GetFileName(value.GetLoadUrl());
                     assetVersionsIncludeVer.Add(fileName, value);
 
-                    string fileName0 = Path.GetFileName(outv.GetLoadUrl());
-                    assetVersionsIncludeVer.Remove(fileName0);
+                    string oldFileName = Path.GetFileName(outv.GetLoadUrl());
+                    assetVersionsIncludeVer.Remove(oldFileName);
                 }
             }
             else
