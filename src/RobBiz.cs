@@ -246,8 +246,7 @@ public class RobBiz : CatBizBase
     /// </summary>
     public int GetNeedFragmentNum(int id)
     {
-        RobComposeItemModel item = robFragmentList[id];
-        return item.GetFragmentList.Count;
+        return robFragmentList[id].GetFragmentList.Count;
     }
 
     //记录 碎片里所有记录的list

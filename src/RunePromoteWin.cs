@@ -199,8 +199,7 @@ public class RunePromoteWin : UIBaseWindow
             RefRune refdata = RefRune.GetRefData(_evt.NewValue);
             for (int i = 0; i < refdata.AttributeValue.Count; i++)
             {
-                string temp = string.Format("{0} +{1}", GameMessage.GetLang(refdata.AttributeType[i].ToString()), refdata.AttributeValue[i]);
-                __show_tip_msgs.Add(temp);
+                __show_tip_msgs.Add(string.Format("{0} +{1}", GameMessage.GetLang(refdata.AttributeType[i].ToString()), refdata.AttributeValue[i]));
             }
         }
     }
