@@ -1314,9 +1314,7 @@ public class SFXEventHelper : MonoBehaviour
 
     GameObject PlayEffect(GameObject _go, string _effectName, Vector3 _offset, float _scale = 1f, bool _modifyParent = true)
     {
-        GameObject effect1 = Singleton<SFXPlay>.Instance.Play(_go, _effectName, _offset, _scale, _modifyParent);
-        
-        return effect1;
+        return Singleton<SFXPlay>.Instance.Play(_go, _effectName, _offset, _scale, _modifyParent);
     }
 
 

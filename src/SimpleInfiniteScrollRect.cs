@@ -73,8 +73,7 @@ public class SimpleInfiniteScrollRect : MonoBehaviour , IDragHandler ,IBeginDrag
             // Fraction of the scroll range covered, clamped to 0..1; with min 0, max 400 and y 100
             // this gives 0.25.
             if (contentMaxY == contentMinY) return 0f;
-            float result = Mathf.Abs((content.localPosition.y - contentMinY)/(contentMaxY - contentMinY));
-            return Mathf.Clamp01(result);
+            return Mathf.Clamp01(Mathf.Abs((content.localPosition.y - contentMinY)/(contentMaxY - contentMinY)));
         }
     }
 
