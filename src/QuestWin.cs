@@ -202,7 +202,7 @@ public class QuestWin : UIBaseWindow, IEscapeClickHandler
     /// </summary>
     private void InitWindowinfo()
     {
-        RefFunctionOpen refFuncData = RefFunctionOpen.GetRefData(40);
+        RefFunctionOpen refFuncData = RefFunctionOpen.GetRefData((int)FunctionOpen.DailyQuest);
         // Daily quests are gated on team level against the function-open row. Reaching exactly
         // TeamLevelNeed counts as unlocked.
         bool isOpen= Singleton<CharacterMgr>.Instance.TeamLevel.Value >= refFuncData.TeamLevelNeed;

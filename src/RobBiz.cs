@@ -605,7 +605,7 @@ public class RobBiz : CatBizBase
         {
             NetClient.MsgRemainTime item = _timerList[i];
             // Entries of type 9 carry the protection time remaining.
-            if (item._etype == 9)
+            if (item._etype == (byte)PlayerTimerType.FreeWarEnd)
             {
                 RobBiz.avoidWarTime = (float)item._remain_tm;
             }
