@@ -65,16 +65,16 @@ public class RobBattleActor : MonoBehaviour
     private void SwitchMat(int actorId)
     {
         string matName = string.Format("Race_{0}_GUI", actorId);
-        string matName2 = string.Format("Race_{0}_wep_GUI_2", actorId);
+        string weaponMatName = string.Format("Race_{0}_wep_GUI_2", actorId);
 
         Renderer render = transform.Find("Race_" + actorId).GetComponent<Renderer>();
-        Renderer render2 = transform.Find("Race_" + actorId + "_Weapon").GetComponent<Renderer>();
+        Renderer weaponRender = transform.Find("Race_" + actorId + "_Weapon").GetComponent<Renderer>();
 
         render.material = Singleton<LocalAssetMgr>.Instance.Load_ActorMaterial(matName);
 
-        if (render2 != null)
+        if (weaponRender != null)
         {
-            render2.material = Singleton<LocalAssetMgr>.Instance.Load_ActorMaterial(matName2);
+            weaponRender.material = Singleton<LocalAssetMgr>.Instance.Load_ActorMaterial(weaponMatName);
         }
     }
 
