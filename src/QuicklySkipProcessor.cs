@@ -1183,17 +1183,17 @@ public static class QuicklySkipProcessor
                 }
             case BuildingType.MysteryStore:
                 {
-                    var _biz2 = new MysteryStoreViewBiz(_biz, MysteryStoreViewBiz.ViewType.Upgrade);
+                    var _mysteryStoreViewBiz = new MysteryStoreViewBiz(_biz, MysteryStoreViewBiz.ViewType.Upgrade);
                     // This window name is kept exactly as written; it is the key
                     // UIWindowController opens by.
-                    Singleton<UIWindowController>.Instance.OpenWindow("MysterStoreViewWin", _biz2);
+                    Singleton<UIWindowController>.Instance.OpenWindow("MysterStoreViewWin", _mysteryStoreViewBiz);
                     break;
                 }
             default:
                 {
-                    var _biz2 = new BuildingViewBiz(_biz, BuildingViewBiz
+                    var _buildingViewBiz = new BuildingViewBiz(_biz, BuildingViewBiz
                         .ViewType.Upgrade);
-                    Singleton<UIWindowController>.Instance.OpenWindow("BuildingViewWin", _biz2);
+                    Singleton<UIWindowController>.Instance.OpenWindow("BuildingViewWin", _buildingViewBiz);
                     break;
                 }
         }
@@ -1208,9 +1208,9 @@ public static class QuicklySkipProcessor
         Singleton<UIWindowController>.Instance.CloseAllWindow();
         stage.AreaConverter.ConvertToAirShipImmediately();
         stage.MainCityPresent.LookAtBuilding((BuildingType)_biz.buildingData.buildingId, null);
-        var _biz2 = new BuildingViewBiz(_biz, BuildingViewBiz
+        var _buildingViewBiz = new BuildingViewBiz(_biz, BuildingViewBiz
             .ViewType.Station);
-        Singleton<UIWindowController>.Instance.OpenWindow("BuildingViewWin", _biz2);
+        Singleton<UIWindowController>.Instance.OpenWindow("BuildingViewWin", _buildingViewBiz);
     }
     #endregion
 
