@@ -30,22 +30,22 @@ public class SinglePlayerBattleManager : BaseBattleManager
             DelActor(_info.InstId);
 
             _info.Actor.OnDeadProcessEndCallBack.Add(delegate() {
-                DungeonStage stage1 = Singleton <DungeonMgr>.Instance.GetCurrentDungeonStage();
+                DungeonStage currentStage = Singleton <DungeonMgr>.Instance.GetCurrentDungeonStage();
 
                 //死亡人数评级
-                if (stage1 != null && _info.ActorType == EActorType.Player && Singleton <DungeonMgr>.Instance.EDungeonType != EDungeonType.AsyncBattle)
+                if (currentStage != null && _info.ActorType == EActorType.Player && Singleton <DungeonMgr>.Instance.EDungeonType != EDungeonType.AsyncBattle)
                 {
-                    stage1.CheckActorDeathForStarRating();
+                    currentStage.CheckActorDeathForStarRating();
                 }
 
                 // Defeat is sent only when every hero is dead, the stage is not finished, the
                 // dungeon is not async or novice, and the stage is not multi-dungeon.
-                if (stage1 != null && !stage1.IsCompleted.Value && _info.ActorType == EActorType.Player 
+                if (currentStage != null && !currentStage.IsCompleted.Value && _info.ActorType == EActorType.Player 
                     && Singleton <DungeonMgr>.Instance.EDungeonType != EDungeonType.AsyncBattle
                     && Singleton <DungeonMgr>.Instance.EDungeonType != EDungeonType.Novice
                         && Singleton <PlayerMgr>.Instance.PlayerInfo.IsAllDead() && Singleton <StageMgr>.Instance.Stage as MultiDungeonStage == null)
                     {
-                        MsgSender.SendMsg(SendType.DungeonFail, new object[]{ stage1.DungeonId });
+                        MsgSender.SendMsg(SendType.DungeonFail, new object[]{ currentStage.DungeonId });
                     }
                 DoDestory(_info);
             }

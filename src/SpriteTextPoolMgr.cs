@@ -39,22 +39,22 @@ public class SpriteTextPoolMgr
     private static WidgetPool<Transform> spriteTextPool = new WidgetPool<Transform>(20);
     public static Transform RequireSpriteText()
     {
-        Transform obj = null;
+        Transform spriteText = null;
 
         if (spriteTextPrefab == null)
         {
             spriteTextPrefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("SpriteTextPrefab", false, true);
         }
 
-        obj = spriteTextPool.Require(null, spriteTextPrefab);
+        spriteText = spriteTextPool.Require(null, spriteTextPrefab);
 
-        if (obj == null)
+        if (spriteText == null)
         {
             CatDebugger.LogWarning("The Component doesn't exist,please create the obj！");
             return null;
         }
       
-        return obj;
+        return spriteText;
     }
 
     public static void RecycleSpriteText(Transform _image)

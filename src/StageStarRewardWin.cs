@@ -46,10 +46,10 @@ public class StageStarRewardWin : UIBaseWindow,IEscapeClickHandler
 		rect           = UGUITool.GetChildControl<RectTransform>(gameObject,"Go_StageStarReward/Go_Mask/Go_StageSelect");
 		Btn_Bg         = UGUITool.GetChildControl<Button>(Go_RewardPreview,"Btn_Bg");
 		scrollView    = UGUITool.GetChildControl<ScrollRect>(gameObject,"Go_StageStarReward/Go_Mask");
-		var child1 = scrollView.transform.GetChild (0).GetComponent<RectTransform>();
+		var firstChild = scrollView.transform.GetChild (0).GetComponent<RectTransform>();
         // Horizontal step of one stage entry: the first child's width plus the layout spacing,
         // used to place the scroll view on the current chapter.
-        width = child1.rect.width + rect.GetComponent<HorizontalLayoutGroup> ().spacing;
+        width = firstChild.rect.width + rect.GetComponent<HorizontalLayoutGroup> ().spacing;
 
 		for (int j = 0; j < Go_RewardArr.Length; j++) {
 			Go_RewardArr [j] = transform.Find(string.Format("Go_StageStarReward/Go_RewardPreview/Go_List/Go_Reward{0}",j)).gameObject;
