@@ -52,8 +52,8 @@ public class RecycleModel : IPersistent, IRecycleModel
         EquipDecompose t = new EquipDecompose();
         t._equips.AddRange(idList);
 
-        // The same (byte)122 and trailing true are passed on every request this model sends.
-        ProtoSend sendData = new ProtoSend(NetClient.OutCodes.EquipDecompose, MessageType.Request, (byte)122, t, true);
+        // The same LogicSession.DefToken and trailing true are passed on every request this model sends.
+        ProtoSend sendData = new ProtoSend(NetClient.OutCodes.EquipDecompose, MessageType.Request, LogicSession.DefToken, t, true);
         LogicSession.Instance.Send(sendData, OnRecvEquipDecompose, false);
     }
 
@@ -70,7 +70,7 @@ public class RecycleModel : IPersistent, IRecycleModel
         t._item_id = _itemId;
         t._count = _count;
 
-        ProtoSend sendData = new ProtoSend(NetClient.OutCodes.HeroDecompose, MessageType.Request, (byte)122, t, true);
+        ProtoSend sendData = new ProtoSend(NetClient.OutCodes.HeroDecompose, MessageType.Request, LogicSession.DefToken, t, true);
         LogicSession.Instance.Send(sendData, OnRecvHeroDecompose, false);
         // handleNum is set after Send, so a reply handled synchronously inside Send would see the
         // previous count.
@@ -89,7 +89,7 @@ public class RecycleModel : IPersistent, IRecycleModel
         // The server distinguishes sale kinds by this byte: 2 for equipment, 1 for anything else.
         t._type = equip ? (byte)2 : (byte)1;
 
-		ProtoSend sendData = new ProtoSend(NetClient.OutCodes.SellItem, MessageType.Request, (byte)122, t, true);
+		ProtoSend sendData = new ProtoSend(NetClient.OutCodes.SellItem, MessageType.Request, LogicSession.DefToken, t, true);
         LogicSession.Instance.Send(sendData, OnRevSellItem, false);
         this.handleNum = _count;
 	}
@@ -104,7 +104,7 @@ public class RecycleModel : IPersistent, IRecycleModel
         t._item_id = _itemId;
         t._total = _total;
 
-        ProtoSend sendData = new ProtoSend(NetClient.OutCodes.EquipCompose, MessageType.Request, (byte)122, t, true);
+        ProtoSend sendData = new ProtoSend(NetClient.OutCodes.EquipCompose, MessageType.Request, LogicSession.DefToken, t, true);
         LogicSession.Instance.Send(sendData, OnRevEquipCompose, false);
     }
 

@@ -16,7 +16,7 @@ using NetClient;
     {
         CustomPassFight customPassFight = new CustomPassFight();
         customPassFight._custom_pass_id = (ushort)_stageID;
-        var protoSend = new ProtoSend(OutCodes.CustomPassFight, MessageType.Request, (byte)122, customPassFight, true);
+        var protoSend = new ProtoSend(OutCodes.CustomPassFight, MessageType.Request, LogicSession.DefToken, customPassFight, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -39,7 +39,7 @@ using NetClient;
             }
         }
         CatDebugger.LogWarning("战斗数据 : " + customPassResult._record);
-        var protoSend = new ProtoSend(OutCodes.CustomPassResult2, MessageType.Request, (byte)122, customPassResult, true);
+        var protoSend = new ProtoSend(OutCodes.CustomPassResult2, MessageType.Request, LogicSession.DefToken, customPassResult, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -55,7 +55,7 @@ using NetClient;
         CustomPassSweep customPassSweep = new CustomPassSweep();
         customPassSweep._custom_pass_id = (ushort)_stageID;
         customPassSweep._times = (byte)_times;
-        var protoSend = new ProtoSend(OutCodes.CustomPassSweep, MessageType.Request, (byte)122, customPassSweep, true);
+        var protoSend = new ProtoSend(OutCodes.CustomPassSweep, MessageType.Request, LogicSession.DefToken, customPassSweep, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -67,7 +67,7 @@ using NetClient;
         CustomPassReward customPassReward = new CustomPassReward();
         customPassReward._chapter_id = (ushort)_chapterID;
         customPassReward._node_index = (byte)_nodeIndex;
-        var protoSend = new ProtoSend(OutCodes.CustomPassReward, MessageType.Request, (byte)122, customPassReward, true);
+        var protoSend = new ProtoSend(OutCodes.CustomPassReward, MessageType.Request, LogicSession.DefToken, customPassReward, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -79,7 +79,7 @@ using NetClient;
     {
         CustomPassExtraDrop customPassExtraDrop = new CustomPassExtraDrop();
         customPassExtraDrop._custom_pass_id = (ushort)_stageId;
-        var protoSend = new ProtoSend(OutCodes.CustomPassExtraDrop, MessageType.Request, (byte)122, customPassExtraDrop, true);
+        var protoSend = new ProtoSend(OutCodes.CustomPassExtraDrop, MessageType.Request, LogicSession.DefToken, customPassExtraDrop, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -92,7 +92,7 @@ using NetClient;
     {
         CustomPassStarReward customPassStarReward = new CustomPassStarReward();
         customPassStarReward._star = (uint)_starid;
-        var protoSend = new ProtoSend(OutCodes.CustomPassStarReward, MessageType.Request, (byte)122, customPassStarReward, true);
+        var protoSend = new ProtoSend(OutCodes.CustomPassStarReward, MessageType.Request, LogicSession.DefToken, customPassStarReward, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -108,7 +108,7 @@ using NetClient;
         ChapterStarReward chapterStarReward = new ChapterStarReward();
         chapterStarReward._chapter_id = (byte)_chapter_id;
         chapterStarReward._type = (byte)_type;
-        var protoSend = new ProtoSend(OutCodes.ChapterStarReward, MessageType.Request, (byte)122, chapterStarReward, true);
+        var protoSend = new ProtoSend(OutCodes.ChapterStarReward, MessageType.Request, LogicSession.DefToken, chapterStarReward, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -117,7 +117,7 @@ using NetClient;
         CustomPassBuyTimes msgReq = new CustomPassBuyTimes();
         msgReq._custom_pass_id = (ushort)challengeId;
         msgReq._buy_times = (byte)times;
-        var protoSend = new ProtoSend(OutCodes.CustomPassBuyTimes, MessageType.Request, (byte)122, msgReq, true);
+        var protoSend = new ProtoSend(OutCodes.CustomPassBuyTimes, MessageType.Request, LogicSession.DefToken, msgReq, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 }
