@@ -13,7 +13,7 @@ using NetClient;
     public static void SendShardOwnerList(Action<ProtoSend, ProtoRecv> _handler)
     {
         ShardOwnerList reqMsg = new ShardOwnerList();
-        var protoSend = new ProtoSend(OutCodes.ShardOwnerList, MessageType.Request, (byte)122, reqMsg, true);
+        var protoSend = new ProtoSend(OutCodes.ShardOwnerList, MessageType.Request, LogicSession.DefToken, reqMsg, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -23,7 +23,7 @@ using NetClient;
         reqMsg._hallows_id = (ushort)itemId;
         reqMsg._shard_idx = (byte)fragmentIndex;
         reqMsg._shard_id = (ushort)fragmentId;
-        var protoSend = new ProtoSend(OutCodes.ShardOpponentList, MessageType.Request, (byte)122, reqMsg, true);
+        var protoSend = new ProtoSend(OutCodes.ShardOpponentList, MessageType.Request, LogicSession.DefToken, reqMsg, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -34,7 +34,7 @@ using NetClient;
         reqMsg._hallows_id = (ushort)itemId;
         reqMsg._shard_idx = (byte)fragmentIndex;
         reqMsg._shard_id = (ushort)fragmentId;
-        var protoSend = new ProtoSend(OutCodes.ShardRobQuick, MessageType.Request, (byte)122, reqMsg, true);
+        var protoSend = new ProtoSend(OutCodes.ShardRobQuick, MessageType.Request, LogicSession.DefToken, reqMsg, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -46,14 +46,14 @@ using NetClient;
         reqMsg._shard_idx = (byte)fragmentIndex;
         reqMsg._shard_id = (ushort)fragmentId;
         reqMsg._times = 5;
-        var protoSend = new ProtoSend(OutCodes.ShardRobRepeat, MessageType.Request, (byte)122, reqMsg, true);
+        var protoSend = new ProtoSend(OutCodes.ShardRobRepeat, MessageType.Request, LogicSession.DefToken, reqMsg, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
     public static void SendShardQueryRobbedRecord(Action<ProtoSend, ProtoRecv> _handler)
     {
         ShardQueryRobbedRecord reqMsg = new ShardQueryRobbedRecord();
-        var protoSend = new ProtoSend(OutCodes.ShardQueryRobbedRecord, MessageType.Request, (byte)122, reqMsg, true);
+        var protoSend = new ProtoSend(OutCodes.ShardQueryRobbedRecord, MessageType.Request, LogicSession.DefToken, reqMsg, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -63,7 +63,7 @@ using NetClient;
         ShardRobOnekey reqMsg = new ShardRobOnekey();
         reqMsg._hallows_id = (ushort)itemID;
         reqMsg._use_vigour_dan = isUseEneryItem;
-        var protoSend = new ProtoSend(OutCodes.ShardRobOnekey, MessageType.Request, (byte)122, reqMsg, true);
+        var protoSend = new ProtoSend(OutCodes.ShardRobOnekey, MessageType.Request, LogicSession.DefToken, reqMsg, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -73,7 +73,7 @@ using NetClient;
         ShardFreeWar reqMsg = new ShardFreeWar();
         reqMsg._item_id = (byte)itemId;
         reqMsg._quantity = (byte)quantity;
-        var protoSend = new ProtoSend(OutCodes.ShardFreeWar, MessageType.Request, (byte)122, reqMsg, true);
+        var protoSend = new ProtoSend(OutCodes.ShardFreeWar, MessageType.Request, LogicSession.DefToken, reqMsg, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
@@ -84,7 +84,7 @@ using NetClient;
     {
         ShardCompose reqMsg = new ShardCompose();
         reqMsg._item_id = (ushort)id;
-        var protoSend = new ProtoSend(OutCodes.ShardCompose, MessageType.Request, (byte)122, reqMsg, true);
+        var protoSend = new ProtoSend(OutCodes.ShardCompose, MessageType.Request, LogicSession.DefToken, reqMsg, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 
