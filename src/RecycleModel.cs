@@ -49,11 +49,11 @@ public class RecycleModel : IPersistent, IRecycleModel
         // Only one decompose callback is held at a time; a second equipment or hero decompose sent
         // before the reply replaces it, and the first reply then invokes the newer callback.
         this.decomposeCallBack = _callBack;
-        EquipDecompose t = new EquipDecompose();
-        t._equips.AddRange(idList);
+        EquipDecompose equipDecompose = new EquipDecompose();
+        equipDecompose._equips.AddRange(idList);
 
         // The same LogicSession.DefToken and trailing true are passed on every request this model sends.
-        ProtoSend sendData = new ProtoSend(NetClient.OutCodes.EquipDecompose, MessageType.Request, LogicSession.DefToken, t, true);
+        ProtoSend sendData = new ProtoSend(NetClient.OutCodes.EquipDecompose, MessageType.Request, LogicSession.DefToken, equipDecompose, true);
         LogicSession.Instance.Send(sendData, OnRecvEquipDecompose, false);
     }
 
@@ -66,11 +66,11 @@ public class RecycleModel : IPersistent, IRecycleModel
     public void SendHeroDecompose(ushort _itemId, ushort _count, Action<List<OtherItem2>> _callBack)
     {
         this.decomposeCallBack = _callBack;
-        HeroDecompose t = new HeroDecompose();
-        t._item_id = _itemId;
-        t._count = _count;
+        HeroDecompose heroDecompose = new HeroDecompose();
+        heroDecompose._item_id = _itemId;
+        heroDecompose._count = _count;
 
-        ProtoSend sendData = new ProtoSend(NetClient.OutCodes.HeroDecompose, MessageType.Request, LogicSession.DefToken, t, true);
+        ProtoSend sendData = new ProtoSend(NetClient.OutCodes.HeroDecompose, MessageType.Request, LogicSession.DefToken, heroDecompose, true);
         LogicSession.Instance.Send(sendData, OnRecvHeroDecompose, false);
         // handleNum is set after Send, so a reply handled synchronously inside Send would see the
         // previous count.
@@ -83,13 +83,13 @@ public class RecycleModel : IPersistent, IRecycleModel
 	public void SendSellItem(ushort _itemId, ushort _count,bool equip, Action<OtherItem2> _callBack)
 	{
 		this.sellCallBack = _callBack;
-		SellItem t = new SellItem();
-		t._item_id = _itemId;
-		t._quantity = _count;
+		SellItem sellItem = new SellItem();
+		sellItem._item_id = _itemId;
+		sellItem._quantity = _count;
         // The server distinguishes sale kinds by this byte: 2 for equipment, 1 for anything else.
-        t._type = equip ? (byte)2 : (byte)1;
+        sellItem._type = equip ? (byte)2 : (byte)1;
 
-		ProtoSend sendData = new ProtoSend(NetClient.OutCodes.SellItem, MessageType.Request, LogicSession.DefToken, t, true);
+		ProtoSend sendData = new ProtoSend(NetClient.OutCodes.SellItem, MessageType.Request, LogicSession.DefToken, sellItem, true);
         LogicSession.Instance.Send(sendData, OnRevSellItem, false);
         this.handleNum = _count;
 	}
@@ -100,11 +100,11 @@ public class RecycleModel : IPersistent, IRecycleModel
     public void SendEquipCompose(ushort _itemId, bool _total, Action<GainItemBatch> _callBack)
     {
         this.composeCallBack = _callBack;
-        EquipCompose t = new EquipCompose();
-        t._item_id = _itemId;
-        t._total = _total;
+        EquipCompose equipCompose = new EquipCompose();
+        equipCompose._item_id = _itemId;
+        equipCompose._total = _total;
 
-        ProtoSend sendData = new ProtoSend(NetClient.OutCodes.EquipCompose, MessageType.Request, LogicSession.DefToken, t, true);
+        ProtoSend sendData = new ProtoSend(NetClient.OutCodes.EquipCompose, MessageType.Request, LogicSession.DefToken, equipCompose, true);
         LogicSession.Instance.Send(sendData, OnRevEquipCompose, false);
     }
 
