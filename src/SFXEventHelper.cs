@@ -460,9 +460,9 @@ public class SFXEventHelper : MonoBehaviour
     {
         if (actorCache == null)
         {
-            RefSkillEffect t = RefSkillEffect.GetRefData((int)_skillEffectId);
+            RefSkillEffect refSkillEffect = RefSkillEffect.GetRefData((int)_skillEffectId);
 
-            PlayEffect(gameObject, t.EffectName, t.EffectOffset, _scale: 1.0f, _modifyParent: t.SetParent);
+            PlayEffect(gameObject, refSkillEffect.EffectName, refSkillEffect.EffectOffset, _scale: 1.0f, _modifyParent: refSkillEffect.SetParent);
         }
         else
         {
