@@ -44,7 +44,7 @@ public class RefFootPrint : CatConfigDataBase<RefFootPrint>
     /// </summary>
     public static RefFootPrint GetHeroFootPrint(int _modelId, GroundMaterial _groundMaterial)
     {
-        int id = (int)_modelId * 100 + (int)_groundMaterial;
+        int id = _modelId * 100 + (int)_groundMaterial;
         RefFootPrint refData = GetRefData(id);
         return refData;
     }

@@ -105,7 +105,7 @@ public class RefTower : CatConfigDataBase<RefTower>
 	{
 		get
 		{
-			int size = (int)Count();
+			int size = Count();
 			return size;
 		}
 	}

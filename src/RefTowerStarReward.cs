@@ -39,7 +39,7 @@ public class RefTowerStarReward : CatConfigDataBase<RefTowerStarReward>
 	{
 		get
 		{
-			int size = (int)Count();
+			int size = Count();
 			return size;
 		}
 

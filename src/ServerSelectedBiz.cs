@@ -114,7 +114,7 @@ public class ServerSelectedBiz : CatBizBase
 			case ServerState.Maintain:
 				isSuccess = false;
 				// For a server under maintenance, the error id is the state's own numeric value.
-				_errorId = (int)serverData.lo;
+				_errorId = serverData.lo;
 				break;
 
 			case ServerState.Hot:
