@@ -16,7 +16,7 @@ public class RefFunctionOpen : CatConfigDataBase<RefFunctionOpen>
     
     static Dictionary<int, List<int>> functionOpenLevelDict;
     static List<int> sortedFunctionList = null;
-    static Comparison<int> beq = null;
+    static Comparison<int> teamLevelNeedComparison = null;
 
     /// <summary>
     /// Returns null on a missing key.
@@ -88,7 +88,7 @@ public class RefFunctionOpen : CatConfigDataBase<RefFunctionOpen>
             }
 
             // List.Sort is not stable, so features with the same level may come in any order.
-            sortedFunctionList.Sort(beq != null ? beq : beq = new Comparison<int>((a, b) =>
+            sortedFunctionList.Sort(teamLevelNeedComparison != null ? teamLevelNeedComparison : teamLevelNeedComparison = new Comparison<int>((a, b) =>
                 {
                     RefFunctionOpen left = RefFunctionOpen.GetRefData(a);
                     RefFunctionOpen right = RefFunctionOpen.GetRefData(b);
