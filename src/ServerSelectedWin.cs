@@ -101,8 +101,8 @@ public class ServerSelectedWin : UIBaseWindow, IEscapeClickHandler
 
 		// The last group index matches toggle 0, which is switched on by default, so the first
 		// drawn list is the last group.
-		ServerStateData[] array = biz.ServerGroupCount > 0 ? biz.GetServerGroup(biz.ServerGroupCount - 1) : new ServerStateData[0];
-		DrawServerInfo(array);
+		ServerStateData[] lastGroup = biz.ServerGroupCount > 0 ? biz.GetServerGroup(biz.ServerGroupCount - 1) : new ServerStateData[0];
+		DrawServerInfo(lastGroup);
 
 		RefreshCurrentServerInfo();
 	}

@@ -168,17 +168,17 @@ public class StageStarRewardWin : UIBaseWindow,IEscapeClickHandler
 			
 
 		//Stage
-		var intcount = biz.stageStarRewardDataList.Count;
+		var dataCount = biz.stageStarRewardDataList.Count;
 		// Children beyond the data count are hidden rather than destroyed, so the layout keeps its
 		// fixed slot count.
 		for(int i=0;i<Go_StageSelect.transform.childCount;i++)
 		{
-			if (i < intcount) {
+			if (i < dataCount) {
 				Go_StageSelect.transform.GetChild (i).gameObject.SetActive (true);
-				var component = UGUITool.AddMissingComponent<StageStarRewardCtr>(Go_StageSelect.transform.GetChild(i));
+				var starRewardCtr = UGUITool.AddMissingComponent<StageStarRewardCtr>(Go_StageSelect.transform.GetChild(i));
 				// The data list is indexed from i + 1, so entry i of the UI reads key i + 1; with
 				// Count stages the keys 1..Count must all exist.
-				component.Init (biz.stageStarRewardDataList [i + 1], this);
+				starRewardCtr.Init (biz.stageStarRewardDataList [i + 1], this);
 			} else {
 				Go_StageSelect.transform.GetChild (i).gameObject.SetActive (false);
 			}
