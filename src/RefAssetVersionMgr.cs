@@ -374,9 +374,9 @@ public class RefAssetVersionMgr : Singleton<RefAssetVersionMgr>
                                         if (tFileName.StartsWith("level_") || tFileName.StartsWith("effect_") || tFileName.StartsWith("mobbattleactor_") || tFileName.StartsWith("actormats_"))
                                         {
                                             //删除匹配文件所有存在的版本
-                                            foreach (string name1 in fi)
+                                            foreach (string file in fi)
                                             {
-                                                LocalSave.DeleteFile(name1);
+                                                LocalSave.DeleteFile(file);
                                             }
                                             break;
                                         }
