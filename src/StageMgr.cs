@@ -344,8 +344,8 @@ public class StageMgr : Singleton<StageMgr>
 
         lastStage = _stageType;
         // Reapplies the current quality level so that it also covers the newly loaded scene.
-        var q = Singleton<CatQualitySetting>.Instance.GetQualityLevel();
-        Singleton<CatQualitySetting>.Instance.SetQualityLevel(q);
+        var qualityLevel = Singleton<CatQualitySetting>.Instance.GetQualityLevel();
+        Singleton<CatQualitySetting>.Instance.SetQualityLevel(qualityLevel);
         __isLoading = false;
     }
 
