@@ -502,21 +502,21 @@ public class SoStageData : ScriptableObject
 
         for (int i = 0; i < _data.SceneBuffDataList.Count; i++)
         {
-            SoStageSceneBuffData _soTrapData = new SoStageSceneBuffData();
-            _soTrapData.Save(_data.SceneBuffDataList[i]);
+            SoStageSceneBuffData _soSceneBuffData = new SoStageSceneBuffData();
+            _soSceneBuffData.Save(_data.SceneBuffDataList[i]);
 
-            sceneBuffIdList.Add(_soTrapData);
+            sceneBuffIdList.Add(_soSceneBuffData);
         }
 
         this.UnitEventIDs.Clear();
         // Unit events come from stageData.UnitEvents rather than from a designer list.
         for (int i = 0; i < _data.stageData.UnitEvents.Count; i++)
         {
-            SoUnitEventData _soSoUnitEventData = new SoUnitEventData();
+            SoUnitEventData _soUnitEventData = new SoUnitEventData();
             // Each unit event becomes a new record, which UnitEventData.LoadFromSO reads back
             // field for field.
-            _soSoUnitEventData.Save(_data.stageData.UnitEvents[i]);
-            this.UnitEventIDs.Add(_soSoUnitEventData);
+            _soUnitEventData.Save(_data.stageData.UnitEvents[i]);
+            this.UnitEventIDs.Add(_soUnitEventData);
         }
     }
 
