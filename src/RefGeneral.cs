@@ -85,19 +85,16 @@ public class RefGeneral : CatConfigDataBase<RefGeneral>
 			{
 				if(type == typeof(int))
 				{
-					object obj = Convert.ChangeType(int.Parse(strArray[i]) , type);
-					allList.Add((T)obj);
+					allList.Add((T)Convert.ChangeType(int.Parse(strArray[i]) , type));
 				}
 				else if (type == typeof(float))
 				{
-					object obj = Convert.ChangeType(float.Parse(strArray[i], CultureInfo.InvariantCulture), type);
-					allList.Add((T)obj);
+					allList.Add((T)Convert.ChangeType(float.Parse(strArray[i], CultureInfo.InvariantCulture), type));
 				}
 				else if(type == typeof(string))
 				{
 		
-					object obj = Convert.ChangeType(strArray[i], type);
-					allList.Add((T)obj);
+					allList.Add((T)Convert.ChangeType(strArray[i], type));
 				}
 			}
 
