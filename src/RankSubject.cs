@@ -12,8 +12,8 @@ public class RankSubject : IBuildingHandle, IRank
     /// </summary>
     public void Execute(BuildingBase _building)
     {
-        IGeneralRank mo = Singleton<PersistentMgr>.Instance.GetInterface<IGeneralRank>();
-        mo.QueryPowerrank(QueryPowerrankCallBack);
+        IGeneralRank generalRank = Singleton<PersistentMgr>.Instance.GetInterface<IGeneralRank>();
+        generalRank.QueryPowerrank(QueryPowerrankCallBack);
     
     }
 
@@ -23,9 +23,9 @@ public class RankSubject : IBuildingHandle, IRank
         // duplicates when replies arrive twice.
         if (_isOk && Singleton<UIWindowController>.Instance.IsWindowOpened("GeneralRankWin") == false)
         {
-            IGeneralRank mo = Singleton<PersistentMgr>.Instance.GetInterface<IGeneralRank>();
+            IGeneralRank generalRank = Singleton<PersistentMgr>.Instance.GetInterface<IGeneralRank>();
             IAsyncArenaData asyncArenaData = Singleton<PersistentMgr>.Instance.GetInterface<IAsyncArenaData>();
-            GeneralRankBiz biz = new GeneralRankBiz(mo, asyncArenaData, mo.GetmyRank(), mo.GetmyScore(), GeneralRankType.PowerRank);
+            GeneralRankBiz biz = new GeneralRankBiz(generalRank, asyncArenaData, generalRank.GetmyRank(), generalRank.GetmyScore(), GeneralRankType.PowerRank);
             Singleton<UIWindowController>.Instance.OpenWindow("GeneralRankWin", biz);
         }
     }

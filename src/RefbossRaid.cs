@@ -59,10 +59,10 @@ public class RefbossRaid : CatConfigDataBase<RefbossRaid>
     public static List<int> GetAllRefdataId()
     {
         List<int> idList = new List<int>();
-        var v = GetAll();
-        for (int i = 0; i < v.Length; i++)
+        var all = GetAll();
+        for (int i = 0; i < all.Length; i++)
         {
-            idList.Add(v[i].id);
+            idList.Add(all[i].id);
         }
         return idList;
     }
