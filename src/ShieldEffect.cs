@@ -170,9 +170,9 @@ public class ShieldEffect
         string[] vals = _skill_phase.extraEffectVals.Split(';');
         if (_skill_phase.extraEffectType == AttackExtraEffectType.incShieldHurt)
         {
-            float tempFloat = 0;
-            float.TryParse(vals[0], out tempFloat);
-            _value = (int)(_value * (1 + tempFloat));
+            float incHurtRate = 0;
+            float.TryParse(vals[0], out incHurtRate);
+            _value = (int)(_value * (1 + incHurtRate));
         }
         __life -= _value;
 
