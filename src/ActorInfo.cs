@@ -807,7 +807,7 @@ public class ActorInfo
                 // Crit damage replaces the total rather than adding to it. 15000 CritDamage with
                 // 2000 resist multiplies by 1.3. A resist above the crit damage makes the result
                 // negative, and the clamp below turns that into 0.
-                _totalDmg = (int)(((_casterCritDamage / (float)1e4) - (Properties.CritDmgResist / (float)1e4)) * _totalDmg);
+                _totalDmg = (int)(((_casterCritDamage / 1e4f) - (Properties.CritDmgResist / 1e4f)) * _totalDmg);
                 _attackRes = EAttackResult.Critical;
             }
             #endregion // 计算暴击

@@ -80,9 +80,9 @@ public class ActorPropertiesInfo
                 // Hp is given the server max as its upper bound, so a full-health start matches
                 // the bound.
                 Set(ActorPropertyType.Hp, heroFightDatas[i]._hp_max, heroFightDatas[i]._hp_max);    
-                Set(ActorPropertyType.Crit, (int)heroFightDatas[i]._crit);     
-                Set(ActorPropertyType.CritResist, (int)heroFightDatas[i]._crit_dmg_res);
-                Set(ActorPropertyType.CritDmg, (int)heroFightDatas[i]._crit_dmG);
+                Set(ActorPropertyType.Crit, heroFightDatas[i]._crit);     
+                Set(ActorPropertyType.CritResist, heroFightDatas[i]._crit_dmg_res);
+                Set(ActorPropertyType.CritDmg, heroFightDatas[i]._crit_dmG);
                 Set(ActorPropertyType.SuperArmor, heroFightDatas[i]._sarm_max, heroFightDatas[i]._sarm_max);
                 Set(ActorPropertyType.MaxSuperArmor, heroFightDatas[i]._sarm_max);
                 Set(ActorPropertyType.PhysAtk, heroFightDatas[i]._phy_atk);
@@ -93,29 +93,29 @@ public class ActorPropertiesInfo
                 Set(ActorPropertyType.Constitution, heroFightDatas[i]._con);
                 Set(ActorPropertyType.Strength, heroFightDatas[i]._str);
                 Set(ActorPropertyType.Dexterity, heroFightDatas[i]._dex);
-                Set(ActorPropertyType.PhysDefIgnore, (int)heroFightDatas[i]._phy_def_ignore);
-                Set(ActorPropertyType.MagicDefIgnore, (int)heroFightDatas[i]._mag_def_ignore);
-                Set(ActorPropertyType.AtkSpeedBounus, (int)heroFightDatas[i]._atk_spd_bonus, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.MovementSpeedBounus, (int)heroFightDatas[i]._mv_spd_bonus, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.CoolDown, (int)heroFightDatas[i]._cool_down, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.NormalAtkDmgBounus, (int)heroFightDatas[i]._natk_dmg_bonus, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.SkillDmgBounus, (int)heroFightDatas[i]._sk_dmg_bonus, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.PhysDmgBounus, (int)heroFightDatas[i]._phy_dmg_bonus, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.MagicDmgBounus, (int)heroFightDatas[i]._mag_dmg_bonus, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.SuperArmorDmgBounus, (int)heroFightDatas[i]._sarm_dmg_bonuS, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.TeamSkillEnergeBounus, (int)heroFightDatas[i]._team_sk_eng_bonus, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.NormalAtkLeech, (int)heroFightDatas[i]._natk_leech, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.SkillLeech, (int)heroFightDatas[i]._sk_leech, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.CritDmgResist, (int)heroFightDatas[i]._crit_dmg_res, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.HPRegen, (int)heroFightDatas[i]._hp_regen, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.CureBounus, (int)heroFightDatas[i]._cure_bonus, int.MaxValue, int.MinValue);    
-                Set(ActorPropertyType.DmgRefelect, (int)heroFightDatas[i]._dmg_rfl, int.MaxValue, int.MinValue);   
-                Set(ActorPropertyType.NormalAtkDmgReduction, (int)heroFightDatas[i]._natk_dmg_rdu, int.MaxValue, int.MinValue);   
-                Set(ActorPropertyType.SkillDmgReduction, (int)heroFightDatas[i]._sk_dmg_rdu, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.PhysDmgReduction, (int)heroFightDatas[i]._phy_dmg_rdu, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.MagicDmgReduction, (int)heroFightDatas[i]._mag_dmg_rdu, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.SuperArmorDmgReduction, (int)heroFightDatas[i]._sarm_dmg_rdu, int.MaxValue, int.MinValue);
-                Set(ActorPropertyType.MonstetLevel, (int)heroFightDatas[i]._level);  
+                Set(ActorPropertyType.PhysDefIgnore, heroFightDatas[i]._phy_def_ignore);
+                Set(ActorPropertyType.MagicDefIgnore, heroFightDatas[i]._mag_def_ignore);
+                Set(ActorPropertyType.AtkSpeedBounus, heroFightDatas[i]._atk_spd_bonus, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.MovementSpeedBounus, heroFightDatas[i]._mv_spd_bonus, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.CoolDown, heroFightDatas[i]._cool_down, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.NormalAtkDmgBounus, heroFightDatas[i]._natk_dmg_bonus, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.SkillDmgBounus, heroFightDatas[i]._sk_dmg_bonus, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.PhysDmgBounus, heroFightDatas[i]._phy_dmg_bonus, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.MagicDmgBounus, heroFightDatas[i]._mag_dmg_bonus, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.SuperArmorDmgBounus, heroFightDatas[i]._sarm_dmg_bonuS, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.TeamSkillEnergeBounus, heroFightDatas[i]._team_sk_eng_bonus, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.NormalAtkLeech, heroFightDatas[i]._natk_leech, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.SkillLeech, heroFightDatas[i]._sk_leech, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.CritDmgResist, heroFightDatas[i]._crit_dmg_res, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.HPRegen, heroFightDatas[i]._hp_regen, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.CureBounus, heroFightDatas[i]._cure_bonus, int.MaxValue, int.MinValue);    
+                Set(ActorPropertyType.DmgRefelect, heroFightDatas[i]._dmg_rfl, int.MaxValue, int.MinValue);   
+                Set(ActorPropertyType.NormalAtkDmgReduction, heroFightDatas[i]._natk_dmg_rdu, int.MaxValue, int.MinValue);   
+                Set(ActorPropertyType.SkillDmgReduction, heroFightDatas[i]._sk_dmg_rdu, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.PhysDmgReduction, heroFightDatas[i]._phy_dmg_rdu, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.MagicDmgReduction, heroFightDatas[i]._mag_dmg_rdu, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.SuperArmorDmgReduction, heroFightDatas[i]._sarm_dmg_rdu, int.MaxValue, int.MinValue);
+                Set(ActorPropertyType.MonstetLevel, heroFightDatas[i]._level);  
                 propertiesBool[0] = parent.Refdata.StaggerResist;
                 propertiesBool[1] = parent.Refdata.KnockBackResist;
                 propertiesBool[2] = parent.Refdata.KnockDownResist;
@@ -605,7 +605,7 @@ public class ActorPropertiesInfo
     /// The bonus is read in 1/10000 units. For example, base 400 with a bonus of 2500 gives 400 ×
     /// 1.25 = 500. The result is truncated to int.
     /// </summary>
-    public int RunSpeed_f { get { return (int)(parent.Refdata.RunSpeed_f * (1 + MovementSpeedBounus / (float)10000)); } }
+    public int RunSpeed_f { get { return (int)(parent.Refdata.RunSpeed_f * (1 + MovementSpeedBounus / 10000f)); } }
     public bool[] PropertiesBool { get { return propertiesBool; } }
     public bool StaggerResist
     {
