@@ -368,7 +368,7 @@ public class ActivityGiftWeekWin : UIBaseWindow,IEscapeClickHandler
             Go_GiftItem.SetActive(false);
             // If the sale row is missing, the half-off panel is shown but none of its fields are
             // updated.
-            RefActivityOpenServiceSale refData = RefActivityOpenServiceSale.GetRefData((int)(_dayIndex + 1));
+            RefActivityOpenServiceSale refData = RefActivityOpenServiceSale.GetRefData(_dayIndex + 1);
             if (refData != null)
             {
                 for (int i = 0; i < Go_RewardItemList.Length; i++)

@@ -330,7 +330,7 @@ public class ActorBuffManager
         var newOneAdd = (int)(refPropertyVal * (info.ValPer / 100f) + info.Val);
 
         // 记录新增buff的属性值
-        groupId2BuffValeDict.Add(groupId, new Dictionary<ActorPropertyType, int>() { { changePlayerPerperty, (int)newOneAdd } });
+        groupId2BuffValeDict.Add(groupId, new Dictionary<ActorPropertyType, int>() { { changePlayerPerperty, newOneAdd } });
 
         // 加上新的debuff对应属性值
         if (!(Singleton<StageMgr>.Instance.Stage is MultiDungeonStage))
@@ -338,7 +338,7 @@ public class ActorBuffManager
             // The delta always goes to the holder, even when the reference value came from the
             // caster. On multiplayer stages it is recorded but not applied, and DelBuffEffect
             // skips the revert to match.
-            parent.Properties.Add(info.ChangeProperty, (int)newOneAdd);
+            parent.Properties.Add(info.ChangeProperty, newOneAdd);
         }
     }
 

@@ -1122,7 +1122,7 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
                         EquipInfo1 equip = equips[i];
                         // Keyed by equipment instance id, so an id that is received again replaces
                         // the previous entry.
-                        heroEquipDict[(int)equip._inst_id] = new HeroEquip( (int)equip._inst_id , new Item( (int)equip._item_id ) , 0 , 0 , 0 , 1 , 0 , 0 , 0 , 0 , null , false ,null, equip._rand_attr );
+                        heroEquipDict[(int)equip._inst_id] = new HeroEquip( (int)equip._inst_id , new Item( equip._item_id ) , 0 , 0 , 0 , 1 , 0 , 0 , 0 , 0 , null , false ,null, equip._rand_attr );
                         CatDebugger.Log( "添加装备：" + equip._item_id );
                     }
                     // Equipment is handed to the item manager only when this victory dropped some.

@@ -33,7 +33,7 @@ public class AwardReceiveBiz : CatBizBase
         {
             for (int i = 0; i < _equipInfo.Count; i++)
             {
-                reward = new Reward((int)_equipInfo[i]._item_id,1, 1);
+                reward = new Reward(_equipInfo[i]._item_id,1, 1);
                 AwardList.Add(reward);
             }
         }

@@ -276,7 +276,7 @@ public class BITeamLeaderBiz : CatBizBase
         for (int i = 0; i < luckyIdList.Count; i++)
         {
             BILuckyHero luckyHero = luckyIdList[i];
-            heroData = HeroModule.BizHero.GetBoHeroStructInList((int)luckyHero.heroId);
+            heroData = HeroModule.BizHero.GetBoHeroStructInList(luckyHero.heroId);
             temp = new BossInvadeLuckyHeroBiz.LuckyHeroInfo(heroData.id, heroData.level, heroData.rankLevel, heroData.starLevel, luckyIdList[i].attackFix);
             luckyInfoList.Add(temp);
         }

@@ -124,7 +124,7 @@ public class BackPackItemSaleWin : UIBaseWindow, IEscapeClickHandler
         bool isEquip = itemStack.Item.UniformRefdata.ItemType == ItemType.Equip;
         // Equipment is sold by instance id and other items by item id; both are cut to ushort, so
         // values above 65535 wrap.
-        int itemID = isEquip ? (int)(itemStack as HeroEquip).InstanceId : itemStack.Item.UniformRefdata.ItemID;
+        int itemID = isEquip ? (itemStack as HeroEquip).InstanceId : itemStack.Item.UniformRefdata.ItemID;
         recyclemodel.SendSellItem((ushort)itemID, (ushort)curNum, isEquip, this.ResolveSuccessHandler);
     }
 

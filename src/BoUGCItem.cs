@@ -741,24 +741,24 @@ public class BoUGCItem
             {
                 // 卡牌
                 case 0:
-                    if (mUGCItemCardDict.TryGetValue((int)notify._id, out ugcItemCard))
+                    if (mUGCItemCardDict.TryGetValue(notify._id, out ugcItemCard))
                     {
                         ugcItemCard.mFragmentNum.Value = (int)notify._quility;
                     }
                     else
                     {
-                        mUGCItemCardDict[(int)notify._id] = new UGCItemCard(notify._id, 1, (int)notify._quility);
+                        mUGCItemCardDict[notify._id] = new UGCItemCard(notify._id, 1, (int)notify._quility);
                     }
                     break;
                 // 全局技能
                 case 1:
-                    if (mUGCItemGlobalSkillDict.TryGetValue((int)notify._id, out ugcItemGlobalSkill))
+                    if (mUGCItemGlobalSkillDict.TryGetValue(notify._id, out ugcItemGlobalSkill))
                     {
                         ugcItemGlobalSkill.mFragmentNum.Value = (int)notify._quility;
                     }
                     else
                     {
-                        mUGCItemGlobalSkillDict[(int)notify._id] = new UGCItemGlobalSkill(notify._id, 1, (int)notify._quility);
+                        mUGCItemGlobalSkillDict[notify._id] = new UGCItemGlobalSkill(notify._id, 1, (int)notify._quility);
                     }
                     break;
             }
