@@ -248,7 +248,7 @@ public class BaseBattleManager : MonoBehaviour
     //添加actor
     public bool AddActor(ActorInfo _actorInfo, int _groupID, EFighterType _fighterType = EFighterType.Attacker)
     {
-        ActorInfo info = _actorInfo as ActorInfo;
+        ActorInfo info = _actorInfo;
 
         if (info == null || actorDict.ContainsKey(info.InstId))
         {

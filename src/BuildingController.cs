@@ -320,7 +320,7 @@ public class BuildingController:MonoBehaviour
         if (!this.bubbleDict.TryGetValue(_type, out ctrl))
         {
             // Reuses an existing bubble of the same type instead of requesting a new one.
-            ctrl = BuildingSuspendedTipMgr.RequireBuildingSuspendedTip(this as BuildingController, this.buildingData.buildingId, _type);
+            ctrl = BuildingSuspendedTipMgr.RequireBuildingSuspendedTip(this, this.buildingData.buildingId, _type);
             this.bubbleDict[_type] = ctrl;
         }
         ctrl.gameObject.SetActive(true);
