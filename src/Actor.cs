@@ -1167,7 +1167,7 @@ public class Actor : ActionObj, ICoroutineDisposable
         // Move input needs every condition: a stage that is not in a show, no birth protection,
         // the network hero allowing input, no team skill being cast, a normal animator, no queued
         // attack, and control effects that allow both move input and movement.
-        bool flag =
+        return
             Singleton<StageMgr>.Instance.Stage != null
             && !Singleton<StageMgr>.Instance.Stage.InShowTime.Value
             && !__born_protecting
@@ -1177,7 +1177,6 @@ public class Actor : ActionObj, ICoroutineDisposable
             && !IsNextToAttack
             && UnderControlMgr.CanAcceptMoveInput
             && underControlMgr.CanMove;
-        return flag;
     }
 
 
@@ -3395,9 +3394,7 @@ public class Actor : ActionObj, ICoroutineDisposable
 
             // True when the next action is a skill action other than the one running, meaning a
             // new attack is queued.
-            bool b = GetSkillActionId(skillId) != NextBaseLayerAction && actionToSkillIdDict.ContainsKey(NextBaseLayerAction);
-
-            return b;
+            return GetSkillActionId(skillId) != NextBaseLayerAction && actionToSkillIdDict.ContainsKey(NextBaseLayerAction);
         }
     }
 
@@ -3405,12 +3402,10 @@ public class Actor : ActionObj, ICoroutineDisposable
     {
         get
         {
-            bool result = AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_Skill) ||
+            return AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_Skill) ||
                 AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_AttackCombo) ||
                 AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_TeamSkill) ||
                 AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_Roll);
-
-            return result;
         }
     }
 
@@ -3418,8 +3413,7 @@ public class Actor : ActionObj, ICoroutineDisposable
     {
         get
         {
-            bool b = (AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_AttackCombo));
-            return b;
+            return AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_AttackCombo);
         }
     }
 
@@ -3430,8 +3424,7 @@ public class Actor : ActionObj, ICoroutineDisposable
     {
         get
         {
-            bool b = AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_Skill) || AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_TeamSkill);
-            return b;
+            return AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_Skill) || AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_TeamSkill);
         }
     }
 
@@ -3442,8 +3435,7 @@ public class Actor : ActionObj, ICoroutineDisposable
     {
         get
         {
-            bool b = AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_TeamSkill);
-            return b;
+            return AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_TeamSkill);
         }
     }
 

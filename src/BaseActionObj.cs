@@ -788,8 +788,7 @@ public class BaseActionObj : BaseGameObject, ICoroutineDisposable
     {
         get
         {
-            bool flag = AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_Move);
-            return flag;
+            return AnimatorStateInfo_BaseLayer.IsTag(AnimationStateTag_Move);
         }
     }
     public bool IsIdle
