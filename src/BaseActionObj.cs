@@ -541,15 +541,15 @@ public class BaseActionObj : BaseGameObject, ICoroutineDisposable
     /// </summary>
     public bool InPolygon(Vector3 _pos)
     {
-        bool flag = false;
+        bool inLastPolygon = false;
         if (Singleton<PF.PathFinder>.Instance != null)
         {
             PF.Vector p = new PF.Vector(_pos.x, _pos.z);
             if (lastPolygonIndex != -1)
             {
-                flag = Singleton<PF.PathFinder>.Instance._nodes[lastPolygonIndex]._polygon.IncludePoint(p);
+                inLastPolygon = Singleton<PF.PathFinder>.Instance._nodes[lastPolygonIndex]._polygon.IncludePoint(p);
             }
-            if (!flag)
+            if (!inLastPolygon)
             {
                 lastPolygonIndex = PF.MovingObject.GetPointInPolygonIndex(_pos);
             }
@@ -567,14 +567,14 @@ public class BaseActionObj : BaseGameObject, ICoroutineDisposable
     /// </summary>
     protected virtual bool DoMove(Vector3 _motion, bool _force = false)
     {
-        Vector3 vector = base.transform.position + _motion;
-        if (!IsActorCanMove(vector))
+        Vector3 endPos = base.transform.position + _motion;
+        if (!IsActorCanMove(endPos))
         {
             return false;
         }
         if (_force || Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Online)
         {
-            Position = vector;
+            Position = endPos;
         }
         else
         {
@@ -685,14 +685,14 @@ public class BaseActionObj : BaseGameObject, ICoroutineDisposable
         {
             return;
         }
-        float num = NormalizeSpeed;
-        if (num > ImmediatelyToRunSpeedFactor)
+        float normalizeSpeed = NormalizeSpeed;
+        if (normalizeSpeed > ImmediatelyToRunSpeedFactor)
         {
             speedCut = false;
         }
-        else if (num > WalkMaxSpeedFactor)
+        else if (normalizeSpeed > WalkMaxSpeedFactor)
         {
-            NormalizeSpeed = (num = Mathf.Lerp(num, 0f, Time.deltaTime * MoveAcceleratedVelocity));
+            NormalizeSpeed = (normalizeSpeed = Mathf.Lerp(normalizeSpeed, 0f, Time.deltaTime * MoveAcceleratedVelocity));
             MoveSpeed = Mathf.Lerp(MoveSpeed, WalkSpeed, Time.deltaTime * MoveAcceleratedVelocity);
         }
         else
@@ -897,9 +897,9 @@ public class BaseActionObj : BaseGameObject, ICoroutineDisposable
     /// </summary>
     public bool IsArrivePosition(Vector3 _dstPos, float _distance = 0.25f)
     {
-        Vector3 vector = _dstPos - base.transform.position;
-        vector.y = 0f;
-        return !(vector.sqrMagnitude > _distance * _distance);
+        Vector3 offset = _dstPos - base.transform.position;
+        offset.y = 0f;
+        return !(offset.sqrMagnitude > _distance * _distance);
     }
     public bool IsArrivePosition(float _distance = 0.25f)
     {
