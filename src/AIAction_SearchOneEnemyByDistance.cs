@@ -44,7 +44,7 @@ public class AIAction_SearchOneEnemyByDistance : AIActionNode
         {
             return false;
         }
-        bool b = _actor != null && _actor.ActorData != null && !_actor.ActorData.IsDead() && !_actor.IsInvincible() && _actor.PathFindingAI != null;
+        bool isValidTarget = _actor != null && _actor.ActorData != null && !_actor.ActorData.IsDead() && !_actor.IsInvincible() && _actor.PathFindingAI != null;
 
 
         if (ActorObj.ActorData.Refdata.armsType == ArmsType.FlyMeele ||
@@ -56,7 +56,7 @@ public class AIAction_SearchOneEnemyByDistance : AIActionNode
             }
         }
 
-        return b;
+        return isValidTarget;
     }
     void UgcSearchOneEnemy(ActorInfo targetother, List<ActorInfo> actorListwithin, List<ActorInfo> actorList)
     {

@@ -1032,10 +1032,10 @@ public class AICondition_CheckSide : AIConditionNode
         float dis = Vector2.Distance(new Vector2(ActorObj.Position.x, ActorObj.Position.z), new Vector2(dpos.x, dpos.z));
         // Samples along the side line every two body radii, one sample more than fits, so a range
         // of 10 with radius 0.5 gives 11 spheres starting at the actor's own position.
-        int num = (int)(dis / (ActorObj.GetRadius() * 2)) + 1;
+        int sampleCount = (int)(dis / (ActorObj.GetRadius() * 2)) + 1;
         Vector3 dv = (dpos - ActorObj.Position).normalized;
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < sampleCount; i++)
         {
             Vector3 vv = ActorData.Position + i * dv * (ActorObj.GetRadius() * 2);
 

@@ -1217,7 +1217,7 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
 
     public void GetAsyFailInfo( ArenaFightResultFail resp )
     {
-        int num = 0;
+        int gold = 0;
         for (int k = 0 ; k < resp._reward.Count ; k++ )
         {
             NetClient.OtherItem2 bonusData = resp._reward[k];
@@ -1227,9 +1227,9 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
             // there.
             if(_ref.ItemType == ItemType.Gold)
             {
-                num = (int)bonusData._quantity;
+                gold = (int)bonusData._quantity;
 
-                Singleton<CurrencyMgr>.Instance.GoldCount.Value += num;
+                Singleton<CurrencyMgr>.Instance.GoldCount.Value += gold;
 
                 break;
             }
@@ -1239,7 +1239,7 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
 
         var asyncBattleHeroData = Singleton<PersistentMgr>.Instance.GetInterface<IAsyncBattleHeroData>();
 
-        AsyncBattleFailBiz rewardBiz = new AsyncBattleFailBiz( asyncArenaData , asyncBattleHeroData , num, mMyRank.Value );
+        AsyncBattleFailBiz rewardBiz = new AsyncBattleFailBiz( asyncArenaData , asyncBattleHeroData , gold, mMyRank.Value );
 
         Singleton<UIWindowController>.Instance.OpenWindow( "AsyncArenaBattleFailureWin" , rewardBiz );
     }

@@ -309,18 +309,18 @@ public class AsyncBattleDungeonStage : DungeonStage
     {
         if (_info.ActorType==EActorType.Player)
         {
-            int num;
+            int teamNumLeft;
             if (_info.FighterType==EFighterType.Attacker)
             {
                 // Decrements the field and keeps the new value, so with 3 attackers the third
-                // death gives num 0.
-                num = AttackerTeamNum -= 1;
+                // death gives teamNumLeft 0.
+                teamNumLeft = AttackerTeamNum -= 1;
             }
             else
             {
-                num = DefencerTeamNum-=1;
+                teamNumLeft = DefencerTeamNum-=1;
             }
-            if (num==0)
+            if (teamNumLeft==0)
             {
                 // All actors are frozen first, then the result is settled after a delay.
                 NormalFinish();

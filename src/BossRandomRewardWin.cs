@@ -101,15 +101,15 @@ public class BossRandomRewardWin : UIBaseWindow, IEscapeClickHandler
         rewardControllerList = rewardControllerList ?? new List<BossRandomRewardController>();
         // Only the missing count is created, e.g. 4 rewards and 2 existing controllers gives 2 new
         // ones; surplus is never destroyed.
-        int num = _count - rewardControllerList.Count;
+        int missingCount = _count - rewardControllerList.Count;
 
         //创建控制
-        if (num > 0)
+        if (missingCount > 0)
         {
             GameObject goPrefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_BossRandomReward");
             GameObject goTemp;
             BossRandomRewardController ctrlTemp;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < missingCount; i++)
             {
                 goTemp = UnityEngine.GameObject.Instantiate(goPrefab) as GameObject;
                 ctrlTemp = goTemp.GetComponent<BossRandomRewardController>();
