@@ -182,7 +182,7 @@ public class Actor : ActionObj, ICoroutineDisposable
     /// <summary>
     /// 霸体破碎特效
     /// </summary>
-    private GameObject obj;
+    private GameObject batiBreakSfx;
 
     private IDisposable deadSubscribe;
     private IDisposable changeBodySubscribe;
@@ -3754,14 +3754,14 @@ public class Actor : ActionObj, ICoroutineDisposable
         if (ActorType == EActorType.Player)
         {
             //break生效一秒后再使用循环霸体buff特效，确保1秒内break特效会影响到模型颜色的表现
-            obj = Singleton<SFXPlay>.Instance.Play(gameObject, MOB_BATI_BREAK, new UnityEngine.Vector3(0, batiScale, 0), batiScale, true, false);
+            batiBreakSfx = Singleton<SFXPlay>.Instance.Play(gameObject, MOB_BATI_BREAK, new UnityEngine.Vector3(0, batiScale, 0), batiScale, true, false);
         }
         else
         {
-            obj = Singleton<SFXPlay>.Instance.Play(gameObject, MOB_BATI_BREAK, new UnityEngine.Vector3(0, batiScale, 0), batiScale, true, false);
+            batiBreakSfx = Singleton<SFXPlay>.Instance.Play(gameObject, MOB_BATI_BREAK, new UnityEngine.Vector3(0, batiScale, 0), batiScale, true, false);
         }
 
-        obj.transform.rotation = CameraManager.MainCamera.transform.rotation;
+        batiBreakSfx.transform.rotation = CameraManager.MainCamera.transform.rotation;
         RecoverSuperArmorFlag = true;
 
         // The break effect plays for a second before the buff effect replaces it.
@@ -3789,9 +3789,9 @@ public class Actor : ActionObj, ICoroutineDisposable
             if (_ShardObj != null)
                 _ShardObj.SetFloat(baTiPropertyId, 0f);
         }
-        if (obj != null)
+        if (batiBreakSfx != null)
         {
-            obj.SetActive(false);
+            batiBreakSfx.SetActive(false);
         }
 
         // Also clears every buff, not just the visual.
