@@ -495,13 +495,13 @@ public class ActorAttackedDeal : UnderAttackDealwithBase
         if (string.IsNullOrEmpty(_attackInfo.hitData.hitEffectName)) return;
 
         // 计算受击方向
-        Quaternion quaternion = Quaternion.identity;
+        Quaternion hitRotation = Quaternion.identity;
         if (_attackInfo.hitDir_by_sp != Vector3.zero)
         {
-            quaternion = Quaternion.LookRotation(_attackInfo.hitDir_by_sp);
+            hitRotation = Quaternion.LookRotation(_attackInfo.hitDir_by_sp);
         }
 
-        GameObject _gameObject = null;
+        GameObject effectObj = null;
 
         Vector3 vHitPos = _attackInfo.hitPos;
 
@@ -543,15 +543,15 @@ public class ActorAttackedDeal : UnderAttackDealwithBase
 
                 // The effect faces from the target toward the caster and is scaled by the actor's
                 // buff scale. Its "all/OnHit" child must exist, or Find returns null.
-                _gameObject = Singleton<SFXPlay>.Instance.Play(gameObject, shieldEffectInfo.RefData.hitedEffectString, Vector3.zero, Quaternion.LookRotation(_attackInfo.casterActor.Position - actorCache.Position), actorCache.ActorData.Refdata.BuffScale);
+                effectObj = Singleton<SFXPlay>.Instance.Play(gameObject, shieldEffectInfo.RefData.hitedEffectString, Vector3.zero, Quaternion.LookRotation(_attackInfo.casterActor.Position - actorCache.Position), actorCache.ActorData.Refdata.BuffScale);
 
                 //查找到命名为OnHit的点
-                Transform tranHitPos = _gameObject.transform.Find("all/OnHit");
+                Transform tranHitPos = effectObj.transform.Find("all/OnHit");
 
                 //记录下这个位置，用于后面判定hitPos的地方
-                vHitPos = _gameObject.transform.TransformPoint(tranHitPos.localPosition);
+                vHitPos = effectObj.transform.TransformPoint(tranHitPos.localPosition);
 
-                _current_shield_effect = _gameObject.GetComponent<EffectCtrl>();
+                _current_shield_effect = effectObj.GetComponent<EffectCtrl>();
                 if (_current_shield_effect != null)
                 {
                     _current_shield_effect.EffectCompleteEvent += OnShieldHitEffectPlayCompelete;
@@ -570,13 +570,13 @@ public class ActorAttackedDeal : UnderAttackDealwithBase
             // Only these three effect names receive the isPlayHitAudio flag.
             if (_attackInfo.hitData.hitEffectName == "E_Hit_Blade_1" || _attackInfo.hitData.hitEffectName == "E_Hit_Blunt_1" || _attackInfo.hitData.hitEffectName == "E_Combo_Hit_1")
             {
-                _gameObject = SFXPlay.Instance.PlayInPos(vHitPos, quaternion, _attackInfo.hitData.hitEffectName, _attackInfo.isPlayHitAudio);
+                effectObj = SFXPlay.Instance.PlayInPos(vHitPos, hitRotation, _attackInfo.hitData.hitEffectName, _attackInfo.isPlayHitAudio);
             }
             else
             {
-                _gameObject = SFXPlay.Instance.PlayInPos(vHitPos, quaternion, _attackInfo.hitData.hitEffectName);
+                effectObj = SFXPlay.Instance.PlayInPos(vHitPos, hitRotation, _attackInfo.hitData.hitEffectName);
             }
-            _current_hit_effect = _gameObject.GetComponent<EffectCtrl>();
+            _current_hit_effect = effectObj.GetComponent<EffectCtrl>();
             if (_current_hit_effect != null)
             {
                 _current_hit_effect.EffectCompleteEvent += OnHitEffectPlayCompelete;
