@@ -854,14 +854,14 @@ public class Actor : ActionObj, ICoroutineDisposable
     /// <returns>怪物的逻辑坐标</returns>
     public UnityEngine.Vector3 GetFeetPosition()
     {
-        Vector3 v3 = Position;
+        Vector3 feetPos = Position;
         if (GroundHeightValidate)
         {
             // Uses the ground height instead of the current y when it is valid. Distances
             // therefore ignore jumps and knock-ups.
-            v3.y = GroundHeight;
+            feetPos.y = GroundHeight;
         }
-        return v3;
+        return feetPos;
     }
 
     /// <summary>
@@ -1538,7 +1538,7 @@ public class Actor : ActionObj, ICoroutineDisposable
             // Body material name follows Race_<model>_<suffix>. For example, model 101 with the
             // Game suffix gives Race_101_Game.
             asset_name = string.Format(__actorMat, _part1, _part2);    // 灰度材质
-            string temp = asset_name;
+            string plainName = asset_name;
             if (_refData != null && _refData.Id != 0)
             {
                 RefActorColor refActorColor = RefActorColor.GetRefData(_refData.Id);
@@ -1556,10 +1556,10 @@ public class Actor : ActionObj, ICoroutineDisposable
             }
             else
             {
-                share = Singleton<LocalAssetMgr>.Instance.Load_ActorMaterial(temp);
+                share = Singleton<LocalAssetMgr>.Instance.Load_ActorMaterial(plainName);
                 if (share != null)
                 {
-                    BodyRender.material = !_needInstantiate ? share : Singleton<MaterialFactory>.Instance.Get(temp);
+                    BodyRender.material = !_needInstantiate ? share : Singleton<MaterialFactory>.Instance.Get(plainName);
                 }
             }
         }
@@ -1570,8 +1570,7 @@ public class Actor : ActionObj, ICoroutineDisposable
             // exists. Players choose their weapon through Changeweapon.
             if (_refData.ActorType == EActorType.Player)
             {
-                var ret = HeroModule.BizHero.GetUniqueWeapon(_refData.Id);
-                Changeweapon(_refData, ret);
+                Changeweapon(_refData, HeroModule.BizHero.GetUniqueWeapon(_refData.Id));
             }
             else
             {
@@ -3024,8 +3023,8 @@ public class Actor : ActionObj, ICoroutineDisposable
             Collider[] colArr = Physics.OverlapSphere(_pos - i * dir * GetRadius() * 2f, GetRadius(), layer);
             for (int j = 0; j < colArr.Length; j++)
             {
-                var temp = colArr[j].GetComponent<Actor>();
-                if (temp != null && actorData.FighterType != temp.actorData.FighterType && temp.IsDead == false)
+                var hitActor = colArr[j].GetComponent<Actor>();
+                if (hitActor != null && actorData.FighterType != hitActor.actorData.FighterType && hitActor.IsDead == false)
                 {
                     return true;
                 }
@@ -3040,8 +3039,7 @@ public class Actor : ActionObj, ICoroutineDisposable
     ///</summary>
     protected override bool DoMove(UnityEngine.Vector3 _motion, bool _force = false)
     {
-        bool ret = base.DoMove(_motion, _force);
-        return ret;
+        return base.DoMove(_motion, _force);
     }
 
     protected override void OnAnimatorMove()
