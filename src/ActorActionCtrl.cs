@@ -442,9 +442,9 @@ public class ActorActionCtrl : ActionController
                 comboAttackSequenceDict[actor.ActorData.Refdata.normalAttack[i - 1]] = actor.ActorData.Refdata.normalAttack[i];
             }
         }
-        int ret = 0;
-        comboAttackSequenceDict.TryGetValue(skillId, out ret);
-        return ret;
+        int nextSkillId = 0;
+        comboAttackSequenceDict.TryGetValue(skillId, out nextSkillId);
+        return nextSkillId;
     }
 
     protected bool DoComboAttack(int _nextSkillId, Transform _targetObj, Vector3 _targetPos)

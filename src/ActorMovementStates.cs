@@ -338,17 +338,17 @@ public class SkillMovementState : AnimatorState, ICatGameInputHandler, IAnimatio
             List<ActorInfo> list = (Singleton<StageMgr>.Instance.Stage as DungeonStage).BattleMgr.GetOtherGroupActorList(actorCache.ActorData.GroupID, false);
 
 			//选择技能距离内且距离最近的目标
-			float temp = 0f;
-			float d = float.MaxValue;
+			float distance = 0f;
+			float nearestDistance = float.MaxValue;
 
 			for(int i = 0; i < list.Count; i++)
 			{
-				temp = Vector3.Distance(actorCache.Position, list[i].Position);
-				if(temp <= minDis && temp < d)
+				distance = Vector3.Distance(actorCache.Position, list[i].Position);
+				if(distance <= minDis && distance < nearestDistance)
 				{					
 					__Target_Transform = list[i].Actor.transform;
 					__Target_Actor = list[i].Actor;
-					d = temp;
+					nearestDistance = distance;
 				}
 			}
         }
