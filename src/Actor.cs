@@ -3495,16 +3495,16 @@ public class Actor : ActionObj, ICoroutineDisposable
             // created once per cast.
             if (SplitController == null)
             {//这里判断是为了啊离子能够让分身不在攻击的时候切换到spirit并且重置分身
-                RefSkill temp = RefSkill.GetRefData(_skillId);
-                if (temp.SplitType != SplitType.None)
+                RefSkill refSkill = RefSkill.GetRefData(_skillId);
+                if (refSkill.SplitType != SplitType.None)
                 {
                     isUnderSplit = true;
                 }
-                switch (temp.SplitType)
+                switch (refSkill.SplitType)
                 {
                     case SplitType.Follow:
                         {
-                            CreateSplit(temp.SplitNum, temp.SplitDelay_f / 1000f, temp.SplitDuration_f / 1000f);
+                            CreateSplit(refSkill.SplitNum, refSkill.SplitDelay_f / 1000f, refSkill.SplitDuration_f / 1000f);
                             break;
                         }
                     case SplitType.AI:
@@ -4231,7 +4231,7 @@ public class Actor : ActionObj, ICoroutineDisposable
             {
                 case EActorBodyState.Tornado:
                     {
-                        TornadoState temp = new TornadoState(EActorBodyState.Tornado, this, animatorFSM.stateMachine,
+                        TornadoState bodyState = new TornadoState(EActorBodyState.Tornado, this, animatorFSM.stateMachine,
                             () =>
                             {
                                 // The state counts as active only while the base layer plays this
@@ -4240,50 +4240,50 @@ public class Actor : ActionObj, ICoroutineDisposable
                                 return AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName) && !IsAttackComplete;
                             }
                             );
-                        animatorFSM.AddState(temp);
+                        animatorFSM.AddState(bodyState);
                     }
                     break;
                 case EActorBodyState.Turret:
                     {
-                        TurretState temp = new TurretState(EActorBodyState.Turret, this, animatorFSM.stateMachine,
+                        TurretState bodyState = new TurretState(EActorBodyState.Turret, this, animatorFSM.stateMachine,
                                 () =>
                                 {
                                     return AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName) && !IsAttackComplete;
                                 }
                             );
 
-                        animatorFSM.AddState(temp);
+                        animatorFSM.AddState(bodyState);
                     }
                     break;
                 case EActorBodyState.Unreal:
                     {
-                        UnRealState temp = new UnRealState(EActorBodyState.Unreal, this, animatorFSM.stateMachine,
+                        UnRealState bodyState = new UnRealState(EActorBodyState.Unreal, this, animatorFSM.stateMachine,
                                 () =>
                                 {
                                     return AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName) && !IsAttackComplete;
                                 }
                             );
 
-                        animatorFSM.AddState(temp);
+                        animatorFSM.AddState(bodyState);
                     }
                     break;
                 case EActorBodyState.TeamSkill:
                     {
-                        TeamSkillState temp = new TeamSkillState(EActorBodyState.TeamSkill, this, animatorFSM.stateMachine,
+                        TeamSkillState bodyState = new TeamSkillState(EActorBodyState.TeamSkill, this, animatorFSM.stateMachine,
                                 () =>
                                 {
                                     return AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName) && !IsAttackComplete;
                                 }
                             );
 
-                        animatorFSM.AddState(temp);
+                        animatorFSM.AddState(bodyState);
                     }
                     break;
                 case EActorBodyState.Movement:
                     {
                         if (Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Online)
                         {
-                            NetSkillMovementState temp = new NetSkillMovementState(EActorBodyState.Movement, this, animatorFSM.stateMachine,
+                            NetSkillMovementState bodyState = new NetSkillMovementState(EActorBodyState.Movement, this, animatorFSM.stateMachine,
                                     () =>
                                     {
                                         // Movement skills also count as active during the blend
@@ -4295,11 +4295,11 @@ public class Actor : ActionObj, ICoroutineDisposable
                                     }
                                 );
 
-                            animatorFSM.AddState(temp);
+                            animatorFSM.AddState(bodyState);
                         }
                         else
                         {
-                            SkillMovementState temp = new SkillMovementState(EActorBodyState.Movement, this, animatorFSM.stateMachine,
+                            SkillMovementState bodyState = new SkillMovementState(EActorBodyState.Movement, this, animatorFSM.stateMachine,
                                     () =>
                                     {
                                         return (AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName)
@@ -4308,7 +4308,7 @@ public class Actor : ActionObj, ICoroutineDisposable
                                     }
                                 );
 
-                            animatorFSM.AddState(temp);
+                            animatorFSM.AddState(bodyState);
                         }
                     }
                     break;
