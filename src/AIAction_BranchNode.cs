@@ -124,13 +124,13 @@ public class AIAction_BranchNode : AIActionNode, IHasChildNode
     /// </summary>
     public virtual bool CheckCondition()
     {
-        bool res = true;
+        bool passed = true;
         if (this.Condition != null)
         {
             this.Condition.ActorData = this.ActorData;
-            res = this.Condition.CheckCondition();
+            passed = this.Condition.CheckCondition();
         }
-        return res;
+        return passed;
     }
 
     public bool SetAction(AIActionNode _node, bool _addToConditionTrue = true)

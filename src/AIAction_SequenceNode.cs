@@ -88,12 +88,12 @@ public class AIAction_SequenceNode : AIActionNode, IHasChildNode
         {
             return false;
         }
-        bool res = ChildActList.Remove(_node);
-        if (res)
+        bool removed = ChildActList.Remove(_node);
+        if (removed)
         {
             _node.Parent = null;
         }
-        return res;
+        return removed;
     }
 
     protected override bool DoExecuteEnter()

@@ -98,12 +98,12 @@ public class AICondition_SetNode : AIConditionNode, IHasChildNode
         {
             return false;
         }
-        bool res = ChildCndList.Remove(_node);
-        if (res)
+        bool removed = ChildCndList.Remove(_node);
+        if (removed)
         {
             _node.Parent = null;
         }
-        return res;
+        return removed;
     }
 
     protected override bool DoCheckCondition()

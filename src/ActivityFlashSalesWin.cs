@@ -132,22 +132,22 @@ public class ActivityFlashSalesWin : UIBaseWindow, IEscapeClickHandler
         // The store's price string wins; the configured PriceShow is only used when the platform
         // has no data for this good.
         var priceData = Singleton<ThirdPlatformManager>.Instance.GetPurchasedItemData(goodId);
-        RefActivityLocalRecharge temp = RefActivityLocalRecharge.GetRefData(goodId);
+        RefActivityLocalRecharge refRecharge = RefActivityLocalRecharge.GetRefData(goodId);
         if (priceData != null)
         {
             Txt_Recharge.text = priceData.price;
         }
-        else if (temp != null)
+        else if (refRecharge != null)
         {
-            Txt_Recharge.text = temp.PriceShow.ToString();
+            Txt_Recharge.text = refRecharge.PriceShow.ToString();
         }
 
-        if (temp != null)
+        if (refRecharge != null)
         {
-            Txt_Title.text = GameMessage.GetLang(temp.GiftName);
+            Txt_Title.text = GameMessage.GetLang(refRecharge.GiftName);
         }
-        if (temp != null)
-            RefIcon.SetSprite(Img_Character,temp.HeroShow);
+        if (refRecharge != null)
+            RefIcon.SetSprite(Img_Character,refRecharge.HeroShow);
         for (int j = 0; j < Go_ItemArray.Length; j++)
         {
             if (j < ItemIdList.Count)

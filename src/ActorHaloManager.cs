@@ -19,13 +19,13 @@ public class ActorHaloManager
     {
         parent = _parent;
         battleMgr = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage().BattleMgr;
-        RefAuras temp = null;
+        RefAuras aura = null;
         for (int i = 0; i < _parent.Refdata.auras.Count; i++)
         {
-            temp = RefAuras.GetRefData(_parent.Refdata.auras[i]);
-            if (temp != null)
+            aura = RefAuras.GetRefData(_parent.Refdata.auras[i]);
+            if (aura != null)
             {
-                aurasList.Add(temp);
+                aurasList.Add(aura);
             }
         }
         GameTimer.Instance.UpdateCallBack.Add(Updata, false);
