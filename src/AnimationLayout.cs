@@ -143,8 +143,8 @@ public class AnimationLayout : MonoBehaviour {
     }
 
     private void ResetPosition(List<Transform> list) {
-        int x = list.Count;
-        if (x == 0)
+        int count = list.Count;
+        if (count == 0)
             return;
 
         int row = 0;
@@ -155,11 +155,11 @@ public class AnimationLayout : MonoBehaviour {
                 column = Column;
                 // Integer ceiling of count over columns. With 7 children and 3 columns, 6/3+1
                 // gives 3 rows. The clamps avoid a division by zero and a negative count.
-                row = Mathf.Clamp(x - 1, 0, int.MaxValue) / Mathf.Clamp(column, 1, int.MaxValue) + 1;
+                row = Mathf.Clamp(count - 1, 0, int.MaxValue) / Mathf.Clamp(column, 1, int.MaxValue) + 1;
                 break;
             case Constraint.FixedRowCount:
                 row = Row;                                  // 行数固定
-                column = Mathf.Clamp(x - 1, 0, int.MaxValue) / Mathf.Clamp(row, 1, int.MaxValue) + 1;  // 计算出列数
+                column = Mathf.Clamp(count - 1, 0, int.MaxValue) / Mathf.Clamp(row, 1, int.MaxValue) + 1;  // 计算出列数
                 break;
         }
 
@@ -169,7 +169,7 @@ public class AnimationLayout : MonoBehaviour {
 
         ResizeRectTransform(totalWidth, totalHeight);
 
-        for (int i = 0; i < x; i++) {
+        for (int i = 0; i < count; i++) {
             RectTransform trans = list[i] as RectTransform;
 
             float px = 0;

@@ -28,13 +28,13 @@ public class AssetBundleMgr : Singleton<AssetBundleMgr> {
                 return null;
             }
             
-            string temp = zipFile;
+            string unityFile = zipFile;
             if (zipFile.EndsWith(ZIPFILE_EXT))
             {
-                temp = zipFile.Replace(ZIPFILE_EXT, UNITYFILE_EXT);
+                unityFile = zipFile.Replace(ZIPFILE_EXT, UNITYFILE_EXT);
             }
 
-            CatDebugger.LogWarning(TimeUtil.GetNowTimeString() + " LoadAssetBundleFormLocal : " + temp);
+            CatDebugger.LogWarning(TimeUtil.GetNowTimeString() + " LoadAssetBundleFormLocal : " + unityFile);
 
             // The file is read from the path recorded in the version entry, not from the short
             // URL.

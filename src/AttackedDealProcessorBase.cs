@@ -258,7 +258,7 @@ public class AttackedDealProcessorBase
     /// </summary>
     protected CharacterController SpawnPlaceHolder()
     {
-        CharacterController res = null;
+        CharacterController placeholder = null;
         GameObject goPlacehold = null;
         if (ActorCache.AttackedDeal.placeholderGO == null)
         {
@@ -266,19 +266,19 @@ public class AttackedDealProcessorBase
             ActorCache.AttackedDeal.placeholderGO = goPlacehold;
             goPlacehold.name = actorCache.name + "_Placeholder";
             goPlacehold.layer = actorCache.ActorLayer;
-            res = UGUITool.AddMissingComponent<CharacterController>(goPlacehold);
-            res.height = 2;
-            res.radius = ActorCache.GetRadius();
-            res.center = new Vector3(0, 1, 0);
+            placeholder = UGUITool.AddMissingComponent<CharacterController>(goPlacehold);
+            placeholder.height = 2;
+            placeholder.radius = ActorCache.GetRadius();
+            placeholder.center = new Vector3(0, 1, 0);
         }
         else
         {
             goPlacehold = ActorCache.AttackedDeal.placeholderGO;
-            res = goPlacehold.GetComponent<CharacterController>();
+            placeholder = goPlacehold.GetComponent<CharacterController>();
         }
-        res.transform.SetParent(null);
+        placeholder.transform.SetParent(null);
 
-        return res;
+        return placeholder;
     }
 
     /// <summary>

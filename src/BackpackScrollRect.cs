@@ -59,14 +59,14 @@ public class BackpackScrollRect : InfiniteScrollRect
     {
         // When no rows remain below, an empty group is returned, so the recycled row shows empty
         // slots.
-        ItemStackGroup tmp = new ItemStackGroup();
+        ItemStackGroup group = new ItemStackGroup();
         if (rearList.Count > 0)
         {
             // Shifts the window down one row: the first rear row joins the end of current, and the
             // first current row moves to the end of pre.
-            tmp = rearList[0];
+            group = rearList[0];
             rearList.RemoveAt(0);
-            currentList.Add(tmp);
+            currentList.Add(group);
             preList.Add(currentList[0]);
             currentList.RemoveAt(0);
 
@@ -75,19 +75,19 @@ public class BackpackScrollRect : InfiniteScrollRect
         upable = (rearList.Count > 0);
         downable = (preList.Count > 0);
 
-        return tmp;
+        return group;
     }
 
     public ItemStackGroup GetLast()
     {
-        ItemStackGroup tmp = new ItemStackGroup();
+        ItemStackGroup group = new ItemStackGroup();
         if (preList.Count > 0)
         {
-            tmp = preList[preList.Count - 1];
+            group = preList[preList.Count - 1];
             preList.RemoveAt(preList.Count - 1);
             // Mirror of GetNext: the last pre row goes to the front of current, and the last
             // current row goes to the front of rear.
-            currentList.Insert(0, tmp);
+            currentList.Insert(0, group);
             rearList.Insert(0, currentList[currentList.Count - 1]);
 
             currentList.RemoveAt(currentList.Count - 1);
@@ -95,7 +95,7 @@ public class BackpackScrollRect : InfiniteScrollRect
         upable = (rearList.Count > 0);
         downable = (preList.Count > 0);
 
-        return tmp;
+        return group;
     }
 
     public void HideContent()

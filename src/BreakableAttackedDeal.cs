@@ -82,8 +82,8 @@ public class BreakableAttackedDeal : UnderAttackDealwithBase
         }
         if (DropId.Length > 0)
         {
-            int n = UnityEngine.Random.Range(0, DropId.Length);
-            RefSceneBuff.CreateSceneBuff(DropId[n], gameObject.transform.position);
+            int dropIndex = UnityEngine.Random.Range(0, DropId.Length);
+            RefSceneBuff.CreateSceneBuff(DropId[dropIndex], gameObject.transform.position);
         }
         if(IsExtraDrop && curStage != null)
         {
