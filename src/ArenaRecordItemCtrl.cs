@@ -79,8 +79,8 @@ public class ArenaRecordItemCtrl:MonoBehaviour
         DateTime dt = TimeUtil.GetDataTime(_info.fighttime);
        // Seconds from the fight time to now, cast to int for display; a fight time in the future
        // gives a negative value.
-       double res = TimeUtil.GetDeltaTimeInSeconds(DateTime.Now, dt);
-       string detalTime = TimeUtil.ConvertOffLineTimeString((int)res);
+       double elapsedSeconds = TimeUtil.GetDeltaTimeInSeconds(DateTime.Now, dt);
+       string detalTime = TimeUtil.ConvertOffLineTimeString((int)elapsedSeconds);
         mTxtTimeDesc.text = detalTime;
 
         mTxtOpponentTeamLevel.text = _info.attackerlevel.ToString();
@@ -149,8 +149,8 @@ public class ArenaRecordItemCtrl:MonoBehaviour
        
 
         DateTime dt = TimeUtil.GetDataTime(mBindArenaRecord.mTime);
-       double res = TimeUtil.GetDeltaTimeInSeconds(DateTime.Now, dt);
-       string detalTime = TimeUtil.ConvertOffLineTimeString((int)res);
+       double elapsedSeconds = TimeUtil.GetDeltaTimeInSeconds(DateTime.Now, dt);
+       string detalTime = TimeUtil.ConvertOffLineTimeString((int)elapsedSeconds);
         mTxtTimeDesc.text = detalTime;
 
     }
