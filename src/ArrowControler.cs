@@ -195,9 +195,9 @@ public class ArrowControler : MonoBehaviour {
     /// Hide(true) turns the particle off and Hide(false) turns it on; SetActive is only called when
     /// the state really changes.
     /// </summary>
-    public void Hide(bool flag) {
-        if (__particleObject.activeSelf == flag) {
-            __particleObject.SetActive(!flag);
+    public void Hide(bool _hide) {
+        if (__particleObject.activeSelf == _hide) {
+            __particleObject.SetActive(!_hide);
         }
     }
 

@@ -282,8 +282,8 @@ public abstract class BaseGameObject : MonoBehaviour
     /// <summary>
     /// 设置该物体是否描边。
     /// </summary>
-    /// <param name="flag"></param>
-    public void Outline(bool flag)
+    /// <param name="_enable"></param>
+    public void Outline(bool _enable)
     {
         if (null == renderer)
         {
@@ -295,7 +295,7 @@ public abstract class BaseGameObject : MonoBehaviour
             return;
         }
 
-        if (flag)
+        if (_enable)
         {
             renderer.materials = outLineMats;
         }
