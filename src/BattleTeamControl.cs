@@ -537,28 +537,28 @@ public class BattleTeamControl : MonoBehaviour
 
     Actor GetActor2()
     {
-        Actor a1 = Singleton<PlayerMgr>.Instance.GetSecondHero();
-        Actor a2 = Singleton<PlayerMgr>.Instance.GetThirdHero();
+        Actor secondHero = Singleton<PlayerMgr>.Instance.GetSecondHero();
+        Actor thirdHero = Singleton<PlayerMgr>.Instance.GetThirdHero();
 
         // Prefers a living teammate who was not the last captain the joystick swapped out, so
         // repeated presses cycle through the party instead of toggling between two.
-        if (a1 != null && a1.InstId != __lastCaptainInstId && !a1.ActorData.IsDead())
+        if (secondHero != null && secondHero.InstId != __lastCaptainInstId && !secondHero.ActorData.IsDead())
         {
-            return a1;
+            return secondHero;
         }
-        if (a2 != null && a2.InstId != __lastCaptainInstId && !a2.ActorData.IsDead())
+        if (thirdHero != null && thirdHero.InstId != __lastCaptainInstId && !thirdHero.ActorData.IsDead())
         {
-            return a2;
+            return thirdHero;
         }
 
         // Falls back to any living teammate, even the previous captain.
-        if (a1 != null && !a1.ActorData.IsDead())
+        if (secondHero != null && !secondHero.ActorData.IsDead())
         {
-            return a1;
+            return secondHero;
         }
-        if (a2 != null && !a2.ActorData.IsDead())
+        if (thirdHero != null && !thirdHero.ActorData.IsDead())
         {
-            return a2;
+            return thirdHero;
         }
 
 
