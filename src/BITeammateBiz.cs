@@ -153,8 +153,7 @@ public class BITeammateBiz : CatBizBase
     {
         // Adds the configured event bonus only inside a window, with 0 as the fallback when the
         // key is absent.
-        float tRS = IsDuringActivity() ? RefGeneral.GetFloatValue("BossRewardFixEvent", 0 ) : 0;
-        return tRS;
+        return IsDuringActivity() ? RefGeneral.GetFloatValue("BossRewardFixEvent", 0 ) : 0;
     }
     /// <summary>
     /// 获取当前活动剩余时间...
