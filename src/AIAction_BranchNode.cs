@@ -26,9 +26,7 @@ public class AIAction_BranchNode : AIActionNode, IHasChildNode
         string _name, 
         AIConditionNode _cndNode = null, AIActionNode _sucNode = null, AIActionNode _failNode = null)
     {
-        AIAction_BranchNode rrr = new AIAction_BranchNode(_name, _cndNode, _sucNode, _failNode);
-
-        return rrr;
+        return new AIAction_BranchNode(_name, _cndNode, _sucNode, _failNode);
     }
 
     //============

@@ -206,7 +206,6 @@ public class AssetBundleMgr : Singleton<AssetBundleMgr> {
         {
             return null;
         }
-        AssetBundleRequest cor = ab.LoadAsync(_name, typeof(T));
-        return cor;
+        return ab.LoadAsync(_name, typeof(T));
 	}
 }

@@ -294,8 +294,7 @@ public class BITeamLeaderBiz : CatBizBase
 
     public int GetHasRewardTimes()
     {
-        int has = model.bossRewardTimes;
-        return has;
+        return model.bossRewardTimes;
     }
 
 #region 开始编辑队伍
