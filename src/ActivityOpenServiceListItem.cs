@@ -61,9 +61,9 @@ public class ActivityOpenServiceListItem : MonoBehaviour
         {
             // s holds the task state: 1 shows the go button, 2 shows the claim button, 3 shows
             // received. Only one is visible at a time.
-            Btn_Reward.gameObject.SetActive(data.s == 2);
-            Btn_Go.gameObject.SetActive(data.s == 1);
-            Go_Received.SetActive(data.s == 3);
+            Btn_Reward.gameObject.SetActive(data.s == (int)TaskStatus.CanReward);
+            Btn_Go.gameObject.SetActive(data.s == (int)TaskStatus.NotReward);
+            Go_Received.SetActive(data.s == (int)TaskStatus.Rewarded);
             // Progress is shown as current over required, for example "3/5".
             Txt_Num.text = data.p + "/" + refdata.requireNum;
             Txt_Target.text = refdata.GetTaskDes();
