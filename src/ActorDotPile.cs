@@ -79,10 +79,10 @@ public class ActorDotPile
     public void Add(int _dotId, ActorInfo _caster)
     {
         if (parent == null || parent.IsDead()) { return; }
-        if (refDotType.Type == 1 && parent.Refdata.poisonRes) { return; }
-        if (refDotType.Type == 2 && parent.Refdata.burnRes) { return; }
-        if (refDotType.Type == 3 && parent.Refdata.bleedRes) { return; }
-        if (refDotType.Type == 4 && parent.Refdata.plagueRes) { return; }
+        if (refDotType.Type == (int)DotType.Poison && parent.Refdata.poisonRes) { return; }
+        if (refDotType.Type == (int)DotType.Burn && parent.Refdata.burnRes) { return; }
+        if (refDotType.Type == (int)DotType.Bleed && parent.Refdata.bleedRes) { return; }
+        if (refDotType.Type == (int)DotType.Plague && parent.Refdata.plagueRes) { return; }
         RefDotInfo refData = RefDotInfo.GetRefData(_dotId);
         DotEffect dot = DotEffect.CreateDot(refData, _caster, parent);
         if (dotList.Count > 0)   //叠加
@@ -129,7 +129,7 @@ public class ActorDotPile
     {
         if (dotList.Count < 1) return;
         // Plague (type 4) tries to spread every frame, not only on ticks.
-        if (refDotType.Type == 4)
+        if (refDotType.Type == (int)DotType.Plague)
         {
             for (int i = 0; i < dotList.Count; i++)
             {
@@ -206,7 +206,7 @@ public class ActorDotPile
         int bufferTimes = 0;
         // For type 6 the count is reset to the table value. Otherwise it grows by the surplus: old
         // 8 with table 5 gives 11, and old 3 with table 5 stays 3.
-        if (refDotType.Type == 6)
+        if (refDotType.Type == (int)DotType.Laser)
         {
             bufferTimes = _testTimes;
         }
