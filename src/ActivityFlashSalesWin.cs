@@ -191,7 +191,7 @@ public class ActivityFlashSalesWin : UIBaseWindow, IEscapeClickHandler
                 // sprites.
                 if (itemRef.ItemID != 0)
                 {
-                    if (itemRef.FrameType == 0)
+                    if (itemRef.FrameType == (int)ItemFrameType.Normal)
                     {
                         RefIcon.SetSprite(_itemFrameImg, string.Format("equipQualityFrame_{0}", itemRef.Quality));
                     }
