@@ -2787,8 +2787,7 @@ public class Actor : ActionObj, ICoroutineDisposable
         {
             // A value of 0 returns to the configured scale over 2 seconds.
             float scale = actorData.Refdata.ActorScale;
-            Vector3 _sca = new Vector3(scale, scale, scale);
-            iTween.ScaleTo(gameObject, _sca, 2f);
+            iTween.ScaleTo(gameObject, new Vector3(scale, scale, scale), 2f);
             return;
         }
 
@@ -4313,7 +4312,7 @@ public class Actor : ActionObj, ICoroutineDisposable
                     }
                     break;
                 case EActorBodyState.Combined:
-                    CombinedState ss = new CombinedState(EActorBodyState.Combined, this, animatorFSM.stateMachine,
+                    CombinedState combinedState = new CombinedState(EActorBodyState.Combined, this, animatorFSM.stateMachine,
                                 () =>
                                 {
                                     // Combined is driven by animator tags instead of the skill
@@ -4322,7 +4321,7 @@ public class Actor : ActionObj, ICoroutineDisposable
                                     return AnimatorStateInfo_BaseLayer.IsTag(CombinedTag) || AnimatorStateInfo_BaseLayer.IsTag("Chg2Combined");
                                 }
                         );
-                    animatorFSM.AddState(ss);
+                    animatorFSM.AddState(combinedState);
                     break;
             }
         }
