@@ -236,10 +236,10 @@ public class AICondition_TimesLimit : AICondition_SetNode
         // The child AND set is only evaluated while the limit has not been reached; a limit of
         // zero or less means unlimited. The counter grows only on passes, so a limit of 3 allows
         // three passes until Reset.
-        bool tf = ((Cnd_LimitTimes <= 0 || alreadyTimes < Cnd_LimitTimes) && base.DoCheckCondition());
-        if (tf)
+        bool passed = ((Cnd_LimitTimes <= 0 || alreadyTimes < Cnd_LimitTimes) && base.DoCheckCondition());
+        if (passed)
             alreadyTimes++;
-        return tf;
+        return passed;
     }
 
     public override void Reset()

@@ -21,13 +21,13 @@ public class AchievementShowBiz : CatBizBase
 	/// </summary>
 	public int GetAchievementShowId()
 	{
-		int _temp = 0;
+		int showId = 0;
 		if (newGetAchievementList.Count > 0)
 		{
-			_temp = newGetAchievementList[0];
+			showId = newGetAchievementList[0];
 			newGetAchievementList.RemoveAt(0);
 		}
-		return _temp;
+		return showId;
 	}
 	
 	public void ProcessAchievementShowComplete(int _id)

@@ -187,9 +187,9 @@ public class AssetBundleMgr : Singleton<AssetBundleMgr> {
             _onComplete(asset);
             yield break;
         }
-		AssetBundleRequest co = ab.LoadAsync(_name, typeof(T));
-		yield return co;
-		asset = co.asset as T;
+		AssetBundleRequest request = ab.LoadAsync(_name, typeof(T));
+		yield return request;
+		asset = request.asset as T;
 		if (null == asset)
 		{
 			if(_logError)CatDebugger.LogError("Co_LoadAsset Failed to load " + _name + " from " + _shortUrl);

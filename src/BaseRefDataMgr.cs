@@ -308,8 +308,8 @@ public class BaseRefDataMgr<T> : Singleton<T> where T : class ,new()
                         // cell even though ParseValue turns it into 0.
                         if (typeof(TKey) == typeof(int))
                         {
-                            int idid = int.Parse(strValue);
-                            key = (TKey)Convert.ChangeType(idid, typeof(TKey));
+                            int intKey = int.Parse(strValue);
+                            key = (TKey)Convert.ChangeType(intKey, typeof(TKey));
                         }
                         else if (typeof(TKey) == typeof(string))
                         {
