@@ -357,13 +357,13 @@ public class BITeammateBiz : CatBizBase
     public bool RequestBuyRewardTimes(Action<bool> _callBack, out int _errorId)
     {
         _errorId = 0;
-        var sent = false;
+        var tRet = false;
         // The VIP purchase cap is checked on the client; error 1 means no purchases are left, and
         // the callback is not stored.
         if (bossRewardBuyTimes >= bossRewardCanBuyTimes)
         {
             _errorId = 1;           //次数不足...
-            sent = false;
+            tRet = false;
         }
         else
         {
@@ -371,9 +371,9 @@ public class BITeammateBiz : CatBizBase
             // replaces the first one.
             buyRewardTimesCallBack = _callBack;
             this.model.RequestBuyRewardTimes(BuyRewardTimesCallBack);
-            sent = true;
+            tRet = true;
         }
-        return sent;
+        return tRet;
     }
 
 

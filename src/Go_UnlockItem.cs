@@ -54,8 +54,8 @@ public class Go_UnlockItem : MonoBehaviour
             if(CostID == 2)
             {
                 //走充值流程
-                IShopData shopData = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>();
-                var purchaseBiz = new ItemPurchaseBiz(shopData, 4004);           
+                IShopData model2 = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>();
+                var purchaseBiz = new ItemPurchaseBiz(model2, 4004);           
                 Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", purchaseBiz);  
             }
             else

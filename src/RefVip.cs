@@ -67,24 +67,24 @@ public class RefVip : CatConfigDataBase<RefVip>
         RefVip refVip = GetRefData(vipLevel);
         if (refVip == null)
             return 0;
-        int maxCanBuyNum = 0;
+        int num = 0;
         var itemRef = RefUniformItem.GetRefdata(itemId);
         switch (itemRef.ItemType)
         {
             case ItemType.EnergyDan:
-                maxCanBuyNum = refVip.energyDan;
+                num = refVip.energyDan;
                 break;
             case ItemType.VigourDan:
-                maxCanBuyNum = refVip.vigourDan;
+                num = refVip.vigourDan;
                 break;
             case ItemType.Gold:
-                maxCanBuyNum = refVip.goldBuy;
+                num = refVip.goldBuy;
                 break;
             case ItemType.Crystal:
-                maxCanBuyNum = refVip.crystalBuy;
+                num = refVip.crystalBuy;
                 break;
         }
-        return maxCanBuyNum;
+        return num;
     }
 
     static Dictionary<string, int> bey;

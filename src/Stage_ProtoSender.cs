@@ -117,7 +117,7 @@ using NetClient;
         CustomPassBuyTimes msgReq = new CustomPassBuyTimes();
         msgReq._custom_pass_id = (ushort)challengeId;
         msgReq._buy_times = (byte)times;
-        var protoSend = new ProtoSend(OutCodes.CustomPassBuyTimes, MessageType.Request, LogicSession.DefToken, msgReq, true);
+        var protoSend = new ProtoSend(OutCodes.CustomPassBuyTimes, MessageType.Request, (byte)122, msgReq, true);
         LogicSession.Instance.Send(protoSend, _handler, false);
     }
 }
