@@ -48,7 +48,7 @@ public class ContinuousButton : MonoBehaviour, IEventSystemHandler, IPointerDown
 	public ContinuousButton SetInterval(float _interval)
 	{
 		// Negative intervals become zero, which fires the callback on every frame while held.
-		this.intervalTime = Mathf.Clamp(_interval, 0f, 3.40282347E+38f);
+		this.intervalTime = Mathf.Clamp(_interval, 0f, float.MaxValue);
 		return this;
 	}
 

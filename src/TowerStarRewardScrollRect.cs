@@ -47,7 +47,7 @@ public class TowerStarRewardScrollRect : InfiniteScrollRect
 		this.contentMaxY = this.content.localPosition.y;
 		// The scrollable range is total content height minus viewport height, floored at 0. For
 		// example, 20 rows of 138 in a 600 high viewport give 2160.
-		float num = -this.contentMaxY + Mathf.Clamp(y * (float)RefTowerStarReward.RewardCount - this.mRectTransform.rect.height, 0f, 3.40282347E+38f);
+		float num = -this.contentMaxY + Mathf.Clamp(y * (float)RefTowerStarReward.RewardCount - this.mRectTransform.rect.height, 0f, float.MaxValue);
 		this.contentMinY = -num;
 	}
 
