@@ -246,15 +246,15 @@ public class BITeamLeaderBiz : CatBizBase
     {
         float rewardRate = 0;
         
-        // Each teammate's relation bonus counts only when the other teammate slot is filled, so a
-        // lone teammate adds nothing. Relation 3 earns both the friend and the guild bonus.
-        if (Teammate01.PlayerId > 0)
+        // Each filled teammate slot adds the bonus of that teammate's relation. Relation 3 earns
+        // both the friend and the guild bonus.
+        if (Teammate02.PlayerId > 0)
         {
             rewardRate += Teammate02.Relation == 1 || Teammate02.Relation == 3 ? RefGeneral.GetFloatValue("BossRewardFixFriend", 0) : 0;
             rewardRate += Teammate02.Relation == 2 || Teammate02.Relation == 3 ? RefGeneral.GetFloatValue("BossRewardFixGuild", 0) : 0;
         }
 
-        if(Teammate02.PlayerId > 0)
+        if(Teammate01.PlayerId > 0)
         {
             rewardRate += Teammate01.Relation == 1 || Teammate01.Relation == 3 ? RefGeneral.GetFloatValue("BossRewardFixFriend", 0) : 0;
             rewardRate += Teammate01.Relation == 2 || Teammate01.Relation == 3 ? RefGeneral.GetFloatValue("BossRewardFixGuild", 0) : 0;
