@@ -62,8 +62,6 @@ public class BossInvadeMsgProcessor : Singleton<BossInvadeMsgProcessor>
 
         LogicSession.Instance.RegSessionBuiltEvent(OnAfterReconnected);
 
-        // OnBossInvadeBegin is added twice (here and below), so one model begin event raises
-        // BossInvadeBeginEvent twice; UnRegEvent removes both.
         model.BossInvadeBeginEvent += OnBossInvadeBegin;
         model.DestroyTeamEvent += ProcessDestroyTeamNotify;
         model.KickTeammateEvent += ProcessBossInvdeKickMateEvent;
@@ -74,7 +72,6 @@ public class BossInvadeMsgProcessor : Singleton<BossInvadeMsgProcessor>
         // BossInvadeEndEvent also gets ProcessBossInvadeEndEvent above; both run on each end
         // event.
         model.BossInvadeEndEvent += OnBossInvadeEnd;
-        model.BossInvadeBeginEvent += OnBossInvadeBegin;
         model.BossInvadeInviteJoinEvent += OnReceiveInvitation;
         model.BossInvadeRefuseJoinEvent += OnRefuseInvitation;
     }
