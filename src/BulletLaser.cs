@@ -136,8 +136,7 @@ public class BulletLaser : BulletObject
     {
         if (Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online)
         {
-            // Damage fires only when more than __interval_time has passed since the last frame's
-            // check.
+            // Damage fires only when more than __interval_time has passed since the last hit.
             if (Time.time - __start_calculate_time > __interval_time)
             {
                 if (m_Obstruct != null && !m_Obstruct.IsDead())
@@ -148,11 +147,8 @@ public class BulletLaser : BulletObject
                 {
                     HitTargetClient(__target.AttackedDeal);
                 }
+                __start_calculate_time = Time.time; 
             }
-
-            // The timestamp is reset every frame, hit or not, so the test compares against the
-            // frame gap, not the time since the last hit.
-            __start_calculate_time = Time.time; 
         }
     }
 
