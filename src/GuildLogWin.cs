@@ -80,6 +80,6 @@ public class GuildLogWin : UIBaseWindow, IEscapeClickHandler
     private void InitInfo()
     {
         List<ClientGuildLog> sortedClientLogList = biz.QueryGuildLogList();
-        logScrollRect.RefreshContent(sortedClientLogList);
+        logScrollRect.RefreshContent(sortedClientLogList, biz);
     }
 }
