@@ -236,6 +236,7 @@ public partial class HeroSkillTrainWin : UIBaseWindow
                 if (current >= need)
                 {
                     this.txtName.gameObject.SetActive(true);
+                    this.txtName.text = GameMessage.GetLang(RefSkillLevel.GetRefData(this.skillId).NameKey);
                     this.goUnLock.SetActive(false);
                     this.txtUnLockTip.gameObject.SetActive(false);
                 }
