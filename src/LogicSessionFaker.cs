@@ -67,10 +67,10 @@ public class LogicSessionFaker
             var handle = __handlerDic[code];
             try
             {
+                var request = this.__requestQueue.Dequeue();
+                var reponse = this.__responseQueue.Dequeue();
                 if (handle != null)
                 {
-                    var request = this.__requestQueue.Dequeue();
-                    var reponse = this.__responseQueue.Dequeue();
                     handle(request, reponse);
                 }
             }
