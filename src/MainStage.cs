@@ -214,7 +214,7 @@ public class MainStage : Stage
         BuildingSuspendedTipMgr.DestroyAllBubble();
         if (ambSoundEvent != null)
         {
-            ambSoundEvent.start();
+            ambSoundEvent.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
             ambSoundEvent.release();
         }
         // The red point object is created in DoOnSceneLoadEnd.
@@ -462,6 +462,7 @@ public class MainStage : Stage
         // away.
         yield return new WaitForSeconds( PlayCameraAni("GuideCamera_city2"));
 
+        Destroy(tempCamera);
         SingletonMonoBehaviour<HomeCameraMgr>.Instance.gameObject.SetActive(true);
         IsMainCityShowEnd = true;
         //随时卸载章节外预加载的资源
