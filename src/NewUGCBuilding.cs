@@ -141,7 +141,9 @@ public class NewUGCBuilding
             }
         }
 
-        // Must follow InitBattleProperties, because it scales the base values that call loaded.
+        // Must follow InitBattleProperties, because it scales the base values that call loaded, and
+        // it reads the fighter type that the group gives.
+        actorInfoCache.FighterType = (EFighterType)_group;
         CalculateProperties();
 
         if (Type != UGC_BUILDING_TYPE.TYPE_NONE)
