@@ -102,11 +102,11 @@ public class SinglePlayerDungeonStage : DungeonStage
 
         int leaderInstId = GenerateActorInstId();
         ActorInfo actor = ActorInfo.CreateActor(leaderInstId, leaderHeroId, false, true, 1f, ActorMatType.InGame);
-        PreLoadActorAllSkillEffect(actor.Refdata.Id);
         if (actor == null)
         {
             return;
         }
+        PreLoadActorAllSkillEffect(actor.Refdata.Id);
 
         BattleMgr.AddActor(actor, 1, EFighterType.Attacker);
         BattleMgr.CreatPlayerBattleData(actor.InstId, actor.Refdata.Id);
