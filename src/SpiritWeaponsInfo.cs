@@ -91,7 +91,7 @@ public class SpiritWeaponsInfo : MonoBehaviour, IPointerClickHandler
     {
         // _index is a position in the manager's list; the weapon must be stored before
         // subscribing, because the handler reads it.
-        ClientSpiritWeapons _info = Singleton<SpiritWeaponsMgr>.Instance.Get(_index);
+        ClientSpiritWeapons _info = Singleton<SpiritWeaponsMgr>.Instance.ClientSpiritWeaponsList[_index];
         _CurSpinfo = _info;
         txtWeaponsName.text = _info.Name.Value;
         AddSubscribe();
