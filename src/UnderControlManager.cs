@@ -401,16 +401,15 @@ public partial class UnderControlManager:IRestrict,IUnderControlMgr
     {
         get
         {
-            // This starts at false, and with &= it can never become true, so this getter returns
-            // false whatever effects are active.
+            // Any active effect that stops the animator, such as a freeze, makes this true.
             bool result = false;
             for (int i = 1; i < (int)(UnderControl.Control_Count); i++)
             {
                 IUnderControl tempEffect = UnderControlArray[i];
                 if (tempEffect != null)
                 {
-                    result &= tempEffect.IsStopAnimator;
-                    if (!result)
+                    result |= tempEffect.IsStopAnimator;
+                    if (result)
                     {
                         break;
                     }
