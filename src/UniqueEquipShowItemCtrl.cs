@@ -32,14 +32,15 @@ public class UniqueEquipShowItemCtrl : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// _refdataList must hold at least one entry (its first icon is used); entries past four are
-    /// not shown, and slots without an entry are hidden.
+    /// The first entry's icon is used when there is one; entries past four are not shown, and
+    /// slots without an entry are hidden.
     /// </summary>
     public void Init(int _heroId, UniqueEquipShowWin _parent, int _quality, List<RefUniqueWeaponConf> _refdataList)
     {
         parent = _parent;
         quality = _quality;
-        RefIcon.SetSprite(Img_Icon, _refdataList[0].uniWeaponIcon);
+        if (_refdataList.Count > 0)
+            RefIcon.SetSprite(Img_Icon, _refdataList[0].uniWeaponIcon);
         RefIcon.SetSprite(Img_Bg, string.Format("equipQualityBG_{0}", _quality));
         RefIcon.SetSprite(Img_Frame, string.Format("equipQualityFrame_{0}", _quality));
         Img_Selected.gameObject.SetActive(parent.curQuality == quality);
