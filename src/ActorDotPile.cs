@@ -53,8 +53,7 @@ public class ActorDotPile
         battleManager = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage().BattleMgr;
 
         amy += OnAddDot;
-        // Registers for per-frame updates; Remove only clears the stack and never unregisters this
-        // callback.
+        // Registers for per-frame updates; Remove unregisters this callback.
         GameTimer.Instance.UpdateCallBack.Add(UpdateCallBack, false);
     }
 
@@ -123,6 +122,7 @@ public class ActorDotPile
     {
         StopDotSustainEffect();
         dotList.Clear();
+        GameTimer.Instance.UpdateCallBack.Del(UpdateCallBack);
     }
 
     private void UpdateCallBack(float _deltaTime)
@@ -244,7 +244,7 @@ public class ActorDotPile
     /// <summary>
     /// Spreads this dot to every fighter outside the caster's group within both fighters' radii
     /// plus InfectRadius (in milliseconds-style thousandths). A target already carrying this type
-    /// is only given it when the new DmgPer is higher; the infected fighter becomes the new caster.
+    /// is only given it when the new DmgPer is higher; the new dot keeps this dot's caster.
     /// </summary>
     private void Infect(DotEffect _dot)
     {
@@ -270,12 +270,12 @@ public class ActorDotPile
                     {
                         if (_dot.RefData.DmgPer > pile.dotList[0].RefData.DmgPer)
                         {
-                            actorInfoList[i].DotMgr.Add(_dot.RefData.Id, parent);
+                            actorInfoList[i].DotMgr.Add(_dot.RefData.Id, _dot.DotCaster);
                         }
                     }
                     else
                     {
-                        actorInfoList[i].DotMgr.Add(_dot.RefData.Id, parent);
+                        actorInfoList[i].DotMgr.Add(_dot.RefData.Id, _dot.DotCaster);
                     }
                 }
             }
