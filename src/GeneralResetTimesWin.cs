@@ -91,7 +91,7 @@ public class GeneralResetTimesWin : UIBaseWindow
         base.OnPreClose();
         closeBtn.onClick.RemoveAllListeners();
         okBtn.onClick.RemoveAllListeners();
-        MsgSender.RegisterMsg(SendType.ResetChallangeNum, this.ResetTimeEvent);
+        MsgSender.UnregisterMsg(SendType.ResetChallangeNum, this.ResetTimeEvent);
     }
 
     protected override void AddSubscribe()
