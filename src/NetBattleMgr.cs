@@ -1124,6 +1124,7 @@ public class NetBattleMgr : Singleton<NetBattleMgr>
             if (_createdActorInfo == null)
             {
                 CatDebugger.LogError(string.Format("CreateNetHero err heroId {0} heroInstId {1}", _fsHero._hero_id, _fsHero._hero_inst_id));
+                _createdActorInfo = CreateActorInfo(_fsHero._hero_id, _fsHero._hero_inst_id, _fsHero._hp, _fsHero._hp_max, _fsHero._super_armor, _fsHero._super_armor_max, i_myGroupId != _groupId);
             }
             _createdActorInfo.InitBattleProperties((int)_fsHero._hp, (int)_fsHero._hp_max, _fsHero._super_armor, _fsHero._super_armor_max,false,string.Empty);
             // 强制刷新地面高度
