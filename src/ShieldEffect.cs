@@ -178,7 +178,7 @@ public class ShieldEffect
 
         if (RefData.reduceLifeToRage > 0 && Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online)
         {
-            __ActorInfo.Rage.Value += RefData.disappearIncreaseRage;
+            __ActorInfo.Rage.Value += (int)(_value * RefData.reduceLifeToRage);
         }
     }
     /// <summary>
