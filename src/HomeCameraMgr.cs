@@ -379,7 +379,7 @@ public class HomeCameraMgr : SingletonMonoBehaviour<HomeCameraMgr>
         {
             airCtrlType = AirCtrlType.Move;
         }
-        if (Vector2.Distance(curPos, firstTouchPos) > Singleton<GeneralDefine>.Instance.airStartMoveTime && airCtrlType == AirCtrlType.None)
+        if (Vector2.Distance(curPos, firstTouchPos) > Singleton<GeneralDefine>.Instance.airRotStartMinMoveLength && airCtrlType == AirCtrlType.None)
         {
             airCtrlType = AirCtrlType.Rotate;
         }
