@@ -7,8 +7,9 @@ using Xunit;
 [Collection("World")]
 public class DeviceTests
 {
-    // In the main city a finger held still on the screen takes the camera to pan, not turn: slid
-    // up it carries the camera aside while it stays down, and once lifted the camera springs back.
+    // In the main city a finger held still on the screen takes the camera to pan, not turn (a
+    // tremble of less than a point as it comes down is still held still): slid up it carries the
+    // camera aside while it stays down, and once lifted the camera springs back.
     // Slid up at once, before the hold turns into a pan, the finger turns the camera: the view
     // tilts by the slide's height (100 points at 0.05 degrees each) and does not turn aside.
     [Fact]
@@ -23,8 +24,10 @@ public class DeviceTests
             Quaternion turn = pivot.localRotation;
 
             Input.PutDown(0, new Vector2(640, 200));
-            GameRun.Frames(30, () => false);
-            Input.Move(0, new Vector2(640, 400));
+            GameRun.Frames(2, () => false);
+            Input.Move(0, new Vector2(640.75f, 200));
+            GameRun.Frames(28, () => false);
+            Input.Move(0, new Vector2(640.75f, 400));
             GameRun.Frames(60, () => Vector3.Distance(pivot.localPosition, start) > 0.5f);
             Assert.True(Vector3.Distance(pivot.localPosition, start) > 0.5f);
             Assert.Equal(turn, pivot.localRotation);
