@@ -1,3 +1,4 @@
+extern alias gameserver;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -121,7 +122,7 @@ public class SocialTests
     }
 
     // From the start: the hall's log tab shows the guild's log newest first, each line saying who
-    // took which job.
+    // took which job; an entry the server pushes while the log is open comes in at its top.
     [Fact]
     public void FromTheStartTheGuildLogIsReadNewestFirst()
     {
@@ -135,6 +136,11 @@ public class SocialTests
             Assert.Equal("Dara is now a vice leader.", GameRun.Label("GuildLogWin", rows + "0/Txt_Content"));
             Assert.Equal("Cato is now the leader.", GameRun.Label("GuildLogWin", rows + "1/Txt_Content"));
             Assert.False(GameRun.Find("GuildLogWin", rows + "2").gameObject.activeSelf);
+
+            gameserver::GameServer.Server.Notify(gameserver::NetClient.InCodes.GuildAddLogNotify, "{\"_log_type\":3,\"_name\":\"Bran\",\"_ts\":259200}");
+            Until(() => GameRun.Find("GuildLogWin", rows + "2").gameObject.activeSelf);
+            Assert.Equal("Bran is now an elite.", GameRun.Label("GuildLogWin", rows + "0/Txt_Content"));
+            Assert.Equal("Dara is now a vice leader.", GameRun.Label("GuildLogWin", rows + "1/Txt_Content"));
         });
     }
 
