@@ -1,3 +1,4 @@
+extern alias gameserver;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -273,7 +274,9 @@ public class BattleTests
 
     // Stage 4's three tries of the day are spent: its start opens the purchase of more, with the
     // price and the purchases left; bought, the window closes, the tries show again and the
-    // diamonds are paid.
+    // diamonds are paid. Won to its three stars and swept, its start opens the purchase again
+    // with a purchase fewer left, and it is cancelled; the day's reset from the server brings the
+    // tries back, and the closed purchase is left as it was.
     [Fact]
     public void AStagesSpentTriesAreBoughtBackForDiamonds()
     {
@@ -299,6 +302,40 @@ public class BattleTests
             Assert.Equal("Start", GameRun.Find("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start/Text").GetComponent<UnityEngine.UI.Text>().text);
             GameRun.Frames(60, () => Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond) == diamonds - 20);
             Assert.Equal(diamonds - 20, Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond));
+
+            GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
+            ChooseTeamAndStart();
+            InTheStage();
+            GameRun.Click("BattleWin", "Btn_AutoBattle");
+            GameRun.Frames(1500, () => GameRun.IsOpen("BattleSettlementWin"));
+            Assert.True(GameRun.Find("BattleSettlementWin", "Img_Bg/Go_Vic/Img_Star3/Img_Star3").gameObject.activeSelf);
+            GameRun.Frames(600, () =>
+            {
+                if (GameRun.IsOpen("TeamLevelUPWin"))
+                {
+                    GameRun.Click("TeamLevelUPWin", "Go_Win/Btn_Click");
+                }
+                return !GameRun.IsOpen("TeamLevelUPWin");
+            });
+            GameRun.Click("BattleSettlementWin", "Img_Bg/Go_Btn/Btn_Quit");
+            BackInTheCity();
+            GameRun.Frames(300, () => GameObject.Find("Challenge_4") != null);
+            GameRun.Tap(GameObject.Find("Challenge_4"));
+            GameRun.Frames(60, () => GameRun.IsOpen("StageInfoWin"));
+            GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_VanquishTen");
+            GameRun.Frames(300, () => GameRun.IsOpen("StageRushResultWin") && GameRun.Find("StageRushResultWin", "Go_StageRushResult/Btn_Confirm").gameObject.activeSelf);
+            GameRun.Click("StageRushResultWin", "Go_StageRushResult/Btn_Confirm");
+            tries = GameRun.Find("StageInfoWin", "Go_StageInfo/Go_Start/Txt_FreeVanquish").GetComponent<UnityEngine.UI.Text>();
+            Assert.Equal("0 tries left today", tries.text);
+            GameRun.Click("StageInfoWin", "Go_StageInfo/Go_Start/Btn_Start");
+            GameRun.Frames(60, () => GameRun.IsOpen("GeneralResetTimesWin"));
+            Assert.Equal("2 left", GameRun.Label("GeneralResetTimesWin", buy + "/Go_TimeLeft/Txt_TimeLeftTimes"));
+            GameRun.Click("GeneralResetTimesWin", "Go_GeneralResetTimes/Go_ButtonGrid/Btn_Cancel");
+            Assert.False(GameRun.IsOpen("GeneralResetTimesWin"));
+            gameserver::GameServer.Server.Notify(gameserver::NetClient.InCodes.ResetNotify, "{}");
+            GameRun.Frames(60, () => tries.text == "3 tries left today");
+            Assert.Equal("3 tries left today", tries.text);
+            Assert.Equal("2 left", GameRun.Label("GeneralResetTimesWin", buy + "/Go_TimeLeft/Txt_TimeLeftTimes"));
         }
         finally
         {
