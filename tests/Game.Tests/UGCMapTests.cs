@@ -50,10 +50,10 @@ public class UGCMapTests
         }
     }
 
-    // In the raid on Bran's map my hero, walked by the stick, fells his barrack with the attack button: his trap on
-    // row 3 wakes. Walked back to 5 metres of it, outside its skill's 4, my hero is not hit; at 3 it is. Left there,
-    // the raid is lost when its clock runs out: the failure window offers no restart, and its quit button takes me
-    // back to the island.
+    // In the raid on Bran's map my stronghold's 1000 hp is raised by my team level 30 to 1300, his barrack's by his 10
+    // to 1100. My hero, walked by the stick, fells his barrack with the attack button: his trap on row 3 wakes. Walked
+    // back to 5 metres of it, outside its skill's 4, my hero is not hit; at 3 it is. Left there, the raid is lost when
+    // its clock runs out: the failure window offers no restart, and its quit button takes me back to the island.
     [Fact]
     public void ATrapHitsOnlyAnAttackerWithinItsRangeAndTheRaidIsLostWhenTheClockRunsOut()
     {
@@ -61,6 +61,9 @@ public class UGCMapTests
         try
         {
             NewUGCBattleManager battle = UGCJobTests.EnterRaid();
+            ActorPropertiesInfo stronghold = battle.attackHq.ActorCache.ActorData.Properties;
+            Assert.Equal((1300, 1300), (stronghold.MaxHp.Value, stronghold.Hp.Value));
+            Assert.Equal(1100, battle.defendHq.Barracks.Peek().ActorCache.ActorData.Properties.MaxHp.Value);
             Actor hero = Singleton<PlayerMgr>.Instance.GetMainHero();
             NewUGCBuilding trap = battle.defendHq.Traps.Single();
             WalkTo(hero, battle.defendHq.Barracks.Peek().Position, 3.5f);
