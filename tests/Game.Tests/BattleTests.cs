@@ -76,6 +76,19 @@ public class BattleTests
         return (SinglePlayerDungeonStage)Singleton<StageMgr>.Instance.Stage;
     }
 
+    // Taps on the screen skip the team's level-up window's show and close it.
+    static void CloseTheLevelUp()
+    {
+        GameRun.Frames(600, () =>
+        {
+            if (GameRun.IsOpen("TeamLevelUPWin"))
+            {
+                GameRun.Click("TeamLevelUPWin", "Go_Win/Btn_Click");
+            }
+            return !GameRun.IsOpen("TeamLevelUPWin");
+        });
+    }
+
     // Back in the city once the stage's window is quit, with the main window.
     static void BackInTheCity()
     {
@@ -177,14 +190,7 @@ public class BattleTests
             string level = "Go_Win/Go_LevelUPInfo/Go_TeamLevelUpInfo0/";
             Assert.Equal("30", GameRun.Find("TeamLevelUPWin", level + "Txt_Num_Old").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("31", GameRun.Find("TeamLevelUPWin", level + "Txt_Num_New").GetComponent<UnityEngine.UI.Text>().text);
-            GameRun.Frames(600, () =>
-            {
-                if (GameRun.IsOpen("TeamLevelUPWin"))
-                {
-                    GameRun.Click("TeamLevelUPWin", "Go_Win/Btn_Click");
-                }
-                return !GameRun.IsOpen("TeamLevelUPWin");
-            });
+            CloseTheLevelUp();
             Assert.False(GameRun.IsOpen("TeamLevelUPWin"));
             Assert.Equal(31, Singleton<CharacterMgr>.Instance.TeamLevel.Value);
 
@@ -309,14 +315,7 @@ public class BattleTests
             GameRun.Click("BattleWin", "Btn_AutoBattle");
             GameRun.Frames(1500, () => GameRun.IsOpen("BattleSettlementWin"));
             Assert.True(GameRun.Find("BattleSettlementWin", "Img_Bg/Go_Vic/Img_Star3/Img_Star3").gameObject.activeSelf);
-            GameRun.Frames(600, () =>
-            {
-                if (GameRun.IsOpen("TeamLevelUPWin"))
-                {
-                    GameRun.Click("TeamLevelUPWin", "Go_Win/Btn_Click");
-                }
-                return !GameRun.IsOpen("TeamLevelUPWin");
-            });
+            CloseTheLevelUp();
             GameRun.Click("BattleSettlementWin", "Img_Bg/Go_Btn/Btn_Quit");
             BackInTheCity();
             GameRun.Frames(300, () => GameObject.Find("Challenge_4") != null);
