@@ -28,11 +28,11 @@ public class UGCMapBiz : CatBizBase
         mUGCMapActorInfoDict.Clear();
     }
 
-    // 消息内容：[0]角色阵营类型，[1]ActorInfo
+    // 消息内容：[0]角色阵营类型，[1]NewUGCMonster（取其ActorData）或ActorInfo
     private void OnActorInfoCreated(params object[] objs)
     {
         UGCActorType ugcActorType = (UGCActorType)(int)objs[0];
-        ActorInfo actorInfo = objs[1] as ActorInfo;
+        ActorInfo actorInfo = (objs[1] is NewUGCMonster) ? (objs[1] as NewUGCMonster).ActorData : objs[1] as ActorInfo;
         if (actorInfo == null)
         {
             return;

@@ -79,10 +79,10 @@ public class UGCMapWin : UIBaseWindow
 
     private void OnActorInfoCreated(params object[] objs)
     {
-        // Message payload: [0] is the actor type boxed as int, [1] is the ActorInfo. A different
-        // layout throws on the casts.
+        // Message payload: [0] is the actor type boxed as int, [1] is the actor object, either a
+        // NewUGCMonster, whose actor data is taken, or the ActorInfo itself.
         UGCActorType ugcActorType = (UGCActorType)(int)objs[0];
-        ActorInfo actorInfo = (ActorInfo)objs[1];
+        ActorInfo actorInfo = (objs[1] is NewUGCMonster) ? (objs[1] as NewUGCMonster).ActorData : (ActorInfo)objs[1];
 
         CreateActorInfoCtrl(ugcActorType, actorInfo);
     }
