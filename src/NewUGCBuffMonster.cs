@@ -15,7 +15,7 @@ public class NewUGCBuffMonster
     /// </summary>
     int __phase;
     NewUGCBattleManager __battle_manager;
-    public ActorInfo ActorInfo { get { return __actor_info_cache; } }
+    public ActorInfo ActorData { get { return __actor_info_cache; } }
     public NewUGCBuffMonster(int _actor_id, Vector3 _born_pos, NewUGCDungeonStage _stage, NewUGCBattleManager _battl_manager)
     {
         __actor_info_cache = ActorInfo.CreateActor(_stage.GenerateActorInstId(), _actor_id, true, true, 1, ActorMatType.InGame);

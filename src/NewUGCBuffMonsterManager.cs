@@ -22,7 +22,7 @@ public class NewUGCBuffMonsterManager
     {
         var monster = new NewUGCBuffMonster(_actor_id, _pos, __current_stage, __battle_manager);
         __monster_list.Add(monster);
-        monster.ActorInfo.ActionCallBack_OnDead.Add(() => OnMonsterDead(monster));
+        monster.ActorData.ActionCallBack_OnDead.Add(() => OnMonsterDead(monster));
     }
 
     public void Update()

@@ -40,7 +40,9 @@ public class UniqueEquipShowItemCtrl : MonoBehaviour, IPointerClickHandler
         parent = _parent;
         quality = _quality;
         if (_refdataList.Count > 0)
+        {
             RefIcon.SetSprite(Img_Icon, _refdataList[0].uniWeaponIcon);
+        }
         RefIcon.SetSprite(Img_Bg, string.Format("equipQualityBG_{0}", _quality));
         RefIcon.SetSprite(Img_Frame, string.Format("equipQualityFrame_{0}", _quality));
         Img_Selected.gameObject.SetActive(parent.curQuality == quality);
